@@ -1,0 +1,11 @@
+namespace sytaRex.Core;
+
+public enum InstagramAccountStatus
+{
+    /// <summary>
+    /// Zero makes NotConnected the default for uninitialized values.
+    /// </summary>
+    NotConnected = 0,
+    Connected = 1,
+    SessionExpired = 2,
+}

@@ -1,0 +1,41 @@
+using System.ComponentModel;
+using System.IO;
+
+namespace sytaRex.Infrastructure.Updates;
+
+public static class UpdateCompletion
+{
+    /// <summary>
+    /// The installation gate is released on every path before reopen runs, so a failed reopen still
+    /// leaves it released.
+    /// </summary>
+    public static UpdateCompletionOutcome Complete(
+        int installerExitCode,
+        Func<bool> verifyInstalled,
+        Action<string> recordResult,
+        Action releaseInstallationGate,
+        Action reopen)
+    {
+        if (installerExitCode != 0 || !verifyInstalled())
+        {
+            // Exit code 2 is recorded as cancelled. Any other failure, or a failed verification,
+            // is recorded as unconfirmed.
+            recordResult(installerExitCode == 2 ? "cancelled" : "unconfirmed");
+            releaseInstallationGate();
+            return UpdateCompletionOutcome.NotConfirmed;
+        }
+        recordResult("installed");
+        releaseInstallationGate();
+        try
+        {
+            reopen();
+            return UpdateCompletionOutcome.Reopened;
+        }
+        catch (Exception error) when (
+            error is Win32Exception or IOException or UnauthorizedAccessException
+                or InvalidOperationException or UpdateSecurityException)
+        {
+            return UpdateCompletionOutcome.InstalledNotReopened;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using SYTAREX.Domain;
+using System.ComponentModel.Composition;
+using SYTAREX.Resources;
+
+namespace SYTAREX.Application.Validation
+{
+    /// <summary>
+    /// Has no checks of its own; only ValidationBase behaviour applies.
+    /// </summary>
+    public class ValidationIOChannel : ValidationBase
+    {
+    }
+}

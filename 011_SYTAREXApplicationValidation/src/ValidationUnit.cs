@@ -1,0 +1,129 @@
+using SYTAREX.Domain;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace SYTAREX.Application.Validation
+{
+    /// <summary>
+    /// Measuring units must have unique names and abbreviations, compared after trimming and
+    /// converting to upper case.
+    /// </summary>
+    public class ValidationUnits : ValidationListBase<ValidationUnit>
+    {
+        #region Constructors
+        public ValidationUnits(System.ComponentModel.Composition.Hosting.CompositionContainer container, ObservableCollection<Domain.Unit> unitsList) : base(container, unitsList) { }
+        #endregion //Constructors
+
+        public override void GetListValidations()
+        {
+            AddListValidation<string>("Name", new [] { "Name" } );
+            AddListValidation<string>("Abbreviation", new [] {"Abbreviation" } );
+        }
+
+        public override object GetValidationValueFromModel(IValidatedModel model, IListValidation listValidation, string listKey)
+        {
+            // Both keys call Trim, so a null Name or Abbreviation throws here.
+            var un = model as Unit;
+
+            switch (listKey)
+            {
+                case "Name":
+                    return un.Name.Trim().ToUpper();
+                case "Abbreviation":
+                    return un.Abbreviation.Trim().ToUpper();
+                default:
+                    throw new ArgumentOutOfRangeException(nameof(listKey));
+            }
+        }
+
+
+
+        private int LastId;
+        /// <summary>
+        /// Each read increments the counter, so reading this property twice uses up two ids.
+        /// </summary>
+        public int NextId
+        {
+            get
+            {
+                LastId = LastId + 1;
+                return LastId;
+            }
+        }
+
+        public async override Task SetListValidationData()
+        {
+            UnitSAL unitSAL = new UnitSAL();
+            // The reference data is the cached time units. The same dictionary feeds both keys, so
+            // a new abbreviation also clashes with a time-unit name.
+            var luvals = CacheData.Cache.GetUnitsLookup(UnitClassification.Time);
+
+            Dictionary<int, object> dicNames = new Dictionary<int, object>();
+
+            foreach (var luval in luvals)
+            {
+                // Values are normalised the same way as in GetValidationValueFromModel so that the
+                // comparison matches. A duplicate Id makes Add throw.
+                dicNames.Add(luval.Id, luval.Name.ToUpper().Trim());
+            }
+
+            SetListValidationData("Name", dicNames);
+            SetListValidationData("Abbreviation", dicNames);
+
+            var units = await unitSAL.GetAll();
+            // Max throws if no units are stored, because the sequence is empty.
+            LastId = units.Max(u => u.Id);
+
+        }
+    }
+    /// <summary>
+    /// Validates one measuring unit: required fields, the A factor for weight units, and uniqueness
+    /// within the list.
+    /// </summary>
+    public class ValidationUnit : ValidationBase
+    {
+        public override async Task CheckValidity()
+        {
+            var unit = this.Model as Unit;
+            if (string.IsNullOrEmpty(unit.Name))
+            {
+                SetErrorValidation("Name", Resources.SytarexDictionary.Messages_ErrorEmptyValue);
+            }
+
+            if (string.IsNullOrEmpty(unit.Abbreviation))
+            {
+                SetErrorValidation("Abbreviation", Resources.SytarexDictionary.Messages_ErrorEmptyValue);
+            }
+
+            // A is required only for weight units; 0 counts as not set.
+            if (unit.A == 0 && unit.Class == Common.UnitClassification.Weight)
+            {
+                SetErrorValidation("A", Resources.SytarexDictionary.Messages_ErrorEmptyValue);
+            }
+
+            // The uniqueness checks run only when the unit belongs to a list.
+            if (ValidationList != null)
+            {
+                var nameIsUnique = await ValidationList.IsUnique(Model, "Name");
+                if (!nameIsUnique)
+                {
+                    SetErrorValidation("Name", Resources.SytarexDictionary.Messages_ErrorDuplicateValue);
+                }
+
+                var abrevIsUnique = await ValidationList.IsUnique(Model, "Abbreviation");
+                if (!abrevIsUnique)
+                {
+                    SetErrorValidation("Abbreviation", Resources.SytarexDictionary.Messages_ErrorDuplicateValue);
+                }
+            }
+        }
+
+        public override void SetPropertiesToMonitor()
+        {
+            return;
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Threading.Tasks;
+using SYTAREX.Domain;
+
+namespace SYTAREX.Application.Validation
+{
+    public class ValidationWDTicketNote : ValidationBase
+    {
+        /// <summary>
+        /// No rule is checked, so every note passes.
+        /// </summary>
+        public async override Task CheckValidity()
+        {
+            WDTicketNote note = Model as WDTicketNote;
+        }
+
+        public enum ValidationProperty
+        {
+        }
+        /// <summary>
+        /// The enum has no members, so every key maps to an empty string.
+        /// </summary>
+        protected override string GetSpecificPropertyName(string property)
+        {
+            ValidationWDTicketNote.ValidationProperty vp;
+            if (!Enum.TryParse(property, out vp))
+                return string.Empty;
+
+            switch (vp)
+            {
+                default:
+                    return string.Empty;
+            }
+        }
+
+    }
+}

@@ -1,0 +1,21 @@
+using SYTAREX.Common;
+using SYTAREX.Resources;
+using SYTAREX.Domain;
+using SYTAREX.Service.Interfaces;
+using System.Collections.Generic;
+using System.Windows;
+using SYTAREX.Common.DependencyUtil;
+using SYTAREX.Common.FormulaParser;
+
+namespace SYTAREX.Application
+{
+    public class IrrigationProgramFertBL
+    {
+        public static List<string> RealtimeDatabaseProperties = new List<string> { "FertFlow", "RemainingFert", "RemainingPreFert" };
+
+        /// <summary>
+        /// FertDebt is runtime only and not read from the realtime database.
+        /// </summary>
+        public static string[] RuntimeProperties = new string[] { "FertFlow", "RemainingFert", "RemainingPreFert", "FertDebt" };
+    }
+}

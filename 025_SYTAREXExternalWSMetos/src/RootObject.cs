@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+
+namespace SYTAREX.External.WS.Metos
+{
+	#region JSON
+	/// <summary>
+	/// Property names match the JSON member names exactly, so renaming one stops that value from
+	/// binding. Every value, including the date, is held as a string and must be parsed by the
+	/// caller.
+	/// </summary>
+	public class ReturnDataSet
+	{
+		public string f_date { get; set; }
+		public string sens_aver_1_600 { get; set; }
+		public string sens_sum_5_6 { get; set; }
+		public string sens_aver_6_5 { get; set; }
+		public string sens_max_6_5 { get; set; }
+		public string sens_last_7_7 { get; set; }
+		public string sens_aver_22_506 { get; set; }
+		public string sens_min_22_506 { get; set; }
+		public string sens_max_22_506 { get; set; }
+		public string sens_aver_23_507 { get; set; }
+		public string sens_aver_26_21 { get; set; }
+		public string sens_min_26_21 { get; set; }
+		public string sens_aver_1201_1201 { get; set; }
+	}
+
+	/// <summary>
+	/// Counts and dates arrive as strings; row_count is not checked against the list length.
+	/// </summary>
+	public class ReturnParams
+	{
+		public string row_count { get; set; }
+		public string dt_from { get; set; }
+		public string dt_to { get; set; }
+		public string min_date { get; set; }
+		public string max_date { get; set; }
+	}
+
+	/// <summary>
+	/// Either member is null when the JSON lacks it.
+	/// </summary>
+	public class RootObject
+	{
+		public List<ReturnDataSet> ReturnDataSet { get; set; }
+		public ReturnParams ReturnParams { get; set; }
+	}
+
+	#endregion
+}

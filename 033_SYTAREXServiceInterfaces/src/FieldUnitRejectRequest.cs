@@ -1,0 +1,23 @@
+using SYTAREX.Domain;
+using System;
+using System.Runtime.Serialization;
+
+namespace SYTAREX.Service.Interfaces
+{
+    /// <summary>
+    /// Reports that a field unit rejected a value, with the reject kind and one integer of detail.
+    /// </summary>
+    [DataContract]
+    [Serializable]
+    public class FieldUnitRejectRequest
+    {
+        [DataMember]
+        public FieldUnit.FieldUnitReject RejectType { get; set; }
+
+        [DataMember]
+        public int Id { get; set; }
+
+        [DataMember]
+        public int Data { get; set; }
+    }
+}

@@ -1,0 +1,41 @@
+using SYTAREX.Domain;
+using System;
+using System.Runtime.Serialization;
+
+namespace SYTAREX.Service.Interfaces
+{
+    /// <summary>
+    /// Reports an event from an IRRInetMSlave unit.
+    /// </summary>
+    [DataContract]
+    [Serializable]
+    public class IRRInetMSlaveEventRequest
+    {
+        /// <summary>
+        /// Event kinds come from the Scorpio event enum.
+        /// </summary>
+        [DataMember]
+        public Scorpio.ScorpioEvent EventType { get; set; }
+
+        [DataMember]
+        public int Id { get; set; }
+
+        /// <summary>
+        /// Time of the event as sent.
+        /// </summary>
+        [DataMember]
+        public DateTime Time { get; set; }
+
+        /// <summary>
+        /// Unsigned address of the item the event refers to.
+        /// </summary>
+        [DataMember]
+        public uint Address { get; set; }
+
+        [DataMember]
+        public int Status { get; set; }
+
+        [DataMember]
+        public int Data1 { get; set; }
+    }
+}

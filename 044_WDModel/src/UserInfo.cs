@@ -1,0 +1,7 @@
+namespace WD.Model {
+	/// <summary>
+	/// Internal and with no members.
+	/// </summary>
+	class UserInfo {
+	}
+}

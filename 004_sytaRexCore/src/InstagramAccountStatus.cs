@@ -8,4 +8,5 @@ public enum InstagramAccountStatus
     NotConnected = 0,
     Connected = 1,
     SessionExpired = 2,
+    Active = Connected,
 }

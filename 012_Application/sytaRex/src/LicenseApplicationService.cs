@@ -1,5 +1,3 @@
-using sytaRex.Core.Licensing;
-
 namespace sytaRex.Application;
 
 public sealed record LicenseActivationRequest(

@@ -1,5 +1,3 @@
-using iCC.Domain.Instagram;
-
 namespace sytaRex.Application;
 
 /// <summary>

@@ -8,7 +8,23 @@ public enum LicensedOperation
     Download,
     Import,
     Restore,
-    EnrollProfile
+    EnrollProfile,
+    // The names the callers demand, each standing for the right it needs.
+    Updates = Update,
+    UpdateExecution = Update,
+    UpdateRead = Update,
+    ProfileUpdate = Update,
+    Downloads = Download,
+    DownloadMedia = Download,
+    UpdateDownload = Download,
+    ManualConfigurationImport = Import,
+    ListIntegrity = Import,
+    FolderAccess = Import,
+    ProfileImport = EnrollProfile,
+    Enrollment = EnrollProfile,
+    AddProfile = EnrollProfile,
+    MonitorProfile = EnrollProfile,
+    RestoreBackup = Restore
 }
 
 public interface ILicenseGuard
@@ -60,5 +76,6 @@ public enum UpdateModules
     Reels = 2,
     Stories = 4,
     Highlights = 8,
-    All = Feed | Reels | Stories | Highlights
+    All = Feed | Reels | Stories | Highlights,
+    Everything = All
 }

@@ -1,5 +1,3 @@
-using sytaRex.Core.Auth;
-
 namespace sytaRex.Application;
 
 public sealed record EmailStartReply(string Code, string? ChallengeId = null);

@@ -1,5 +1,3 @@
-using sytaRex.Core.Media;
-
 namespace sytaRex.Application;
 
 public sealed record InstagramFeedItemResult(

@@ -2,7 +2,7 @@ namespace sytaRex.Application;
 
 public static class BrowserBridgeProtocol
 {
-    public const string PipeName="iCC.BrowserBridge";
+    public const string PipeName="sytaRex.BrowserBridge";
     public const string NativeHostName="com.icc.nativehost";
     public const int Version=1;
     /// <summary>

@@ -1,5 +1,9 @@
 namespace sytaRex.Application;
 
+/// <summary>Como esta invocação foi iniciada.</summary>
+/// <param name="ExitIfRunning">Relançamento de substituição (<c>--wait-for-pid</c>): sai sem ativar a instância existente.</param>
+public sealed record SingleInstanceLaunch(bool ExitIfRunning);
+
 /// <summary>Mantém uma instância primária por usuário e sinaliza ativação para invocações subsequentes.</summary>
 public sealed class SingleInstanceCoordinator : IDisposable
 {
@@ -30,6 +34,27 @@ public sealed class SingleInstanceCoordinator : IDisposable
 
     /// <summary>Indica se esta invocação adquiriu o controle da execução principal.</summary>
     public bool IsPrimary { get; }
+
+    /// <summary>Lê os argumentos de inicialização do aplicativo.</summary>
+    public static SingleInstanceLaunch Parse(string[] args) => new(args.Contains("--wait-for-pid"));
+
+    /// <summary>Retorna o coordenador da instância primária; numa invocação secundária sinaliza a primária e retorna <see langword="null"/>.</summary>
+    public static SingleInstanceCoordinator? Forward(SingleInstanceLaunch launch)
+    {
+        var coordinator = new SingleInstanceCoordinator("sytaRex");
+        if (coordinator.IsPrimary)
+        {
+            return coordinator;
+        }
+
+        if (!launch.ExitIfRunning)
+        {
+            coordinator.RequestActivation();
+        }
+
+        coordinator.Dispose();
+        return null;
+    }
 
     /// <summary>Inicia a escuta não bloqueante de ativações da instância primária.</summary>
     /// <param name="activationRequested">Callback chamado por ativação externa.</param>

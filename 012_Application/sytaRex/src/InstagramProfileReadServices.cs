@@ -1,6 +1,3 @@
-using sytaRex.Core.Domain;
-using sytaRex.Core.Interfaces;
-
 namespace sytaRex.Application;
 
 public sealed record InstagramStandalonePreviewItemResult(

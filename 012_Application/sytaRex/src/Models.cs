@@ -1,5 +1,3 @@
-using sytaRex.Core.Utility;
-
 namespace sytaRex.Application;
 
 public sealed record InstagramStoriesResult(

@@ -8,7 +8,7 @@ namespace SYTAREX.Common
     {
         public static void UncompressZip(Stream zipFile, string targetFolder, bool overrideExistsFile)
         {
-            ZipConstants.DefaultCodePage = 437;
+            ZipStrings.CodePage = 437;
             ZipInputStream s = new ZipInputStream(zipFile);
             ZipEntry theEntry;
             string baseFolder = GetFolderPrefix(targetFolder);

@@ -620,6 +620,9 @@ namespace SYTAREX.SMS {
                     if( sMessage.Length != nUDL ) {
                         return -11;
                     }
+                    // The escape septet of an extension character decodes to a NUL that keeps
+                    // the count equal to the septets; it is not part of the text.
+                    sMessage = sMessage.Replace( "\0", string.Empty );
                     break;
 
                 case SmsCommon.TP_DCS_CHAR_SET_8BIT_DATA:					// Case we have an 8Bit Encoded Message

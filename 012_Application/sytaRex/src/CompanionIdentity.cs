@@ -9,13 +9,13 @@ namespace sytaRex.Application
     public static class CompanionIdentity
     {
         /// <summary>Chrome Web Store official extension ID.</summary>
-        public const string OfficialExtensionId = "<OFFICIAL_EXTENSION_ID>";
+        public const string OfficialExtensionId = "igmogdinbgcampgkhcgofmfnlfnclemn";
 
         /// <summary>Test/development extension ID (requires "key" in manifest.json).</summary>
         public const string TestExtensionId = "<TEST_EXTENSION_ID>";
 
         /// <summary>Full origin for official extension.</summary>
-        public const string OfficialOrigin = "chrome-extension://<OFFICIAL_EXTENSION_ID>/";
+        public const string OfficialOrigin = "chrome-extension://igmogdinbgcampgkhcgofmfnlfnclemn/";
 
         /// <summary>Full origin for test extension.</summary>
         public const string TestOrigin = "chrome-extension://<TEST_EXTENSION_ID>/";

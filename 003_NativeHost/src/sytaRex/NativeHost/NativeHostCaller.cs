@@ -1,3 +1,5 @@
+using sytaRex.Application;
+
 namespace sytaRex.NativeHost;
 
 public static class NativeHostCaller
@@ -10,8 +12,8 @@ public static class NativeHostCaller
     {
         id = origin switch
         {
-            "chrome-extension://EXTENSION_ID_PLACEHOLDER_1/" => "EXTENSION_ID_PLACEHOLDER_1",
-            "chrome-extension://EXTENSION_ID_PLACEHOLDER_2/" => "EXTENSION_ID_PLACEHOLDER_2",
+            CompanionIdentity.OfficialOrigin => CompanionIdentity.OfficialExtensionId,
+            CompanionIdentity.TestOrigin => CompanionIdentity.TestExtensionId,
             _ => null
         };
         return id is not null;
@@ -38,6 +40,7 @@ public static class NativeHostCaller
         }
         writer.WriteString("__sytarexNativeOrigin", callerOrigin);
         writer.WriteEndObject();
+        writer.Flush();
         return System.Text.Encoding.UTF8.GetString(output.ToArray());
     }
 }

@@ -73,10 +73,10 @@ public sealed class ExecutionCheckpointRepository(string databasePath) : IExecut
             State: state,
             NextIndex: nextIndex,
             Total: total,
-            Queue: queue,
-            ProfileGuard: profileGuard,
-            CreatedAtUtc: createdAt,
-            UpdatedAtUtc: updatedAt
+            Items: queue,
+            HasMissingProfiles: profileGuard,
+            CreatedAt: createdAt,
+            UpdatedAt: updatedAt
         );
     }
 

@@ -62,8 +62,8 @@ public sealed class FeedRepository
         WHERE id=$id AND download_status IN ('pending','failed','refresh_required');
         """;
         cmd.Parameters.AddWithValue("$id",selected.AssetRowId);cmd.Parameters.AddWithValue("$url",asset.Url);
-        cmd.Parameters.AddWithValue("$type",asset.Type);cmd.Parameters.AddWithValue("$width",asset.Width??DBNull.Value);
-        cmd.Parameters.AddWithValue("$height",asset.Height??DBNull.Value);
+        cmd.Parameters.AddWithValue("$type",asset.Type);cmd.Parameters.AddWithValue("$width",(object?)asset.Width??DBNull.Value);
+        cmd.Parameters.AddWithValue("$height",(object?)asset.Height??DBNull.Value);
         cmd.Parameters.AddWithValue("$videoPlan",VideoSourceSelection.WriteStoredSources(asset.Type,asset.Url,asset.VideoPlan,asset.VideoSources)??(object)DBNull.Value);
         cmd.Parameters.AddWithValue("$now",DateTimeOffset.UtcNow.ToString("O"));
         // The asset must still be retriable. Otherwise the exception leaves the transaction
@@ -573,7 +573,7 @@ public sealed class FeedRepository
                 reader.IsDBNull(8) ? null : reader.GetString(8),
                 reader.GetInt32(9) != 0,
                 reader.IsDBNull(10) ? null : reader.GetString(10))
-            { VideoPlan = sources.Plan, VideoSources = sources.Media });
+            { VideoPlan = sources.Plan, VideoSources = sources.Sources });
         }
         return candidates;
     }
@@ -769,8 +769,8 @@ public sealed class FeedRepository
         cmd.Parameters.AddWithValue("$postId",postId);
         cmd.Parameters.AddWithValue("$assetId",asset.AssetId);cmd.Parameters.AddWithValue("$position",position);
         cmd.Parameters.AddWithValue("$type",asset.Type);cmd.Parameters.AddWithValue("$url",asset.Url);
-        cmd.Parameters.AddWithValue("$width",asset.Width??DBNull.Value);
-        cmd.Parameters.AddWithValue("$height",asset.Height??DBNull.Value);
+        cmd.Parameters.AddWithValue("$width",(object?)asset.Width??DBNull.Value);
+        cmd.Parameters.AddWithValue("$height",(object?)asset.Height??DBNull.Value);
         cmd.Parameters.AddWithValue(
             "$videoPlan",
             VideoSourceSelection.WriteStoredSources(

@@ -165,7 +165,7 @@ internal sealed class InitialProfileDownloads(string databasePath)
             // The scan list must hold exactly the same media pks as the merged items. Its order
             // and pin flags then replace theirs.
             if (!scanned.Select(item => item.MediaPk).ToHashSet(StringComparer.Ordinal).SetEquals(byId.Keys)) throw Incomplete();
-            media = scanned.Select(item => { var value = byId[item.MediaPk]; value.Pinned = item.IsPinned; value.PinKnown = item.PinStateKnown; return value; }).ToArray();
+            media = scanned.Select(item => byId[item.MediaPk] with { Pinned = item.IsPinned, PinKnown = item.PinStateKnown }).ToArray();
         }
         return Describe(media, page.Source, page.NextCursor);
     }

@@ -1,5 +1,3 @@
-using sytaRex.Core.Models;
-
 namespace sytaRex.Infrastructure;
 
 public sealed record InstagramDiagnosticsExportResult(

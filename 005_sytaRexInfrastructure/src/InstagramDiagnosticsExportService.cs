@@ -185,7 +185,7 @@ public sealed class InstagramDiagnosticsExportService
             report = InstagramCompatibilityService.NotExecuted(
                 Guid.NewGuid().ToString("D"), DateTimeOffset.UtcNow, 0,
                 ex is OperationCanceledException ? "cancelled" : "compatibility_failed",
-                extension: extension);
+                null, extension);
         }
 
         // The integrity from the export, verified against the snapshot, takes precedence over the

@@ -1,5 +1,4 @@
 using System.Text.Json;
-using sytaRex.Application.MediaHistory;
 using Microsoft.Data.Sqlite;
 
 namespace sytaRex.Infrastructure;

@@ -44,4 +44,4 @@ public sealed record MediaHistoryRun(
     MediaHistoryRunStatus Status,
     int PagesProcessed,
     bool StartedAtRoot,
-    string? CompletionReason);
+    string? CompletionReason = null);

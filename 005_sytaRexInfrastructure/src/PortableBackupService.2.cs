@@ -52,7 +52,7 @@ public sealed class PortableBackupService
         string appVersionBuild,
         string defaultDownloadDirectory,
         Action? afterDatabaseReplace = null,
-        string? avatarCacheDirectory = null)
+        string? avatarCacheRoot = null)
     {
         _databasePath = databasePath;
         _backupDirectory = backupDirectory;
@@ -60,7 +60,7 @@ public sealed class PortableBackupService
         _appVersionBuild = appVersionBuild;
         _defaultDownloadDirectory = defaultDownloadDirectory;
         _afterDatabaseReplace = afterDatabaseReplace;
-        _avatarCacheDirectory = avatarCacheDirectory ?? string.Empty;
+        _avatarCacheDirectory = avatarCacheRoot ?? string.Empty;
     }
 
     private (string[] Files, Dictionary<string, string> Hashes) CollectAvatars(string snapshot, string work)

@@ -383,8 +383,8 @@ WHERE profile_id=$profileId;
                 .Select(i => new FeedReelsOverlap.Item(i.MediaPk, i.IsPinned, i.PinStateKnown, false))
                 .ToArray(),
             page.RawItemCount == page.Items.Count,
-            suppress: !acceptLiveAnchor && !anchorMatched,
-            terminates: false);
+            enabled: !acceptLiveAnchor && !anchorMatched,
+            advancingReelOnlyFeedPage: false);
         var shouldComplete = anchorMatched || acceptedNaturalEnd || initialBoundaryReached ||
                              historyOverlap;
         if (!shouldComplete && hasCursor)
@@ -445,9 +445,7 @@ UPDATE reel_profile_state SET
             acceptedNaturalEnd ? null : page.NextCursor);
         if (acceptedNaturalEnd && (!awaitDownloads || !HasAssetlessRunItems(
             connection, transaction, profileId, run.RunId)))
-            _history.Confirm(connection, transaction, run.RunId,
-                repetitions: null, finalCursor: null,
-                action: null);
+            _history.Confirm(connection, transaction, run.RunId);
         else if (acceptedNaturalEnd)
             _history.SetStatus(connection, transaction, run.RunId, MediaHistoryRunStatus.Ambiguous, "missing_assets");
         else if (shouldComplete)

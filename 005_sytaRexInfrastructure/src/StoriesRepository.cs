@@ -177,7 +177,7 @@ public sealed class StoriesRepository(string databasePath)
                 commitItems.Select(item =>
                     new InitialMedia(item.StoryPk, item.TakenAt, false, false)).ToArray(),
                 complete,
-                chronologicalByDescendingOrder: true);
+                allowIncomplete: true);
         int totalCreated = 0;
         LegacySeenMatches legacySeen = LegacyMediaHistoryLookup.LoadSeen(connection,
             transaction, profileId, "story", [], result.Items.Select(item => item.StoryPk));

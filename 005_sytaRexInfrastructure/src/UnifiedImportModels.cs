@@ -37,4 +37,4 @@ public sealed record UnifiedImportProgress(
     string? CurrentLabel,
     string? CurrentStage,
     string ItemState,
-    UnifiedImportResultItem? ItemResult);
+    UnifiedImportResultItem? ItemResult = null);

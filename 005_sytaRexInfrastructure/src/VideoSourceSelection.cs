@@ -22,7 +22,7 @@ public static class VideoSourceSelection
     private static readonly JsonSerializerOptions PlanJson = new(JsonSerializerDefaults.Web) { MaxDepth = 4, UnmappedMemberHandling = JsonUnmappedMemberHandling.Disallow };
 
     public static MediaVideoPlan CreatePlan(MediaVideoSources sources, string progressiveUrl,
-        int? width, int? height)
+        int? width = null, int? height = null)
     {
         if (sources?.DashManifests is null) return null;
         var progressive = FindProgressive(sources, progressiveUrl);
@@ -96,7 +96,7 @@ public static class VideoSourceSelection
         return json.Length <= MaximumPlanLength ? json : null;
     }
 
-    internal static (MediaVideoPlan Dash, MediaVideoSources Sources) ReadStoredSources(string json)
+    internal static (MediaVideoPlan Plan, MediaVideoSources Sources) ReadStoredSources(string json)
     {
         if (string.IsNullOrWhiteSpace(json) || json.Length > MaximumPlanLength) return default;
         try

@@ -6,6 +6,17 @@ public sealed record CompanionLocalState(string Extension,string Browser);
 public static class ChromiumExtensionProbe
 {
 /// <summary>
+/// Reads every browser profile ("Default" and "Profile N") of a user data folder within one 16 MiB
+/// budget. One enabled profile makes the extension "enabled"; otherwise disabled, installed and
+/// absent are reported in that order, and nothing readable gives "unknown".
+/// </summary>
+public static CompanionLocalState Inspect(string userDataDirectory)
+{if(!Directory.Exists(userDataDirectory))return new("unknown","missing");var budget=16*1024*1024;var outcomes=new List<string>();
+try{foreach(var directory in Directory.EnumerateDirectories(userDataDirectory).Where(d=>Path.GetFileName(d) is var n&&(n=="Default"||n.StartsWith("Profile ",StringComparison.Ordinal))))
+if(HasStore(directory,"Preferences")||HasStore(directory,"Secure Preferences"))outcomes.Add(ReadProfile(directory,ref budget));}
+catch(Exception ex)when(ex is IOException||ex is UnauthorizedAccessException){return new("unknown","installed");}
+var extension=new[]{"enabled","disabled","installed","absent"}.FirstOrDefault(outcomes.Contains)??"unknown";return new(extension,"installed");}
+/// <summary>
 /// True for an existing file or directory. Errors other than not-found propagate.
 /// </summary>
 private static bool HasStore(string directory,string name)

@@ -8,5 +8,5 @@ namespace sytaRex.Application;
 public sealed record VideoTransferAttempt(
     string Method,
     string Status,
-    string Reason,
-    int? HttpStatus);
+    string? Reason = null,
+    int? HttpStatus = null);

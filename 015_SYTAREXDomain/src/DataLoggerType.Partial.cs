@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using TrackableEntities;
 using TrackableEntities.Client;
-using SYTAREX.Resources.DAL.ErrorResources;
 
 namespace SYTAREX.Domain
 {

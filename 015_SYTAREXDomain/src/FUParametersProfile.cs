@@ -1,4 +1,3 @@
-using SYTAREX.Common.Interfaces;
 using Newtonsoft.Json;
 using System;
 using System.ComponentModel.DataAnnotations.Schema;

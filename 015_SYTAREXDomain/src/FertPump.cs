@@ -1,5 +1,5 @@
 using SYTAREX.Common;
-using SYTAREX.Common.Utilities;
+using static SYTAREX.Common.Utilities;
 using SYTAREX.Domain.DataClass;
 using SYTAREX.Resources;
 using Newtonsoft.Json;
@@ -110,21 +110,21 @@ namespace SYTAREX.Domain
         {
             var statusType = StatusType.Normal;
             // Start from Normal. A status of 0 with none of these bits set returns Normal.
-            statusType = StatusExtensionMethods.SetStatusType(status, (int)FertPumpStatuses.ACFailed, statusType, StatusType.Warning);
-            statusType = StatusExtensionMethods.SetStatusType(status, (int)FertPumpStatuses.UnopenPump, statusType, StatusType.Notify);
-            statusType = StatusExtensionMethods.SetStatusType(status, (int)FertPumpStatuses.MeterCommFail, statusType, StatusType.Failed);
-            statusType = StatusExtensionMethods.SetStatusType(status, (int)FertPumpStatuses.OutputCommFail, statusType, StatusType.Failed);
-            statusType = StatusExtensionMethods.SetStatusType(status, (int)FertPumpStatuses.MeterHWDefective, statusType, StatusType.Warning);
-            statusType = StatusExtensionMethods.SetStatusType(status, (int)FertPumpStatuses.OutputHWDefective, statusType, StatusType.Warning);
-            statusType = StatusExtensionMethods.SetStatusType(status, (int)FertPumpStatuses.UncontrolPump, statusType, StatusType.Notify);
+            statusType = SetStatusType(status, (int)FertPumpStatuses.ACFailed, statusType, StatusType.Warning);
+            statusType = SetStatusType(status, (int)FertPumpStatuses.UnopenPump, statusType, StatusType.Notify);
+            statusType = SetStatusType(status, (int)FertPumpStatuses.MeterCommFail, statusType, StatusType.Failed);
+            statusType = SetStatusType(status, (int)FertPumpStatuses.OutputCommFail, statusType, StatusType.Failed);
+            statusType = SetStatusType(status, (int)FertPumpStatuses.MeterHWDefective, statusType, StatusType.Warning);
+            statusType = SetStatusType(status, (int)FertPumpStatuses.OutputHWDefective, statusType, StatusType.Warning);
+            statusType = SetStatusType(status, (int)FertPumpStatuses.UncontrolPump, statusType, StatusType.Notify);
             // Severity is applied bit by bit in this order, and each step may pass on or replace
             // the value from the step before, so changing the order can change the result.
             // ACFailed is applied both here and at the start of the sequence.
-            statusType = StatusExtensionMethods.SetStatusType(status, (int)FertPumpStatuses.ACFailed, statusType, StatusType.Warning);
+            statusType = SetStatusType(status, (int)FertPumpStatuses.ACFailed, statusType, StatusType.Warning);
             // InUse is applied last. Whether Indication overrides an alarm severity set above is
-            // decided by StatusExtensionMethods.SetStatusType, so check that before reordering
+            // decided by Utilities.SetStatusType, so check that before reordering
             // this step.
-            statusType = StatusExtensionMethods.SetStatusType(status, (int)FertPumpStatuses.InUse, statusType, StatusType.Indication);
+            statusType = SetStatusType(status, (int)FertPumpStatuses.InUse, statusType, StatusType.Indication);
 
             return statusType;
         }

@@ -1,6 +1,4 @@
-using SYTAREX.Common.Interfaces;
-using SYTAREX.Common.Utilities;
-using SYTAREX.Resources.Local;
+using static SYTAREX.Common.Utilities;
 using Newtonsoft.Json;
 using System;
 using System.ComponentModel.DataAnnotations.Schema;
@@ -644,5 +642,15 @@ namespace SYTAREX.Domain
         }
 
         #endregion
+    }
+
+    /// <summary>
+    /// What FilterProgram.FilterBasis counts between flushes: water quantity, or time (the
+    /// default, 2).
+    /// </summary>
+    public enum FilterBasis : byte
+    {
+        Quantity = 1,
+        Time = 2
     }
 }

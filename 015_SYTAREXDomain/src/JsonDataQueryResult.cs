@@ -26,5 +26,19 @@ namespace SYTAREX.Domain
         /// </summary>
         public List<string> Headers { get; set; }
             = new List<string>();
+
+        /// <summary>
+        /// Serialized identity. An empty Guid means equality uses the base Equals.
+        /// </summary>
+        [JsonProperty]
+        [DataMember]
+        private Guid EntityIdentifier { get; set; }
+
+        bool IEquatable<JsonDataQueryResult>.Equals(JsonDataQueryResult other)
+        {
+            if (EntityIdentifier != default(Guid))
+                return EntityIdentifier == other.EntityIdentifier;
+            return Equals(other);
+        }
     }
 }

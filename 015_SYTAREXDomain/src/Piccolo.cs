@@ -3,9 +3,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using TrackableEntities.Client;
-using SYTAREX.Common.Interfaces;
 using System.Diagnostics.CodeAnalysis;
-using SYTAREX.Common.Interfaces.Models;
 
 [assembly: SuppressMessage("Style", "IDE1006")]
 
@@ -17,7 +15,7 @@ namespace SYTAREX.Domain
     [Serializable]
     [JsonObject(IsReference = true)]
     [DataContract(IsReference = true, Namespace = "http://schemas.datacontract.org/2004/07/TrackableEntities.Models")]
-    public class Piccolo : ModelBase<Piccolo>, IEquatable<Piccolo>, IValidatedModel, IIOModule
+    public class Piccolo : ModelBase<Piccolo>, IEquatable<Piccolo>, TrackableEntities.ITrackable, IValidatedModel, IIOModule
     {
         /// <summary>
         /// Carried in both JSON and data-contract payloads alongside the public identifier.

@@ -4,9 +4,8 @@ using TrackableEntities.Client;
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
-using SYTAREX.Common.Validation;
 using SYTAREX.Resources;
-using SYTAREX.Common.Utilities;
+using static SYTAREX.Common.Utilities;
 
 namespace SYTAREX.Domain
 {

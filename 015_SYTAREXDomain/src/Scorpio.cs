@@ -7,7 +7,6 @@ using TrackableEntities.Client;
 using System.ComponentModel;
 using Newtonsoft.Json;
 using SYTAREX.Resources;
-using SYTAREX.Common.Extension;
 
 namespace SYTAREX.Domain
 {

@@ -1,5 +1,4 @@
-using SYTAREX.Common.Extension;
-using SYTAREX.Common.Utilities;
+using static SYTAREX.Common.Utilities;
 using SYTAREX.Domain.Database;
 using SYTAREX.Resources;
 using Newtonsoft.Json;
@@ -10,7 +9,6 @@ using System.Runtime.Serialization;
 using System.Timers;
 using TrackableEntities;
 using TrackableEntities.Client;
-using static SYTAREX.Common.Utilities.StatusUtils;
 
 namespace SYTAREX.Domain
 {

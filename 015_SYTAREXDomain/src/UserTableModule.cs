@@ -1,5 +1,3 @@
-using SYTAREX.Common.Interfaces;
-using SYTAREX.Common.Interfaces.Models;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Diagnostics.CodeAnalysis;

@@ -1,5 +1,4 @@
 using System.Data.Entity.ModelConfiguration;
-using SYTAREX.Domain.Entities;
 
 namespace SYTAREX.Domain.Mapping
 {

@@ -213,7 +213,7 @@ namespace TrackableEntities.Client
         /// </summary>
         public event PropertyChangedEventHandler PropertyChanged;
 
-        public virtual void NotifyPropertyChanged(string propertyName)
+        public virtual void NotifyPropertyChanged([CallerMemberName] string propertyName = "")
         {
             // Raise property changed on the given property
             if (PropertyChanged != null)

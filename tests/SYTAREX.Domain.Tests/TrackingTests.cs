@@ -1,0 +1,164 @@
+using System.Collections.Generic;
+using System.Linq;
+using TrackableEntities;
+using TrackableEntities.Client;
+using TrackableEntities.Common;
+using Xunit;
+
+namespace SYTAREX.Domain.Tests
+{
+    /// <summary>
+    /// The entities' own tracking rules, through the change-tracking collection the callers wrap
+    /// them in before editing (new ChangeTrackingCollection&lt;T&gt;(list, false)).
+    /// </summary>
+    public class TrackingTests
+    {
+        private static IrrigationProgram StoredProgram(params int[] valveIds)
+        {
+            var program = new IrrigationProgram { Id = 7, Name = "North" };
+            foreach (int id in valveIds)
+                program.IrrigationProgramValves.Add(new IrrigationProgramValve { Id = id, IrrigationProgram = program, OpenDelay = 1 });
+            return program;
+        }
+
+        [Fact]
+        public void EditOfAWrappedEntityMarksItModifiedWithTheProperty()
+        {
+            var program = StoredProgram();
+            new ChangeTrackingCollection<IrrigationProgram>(new List<IrrigationProgram> { program }, false);
+            Assert.Equal(TrackingState.Unchanged, program.TrackingState);
+
+            program.Name = "North";
+            Assert.Equal(TrackingState.Unchanged, program.TrackingState);
+
+            program.Name = "South";
+            program.Name = "East";
+            Assert.Equal(TrackingState.Modified, program.TrackingState);
+            Assert.Equal(new[] { "Name" }, program.ModifiedProperties);
+        }
+
+        [Fact]
+        public void ExcludedPropertiesDoNotMarkTheEntity()
+        {
+            var ai = new AI { Id = 3 };
+            new ChangeTrackingCollection<AI>(ai);
+
+            ai.IOSample = new IOSample();
+            ai.IOSample.Hysteresis = 2.5;
+            Assert.Equal(TrackingState.Unchanged, ai.TrackingState);
+
+            ai.Name = "Pressure";
+            Assert.Equal(TrackingState.Modified, ai.TrackingState);
+            Assert.Equal(new[] { "Name" }, ai.ModifiedProperties);
+        }
+
+        [Fact]
+        public void ChildCollectionsTrackAddEditAndRemove()
+        {
+            var program = StoredProgram(1, 2, 3);
+            var changedOnProgram = new List<string>();
+            program.PropertyChanged += (s, e) => changedOnProgram.Add(e.PropertyName);
+            new ChangeTrackingCollection<IrrigationProgram>(new[] { program });
+
+            var added = new IrrigationProgramValve { IrrigationProgram = program };
+            program.IrrigationProgramValves.Add(added);
+            program.IrrigationProgramValves[0].OpenDelay = 9;
+            var removed = program.IrrigationProgramValves[1];
+            program.IrrigationProgramValves.Remove(removed);
+
+            Assert.Equal(TrackingState.Added, added.TrackingState);
+            Assert.Equal(TrackingState.Modified, program.IrrigationProgramValves[0].TrackingState);
+            Assert.Equal(new[] { "OpenDelay" }, program.IrrigationProgramValves[0].ModifiedProperties);
+            Assert.Equal(TrackingState.Deleted, removed.TrackingState);
+            Assert.Equal(TrackingState.Unchanged, program.IrrigationProgramValves[1].TrackingState);
+            // The owned collection is excluded: the program hears of the change but stays unchanged.
+            Assert.Contains("IrrigationProgramValves", changedOnProgram);
+            Assert.Equal(TrackingState.Unchanged, program.TrackingState);
+
+            var changes = program.IrrigationProgramValves.GetChanges();
+            Assert.Equal(new[] { 1, 0, 2 }, changes.Select(v => v.Id));
+
+            // A never-stored item that is removed again leaves no trace.
+            program.IrrigationProgramValves.Remove(added);
+            Assert.Equal(2, program.IrrigationProgramValves.GetChanges().Count);
+        }
+
+        [Fact]
+        public void NewEntityAddedToATrackedCollectionBringsItsChildrenAsAdded()
+        {
+            var group = new IrrigationGroup { Id = 1 };
+            new ChangeTrackingCollection<IrrigationGroup>(group);
+            var program = new IrrigationProgram();
+            program.IrrigationProgramValves.Add(new IrrigationProgramValve { IrrigationProgram = program });
+
+            group.IrrigationPrograms.Add(program);
+
+            Assert.Equal(TrackingState.Added, program.TrackingState);
+            Assert.Equal(TrackingState.Added, program.IrrigationProgramValves[0].TrackingState);
+            Assert.Equal(TrackingState.Unchanged, group.TrackingState);
+        }
+
+        [Fact]
+        public void PausedTrackingLetsExistingRowsBeLinkedUnchanged()
+        {
+            // The crop type factor flow: link stored factors with tracking paused, then add one.
+            var cropType = new CropType { Id = 4 };
+            var list = new ChangeTrackingCollection<CropType>(new[] { cropType });
+            var stored = new CropTypeUserFactor { Id = 11, Value = 1.0 };
+
+            list.SetTracking(false);
+            stored.CropType = cropType;
+            cropType.CropTypeUserFactors.Add(stored);
+            list.SetTracking(true);
+            var fresh = new CropTypeUserFactor { Value = 1.2, CropType = cropType };
+            cropType.CropTypeUserFactors.Add(fresh);
+
+            Assert.Equal(TrackingState.Unchanged, stored.TrackingState);
+            Assert.Equal(TrackingState.Added, fresh.TrackingState);
+            Assert.True(list.Tracking);
+        }
+
+        [Fact]
+        public void ReferenceChangesMarkTheOwnerAndTheReferencedEntity()
+        {
+            var logger = new AIDataLogger { AI_Id = 5 };
+            var ai = new AI { Id = 3, DataLogger = logger };
+            new ChangeTrackingCollection<AI>(ai);
+
+            logger.ValueChange = 0.5;
+            Assert.Equal(TrackingState.Modified, logger.TrackingState);
+            Assert.Equal(new[] { "ValueChange" }, logger.ModifiedProperties);
+            Assert.Equal(TrackingState.Modified, ai.TrackingState);
+            Assert.Empty(ai.ModifiedProperties);
+
+            var other = new AIDataLogger { AI_Id = 6 };
+            ai.DataLogger = other;
+            Assert.Equal(new[] { "DataLogger" }, ai.ModifiedProperties);
+            Assert.Same(logger, ai.DeletedReferences["DataLogger"]);
+            Assert.Equal(5, ai.DeletedReferencesKey["DataLogger"]);
+        }
+
+        [Fact]
+        public void AcceptChangesResetsTheGraphAndDropsDeletedRows()
+        {
+            var program = StoredProgram(1, 2);
+            new ChangeTrackingCollection<IrrigationProgram>(new List<IrrigationProgram> { program }, false);
+            program.Name = "South";
+            program.IrrigationProgramValves[0].OpenDelay = 4;
+            // Callers also mark rows Deleted in place and send them with the graph.
+            program.IrrigationProgramValves[1].TrackingState = TrackingState.Deleted;
+            program.IrrigationProgramValves.Add(new IrrigationProgramValve { Id = 3, IrrigationProgram = program });
+
+            program.AcceptChanges();
+
+            Assert.Equal(TrackingState.Unchanged, program.TrackingState);
+            Assert.Empty(program.ModifiedProperties);
+            Assert.Equal(new[] { 1, 3 }, program.IrrigationProgramValves.Select(v => v.Id));
+            Assert.All(program.IrrigationProgramValves, v => Assert.Equal(TrackingState.Unchanged, v.TrackingState));
+            Assert.Empty(program.IrrigationProgramValves.GetChanges());
+
+            program.IrrigationProgramValves[0].CloseDelay = 2;
+            Assert.Equal(TrackingState.Modified, program.IrrigationProgramValves[0].TrackingState);
+        }
+    }
+}

@@ -100,6 +100,32 @@ namespace Pritatro.Brivenex.TboxCommon {
         /// it.
         /// </summary>
         STORAGE = 3,
+        
+        /// <summary>
+        /// Facilities of the Ace units, named by ErrorText. Their codes are this build's own, in a
+        /// free block above every other member; ACETCP must stay the lowest of them.
+        /// </summary>
+        ACETCP = 1792,
+        
+        AceLib = 1793,
+        
+        IncrementalHistory = 1794,
+        
+        LogFilter = 1795,
+        
+        Recovery = 1796,
+        
+        DebugSupport = 1797,
+        
+        Reporting = 1798,
+        
+        Aux = 1799,
+        
+        Archive = 1800,
+        
+        TestSuite = 1801,
+        
+        Anomaly = 1802,
     }
     
     /// <summary>
@@ -970,6 +996,13 @@ namespace Pritatro.Brivenex.TboxCommon {
         IRM_1500 = 181,
         
         UNKNOWN = 199,
+        
+        /// <summary>
+        /// Products whose features FeaturesMdb reads by name; the numbers are this build's own.
+        /// </summary>
+        Conductor = 160,
+        
+        SoftConsole = 161,
     }
     
     public enum QualifierOperator {

@@ -14,12 +14,12 @@ namespace App.Integrity
     {
         public override DateTime SourceTimestamp
         {
-            get { return SecurityProvider.CurrentSession.Keys[StsKeyType.CatalystKey].LastModified; }
+            get { return SecurityProvider.CurrentSession.Keys[StsKeyType.MDLC].LastModified; }
         }
 
         public override byte[] SourceData
         {
-            get { return SecurityProvider.CurrentSession.GetKeysUid(); }
+            get { return ((SecSession)SecurityProvider.CurrentSession).GetKeysUid(); }
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace App.Integrity
         /// </summary>
         protected override XElement BuildSourceXml()
         {
-            IKeyCollection keys = SecurityProvider.CurrentSession.Keys[StsKeyType.CatalystKey];
+            IKeyCollection keys = SecurityProvider.CurrentSession.Keys[StsKeyType.MDLC];
 
             XElement keyFactory = new XElement(NetIvesServices.KeyFactory,
                                                             new object[]

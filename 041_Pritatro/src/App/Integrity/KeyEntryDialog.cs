@@ -22,12 +22,12 @@ namespace App.Integrity {
 
 		public KeyEntryDialog(Key selectedKey) {
 			InitializeComponent();
-			comboBoxAlgorithm.Items.AddRange(new object[] { new EncryptionAlgorithmWrapper(EncryptionAlgorithm.Aes256), new EncryptionAlgorithmWrapper(EncryptionAlgorithm.Aes128) });
+			comboBoxAlgorithm.Items.AddRange(new object[] { new EncryptionAlgorithmWrapper(EncryptionAlgorithm.AES_256_CBC), new EncryptionAlgorithmWrapper(EncryptionAlgorithm.AES_128_ECB) });
 			comboBoxAlgorithm.SelectedIndex = 0;
 			UpdateMaxLengths();
-			var session = (SecureSession)SecurityProvider.CurrentSession;
-			if (((ISession)session).HasPermission(StsPermissions.ViewKeys, 0)) {
-				comboBoxKeys.Items.AddRange(session.GetKeys(StsKeyType.Symmetric).Select(key => new KeyInfo(key)).ToArray());
+			var session = (SecSession)SecurityProvider.CurrentSession;
+			if (((ISession)session).HasPermission(StsPermissions.ViewEncryptionKeys, 0)) {
+				comboBoxKeys.Items.AddRange(session.GetKeys(StsKeyType.MDLC).Select(key => new KeyInfo(key)).ToArray());
 				radioButtonStoredKey.Checked = true;
 				comboBoxKeys.Focus();
 			} else {
@@ -48,7 +48,7 @@ namespace App.Integrity {
 			get {
 				// A manual key is built straight from the text boxes, with the package tied to the
 				// algorithm: Aes128 gets V2 and anything else V1.
-				if (!radioButtonStoredKey.Checked) return new Key { Algorithm = SelectedAlgorithm, Package = (SelectedAlgorithm == EncryptionAlgorithm.Aes128 ? EncryptionPackage.V2 : EncryptionPackage.V1), Value = Utils.HexStringToByteArray(textBoxKey.Text), IV = Utils.HexStringToByteArray(textBoxIV.Text) };
+				if (!radioButtonStoredKey.Checked) return new Key { Algorithm = SelectedAlgorithm, Package = (SelectedAlgorithm == EncryptionAlgorithm.AES_128_ECB ? EncryptionPackage.TEA : EncryptionPackage.OPENSSL), Value = Utils.HexStringToByteArray(textBoxKey.Text), IV = Utils.HexStringToByteArray(textBoxIV.Text) };
 				return ((KeyInfo)comboBoxKeys.SelectedItem).Key;
 			}
 		}
@@ -94,8 +94,8 @@ namespace App.Integrity {
 		/// characters), Aes256 a 32-byte key (64). Only Aes256 takes a 16-byte IV (32 characters);
 		/// 0 means no IV, which leaves the IV box disabled and always valid.
 		/// </summary>
-		private int KeyLength { get { switch (SelectedAlgorithm) { case EncryptionAlgorithm.Aes128: return 2 * 16; case EncryptionAlgorithm.Aes256: return 4 * 16; default: return 0; } } }
-		private int IVLength { get { switch (SelectedAlgorithm) { case EncryptionAlgorithm.Aes128: return 0; case EncryptionAlgorithm.Aes256: return 2 * 16; default: return 0; } } }
+		private int KeyLength { get { switch (SelectedAlgorithm) { case EncryptionAlgorithm.AES_128_ECB: return 2 * 16; case EncryptionAlgorithm.AES_256_CBC: return 4 * 16; default: return 0; } } }
+		private int IVLength { get { switch (SelectedAlgorithm) { case EncryptionAlgorithm.AES_128_ECB: return 0; case EncryptionAlgorithm.AES_256_CBC: return 2 * 16; default: return 0; } } }
 
 		private void textBoxHex_TextChanged(object sender, EventArgs e) {
 			if (autoTrigger) return;
@@ -159,7 +159,7 @@ namespace App.Integrity {
 			if (!comboBoxAlgorithm.DroppedDown) {
 				textBoxKey.Text = ResourceStrings.c1c7201f543b17397af1fd156f77f0f93(1414);
 				textBoxIV.Text = ResourceStrings.c1c7201f543b17397af1fd156f77f0f93(1414);
-				textBoxIV.Enabled = !(SelectedAlgorithm == EncryptionAlgorithm.Aes128);
+				textBoxIV.Enabled = !(SelectedAlgorithm == EncryptionAlgorithm.AES_128_ECB);
 				UpdateMaxLengths();
 			}
 		}

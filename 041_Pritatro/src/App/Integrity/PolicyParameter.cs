@@ -69,7 +69,7 @@ namespace App.Integrity
             {
                 this.session.SetPolicyParameter(this.data.Name, value.ToString(), this.data.Usage);
                 // Only settings flagged Remote notify the session after a write.
-                if (this.data.Usage.HasFlag(Pritatro.Brivenex.TboxCommon.Security.Usage.Remote))
+                if (this.data.Usage.HasFlag(Pritatro.Brivenex.TboxCommon.Security.Usage.Rtu))
                 {
                     this.session.OnRemoteParameterChanged(this);
                 }
@@ -81,8 +81,9 @@ namespace App.Integrity
         /// </summary>
         public object DefaultValue
         {
-            // Anything not integer is parsed as boolean, so a plain text default throws here.
-            get { return this.data.IsInteger ? int.Parse(this.data.DefaultValue) : bool.Parse(this.data.DefaultValue); }
+            // Typed like Value: integer, then boolean, else the text itself.
+            get { return this.data.IsInteger ? int.Parse(this.data.DefaultValue) :
+                    this.data.IsBoolean ? bool.Parse(this.data.DefaultValue) : (object)this.data.DefaultValue; }
         }
 
         /// <summary>

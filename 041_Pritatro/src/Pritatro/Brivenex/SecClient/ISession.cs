@@ -5,11 +5,8 @@ using System.Resources;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Security.Cryptography;
-using Pritatro.Brivenex.SecClient.Properties;
 using Pritatro.Brivenex.TboxCommon;
 using Pritatro.Brivenex.TboxCommon.Security;
-using Pritatro.Brivenex.TboxCommon.Security.Sdb;
-using Pritatro.Brivenex.TboxCommonCpp;
 using System.Drawing.Design;
 using System.Windows.Forms.Design;
 

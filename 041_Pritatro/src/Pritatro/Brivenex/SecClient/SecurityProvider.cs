@@ -57,6 +57,18 @@ namespace Pritatro.Brivenex.SecClient
         public const int M2M_CREDENTIALS_UNIQUE_VAL = 1;
         public const int M2M_CREDENTIALS_COMMON_VAL = 0;
 
+        /// <summary>
+        /// Values of the policy's M2M credentials management parameter.
+        /// </summary>
+        public static class SecurityPolicyRecord
+        {
+            public static class UserM2MAuthCredentialsMgmtType
+            {
+                /// <summary>One common M2M user for every site.</summary>
+                public const int Disabled = M2M_CREDENTIALS_COMMON_VAL;
+            }
+        }
+
         #endregion
 
         #region Current session

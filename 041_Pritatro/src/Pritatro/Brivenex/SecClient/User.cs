@@ -14,6 +14,36 @@ using App.Integrity;
 
 namespace Pritatro.Brivenex.SecClient
 {
+    /// <summary>
+    /// A user of the security database, as read when the object was made. A user is used as an
+    /// authentication server user on its server sites, and as a local user on its local sites.
+    /// </summary>
+    public sealed class User
+    {
+        private readonly ServiceReference.UserRecord record;
+
+        internal User(SecSession session, string name)
+        {
+            record = session.GetUser(name);
+        }
+
+        internal ServiceReference.UserRecord UserRecord { get { return record; } }
+        public int Id { get { return record.Id; } }
+        public string Name { get { return record.Name; } }
+        /// <summary>The name of the user's first role.</summary>
+        public string Role { get { return record.Roles == null ? null : record.Roles.FirstOrDefault(); } }
+        public bool Enabled { get { return record.Enabled; } }
+        public DateTime PasswordValidFrom { get { return record.PasswordValidFrom; } }
+        public DateTime PasswordValidTo { get { return record.PasswordValidTo; } }
+        public DateTime LastModified { get { return record.LastModified; } }
+        public bool IsServer { get { return record.IsServer; } }
+        public bool IsAllSites { get { return record.IsAllSitesAS; } }
+        public List<int> SiteIDs { get { return record.AuthSrvSiteIDs ?? (record.AuthSrvSiteIDs = new List<int>()); } }
+        public bool IsAllLocalSites { get { return record.IsAllSitesLocal; } }
+        public List<int> LocalSiteIDs { get { return record.LocalSiteIDs ?? (record.LocalSiteIDs = new List<int>()); } }
+        public bool IsLocal { get { return IsAllLocalSites || LocalSiteIDs.Count > 0; } }
+    }
+
     public sealed class UserCollection : ICollection<User>
     {
         private readonly SecSession Context;
@@ -315,7 +345,7 @@ namespace Pritatro.Brivenex.SecClient
             {
 
                 System.ServiceProcess.ServiceControllerStatus status =
-                    new System.ServiceProcess.ServiceController(Pritatro.Brivenex.TboxCommon.Constants.SecSvcServiceName).Status; //NOLOC
+                    new System.ServiceProcess.ServiceController(StsServiceName).Status; //NOLOC
                 return true;
             }
             catch
@@ -324,6 +354,23 @@ namespace Pritatro.Brivenex.SecClient
             }
         }
         #endregion
+
+        /// <summary>
+        /// Copies a string into a read-only SecureString; with wipeSource the characters of the
+        /// string itself are then overwritten with zeros.
+        /// </summary>
+        internal static unsafe System.Security.SecureString StringToSecureString(string value, bool wipeSource)
+        {
+            System.Security.SecureString secure;
+            fixed (char* p = value)
+            {
+                secure = new System.Security.SecureString(p, value.Length);
+                if (wipeSource)
+                    for (int i = 0; i < value.Length; ++i) p[i] = (char)0;
+            }
+            secure.MakeReadOnly();
+            return secure;
+        }
 
         internal static string SecureStringToString(this System.Security.SecureString value)
         {

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Text;
 using System.Runtime.InteropServices;
-using Pritatro.Brivenex.Constants;
 using Localization;
 
 namespace Pritatro.Brivenex.TboxCommon

@@ -16,6 +16,9 @@ using Localization;
 
 namespace Pritatro.Brivenex.TboxCommon.UI
 {
+	// The grid's cell types, not the table-cell flags of Pritatro.Brivenex.TboxCommon.CellType.
+	using CellType = FarPoint.Win.Spread.CellType;
+
 	public class CalviVeltrol : FarPoint.Win.Spread.FpSpread, ICalviVeltrol
 	{
 		protected SheetView m_sheet;

@@ -1,0 +1,86 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using Pritatro.Brivenex.TboxCommon.UI;
+using Xunit;
+
+namespace Pritatro.Brivenex.TboxCommon.Tests
+{
+    /// <summary>
+    /// WinForms needs an X display under Mono. Without DISPLAY, a private Xvfb serves the tests of
+    /// this class and is stopped after them.
+    /// </summary>
+    public sealed class DisplayFixture : IDisposable
+    {
+        private readonly Process xvfb;
+
+        public DisplayFixture()
+        {
+            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) || Environment.OSVersion.Platform != PlatformID.Unix)
+                return;
+            int display = 90 + Process.GetCurrentProcess().Id % 500;
+            while (File.Exists("/tmp/.X11-unix/X" + display))
+                display++;
+            xvfb = Process.Start(new ProcessStartInfo("Xvfb", ":" + display + " -screen 0 800x600x24 -nolisten tcp") { UseShellExecute = false });
+            for (int i = 0; i < 100 && !File.Exists("/tmp/.X11-unix/X" + display); i++)
+                Thread.Sleep(100);
+            Environment.SetEnvironmentVariable("DISPLAY", ":" + display);
+        }
+
+        public void Dispose()
+        {
+            if (xvfb != null && !xvfb.HasExited)
+                xvfb.Kill();
+        }
+    }
+
+    public class TextDialogTests : IClassFixture<DisplayFixture>
+    {
+        [Fact]
+        public void OkIsRefusedWhileTheFieldIsEmptyOrBlank()
+        {
+            bool okWhenEmpty = true, openAfterClick = false, okWhenBlank = true;
+            DialogResult result = DialogResult.None;
+            string entered = null;
+            Exception failure = null;
+            var ui = new Thread(() =>
+            {
+                try
+                {
+                    using (var dialog = new TextDialog { Title = "Site", LabelText = "Site name:", Multiline = false })
+                    {
+                        dialog.Shown += (sender, e) =>
+                        {
+                            var ok = (Button)dialog.Controls["buttonOK"];
+                            okWhenEmpty = ok.Enabled;
+                            ok.PerformClick();
+                            openAfterClick = dialog.Visible && dialog.DialogResult == DialogResult.None;
+                            dialog.Text = "  \r\n ";
+                            okWhenBlank = ok.Enabled;
+                            dialog.Text = "Pump 3";
+                            ok.PerformClick();
+                        };
+                        result = dialog.ShowDialog();
+                        entered = dialog.Text;
+                    }
+                }
+                catch (Exception e)
+                {
+                    failure = e;
+                }
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            Assert.True(ui.Join(TimeSpan.FromSeconds(60)), "The dialog did not close.");
+            Assert.Null(failure);
+
+            Assert.False(okWhenEmpty);
+            Assert.True(openAfterClick);
+            Assert.False(okWhenBlank);
+            Assert.Equal(DialogResult.OK, result);
+            Assert.Equal("Pump 3", entered);
+        }
+    }
+}

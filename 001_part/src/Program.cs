@@ -110,14 +110,14 @@ try {
                 code => UpdateInstallationResult.Write(target, ticket, code, null),
                 () => { gate.Release(); gateHeld = false; },
                 RestartDesktop);
-            if (outcome == UpdateCompletionOutcome.InstalledWithoutRestart) {
+            if (outcome == UpdateCompletionOutcome.InstalledNotReopened) {
                 WindowsUpdateProtection.ShowUpdateFailure(language, true);
-            } else if (outcome == UpdateCompletionOutcome.Failed && installer.ExitCode != 2) {
+            } else if (outcome == UpdateCompletionOutcome.NotConfirmed && installer.ExitCode != 2) {
                 WindowsUpdateProtection.ShowUpdateFailure(language, false);
             }
             // 0 means completed, 3 means installed or failed without completing, 1 means an
             // exception, and 2 means bad arguments.
-            return outcome == UpdateCompletionOutcome.Completed ? 0 : 3;
+            return outcome == UpdateCompletionOutcome.Reopened ? 0 : 3;
         } catch (Exception exception) {
             if (parentAuthenticated) {
                 try {

@@ -33,12 +33,23 @@ public sealed class OtherMediaRetryService(MediaExclusionRepository exclusions,F
  public async Task<ReelMediaRetryResult> RetryAsync(long errorId,string module,string containerPk,string mediaPk,string assetKey,CancellationToken cancellationToken)
  {
   if(Interlocked.Exchange(ref _inProgress,1)!=0)return new("busy");
-  ValidatedOtherMediaRetry? selected=null;
   try
   {
+   ValidatedOtherMediaRetry selected;
    try{selected=_exclusions.ValidateOtherMediaRetry(errorId,module,containerPk,mediaPk,assetKey);}
    catch(InvalidOperationException error){return new("invalid",error.Message);}
    _licenseGuard.Demand(LicensedOperation.DownloadMedia,selected.ProfilePk);
+   return await RetryValidatedAsync(selected,cancellationToken);
+  }
+  finally{Volatile.Write(ref _inProgress,0);}
+ }
+ /// <summary>
+ /// The retry once the error is validated and the download right for the profile holds.
+ /// </summary>
+ internal async Task<ReelMediaRetryResult> RetryValidatedAsync(ValidatedOtherMediaRetry selected,CancellationToken cancellationToken)
+ {
+  try
+  {
    var profile=_profiles.GetById(selected.ProfileId)??throw new InvalidOperationException("Perfil não encontrado.");
    var account=_accounts.GetActive();
    if(account is not{Status:InstagramAccountStatus.Connected,InstagramPk:{Length:>0}accountPk})return new("not_logged_in","Selecione uma conta conectada do Instagram.");
@@ -72,9 +83,8 @@ public sealed class OtherMediaRetryService(MediaExclusionRepository exclusions,F
    _profiles.ClearMediaDownloadIncompleteIfResolved(selected.ProfileId);
    return new("downloaded");
   }
-  catch(InstagramProfileException error)when(selected is not null){return Failed(selected,error.Message,error.Code);}
-  catch(HttpRequestException error)when(selected is not null){return Failed(selected,error.Message);}
-  finally{Volatile.Write(ref _inProgress,0);}
+  catch(InstagramProfileException error){return Failed(selected,error.Message,error.Code);}
+  catch(HttpRequestException error){return Failed(selected,error.Message);}
  }
  private ReelMediaRetryResult Failed(ValidatedOtherMediaRetry selected,string message,string status="failed")
  {

@@ -21,12 +21,24 @@ public sealed class ReelMediaRetryService(MediaExclusionRepository exclusions, R
         string assetKey, CancellationToken cancellationToken)
     {
         if (Interlocked.Exchange(ref _inProgress, 1) != 0) return new("busy");
-        ValidatedReelRetry? selected = null;
         try
         {
+            ValidatedReelRetry selected;
             try { selected = exclusions.ValidateReelRetry(errorId, module, containerPk, mediaPk, assetKey); }
             catch (InvalidOperationException error) { return new("invalid", error.Message); }
             _licenseGuard.Demand(LicensedOperation.DownloadMedia, selected.ProfilePk);
+            return await RetryValidatedAsync(selected, cancellationToken);
+        }
+        finally { Volatile.Write(ref _inProgress, 0); }
+    }
+
+    /// <summary>
+    /// The retry once the error is validated and the download right for the profile holds.
+    /// </summary>
+    internal async Task<ReelMediaRetryResult> RetryValidatedAsync(ValidatedReelRetry selected, CancellationToken cancellationToken)
+    {
+        try
+        {
             var profile = profiles.GetById(selected.ProfileId) ?? throw new InvalidOperationException("Perfil não encontrado.");
             var account = accounts.GetActive();
             if (account is not { Status: InstagramAccountStatus.Connected, InstagramPk: { Length: > 0 } accountPk })
@@ -43,9 +55,8 @@ public sealed class ReelMediaRetryService(MediaExclusionRepository exclusions, R
             profiles.ClearMediaDownloadIncompleteIfResolved(selected.ProfileId);
             return new("downloaded");
         }
-        catch (InstagramProfileException error) when (selected is not null) { return Failed(selected, error.Message, error.Code); }
-        catch (HttpRequestException error) when (selected is not null) { return Failed(selected, error.Message); }
-        finally { Volatile.Write(ref _inProgress, 0); }
+        catch (InstagramProfileException error) { return Failed(selected, error.Message, error.Code); }
+        catch (HttpRequestException error) { return Failed(selected, error.Message); }
     }
 
     private ReelMediaRetryResult Failed(ValidatedReelRetry selected, string message, string status = "failed")

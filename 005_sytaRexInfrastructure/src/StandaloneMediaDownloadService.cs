@@ -112,7 +112,7 @@ public sealed class StandaloneMediaDownloadService
                     }
                     else
                     {
-                        var bytes = await _videoTransfer.DownloadAsync(asset.Url, plan!, finalPath, true, token, (url, output, overwrite, transferToken, validate) => DownloadAtomicAsync(url, output, overwrite, transferToken, validate), video, file, asset.VideoSources);
+                        var bytes = await _videoTransfer.DownloadAsync(asset.Url, plan!, finalPath, true, token, (url, output, overwrite, transferToken, validate) => DownloadAtomicAsync(_httpClient, url, output, overwrite, transferToken, validate), video, file, asset.VideoSources);
                         Interlocked.Increment(ref downloaded);
                         file?.Written(bytes);
                         file?.Finish("success", "downloaded", bytes, null, video?.CompletedMethod ?? "progressive");
@@ -161,7 +161,7 @@ public sealed class StandaloneMediaDownloadService
             throw new LicenseAuthorizationException("trial_profile_mismatch");
     }
 
-    private async Task<long> DownloadAtomicAsync(string url, string finalPath, bool overwriteFinal, CancellationToken cancellationToken, MediaVideoTransfer.ValidatePart? validate)
+    internal static async Task<long> DownloadAtomicAsync(HttpClient httpClient, string url, string finalPath, bool overwriteFinal, CancellationToken cancellationToken, MediaVideoTransfer.ValidatePart? validate)
     {
         var part = finalPath + ".part";
         // FileMode.CreateNew throws if the part file exists, so a leftover from an earlier run is
@@ -172,7 +172,7 @@ public sealed class StandaloneMediaDownloadService
             using var request = new HttpRequestMessage(HttpMethod.Get, url);
             request.Headers.Referrer = new("https://www.instagram.com/");
             request.Headers.Accept.ParseAdd("*/*");
-            using var response = await _httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cancellationToken);
+            using var response = await httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cancellationToken);
             response.EnsureSuccessStatusCode();
             // REEL-3: progressivo nunca trata Range aceito nem byte-range parcial
             // como arquivo completo. Aborte antes do download do corpo.
@@ -202,7 +202,7 @@ public sealed class StandaloneMediaDownloadService
     private static string SafeOwner(string owner)
         => string.IsNullOrWhiteSpace(owner) ? "_unknown" : SafeSegment(owner.Trim().TrimStart('@'));
 
-    private static string SafeSegment(string value)
+    internal static string SafeSegment(string value)
     {
         // Invalid and control characters become '_' and trailing dots are removed. An empty result
         // becomes "_", and longer results are cut to 100 characters.

@@ -64,6 +64,77 @@ public sealed class CompanionUpdateService
     }
 
     /// <summary>
+    /// Asks the connected Companion for an update. A newer version is applied at once by reloading
+    /// the extension when the desktop allows a reload now; otherwise it stays "available" while the
+    /// same client stays connected. The reload is confirmed only when the same client reconnects
+    /// with at least that version within the confirmation timeout. A check already running is not
+    /// repeated.
+    /// </summary>
+    public async Task<CompanionUpdateSnapshot> CheckAsync(CancellationToken cancellationToken = default)
+    {
+        if (Interlocked.Exchange(ref _checking, 1) != 0)
+            return Volatile.Read(ref _snapshot);
+        try
+        {
+            var connection = ReadCurrentCompanion();
+            _observed = connection;
+            if (connection is null)
+                return Set(new("unavailable", Code: "disconnected"));
+            var current = ValidVersion(connection.Version);
+            if (!Supported(connection))
+                return Set(new("unsupported", current, Code: "update_unsupported"));
+            Set(new("checking", current));
+            var response = await _bridge.RequestCompanionUpdateAsync("check", cancellationToken).ConfigureAwait(false);
+            var status = Text(response, "status");
+            var available = ValidVersion(Text(response, "availableVersion"));
+            if (!Matches(response, connection))
+                return Set(new("error", current, Code: "response_mismatch"));
+            if (status is "no_update" or "throttled")
+                return Set(new("up_to_date", current, Code: status));
+            if (status != "update_available" || available is null || CompareVersions(available, current) <= 0)
+                return Set(new("error", current, Code: "response_invalid"));
+            if (!_tryBeginReload())
+                return Set(new("available", current, available, Code: "reload_deferred"));
+            try
+            {
+                Set(new("updating", current, available));
+                try
+                {
+                    await _bridge.RequestCompanionUpdateAsync("reload", cancellationToken).ConfigureAwait(false);
+                }
+                catch (Exception ex) when (ex is IOException or ObjectDisposedException or InvalidOperationException)
+                {
+                    // The extension may drop the pipe while it restarts; the reconnect confirms it.
+                }
+                var deadline = _time.GetUtcNow() + _confirmationTimeout;
+                while (_time.GetUtcNow() < deadline)
+                {
+                    await Task.Delay(TimeSpan.FromMilliseconds(250), _time, cancellationToken).ConfigureAwait(false);
+                    if (ReadCurrentCompanion() is { } reconnected && reconnected.ClientId == connection.ClientId &&
+                        ValidVersion(reconnected.Version) is { } installed && CompareVersions(installed, available) >= 0)
+                    {
+                        _observed = reconnected;
+                        return Set(new("updated", installed, null, current));
+                    }
+                }
+                return Set(new("error", current, available, Code: "reload_unconfirmed"));
+            }
+            finally
+            {
+                _endReload();
+            }
+        }
+        catch (Exception ex) when (ex is IOException or ObjectDisposedException or InvalidOperationException or TimeoutException)
+        {
+            return Set(new("error", ValidVersion(_observed?.Version), Code: "companion_unreachable"));
+        }
+        finally
+        {
+            Volatile.Write(ref _checking, 0);
+        }
+    }
+
+    /// <summary>
     /// A disposed bridge counts as no companion, which the snapshot reports as "unavailable".
     /// </summary>
     private CompanionConnectionInfo? ReadCurrentCompanion()

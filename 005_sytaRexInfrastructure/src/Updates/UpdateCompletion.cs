@@ -3,6 +3,12 @@ using System.IO;
 
 namespace sytaRex.Infrastructure.Updates;
 
+/// <summary>
+/// Reopened: installed, verified and the desktop started again. InstalledNotReopened: installed
+/// and verified, but the restart failed. NotConfirmed: cancelled, failed or not verified.
+/// </summary>
+public enum UpdateCompletionOutcome { Reopened, InstalledNotReopened, NotConfirmed }
+
 public static class UpdateCompletion
 {
     /// <summary>

@@ -12,6 +12,11 @@ using System.Text.Json;
 
 namespace sytaRex.Infrastructure.Updates;
 
+/// <summary>
+/// The desktop update's state; the page shows the name with its first letter lowered.
+/// </summary>
+public enum UpdateState { Disabled, Idle, Checking, UpToDate, Available, Downloading, Ready, Cancelled, Error, Rejected }
+
 public sealed record UpdateSnapshot(UpdateState State, string Code, string? Version = null, long Bytes = 0, long? Total = null, string? Notes = null);
 public sealed record UpdateManifest(
  int ProtocolVersion,string Product,string Channel,string Version,string ReleaseId,string CommitSha,string Platform,DateTimeOffset PublishedAt,

@@ -415,6 +415,49 @@ public static class WindowsUpdateProtection
         }
     }
 
+    /// <summary>
+    /// Opens the Zone.Identifier stream that Windows attached to the saved installer and returns it
+    /// open, shared for reading only, as the origin evidence: it must put the file in the Internet
+    /// zone (3) and name the installer's URL as HostUrl.
+    /// </summary>
+    public static FileStream OpenOriginEvidence(string path, Uri source)
+    {
+        if (!OperatingSystem.IsWindows())
+            throw new UpdateSecurityException("windows_protection_unavailable", "origin_evidence");
+        UpdateStaging.EnsureNoLinks(path);
+        FileStream evidence;
+        try
+        {
+            evidence = new FileStream(Path.GetFullPath(path) + ":Zone.Identifier", FileMode.Open, FileAccess.Read, FileShare.Read);
+        }
+        catch (Exception ex) when (ex is IOException or UnauthorizedAccessException)
+        {
+            throw new UpdateSecurityException("windows_origin_missing", "origin_evidence", ex.HResult);
+        }
+        try
+        {
+            if (evidence.Length is <= 0 or > 64 * 1024)
+                throw new UpdateSecurityException("windows_origin_invalid", "origin_evidence");
+            var bytes = new byte[(int)evidence.Length];
+            evidence.ReadExactly(bytes);
+            var lines = DecodeOrigin(bytes).Split(['\r', '\n'], StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+            if (!lines.Contains("[ZoneTransfer]") || !lines.Contains("ZoneId=3") || !lines.Contains("HostUrl=" + source.AbsoluteUri))
+                throw new UpdateSecurityException("windows_origin_mismatch", "origin_evidence");
+            evidence.Position = 0;
+            return evidence;
+        }
+        catch (DecoderFallbackException)
+        {
+            evidence.Dispose();
+            throw new UpdateSecurityException("windows_origin_invalid", "origin_evidence");
+        }
+        catch
+        {
+            evidence.Dispose();
+            throw;
+        }
+    }
+
     private static string DecodeOrigin(ReadOnlySpan<byte> bytes)
     {
         // The UTF-32 LE prefix begins with the UTF-16 LE prefix, so it must be tested first.
@@ -454,7 +497,7 @@ public static class WindowsUpdateProtection
     };
 
     public static ProcessStartInfo CreateDesktopRestartInfo() => new(
-        Path.Combine(ManagedInstallation.DefaultInstallDirectory, "iCC.exe"))
+        Path.Combine(ManagedInstallation.DefaultInstallDirectory, "sytaRex.exe"))
     {
         WorkingDirectory = ManagedInstallation.DefaultInstallDirectory,
         UseShellExecute = true, Verb = "open", ErrorDialog = true

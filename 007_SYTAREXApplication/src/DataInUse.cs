@@ -15,7 +15,7 @@ namespace SYTAREX.Application
         /// Id stays the key of the record in use; the other arguments describe the entity that uses
         /// it.
         /// </summary>
-        public DataInUse(int id, SytarexEntityType useByEntityType, string useByName, string useByDescription)
+        public DataInUse(int id, IccEntityType useByEntityType, string useByName, string useByDescription)
         {
             Id = id;
             UseByEntityType = useByEntityType;
@@ -26,7 +26,7 @@ namespace SYTAREX.Application
         [DataMember]
         public int Id { get; set; }
         [DataMember]
-        public SytarexEntityType UseByEntityType { get; set; }
+        public IccEntityType UseByEntityType { get; set; }
         [DataMember]
         public string UseByName { get; set; }
         [DataMember]

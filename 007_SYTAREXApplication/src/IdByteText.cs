@@ -35,7 +35,7 @@ namespace SYTAREX.Application
         public int ItemType { get; set; }
 
         public int OwnerId { get; set; }
-        public SytarexEntityType OwnerType { get; set; }
+        public IccEntityType OwnerType { get; set; }
         public bool NotErasable { get; set; }
         public bool MatchFilter(string str, bool caseSensitive, bool wholeWord)
         {

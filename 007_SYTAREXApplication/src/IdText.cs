@@ -38,7 +38,7 @@ namespace SYTAREX.Application
            return (SearchUtility.FieldMatch(Name, str, caseSensitive, wholeWord));
         }
         public int OwnerId { get; set; }
-        public SytarexEntityType OwnerType { get; set; }
+        public IccEntityType OwnerType { get; set; }
         public bool NotErasable { get; set; }
         public double? Latitude { get; set; }
 

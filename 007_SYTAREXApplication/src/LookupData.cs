@@ -30,6 +30,111 @@ namespace SYTAREX.Application
     }
 
     /// <summary>
+    /// Plain lookup record keyed by the integer Id (Name, Description, optional picture); the
+    /// same members as LookupDataGuid without the Guid. Only members marked DataMember are
+    /// serialised.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class LookupData : ILookupData
+    {
+        [DataMember]
+        public byte[] Picture { get; set; }
+
+        [DataMember]
+        public int Id { get; set; }
+
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string Description { get; set; }
+
+        [DataMember]
+        public int ItemType { get; set; }
+
+        [DataMember]
+        public int Status { get; set; }
+
+        [DataMember]
+        public int ProgramStatus { get; set; }
+
+        [DataMember]
+        public int HWStatus { get; set; }
+
+        [DataMember]
+        public int OwnerStatus { get; set; }
+
+        [DataMember]
+        public int OwnerId { get; set; }
+
+        [DataMember]
+        public IccEntityType OwnerType { get; set; }
+
+        [DataMember]
+        public bool NotErasable { get; set; }
+
+        public int ItemFilter { get; set; }
+        public int AccessId { get; set; }
+
+        // Special for GraphicsMap
+        [DataMember]
+        public int PendingRequest { get; set; }
+
+        // Special for GraphicsMap
+        [DataMember]
+        public int FieldUnitId { get; set; }
+
+        // Special for GeographicsMapPoint
+        [DataMember]
+        public double? Latitude { get; set; }
+
+        [DataMember]
+        public double? Longitude { get; set; }
+
+        [DataMember]
+        public double? Zoom { get; set; }
+
+        public LookupData()
+        {
+        }
+
+        public LookupData(int id, String name)
+            : this(null, id, name, String.Empty)
+        {
+        }
+
+        public LookupData(int id, String name, String description)
+            : this(null, id, name, description)
+        {
+        }
+
+        public LookupData(byte[] picture, int id, String name, String description)
+        {
+            this.Picture = picture;
+            this.Id = id;
+            this.Name = name;
+            this.Description = description;
+        }
+
+        public bool MatchFilter(string str, bool caseSensitive, bool wholeWord)
+        {
+            return SearchUtility.FieldMatch(Name, str, caseSensitive, wholeWord) ||
+                   SearchUtility.FieldMatch(Description, str, caseSensitive, wholeWord);
+        }
+
+        public static List<LookupData> BuildLookupDataList<T>(List<T> list) where T : ILookupData
+        {
+            return LookupDataGuid.BuildLookupDataList(list);
+        }
+
+        public static T GetData<T>(List<T> list, int id) where T : ILookupData
+        {
+            return LookupDataGuid.GetData(list, id);
+        }
+    }
+
+    /// <summary>
     /// Lookup record that carries a Guid next to the integer Id; only members marked DataMember are
     /// serialised.
     /// </summary>
@@ -72,7 +177,7 @@ namespace SYTAREX.Application
         public int OwnerId { get; set; }
 
         [DataMember]
-        public SytarexEntityType OwnerType { get; set; }
+        public IccEntityType OwnerType { get; set; }
 
         [DataMember]
         public bool NotErasable { get; set; }

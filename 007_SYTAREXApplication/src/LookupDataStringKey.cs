@@ -43,7 +43,7 @@ namespace SYTAREX.Application
         [DataMember]
         public int OwnerId { get; set; }
         [DataMember]
-        public SytarexEntityType OwnerType { get; set; }
+        public IccEntityType OwnerType { get; set; }
         [DataMember]
         public bool NotErasable { get; set; }
         // Non DataMember  properties

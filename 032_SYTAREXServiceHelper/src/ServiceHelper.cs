@@ -24,16 +24,18 @@ namespace SYTAREX.Service.Helper
 
         #region Methods
 
-        public static T GetService<T>(bool localService = false)
+        // The flag takes the service on this machine instead of ServiceURI; callers name it
+        // productionMode in one form and isLocal in the other.
+        public static T GetService<T>(bool productionMode = false)
         {
-            return GetService<T>(Guid.Empty, localService);
+            return GetService<T>(Guid.Empty, productionMode);
         }
 
-        public static T GetService<T>(Guid source, bool localService = false)
+        public static T GetService<T>(Guid source, bool isLocal = false)
         {
             string serviceName = typeof(T).Name.Substring(1); //name without "I"
             string sURI = serviceURI;
-            if (localService)
+            if (isLocal)
                 sURI = "net.tcp://localhost:8090/NewSytarex/";
             EndpointAddress address = GetServerAddress(serviceName, sURI);
 

@@ -136,6 +136,26 @@ namespace SYTAREX.Service.Interfaces
     [DataContractAttribute()]
     public class AIResponse
     {
+        /// <summary>
+        /// Keys of ZipData: each entry holds one of the reply's lists, serialized and zipped.
+        /// </summary>
+        public static class DataKey
+        {
+            public const int AiList = 0;
+            public const int LookupDataList = 1;
+            public const int ValidationList = 2;
+            public const int FieldList = 3;
+            public const int GroupsHeaders = 4;
+            public const int SearchStrings = 5;
+            public const int FieldUnitsInUploadDownload = 6;
+            public const int IOChannelValidationList = 7;
+            public const int Scorpios_Lookup = 8;
+            public const int Piccolos_Lookup = 9;
+            public const int IRRInetMSlaves_Lookup = 10;
+            public const int LocalModules_Lookup = 11;
+            public const int SrcDecs_Lookup = 12;
+        }
+
         [DataMember()]
         public List<AI> AIs { get; set; }
 

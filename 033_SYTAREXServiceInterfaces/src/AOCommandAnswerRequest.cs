@@ -1,4 +1,4 @@
-using SYTAREX.Domain.AO;
+using static SYTAREX.Domain.AO;
 using System;
 using System.Runtime.Serialization;
 

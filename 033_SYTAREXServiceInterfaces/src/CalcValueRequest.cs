@@ -47,7 +47,7 @@ namespace SYTAREX.Service.Interfaces
         /// Typed as an entity-type enum, so only values of that enum deserialize.
         /// </summary>
         [DataMember]
-        public SytarexEntityType CalcValueType { get; set; }
+        public IccEntityType CalcValueType { get; set; }
         [DataMember]
         public List<int> SelectIds { get; set; }
     }

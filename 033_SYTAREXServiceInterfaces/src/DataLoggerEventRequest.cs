@@ -1,4 +1,4 @@
-using SYTAREX.Domain.DataLogger;
+using static SYTAREX.Domain.DataLogger;
 using System;
 using System.Runtime.Serialization;
 using SYTAREX.Application;

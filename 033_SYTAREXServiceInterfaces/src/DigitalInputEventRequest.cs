@@ -1,4 +1,4 @@
-using SYTAREX.Domain.DI;
+using static SYTAREX.Domain.DI;
 using System;
 using System.Runtime.Serialization;
 

@@ -1,4 +1,4 @@
-using SYTAREX.Domain.DOValve;
+using static SYTAREX.Domain.DOValve;
 using System;
 using System.Runtime.Serialization;
 

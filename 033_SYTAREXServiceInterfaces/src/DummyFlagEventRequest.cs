@@ -1,4 +1,4 @@
-using SYTAREX.Domain.DummyFlag;
+using static SYTAREX.Domain.DummyFlag;
 using System;
 using System.Runtime.Serialization;
 

@@ -4,7 +4,6 @@ namespace SYTAREX.Service.Interfaces {
     using System.Runtime.Serialization;
     using SYTAREX.Application;
     using SYTAREX.Domain;
-    using SYTAREX.App.Common.Enumerations;
     /// <summary>
     /// Query and save contract for dummy flags. IncludeProgramData asks for irrigation programs in
     /// the reply.

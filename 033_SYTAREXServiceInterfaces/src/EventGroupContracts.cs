@@ -81,6 +81,19 @@ namespace SYTAREX.Service.Interfaces
     public class EventGroupResponse
     {
         /// <summary>
+        /// Keys of ZipData: each entry holds one of the reply's lists, serialized and zipped.
+        /// </summary>
+        public enum ZippedDataId
+        {
+            EventGroups,
+            LookupDataList,
+            ValidationList,
+            FieldList,
+            GroupsHeaders,
+            SearchStrings,
+        }
+
+        /// <summary>
         /// EventGroups list
         /// </summary>
         [DataMember]

@@ -94,6 +94,17 @@ namespace SYTAREX.Service.Interfaces
     public class EventTypeResponse
     {
         /// <summary>
+        /// Keys of ZipData: each entry holds one of the reply's lists, serialized and zipped.
+        /// </summary>
+        public enum ZippedDataId
+        {
+            EventTypes,
+            LookupDataList,
+            ValidationList,
+            FieldList,
+        }
+
+        /// <summary>
         /// EventTypes list
         /// </summary>
         [DataMember]

@@ -1,4 +1,4 @@
-using SYTAREX.Domain.FertPump;
+using static SYTAREX.Domain.FertPump;
 using System;
 using System.Runtime.Serialization;
 

@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces.DataEntities;
 using SYTAREX.Domain.DataClass;
-using ICC.App.Common;
 
 namespace SYTAREX.Service.Interfaces
 {

@@ -53,6 +53,19 @@ namespace SYTAREX.Service.Interfaces
     [DataContract]
     public class FertTypeResponse 
     {
+        /// <summary>
+        /// Keys of ZipData: each entry holds one of the reply's lists, serialized and zipped.
+        /// </summary>
+        public enum eZipDataType
+        {
+            FertTypes,
+            LookupData,
+            ValidationList,
+            FieldList,
+            GroupHeader,
+            SearchStrings,
+        }
+
         [DataMember]
         public List<FertType> FertTypes { get; set; }
         [DataMember]

@@ -1,4 +1,4 @@
-using SYTAREX.Domain.FieldUnit;
+using static SYTAREX.Domain.FieldUnit;
 using System;
 using System.Runtime.Serialization;
 using SYTAREX.Application;

@@ -1,4 +1,4 @@
-using SYTAREX.Domain.IOModuleLocal;
+using static SYTAREX.Domain.IOModuleLocal;
 using System;
 using System.Runtime.Serialization;
 

@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces.DataEntities;
 using SYTAREX.Domain.DataClass;
-using ICC.App.Common;
 
 namespace SYTAREX.Service.Interfaces
 {
@@ -153,6 +152,22 @@ namespace SYTAREX.Service.Interfaces
     [DataContract]
     public class FilterProgramResponse
     {
+        /// <summary>
+        /// Keys of ZipData: each entry holds one of the reply's lists, serialized and zipped.
+        /// </summary>
+        public enum BitValues
+        {
+            FilterPrograms,
+            LookupDataList,
+            ValidationList,
+            FieldList,
+            GroupsHeaders,
+            SearchStrings,
+            DO_Lookup,
+            DI_Lookup,
+            FieldUnits_InUploadDownload,
+        }
+
         /// <summary>
         /// FilterPrograms list
         /// </summary>

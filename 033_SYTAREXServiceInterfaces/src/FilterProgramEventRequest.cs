@@ -1,4 +1,4 @@
-using SYTAREX.Domain.FilterProgram;
+using static SYTAREX.Domain.FilterProgram;
 using System;
 using System.Runtime.Serialization;
 

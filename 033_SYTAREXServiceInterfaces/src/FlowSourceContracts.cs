@@ -49,6 +49,19 @@ namespace SYTAREX.Service.Interfaces
     [DataContract]
     public class FlowSourceResponse
     {
+        /// <summary>
+        /// Keys of ZipData: each entry holds one of the reply's lists, serialized and zipped.
+        /// </summary>
+        public enum DataTypeEnum
+        {
+            FlowSource,
+            FlowSourceLookup,
+            ValidationList,
+            NameAccessValidationList,
+            UserLookup,
+            SearchStrings,
+        }
+
         [DataMember]
         public List<Domain.FlowSource> FlowSources { get; set; }
         [DataMember]

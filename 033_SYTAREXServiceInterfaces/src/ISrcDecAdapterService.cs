@@ -1,4 +1,3 @@
-using ICC.Presentation.Entities; 
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Threading.Tasks;

@@ -1,4 +1,3 @@
-using ICC.DataBase.DataAccess;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Threading.Tasks;

@@ -55,7 +55,7 @@ namespace SYTAREX.Service.Interfaces
         public IccServerException() { }
 
         //+++ #CAMBIOS_09-11-2016 // Enriquecer los overflow exceptions del controlador
-        public IccServerException(string message, IccServerErrorCodes errorCode, string details, List<LookupData> detailData)
+        public IccServerException(string message, SytarexServerErrorCodes errorCode, string details, List<LookupData> detailData)
         {
             Message = message;
             ErrorCode = (int)errorCode;
@@ -66,7 +66,7 @@ namespace SYTAREX.Service.Interfaces
         /// <summary>
         /// Details stays null here, unlike the constructors that set it to string.Empty.
         /// </summary>
-        public IccServerException(string message, IccServerErrorCodes errorCode, List<LookupData> detailData)
+        public IccServerException(string message, SytarexServerErrorCodes errorCode, List<LookupData> detailData)
         {
             Message = message;
             ErrorCode = (int)errorCode;
@@ -123,20 +123,20 @@ namespace SYTAREX.Service.Interfaces
                 }
                 Message += exception.Message;
             }
-            // -1 marks an error wrapped from an exception, not taken from IccServerErrorCodes.
+            // -1 marks an error wrapped from an exception, not taken from SytarexServerErrorCodes.
             ErrorCode = (int) (-1);
         }
         //--- #CAMBIOS_03-03-06_WEBSERVICES
 
 
-        public IccServerException(string message, IccServerErrorCodes errorCode, string details)
+        public IccServerException(string message, SytarexServerErrorCodes errorCode, string details)
         {
             Message = message;
             ErrorCode = (int)errorCode;
             Details = details;
         }
 
-        public IccServerException(string message, IccServerErrorCodes errorCode)
+        public IccServerException(string message, SytarexServerErrorCodes errorCode)
         {
             Message = message;
             ErrorCode = (int)errorCode;
@@ -146,7 +146,7 @@ namespace SYTAREX.Service.Interfaces
         /// <summary>
         /// The enum is cast to int, so the value on the wire does not depend on the enum type.
         /// </summary>
-        public IccServerException(IccServerErrorCodes errorCode)
+        public IccServerException(SytarexServerErrorCodes errorCode)
         {
             Message = string.Empty;
             ErrorCode = (int)errorCode;

@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using SYTAREX.Application;
 using SYTAREX.Domain;
 using SYTAREX.Domain.DataClass;
-using SYTAREX.Domain.IrrigationControl;
 
 namespace SYTAREX.Service.Interfaces
 {

@@ -1,4 +1,4 @@
-using SYTAREX.Domain.IrrigationProgram;
+using static SYTAREX.Domain.IrrigationProgram;
 using System;
 using System.Runtime.Serialization;
 

@@ -1,4 +1,4 @@
-using SYTAREX.Domain.LogicFlag;
+using static SYTAREX.Domain.LogicFlag;
 using System;
 using System.Runtime.Serialization;
 

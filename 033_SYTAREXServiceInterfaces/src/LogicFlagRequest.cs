@@ -5,11 +5,6 @@ namespace SYTAREX.Service.Interfaces {
     using SYTAREX.Domain;
     using SYTAREX.Application;
     using SYTAREX.Resources;
-    using Domain.Enumerations;
-    using SYTAREX.Application.ComplexCommandSupport;
-    using SYTAREX.App.Helper;
-    using SYTAREX.App.Common.Enumerations;
-    using SYTAREX.App.Common.DataAccess.Extentions;
     /// <summary>
     /// Query and save contract for logic flags. It adds expression and variable variants of the
     /// internal-number query, plus an element-type filter.
@@ -40,7 +35,7 @@ namespace SYTAREX.Service.Interfaces {
         /// caller never sets it.
         /// </summary>
         [DataMember]
-        public IODef.LogicFlagElementType JustUsingByEntityType { get; set; }
+        public SYTAREX.Application.IODef.LogicFlagElementType JustUsingByEntityType { get; set; }
 
         [DataMember]
         public Boolean JustInternalNumber { get; set; }

@@ -13,6 +13,32 @@ namespace SYTAREX.Service.Interfaces {
     [DataContract]
     [Serializable]
     public class LogicFlagResponse {
+        /// <summary>
+        /// Keys of ZipData: each entry holds one of the reply's lists, serialized and zipped.
+        /// </summary>
+        public enum ZipDateType
+        {
+            DataList,
+            LookupDataList,
+            ValidationList,
+            FieldList,
+            GroupsHeaders,
+            SearchStrings,
+            FieldUnits_InUploadDownload,
+            DIs,
+            DOs,
+            AIs,
+            AOs,
+            VAIs,
+            Meters,
+            VirtualMeters,
+            Sensors,
+            ExternalFlags,
+            InternalFlags,
+            FertFarms,
+            FertPumps,
+        }
+
         [DataMember]
         public List<DigitalOutputLookupData> DOs { get; set; }
 

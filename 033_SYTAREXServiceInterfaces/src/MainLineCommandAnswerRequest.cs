@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.Serialization;
-using SYTAREX.Domain.MainLine;
+using static SYTAREX.Domain.MainLine;
 
 namespace SYTAREX.Service.Interfaces
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using SYTAREX.Application;
-using SYTAREX.Domain.MainLine;
+using static SYTAREX.Domain.MainLine;
 
 namespace SYTAREX.Service.Interfaces
 {

@@ -15,7 +15,7 @@ namespace SYTAREX.Service.Interfaces
         [DataMember]
         public int EntityId { get; set; }
         [DataMember]
-        public SytarexEntityType EntityType { get; set; }
+        public IccEntityType EntityType { get; set; }
         /// <summary>
         /// DateTime carries its Kind through serialization; producer and consumer have to agree on
         /// local or UTC time.

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.Serialization;
-using SYTAREX.Domain.MeterDI;
+using static SYTAREX.Domain.MeterDI;
 
 namespace SYTAREX.Service.Interfaces
 {

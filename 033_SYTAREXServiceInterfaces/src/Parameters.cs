@@ -246,7 +246,7 @@ namespace SYTAREX.Service.Interfaces
             }
             catch (Exception ex)
             {
-                IccLogging.MainLogDebugMessage(ex.ToString());
+                SytarexLogging.MainLogDebugMessage(ex.ToString());
                 throw ex;
             }
         }

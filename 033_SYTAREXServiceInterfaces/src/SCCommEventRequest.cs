@@ -1,5 +1,5 @@
 using SYTAREX.Domain;
-using SYTAREX.Domain.SCComm;
+using static SYTAREX.Domain.SCComm;
 using System;
 using System.Runtime.Serialization;
 using System.ServiceModel;

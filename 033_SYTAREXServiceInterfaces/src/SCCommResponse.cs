@@ -16,6 +16,24 @@ namespace SYTAREX.Service.Interfaces
     [DataContract]
     public class SCCommResponse
     {
+        /// <summary>
+        /// Keys of ZipData: each entry holds one of the reply's lists, serialized and zipped.
+        /// </summary>
+        public enum eSCCommResponseData
+        {
+            FieldUnitModules,
+            LookupDataList,
+            FieldList,
+            GroupsHeaders,
+            SearchStrings,
+            FieldUnits_InUploadDownload,
+            FieldUnits_Lookup,
+            DI_Lookup,
+            DO_Lookup,
+            Meter_Lookup,
+            Sensor_Lookup,
+        }
+
         [DataMember]
         public List<IOModuleLocal> FieldUnitModules { get; set; }
 

@@ -12,6 +12,18 @@ namespace SYTAREX.Service.Interfaces
     [DataContractAttribute()]
     public class SampleProgramRequest : RequestBase
     {
+        /// <summary>
+        /// Keys of SampleProgramResponse.ZipData.
+        /// </summary>
+        public enum DataType
+        {
+            SamplePrograms,
+            Lookup_Data,
+            Validation_List,
+            Group_Headers,
+            Search_Strings,
+        }
+
         [DataMember()]
         public ulong SubscriberId { get; set; }
 

@@ -58,6 +58,20 @@ namespace SYTAREX.Service.Interfaces
     [DataContract]
     public class ScheduledTaskResponse
     {
+        /// <summary>
+        /// Keys of ZipData: each entry holds one of the reply's lists, serialized and zipped.
+        /// </summary>
+        public enum eScheduledTaskResponseData
+        {
+            ScheduledTasks,
+            LookupDataList,
+            ValidationList,
+            FieldList,
+            GroupsHeaders,
+            SearchStrings,
+            UsersLookup,
+        }
+
         [DataMember]
         public List<Domain.ScheduledTask> ScheduledTasks { get; set; }
         [DataMember]

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Scorpio;
+using static SYTAREX.Domain.Scorpio;
 using SYTAREX.Service.Interfaces.DataEntities;
 
 namespace SYTAREX.Service.Interfaces

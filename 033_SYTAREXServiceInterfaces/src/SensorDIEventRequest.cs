@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using SYTAREX.Domain;
-using SYTAREX.Domain.SensorDI;
+using static SYTAREX.Domain.SensorDI;
 using SYTAREX.Service.Interfaces.DataEntities;
 
 namespace SYTAREX.Service.Interfaces

@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using SYTAREX.Application;
 using SYTAREX.Domain;
 using SYTAREX.Domain.DataClass;
-using SYTAREX.Domain.IrrigationControl;
 
 namespace SYTAREX.Service.Interfaces
 {
@@ -397,7 +396,7 @@ namespace SYTAREX.Service.Interfaces
         /// value, which must be one the service expects as a default.
         /// </summary>
         [DataMember]
-        public SytarexEntityType SelectOwnerType { get; set; }
+        public IccEntityType SelectOwnerType { get; set; }
         /// <summary>
         /// selecciona por el domainid
         /// </summary>

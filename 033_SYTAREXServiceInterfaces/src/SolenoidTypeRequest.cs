@@ -44,6 +44,18 @@ namespace SYTAREX.Service.Interfaces
     public class SolenoidTypeResponse
     {
         /// <summary>
+        /// Keys of ZipData: each entry holds one of the reply's lists, serialized and zipped.
+        /// </summary>
+        public enum eZipDataType
+        {
+            SolenoidTypes,
+            LookupData,
+            ValidationList,
+            FieldList,
+            SearchStrings,
+        }
+
+        /// <summary>
         /// Null lists mean the part was not requested.
         /// </summary>
         [DataMember]

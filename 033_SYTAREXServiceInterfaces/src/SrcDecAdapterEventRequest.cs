@@ -1,6 +1,6 @@
 using SYTAREX.Domain;
 using SYTAREX.Domain.DataClass;
-using SYTAREX.Domain.SrcDecAdapter;
+using static SYTAREX.Domain.SrcDecAdapter;
 using System;
 using System.Runtime.Serialization;
 using System.ServiceModel;

@@ -1,5 +1,5 @@
 using SYTAREX.Domain;
-using SYTAREX.Domain.SrcDecAdapter;
+using static SYTAREX.Domain.SrcDecAdapter;
 using SYTAREX.Service.Interfaces.DataEntities;
 using System;
 using System.Collections.Generic;

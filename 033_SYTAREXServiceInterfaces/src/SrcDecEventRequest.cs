@@ -1,6 +1,6 @@
 using SYTAREX.Application;
 using SYTAREX.Domain;
-using SYTAREX.Domain.SrcDec;
+using static SYTAREX.Domain.SrcDec;
 using SYTAREX.Service.Interfaces.DataEntities;
 using System;
 using System.Runtime.Serialization;

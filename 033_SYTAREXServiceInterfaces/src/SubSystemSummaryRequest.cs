@@ -39,6 +39,12 @@ namespace SYTAREX.Service.Interfaces
         /// </summary>
         [DataMember]
 		public bool IncludeLookupData { get; set; }
+
+        /// <summary>
+        /// Accumulation warning type to clear.
+        /// </summary>
+        [DataMember]
+        public int SelectedGroup { get; set; }
 	}
 
 

@@ -1,5 +1,4 @@
 using System.ServiceModel;
-using SYTAREX.App.Common;
 
 namespace SYTAREX.Service.Interfaces {
 
@@ -55,12 +54,29 @@ namespace SYTAREX.Service.Interfaces {
         OPC,
         /// <summary>Web Browser</summary>
         WEB,
+        Web = WEB,
+        /// <summary>Web Browser, by user name and password</summary>
+        Username = WEB,
+        /// <summary>Web Browser, full site</summary>
+        CompleteWeb,
+        /// <summary>Tablet remote control</summary>
+        Tablet,
     }
 
     /// <summary>Result codes that are used by SYTAREX clients and controller.</summary>
     public enum SytarexServerErrorCodes {
         /// <summary>Request completed without error</summary>
         NoError = 0,
+        // Other names the clients use for success.
+        None = NoError,
+        NONE = NoError,
+        NoErrors = NoError,
+        NO_ERROR = NoError,
+        NORMAL = NoError,
+        Nothing = NoError,
+        Ok = NoError,
+        Success = NoError,
+        Operation_Successful = NoError,
         /// <summary>Unknown error (use log for details)</summary>
         UnknownException = -1,
         /// <summary>Unexpected null value for parameter</summary>
@@ -69,22 +85,29 @@ namespace SYTAREX.Service.Interfaces {
         InvalidParameter = -3,
         /// <summary>The stored timestamp is newer than the one supplied in the request</summary>
 		TimestampMismatch = -4,
+        DataChange = TimestampMismatch,
         /// <summary>The request is cancelled (by server or by user).</summary>
         Cancelled = -5,
+        OperationCanceled = Cancelled,
         /// <summary>General communication failure with service</summary>
         CommunicationFailureWithService = -10,
+        CommunicationProblem = CommunicationFailureWithService,
         /// <summary>Request timed out</summary>
         TimeoutWithService = -11,
+        TimeoutException = TimeoutWithService,
         /// <summary>Database update error</summary>
         UpdateDatabaseError = -50,
+        DatabaseUpdateException = UpdateDatabaseError,
         /// <summary>No free space in field unit table (fieldUnit no.>999)</summary>
         NoFreeRowInFieldUnit = -100,
         /// <summary>Change in Device/Table not allowed while data is uploaded or downloaded</summary>
         CannotChangeWhileInUploadOrDownload = -101,
         /// <summary>Cannot resolve the field unit type for downloading the configuration</summary>
         CannotResolveFieldUnitType = -500,
+        FieldUnitTypeCannotBeResolved = CannotResolveFieldUnitType,
         /// <summary>Cannot update IRR's Internet server</summary>
         CannotUpdateIRRInetServer = -2000,
+        TableIRRinetServerCannotBeUpdated = CannotUpdateIRRInetServer,
         /// <summary>Meter to use in the virtual Meter (flow calculation) is already taken</summary>
         MeterUseInVirtualMeter = -3000,
         /// <summary>Real meters quantity in IRR fields must all be the same Metric/US</summary>
@@ -99,6 +122,10 @@ namespace SYTAREX.Service.Interfaces {
         PIUNotDefined = -3005,
         /// <summary>Cannot set PIU unique link in src unit when duplicating the destination unit</summary>
         PIULinkUseInSrcDec = -3006,
+        /// <summary>Metering import: the field unit column was not found</summary>
+        MeteringFieldUnitColNotFound = -3007,
+        /// <summary>Metering import: a data column could not be read</summary>
+        MeteringDataColError = -3008,
         /// <summary>Current user is not authorized for the operation</summary>
         CurrentUserAuthority = -4001,
         /// <summary>Exceeded the allowed water association limit (see SYTAREX_Requests_Limitations)</summary>
@@ -117,20 +144,27 @@ namespace SYTAREX.Service.Interfaces {
         WDRequestWaterSourceQuotaLimit = -5007,
         /// <summary>The water event is happening at a time where there are restrictions</summary>
         WDRequestTimeError = -5008,
+        WDRequestWaterSourceTimeError = WDRequestTimeError,
         /// <summary>The request is exceeding the maximum requests per day</summary>
         WDRequestMaxDayRequestsError = -5009,
+        WDRequestDayRequestCountError = WDRequestMaxDayRequestsError,
         /// <summary>The request is exceeding the maximum requests per week</summary>
         WDRequestMaxWeekRequestsError = -5010,
+        WDRequestWeekRequestCountError = WDRequestMaxWeekRequestsError,
         /// <summary>The request is exceeding the maximum requests per month</summary>
         WDRequestMaxMonthRequestsError = -5011,
+        WDRequestMonthRequestCountError = WDRequestMaxMonthRequestsError,
         /// <summary>The water event is time blocked (i.e. no water is allowed at that time)</summary>
         WDRequestBlockedError = -5012,
         /// <summary>Exceeded the allowed number of IRR systems while licensed mode is off</summary>
         LicenseNewIrrivExceeded = -99997,
+        ExceedMaxNewIrriv = LicenseNewIrrivExceeded,
         /// <summary>Exceeded the allowed rows in user table while licensed mode is off</summary>
         LicenseUserTableExceeded = -99998,
+        ExceedMaxUserTableElements = LicenseUserTableExceeded,
         /// <summary>General license exceeded warning (licensed mode is off)</summary>
         LicenseExceeded = -99999,
+        ExceedMaxElements = LicenseExceeded,
     }
 
     /// <summary>A response can be one of the following states</summary>
@@ -167,6 +201,19 @@ namespace SYTAREX.Service.Interfaces {
         YearlyQuotaLimit = 14,
         /// <summary>Unexpected failure</summary>
         UnexpectedFailure = 15,
+        // The names the request rules use.
+        DateMustBeFuture = StartTime,
+        ValveError = BlockedTime,
+        DistNodeLimit = DistNodeFlowLimit,
+        WaterSourceLimit = WaterSourceFlowLimit,
+        LimitMaxDuration = ExceedWaterAssocMaximumRequestDurationLimit,
+        LimitMaxVolume = ExceedWaterAssocMaximumRequestVolumeLimit,
+        LimitMaxDepth = ExceedWaterAssocMaximumRequestDepthLimit,
+        LimitRequestPerDay = MaxRequestsInDayExceeded,
+        RequestGreaterThanRemaintingPerDay = DailyQuotaLimit,
+        RequestGreaterThanRemaintingPerWeek = WeeklyQuotaLimit,
+        RequestGreaterThanRemaintingPerMonth = MonthlyQuotaLimit,
+        RequestGreaterThanRemaintingPerYear = YearlyQuotaLimit,
     }
 
 }

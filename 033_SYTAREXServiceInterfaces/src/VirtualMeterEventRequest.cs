@@ -1,6 +1,6 @@
 namespace SYTAREX.Service.Interfaces {
     using SYTAREX.Domain;
-    using SYTAREX.Domain.VirtualMeter;
+    using static SYTAREX.Domain.VirtualMeter;
     using System;
     using System.Runtime.Serialization;
     /// <summary>

@@ -1,9 +1,7 @@
 namespace SYTAREX.Service.Interfaces {
     using System;
     using System.Runtime.Serialization;
-    using SYTAREX.App.Common.Enumerations;
     using SYTAREX.Application;
-    using SYTAREX.App.Helper;
     using SYTAREX.Domain;
     using SYTAREX.Resources;
     using SYTAREX.Service.Interfaces.DataEntities;
@@ -89,7 +87,7 @@ namespace SYTAREX.Service.Interfaces {
         /// Enum value; a value the receiving side does not know fails to deserialize.
         /// </summary>
         [DataMember]
-        public SytarexEntityType SelectOwnerType { get; set; }
+        public IccEntityType SelectOwnerType { get; set; }
 
         [DataMember]
         public Int32 SelectDomainId { get; set; }

@@ -40,7 +40,7 @@ namespace SYTAREX.Service.Interfaces
         /// An enum member. A value not defined in the receiver's enum fails deserialization.
         /// </summary>
         [DataMember]
-        public SytarexEntityType SelectByElementType { get; set; }
+        public IccEntityType SelectByElementType { get; set; }
 
         [DataMember]
         public List<WDMessage> DataList { get; set; }
@@ -77,5 +77,17 @@ namespace SYTAREX.Service.Interfaces
         /// </summary>
         [DataMember]
         public bool IncludeSubElements { get; set; }
+
+        /// <summary>
+        /// Fill the messages' element names.
+        /// </summary>
+        [DataMember]
+        public bool CompleteNames { get; set; }
+
+        /// <summary>
+        /// Only messages the user has not read yet.
+        /// </summary>
+        [DataMember]
+        public bool NewMessages { get; set; }
     }
 }

@@ -84,7 +84,7 @@ namespace SYTAREX.Service.Interfaces
         /// Enum values are serialized by member name. A value with no named member fails to
         /// serialize unless the enum allows it, so adding members needs both sides updated.
         /// </summary>
-        [DataMember] public SytarexEntityType JustUsingByEntityType { get; set; }
+        [DataMember] public IccEntityType JustUsingByEntityType { get; set; }
 
         [DataMember]
         public List<WDWaterAssoc> DataList { get; set; }
@@ -222,6 +222,17 @@ namespace SYTAREX.Service.Interfaces
     [Serializable]
     public class WDTicketResponse
     {
+        /// <summary>
+        /// Keys of ZipData: each entry holds one of the reply's lists, serialized and zipped.
+        /// </summary>
+        public enum eZipDataIndexes
+        {
+            WDTickets,
+            LookupDataList,
+            ValidationList,
+            FieldList,
+        }
+
         [DataMember]
         public List<WDTicket> WDTickets { get; set; }
 
@@ -277,7 +288,7 @@ namespace SYTAREX.Service.Interfaces
         [DataMember]
         public bool AllRequests { get; set; }
 
-        [DataMember] public SytarexEntityType JustUsingByEntityType { get; set; }
+        [DataMember] public IccEntityType JustUsingByEntityType { get; set; }
 
         [DataMember]
         public List<WDConsumerPoint> DataList { get; set; }
@@ -398,7 +409,7 @@ namespace SYTAREX.Service.Interfaces
         [DataMember]
         public bool JustValidationList { get; set; }
 
-        [DataMember] public SytarexEntityType JustUsingByEntityType { get; set; }
+        [DataMember] public IccEntityType JustUsingByEntityType { get; set; }
 
         [DataMember]
         public string SelectName { get; set; }
@@ -474,6 +485,18 @@ namespace SYTAREX.Service.Interfaces
     [Serializable]
     public class WDWaterTypeResponse
     {
+        /// <summary>
+        /// Keys of ZipData: each entry holds one of the reply's lists, serialized and zipped.
+        /// </summary>
+        public enum eZipDataIndexes
+        {
+            WDWaterTypes,
+            LookupDataList,
+            ValidationList,
+            FieldList,
+            SearchStrings,
+        }
+
         [DataMember]
         public List<WDWaterType> WDWaterTypes { get; set; }
 
@@ -651,7 +674,7 @@ namespace SYTAREX.Service.Interfaces
         [DataMember]
         public int SelectByWaterAssocId { get; set; }
 
-        [DataMember] public SytarexEntityType JustUsingByEntityType { get; set; }
+        [DataMember] public IccEntityType JustUsingByEntityType { get; set; }
 
         [DataMember]
         public List<WDWaterSource> DataList { get; set; }

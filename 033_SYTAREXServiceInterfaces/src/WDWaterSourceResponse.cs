@@ -14,6 +14,23 @@ namespace SYTAREX.Service.Interfaces
     [DataContract]
     public class WDWaterSourceResponse
     {
+        /// <summary>
+        /// Keys of ZipData: each entry holds one of the reply's lists, serialized and zipped.
+        /// </summary>
+        public enum DataTypeEnum
+        {
+            WS,
+            WDLookup,
+            ValidationList,
+            NameAccessValidationList,
+            SearchStrings,
+            WDAssocLookup,
+            MainLineLookup,
+            DigitalInputLookup,
+            AiLookup,
+            SensorLookup,
+        }
+
         [DataMember]
         public List<Domain.WDWaterSource> WDWaterSources { get; set; }
         [DataMember]

@@ -43,7 +43,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
         public int OwnerId { get; set; }
 
         [DataMember]
-        public SytarexEntityType OwnerType { get; set; }
+        public IccEntityType OwnerType { get; set; }
 
         [DataMember]
         public int FieldUnitId { get; set; }
@@ -101,7 +101,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
         [DataMember]
         public ChannelIOType ChannelType { get; set; }
         [DataMember]
-        public SytarexEntityType IOType { get; set; }
+        public IccEntityType IOType { get; set; }
 
         [DataMember]
         public DateTime? LastSample { get; set; }

@@ -20,15 +20,15 @@ namespace SYTAREX.Service.Interfaces.DataEntities
         public int FieldUnitId { get; set; }
         
         [DataMember]
-        public SytarexEntityType EntityType { get; set; }
+        public IccEntityType EntityType { get; set; }
         
         [DataMember]
-        public SytarexEntityType OwnerType { get; set; }
+        public IccEntityType OwnerType { get; set; }
 
         [DataMember]
         public int OwnerId { get; set; }
 
-        public EntityDomainData(SytarexEntityType entityType, int id, int fieldUnitId, SytarexEntityType ownerType, int ownerId)
+        public EntityDomainData(IccEntityType entityType, int id, int fieldUnitId, IccEntityType ownerType, int ownerId)
         {
             this.EntityType = entityType;
             this.Id = id;
@@ -41,7 +41,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
         /// Sets the same five fields as the constructor, so one instance can be reused for another
         /// entity. Nothing is validated.
         /// </summary>
-        public void Fill(SytarexEntityType entityType, int id, int fieldUnitId, SytarexEntityType ownerType, int ownerId)
+        public void Fill(IccEntityType entityType, int id, int fieldUnitId, IccEntityType ownerType, int ownerId)
         {
             this.EntityType = entityType;
             this.Id = id;

@@ -14,7 +14,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
     public class EventTypeLookupData : ILookupData
     {
         private int ownerId;
-        private SytarexEntityType ownerType;
+        private IccEntityType ownerType;
         public int ItemFilter { get; set; }
 
         #region Membros de ILookupItem
@@ -52,7 +52,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
         }
 
         [DataMember]
-        public SytarexEntityType OwnerType
+        public IccEntityType OwnerType
         {
             get { return ownerType; }
             set { ownerType = value; }

@@ -83,7 +83,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
         public int OwnerId { get; set; }
 
         [DataMember]
-        public SytarexEntityType OwnerType { get; set; }
+        public IccEntityType OwnerType { get; set; }
 
         [DataMember]
         public bool NotErasable { get; set; }

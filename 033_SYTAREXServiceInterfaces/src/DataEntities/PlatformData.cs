@@ -104,7 +104,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
             { }
             if (isVirtual)
             {
-                IccLogging.MainLogDebugMessage("VirtualMachine");
+                SytarexLogging.MainLogDebugMessage("VirtualMachine");
                 try
                 {
                     baseStr = GetMachineKeyFromRegistry();
@@ -115,7 +115,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
                     }
                     baseStr = GetHash(baseStr);
                     machineId = baseStr;
-                    IccLogging.MainLogDebugMessage("VirtualMachine id: " + machineId);
+                    SytarexLogging.MainLogDebugMessage("VirtualMachine id: " + machineId);
                     return baseStr;
                 }
                 catch
@@ -126,14 +126,14 @@ namespace SYTAREX.Service.Interfaces.DataEntities
             try
             {
                 baseStr = BiosId();
-                IccLogging.MainLogDebugMessage("Machine Bios: " + baseStr);
+                SytarexLogging.MainLogDebugMessage("Machine Bios: " + baseStr);
             }
             catch
             { }
             try
             {
                 biosStr = BaseId();
-                IccLogging.MainLogDebugMessage("Machine Base: " + biosStr);
+                SytarexLogging.MainLogDebugMessage("Machine Base: " + biosStr);
             }
             catch
             { }
@@ -143,7 +143,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
                 try
                 {
                     baseStr = GetCPUId();
-                    IccLogging.MainLogDebugMessage("Machine CPUID: " + baseStr);
+                    SytarexLogging.MainLogDebugMessage("Machine CPUID: " + baseStr);
                 }
                 catch
                 { }
@@ -152,7 +152,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
                     try
                     {
                         baseStr = GetHardDriveId();
-                        IccLogging.MainLogDebugMessage("Machine HD: " + baseStr);
+                        SytarexLogging.MainLogDebugMessage("Machine HD: " + baseStr);
                     }
                     catch
                     { }
@@ -161,7 +161,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
                         try
                         {
                             baseStr = GetMacAddress();
-                            IccLogging.MainLogDebugMessage("Machine MAC: " + baseStr);
+                            SytarexLogging.MainLogDebugMessage("Machine MAC: " + baseStr);
                         }
                         catch
                         { }
@@ -178,7 +178,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
             }
             baseStr = GetHash(baseStr);
             machineId = baseStr;
-            IccLogging.MainLogDebugMessage("Machine id: " + baseStr);
+            SytarexLogging.MainLogDebugMessage("Machine id: " + baseStr);
             return baseStr;
         }
 
@@ -265,7 +265,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
             }
             catch (Exception exception)
             {
-                IccLogging.MainLogDebugMessage(exception.ToString());
+                SytarexLogging.MainLogDebugMessage(exception.ToString());
                 return String.Empty;
             }
         }
@@ -567,13 +567,13 @@ namespace SYTAREX.Service.Interfaces.DataEntities
                 if (!ParseInfo(platformData, num, out proj1, out num1, out elements1, out scada1, out hasWS1, out userTable1, out http1,
                     out until1, out upgradesUntil, out machineID1, out v))
                 {
-                    SYTAREX.Application.Helper.IccLogging.MainLogDebugMessage("ERROR ParseInfo Fail");
+                    SYTAREX.Application.Helper.SytarexLogging.MainLogDebugMessage("ERROR ParseInfo Fail");
                     return false;
                 }
                 string pc = GetPlatform();
                 if (v < 5)
                 {
-                    IccLogging.MainLogDebugMessage(string.Format("License version is less than 5: {0}", v));
+                    SytarexLogging.MainLogDebugMessage(string.Format("License version is less than 5: {0}", v));
                     return false;
                 }
                 if (proj1 == proj &&
@@ -590,7 +590,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
                     {
                         if (until1 < DateTime.Today.AddDays(1))
                         {
-                            SYTAREX.Application.Helper.IccLogging.MainLogDebugMessage("Valid Until ellapsed");
+                            SYTAREX.Application.Helper.SytarexLogging.MainLogDebugMessage("Valid Until ellapsed");
                             return false;
                         }
                     }
@@ -599,38 +599,38 @@ namespace SYTAREX.Service.Interfaces.DataEntities
                 }
                 else
                 {
-                    SYTAREX.Application.Helper.IccLogging.MainLogDebugMessage("System License not Valid!!!");
+                    SYTAREX.Application.Helper.SytarexLogging.MainLogDebugMessage("System License not Valid!!!");
                     if (proj1 != proj)
                     {
-                        SYTAREX.Application.Helper.IccLogging.MainLogDebugMessage(string.Format("System name not match {0} <> {1}", proj1, proj));
+                        SYTAREX.Application.Helper.SytarexLogging.MainLogDebugMessage(string.Format("System name not match {0} <> {1}", proj1, proj));
                     }
                     if (num1 != num)
                     {
-                        SYTAREX.Application.Helper.IccLogging.MainLogDebugMessage(string.Format("System number not match {0} <> {1}", num1, num));
+                        SYTAREX.Application.Helper.SytarexLogging.MainLogDebugMessage(string.Format("System number not match {0} <> {1}", num1, num));
                     }
                     if (elements1 != elements)
                     {
-                        SYTAREX.Application.Helper.IccLogging.MainLogDebugMessage(string.Format("Max elements not match {0} <> {1}", elements1, elements));
+                        SYTAREX.Application.Helper.SytarexLogging.MainLogDebugMessage(string.Format("Max elements not match {0} <> {1}", elements1, elements));
                     }
                     if (scada1 != scada)
                     {
-                        SYTAREX.Application.Helper.IccLogging.MainLogDebugMessage(string.Format("Has OPC not match {0} <> {1}", scada1, scada));
+                        SYTAREX.Application.Helper.SytarexLogging.MainLogDebugMessage(string.Format("Has OPC not match {0} <> {1}", scada1, scada));
                     }
                     if (hasWS1 != hasWS)
                     {
-                        SYTAREX.Application.Helper.IccLogging.MainLogDebugMessage(string.Format("Has WebService not match {0} <> {1}", hasWS1, hasWS));
+                        SYTAREX.Application.Helper.SytarexLogging.MainLogDebugMessage(string.Format("Has WebService not match {0} <> {1}", hasWS1, hasWS));
                     }
                     if (machineID1 != pc)
                     {
-                        SYTAREX.Application.Helper.IccLogging.MainLogDebugMessage(string.Format("machine code not match {0} <> {1}", machineID1, pc));
+                        SYTAREX.Application.Helper.SytarexLogging.MainLogDebugMessage(string.Format("machine code not match {0} <> {1}", machineID1, pc));
                     }
                     if (userTable1 < userTable)
                     {
-                        SYTAREX.Application.Helper.IccLogging.MainLogDebugMessage(string.Format("user table not match {0} <> {1}", userTable1, userTable));
+                        SYTAREX.Application.Helper.SytarexLogging.MainLogDebugMessage(string.Format("user table not match {0} <> {1}", userTable1, userTable));
                     }
                     if (http1 != http)
                     {
-                        SYTAREX.Application.Helper.IccLogging.MainLogDebugMessage(string.Format("has web site not match {0} <> {1}", http1, http));
+                        SYTAREX.Application.Helper.SytarexLogging.MainLogDebugMessage(string.Format("has web site not match {0} <> {1}", http1, http));
                     }
                     return false;
                 }
@@ -638,7 +638,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
             }
             catch (Exception ex)
             {
-                IccLogging.MainLogErrorMessage(ex.ToString());
+                SytarexLogging.MainLogErrorMessage(ex.ToString());
             }
             return false;
         }
@@ -726,7 +726,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
 
         public static bool IsLicenseToThisVersion(string platformData, int num)
         {
-            if (GetUpgradesUntil(platformData, num) < CommonApplicationParameters.IccProVersionBaseDate)
+            if (GetUpgradesUntil(platformData, num) < CommonApplicationParameters.SytarexProVersionBaseDate)
                 return false;
             return true;
         }
@@ -762,7 +762,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
         }
         private static string GetVersionBaseString()
         {
-            var t = CommonApplicationParameters.IccProVersionBaseDate;
+            var t = CommonApplicationParameters.SytarexProVersionBaseDate;
             var v = t.Year.ToString() + t.Month.ToString("00") + t.Day.ToString("00");
 
             return v;
@@ -917,7 +917,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
                     platformData = DecryptRijndael(platformData, "SYSTEMID" + sid);
 
                 }
-                catch (Exception ex) { IccLogging.MainLogDebugMessage("Cannot parse license key" + "\n" + ex.ToString()); return false; }
+                catch (Exception ex) { SytarexLogging.MainLogDebugMessage("Cannot parse license key" + "\n" + ex.ToString()); return false; }
             }
             else
             {

@@ -14,7 +14,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
     public class UserViewLookupData : ILookupData
     {
         private int ownerId;
-        private SytarexEntityType ownerType;
+        private IccEntityType ownerType;
         public int ItemFilter { get; set; }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace SYTAREX.Service.Interfaces.DataEntities
         }
 
         [DataMember]
-        public SytarexEntityType OwnerType
+        public IccEntityType OwnerType
         {
             get { return ownerType; }
             set { ownerType = value; }

@@ -1,5 +1,4 @@
 using System;
-using SYTAREX.Common.Drawings;
 
 namespace SYTAREX.Service.Interfaces.ReportDef {
     /// <summary>

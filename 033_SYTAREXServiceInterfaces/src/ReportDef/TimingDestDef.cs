@@ -66,13 +66,13 @@ namespace SYTAREX.Service.Interfaces.ReportDef
             switch (FileType)
             {
                 case FileTypes.Excel:
-                    typePreview = IccDictionary.Reports_FileType_Excel;
+                    typePreview = SytarexDictionary.Reports_FileType_Excel;
                     break;
                 case FileTypes.PDF:
-                    typePreview = IccDictionary.Reports_FileType_PDF;
+                    typePreview = SytarexDictionary.Reports_FileType_PDF;
                     break;
                 case FileTypes.Word:
-                    typePreview = IccDictionary.Reports_FileType_Word;
+                    typePreview = SytarexDictionary.Reports_FileType_Word;
                     break;
             }
 
@@ -81,7 +81,7 @@ namespace SYTAREX.Service.Interfaces.ReportDef
                 case TargetTypes.SaveAs:
                     // For SaveAs, Data1 is a path relative to the working folder and Data2 is
                     // passed as the third format argument.
-                    destPreview = string.Format(IccDictionary.ReportView_TimeDestPreviewSaveAs, typePreview, "[" + IccDictionary.WorkingFolder + "]" + "\\" + Data1, Data2);
+                    destPreview = string.Format(IccDictionary.ReportView_TimeDestPreviewSaveAs, typePreview, "[" + SytarexDictionary.WorkingFolder + "]" + "\\" + Data1, Data2);
                     break;
                 case TargetTypes.SendToEmail:
                     destPreview = string.Format(IccDictionary.ReportView_TimeDestPreviewEmail, typePreview);

@@ -154,7 +154,14 @@ namespace SYTAREX.Service.Interfaces.ReportDef
             ProgramActual = 4,
             ProgramPredicted = 5,
             ValveAccumulation = 6,
-            None = 0
+            None = 0,
+            // The names the water balance client uses.
+            ByEt = ETBased,
+            ByNet = DepthBased,
+            ByProgramPreset = ProgramPreset,
+            ByProgramActual = ProgramActual,
+            ByProgramPredict = ProgramPredicted,
+            Accumulations = ValveAccumulation
 
 
         }

@@ -89,6 +89,18 @@ namespace SYTAREX.Application
         EventType = 210,
         EventGroup = 211,
         EventLog = 212,
+        /// <summary>
+        /// The alarms view of the client's fixed views.
+        /// </summary>
+        Alarms = 213,
+        /// <summary>
+        /// The starting-point view of the client's fixed views.
+        /// </summary>
+        MustStartingPoint = 214,
+        /// <summary>
+        /// The filter sites view of the client's fixed views.
+        /// </summary>
+        FilterSite = 217,
         ConditionGroup = 215,
         Condition = 216,
         UserView = 218,

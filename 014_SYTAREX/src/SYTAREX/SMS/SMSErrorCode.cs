@@ -73,6 +73,14 @@ namespace SYTAREX.SMS
         /// <summary>
         /// Sending
         /// </summary>
-        Sending
+        Sending,
+        /// <summary>
+        /// The phone number is not valid, or the send request got no answer.
+        /// </summary>
+        InvalidPhonNumber,
+        /// <summary>
+        /// The server did not answer the send request.
+        /// </summary>
+        serverError,
     }
 }

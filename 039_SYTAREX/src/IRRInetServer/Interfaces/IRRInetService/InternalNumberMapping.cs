@@ -16,7 +16,7 @@ namespace IRRinetServer.Interfaces.IRRInetService
         public int Id { get; set; }
         
         [DataMember]
-        public SytarexEntityType Type { get; set; }
+        public IccEntityType Type { get; set; }
         
         [DataMember]
         public int InternalNumber { get; set; }

@@ -1,0 +1,19 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace SYTAREX.Service.Interfaces.DataEntities
+{
+    [Serializable]
+    [DataContract]
+    public class NameAddrValidationList
+    {
+        [DataMember]
+        public int Id { get; set; }
+
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public int Address { get; set; }
+    }
+}

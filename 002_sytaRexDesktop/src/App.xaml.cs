@@ -6,7 +6,6 @@ using System.Windows;
 
 using sytaRex.Application;
 using sytaRex.Desktop.Control;
-using sytaRex.Desktop.Converter;
 using sytaRex.Desktop.Service;
 
 namespace sytaRex.Desktop;
@@ -22,6 +21,9 @@ public class App : System.Windows.Application
         ShutdownMode = ShutdownMode.OnExplicitShutdown;
 
         var launch = SingleInstanceCoordinator.Parse(e.Args);
+        // A restart after a restore waits here for the copy that started it to end, so that copy's
+        // single-instance mutex is free when Forward asks for it.
+        WaitForPreviousInstance(e.Args);
         _singleInstance = SingleInstanceCoordinator.Forward(launch);
         // Without a coordinator this copy exits with code 0 and activates the running copy's
         // window, unless the launch asked only to exit.
@@ -34,7 +36,7 @@ public class App : System.Windows.Application
         }
 
         base.OnStartup(e);
-        StartupTiming.Reset();
+        StartupTiming.Start();
 
         WebView2Extensions.RegisterCommandExceptionHandler(
             ExceptionHandler.ShowWebView2CommandException);
@@ -46,6 +48,8 @@ public class App : System.Windows.Application
             ? WindowStartupState.Visible
             : WindowStartupState.Hidden;
         MainWindow = window;
+        // A later launch signals this copy, which brings its window forward.
+        _singleInstance.StartListening(window.RestoreWindow);
         window.StartApplication();
     }
 

@@ -24,7 +24,7 @@ public partial class MainWindow : Window
         _updateInstallationPending = true;
         try
         {
-            var updateState = new bo();
+            string ticket;
             if (_executionQueue?.CurrentProgress.State == ExecutionStatus.Paused && System.Windows.MessageBox.Show(NativeUiText.Get(CurrentUiLanguage(), "exitPausedMessage"), NativeUiText.Get(CurrentUiLanguage(), "exitPausedTitle"), MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
                 return UpdateForUi(null, "paused_confirmation_cancelled");
             // Checked again because the modal dialog pumps messages while it is open.
@@ -34,16 +34,17 @@ public partial class MainWindow : Window
             using Process current = Process.GetCurrentProcess();
             // The process id and its UTC start ticks together identify this process instance. An
             // id alone can be reused after exit.
-            updateState.ticket = await Updates.PrepareInstallationAsync(current.Id, current.StartTime.ToUniversalTime().Ticks, _updatesCancellation.Token);
-            using VerifiedUpdatePackage package = await Updates.LockConfirmedPackageAsync(updateState.ticket, _updatesCancellation.Token);
-            using UpdateRunnerLease lease = await Task.Run<UpdateRunnerLease>(new Func<UpdateRunnerLease>(updateState.qj), _updatesCancellation.Token);
+            ticket = await Updates.PrepareInstallationAsync(current.Id, current.StartTime.ToUniversalTime().Ticks, _updatesCancellation.Token);
+            using VerifiedUpdatePackage package = await Updates.LockConfirmedPackageAsync(ticket, _updatesCancellation.Token);
+            // The runner is copied beside the ticket, in the stage folder, where 001 looks for it.
+            using UpdateRunnerLease lease = await Task.Run(() => UpdateRunnerLease.Copy(AppContext.BaseDirectory, Path.GetDirectoryName(ticket)!, AppPaths.UpdatesDirectory), _updatesCancellation.Token);
 
-            _updateExitHandshake = UpdateExitHandshake.Create(updateState.ticket);
+            _updateExitHandshake = UpdateExitHandshake.Create(ticket);
             var executable = new ProcessStartInfo(lease.ExecutablePath) { UseShellExecute = false, CreateNoWindow = true };
             // ArgumentList passes each entry as a separate argument, so the ticket and the
             // language need no manual quoting.
             executable.ArgumentList.Add("--ticket");
-            executable.ArgumentList.Add(updateState.ticket);
+            executable.ArgumentList.Add(ticket);
             executable.ArgumentList.Add("--require-clean-exit-v1");
             executable.ArgumentList.Add("--ui-language");
             executable.ArgumentList.Add(CurrentUiLanguage());
@@ -71,7 +72,7 @@ public partial class MainWindow : Window
             if (!UpdateExitSafe())
                 return UpdateForUi(null, "busy");
 
-            _updateExitTicket = updateState.ticket;
+            _updateExitTicket = ticket;
             _updatePreviousShutdownMode = System.Windows.Application.Current.ShutdownMode;
             // Under OnExplicitShutdown, closing windows no longer ends the app; only an explicit
             // Shutdown does. The previous mode is kept so it can be restored.
@@ -237,19 +238,23 @@ public partial class MainWindow : Window
 
     private async Task ExitWithRunningExecutionAsync()
     {
-        var exitState = new br();
-        exitState.qm = this;
-        exitState.language = CurrentUiLanguage();
+        var language = CurrentUiLanguage();
         // Returns true when the paused or checkpoint case has been handled, including any real
         // exit.
-        if (MainWindow.HandleCheckpointPreservingExit(new Func<ExecutionStatus?>(exitState.qn), new Func<bool>(exitState.qo), new Func<bool>(IsStopExecutionInProgress), new Func<bool>(exitState.qp), new Action(exitState.qq), new Action(RequestRealExit)))
+        if (MainWindow.HandleCheckpointPreservingExit(
+                () => _executionQueue?.CurrentProgress.State,
+                () => _executionQueue?.PauseRequested == true,
+                IsStopExecutionInProgress,
+                () => System.Windows.MessageBox.Show(NativeUiText.Get(language, "exitPausedMessage"), NativeUiText.Get(language, "exitPausedTitle"), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes,
+                () => System.Windows.MessageBox.Show(NativeUiText.Get(language, "pausePendingExitMessage"), NativeUiText.Get(language, "exitPausedTitle"), MessageBoxButton.OK, MessageBoxImage.Information),
+                RequestRealExit))
             return;
         if (_executionQueue?.IsActive != true && !IsStopExecutionInProgress())
         {
             RequestRealExit();
             return;
         }
-        if (System.Windows.MessageBox.Show(NativeUiText.Get(exitState.language, "exitDuringUpdateMessage"), NativeUiText.Get(exitState.language, "exitDuringUpdateTitle"), MessageBoxButton.YesNo, MessageBoxImage.Warning) != MessageBoxResult.Yes)
+        if (System.Windows.MessageBox.Show(NativeUiText.Get(language, "exitDuringUpdateMessage"), NativeUiText.Get(language, "exitDuringUpdateTitle"), MessageBoxButton.YesNo, MessageBoxImage.Warning) != MessageBoxResult.Yes)
             return;
         // A pause requested while the dialog was open takes precedence over stopping.
         if (_executionQueue?.PauseRequested == true || _executionQueue?.CurrentProgress.State == ExecutionStatus.Paused)
@@ -261,7 +266,7 @@ public partial class MainWindow : Window
             // If stopping takes more than 10 seconds, the user is offered a forced exit.
             if (await Task.WhenAny(stopTask, Task.Delay(TimeSpan.FromSeconds(10))) != stopTask)
             {
-                if (System.Windows.MessageBox.Show(NativeUiText.Get(exitState.language, "forceExitMessage"), NativeUiText.Get(exitState.language, "forceExitTitle"), MessageBoxButton.YesNo, MessageBoxImage.Warning) != MessageBoxResult.Yes)
+                if (System.Windows.MessageBox.Show(NativeUiText.Get(language, "forceExitMessage"), NativeUiText.Get(language, "forceExitTitle"), MessageBoxButton.YesNo, MessageBoxImage.Warning) != MessageBoxResult.Yes)
                     return;
                 await StopThumbnailPreloadAsync();
                 // Environment.Exit skips the normal close path, so the thumbnail preload is
@@ -276,7 +281,7 @@ public partial class MainWindow : Window
         }
         catch
         {
-            System.Windows.MessageBox.Show(NativeUiText.Get(exitState.language, "stopBeforeExitFailed"), NativeUiText.Get(exitState.language, "exitDuringUpdateTitle"), MessageBoxButton.OK, MessageBoxImage.Error);
+            System.Windows.MessageBox.Show(NativeUiText.Get(language, "stopBeforeExitFailed"), NativeUiText.Get(language, "exitDuringUpdateTitle"), MessageBoxButton.OK, MessageBoxImage.Error);
         }
     }
 }

@@ -20,7 +20,6 @@ using Microsoft.Web.WebView2.Core;
 using Microsoft.Win32;
 using sytaRex.Application;
 using sytaRex.Core;
-using sytaRex.Desktop.Properties;
 using sytaRex.Infrastructure;
 
 namespace sytaRex.Desktop;
@@ -43,6 +42,7 @@ public partial class MainWindow : Window
             if (!IsTrustedUpdateSource(e.Source)) return;
             if (_initialBootstrapResponseSent) StartDiagnosticsMaintenance();
             if (_initialBootstrapResponseSent) CheckUpdatesAutomaticallyAsync();
+            if (_initialBootstrapResponseSent) StartThumbnailPreload();
             return;
         }
         // ui.ready has no requestId and gets an app.status push instead of a .result reply.
@@ -131,11 +131,11 @@ public partial class MainWindow : Window
             else if (type == "media.list")
             {
                 var profileId = root.GetProperty("profileId").GetInt64();
-                data = await Task.Run(() => _mediaGalleryService.LoadPage(profileId));
+                data = await Task.Run(() => _mediaGalleryService.List(profileId));
             }
             else if (type.StartsWith("duplicates.", StringComparison.Ordinal))
             {
-                data = await HandleDuplicatesAsync(type, root);
+                data = await HandleDuplicateMediaMessageAsync(type, root);
             }
             else if (type == "media.thumbnail")
             {
@@ -233,7 +233,7 @@ public partial class MainWindow : Window
                     ?? GetNullableString(root, "operationId")
                     ?? Guid.NewGuid().ToString("N");
                 var diagnosticPhase = type == "unifiedImport.verify" ? "Verify" : "Process";
-                ImportDiagnosticsContext? diagnosticContext = null;
+                InstagramDiagnosticsContext? diagnosticContext = null;
                 // If diagnostics cannot start, the context stays null and per-item recording is
                 // skipped for the whole import.
                 try { diagnosticContext = _diagnosticsRepository?.BeginImport(planId, diagnosticPhase); } catch { diagnosticContext = null; }
@@ -245,7 +245,7 @@ public partial class MainWindow : Window
                 void RecordDiagnosticResult(string itemId, string state, string? failureCode)
                 {
                     if (diagnosticContext is null || !diagnosticItems.TryGetValue(itemId, out var requestItem)) return;
-                    try { _diagnosticsRepository?.RecordImportResult(planId, requestItem, state, failureCode, diagnosticNewMovementsOnly, diagnosticContext); } catch { /* audit writes must not alter user flow */ }
+                    try { _diagnosticsRepository?.RecordImportItem(planId, requestItem, diagnosticPhase, state, diagnosticNewMovementsOnly, failureCode, diagnosticContext); } catch { /* audit writes must not alter user flow */ }
                 }
                 // Creating this source marks an import as running for the checks at the start of
                 // prepare, verify and process.
@@ -375,7 +375,7 @@ public partial class MainWindow : Window
             }
             else if (type == "backup.restore")
             {
-                data = await RunBackupOperationAsync(() => RestoreBackupAsync(root));
+                data = await RunBackupOperationAsync(() => RestoreBackupAsync(root.GetProperty("path").GetString() ?? string.Empty));
             }
             else
             {

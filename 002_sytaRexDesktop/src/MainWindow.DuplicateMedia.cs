@@ -17,7 +17,7 @@ public partial class MainWindow
                 // A mode change invalidates the current review, so older reviewIds and copy ids
                 // stop being accepted.
                 _duplicateReviewVersion++;
-                _reviewedDuplicates = new();
+                _reviewedDuplicates = new Dictionary<string, DuplicateMediaCopy>();
                 return new { mode = repo.GetMode() };
             case "duplicates.list":
             {

@@ -255,7 +255,7 @@ public partial class MainWindow : Window
             {
                 // The balloon lasts 3000 ms. A dialog is opened only when no other native dialog
                 // is already open.
-                PublishJson(new { type = "execution.pause_pending" });
+                PostJson(new { type = "execution.pause_pending" });
                 var message = NativeUiText.Get(_uiLanguageSettingsService?.Get() ?? "en-US", "trayPauseBeforeExit");
                 _trayIcon?.ShowBalloonTip(3000, "iCC", message, ToolTipIcon.Info);
                 if (!NativeDialogs.IsOpen)
@@ -266,6 +266,9 @@ public partial class MainWindow : Window
                 }
             },
             RequestRealExit);
+        // Any other state (idle, or running with no pause asked) takes the normal exit path.
+        if (!shouldDecide)
+            await ExitWithRunningExecutionAsync();
     }
 
     /// <summary>
@@ -453,7 +456,7 @@ public partial class MainWindow : Window
                 _profileExecutionErrorRepository.Record(notification.ProfileId, "Execução", "execution_auto_paused",
                     notification.Message,
                     $"last_error_code={notification.Code}{Environment.NewLine}consecutive_profiles={notification.ConsecutiveProfiles}",
-                    module: notification.Module);
+                    request: notification.Module);
                 _profileRepository.ReconcileExecutionErrors(notification.ProfileId);
                 return Task.CompletedTask;
             },

@@ -44,7 +44,12 @@ internal static class NativeUiText
                 ["exitDuringUpdateTitle"] = "Exit during update",
                 ["forceExitMessage"] = "The update did not respond to the stop command.\nDo you want to force exit?\n\nThe current update may remain incomplete and will be checked again on the next run.",
                 ["forceExitTitle"] = "Force exit",
-                ["stopBeforeExitFailed"] = "The update could not be stopped safely. iCC will remain open."
+                ["stopBeforeExitFailed"] = "The update could not be stopped safely. iCC will remain open.",
+                ["exitConfirmTitle"] = "Exit iCC",
+                ["exitConfirmMessage"] = "The update is paused and its progress will be kept.\nDo you want to exit iCC?",
+                ["trayPauseBeforeExit"] = "The update is being paused. iCC can be closed once the pause is complete.",
+                ["importFailureSession"] = "Session problem",
+                ["importFailureItems"] = "Failed items"
             },
             ["pt-BR"] = new Dictionary<string, string>(StringComparer.Ordinal)
             {
@@ -69,7 +74,12 @@ internal static class NativeUiText
                 ["exitDuringUpdateTitle"] = "Sair durante a atualização",
                 ["forceExitMessage"] = "A atualização não respondeu ao comando de parada.\nDeseja forçar a saída?\n\nA atualização atual poderá ficar incompleta e será verificada novamente na próxima execução.",
                 ["forceExitTitle"] = "Forçar saída",
-                ["stopBeforeExitFailed"] = "Não foi possível interromper a atualização com segurança. O iCC permanecerá aberto."
+                ["stopBeforeExitFailed"] = "Não foi possível interromper a atualização com segurança. O iCC permanecerá aberto.",
+                ["exitConfirmTitle"] = "Sair do iCC",
+                ["exitConfirmMessage"] = "A atualização está pausada e o progresso será preservado.\nDeseja sair do iCC?",
+                ["trayPauseBeforeExit"] = "A atualização está sendo pausada. O iCC poderá ser fechado quando a pausa for concluída.",
+                ["importFailureSession"] = "Problema na sessão",
+                ["importFailureItems"] = "Itens com falha"
             },
             ["es"] = new Dictionary<string, string>(StringComparer.Ordinal)
             {
@@ -93,7 +103,12 @@ internal static class NativeUiText
                 ["exitDuringUpdateTitle"] = "Salir durante la actualización",
                 ["forceExitMessage"] = "La actualización no respondió al comando de detención.\n¿Desea forzar la salida?\n\nLa actualización actual puede quedar incompleta y se comprobará de nuevo en la próxima ejecución.",
                 ["forceExitTitle"] = "Forzar salida",
-                ["stopBeforeExitFailed"] = "No se pudo detener la actualización de forma segura. iCC permanecerá abierto."
+                ["stopBeforeExitFailed"] = "No se pudo detener la actualización de forma segura. iCC permanecerá abierto.",
+                ["exitConfirmTitle"] = "Salir de iCC",
+                ["exitConfirmMessage"] = "La actualización está en pausa y se conservará el progreso.\n¿Desea salir de iCC?",
+                ["trayPauseBeforeExit"] = "La actualización se está pausando. Podrá cerrar iCC cuando la pausa se complete.",
+                ["importFailureSession"] = "Problema de sesión",
+                ["importFailureItems"] = "Elementos con error"
             },
             ["de"] = new Dictionary<string, string>(StringComparer.Ordinal)
             {
@@ -117,7 +132,12 @@ internal static class NativeUiText
                 ["exitDuringUpdateTitle"] = "Während der Aktualisierung beenden",
                 ["forceExitMessage"] = "Die Aktualisierung hat nicht auf den Stoppbefehl reagiert.\nMöchten Sie das Beenden erzwingen?\n\nDie aktuelle Aktualisierung kann unvollständig bleiben und wird beim nächsten Lauf erneut geprüft.",
                 ["forceExitTitle"] = "Beenden erzwingen",
-                ["stopBeforeExitFailed"] = "Die Aktualisierung konnte nicht sicher beendet werden. iCC bleibt geöffnet."
+                ["stopBeforeExitFailed"] = "Die Aktualisierung konnte nicht sicher beendet werden. iCC bleibt geöffnet.",
+                ["exitConfirmTitle"] = "iCC beenden",
+                ["exitConfirmMessage"] = "Die Aktualisierung ist pausiert, der Fortschritt bleibt erhalten.\nMöchten Sie iCC beenden?",
+                ["trayPauseBeforeExit"] = "Die Aktualisierung wird pausiert. iCC kann beendet werden, sobald die Pause abgeschlossen ist.",
+                ["importFailureSession"] = "Sitzungsproblem",
+                ["importFailureItems"] = "Fehlgeschlagene Elemente"
             },
             ["fr"] = new Dictionary<string, string>(StringComparer.Ordinal)
             {
@@ -141,7 +161,12 @@ internal static class NativeUiText
                 ["exitDuringUpdateTitle"] = "Quitter pendant la mise à jour",
                 ["forceExitMessage"] = "La mise à jour n'a pas répondu à la commande d'arrêt.\nVoulez-vous forcer la fermeture ?\n\nLa mise à jour actuelle peut rester incomplète et sera vérifiée à nouveau lors de la prochaine exécution.",
                 ["forceExitTitle"] = "Forcer la fermeture",
-                ["stopBeforeExitFailed"] = "La mise à jour n'a pas pu être arrêtée en toute sécurité. iCC restera ouvert."
+                ["stopBeforeExitFailed"] = "La mise à jour n'a pas pu être arrêtée en toute sécurité. iCC restera ouvert.",
+                ["exitConfirmTitle"] = "Quitter iCC",
+                ["exitConfirmMessage"] = "La mise à jour est en pause et la progression sera conservée.\nVoulez-vous quitter iCC ?",
+                ["trayPauseBeforeExit"] = "La mise à jour est en cours de mise en pause. Vous pourrez fermer iCC une fois la pause terminée.",
+                ["importFailureSession"] = "Problème de session",
+                ["importFailureItems"] = "Éléments en échec"
             },
             ["it"] = new Dictionary<string, string>(StringComparer.Ordinal)
             {
@@ -165,7 +190,12 @@ internal static class NativeUiText
                 ["exitDuringUpdateTitle"] = "Esci durante l'aggiornamento",
                 ["forceExitMessage"] = "L'aggiornamento non ha risposto al comando di arresto.\nVuoi forzare l'uscita?\n\nL'aggiornamento corrente potrebbe rimanere incompleto e verrà verificato di nuovo alla prossima esecuzione.",
                 ["forceExitTitle"] = "Forza uscita",
-                ["stopBeforeExitFailed"] = "Non è stato possibile arrestare l'aggiornamento in modo sicuro. iCC rimarrà aperto."
+                ["stopBeforeExitFailed"] = "Non è stato possibile arrestare l'aggiornamento in modo sicuro. iCC rimarrà aperto.",
+                ["exitConfirmTitle"] = "Esci da iCC",
+                ["exitConfirmMessage"] = "L’aggiornamento è in pausa e i progressi saranno conservati.\nVuoi uscire da iCC?",
+                ["trayPauseBeforeExit"] = "L’aggiornamento è in fase di pausa. Potrai chiudere iCC al termine della pausa.",
+                ["importFailureSession"] = "Problema di sessione",
+                ["importFailureItems"] = "Elementi non riusciti"
             }
         };
 

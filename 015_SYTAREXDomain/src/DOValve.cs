@@ -570,10 +570,12 @@ namespace SYTAREX.Domain
             MainLineFertPumpReject = 2,
             PhysicalConnectionTypeReject = 3,
             PhysicalConnectionTypeIndexReject = 4,
-            PhysicalConnectionOffsetReject = 5
+            PhysicalConnectionOffsetReject = 5,
+            ConnectMainLine = MainLineFertPumpAssignReject
         }
         public enum DigitalOutputCommand : int {
-            OpenCloseCommand = 1
+            OpenCloseCommand = 1,
+            Response = OpenCloseCommand
         }
         /// <summary>
         /// The codes start at 1, so zero is not a defined pending request value.

@@ -8,7 +8,8 @@ namespace SYTAREX.Domain
         public enum DataLoggerEvent
         {
             AlmostFullEvent = 1,
-            ValueEvent = 2
+            ValueEvent = 2,
+            AlmostFull = AlmostFullEvent, ValueChanged = ValueEvent
         } 
     }
 }

@@ -1390,6 +1390,7 @@ namespace SYTAREX.Domain
         public enum FieldUnitEvent  
         {
             ColdStartEvent = 1,
+            ColdStart = ColdStartEvent,
             WarmRestartEvent = 2,
             DCLowBatEvent = 3,
             ACFailureEvent = 4,

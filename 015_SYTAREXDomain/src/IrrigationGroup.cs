@@ -49,7 +49,8 @@ namespace SYTAREX.Domain {
       /// This member has no explicit value, so it takes 7, one more than IrrigateRemaining.
       /// Inserting a member above it shifts its value.
       /// </summary>
-      ClearIrrigateDebts
+      ClearIrrigateDebts,
+      ResetAlarmDebts = IrrigateNowDebts
     }
     /// <summary>
     /// The byte-backed enums below match the byte properties of this class; Group_Status, the

@@ -1266,7 +1266,8 @@ namespace SYTAREX.Domain
         public enum MeterDIEvent
         {
             StatusEvent = 1,
-            UpdateNow = 2
+            UpdateNow = 2,
+            Sample = UpdateNow
         }
 
         public static StatusType GetStatusType(int status)

@@ -131,7 +131,8 @@ namespace SYTAREX.Domain{
         /// </summary>
         public enum VirtualMeterEvent
         {
-            UpdateNow = 2
+            UpdateNow = 2,
+            UPDATE_NOW = UpdateNow
         }
 
         /// <summary>

@@ -564,7 +564,7 @@ namespace SYTAREX.Application
             Uncompress(response);
             // Success is judged by ErrorCode, which is set by ExecuteAsync, not by the response. A
             // null response with no error code still returns true.
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }
@@ -583,7 +583,7 @@ namespace SYTAREX.Application
             request.SampleWithCOS = cosOnly;
             AIResponse response = null;
             response = await ExecuteAsync(service, s => s.Sample(request));
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }
@@ -605,7 +605,7 @@ namespace SYTAREX.Application
             AIResponse response = null;
             response = await ExecuteAsync(service, s => s.Sample(request));
 
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }
@@ -650,7 +650,7 @@ namespace SYTAREX.Application
             request.SelectById = id;
             // The result is judged only by ErrorCode. The reply is discarded unread.
             await ExecuteAsync(service, s => s.Sample(request));
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }

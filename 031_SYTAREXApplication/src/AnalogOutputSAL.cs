@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using ICC.App.Common;
 using SYTAREX.Common;
 using SYTAREX.Domain.DataClass;
 
@@ -311,7 +310,7 @@ namespace SYTAREX.Application
             // that ExecuteAsync leaves on this instance. This makes the result depend on the state
             // of the shared instance, and concurrent calls on one instance can read each other's
             // code.
-            if (this.ErrorCode != IccServerErrorCodes.None)
+            if (this.ErrorCode != SytarexServerErrorCodes.None)
                 return false;
 
             return true;
@@ -331,7 +330,7 @@ namespace SYTAREX.Application
             request.SelectFieldUnitId = fieldUnitId;
 
             await this.ExecuteAsync(service, s => s.Sample(request));
-            if (this.ErrorCode != IccServerErrorCodes.None)
+            if (this.ErrorCode != SytarexServerErrorCodes.None)
                 return false;
 
             return true;
@@ -344,7 +343,7 @@ namespace SYTAREX.Application
             request.SelectFieldUnitIds = fieldUnitIds;
 
             await this.ExecuteAsync(service, s => s.Sample(request));
-            if (this.ErrorCode != IccServerErrorCodes.None)
+            if (this.ErrorCode != SytarexServerErrorCodes.None)
                 return false;
 
             return true;
@@ -358,7 +357,7 @@ namespace SYTAREX.Application
             request.SelectDomainId = domainId;
 
             await this.ExecuteAsync(service, s => s.Sample(request));
-            if (this.ErrorCode != IccServerErrorCodes.None)
+            if (this.ErrorCode != SytarexServerErrorCodes.None)
                 return false;
 
             return true;
@@ -417,7 +416,7 @@ namespace SYTAREX.Application
             request.SelectById = id;
 
             await this.ExecuteAsync(service, s => s.Sample(request));
-            if (this.ErrorCode != IccServerErrorCodes.None)
+            if (this.ErrorCode != SytarexServerErrorCodes.None)
                 return false;
 
             return true;

@@ -7,15 +7,10 @@ using System.Threading.Tasks;
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Helper;
-using SYTAREX.Service.Interfaces.Common;
 using SYTAREX.Common;
-using SYTAREX.Common.Exceptions;
 using SYTAREX.Resources;
-using SYTAREX.App.Helper;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Application.SAL;
 using System.ServiceModel.Description;
-using SYTAREX.App.Common;
 
 namespace SYTAREX.Application
 {
@@ -26,7 +21,7 @@ namespace SYTAREX.Application
     /// </summary>
     public class CalcValueSAL : CommonSAL<ICalcValueService>
     {
-        public async Task<List<CalcValue>> GetCalcValues(SytarexEntityType calcValueType, bool includeElementsLookup, bool includeUsersLookup, List<int> filters = null, List<int> sortFields = null)
+        public async Task<List<CalcValue>> GetCalcValues(IccEntityType calcValueType, bool includeElementsLookup, bool includeUsersLookup, List<int> filters = null, List<int> sortFields = null)
         {
             ICalcValueService proxy = ServiceHelper.GetService<ICalcValueService>();
 
@@ -58,7 +53,7 @@ namespace SYTAREX.Application
 
         #region Get Elements
         public async Task<List<SensorLookupData>> GetCalcValuesLookup(
-            SytarexEntityType calcValueType,
+            IccEntityType calcValueType,
             List<int> filters = null,
             List<int> sortFields = null)
         {
@@ -280,7 +275,7 @@ namespace SYTAREX.Application
             return (response == null || response.CalcValues == null) ? null : response.CalcValues;
         }
 
-        public async Task<List<SensorLookupData>> GetLookup(SytarexEntityType type)
+        public async Task<List<SensorLookupData>> GetLookup(IccEntityType type)
         {
             ICalcValueService proxy = ServiceHelper.GetService<ICalcValueService>();
 
@@ -293,7 +288,7 @@ namespace SYTAREX.Application
             return (response == null || response.LookupDataList == null) ? null : response.LookupDataList;
         }
 
-        public async Task<List<NameValidationList>> GetValidationList(SytarexEntityType calcValueType)
+        public async Task<List<NameValidationList>> GetValidationList(IccEntityType calcValueType)
         {
             ICalcValueService proxy = ServiceHelper.GetService<ICalcValueService>();
 

@@ -3,6 +3,7 @@ using System;
 using System.Threading.Tasks;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.ReportDef;
+using ChartReport = SYTAREX.Service.Interfaces.ReportDef.ChartReport;
 using SYTAREX.Service.Helper;
 
 namespace SYTAREX.Application

@@ -20,77 +20,6 @@ namespace SYTAREX.Application
 	{
 		private TService proxy;
 
-		private void UpdateTimeout<TService>(TService service)
-		{
-			// Any timeout under one second, including zero and negative values, leaves the
-			// binding's timeout in place. For example, 0.5 s is ignored, while 1 s is applied.
-			if (Timeout.TotalSeconds < 1)
-				return;
-
-			(service as IClientChannel).OperationTimeout = Timeout;
-		}
-
-		/// <summary>
-		/// Pomocná metoda pro spuštění metody v kontextu služby WCF
-		/// </summary>
-		/// <typeparam name="TService"></typeparam>
-		/// <typeparam name="TResult"></typeparam>
-		/// <param name="service"></param>
-		/// <param name="method"></param>
-		/// <returns></returns>
-		protected TResult Execute<TService, TResult>(TService service, Func<TService, TResult> method) where TService : class
-		{
-			// ErrorCode is reset on every call, so a value left by an earlier call is never read
-			// as the result of this one. ErrorHandled is only ever set to true here.
-			TResult res = default(TResult);
-			ErrorCode = 0;
-            UserMessageInspector.AddChannelSubscriptionInfo(service as IClientChannel, SubscribeId);
-			// ForceServer takes precedence over SpecialUserId. A SpecialUserId of zero or less
-			// adds no special-user info.
-			if (ForceServer)
-			{
-                UserMessageInspector.AddChannelSpecialUserInfo(service as IClientChannel, -765342);
-            }
-			else if (SpecialUserId > 0)
-			{
-                UserMessageInspector.AddChannelSpecialUserInfo(service as IClientChannel, SpecialUserId);
-            }
-
-            TService proxy = service;
-            UpdateTimeout(proxy);
-			try
-			{
-				res = method(service);
-			}
-			catch (Exception ex)
-			{
-				Helper.IccLogging.MainLogDebugMessage(ex.ToString());
-				// The local is cleared so that the SafeClose after the finally block sees null and
-				// does not close the channel a second time.
-				SafeClose(proxy);
-				proxy = default(TService);
-
-				if (HandleException(ex))
-				{
-					ErrorHandled = true;
-					return default(TResult);
-				}
-
-				ErrorMessage = ex.Message;
-				ErrorCode = IccServerErrorCodes.UnknownException;
-				LastExceptionMessage = ex.Message;
-			}
-			finally
-			{
-                // This runs on every path, including the early return for a handled error, so no
-                // subscription mapping outlives the call.
-                UserMessageInspector.RemoveSubscriptionMapping(service as IClientChannel);
-			}
-			SafeClose(proxy);
-			proxy = default(TService);
-
-			return res;
-		}
 		protected TResult Execute<TResult>(TService service, Func<TService, TResult> method)
 		{
 			TResult res = default(TResult);
@@ -112,7 +41,7 @@ namespace SYTAREX.Application
 			}
 			catch (Exception ex)
 			{
-				Helper.IccLogging.MainLogDebugMessage(ex.ToString());
+				Helper.SytarexLogging.MainLogDebugMessage(ex.ToString());
 				SafeClose(proxy);
 				proxy = default(TService);
 
@@ -123,7 +52,7 @@ namespace SYTAREX.Application
 				}
 
 				ErrorMessage = ex.Message;
-				ErrorCode = IccServerErrorCodes.UnknownException;
+				ErrorCode = SytarexServerErrorCodes.UnknownException;
 				LastExceptionMessage = ex.ToString();
 			}
 			finally
@@ -135,67 +64,6 @@ namespace SYTAREX.Application
 
 			return res;
 		}
-        /// <summary>
-        /// This overload uses a local proxy that hides the field, and it returns from the catch
-        /// block. The close after the finally block therefore runs only on success.
-        /// </summary>
-        protected async Task<TResult> ExecuteAsync<TService, TResult>(TService service, Func<TService, Task<TResult>> method) where TService : class
-        {
-            ErrorCode = 0;
-
-            UserMessageInspector.AddChannelSubscriptionInfo(service as IClientChannel, SubscribeId);
-            if (ForceServer)
-            {
-                UserMessageInspector.AddChannelSpecialUserInfo(service as IClientChannel, -765342);
-            }
-            else if (SpecialUserId > 0)
-            {
-                UserMessageInspector.AddChannelSpecialUserInfo(service as IClientChannel, SpecialUserId);
-            }
-
-            TService proxy = service;
-            UpdateTimeout(proxy);
-
-            TResult result = default(TResult);
-            try
-            {
-                // WithCancellation only stops the wait and does not stop the WCF call itself. On
-                // cancellation it throws OperationCanceledException, which HandleException maps to
-                // OperationCanceled, and the method returns default.
-                if (ct != CancellationToken.None)
-                {
-                    result = await method(service).WithCancellation(ct);
-                }
-                else
-                {
-                    result = await method(service);
-                }
-            }
-            catch (Exception ex)
-            {
-                Helper.IccLogging.MainLogDebugMessage(ex.ToString());
-                SafeClose(proxy);
-                proxy = default(TService);
-
-                if (HandleException(ex))
-                {
-                    ErrorHandled = true;
-                    return default(TResult);
-                }
-
-                ErrorMessage = ex.Message;
-                ErrorCode = IccServerErrorCodes.UnknownException;
-                LastExceptionMessage = ex.Message;
-                return default(TResult);
-            }
-            finally
-            {
-                UserMessageInspector.RemoveSubscriptionMapping(service as IClientChannel);
-            }
-            SafeClose(proxy);
-
-            return result;
-        }
 		/// <summary>
 		/// Stores the channel in the field and applies the timeout and identity info, but does not
 		/// close anything. Close must be called afterwards so that the mapping is removed and the
@@ -244,7 +112,7 @@ namespace SYTAREX.Application
 			}
 			catch (Exception ex)
 			{
-				Helper.IccLogging.MainLogDebugMessage(ex.ToString());
+				Helper.SytarexLogging.MainLogDebugMessage(ex.ToString());
 				SafeClose(proxy);
 				proxy = default(TService);
 
@@ -255,7 +123,7 @@ namespace SYTAREX.Application
 				}
 
 				ErrorMessage = ex.Message;
-				ErrorCode = IccServerErrorCodes.UnknownException;
+				ErrorCode = SytarexServerErrorCodes.UnknownException;
 				LastExceptionMessage = ex.ToString();
 				return default(TResult);
 			}
@@ -307,7 +175,7 @@ namespace SYTAREX.Application
 				}
 				catch (Exception ex)
 				{
-					Helper.IccLogging.MainLogDebugMessage(ex.ToString());
+					Helper.SytarexLogging.MainLogDebugMessage(ex.ToString());
 					SafeClose(proxy);
 					proxy = default(TService);
 
@@ -318,7 +186,7 @@ namespace SYTAREX.Application
 					}
 
 					ErrorMessage = ex.Message;
-					ErrorCode = IccServerErrorCodes.UnknownException;
+					ErrorCode = SytarexServerErrorCodes.UnknownException;
 					LastExceptionMessage = ex.ToString();
 					return default(TResult);
 				}
@@ -335,7 +203,7 @@ namespace SYTAREX.Application
 				}
 				catch (Exception ex)
 				{
-					Helper.IccLogging.MainLogDebugMessage(ex.ToString());
+					Helper.SytarexLogging.MainLogDebugMessage(ex.ToString());
 					SafeClose(proxy);
 					proxy = default(TService);
 
@@ -346,7 +214,7 @@ namespace SYTAREX.Application
 					}
 
 					ErrorMessage = ex.Message;
-					ErrorCode = IccServerErrorCodes.UnknownException;
+					ErrorCode = SytarexServerErrorCodes.UnknownException;
 					LastExceptionMessage = ex.ToString();
 					return default(TResult);
 				}
@@ -360,54 +228,6 @@ namespace SYTAREX.Application
 			SafeClose(proxy);
 			proxy = default(TService);
 			return res;
-		}
-
-		/// <summary>
-		/// Pomocná metoda pro spuštění metody v kontextu služby WCF
-		/// </summary>
-		/// <typeparam name="TService"></typeparam>
-		/// <param name="service"></param>
-		/// <param name="method"></param>
-		protected void Execute<TService>(TService service, Action<TService> method) where TService : class
-		{
-			ErrorCode = 0;
-            UserMessageInspector.AddChannelSubscriptionInfo(service as IClientChannel, SubscribeId);
-            if (ForceServer)
-			{
-                UserMessageInspector.AddChannelSpecialUserInfo(service as IClientChannel, -765342);
-            }
-			else if (SpecialUserId > 0)
-			{
-                UserMessageInspector.AddChannelSpecialUserInfo(service as IClientChannel, SpecialUserId);
-            }
-            TService proxy = service;
-
-			UpdateTimeout(proxy);
-			try
-			{
-				method(service);
-			}
-			catch (Exception ex)
-			{
-                Helper.IccLogging.MainLogDebugMessage(ex.ToString());
-                SafeClose(proxy);
-				proxy = default(TService);
-
-				if (HandleException(ex))
-				{
-					ErrorHandled = true;
-					return;
-				}
-
-				ErrorMessage = ex.Message;
-				ErrorCode = IccServerErrorCodes.UnknownException;
-			}
-			finally
-			{
-                UserMessageInspector.RemoveSubscriptionMapping(service as IClientChannel);
-			}
-            SafeClose(proxy);
-			proxy = default(TService);
 		}
 
 		/// <summary>
@@ -435,7 +255,7 @@ namespace SYTAREX.Application
 			}
 			catch (Exception ex)
 			{
-				Helper.IccLogging.MainLogDebugMessage(ex.ToString());
+				Helper.SytarexLogging.MainLogDebugMessage(ex.ToString());
 				SafeClose(proxy);
 				proxy = default(TService);
 
@@ -446,7 +266,7 @@ namespace SYTAREX.Application
 				}
 
 				ErrorMessage = ex.Message;
-				ErrorCode = IccServerErrorCodes.UnknownException;
+				ErrorCode = SytarexServerErrorCodes.UnknownException;
 				return;
 			}
 			finally
@@ -486,7 +306,7 @@ namespace SYTAREX.Application
 				}
 				catch (Exception ex)
 				{
-					Helper.IccLogging.MainLogDebugMessage(ex.ToString());
+					Helper.SytarexLogging.MainLogDebugMessage(ex.ToString());
 					SafeClose(proxy);
 					proxy = default(TService);
 
@@ -497,7 +317,7 @@ namespace SYTAREX.Application
 					}
 
 					ErrorMessage = ex.Message;
-					ErrorCode = IccServerErrorCodes.UnknownException;
+					ErrorCode = SytarexServerErrorCodes.UnknownException;
 				}
 				finally
 				{
@@ -512,7 +332,7 @@ namespace SYTAREX.Application
 				}
 				catch (Exception ex)
 				{
-					Helper.IccLogging.MainLogDebugMessage(ex.ToString());
+					Helper.SytarexLogging.MainLogDebugMessage(ex.ToString());
 					SafeClose(proxy);
 					proxy = default(TService);
 
@@ -523,7 +343,7 @@ namespace SYTAREX.Application
 					}
 
 					ErrorMessage = ex.Message;
-					ErrorCode = IccServerErrorCodes.UnknownException;
+					ErrorCode = SytarexServerErrorCodes.UnknownException;
 				}
 				finally
 				{
@@ -534,62 +354,6 @@ namespace SYTAREX.Application
 			proxy = default(TService);
 		}
 
-
-        /// <summary>
-        /// This overload uses a local proxy that hides the field, so only this method closes the
-        /// channel.
-        /// </summary>
-        protected async Task ExecuteAsync<TService>(TService service, Func<TService, Task> method) where TService : class
-        {
-            ErrorCode = 0;
-
-            UserMessageInspector.AddChannelSubscriptionInfo(service as IClientChannel, SubscribeId);
-
-            if (ForceServer)
-            {
-                UserMessageInspector.AddChannelSpecialUserInfo(service as IClientChannel, -765342);
-            }
-            else if (SpecialUserId > 0)
-            {
-                UserMessageInspector.AddChannelSpecialUserInfo(service as IClientChannel, SpecialUserId);
-            }
-
-            TService proxy = service;
-            UpdateTimeout(proxy);
-
-            try
-            {
-                if (ct != CancellationToken.None)
-                {
-                    await method(service).WithCancellation(ct);
-                }
-                else
-                {
-                    await method(service);
-                }
-            }
-            catch (Exception ex)
-            {
-                Helper.IccLogging.MainLogDebugMessage(ex.ToString());
-                SafeClose(proxy);
-                proxy = default(TService);
-
-                if (HandleException(ex))
-                {
-                    ErrorHandled = true;
-                    return;
-                }
-
-                ErrorMessage = ex.Message;
-                ErrorCode = IccServerErrorCodes.UnknownException;
-            }
-            finally
-            {
-                UserMessageInspector.RemoveSubscriptionMapping(service as IClientChannel);
-            }
-
-            SafeClose(proxy);
-        }
 
         #region IDisposable Members
 
@@ -640,11 +404,258 @@ namespace SYTAREX.Application
 			}
 			proxy = default(TService);
 		}
+	}
+
+	/// <summary>
+	/// The helpers for any service contract, also one other than the derived class's own. Being
+	/// declared in the base, they lose to the generic class's overloads when the service is the
+	/// class's own, and serve the calls that go through another contract.
+	/// </summary>
+	public abstract partial class CommonSAL
+	{
+		protected void UpdateTimeout<TService>(TService service)
+		{
+			// Any timeout under one second, including zero and negative values, leaves the
+			// binding's timeout in place. For example, 0.5 s is ignored, while 1 s is applied.
+			if (Timeout.TotalSeconds < 1)
+				return;
+
+			(service as IClientChannel).OperationTimeout = Timeout;
+		}
+
+		/// <summary>
+		/// Pomocná metoda pro spuštění metody v kontextu služby WCF
+		/// </summary>
+		/// <typeparam name="TService"></typeparam>
+		/// <typeparam name="TResult"></typeparam>
+		/// <param name="service"></param>
+		/// <param name="method"></param>
+		/// <returns></returns>
+		protected TResult Execute<TService, TResult>(TService service, Func<TService, TResult> method) where TService : class
+		{
+			// ErrorCode is reset on every call, so a value left by an earlier call is never read
+			// as the result of this one. ErrorHandled is only ever set to true here.
+			TResult res = default(TResult);
+			ErrorCode = 0;
+            UserMessageInspector.AddChannelSubscriptionInfo(service as IClientChannel, SubscribeId);
+			// ForceServer takes precedence over SpecialUserId. A SpecialUserId of zero or less
+			// adds no special-user info.
+			if (ForceServer)
+			{
+                UserMessageInspector.AddChannelSpecialUserInfo(service as IClientChannel, -765342);
+            }
+			else if (SpecialUserId > 0)
+			{
+                UserMessageInspector.AddChannelSpecialUserInfo(service as IClientChannel, SpecialUserId);
+            }
+
+            TService proxy = service;
+            UpdateTimeout(proxy);
+			try
+			{
+				res = method(service);
+			}
+			catch (Exception ex)
+			{
+				Helper.SytarexLogging.MainLogDebugMessage(ex.ToString());
+				// The local is cleared so that the SafeClose after the finally block sees null and
+				// does not close the channel a second time.
+				SafeClose(proxy);
+				proxy = default(TService);
+
+				if (HandleException(ex))
+				{
+					ErrorHandled = true;
+					return default(TResult);
+				}
+
+				ErrorMessage = ex.Message;
+				ErrorCode = SytarexServerErrorCodes.UnknownException;
+				LastExceptionMessage = ex.Message;
+			}
+			finally
+			{
+                // This runs on every path, including the early return for a handled error, so no
+                // subscription mapping outlives the call.
+                UserMessageInspector.RemoveSubscriptionMapping(service as IClientChannel);
+			}
+			SafeClose(proxy);
+			proxy = default(TService);
+
+			return res;
+		}
+
+        /// <summary>
+        /// This overload uses a local proxy that hides the field, and it returns from the catch
+        /// block. The close after the finally block therefore runs only on success.
+        /// </summary>
+        protected async Task<TResult> ExecuteAsync<TService, TResult>(TService service, Func<TService, Task<TResult>> method) where TService : class
+        {
+            ErrorCode = 0;
+
+            UserMessageInspector.AddChannelSubscriptionInfo(service as IClientChannel, SubscribeId);
+            if (ForceServer)
+            {
+                UserMessageInspector.AddChannelSpecialUserInfo(service as IClientChannel, -765342);
+            }
+            else if (SpecialUserId > 0)
+            {
+                UserMessageInspector.AddChannelSpecialUserInfo(service as IClientChannel, SpecialUserId);
+            }
+
+            TService proxy = service;
+            UpdateTimeout(proxy);
+
+            TResult result = default(TResult);
+            try
+            {
+                // WithCancellation only stops the wait and does not stop the WCF call itself. On
+                // cancellation it throws OperationCanceledException, which HandleException maps to
+                // OperationCanceled, and the method returns default.
+                if (ct != CancellationToken.None)
+                {
+                    result = await method(service).WithCancellation(ct);
+                }
+                else
+                {
+                    result = await method(service);
+                }
+            }
+            catch (Exception ex)
+            {
+                Helper.SytarexLogging.MainLogDebugMessage(ex.ToString());
+                SafeClose(proxy);
+                proxy = default(TService);
+
+                if (HandleException(ex))
+                {
+                    ErrorHandled = true;
+                    return default(TResult);
+                }
+
+                ErrorMessage = ex.Message;
+                ErrorCode = SytarexServerErrorCodes.UnknownException;
+                LastExceptionMessage = ex.Message;
+                return default(TResult);
+            }
+            finally
+            {
+                UserMessageInspector.RemoveSubscriptionMapping(service as IClientChannel);
+            }
+            SafeClose(proxy);
+
+            return result;
+        }
+
+		/// <summary>
+		/// Pomocná metoda pro spuštění metody v kontextu služby WCF
+		/// </summary>
+		/// <typeparam name="TService"></typeparam>
+		/// <param name="service"></param>
+		/// <param name="method"></param>
+		protected void Execute<TService>(TService service, Action<TService> method) where TService : class
+		{
+			ErrorCode = 0;
+            UserMessageInspector.AddChannelSubscriptionInfo(service as IClientChannel, SubscribeId);
+            if (ForceServer)
+			{
+                UserMessageInspector.AddChannelSpecialUserInfo(service as IClientChannel, -765342);
+            }
+			else if (SpecialUserId > 0)
+			{
+                UserMessageInspector.AddChannelSpecialUserInfo(service as IClientChannel, SpecialUserId);
+            }
+            TService proxy = service;
+
+			UpdateTimeout(proxy);
+			try
+			{
+				method(service);
+			}
+			catch (Exception ex)
+			{
+                Helper.SytarexLogging.MainLogDebugMessage(ex.ToString());
+                SafeClose(proxy);
+				proxy = default(TService);
+
+				if (HandleException(ex))
+				{
+					ErrorHandled = true;
+					return;
+				}
+
+				ErrorMessage = ex.Message;
+				ErrorCode = SytarexServerErrorCodes.UnknownException;
+			}
+			finally
+			{
+                UserMessageInspector.RemoveSubscriptionMapping(service as IClientChannel);
+			}
+            SafeClose(proxy);
+			proxy = default(TService);
+		}
+
+        /// <summary>
+        /// This overload uses a local proxy that hides the field, so only this method closes the
+        /// channel.
+        /// </summary>
+        protected async Task ExecuteAsync<TService>(TService service, Func<TService, Task> method) where TService : class
+        {
+            ErrorCode = 0;
+
+            UserMessageInspector.AddChannelSubscriptionInfo(service as IClientChannel, SubscribeId);
+
+            if (ForceServer)
+            {
+                UserMessageInspector.AddChannelSpecialUserInfo(service as IClientChannel, -765342);
+            }
+            else if (SpecialUserId > 0)
+            {
+                UserMessageInspector.AddChannelSpecialUserInfo(service as IClientChannel, SpecialUserId);
+            }
+
+            TService proxy = service;
+            UpdateTimeout(proxy);
+
+            try
+            {
+                if (ct != CancellationToken.None)
+                {
+                    await method(service).WithCancellation(ct);
+                }
+                else
+                {
+                    await method(service);
+                }
+            }
+            catch (Exception ex)
+            {
+                Helper.SytarexLogging.MainLogDebugMessage(ex.ToString());
+                SafeClose(proxy);
+                proxy = default(TService);
+
+                if (HandleException(ex))
+                {
+                    ErrorHandled = true;
+                    return;
+                }
+
+                ErrorMessage = ex.Message;
+                ErrorCode = SytarexServerErrorCodes.UnknownException;
+            }
+            finally
+            {
+                UserMessageInspector.RemoveSubscriptionMapping(service as IClientChannel);
+            }
+
+            SafeClose(proxy);
+        }
+
         /// <summary>
         /// The type parameter hides the class's TService. Assigning to the parameter at the end
         /// does not clear the caller's variable or the field.
         /// </summary>
-        private void SafeClose<TService>(TService proxy) where TService : class
+        protected void SafeClose<TService>(TService proxy) where TService : class
         {
             if (proxy == null)
                 return;
@@ -702,7 +713,7 @@ namespace SYTAREX.Application
 			// record UnknownException with ex.Message.
 			if (ex is OperationCanceledException)
 			{
-				this.ErrorCode = IccServerErrorCodes.OperationCanceled;
+				this.ErrorCode = SytarexServerErrorCodes.OperationCanceled;
 				return true;
 			}
 
@@ -733,22 +744,22 @@ namespace SYTAREX.Application
 			// so the localized text set here does not reach the user.
 			if (faultEx.Detail == null)
 			{
-				ErrorCode = IccServerErrorCodes.UnknownException;
+				ErrorCode = SytarexServerErrorCodes.UnknownException;
 				ErrorMessage = IccDictionary.Messages_ServiceFaultUnknownException;
 				return false;
 			}
             IccServerException iccException = faultEx.Detail;
-			switch ((IccServerErrorCodes)iccException.ErrorCode)
+			switch ((SytarexServerErrorCodes)iccException.ErrorCode)
 			{
-				case IccServerErrorCodes.NullParameter:
-					ErrorCode = IccServerErrorCodes.NullParameter;
+				case SytarexServerErrorCodes.NullParameter:
+					ErrorCode = SytarexServerErrorCodes.NullParameter;
 					ErrorMessage = String.Format(IccDictionary.Messages_ServiceFaultNullParameter,
 					                             iccException.Message);
 					LastExceptionDetail = iccException.Details;
 					return true;
 
-				case IccServerErrorCodes.InvalidParameter:
-					ErrorCode = IccServerErrorCodes.InvalidParameter;
+				case SytarexServerErrorCodes.InvalidParameter:
+					ErrorCode = SytarexServerErrorCodes.InvalidParameter;
 					ErrorMessage = String.Format(IccDictionary.Messages_ServiceFaultInvalidParameter,
 					                             iccException.Message);
 					LastExceptionDetail = iccException.Details;
@@ -756,21 +767,21 @@ namespace SYTAREX.Application
 
 				// Uses fixed dictionary texts in place of the server's message, so all users see
 				// the same revert instruction.
-				case IccServerErrorCodes.DataChange:
-					ErrorCode = IccServerErrorCodes.DataChange;
+				case SytarexServerErrorCodes.DataChange:
+					ErrorCode = SytarexServerErrorCodes.DataChange;
 					ErrorMessage = String.Format(IccDictionary.DataChangedByAnotherUserMustRevert, IccDictionary.DataChangedByAnotherUserMustRevert_Details);
 					LastExceptionDetail = IccDictionary.DataChangedByAnotherUserMustRevert_Details; 
 					return true;
 
-				case IccServerErrorCodes.UnknownException:
-					ErrorCode = IccServerErrorCodes.UnknownException;
+				case SytarexServerErrorCodes.UnknownException:
+					ErrorCode = SytarexServerErrorCodes.UnknownException;
 					ErrorMessage = IccDictionary.Messages_ServiceFaultUnknownException;
 					LastExceptionMessage = iccException.Message;
 					LastExceptionDetail = iccException.Details;
 					return true;
 
-				case IccServerErrorCodes.DatabaseUpdateException:
-					ErrorCode = IccServerErrorCodes.DatabaseUpdateException;
+				case SytarexServerErrorCodes.DatabaseUpdateException:
+					ErrorCode = SytarexServerErrorCodes.DatabaseUpdateException;
 					ErrorMessage = IccDictionary.Messages_ServiceFaultDatabaseUpdate;
 					LastExceptionMessage = iccException.Message;
 					LastExceptionDetail = iccException.Details;
@@ -778,113 +789,113 @@ namespace SYTAREX.Application
 
                 // The license, metering and water-request cases below set only ErrorMessage.
                 // Earlier LastException values are left unchanged.
-                case IccServerErrorCodes.PIULinkUseInSrcDec:
-                    ErrorCode = IccServerErrorCodes.PIULinkUseInSrcDec;
+                case SytarexServerErrorCodes.PIULinkUseInSrcDec:
+                    ErrorCode = SytarexServerErrorCodes.PIULinkUseInSrcDec;
                     ErrorMessage = IccDictionary.Messages_PIULinkUseInSrcDec;
                     return true;
 
-                case IccServerErrorCodes.CommunicationProblem:
-					ErrorCode = IccServerErrorCodes.CommunicationProblem;
+                case SytarexServerErrorCodes.CommunicationProblem:
+					ErrorCode = SytarexServerErrorCodes.CommunicationProblem;
 					ErrorMessage = IccDictionary.Messages_ServiceFaultCommunicationProblem;
 					LastExceptionMessage = iccException.Message;
 					LastExceptionDetail = iccException.Details;
 					return true;
 
-				case IccServerErrorCodes.ExceedMaxElements:
-					ErrorCode = IccServerErrorCodes.ExceedMaxElements;
+				case SytarexServerErrorCodes.ExceedMaxElements:
+					ErrorCode = SytarexServerErrorCodes.ExceedMaxElements;
 					ErrorMessage = IccDictionary.ICC_Service_License_Warning_ExceedMaxElements;
 					return true;
 
-                case IccServerErrorCodes.ExceedMaxUserTableElements:
-                    ErrorCode = IccServerErrorCodes.ExceedMaxUserTableElements;
+                case SytarexServerErrorCodes.ExceedMaxUserTableElements:
+                    ErrorCode = SytarexServerErrorCodes.ExceedMaxUserTableElements;
                     ErrorMessage = IccDictionary.ICC_Service_License_Warning_ExceedMaxUserTableElements;
                     return true;
 
-                case IccServerErrorCodes.ExceedMaxNewIrriv:
-                    ErrorCode = IccServerErrorCodes.ExceedMaxNewIrriv;
+                case SytarexServerErrorCodes.ExceedMaxNewIrriv:
+                    ErrorCode = SytarexServerErrorCodes.ExceedMaxNewIrriv;
                     ErrorMessage = IccDictionary.ICC_Service_License_Warning_ExceedMaxNewIrriv;
                     return true;
 
-                case IccServerErrorCodes.MeteringFieldUnitColNotFound:
-					ErrorCode = IccServerErrorCodes.MeteringFieldUnitColNotFound;
+                case SytarexServerErrorCodes.MeteringFieldUnitColNotFound:
+					ErrorCode = SytarexServerErrorCodes.MeteringFieldUnitColNotFound;
 					ErrorMessage = IccDictionary.Messages_ServiceFaultNoFreeRowInFieldUnit;
 					return true;
 
 				// Uses the server's message as it stands and keeps its detail data for the caller
 				// to show.
-				case IccServerErrorCodes.MeteringDataColError:
-					ErrorCode = IccServerErrorCodes.MeteringDataColError;
+				case SytarexServerErrorCodes.MeteringDataColError:
+					ErrorCode = SytarexServerErrorCodes.MeteringDataColError;
 					ErrorMessage = faultEx.Detail.Message;
 					LastExceptionDetailData = faultEx.Detail.DetailData;
 					return true;
 
-				case IccServerErrorCodes.FieldUnitTypeCannotBeResolved:
-					ErrorCode = IccServerErrorCodes.FieldUnitTypeCannotBeResolved;
+				case SytarexServerErrorCodes.FieldUnitTypeCannotBeResolved:
+					ErrorCode = SytarexServerErrorCodes.FieldUnitTypeCannotBeResolved;
 					ErrorMessage = IccDictionary.Messages_ServiceFaultCannotResolveFieldUnitType;
 					return true;
 
-				case IccServerErrorCodes.TableIRRinetServerCannotBeUpdated:
-					ErrorCode = IccServerErrorCodes.TableIRRinetServerCannotBeUpdated;
+				case SytarexServerErrorCodes.TableIRRinetServerCannotBeUpdated:
+					ErrorCode = SytarexServerErrorCodes.TableIRRinetServerCannotBeUpdated;
 					ErrorMessage = IccDictionary.Messages_ServiceFaultCannotUpdateIRRInetServer;
 					LastExceptionMessage = iccException.Message;
 					LastExceptionDetail = iccException.Details;
 					return true;
 
-				case IccServerErrorCodes.WDRequestWaterAssocLimit:
-					ErrorCode = IccServerErrorCodes.WDRequestWaterAssocLimit;
+				case SytarexServerErrorCodes.WDRequestWaterAssocLimit:
+					ErrorCode = SytarexServerErrorCodes.WDRequestWaterAssocLimit;
 					ErrorMessage = IccDictionary.Message_WDRequestWaterAssocLimit;
 					return true;
-				case IccServerErrorCodes.WDRequestConsumerPointFlowLimit:
-					ErrorCode = IccServerErrorCodes.WDRequestConsumerPointFlowLimit;
+				case SytarexServerErrorCodes.WDRequestConsumerPointFlowLimit:
+					ErrorCode = SytarexServerErrorCodes.WDRequestConsumerPointFlowLimit;
 					ErrorMessage = IccDictionary.Message_WDRequestConsumerPointFlowLimit;
 					return true;
-				case IccServerErrorCodes.WDRequestConsumerPointQuotaLimit:
-					ErrorCode = IccServerErrorCodes.WDRequestConsumerPointQuotaLimit;
+				case SytarexServerErrorCodes.WDRequestConsumerPointQuotaLimit:
+					ErrorCode = SytarexServerErrorCodes.WDRequestConsumerPointQuotaLimit;
 					ErrorMessage = IccDictionary.Message_WDRequestConsumerPointQuotaLimit;
 					return true;
 
-				case IccServerErrorCodes.WDRequestCropTypeQuotaLimit:
-					ErrorCode = IccServerErrorCodes.WDRequestCropTypeQuotaLimit;
+				case SytarexServerErrorCodes.WDRequestCropTypeQuotaLimit:
+					ErrorCode = SytarexServerErrorCodes.WDRequestCropTypeQuotaLimit;
 					ErrorMessage = IccDictionary.Message_WDRequestCropTypeQuotaLimit;
 					return true;
 
-				case IccServerErrorCodes.WDRequestDistNodeFlowLimit:
-					ErrorCode = IccServerErrorCodes.WDRequestDistNodeFlowLimit;
+				case SytarexServerErrorCodes.WDRequestDistNodeFlowLimit:
+					ErrorCode = SytarexServerErrorCodes.WDRequestDistNodeFlowLimit;
 					ErrorMessage = IccDictionary.Message_WDRequestDistNodeFlowLimit;
 					return true;
 
-				case IccServerErrorCodes.WDRequestWaterSourceFlowLimit:
-					ErrorCode = IccServerErrorCodes.WDRequestWaterSourceFlowLimit;
+				case SytarexServerErrorCodes.WDRequestWaterSourceFlowLimit:
+					ErrorCode = SytarexServerErrorCodes.WDRequestWaterSourceFlowLimit;
 					ErrorMessage = IccDictionary.Message_WDRequestWaterSourceFlowLimit;
 					return true;
 
-				case IccServerErrorCodes.WDRequestWaterSourceQuotaLimit:
-					ErrorCode = IccServerErrorCodes.WDRequestWaterSourceQuotaLimit;
+				case SytarexServerErrorCodes.WDRequestWaterSourceQuotaLimit:
+					ErrorCode = SytarexServerErrorCodes.WDRequestWaterSourceQuotaLimit;
 					ErrorMessage = IccDictionary.Message_WDRequestWaterSourceQuotaLimit;
 					return true;
 
-				case IccServerErrorCodes.WDRequestWaterSourceTimeError:
-					ErrorCode = IccServerErrorCodes.WDRequestWaterSourceTimeError;
+				case SytarexServerErrorCodes.WDRequestWaterSourceTimeError:
+					ErrorCode = SytarexServerErrorCodes.WDRequestWaterSourceTimeError;
 					ErrorMessage = IccDictionary.Message_WDRequestWaterSourceTimeError;
 					return true;
 
-				case IccServerErrorCodes.WDRequestDayRequestCountError:
-					ErrorCode = IccServerErrorCodes.WDRequestDayRequestCountError;
+				case SytarexServerErrorCodes.WDRequestDayRequestCountError:
+					ErrorCode = SytarexServerErrorCodes.WDRequestDayRequestCountError;
 					ErrorMessage = IccDictionary.Message_WDRequestDayRequestCountError;
 					return true;
 
-				case IccServerErrorCodes.WDRequestWeekRequestCountError:
-					ErrorCode = IccServerErrorCodes.WDRequestWeekRequestCountError;
+				case SytarexServerErrorCodes.WDRequestWeekRequestCountError:
+					ErrorCode = SytarexServerErrorCodes.WDRequestWeekRequestCountError;
 					ErrorMessage = IccDictionary.Message_WDRequestWeekRequestCountError;
 					return true;
 
-				case IccServerErrorCodes.WDRequestMonthRequestCountError:
-					ErrorCode = IccServerErrorCodes.WDRequestMonthRequestCountError;
+				case SytarexServerErrorCodes.WDRequestMonthRequestCountError:
+					ErrorCode = SytarexServerErrorCodes.WDRequestMonthRequestCountError;
 					ErrorMessage = IccDictionary.Message_WDRequestMonthRequestCountError;
 					return true;
 
-				case IccServerErrorCodes.WDRequestBlockedError:
-					ErrorCode = IccServerErrorCodes.WDRequestBlockedError;
+				case SytarexServerErrorCodes.WDRequestBlockedError:
+					ErrorCode = SytarexServerErrorCodes.WDRequestBlockedError;
 					ErrorMessage = IccDictionary.Message_WDRequestBlockedError;
 					return true;
 
@@ -892,7 +903,7 @@ namespace SYTAREX.Application
 				// the server's own message and details. A new server code therefore needs no
 				// change here unless it needs localized text.
 				default:
-					ErrorCode = (IccServerErrorCodes)iccException.ErrorCode;
+					ErrorCode = (SytarexServerErrorCodes)iccException.ErrorCode;
 					ErrorMessage = iccException.Message;
 					LastExceptionDetail = iccException.Details;
 					LastExceptionDetailData = iccException.DetailData;
@@ -903,13 +914,13 @@ namespace SYTAREX.Application
 
 		private void HandleTimeoutException(TimeoutException timeoutEx)
 		{
-			ErrorCode = IccServerErrorCodes.TimeoutException;
+			ErrorCode = SytarexServerErrorCodes.TimeoutException;
 			ErrorMessage = timeoutEx.Message;
 		}
 
 		private void HandleCommException(CommunicationException commEx)
 		{
-			ErrorCode = IccServerErrorCodes.CommunicationProblem;
+			ErrorCode = SytarexServerErrorCodes.CommunicationProblem;
 			ErrorMessage = commEx.Message;
 		}
 		#endregion

@@ -9,7 +9,7 @@ namespace SYTAREX.Application
     /// <summary>
     /// SAL 연동을 위한 공통 클래스
     /// </summary>
-    public abstract class CommonSAL
+    public abstract partial class CommonSAL
     {
 
         /// <summary>

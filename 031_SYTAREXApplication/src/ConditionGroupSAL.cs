@@ -5,7 +5,6 @@ using SYTAREX.Domain;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Common.Zip;
 using SYTAREX.Common;
 
 namespace SYTAREX.Application

@@ -549,7 +549,7 @@ namespace SYTAREX.Application
             request.SelectDomainId = userId;
 
             await ExecuteAsync(service, s => s.OpenManually(request));
-            return (ErrorCode == IccServerErrorCodes.Ok ? true : false);
+            return (ErrorCode == SytarexServerErrorCodes.Ok ? true : false);
         }
 
         public async Task<bool> SrcDecFindSolenoidParameters(int valveId)
@@ -559,7 +559,7 @@ namespace SYTAREX.Application
             request.SelectById = valveId;
 
             await ExecuteAsync(service, s => s.SrcDecFindSolenoidParameters(request));
-            return (ErrorCode == IccServerErrorCodes.Ok ? true : false);
+            return (ErrorCode == SytarexServerErrorCodes.Ok ? true : false);
         }
 
         public bool CloseManuallySync(int valveId, DateTime dateTime)
@@ -585,7 +585,7 @@ namespace SYTAREX.Application
             request.SelectDomainId = userId;
 
             await ExecuteAsync(service, s => s.CloseManually(request));
-            return (ErrorCode == IccServerErrorCodes.Ok ? true : false);
+            return (ErrorCode == SytarexServerErrorCodes.Ok ? true : false);
         }
 
         public bool SampleSync(int fieldUnitId, bool cosOnly = true)
@@ -608,7 +608,7 @@ namespace SYTAREX.Application
             request.SampleWithCOS = cosOnly;
 
             await ExecuteAsync(service, s => s.Sample(request));
-            return (ErrorCode == IccServerErrorCodes.Ok ? true : false);
+            return (ErrorCode == SytarexServerErrorCodes.Ok ? true : false);
         }
 
         public async Task<bool> InformDiagData(int id, SrcDecOutputDiag outDiagData)
@@ -619,7 +619,7 @@ namespace SYTAREX.Application
             request.DiagData = outDiagData;
 
             await ExecuteAsync(service, s => s.InformDiagData(request));
-            return (ErrorCode == IccServerErrorCodes.Ok ? true : false);
+            return (ErrorCode == SytarexServerErrorCodes.Ok ? true : false);
         }
 
 		public async Task<bool> Sample(List<int> fieldUnitIds, bool cosOnly = true)
@@ -630,7 +630,7 @@ namespace SYTAREX.Application
             request.SampleWithCOS = cosOnly;
 
             await ExecuteAsync(service, s => s.Sample(request));
-            return (ErrorCode == IccServerErrorCodes.Ok ? true : false);
+            return (ErrorCode == SytarexServerErrorCodes.Ok ? true : false);
         }
 
         public async Task<bool> Sample(int fieldUnitId, int domainId, bool cosOnly = true)
@@ -642,7 +642,7 @@ namespace SYTAREX.Application
             request.SampleWithCOS = cosOnly;
 
             await ExecuteAsync(service, s => s.Sample(request));
-            return (ErrorCode == IccServerErrorCodes.Ok ? true : false);
+            return (ErrorCode == SytarexServerErrorCodes.Ok ? true : false);
         }
 
         public async Task<bool> SampleById(int id)
@@ -652,7 +652,7 @@ namespace SYTAREX.Application
             request.SelectById = id;
 
             await ExecuteAsync(service, s => s.Sample(request));
-            return (ErrorCode == IccServerErrorCodes.Ok ? true : false);
+            return (ErrorCode == SytarexServerErrorCodes.Ok ? true : false);
         }
 
         public async Task<bool> SampleByIds(List<int> ids, bool cosOnly = true)
@@ -663,7 +663,7 @@ namespace SYTAREX.Application
             request.SampleWithCOS = cosOnly;
 
             await ExecuteAsync(service, s => s.Sample(request));
-            return (ErrorCode == IccServerErrorCodes.Ok ? true : false);
+            return (ErrorCode == SytarexServerErrorCodes.Ok ? true : false);
         }
 
         #endregion

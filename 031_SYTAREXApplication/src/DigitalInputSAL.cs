@@ -1,11 +1,9 @@
 using SYTAREX.Common;
 using SYTAREX.Domain;
 using SYTAREX.Domain.DataClass;
-using SYTAREX.Resources.Messages;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Service.Interfaces.DataEntities.Template;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -486,7 +484,7 @@ namespace SYTAREX.Application
             // inherited ErrorCode that ExecuteAsync leaves behind, so concurrent calls on the same
             // instance can see each other's code.
             Uncompress(await ExecuteAsync(service, s => s.Sample(request)));
-            return ErrorCode == IccServerErrorCodes.None ? true : false;
+            return ErrorCode == SytarexServerErrorCodes.None ? true : false;
         }
 
         /// <summary>
@@ -523,7 +521,7 @@ namespace SYTAREX.Application
             request.SelectFieldUnitIds = fieldUnitIds;
             request.SampleWithCOS = cosOnly;
             Uncompress(await ExecuteAsync(service, s => s.Sample(request)));
-            return ErrorCode == IccServerErrorCodes.None ? true : false;
+            return ErrorCode == SytarexServerErrorCodes.None ? true : false;
         }
 
         /// <summary>
@@ -542,7 +540,7 @@ namespace SYTAREX.Application
             request.SelectDomainId = domainId;
             request.SampleWithCOS = cosOnly;
             Uncompress(await ExecuteAsync(service, s => s.Sample(request)));
-            return ErrorCode == IccServerErrorCodes.None ? true : false;
+            return ErrorCode == SytarexServerErrorCodes.None ? true : false;
         }
 
         /// <summary>
@@ -557,7 +555,7 @@ namespace SYTAREX.Application
             request.SelectById = id;
             // No SampleWithCOS is set here, so it keeps the DIRequest default.
             Uncompress(await ExecuteAsync(service, s => s.Sample(request)));
-            return ErrorCode == IccServerErrorCodes.None ? true : false;
+            return ErrorCode == SytarexServerErrorCodes.None ? true : false;
         }
 
         /// <summary>
@@ -573,7 +571,7 @@ namespace SYTAREX.Application
             request.SelectByIds = ids;
             request.SampleWithCOS = cosOnly;
             Uncompress(await ExecuteAsync(service, s => s.Sample(request)));
-            return ErrorCode == IccServerErrorCodes.None ? true : false;
+            return ErrorCode == SytarexServerErrorCodes.None ? true : false;
         }
 
         /// <summary>

@@ -533,7 +533,7 @@ namespace SYTAREX.Application
 
             // The result is read from ErrorCode, not from the service reply. It depends on
             // ErrorCode describing the call made just above.
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -557,7 +557,7 @@ namespace SYTAREX.Application
             r.SampleWithCOS = cosOnly;
             await ExecuteAsync(s, service => service.Sample(r));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -582,7 +582,7 @@ namespace SYTAREX.Application
             r.SampleWithCOS = cosOnly;
             await ExecuteAsync(s, service => service.Sample(r));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;

@@ -6,7 +6,6 @@ using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
 using SYTAREX.Service.Helper;
 using SYTAREX.Domain;
-using SYTAREX.Common.Exceptions;
 using SYTAREX.Common;
 
 namespace SYTAREX.Application

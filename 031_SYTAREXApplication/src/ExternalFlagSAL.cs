@@ -1,7 +1,6 @@
 using SYTAREX.Common;
 using SYTAREX.Domain;
 using SYTAREX.Domain.DataClass;
-using SYTAREX.External.WeatherStation.Base;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
@@ -496,7 +495,7 @@ namespace SYTAREX.Application
 
             // The result comes from the agent's ErrorCode, which ExecuteAsync is expected to set,
             // not from the response body. Uncompress only fills fields this method never reads.
-            if (ErrorCode != IccServerErrorCodes.Operation_Successful)
+            if (ErrorCode != SytarexServerErrorCodes.Operation_Successful)
             {
                 return false;
             }
@@ -526,7 +525,7 @@ namespace SYTAREX.Application
 
             // As with the single-unit overload, success is judged only by ErrorCode after the
             // call.
-            if (ErrorCode != IccServerErrorCodes.Operation_Successful)
+            if (ErrorCode != SytarexServerErrorCodes.Operation_Successful)
             {
                 return false;
             }
@@ -559,7 +558,7 @@ namespace SYTAREX.Application
 
             // The success test uses ErrorCode only. The domain id narrows which flags on the field
             // unit are sampled.
-            if (ErrorCode != IccServerErrorCodes.Operation_Successful)
+            if (ErrorCode != SytarexServerErrorCodes.Operation_Successful)
             {
                 return false;
             }
@@ -581,7 +580,7 @@ namespace SYTAREX.Application
             Uncompress(response);
 
             // Open's success is judged by ErrorCode after the call, not by any flag data returned.
-            if (ErrorCode != IccServerErrorCodes.Operation_Successful)
+            if (ErrorCode != SytarexServerErrorCodes.Operation_Successful)
             {
                 return false;
             }
@@ -605,7 +604,7 @@ namespace SYTAREX.Application
 
             // Close's success is judged by ErrorCode after the call, not by any flag data
             // returned.
-            if (ErrorCode != IccServerErrorCodes.Operation_Successful)
+            if (ErrorCode != SytarexServerErrorCodes.Operation_Successful)
             {
                 return false;
             }

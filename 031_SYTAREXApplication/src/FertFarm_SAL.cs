@@ -64,13 +64,13 @@ namespace SYTAREX.Application
             return await GetByFieldUnit(
                 fieldUnitID, 
                 includeElements: false,
-                groupBy:    SytarexEntityType.None);
+                groupBy:    IccEntityType.None);
         }
         
         public async Task<List<Domain.FertFarm>> GetByFieldUnit(
             int fieldUnitID,
             bool includeElements,
-            SytarexEntityType groupBy = SytarexEntityType.None,
+            IccEntityType groupBy = IccEntityType.None,
             List<int> filters = null,
             List<int> sortFields = null)
         {
@@ -103,13 +103,13 @@ namespace SYTAREX.Application
             return await GetBydomain(
                 domainId,
                 includeElements: false,
-                groupBy: SytarexEntityType.None);
+                groupBy: IccEntityType.None);
         }
 
         public async Task<List<Domain.FertFarm>> GetBydomain(
             int domainId, 
             bool includeElements,
-            SytarexEntityType groupBy = SytarexEntityType.None,
+            IccEntityType groupBy = IccEntityType.None,
             List<int> filters = null,
             List<int> sortFields = null)
         {
@@ -300,10 +300,10 @@ namespace SYTAREX.Application
             if (response == null || response.ZipData == null) return;
             // The keys are copied into a list first, so the loop walks over a separate snapshot of
             // them.
-            List<ResponseUncompresed> keys = new List<ResponseUncompresed>(response.ZipData.Keys);
-            foreach (ResponseUncompresed key in keys)
+            List<int> keys = new List<int>(response.ZipData.Keys);
+            foreach (int key in keys)
             {
-                switch (key)
+                switch ((ResponseUncompresed)key)
                 {
                     case ResponseUncompresed.FertFarms:
                         response.FertFarms = Utilities.Deserialize<List<Domain.FertFarm>>((byte[])response.ZipData[key]);

@@ -4,20 +4,12 @@ using System.Linq;
 using SYTAREX.Common;
 using SYTAREX.Domain;
 using SYTAREX.Domain.DataClass;
-using SYTAREX.Resources.Resources;
-using SYTAREX.Resources.Resources.SaveUsingSettings;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Service.Proxy.Client;
 using System.Threading.Tasks;
-using SYTAREX.External.WeatherStation.Base;
-using IRRinet.Common;
-using IRRinet.Domain;
-using IRRinet.Service.Interfaces;
-using IRRinetServer.Interfaces.Data_Entities;
 using Microsoft.VisualStudio.Threading;
-using LookupData = SYTAREX.Domain.LookupData;
+using LookupData = SYTAREX.Application.LookupData;
 
 namespace SYTAREX.Application
 {
@@ -413,7 +405,7 @@ namespace SYTAREX.Application
             request.SampleWithCOS = cosOnly;
 
             Uncompress(await ExecuteAsync(service, s => s.Sample(request)));
-            return ErrorCode == IccServerErrorCodes.NoError;
+            return ErrorCode == SytarexServerErrorCodes.NoError;
         }
 
         /// <summary>
@@ -771,69 +763,69 @@ namespace SYTAREX.Application
                         {
                             // Each case reads its own key from ZipData. Changing the key or the
                             // target type here must match how the server serialized that field.
-                            response.DO_Lookup = response.ZipData[FertPumpResponseFields.DO_Lookup].Deserialize<List<DigitalOutputLookupData>>();
+                            response.DO_Lookup = response.ZipData[(int)FertPumpResponseFields.DO_Lookup].Deserialize<List<DigitalOutputLookupData>>();
                             break;
                         }
                     case FertPumpResponseFields.FertFarmsLookup:
                         {
-                            response.FertFarmsLookup = response.ZipData[FertPumpResponseFields.FertFarmsLookup].Deserialize<List<FertFarmLookupData>>();
+                            response.FertFarmsLookup = response.ZipData[(int)FertPumpResponseFields.FertFarmsLookup].Deserialize<List<FertFarmLookupData>>();
                             break;
                         }
                     case FertPumpResponseFields.FertPumps:
                         {
-                            response.FertPumps = response.ZipData[FertPumpResponseFields.FertPumps].Deserialize<List<FertPump>>();
+                            response.FertPumps = response.ZipData[(int)FertPumpResponseFields.FertPumps].Deserialize<List<FertPump>>();
                             break;
                         }
                     case FertPumpResponseFields.FieldList:
                         {
-                            response.FieldList = response.ZipData[FertPumpResponseFields.FieldList].Deserialize<List<IntValidationList>>();
+                            response.FieldList = response.ZipData[(int)FertPumpResponseFields.FieldList].Deserialize<List<IntValidationList>>();
                             break;
                         }
                     case FertPumpResponseFields.FieldUnits_InUploadDownload:
                         {
-                            response.FieldUnits_InUploadDownload = response.ZipData[FertPumpResponseFields.FieldUnits_InUploadDownload].Deserialize<List<IntBoolData>>();
+                            response.FieldUnits_InUploadDownload = response.ZipData[(int)FertPumpResponseFields.FieldUnits_InUploadDownload].Deserialize<List<IntBoolData>>();
                             break;
                         }
                     case FertPumpResponseFields.GroupsHeaders:
                         {
-                            response.GroupsHeaders = response.ZipData[FertPumpResponseFields.GroupsHeaders].Deserialize<List<GroupHeader>>();
+                            response.GroupsHeaders = response.ZipData[(int)FertPumpResponseFields.GroupsHeaders].Deserialize<List<GroupHeader>>();
                             break;
                         }
                     case FertPumpResponseFields.LookupDataList:
                         {
-                            response.LookupDataList = response.ZipData[FertPumpResponseFields.LookupDataList].Deserialize<List<FertPumpLookupData>>();
+                            response.LookupDataList = response.ZipData[(int)FertPumpResponseFields.LookupDataList].Deserialize<List<FertPumpLookupData>>();
                             break;
                         }
                     case FertPumpResponseFields.Meter_Lookup:
                         {
-                            response.Meter_Lookup = response.ZipData[FertPumpResponseFields.Meter_Lookup].Deserialize<List<MeterLookupData>>();
+                            response.Meter_Lookup = response.ZipData[(int)FertPumpResponseFields.Meter_Lookup].Deserialize<List<MeterLookupData>>();
                             break;
                         }
                     case FertPumpResponseFields.SearchStrings:
                         {
-                            response.SearchStrings = response.ZipData[FertPumpResponseFields.SearchStrings].Deserialize<Dictionary<int, string>>();
+                            response.SearchStrings = response.ZipData[(int)FertPumpResponseFields.SearchStrings].Deserialize<Dictionary<int, string>>();
                             break;
                         }
                     case FertPumpResponseFields.ValidationList:
                         {
-                            response.ValidationList = response.ZipData[FertPumpResponseFields.ValidationList].Deserialize<List<NameAccessValidationList>>();
+                            response.ValidationList = response.ZipData[(int)FertPumpResponseFields.ValidationList].Deserialize<List<NameAccessValidationList>>();
                             break;
                         }
                     case FertPumpResponseFields.AO_Lookup:
                         {
-                            response.AO_Lookup = response.ZipData[FertPumpResponseFields.AO_Lookup].Deserialize<List<SensorLookupData>>();
+                            response.AO_Lookup = response.ZipData[(int)FertPumpResponseFields.AO_Lookup].Deserialize<List<SensorLookupData>>();
                             break;
                         }
                     case FertPumpResponseFields.FertTanks_Lookup:
                         {
-                            response.FertTanks_Lookup = response.ZipData[FertPumpResponseFields.FertTanks_Lookup].Deserialize<List<FertTankLookupData>>();
+                            response.FertTanks_Lookup = response.ZipData[(int)FertPumpResponseFields.FertTanks_Lookup].Deserialize<List<FertTankLookupData>>();
                             break;
                         }
                     case FertPumpResponseFields.FertTypes_Lookup:
                         {
                             // Fully qualified because LookupData also names a type in another
                             // imported namespace. The alias at the top resolves it the same way.
-                            response.FertTypes_Lookup = response.ZipData[FertPumpResponseFields.FertTypes_Lookup].Deserialize<List<SYTAREX.Domain.LookupData>>();
+                            response.FertTypes_Lookup = response.ZipData[(int)FertPumpResponseFields.FertTypes_Lookup].Deserialize<List<SYTAREX.Application.LookupData>>();
                             break;
                         }
                 }

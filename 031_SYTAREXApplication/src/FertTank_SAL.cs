@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using SYTAREX.Common;
-using SYTAREX.Common.CropProfiles;
 using SYTAREX.Service.Interfaces.DataEntities;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Helper;
 
 using SYTAREX.Domain;
-using SYTAREX.Domain.DataTransfer;
-using SYTAREX.Domain.Common;
 
 namespace SYTAREX.Application
 {
@@ -53,7 +50,7 @@ namespace SYTAREX.Application
         /// LoadFromResponse refreshes groups, pumps and types, but Project is left unchanged even
         /// when includeProject is true.
         /// </summary>
-        public async Task<List<FertTank>> GetFromDomain(int domainID, bool includeLookupData, bool includeProject, SytarexEntityType groupBy = SytarexEntityType.NoType, List<int> filters = null, List<int> sortFields = null, List<int> filterCropTypes = null)
+        public async Task<List<FertTank>> GetFromDomain(int domainID, bool includeLookupData, bool includeProject, IccEntityType groupBy = IccEntityType.NoType, List<int> filters = null, List<int> sortFields = null, List<int> filterCropTypes = null)
         {
             var service = ServiceHelper.GetService<IFertTankService>();
             FertTankRequest request = new FertTankRequest();
@@ -101,7 +98,7 @@ namespace SYTAREX.Application
         {
             // important: grouping param is empty, because this functions is used only to get the fertilizer tanks
             // only for the configuration when this data should be exposed due to the large size
-            return await GetByFieldUnit(fieldUnitID, false, SytarexEntityType.NoType, null, null, null);
+            return await GetByFieldUnit(fieldUnitID, false, IccEntityType.NoType, null, null, null);
         }
 
         /// <summary>
@@ -110,7 +107,7 @@ namespace SYTAREX.Application
         /// FertPumps and SubSystemGroups are replaced from the reply. A null reply leaves them
         /// untouched and returns null.
         /// </summary>
-        public async Task<List<FertTank>> GetByFieldUnit(int fieldUnitID, bool includeElements, SytarexEntityType groupBy = SytarexEntityType.NoType, List<int> filters = null, List<int> sortFields = null, List<int> filterByCropTypes = null)
+        public async Task<List<FertTank>> GetByFieldUnit(int fieldUnitID, bool includeElements, IccEntityType groupBy = IccEntityType.NoType, List<int> filters = null, List<int> sortFields = null, List<int> filterByCropTypes = null)
         {
             var service = ServiceHelper.GetService<IFertTankService>();
             FertTankRequest request = new FertTankRequest();
@@ -146,14 +143,14 @@ namespace SYTAREX.Application
         {
             // important: grouping param is empty, because this functions is used only to get the fertilizer tanks
             // only for the configuration when this data should be exposed due to the large size
-            return await GetBydomain(domainId, false, SytarexEntityType.NoType, null, null, null);
+            return await GetBydomain(domainId, false, IccEntityType.NoType, null, null, null);
         }
 
         /// <summary>
         /// Unlike GetByFieldUnit this never asks for project data, and Project is not updated.
         /// Pumps, types and groups are refreshed only when tanks come back.
         /// </summary>
-        public async Task<List<FertTank>> GetBydomain(int domainId, bool includeElements, SytarexEntityType groupBy = SytarexEntityType.NoType, List<int> filters = null, List<int> sortFields = null, List<int> filterByCropTypeIds = null)
+        public async Task<List<FertTank>> GetBydomain(int domainId, bool includeElements, IccEntityType groupBy = IccEntityType.NoType, List<int> filters = null, List<int> sortFields = null, List<int> filterByCropTypeIds = null)
         {
             var service = ServiceHelper.GetService<IFertTankService>();
             FertTankRequest request = new FertTankRequest();

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using SYTAREX.Common;
 using SYTAREX.Domain;
 using SYTAREX.Domain.DataClass;
-using SYTAREX.External.WeatherStation.Base;
 using SYTAREX.Resources;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;

@@ -483,7 +483,7 @@ namespace SYTAREX.Application
             Uncompress(response);
             // Any server error code counts as a failed download, and the specific code stays
             // available in ErrorCode.
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }
@@ -499,7 +499,7 @@ namespace SYTAREX.Application
             };
             FieldUnitResponse response = await ExecuteAsync<FieldUnitResponse>(service, async s => await s.FullUpload(request));
             Uncompress(response);
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }
@@ -515,7 +515,7 @@ namespace SYTAREX.Application
             };
             FieldUnitResponse response = await ExecuteAsync<FieldUnitResponse>(service, async s => await s.Sample(request));
             Uncompress(response);
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }
@@ -531,7 +531,7 @@ namespace SYTAREX.Application
             };
             FieldUnitResponse response = await ExecuteAsync<FieldUnitResponse>(service, async s => await s.ResumeIrrigation(request));
             Uncompress(response);
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }
@@ -546,7 +546,7 @@ namespace SYTAREX.Application
         {
             IFieldUnitService service = ServiceHelper.GetService<IFieldUnitService>();
             await ExecuteAsync(service, async s => await s.UpdateDownloadStatus(fieldUnitId, downloadState));
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }
@@ -557,7 +557,7 @@ namespace SYTAREX.Application
         {
             IFieldUnitService service = ServiceHelper.GetService<IFieldUnitService>();
             await ExecuteAsync(service, async s => await s.UpdateUploadStatus(fieldUnitId, uploadState));
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }
@@ -568,7 +568,7 @@ namespace SYTAREX.Application
         {
             IFieldUnitService service = ServiceHelper.GetService<IFieldUnitService>();
             await ExecuteAsync(service, async s => await s.UpdateStatus(fieldUnitId, status));
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }
@@ -586,7 +586,7 @@ namespace SYTAREX.Application
                 SelectFieldUnitId = fieldUnitId
             };
             FieldUnitResponse response = await ExecuteAsync<FieldUnitResponse>(service, async s => await s.SendClock(request));
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }
@@ -601,7 +601,7 @@ namespace SYTAREX.Application
                 SelectFieldUnitId = fieldUnitId
             };
             await ExecuteAsync<FieldUnitResponse>(service, async s => await s.UpdateSummaryStatus(request));
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }
@@ -619,7 +619,7 @@ namespace SYTAREX.Application
                 SelectFieldUnitIds = fieldUnits
             };
             await ExecuteAsync<FieldUnitResponse>(service, async s => await s.UpdateSummaryStatus(request));
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }
@@ -817,7 +817,7 @@ namespace SYTAREX.Application
             };
             // The reply is not read. ErrorCode alone decides the result.
             await ExecuteAsync<FieldUnitResponse>(service, async s => await s.HoldCommunication(request));
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }

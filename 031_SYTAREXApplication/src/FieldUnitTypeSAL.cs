@@ -1,5 +1,3 @@
-using ICC.AppCommon;
-using ICC.AppCommon.Login;
 using SYTAREX.Common;
 using SYTAREX.Domain;
 using SYTAREX.Service.Helper;

@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using SYTAREX.Application.Common;
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
 using Microsoft.VisualStudio.Threading;
-using IntValidationList = SYTAREX.Service.Interfaces.DataEntities.IntValidationList;
+using IntValidationList = SYTAREX.Application.IntValidationList;
 using SYTAREX.Service.Helper;
 using SYTAREX.Domain.DataClass;
 using static SYTAREX.Domain.FilterProgram;
@@ -338,7 +337,7 @@ namespace SYTAREX.Application
             Uncompress(await ExecuteAsync(svc, s => s.Sample(req)));
 
             // Success is judged only by ErrorCode; the response content is not inspected.
-            if (ErrorCode != IccServerErrorCodes.NO_ERROR)
+            if (ErrorCode != SytarexServerErrorCodes.NO_ERROR)
                 return false;
 
             return true;
@@ -353,7 +352,7 @@ namespace SYTAREX.Application
 
             await ExecuteAsync(svc, s => s.Sample(req));
 
-            if (ErrorCode != IccServerErrorCodes.NO_ERROR)
+            if (ErrorCode != SytarexServerErrorCodes.NO_ERROR)
                 return false;
 
             return true;
@@ -370,7 +369,7 @@ namespace SYTAREX.Application
 
             await ExecuteAsync(svc, s => s.Sample(req));
 
-            if (ErrorCode != IccServerErrorCodes.NO_ERROR)
+            if (ErrorCode != SytarexServerErrorCodes.NO_ERROR)
                 return false;
 
             return true;
@@ -384,7 +383,7 @@ namespace SYTAREX.Application
 
             await ExecuteAsync(svc, s => s.ResetFlushCounter(req));
 
-            if (ErrorCode != IccServerErrorCodes.NO_ERROR)
+            if (ErrorCode != SytarexServerErrorCodes.NO_ERROR)
                 return false;
 
             return true;

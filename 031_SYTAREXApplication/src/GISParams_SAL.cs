@@ -7,12 +7,8 @@ using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Helper;
 using SYTAREX.Common;
-using SYTAREX.Common.Exceptions;
 using SYTAREX.Resources;
 using System.ServiceModel.Description;
-using SYTAREX.App.Helper;
-using SYTAREX.Application.SAL;
-using SYTAREX.App.Common;
 
 namespace SYTAREX.Application
 {

@@ -58,8 +58,8 @@ namespace SYTAREX.Application
             request.IncludeLookupData = true;
             // Only valve ids are sent, under the IrriDO key. A null valveIds list is still added
             // as the value for that key.
-            request.EntitiesIds = new Dictionary<SytarexEntityType, List<int>>();
-            request.EntitiesIds.Add(SytarexEntityType.IrriDO, valveIds);
+            request.EntitiesIds = new Dictionary<IccEntityType, List<int>>();
+            request.EntitiesIds.Add(IccEntityType.IrriDO, valveIds);
 
             LogAccumulationHistroryResponse response = null;
             // The request is captured by the lambda, so it must be fully built before this call.
@@ -102,18 +102,18 @@ namespace SYTAREX.Application
             request.IncludeLookupData = true;
             // Empty or null id lists are left out of the dictionary. If all three are empty, an
             // empty dictionary is sent and the server decides what that returns.
-            request.EntitiesIds = new Dictionary<SytarexEntityType, List<int>>();
+            request.EntitiesIds = new Dictionary<IccEntityType, List<int>>();
             if (reportMeters != null && reportMeters.Count > 0)
             {
-                request.EntitiesIds.Add(SytarexEntityType.IrriMeter, reportMeters);
+                request.EntitiesIds.Add(IccEntityType.IrriMeter, reportMeters);
             }
             if (reportVirtualMeters != null && reportVirtualMeters.Count > 0)
             {
-                request.EntitiesIds.Add(SytarexEntityType.IrriVitrualMeter, reportVirtualMeters);
+                request.EntitiesIds.Add(IccEntityType.IrriVitrualMeter, reportVirtualMeters);
             }
             if (reportSensors != null && reportSensors.Count > 0)
             {
-                request.EntitiesIds.Add(SytarexEntityType.IrriAccSensor, reportSensors);
+                request.EntitiesIds.Add(IccEntityType.IrriAccSensor, reportSensors);
             }
 
             LogAccumulationHistroryResponse response = null;
@@ -219,7 +219,7 @@ namespace SYTAREX.Application
         /// delta at a given time. Nothing is returned. Failure is visible only through the base
         /// class error state.
         /// </summary>
-        public async Task UpdateMeterAcc(SytarexEntityType meterType, int id, DateTime time, double orgDelta, double modDelta)
+        public async Task UpdateMeterAcc(IccEntityType meterType, int id, DateTime time, double orgDelta, double modDelta)
         {
             var service = ServiceHelper.GetService<ILogAccumulationHistroryService>();
 

@@ -1,4 +1,3 @@
-using ICC.AppCommon;
 using SYTAREX.Common;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;

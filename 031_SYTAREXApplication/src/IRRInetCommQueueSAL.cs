@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SYTAREX.Common;
-using SYTAREX.Common.Resources;
 using SYTAREX.Domain;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;
@@ -75,7 +74,7 @@ namespace SYTAREX.Application
             // The response is ignored; success is judged from the ErrorCode that ExecuteAsync
             // leaves on this instance.
             await ExecuteAsync(service, s => s.RemoveQueueItem(id));
-            if (ErrorCode != IccServerErrorCodes.Ok)
+            if (ErrorCode != SytarexServerErrorCodes.Ok)
                 return false;
 
             return true;

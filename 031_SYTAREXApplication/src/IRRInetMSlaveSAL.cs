@@ -7,7 +7,7 @@ using SYTAREX.Domain.DataClass;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Domain.Scorpio;
+using static SYTAREX.Domain.Scorpio;
 
 namespace SYTAREX.Application
 {
@@ -96,7 +96,7 @@ namespace SYTAREX.Application
         /// The filters and sortFields lists are passed to the service as given, and may be null.
         /// </summary>
         public async Task<List<IRRInetMSlave>> GetByFieldUnitId(int fieldUnitId, bool includeLookupData, bool includeProjectData, bool includeElementsCount, 
-            SytarexEntityType groupBy = SytarexEntityType.Undefined,
+            IccEntityType groupBy = IccEntityType.Undefined,
             List<int> filters = null, List<int> sortFields = null
             )
         {
@@ -156,7 +156,7 @@ namespace SYTAREX.Application
         /// service treats that value is not shown here.
         /// </summary>
         public async Task<List<IRRInetMSlave>> GetByDomainId(int domainId, bool includeLookupData, bool includeProjectData, 
-            SytarexEntityType groupBy = SytarexEntityType.Undefined,
+            IccEntityType groupBy = IccEntityType.Undefined,
             List<int> filters = null, List<int> sortFields = null,
             int fieldUnit = 0
         )

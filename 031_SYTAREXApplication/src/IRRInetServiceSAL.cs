@@ -31,7 +31,7 @@ namespace SYTAREX.Application
 
             Execute(service, s => s.DownloadFieldUnit(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true; 
@@ -46,7 +46,7 @@ namespace SYTAREX.Application
 
             Execute(service, s => s.UploadFieldUnit(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -61,7 +61,7 @@ namespace SYTAREX.Application
 
             Execute(service, s => s.UpdateFieldUnit(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -79,7 +79,7 @@ namespace SYTAREX.Application
 
             Execute(service, s => s.UpdateFieldUnit(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -93,7 +93,7 @@ namespace SYTAREX.Application
             request.FieldUnitId =id; 
             Execute(service, s => s.UpdateFieldUnit(request)); 
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -112,7 +112,7 @@ namespace SYTAREX.Application
 
             // Null means the call failed or the server returned no response; an empty list means
             // the server answered with no entries.
-            if (ErrorCode != IccServerErrorCodes.NoError || result == null)
+            if (ErrorCode != SytarexServerErrorCodes.NoError || result == null)
                 return null;
 
             return result.FieldList;
@@ -130,7 +130,7 @@ namespace SYTAREX.Application
 
             Execute(service, s => s.ResumeIrrigation(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -147,7 +147,7 @@ namespace SYTAREX.Application
             request.FieldUnitId = fieldUnitId;
             Execute(service, s => s.Sample(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -161,7 +161,7 @@ namespace SYTAREX.Application
             request.Queue = queue;
             Execute(service, s => s.AddToCommQueue(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -178,7 +178,7 @@ namespace SYTAREX.Application
             // goes to the server.
             Execute(service, s => s.AddToCommQueue(irrinetServiceCommQueueRequest));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -193,7 +193,7 @@ namespace SYTAREX.Application
             request.QueueType = type;
             Execute(service, s => s.RemoveFromCommQueue(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -209,7 +209,7 @@ namespace SYTAREX.Application
             request.ElementId = elementId;
             Execute(service, s => s.RemoveFromCommQueue(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -229,7 +229,7 @@ namespace SYTAREX.Application
 
             // A failed call reports false, the same as "no such queue item", so a false result
             // does not prove the item is absent.
-            if (ErrorCode != IccServerErrorCodes.NoError || result == null)
+            if (ErrorCode != SytarexServerErrorCodes.NoError || result == null)
                 return false;
 
             return result.HasQueueItem;
@@ -247,7 +247,7 @@ namespace SYTAREX.Application
 
             Execute(service, s => s.DeleteInternalNumbers(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -262,7 +262,7 @@ namespace SYTAREX.Application
 
             Execute(service, s => s.DeleteInternalNumbers(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -280,7 +280,7 @@ namespace SYTAREX.Application
 
             Execute(service, s => s.AddInternalNumbers(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -303,7 +303,7 @@ namespace SYTAREX.Application
 
             // Int32.MinValue means the lookup failed or returned nothing; a caller must test for
             // it before using the value as an internal number.
-            if (ErrorCode != IccServerErrorCodes.NoError || result == null)
+            if (ErrorCode != SytarexServerErrorCodes.NoError || result == null)
                 return Int32.MinValue;
 
             return result.Value;
@@ -323,7 +323,7 @@ namespace SYTAREX.Application
             result = Execute(service, s => s.GetOnlineStatus(request));
 
             // On failure detailData stays null and the method returns null.
-            if (ErrorCode != IccServerErrorCodes.NoError || result == null)
+            if (ErrorCode != SytarexServerErrorCodes.NoError || result == null)
                 return null;
 
             detailData = result.DetailedData;

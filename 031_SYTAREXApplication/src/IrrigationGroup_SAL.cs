@@ -128,7 +128,7 @@ namespace SYTAREX.Application
             }
         }
 
-        public async Task<List<LookupData>> GetUsedBy(SytarexEntityType entityType)
+        public async Task<List<LookupData>> GetUsedBy(IccEntityType entityType)
         {
             IIrrigationGroupService cli = ServiceHelper.GetService<IIrrigationGroupService>(false);
 

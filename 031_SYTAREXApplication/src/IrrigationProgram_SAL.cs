@@ -7,12 +7,8 @@ using SYTAREX.Common;
 using System.Threading.Tasks;
 using System.ServiceModel;
 using SYTAREX.Service.Interfaces.DataEntities;
-using ICC.SAL;
 using SYTAREX.Domain.DataClass;
-using SYTAREX.Common.Extensions;
 using SYTAREX.Resources;
-using SYTAREX.Domain.Tools;
-using SYTAREX.Application.Common;
 
 namespace SYTAREX.Application
 {
@@ -35,7 +31,7 @@ namespace SYTAREX.Application
             {
                 IncludeElementsLookups = includeLookupData,
                 IncludeProjectData = false,
-                GroupBy = EntityTypeEnum.EntityType.None,
+                GroupBy = IccEntityType.None,
                 Filters = null,
                 SortFields = null,
                 FilterCropTypes = null,
@@ -201,7 +197,7 @@ namespace SYTAREX.Application
             SubSystemGroups = response.GroupsHeaders;
         }
         public async Task<List<IrrigationProgram>> GetByDomain(int domainID, bool includeLookupData, bool includeProject,
-            EntityTypeEnum.EntityType groupBy = EntityTypeEnum.EntityType.None, List<int> filters = null, bool filterOnlyActive = false,
+            IccEntityType groupBy = IccEntityType.None, List<int> filters = null, bool filterOnlyActive = false,
             List<int> filterCropTypes = null, List<int> sortFields = null)
         {
             IIrrigationProgramService service = ServiceHelper.GetService<IIrrigationProgramService>(false);
@@ -471,7 +467,7 @@ namespace SYTAREX.Application
             return ret.ValidationList;
         }
 
-        public async Task<List<IrrProgLookupData>> GetUsedBy(EntityTypeEnum.EntityType entityType)
+        public async Task<List<IrrProgLookupData>> GetUsedBy(IccEntityType entityType)
         {
             IIrrigationProgramService service = ServiceHelper.GetService<IIrrigationProgramService>(false);
             var request = new IrrigationProgramRequest() { JustUsingByEntityType = entityType };
@@ -905,7 +901,7 @@ namespace SYTAREX.Application
         /// The single id is wrapped in a list. SelectByOutputIds names the type of element the ids
         /// refer to.
         /// </summary>
-        public async Task<List<IrrigationProgram>> GetByOutputId(EntityTypeEnum.EntityType entityType, int id)
+        public async Task<List<IrrigationProgram>> GetByOutputId(IccEntityType entityType, int id)
         {
             IIrrigationProgramService service = ServiceHelper.GetService<IIrrigationProgramService>(false);
             var request = new IrrigationProgramRequest()
@@ -922,7 +918,7 @@ namespace SYTAREX.Application
             return ret.IrrigationPrograms;
         }
 
-        public async Task<List<IrrigationProgram>> GetByOutputIds(EntityTypeEnum.EntityType entityType, List<int> ids)
+        public async Task<List<IrrigationProgram>> GetByOutputIds(IccEntityType entityType, List<int> ids)
         {
             IIrrigationProgramService service = ServiceHelper.GetService<IIrrigationProgramService>(false);
             var request = new IrrigationProgramRequest()
@@ -942,7 +938,7 @@ namespace SYTAREX.Application
         /// <summary>
         /// Lookup-only read by output. The cached lookups on this instance are not changed.
         /// </summary>
-        public async Task<List<IrrProgLookupData>> GetLookupByOutputIds(EntityTypeEnum.EntityType entityType, List<int> ids)
+        public async Task<List<IrrProgLookupData>> GetLookupByOutputIds(IccEntityType entityType, List<int> ids)
         {
             IIrrigationProgramService service = ServiceHelper.GetService<IIrrigationProgramService>(false);
             var request = new IrrigationProgramRequest()
@@ -1081,7 +1077,7 @@ namespace SYTAREX.Application
         /// order.
         /// </summary>
         public async Task<List<IrrigationProgram>> GetByFieldUnit(int fieldUnitID, bool includeLookupData, bool includeProject,
-            EntityTypeEnum.EntityType groupBy = EntityTypeEnum.EntityType.None, List<int> filters = null, bool filterOnlyActive = false,
+            IccEntityType groupBy = IccEntityType.None, List<int> filters = null, bool filterOnlyActive = false,
             List<int> filterCropTypes = null, List<int> sortFields = null)
         {
             IIrrigationProgramService service = ServiceHelper.GetService<IIrrigationProgramService>(false);
@@ -1125,7 +1121,7 @@ namespace SYTAREX.Application
                 // When the server reports an error, the loop stops and keeps the pages read so
                 // far. The caller gets a partial list and has to check ErrorCode to tell it apart
                 // from a complete result.
-                if (ErrorCode != IccServerErrorCodes.Nothing)
+                if (ErrorCode != SytarexServerErrorCodes.Nothing)
                     break;
                 Uncompress(progSchedExceptionResponse);
                 if (progSchedExceptionResponse == null || progSchedExceptionResponse.IrrigationPrograms == null)

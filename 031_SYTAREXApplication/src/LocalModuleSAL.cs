@@ -333,7 +333,7 @@ namespace SYTAREX.Application
             Uncompress(response);
             // Success is judged only from ErrorCode, not from the response contents. Uncompress is
             // called for consistency, but nothing from the response is read.
-            if (ErrorCode != IccServerErrorCodes.Success)
+            if (ErrorCode != SytarexServerErrorCodes.Success)
                 return false;
             
             return true;

@@ -479,7 +479,7 @@ namespace SYTAREX.Application
             response = await ExecuteAsync(logicFlagService, s => s.Sample(request));
             // Success depends only on ErrorCode after the call. The response itself is neither
             // unpacked nor read.
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }
@@ -501,7 +501,7 @@ namespace SYTAREX.Application
             LogicFlagResponse response = null;
             response = await ExecuteAsync(logicFlagService, s => s.Sample(request));
             // Same rule as the single-unit Sample: only ErrorCode decides the result.
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }
@@ -524,7 +524,7 @@ namespace SYTAREX.Application
             LogicFlagResponse response = null;
             // Same rule as the other Sample overloads: only ErrorCode decides the result.
             response = await ExecuteAsync(logicFlagService, s => s.Sample(request));
-            if (ErrorCode != IccServerErrorCodes.None)
+            if (ErrorCode != SytarexServerErrorCodes.None)
             {
                 return false;
             }

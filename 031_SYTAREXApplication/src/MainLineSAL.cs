@@ -1,10 +1,8 @@
 using SYTAREX.Common;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Scheduler;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Service.Interfaces.Scheduler;
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
@@ -409,7 +407,7 @@ namespace SYTAREX.Application
             // this.ErrorCode, which ExecuteAsync in the base class is expected to set, so any code
             // other than Ok yields false.
             Uncompress(await ExecuteAsync(service, s => s.Sample(request)));
-            if (this.ErrorCode != IccServerErrorCodes.Ok)
+            if (this.ErrorCode != SytarexServerErrorCodes.Ok)
                 return false;
             return true;
         }

@@ -7,7 +7,6 @@ using SYTAREX.Domain.DataClass;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Service.Interfaces.DataEntities.Reports;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -573,7 +572,7 @@ namespace SYTAREX.Application
 
             // ErrorCode is state on this instance that is changed by each call. Running two calls
             // on one instance at once could make this check read the other call's code.
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
             {
                 return false;
             }
@@ -595,7 +594,7 @@ namespace SYTAREX.Application
 
             var response = await this.ExecuteAsync(service, async s => await s.Sample(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
             {
                 return false;
             }
@@ -618,7 +617,7 @@ namespace SYTAREX.Application
 
             var response = await this.ExecuteAsync(service, async s => await s.Sample(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
             {
                 return false;
             }
@@ -647,7 +646,7 @@ namespace SYTAREX.Application
             request.SelectOwnerType = responeMessageType;
             request.SelectModuleId = userId;
             var response = await this.ExecuteAsync(service, async s => await s.SampleFromRemote(request));
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
             {
                 return false;
             }

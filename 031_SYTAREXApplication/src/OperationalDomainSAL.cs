@@ -1,5 +1,4 @@
 using SYTAREX.Domain;
-using SYTAREX.External.WeatherStation.Base;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;
 using System;

@@ -3,13 +3,11 @@ using SYTAREX.Domain.DataClass;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using SYTAREX.External.WeatherStation.Base;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Scorpio;
-using SYTAREX.Domain.Events;
+using static SYTAREX.Domain.Scorpio;
 
 namespace SYTAREX.Application
 {

@@ -382,7 +382,7 @@ namespace SYTAREX.Application
             // ExecuteAsync reports failure through ErrorCode, not through the response, which
             // Sample never reads. The call counts as successful only when ErrorCode equals
             // NoErrors.
-            if (ErrorCode != IccServerErrorCodes.NoErrors)
+            if (ErrorCode != SytarexServerErrorCodes.NoErrors)
                 return false;
 
             return true;
@@ -496,9 +496,9 @@ namespace SYTAREX.Application
             if (response == null || response.ZipData == null) return;
             // A compressed entry replaces the plain property of the same list. Every fetch calls
             // this before reading the response, so callers see one shape either way.
-            foreach (Enums.ListType listType in response.ZipData.Keys)
+            foreach (int listType in response.ZipData.Keys)
             {
-                switch (listType)
+                switch ((Enums.ListType)listType)
                 {
                     case Enums.ListType.AI_Lookup:
                         response.AI_Lookup = Utilities.Deserialize<List<SensorLookupData>>(response.ZipData[listType]);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using SYTAREX.Common;
-using SYTAREX.Common.Resources;
 using SYTAREX.Domain;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;

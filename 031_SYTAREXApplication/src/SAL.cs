@@ -6,7 +6,6 @@ using System.ServiceModel;
 using SYTAREX.Service;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Domain;
-using SYTAREX.Common.Utils;
 using Microsoft.VisualStudio.Threading;
 using System.Threading.Tasks;
 

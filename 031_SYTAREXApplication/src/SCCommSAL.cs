@@ -31,7 +31,7 @@ namespace SYTAREX.Application
         /// </summary>
         public bool JustDefinedModules { get; set; }
 
-        public async Task<List<IOModuleLocal>> GetSCCommModulesInFieldUnit(int fieldUnitId, bool includeLookupData, bool includeProjectData, SytarexEntityType groupBy = default(SytarexEntityType), List<int> filters = null, List<int> sortFields = null)
+        public async Task<List<IOModuleLocal>> GetSCCommModulesInFieldUnit(int fieldUnitId, bool includeLookupData, bool includeProjectData, IccEntityType groupBy = default(IccEntityType), List<int> filters = null, List<int> sortFields = null)
         {
             var service = ServiceHelper.GetService<ISCCommService>(false);
             SCCommRequest request = new SCCommRequest
@@ -68,7 +68,7 @@ namespace SYTAREX.Application
             TimeStamp = response.TimeStamp;
         }
 
-        public async Task<List<IOModuleLocal>> GetLocalModulesInDomain(int domainId, bool includeLookupData, bool includeProjectData, SytarexEntityType groupBy = default(SytarexEntityType), List<int> filters = null, List<int> sortFields = null)
+        public async Task<List<IOModuleLocal>> GetLocalModulesInDomain(int domainId, bool includeLookupData, bool includeProjectData, IccEntityType groupBy = default(IccEntityType), List<int> filters = null, List<int> sortFields = null)
         {
             var service = ServiceHelper.GetService<ISCCommService>(false);
             SCCommRequest request = new SCCommRequest
@@ -288,9 +288,9 @@ namespace SYTAREX.Application
         internal static void Uncompress(SYTAREX.Service.Interfaces.SCCommResponse response)
         {
             if (response == null || response.ZipData == null) return;
-            foreach (SCCommResponse.eSCCommResponseData numKey in response.ZipData.Keys)
+            foreach (int numKey in response.ZipData.Keys)
             {
-                switch (numKey)
+                switch ((SCCommResponse.eSCCommResponseData)numKey)
                 {
                     case SCCommResponse.eSCCommResponseData.DI_Lookup:
                         response.DI_Lookup = Utilities.Deserialize<List<DigitalInputLookupData>>(response.ZipData[numKey]);

@@ -18,7 +18,7 @@ namespace SYTAREX.Application
         /// Default arguments (NoDefine, 0) send no entity selection; what the server returns for
         /// that is decided on its side.
         /// </summary>
-        public async Task<List<ScheduledTask>> GetScheduledTasks(SytarexEntityType entityType = SytarexEntityType.NoDefine, int entityId = 0, List<int> filters = null, List<int> sortFields = null)
+        public async Task<List<ScheduledTask>> GetScheduledTasks(IccEntityType entityType = IccEntityType.NoDefine, int entityId = 0, List<int> filters = null, List<int> sortFields = null)
         {
             var service = ServiceHelper.GetService<IScheduledTaskService>(false);
             ScheduledTaskRequest request = new ScheduledTaskRequest
@@ -155,9 +155,9 @@ namespace SYTAREX.Application
         internal static void Uncompress(ScheduledTaskResponse response)
         {
             if (response == null || response.ZipData == null) return;
-            foreach (ScheduledTaskResponse.eScheduledTaskResponseData numKey in response.ZipData.Keys)
+            foreach (int numKey in response.ZipData.Keys)
             {
-                switch (numKey)
+                switch ((ScheduledTaskResponse.eScheduledTaskResponseData)numKey)
                 {
                     case ScheduledTaskResponse.eScheduledTaskResponseData.FieldList:
                         response.FieldList = Utilities.Deserialize<List<IntValidationList>>(response.ZipData[numKey]);

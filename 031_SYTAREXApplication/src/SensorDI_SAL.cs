@@ -465,7 +465,7 @@ namespace SYTAREX.Application
 			// this object.
 			await ExecuteAsync(service, s => s.Sample(request));
 
-			if (ErrorCode != IccServerErrorCodes.NoError)
+			if (ErrorCode != SytarexServerErrorCodes.NoError)
 				return false;
 
 			return true;
@@ -484,7 +484,7 @@ namespace SYTAREX.Application
 
 			await ExecuteAsync(service, s => s.Sample(request));
 
-			if (ErrorCode != IccServerErrorCodes.NoError)
+			if (ErrorCode != SytarexServerErrorCodes.NoError)
 				return false;
 
 			return true;
@@ -504,7 +504,7 @@ namespace SYTAREX.Application
 
 			await ExecuteAsync(service, s => s.Sample(request));
 
-			if (ErrorCode != IccServerErrorCodes.NoError)
+			if (ErrorCode != SytarexServerErrorCodes.NoError)
 				return false;
 
 			return true;
@@ -673,7 +673,7 @@ namespace SYTAREX.Application
 		    await ExecuteAsync(service, s => s.SampleFromRemote(request));
 
 			// As with Sample, only the ErrorCode decides the result.
-			if (ErrorCode != IccServerErrorCodes.NoError)
+			if (ErrorCode != SytarexServerErrorCodes.NoError)
 				return false;
 			return true;
 		}

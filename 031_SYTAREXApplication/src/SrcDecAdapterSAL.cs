@@ -6,11 +6,8 @@ using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces.DataEntities;
 using static SYTAREX.Domain.SrcDecAdapter;
-using static SYTAREX.Domain.DataClass.DecoderFactory;
-using static SYTAREX.Common.SystemConstants;
 using SYTAREX.Domain.DataClass;
 using static SYTAREX.Common.Utilities;
-using SYTAREX.Common.Data;
 using SYTAREX.Common;
 using TrackableEntities;
 
@@ -384,7 +381,7 @@ namespace SYTAREX.Application
 
 			// Success is read from ErrorCode, which ExecuteAsync is expected to set for this call;
 			// the service result itself is not inspected.
-			if (ErrorCode != IccServerErrorCodes.Ok)
+			if (ErrorCode != SytarexServerErrorCodes.Ok)
 				return false;
 			else
 				return true;
@@ -402,7 +399,7 @@ namespace SYTAREX.Application
 
 			await ExecuteAsync(service, s => s.Discover(request));
 
-			if (ErrorCode != IccServerErrorCodes.Ok)
+			if (ErrorCode != SytarexServerErrorCodes.Ok)
 				return false;
 			else
 				return true;
@@ -420,7 +417,7 @@ namespace SYTAREX.Application
 
 			await ExecuteAsync(service, s => s.ResetAdapter(request));
 
-			if (ErrorCode != IccServerErrorCodes.Ok)
+			if (ErrorCode != SytarexServerErrorCodes.Ok)
 				return false;
 			else
 				return true;

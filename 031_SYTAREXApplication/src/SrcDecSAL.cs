@@ -9,7 +9,6 @@ using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
 using SYTAREX.Domain;
 using SYTAREX.Domain.DataClass;
-using SYTAREX.Service.Clients;
 using SYTAREX.Common;
 
 namespace SYTAREX.Application
@@ -89,7 +88,7 @@ namespace SYTAREX.Application
     }
 
     public async Task<List<SrcDec>> GetByFieldUnitId(int fieldUnitId, bool includeLookupData, bool includeProjectData, bool includeElementsCount, 
-      SytarexEntityType groupBy = 0, List<int> filters = null, List<int> sortFields = null)
+      IccEntityType groupBy = 0, List<int> filters = null, List<int> sortFields = null)
     {
       var client = ServiceHelper.GetService<ISrcDecService>();
       var request = new SrcDecRequest
@@ -158,7 +157,7 @@ namespace SYTAREX.Application
     }
 
     public async Task<List<SrcDec>> GetByDomainId(int domainId, bool includeLookupData, bool includeProjectData,
-      SytarexEntityType groupBy = 0, List<int> filters = null, List<int> sortFields = null, int fieldUnit = 0)
+      IccEntityType groupBy = 0, List<int> filters = null, List<int> sortFields = null, int fieldUnit = 0)
     {
       var client = ServiceHelper.GetService<ISrcDecService>();
       var request = new SrcDecRequest

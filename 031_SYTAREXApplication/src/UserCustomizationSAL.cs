@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using SYTAREX.Application;
 using SYTAREX.Common;
 using SYTAREX.Domain;
-using SYTAREX.External.WeatherStation.Base;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;

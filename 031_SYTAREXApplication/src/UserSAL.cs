@@ -1,6 +1,5 @@
 using SYTAREX.Common;
 using SYTAREX.Service.Interfaces;
-using SYTAREX.App.Helper;
 using SYTAREX.Service.Helper;
 using System;
 using System.Collections.Generic;
@@ -404,7 +403,7 @@ namespace SYTAREX.Application
             // must not be null here.
             if (user.Supervisor)
             {
-                this.UserDomains = await new DomainSAL().GetDomains();
+                this.UserDomains = await new DomainSAL().GetDomains(false);
 
                 this.UserRoles = new List<SYTAREX.Domain.Role>() ;
                 this.UserWDWaterAssocs = new List<SYTAREX.Service.Interfaces.DataEntities.WDWaterAssocLookupData>();

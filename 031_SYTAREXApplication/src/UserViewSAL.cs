@@ -1,5 +1,4 @@
 using SYTAREX.Common;
-using SYTAREX.Common.ExceptionHandling;
 using SYTAREX.Domain;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;
@@ -324,7 +323,7 @@ namespace SYTAREX.Application
             // ErrorCode is the inherited status of the last call, not a field of this response.
             // When the service reports anything other than NORMAL, every element property keeps
             // the value from the previous load rather than being cleared.
-            if (response == null || ErrorCode != IccServerErrorCodes.NORMAL)
+            if (response == null || ErrorCode != SytarexServerErrorCodes.NORMAL)
             {
                 return;
             }
@@ -382,7 +381,7 @@ namespace SYTAREX.Application
             Uncompress(response);
             // The same guard as in LoadViewData applies. On a failed call, the data from the
             // previous load or map query stays in place.
-            if (response == null || ErrorCode != IccServerErrorCodes.NORMAL)
+            if (response == null || ErrorCode != SytarexServerErrorCodes.NORMAL)
             {
                 return;
             }

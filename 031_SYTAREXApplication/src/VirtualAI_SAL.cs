@@ -6,9 +6,7 @@ using SYTAREX.Domain;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Domain.Station;
 using SYTAREX.Domain.DataClass;
-using ICC.App.Common.Interfaces;
 
 namespace SYTAREX.Application
 {
@@ -396,7 +394,7 @@ namespace SYTAREX.Application
             // instance can read each other's result.
             await ExecuteAsync<VirtualAIResponse>(s, service => service.Sample(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -416,7 +414,7 @@ namespace SYTAREX.Application
 
             await ExecuteAsync<VirtualAIResponse>(s, service => service.Sample(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -435,7 +433,7 @@ namespace SYTAREX.Application
 
             await ExecuteAsync<VirtualAIResponse>(s, service => service.Sample(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;
@@ -456,7 +454,7 @@ namespace SYTAREX.Application
 
             await ExecuteAsync<VirtualAIResponse>(s, service => service.Sample(request));
 
-            if (ErrorCode != IccServerErrorCodes.NoError)
+            if (ErrorCode != SytarexServerErrorCodes.NoError)
                 return false;
 
             return true;

@@ -136,7 +136,7 @@ namespace SYTAREX.Application
             return response.LookupDataList;
         }
 
-        public async Task<List<WDConsumerPointLookupData>> GetUsedBy(SytarexEntityType entityType, int waterAssocId, bool extraData)
+        public async Task<List<WDConsumerPointLookupData>> GetUsedBy(IccEntityType entityType, int waterAssocId, bool extraData)
         {
             var srv = ServiceHelper.GetService<IWDConsumerPointService>();
             var request = new WDConsumerPointRequest();

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Service.Interfaces.SALInterface;
 using SYTAREX.Service.Helper;
 using SYTAREX.Domain;
 using System.Threading.Tasks;
@@ -89,7 +88,7 @@ namespace SYTAREX.Application
             return response.ValidationList;
         }
         
-        public async Task<List<WDLookupData>> GetUsedBy(SytarexEntityType entityType)
+        public async Task<List<WDLookupData>> GetUsedBy(IccEntityType entityType)
         {
             IWDDistNodeService svcObj = ServiceHelper.GetService<IWDDistNodeService>();
             WDDistNodeRequest obj = new WDDistNodeRequest();

@@ -49,47 +49,47 @@ namespace SYTAREX.Application
             WDMessageRequest request = new WDMessageRequest();
             if (requestId > 0)
             {
-                request.SelectByElementType = SytarexEntityType.WDRequest;
+                request.SelectByElementType = IccEntityType.WDRequest;
                 request.SelectByElementId = requestId;
 #if DEBUG
-                Console.WriteLine("Init Solicitações SelectByElementType - " + SytarexEntityType.WDRequest);
+                Console.WriteLine("Init Solicitações SelectByElementType - " + IccEntityType.WDRequest);
                 Console.WriteLine("Init Solicitações SelectByElementId - " + requestId);
 #endif
             }
             if (consumerPointId > 0)
             {
-                request.SelectByElementType = SytarexEntityType.WDMsgsConsumerPoint; //Todas as mensagens dependentes de id do consumerpoint
+                request.SelectByElementType = IccEntityType.WDMsgsConsumerPoint; //Todas as mensagens dependentes de id do consumerpoint
                 request.SelectByElementId = consumerPointId;
 #if DEBUG
-                Console.WriteLine("Init Solicitações SelectByElementType - " + SytarexEntityType.WDMsgsConsumerPoint);
+                Console.WriteLine("Init Solicitações SelectByElementType - " + IccEntityType.WDMsgsConsumerPoint);
                 Console.WriteLine("Init Solicitações SelectByElementId - " + consumerPointId);
 #endif
             }
 
             if (distNodeId > 0)
             {
-                request.SelectByElementType = SytarexEntityType.WDMsgsDistNode;
+                request.SelectByElementType = IccEntityType.WDMsgsDistNode;
                 request.SelectByElementId = distNodeId;
 #if DEBUG
-                Console.WriteLine("Init Solicitações SelectByElementType - " + SytarexEntityType.WDMsgsDistNode);
+                Console.WriteLine("Init Solicitações SelectByElementType - " + IccEntityType.WDMsgsDistNode);
                 Console.WriteLine("Init Solicitações SelectByElementId - " + distNodeId);
 #endif
             }
             else if (waterSourceId > 0)
             {
-                request.SelectByElementType = SytarexEntityType.WDMsgsWaterSource;
+                request.SelectByElementType = IccEntityType.WDMsgsWaterSource;
                 request.SelectByElementId = waterSourceId;
 #if DEBUG
-                Console.WriteLine("Init Solicitações SelectByElementType - " + SytarexEntityType.WDMsgsWaterSource);
+                Console.WriteLine("Init Solicitações SelectByElementType - " + IccEntityType.WDMsgsWaterSource);
                 Console.WriteLine("Init Solicitações SelectByElementId - " + waterSourceId);
 #endif
             }
             else if (waterAssocId > 0)
             {
-                request.SelectByElementType = SytarexEntityType.WDMsgsWaterAssoc;  //Todas as mensagens dependentes de id do waterassoc
+                request.SelectByElementType = IccEntityType.WDMsgsWaterAssoc;  //Todas as mensagens dependentes de id do waterassoc
                 request.SelectByElementId = waterAssocId;
 #if DEBUG
-                Console.WriteLine("Init Solicitações SelectByElementType - " + SytarexEntityType.WDMsgsWaterAssoc);
+                Console.WriteLine("Init Solicitações SelectByElementType - " + IccEntityType.WDMsgsWaterAssoc);
                 Console.WriteLine("Init Solicitações SelectByElementId - " + waterAssocId);
 #endif
             }

@@ -259,7 +259,7 @@ namespace SYTAREX.Application
         /// <summary>
         /// Gets WDWaterAssoc lookup.
         /// </summary>
-        public async Task<List<WDWaterAssocLookupData>> GetUsedBy(SytarexEntityType entityType)
+        public async Task<List<WDWaterAssocLookupData>> GetUsedBy(IccEntityType entityType)
         {
             var service = ServiceHelper.GetService<IWDWaterAssocService>();
 

@@ -20,6 +20,13 @@ namespace SYTAREX.Service.Helper
 
         public static string ServiceURI { get => serviceURI; set => serviceURI = value; }
 
+        /// <summary>
+        /// When set, GetService hands out the object it returns for the contract type instead of
+        /// opening a channel: for a caller that holds the service in its own process, such as a
+        /// test under Mono, whose WCF never completes a Task-returning call.
+        /// </summary>
+        public static Func<Type, object> ServiceFactory { get; set; }
+
         #endregion Properties
 
         #region Methods
@@ -33,6 +40,8 @@ namespace SYTAREX.Service.Helper
 
         public static T GetService<T>(Guid source, bool isLocal = false)
         {
+            if (ServiceFactory != null)
+                return (T)ServiceFactory(typeof(T));
             string serviceName = typeof(T).Name.Substring(1); //name without "I"
             string sURI = serviceURI;
             if (isLocal)

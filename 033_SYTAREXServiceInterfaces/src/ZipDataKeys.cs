@@ -218,4 +218,29 @@ namespace SYTAREX.Service.Interfaces
         IdsList,
         IdsListById,
     }
+
+    public static class Enums
+    {
+        /// <summary>
+        /// Keys of PIUResponse.ZipData: each entry holds one of the reply's lists, serialized and zipped.
+        /// </summary>
+        public enum ListType
+        {
+            PIUs,
+            LookupDataList,
+            ValidaitonList,
+            FieldList,
+            GroupsHeaders,
+            SearchStrings,
+            FieldUnits_InUploadDownload,
+            FieldUnits_Lookup,
+            Piccolo_Lookup,
+            AI_Lookup,
+            AO_Lookup,
+            DI_Lookup,
+            DO_Lookup,
+            Meter_Lookup,
+            Sensor_Lookup,
+        }
+    }
 }

@@ -10,6 +10,8 @@ namespace SYTAREX.Application
         /// added.
         /// </summary>
         None = 0,
+        NONE = None, NoType = None, Unknown = None, IccUnknown = None, NO_DATA = None, NoDefine = None,
+        NotAsigned = None, NotDefined = None, NotSet = None, Undefined = None,
         DigitalInput = 1,
         DigitalOutput = 2,
         AnalogInput = 3,
@@ -45,6 +47,15 @@ namespace SYTAREX.Application
         PiccoloXRSecondary = 31,
         LogicFlagExpression = 32,
         LogicFlagVariable = 33,
+        /// <summary>
+        /// Scorpio-family remote modules (kept apart from Scorpio), the RTU and feed-forward
+        /// event elements, and the measuring-device history key.
+        /// </summary>
+        REMOTEC = 34,
+        REMOTES = 35,
+        RTU = 36,
+        FeedForward = 37,
+        MeasuringDevice = 38,
         LocalModule = 40,
         UserTable = 41,
         FieldUnit = 50,
@@ -85,6 +96,7 @@ namespace SYTAREX.Application
         UserRoleDomain = 202,
         Domain = 203,
         DomainItem = 204,
+        Region = 205,
         SubSystemSummary = 206,
         EventType = 210,
         EventGroup = 211,
@@ -148,6 +160,15 @@ namespace SYTAREX.Application
         WDTicketNote = 120,
         WDRequest = 121,
         WDWaterAssocTechnician = 122,
+        /// <summary>
+        /// Other names of the members above, as their callers use them: valve owner types, the
+        /// accumulation history keys and the water-message selectors.
+        /// </summary>
+        IccPctFilter = FilterProgram, IccPctMainLine = MainLine, IccPctInjector = FertPump,
+        IrriDO = DigitalOutput, IrriMeter = MeterDI, IrriVitrualMeter = VirtualMeter, IrriAccSensor = SensorDI,
+        SubSystem = SubSystemSummary,
+        WDMsgsConsumerPoint = WDConsumerPoint, WDMsgsDistNode = WDDistNode, WDMsgsWaterSource = WDWaterSource,
+        WDMsgsWaterAssoc = WDWaterAssoc,
         /// <summary>
         /// All is 255, the highest value listed here.
         /// </summary>

@@ -10,24 +10,44 @@ namespace SYTAREX.Common
         /// </summary>
         public enum StatusType
         {
+            // No status known.
+            None = -1,
+            NONE = -1,
+            NotUpdated = -1,
             Normal = 0,
             Ok = 0,
             OK = 0,
             NORMAL = 0,
             Enabled = 0,
+            Good = 0,
             Information = 1,
             Indication = 1,
             Disabled = 1,
+            Pending = 1,
             Notify = 2,
             DIF = 2,
             Warning = 3,
+            WARNING = 3,
+            ErrorWarning = 3,
+            UnCertain = 3,
+            Limited = 3,
             Alarm = 4,
             Failure = 5,
             Failed = 5,
             Error = 5,
             HardwareFailure = 5,
             HWFAILURE = 5,
-            CommunicationFailure = 6
+            HWFail = 5,
+            HardwareFailed = 5,
+            Fail = 5,
+            Fault = 5,
+            Malfunction = 5,
+            Bad = 5,
+            HasIssues = 5,
+            CRITICAL = 5,
+            CommunicationFailure = 6,
+            CommFail = 6,
+            CommLost = 6
         }
 
         /// <summary>

@@ -82,5 +82,13 @@ namespace SYTAREX.SMS
         /// The server did not answer the send request.
         /// </summary>
         serverError,
+        /// <summary>
+        /// The user's cell phone number does not match the number mask.
+        /// </summary>
+        NotMatchDNMask,
+        /// <summary>
+        /// The SMS service is not enabled in the project.
+        /// </summary>
+        SMSServiceBitNotEnabled,
     }
 }

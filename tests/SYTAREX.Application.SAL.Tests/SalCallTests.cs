@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.ServiceModel;
+using System.Threading.Tasks;
+using SYTAREX.Common;
+using SYTAREX.Domain;
+using SYTAREX.Resources;
+using SYTAREX.Service.Helper;
+using SYTAREX.Service.Interfaces;
+using SYTAREX.Service.Interfaces.DataEntities;
+using Xunit;
+
+namespace SYTAREX.Application.SAL.Tests
+{
+    /// <summary>
+    /// SAL calls through CommonSAL&lt;T&gt;.ExecuteAsync against in-process services handed out by
+    /// ServiceHelper (Mono's WCF never completes the contracts' Task-returning calls). One class, so
+    /// the shared ServiceHelper.ServiceFactory is never set by two tests at once.
+    /// </summary>
+    public class SalCallTests : IDisposable
+    {
+        public void Dispose() => ServiceHelper.ServiceFactory = null;
+
+        private static FakeService<T> Serve<T>(Func<string, object, object> answer)
+        {
+            var fake = new FakeService<T>(answer);
+            ServiceHelper.ServiceFactory = type => type == typeof(T) ? (object)fake.Service : throw new InvalidOperationException(type.Name);
+            return fake;
+        }
+
+        [Fact]
+        public async Task MainLineSave_SendsTheLine_AndUnpacksTheZippedReply()
+        {
+            var fake = Serve<IMainLineService>((op, request) =>
+            {
+                var sent = ((MainLineRequest)request).DataList;
+                sent[0].Id = 7;
+                return Task.FromResult(new MainLineResponse { MainLines_Zip = Utilities.Serialize(sent) });
+            });
+            var sal = new MainLineSAL { Timeout = TimeSpan.Zero };
+
+            MainLine saved = await sal.Save(new MainLine { Name = "North" });
+
+            Assert.Equal("Update", Assert.Single(fake.Calls).Key);
+            Assert.Equal(7, saved.Id);
+            Assert.Equal("North", saved.Name);
+            Assert.True(fake.Closed);
+            Assert.Equal(0, (int)sal.ErrorCode);
+        }
+
+        [Fact]
+        public async Task ValveGet_AsksForOneValve_AndFillsItsLookupsFromZipData()
+        {
+            var fake = Serve<IDOValveService>((op, request) => Task.FromResult(new DOValveResponse
+            {
+                ZipData = new Dictionary<int, byte[]>
+                {
+                    [1] = Utilities.Serialize(new List<DOValve> { new DOValve { Id = 5, Name = "V5" } }),
+                    [12] = Utilities.Serialize(new List<MainLineLookupData> { new MainLineLookupData { Id = 7, Name = "North" } }),
+                }
+            }));
+            var sal = new DOValveSAL { Timeout = TimeSpan.Zero };
+
+            DOValve valve = await sal.Get(5, true, false);
+
+            var request = Assert.IsType<DOValveRequest>(Assert.Single(fake.Calls).Value);
+            Assert.Equal(5, request.SelectById);
+            Assert.True(request.IncludeLooupElements && request.IncludeMetersLookup);
+            Assert.False(request.IncludeIOPreview);
+            Assert.Equal("V5", valve.Name);
+            Assert.Equal("North", Assert.Single(sal.MainLinesLookup).Name);
+        }
+
+        [Fact]
+        public async Task Failures_BecomeTheSalsErrorCode_AndTheCallGivesNull()
+        {
+            Exception failure = null;
+            var fake = Serve<IMainLineService>((op, request) => throw failure);
+
+            var sal = new MainLineSAL { Timeout = TimeSpan.Zero };
+            failure = new FaultException<IccServerException>(new IccServerException { ErrorCode = (int)SytarexServerErrorCodes.DataChange, Message = "changed" });
+            Assert.Null(await sal.Get(1));
+            Assert.Equal(SytarexServerErrorCodes.DataChange, sal.ErrorCode);
+            Assert.Equal(IccDictionary.DataChangedByAnotherUserMustRevert_Details, sal.LastExceptionDetail);
+            Assert.True(sal.ErrorHandled);
+            Assert.True(fake.Closed);
+
+            failure = new CommunicationException("link down");
+            Assert.Null(await sal.GetAll());
+            Assert.Equal(SytarexServerErrorCodes.CommunicationProblem, sal.ErrorCode);
+            Assert.Equal("link down", sal.ErrorMessage);
+
+            var other = new MainLineSAL { Timeout = TimeSpan.Zero };
+            failure = new InvalidOperationException("boom");
+            Assert.Null(await other.GetAll());
+            Assert.Equal(SytarexServerErrorCodes.UnknownException, other.ErrorCode);
+            Assert.Equal("boom", other.ErrorMessage);
+            Assert.False(other.ErrorHandled);
+        }
+    }
+}

@@ -10,7 +10,7 @@ namespace SYTAREX.UI.Controls
         /// </summary>
         public static void IsReadOnly(this UserControl uc, bool isReadOnly)
         {
-            UI.Utils.SetReadOnly(uc, isReadOnly);
+            Utils.SetReadOnly(uc, isReadOnly);
         }
     }
 }

@@ -7,9 +7,7 @@ using System.Windows.Data;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
-using Xceed.Wpf.Toolkit;
 using System.Windows.Input;
-using SYTAREX.UI.Controls.StandardLib;
 using SYTAREX.UI.Controls.Converters;
 
 namespace SYTAREX.UI.Controls

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Linq;
 using System.Windows.Media;
-using SYTAREX.UI.Controls.StandardLib;
 using SYTAREX.UI.Controls.Converters;
 
 namespace SYTAREX.UI.Controls

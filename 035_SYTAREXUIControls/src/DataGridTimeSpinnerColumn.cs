@@ -6,10 +6,8 @@ using System.Windows.Media;
 using System.Collections.Generic;
 
 using Microsoft.Win32;
-using SYTAREX.Domain.Forms;
 using SYTAREX.Application.Common;
 using SYTAREX.Application.Helper;
-using SYTAREX.UI.Controls.Helper;
 
 namespace SYTAREX.UI.Controls
 {

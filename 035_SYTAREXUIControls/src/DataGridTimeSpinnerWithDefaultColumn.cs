@@ -2,7 +2,6 @@ namespace SYTAREX.UI.Controls
 {
     using SYTAREX.Application.Common;
     using SYTAREX.UI.Controls.Converters;
-    using SYTAREX.UI.Controls.TimeSpinner;
     using System;
     using System.Collections.Generic;
     using System.Windows;

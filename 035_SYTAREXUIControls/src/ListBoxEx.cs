@@ -14,7 +14,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using SYTAREX.Application;
 using SYTAREX.Common;
-using SYTAREX.Resources.Lang.Controls;
 using SYTAREX.Domain;
 using SYTAREX.UI.Controls.Validation;
 
@@ -1323,7 +1322,7 @@ namespace SYTAREX.UI.Controls
                 if (fiY != null && fiY.Data != null) {
                     yName = fiY.Data.Name;
                 }
-                return SearchUtility.CompareStrings(xName, yName, direction);
+                return direction == ListSortDirection.Ascending ? AlphanumComparatorFast.CompareStrings(xName, yName) : AlphanumComparatorFast.CompareStrings(yName, xName);
             }
 
         }
@@ -1347,7 +1346,7 @@ namespace SYTAREX.UI.Controls
             bool value  = (bool)toggleSelectionButton.Tag;
             value = !value;
 
-            SmallImageOnlyButton sc = this.toggleSelectionButton as SmallImageOnlyButton;
+            SmallImageOnlyButton sc = (System.Windows.Controls.Button)this.toggleSelectionButton as SmallImageOnlyButton;
             if (sc != null) {
                 // The two images load once and are shared by all instances.
                 if (imgChecked == null) {
@@ -1602,7 +1601,7 @@ namespace SYTAREX.UI.Controls
                 this.SelectedValue = itemsGrid.SelectedValue;
 
             if (DelButtonCommand != null)
-                DelButtonCommand.RaiseCanExecuteChanged();
+                (DelButtonCommand as DelegateCommand)?.RaiseCanExecuteChanged();
 
             e.Handled = true;
         }

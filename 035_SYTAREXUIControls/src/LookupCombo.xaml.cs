@@ -1,7 +1,6 @@
 using SYTAREX.Application;
 using SYTAREX.Common;
 using SYTAREX.Domain;
-using SYTAREX.UI.Common;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -1070,7 +1069,7 @@ namespace SYTAREX.UI.Controls
 
             this.listboxExWindow = new Window();
             this.listboxExWindow.WindowStartupLocation = WindowStartupLocation.Manual;
-            this.listboxExWindow.Owner = SYTAREX.UI.Common.Utils.GetWindow(this);
+            this.listboxExWindow.Owner = Utils.GetWindow(this);
 
             Point p1 = this.PointToScreen(new Point(0, 0));
 
@@ -1100,7 +1099,7 @@ namespace SYTAREX.UI.Controls
         {
             if (e.Key == Key.Escape)
             {
-                Window window = (SYTAREX.UI.Common.Utils.GetWindow(sender));
+                Window window = (Utils.GetWindow(sender));
                 if (window != null)
                     window.Close();
             }

@@ -1,10 +1,6 @@
-using SYTAREX.Common.Constants;
-using SYTAREX.Common.Utilities;
-using SYTAREX.UI.Controls.Controls;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using WpfApplicationFramework;
 
 namespace SYTAREX.UI.Controls
 {

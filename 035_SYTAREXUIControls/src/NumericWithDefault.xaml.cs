@@ -1,7 +1,5 @@
 using SYTAREX.Application;
 using SYTAREX.Common;
-using SYTAREX.Common.Helper;
-using SYTAREX.Common.Resources;
 using SYTAREX.Domain;
 using System;
 using System.Collections.Generic;

@@ -9,6 +9,7 @@ namespace SYTAREX.UI.Controls
     using System.Windows.Controls.Primitives;
     using System.Windows.Input;
     using System.Windows.Threading;
+    using SYTAREX.Common;
     using SYTAREX.Domain;
     using SYTAREX.UI.Controls.Validation;
 

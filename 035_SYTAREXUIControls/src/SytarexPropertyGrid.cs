@@ -1,4 +1,3 @@
-using SYTAREX.UI.Controls.Helper;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -9,6 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
+using PropertySort = System.Windows.Controls.PropertySort;
 
 namespace SYTAREX.UI.Controls
 {

@@ -35,7 +35,7 @@ namespace SYTAREX.UI.Controls
                 var templateKey = new ComponentResourceKey(typeof(TaskDialog), _templateName);
                 // TryFindResource returns null when no such template is defined, and non-string
                 // content also falls to null, the default presentation.
-                return Application.Current.TryFindResource(templateKey)
+                return System.Windows.Application.Current.TryFindResource(templateKey)
                     as DataTemplate;
             }
 

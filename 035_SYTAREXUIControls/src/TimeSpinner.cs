@@ -336,16 +336,16 @@ namespace SYTAREX.UI.Controls
                 timeTextBox.Text = string.Empty;
                 return;
             }
-            TimeUtils.TimeTypes tt = TimeUtils.TimeTypes.HhMmSs;
+            TimeUtils.TimeTypes tt = TimeUtils.TimeTypes.Length;
             if (TimeLength == false)
             {
                 if (showAMPM == false)
                 {
-                    tt = TimeUtils.TimeTypes.HhMm;
+                    tt = TimeUtils.TimeTypes.Time;
                 }
                 else
                 {
-                    tt = TimeUtils.TimeTypes.HhMmAmPm;
+                    tt = TimeUtils.TimeTypes.TimeAMPM;
                 }
             }
             timeTextBox.Text = TimeUtils.Sec2Time((int)value, tt);

@@ -89,10 +89,10 @@ namespace SYTAREX.UI.Controls
                 return;
             }
 
-            var type = TimeUtils.TimeTypes.hh_mm_ss;
+            var type = TimeUtils.TimeTypes.Length;
             if (!this.TimeLength)
             {
-                type = this.showAMPM ? TimeUtils.TimeTypes.hh_mm_AMPM : TimeUtils.TimeTypes.hh_mm;
+                type = this.showAMPM ? TimeUtils.TimeTypes.TimeAMPM : TimeUtils.TimeTypes.Time;
             }
 
             this.Text = TimeUtils.Sec2Time(value.Value, type);

@@ -8,8 +8,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Media.Animation;
 using System.Windows.Ink;
 using System.Windows.Automation.Peers;
-using Xceed.Wpf.Toolkit.Core;
-using Xceed.Wpf.Toolkit.Primitives;
 using System.Globalization;
 using System.Windows.Threading;
 

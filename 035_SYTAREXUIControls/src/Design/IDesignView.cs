@@ -18,7 +18,7 @@ namespace SYTAREX.UI.Controls.Design
         /// EntityType is settable independently. GetViewElementType is a separate member and need
         /// not return the same value.
         /// </summary>
-        SytarexEntityType EntityType { get; set; }
+        IccEntityType EntityType { get; set; }
 
         /// <summary>
         /// This returns a Task, so callers must await it before using the items.
@@ -32,12 +32,12 @@ namespace SYTAREX.UI.Controls.Design
         /// This overload takes no entity type, unlike the one below.
         /// </summary>
         String GetElementName(int elementId);
-        String GetElementName(SytarexEntityType entityType, int elementId);
+        String GetElementName(IccEntityType entityType, int elementId);
         ILookupData GetCurrentSelectedElement();
 
         void SetViewModel(object viewModel);
         object GetViewModel();
-        SytarexEntityType GetViewElementType();
+        IccEntityType GetViewElementType();
         int GetElementId();
         int ElementGroup { get; set; }
     }

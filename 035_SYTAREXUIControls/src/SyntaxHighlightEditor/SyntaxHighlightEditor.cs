@@ -4,8 +4,6 @@ using ICSharpCode.AvalonEdit;
 using ICSharpCode.AvalonEdit.BracketRenderer;
 using System.Windows.Media;
 using Microsoft.Win32;
-using ICSharpCode.AvalonEdit.Highlighting;
-using ICSharpCode.AvalonEdit.Highlighting.Xshd;
 using ICSharpCode.AvalonEdit.Rendering;
 using ICSharpCode.AvalonEdit.Document;
 

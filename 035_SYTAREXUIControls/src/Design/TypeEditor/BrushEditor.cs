@@ -63,7 +63,7 @@ namespace SYTAREX.UI.Controls.Design.TypeEditor
             var owner = Utils.GetWindow(commandSource);
             if (owner == null)
             {
-                owner = Application.Current.MainWindow; ;
+                owner = System.Windows.Application.Current.MainWindow; ;
             }
 
             // When the editor closes, the window that hosts it is closed too.

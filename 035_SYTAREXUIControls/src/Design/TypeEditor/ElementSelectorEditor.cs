@@ -77,7 +77,7 @@ namespace SYTAREX.UI.Controls.Design.TypeEditor
             var owner = Utils.GetWindow(commandSource);
             if (owner == null)
             {
-                owner = Application.Current.MainWindow;
+                owner = System.Windows.Application.Current.MainWindow;
             }
 
             editor.Closed += this.editor_Closed;

@@ -1442,5 +1442,16 @@ namespace SYTAREX.Domain
             HWAlarm = 0x0010,
             Irrigate = 0x0020,
         }
+
+        /// <summary>
+        /// Battery2Status codes; any positive code is a battery problem.
+        /// </summary>
+        public enum BatteryStatus
+        {
+            bstLowBattery = 1,
+            bstLowLithiumBattery = 2,
+            LowBattery = 3,
+            VeryLowBattery = 4,
+        }
     }
 }

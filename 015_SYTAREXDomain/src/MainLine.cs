@@ -29,6 +29,8 @@ namespace SYTAREX.Domain
             UncontrolWater = 1,
             UncontrolFert = 2,
             Burst = 3,
+            // A code that is not an alarm (negative codes are never shown).
+            Unknown = -1,
         }
         public enum MainLineCommand
         {

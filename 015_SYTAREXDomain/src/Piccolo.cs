@@ -135,6 +135,21 @@ namespace SYTAREX.Domain
             }
         }
 
+        /// <summary>
+        /// Bits of Status (and of SecondaryStatus, which the secondary unit reports the same way).
+        /// </summary>
+        public static class StatusBits
+        {
+            public const int CommFailureLocal = 0x1;
+            public const int CommFailureSecondaryRemote = 0x1;
+            public const int BatteryLow = 0x2;
+            public const int FieldOvercurrent = 0x4;
+            public const int DcFail = 0x8;
+            public const int InvalidSolar = 0x10;
+            public const int AcFail = 0x20;
+            public const int PiuCommFailure = 0x800;
+        }
+
         private int? _Status;
         /// <summary>
         /// Gets or sets the value for the Status property.

@@ -43,6 +43,9 @@ namespace SYTAREX.Domain
             None = 0,
             ViewOnly = 1,
             Operate = 5,
+            // Editing from the remote sites only; the level ValveAccessType keeps between Operate and
+            // EditAll.
+            ReadWriteRemote = 8,
             EditAll = 10
         };
         /// <summary>

@@ -373,8 +373,23 @@ namespace SYTAREX.Domain
             KiloGramPerDunam = 870,
             GramPerSqMeter,
             PoundPerAcres,
-            OuncesPerAcres
+            OuncesPerAcres,
 
+            /// <summary>
+            /// Units the seeded catalogue has no entry for (cubic feet, megaliters, yards, and the
+            /// 10 and 100 kiloliter pulse sizes that VirtualMeterBL tells from the cubic meter ones).
+            /// </summary>
+            cf3 = 1100,
+            cf3PerSecond,
+            cf3PerMinute,
+            cf3PerHour,
+            MLiter,
+            MLiterPerMinute,
+            MLiterPerHour,
+            YDSgal,
+            YDSgalPerMinute,
+            TenKiloliter,
+            HundredKiloliter
         }
         #endregion
     }

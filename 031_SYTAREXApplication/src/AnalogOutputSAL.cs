@@ -36,7 +36,7 @@ namespace SYTAREX.Application
         /// Returns null when the reply or its output list is missing. In that case the cached
         /// lookup properties are left as they were from the previous call.
         /// </summary>
-        public async Task<List<AO>> GetAOsInFieldUnit(int fieldUnitId, bool includeProjectData, bool includeLookupData, IccEntityType groupBy = IccEntityType.Unknown, List<int> filters = null, List<int> sortFields = null)
+        public async Task<List<AO>> GetAOsInFieldUnit(int fieldUnitId, bool includeProjectData, bool includeLookupData, IccEntityType groupBy = IccEntityType.None, List<int> filters = null, List<int> sortFields = null)
         {
             IAOService service = ServiceHelper.GetService<IAOService>();
             AORequest request = new AORequest();
@@ -67,7 +67,7 @@ namespace SYTAREX.Application
             return response.AOs;
         }
 
-        public async Task<List<AO>> GetAOsInDomain(int domainId, bool includeProjectData, bool includeLookupData, IccEntityType groupBy = IccEntityType.Unknown, List<int> filters = null, List<int> sortFields = null)
+        public async Task<List<AO>> GetAOsInDomain(int domainId, bool includeProjectData, bool includeLookupData, IccEntityType groupBy = IccEntityType.None, List<int> filters = null, List<int> sortFields = null)
         {
             IAOService service = ServiceHelper.GetService<IAOService>();
             AORequest request = new AORequest();

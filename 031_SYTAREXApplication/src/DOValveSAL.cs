@@ -278,7 +278,7 @@ namespace SYTAREX.Application
         /// this before reading SubSystemGroups for this domain.
         /// </summary>
         public async Task<List<DOValve>> GetInDomain(int domainId, bool onlyFree, bool includeProjectData,
-            bool includeLookupData, IccEntityType groupBy = IccEntityType.IccUnknown,
+            bool includeLookupData, IccEntityType groupBy = IccEntityType.None,
             List<int> filters = null, List<int> sortFields = null)
         {
             IDOValveService service = ServiceHelper.GetService<IDOValveService>();
@@ -312,7 +312,7 @@ namespace SYTAREX.Application
 
         public async Task<List<DOValve>> GetByFieldUnitId(int fieldUnitId, bool onlyFree, bool includeProjectData,
             bool includeLookupData, bool includeMetersLookupData, bool includeCropTypesLoopup, bool includeOperationalDomainsLoopup,
-            IccEntityType groupBy = IccEntityType.IccUnknown, List<int> filters = null,
+            IccEntityType groupBy = IccEntityType.None, List<int> filters = null,
             List<int> sortFields = null)
         {
             var service = ServiceHelper.GetService<IDOValveService>();
@@ -349,7 +349,7 @@ namespace SYTAREX.Application
         {
             DOValveRequest request = new DOValveRequest();
             request.SelectFieldUnitId = fieldUnitId;
-            request.SelectOwnerType = (byte)IccEntityType.IccPctFilter;
+            request.SelectOwnerType = (byte)IccEntityType.FilterProgram;
             request.SelectJustFreeValves = false;
             
             var response = await GetDOValves(request);
@@ -361,7 +361,7 @@ namespace SYTAREX.Application
         {
             DOValveRequest request = new DOValveRequest();
             request.SelectFieldUnitId = fieldUnitId;
-            request.SelectOwnerType = (byte)IccEntityType.IccPctMainLine;
+            request.SelectOwnerType = (byte)IccEntityType.MainLine;
             request.SelectJustFreeValves = false;
 
             var response = await GetDOValves(request);
@@ -373,7 +373,7 @@ namespace SYTAREX.Application
         {
             DOValveRequest request = new DOValveRequest();
             request.SelectFieldUnitId = fieldUnitId;
-            request.SelectOwnerType = (byte)IccEntityType.IccPctInjector;
+            request.SelectOwnerType = (byte)IccEntityType.FertPump;
             request.SelectJustFreeValves = false;
 
             var response = await GetDOValves(request);

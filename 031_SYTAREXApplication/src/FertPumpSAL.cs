@@ -67,7 +67,7 @@ namespace SYTAREX.Application
         /// what null filters or NONE grouping mean.
         /// </summary>
         public async Task<List<FertPump>> GetFromFieldUnit(int fieldUnitID, bool includeLookupElements,
-            bool includeProject, IccEntityType groupBy = IccEntityType.NONE, List<int> filters = null,
+            bool includeProject, IccEntityType groupBy = IccEntityType.None, List<int> filters = null,
             List<int> sortFields = null)
         {
             IFertPumpService service = ServiceHelper.GetService<IFertPumpService>();
@@ -494,7 +494,7 @@ namespace SYTAREX.Application
 
         #region extra methods
         public async Task<List<FertPump>> GetFromDomain(int domainID, bool includeLookupData, bool includeProject,
-            IccEntityType groupBy = IccEntityType.NONE, List<int> filters = null, List<int> sortFields = null)
+            IccEntityType groupBy = IccEntityType.None, List<int> filters = null, List<int> sortFields = null)
         {
             IFertPumpService service = ServiceHelper.GetService<IFertPumpService>();
 

@@ -50,7 +50,7 @@ namespace SYTAREX.Application
         /// LoadFromResponse refreshes groups, pumps and types, but Project is left unchanged even
         /// when includeProject is true.
         /// </summary>
-        public async Task<List<FertTank>> GetFromDomain(int domainID, bool includeLookupData, bool includeProject, IccEntityType groupBy = IccEntityType.NoType, List<int> filters = null, List<int> sortFields = null, List<int> filterCropTypes = null)
+        public async Task<List<FertTank>> GetFromDomain(int domainID, bool includeLookupData, bool includeProject, IccEntityType groupBy = IccEntityType.None, List<int> filters = null, List<int> sortFields = null, List<int> filterCropTypes = null)
         {
             var service = ServiceHelper.GetService<IFertTankService>();
             FertTankRequest request = new FertTankRequest();
@@ -98,7 +98,7 @@ namespace SYTAREX.Application
         {
             // important: grouping param is empty, because this functions is used only to get the fertilizer tanks
             // only for the configuration when this data should be exposed due to the large size
-            return await GetByFieldUnit(fieldUnitID, false, IccEntityType.NoType, null, null, null);
+            return await GetByFieldUnit(fieldUnitID, false, IccEntityType.None, null, null, null);
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace SYTAREX.Application
         /// FertPumps and SubSystemGroups are replaced from the reply. A null reply leaves them
         /// untouched and returns null.
         /// </summary>
-        public async Task<List<FertTank>> GetByFieldUnit(int fieldUnitID, bool includeElements, IccEntityType groupBy = IccEntityType.NoType, List<int> filters = null, List<int> sortFields = null, List<int> filterByCropTypes = null)
+        public async Task<List<FertTank>> GetByFieldUnit(int fieldUnitID, bool includeElements, IccEntityType groupBy = IccEntityType.None, List<int> filters = null, List<int> sortFields = null, List<int> filterByCropTypes = null)
         {
             var service = ServiceHelper.GetService<IFertTankService>();
             FertTankRequest request = new FertTankRequest();
@@ -143,14 +143,14 @@ namespace SYTAREX.Application
         {
             // important: grouping param is empty, because this functions is used only to get the fertilizer tanks
             // only for the configuration when this data should be exposed due to the large size
-            return await GetBydomain(domainId, false, IccEntityType.NoType, null, null, null);
+            return await GetBydomain(domainId, false, IccEntityType.None, null, null, null);
         }
 
         /// <summary>
         /// Unlike GetByFieldUnit this never asks for project data, and Project is not updated.
         /// Pumps, types and groups are refreshed only when tanks come back.
         /// </summary>
-        public async Task<List<FertTank>> GetBydomain(int domainId, bool includeElements, IccEntityType groupBy = IccEntityType.NoType, List<int> filters = null, List<int> sortFields = null, List<int> filterByCropTypeIds = null)
+        public async Task<List<FertTank>> GetBydomain(int domainId, bool includeElements, IccEntityType groupBy = IccEntityType.None, List<int> filters = null, List<int> sortFields = null, List<int> filterByCropTypeIds = null)
         {
             var service = ServiceHelper.GetService<IFertTankService>();
             FertTankRequest request = new FertTankRequest();

@@ -77,7 +77,7 @@ namespace SYTAREX.Application
 
 
         public async Task<List<FilterProgram>> GetFromFieldUnit(int fieldUnitID, bool includeLookupElements,
-            bool includeProject, IccEntityType groupBy = IccEntityType.NO_DATA, List<int> filters = null, List<int> sortFields = null)
+            bool includeProject, IccEntityType groupBy = IccEntityType.None, List<int> filters = null, List<int> sortFields = null)
         {
             IFilterProgramService svc = ServiceHelper.GetService<IFilterProgramService>();
             FilterProgramRequest req = new FilterProgramRequest();
@@ -102,7 +102,7 @@ namespace SYTAREX.Application
         }
 
         public async Task<List<FilterProgram>> GetFromDomain(int domainID, bool includeLookupElements, bool includeProject,
-           IccEntityType groupBy = IccEntityType.NO_DATA, List<int> filters = null, List<int> sortFields = null)
+           IccEntityType groupBy = IccEntityType.None, List<int> filters = null, List<int> sortFields = null)
         {
             IFilterProgramService svc = ServiceHelper.GetService<IFilterProgramService>();
             FilterProgramRequest req = new FilterProgramRequest();

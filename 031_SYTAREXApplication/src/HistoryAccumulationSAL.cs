@@ -59,7 +59,7 @@ namespace SYTAREX.Application
             // Only valve ids are sent, under the IrriDO key. A null valveIds list is still added
             // as the value for that key.
             request.EntitiesIds = new Dictionary<IccEntityType, List<int>>();
-            request.EntitiesIds.Add(IccEntityType.IrriDO, valveIds);
+            request.EntitiesIds.Add(IccEntityType.DigitalOutput, valveIds);
 
             LogAccumulationHistroryResponse response = null;
             // The request is captured by the lambda, so it must be fully built before this call.
@@ -105,15 +105,15 @@ namespace SYTAREX.Application
             request.EntitiesIds = new Dictionary<IccEntityType, List<int>>();
             if (reportMeters != null && reportMeters.Count > 0)
             {
-                request.EntitiesIds.Add(IccEntityType.IrriMeter, reportMeters);
+                request.EntitiesIds.Add(IccEntityType.MeterDI, reportMeters);
             }
             if (reportVirtualMeters != null && reportVirtualMeters.Count > 0)
             {
-                request.EntitiesIds.Add(IccEntityType.IrriVitrualMeter, reportVirtualMeters);
+                request.EntitiesIds.Add(IccEntityType.VirtualMeter, reportVirtualMeters);
             }
             if (reportSensors != null && reportSensors.Count > 0)
             {
-                request.EntitiesIds.Add(IccEntityType.IrriAccSensor, reportSensors);
+                request.EntitiesIds.Add(IccEntityType.SensorDI, reportSensors);
             }
 
             LogAccumulationHistroryResponse response = null;

@@ -96,7 +96,7 @@ namespace SYTAREX.Application
         /// The filters and sortFields lists are passed to the service as given, and may be null.
         /// </summary>
         public async Task<List<IRRInetMSlave>> GetByFieldUnitId(int fieldUnitId, bool includeLookupData, bool includeProjectData, bool includeElementsCount, 
-            IccEntityType groupBy = IccEntityType.Undefined,
+            IccEntityType groupBy = IccEntityType.None,
             List<int> filters = null, List<int> sortFields = null
             )
         {
@@ -156,7 +156,7 @@ namespace SYTAREX.Application
         /// service treats that value is not shown here.
         /// </summary>
         public async Task<List<IRRInetMSlave>> GetByDomainId(int domainId, bool includeLookupData, bool includeProjectData, 
-            IccEntityType groupBy = IccEntityType.Undefined,
+            IccEntityType groupBy = IccEntityType.None,
             List<int> filters = null, List<int> sortFields = null,
             int fieldUnit = 0
         )

@@ -40,10 +40,10 @@ namespace SYTAREX.Application
         {
             // Short form with no irrigation programs, no operational domains, no grouping, no
             // filters and no sort.
-            return await GetFromFieldUnit(fieldUnitID, includeLookupData, includeProject, false, false, IccEntityType.NotAsigned, null, null);
+            return await GetFromFieldUnit(fieldUnitID, includeLookupData, includeProject, false, false, IccEntityType.None, null, null);
         }
 
-        public async Task<List<MainLine>> GetFromFieldUnit(int fieldUnitID, bool includeLookupData, bool includeProject, bool includeIrrigationPrograms, bool includeOperationalDomains, IccEntityType groupBy = IccEntityType.NotAsigned, List<int> filters = null, List<int> sortFields = null)
+        public async Task<List<MainLine>> GetFromFieldUnit(int fieldUnitID, bool includeLookupData, bool includeProject, bool includeIrrigationPrograms, bool includeOperationalDomains, IccEntityType groupBy = IccEntityType.None, List<int> filters = null, List<int> sortFields = null)
         {
             var service = ServiceHelper.GetService<IMainLineService>();
             var request = new MainLineRequest();
@@ -116,10 +116,10 @@ namespace SYTAREX.Application
         public async Task<List<MainLine>> GetFromDomain(int domainID, bool includeLookupData, bool includeProject)
         {
             // Short form that mirrors the short GetFromFieldUnit, but keyed by domain.
-            return await GetFromDomain(domainID, includeLookupData, includeProject, false, false, IccEntityType.NotAsigned, null, null);
+            return await GetFromDomain(domainID, includeLookupData, includeProject, false, false, IccEntityType.None, null, null);
         }
 
-        public async Task<List<MainLine>> GetFromDomain(int domainID, bool includeLookupData, bool includeProject, bool includeIrrigationPrograms, bool includeOperationalDomains, IccEntityType groupBy = IccEntityType.NotAsigned, List<int> filters = null, List<int> sortFields = null)
+        public async Task<List<MainLine>> GetFromDomain(int domainID, bool includeLookupData, bool includeProject, bool includeIrrigationPrograms, bool includeOperationalDomains, IccEntityType groupBy = IccEntityType.None, List<int> filters = null, List<int> sortFields = null)
         {
             var service = ServiceHelper.GetService<IMainLineService>();
             var request = new MainLineRequest();

@@ -81,7 +81,7 @@ namespace SYTAREX.Application
         /// </summary>
         public async Task<List<Piccolo>> GetByFieldUnitId(int fieldUnitId, bool includeLookupData,
             bool includeProjectData, bool includeElementsCount,
-            IccEntityType groupBy = IccEntityType.NotDefined,
+            IccEntityType groupBy = IccEntityType.None,
             List<int> filters = null,
             List<int> sortFields = null)
         {
@@ -158,7 +158,7 @@ namespace SYTAREX.Application
         /// fieldUnit defaults to 0 and is sent as SelectFieldUnitId together with the domain
         /// filter.
         /// </summary>
-        public async Task<List<Piccolo>> GetByDomainId(int domainId, bool includeLookupData, bool includeProjectData, IccEntityType groupBy = IccEntityType.NotDefined,
+        public async Task<List<Piccolo>> GetByDomainId(int domainId, bool includeLookupData, bool includeProjectData, IccEntityType groupBy = IccEntityType.None,
             List<int> filters = null, List<int> sortFields = null, int fieldUnit = 0)
         {
             var service = ServiceHelper.GetService<IPiccoloService>();

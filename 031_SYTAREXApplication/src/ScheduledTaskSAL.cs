@@ -18,7 +18,7 @@ namespace SYTAREX.Application
         /// Default arguments (NoDefine, 0) send no entity selection; what the server returns for
         /// that is decided on its side.
         /// </summary>
-        public async Task<List<ScheduledTask>> GetScheduledTasks(IccEntityType entityType = IccEntityType.NoDefine, int entityId = 0, List<int> filters = null, List<int> sortFields = null)
+        public async Task<List<ScheduledTask>> GetScheduledTasks(IccEntityType entityType = IccEntityType.None, int entityId = 0, List<int> filters = null, List<int> sortFields = null)
         {
             var service = ServiceHelper.GetService<IScheduledTaskService>(false);
             ScheduledTaskRequest request = new ScheduledTaskRequest

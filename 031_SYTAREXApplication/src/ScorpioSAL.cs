@@ -162,7 +162,7 @@ namespace SYTAREX.Application
         /// <returns>
         /// List of Scorpios (the ones or null).
         /// </returns>
-        public async Task<List<Scorpio>> GetByFieldUnitId(int fieldUnitId, bool includeLookupData, bool includeProjectData, bool includeElementsCount, IccEntityType groupBy = IccEntityType.NONE, List<int> filters = null, List<int> sortFields = null)
+        public async Task<List<Scorpio>> GetByFieldUnitId(int fieldUnitId, bool includeLookupData, bool includeProjectData, bool includeElementsCount, IccEntityType groupBy = IccEntityType.None, List<int> filters = null, List<int> sortFields = null)
         {
             IScorpioService proxy = ServiceHelper.GetService<IScorpioService>(false);
 
@@ -203,7 +203,7 @@ namespace SYTAREX.Application
         /// <returns>
         /// List of Scorpios (the ones or null).
         /// </returns>
-        public async Task<List<Scorpio>> GetByDomainId(int domainId, bool includeLookupData, bool includeProjectData, IccEntityType groupBy = IccEntityType.NONE, List<int> filters = null, List<int> sortFields = null, int fieldUnit = 0)
+        public async Task<List<Scorpio>> GetByDomainId(int domainId, bool includeLookupData, bool includeProjectData, IccEntityType groupBy = IccEntityType.None, List<int> filters = null, List<int> sortFields = null, int fieldUnit = 0)
         {
             IScorpioService proxy = ServiceHelper.GetService<IScorpioService>(false);
 

@@ -119,7 +119,7 @@ namespace SYTAREX.Application
 			return response.SrcDecAdapters[0];
 		}
 
-		public async Task<List<SrcDecAdapter>> GetByFieldUnitId(int fieldUnitId, bool includeLookupData, bool includeProjectData, bool includeSrcDecs, IccEntityType groupBy = IccEntityType.NotSet, List<int> filters = null, List<int> sortFields = null)
+		public async Task<List<SrcDecAdapter>> GetByFieldUnitId(int fieldUnitId, bool includeLookupData, bool includeProjectData, bool includeSrcDecs, IccEntityType groupBy = IccEntityType.None, List<int> filters = null, List<int> sortFields = null)
 		{
 			var service = ServiceHelper.GetService<ISrcDecAdapterService>();
 			var request = new SrcDecAdapterRequest();
@@ -167,7 +167,7 @@ namespace SYTAREX.Application
 			TimeStamp = response.TimeStamp;
 		}
 
-		public async Task<List<SrcDecAdapter>> GetByDomainId(int domainId, bool includeLookupData, bool includeProjectData, bool includeSrcDecs, IccEntityType groupBy = IccEntityType.NotSet, List<int> filters = null, List<int> sortFields = null, int fieldUnit = 0)
+		public async Task<List<SrcDecAdapter>> GetByDomainId(int domainId, bool includeLookupData, bool includeProjectData, bool includeSrcDecs, IccEntityType groupBy = IccEntityType.None, List<int> filters = null, List<int> sortFields = null, int fieldUnit = 0)
 		{
 			var service = ServiceHelper.GetService<ISrcDecAdapterService>();
 			var request = new SrcDecAdapterRequest();

@@ -147,7 +147,7 @@ namespace SYTAREX.Application
             // subSystemId becomes the selected id. Otherwise subSystemId is routed to the domain
             // or field unit filter according to subSystemType. For any other type, only the entity
             // type filter is sent.
-            if ((int)entityType == (int)IccEntityType.SubSystem)
+            if ((int)entityType == (int)IccEntityType.SubSystemSummary)
             {
                 request.SelectByEntityType = (IccEntityType)subSystemType;
                 request.SelectById = subSystemId;

@@ -58,38 +58,38 @@ namespace SYTAREX.Application
             }
             if (consumerPointId > 0)
             {
-                request.SelectByElementType = IccEntityType.WDMsgsConsumerPoint; //Todas as mensagens dependentes de id do consumerpoint
+                request.SelectByElementType = IccEntityType.WDConsumerPoint; //Todas as mensagens dependentes de id do consumerpoint
                 request.SelectByElementId = consumerPointId;
 #if DEBUG
-                Console.WriteLine("Init Solicitações SelectByElementType - " + IccEntityType.WDMsgsConsumerPoint);
+                Console.WriteLine("Init Solicitações SelectByElementType - " + IccEntityType.WDConsumerPoint);
                 Console.WriteLine("Init Solicitações SelectByElementId - " + consumerPointId);
 #endif
             }
 
             if (distNodeId > 0)
             {
-                request.SelectByElementType = IccEntityType.WDMsgsDistNode;
+                request.SelectByElementType = IccEntityType.WDDistNode;
                 request.SelectByElementId = distNodeId;
 #if DEBUG
-                Console.WriteLine("Init Solicitações SelectByElementType - " + IccEntityType.WDMsgsDistNode);
+                Console.WriteLine("Init Solicitações SelectByElementType - " + IccEntityType.WDDistNode);
                 Console.WriteLine("Init Solicitações SelectByElementId - " + distNodeId);
 #endif
             }
             else if (waterSourceId > 0)
             {
-                request.SelectByElementType = IccEntityType.WDMsgsWaterSource;
+                request.SelectByElementType = IccEntityType.WDWaterSource;
                 request.SelectByElementId = waterSourceId;
 #if DEBUG
-                Console.WriteLine("Init Solicitações SelectByElementType - " + IccEntityType.WDMsgsWaterSource);
+                Console.WriteLine("Init Solicitações SelectByElementType - " + IccEntityType.WDWaterSource);
                 Console.WriteLine("Init Solicitações SelectByElementId - " + waterSourceId);
 #endif
             }
             else if (waterAssocId > 0)
             {
-                request.SelectByElementType = IccEntityType.WDMsgsWaterAssoc;  //Todas as mensagens dependentes de id do waterassoc
+                request.SelectByElementType = IccEntityType.WDWaterAssoc;  //Todas as mensagens dependentes de id do waterassoc
                 request.SelectByElementId = waterAssocId;
 #if DEBUG
-                Console.WriteLine("Init Solicitações SelectByElementType - " + IccEntityType.WDMsgsWaterAssoc);
+                Console.WriteLine("Init Solicitações SelectByElementType - " + IccEntityType.WDWaterAssoc);
                 Console.WriteLine("Init Solicitações SelectByElementId - " + waterAssocId);
 #endif
             }

@@ -249,7 +249,7 @@ namespace ElreLio
                 SYTAREX.Domain.Role.Authorities.PointOfDelivery,
                 m.FieldUnitId,
                 0,
-                IccEntityType.NotDefined, IccEntityType.MeterDI, m.Id);
+                IccEntityType.None, IccEntityType.MeterDI, m.Id);
             if (authMeter >= 10) { return SYTAREX.Domain.Role.AccessType.Admin; }
             if (authMeter >= 5) { return SYTAREX.Domain.Role.AccessType.Write; }
             if (authMeter >= 1) { return SYTAREX.Domain.Role.AccessType.Read; }

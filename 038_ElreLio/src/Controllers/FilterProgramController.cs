@@ -70,9 +70,9 @@ namespace ElreLio.Controllers
             var sqlFields = new List<int> { 1 };
             Task<List<FilterProgram>> fptask;
             if (domainId > 0)
-                fptask = serv.GetFromDomain(domainId, true, true, IccEntityType.Undefined, filters, sqlFields);
+                fptask = serv.GetFromDomain(domainId, true, true, IccEntityType.None, filters, sqlFields);
             else
-                fptask = serv.GetFromFieldUnit(fieldUnitId, true, true, IccEntityType.Undefined, filters, sqlFields);
+                fptask = serv.GetFromFieldUnit(fieldUnitId, true, true, IccEntityType.None, filters, sqlFields);
             await fptask;
 
             var filterPrograms = fptask.Result;

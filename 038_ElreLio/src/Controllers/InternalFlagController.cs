@@ -86,11 +86,11 @@ namespace ElreLio.Controllers
             Task<List<DummyFlag>> task;
             if (domainId > 0)
             {
-                task = serviceDummy.GetByDomain(domainId, true, true, IccEntityType.NONE, filters, iccStatusNormal);
+                task = serviceDummy.GetByDomain(domainId, true, true, IccEntityType.None, filters, iccStatusNormal);
             }
             else
             {
-                task = serviceDummy.GetByFieldUnitId(fieldUnitId, true, true, IccEntityType.NONE, filters, iccStatusNormal);
+                task = serviceDummy.GetByFieldUnitId(fieldUnitId, true, true, IccEntityType.None, filters, iccStatusNormal);
             }
             await task;
             var internalFlags = task.Result;

@@ -96,11 +96,11 @@ namespace ElreLio.Controllers
             {
                 // A domain id above zero takes precedence; fieldUnitId is used only when no domain
                 // is given.
-                piuTask = service.GetByDomainId(domainId, true, true, true, IccEntityType.NONE, filters, iccStatusNormal);
+                piuTask = service.GetByDomainId(domainId, true, true, true, IccEntityType.None, filters, iccStatusNormal);
             }
             else
             {
-                piuTask = service.GetByFieldUnitId(fieldUnitId, true, true, true, IccEntityType.NONE, filters, iccStatusNormal);
+                piuTask = service.GetByFieldUnitId(fieldUnitId, true, true, true, IccEntityType.None, filters, iccStatusNormal);
             }
 
             // The status filter and the ACTIVE-only list go to the service as two separate

@@ -251,7 +251,7 @@ namespace ElreLio.Models
             Role.AccessType at;
             foreach (var p in fertPumps)
             {
-                at = User.GetUserAuthority(Role.Authorities.Fertigation, p.FieldUnitId, 0, IccEntityType.Undefined, IccEntityType.FertigationPump, p.Id);
+                at = User.GetUserAuthority(Role.Authorities.Fertigation, p.FieldUnitId, 0, IccEntityType.None, IccEntityType.FertigationPump, p.Id);
                 if (at >= Role.AccessType.Operate)
                 {
                     // Only the first pump that meets the threshold is cached; the remaining pumps
@@ -261,7 +261,7 @@ namespace ElreLio.Models
                 }
             }
 
-            at = User.GetUserAuthority(Role.Authorities.FertigationTank, ft.FieldUnitID, 0, IccEntityType.Undefined, IccEntityType.FertigationTank, ft.Id);
+            at = User.GetUserAuthority(Role.Authorities.FertigationTank, ft.FieldUnitID, 0, IccEntityType.None, IccEntityType.FertigationTank, ft.Id);
             if (at >= Role.AccessType.Operate)
             {
                 authority = (int)at;
@@ -287,7 +287,7 @@ namespace ElreLio.Models
             Role.AccessType at;
             foreach (var p in fertPumps)
             {
-                at = User.GetUserAuthority(Role.Authorities.Fertigation, p.FieldUnitId, 0, IccEntityType.Undefined, IccEntityType.FertigationPump, p.Id);
+                at = User.GetUserAuthority(Role.Authorities.Fertigation, p.FieldUnitId, 0, IccEntityType.None, IccEntityType.FertigationPump, p.Id);
                 if (at >= Role.AccessType.Edit)
                 {
                     authority = (int)at;
@@ -295,7 +295,7 @@ namespace ElreLio.Models
                 }
             }
 
-            at = User.GetUserAuthority(Role.Authorities.FertigationTank, ft.FieldUnitID, 0, IccEntityType.Undefined, IccEntityType.FertigationTank, ft.Id);
+            at = User.GetUserAuthority(Role.Authorities.FertigationTank, ft.FieldUnitID, 0, IccEntityType.None, IccEntityType.FertigationTank, ft.Id);
             if (at >= Role.AccessType.Edit)
             {
                 authority = (int)at;

@@ -392,7 +392,7 @@ namespace ElreLio.Models
                 return false;
             if (User == null)
                 return false;
-            var acc = User.GetUserAuthority(Role.Authorities.NONE, fp.FieldUnitID, 0, IccEntityType.NONE, IccEntityType.FilterProgram, fp.Id);
+            var acc = User.GetUserAuthority(Role.Authorities.NONE, fp.FieldUnitID, 0, IccEntityType.None, IccEntityType.FilterProgram, fp.Id);
             // Stored before the comparison so the edit check can reuse the same lookup.
             authority = (int)acc;
             if (acc >= AccessType.Operate)
@@ -411,7 +411,7 @@ namespace ElreLio.Models
                 return false;
             if (User == null)
                 return false;
-            var acc = User.GetUserAuthority(Role.Authorities.NONE, fp.FieldUnitID, 0, IccEntityType.NONE, IccEntityType.FilterProgram, fp.Id);
+            var acc = User.GetUserAuthority(Role.Authorities.NONE, fp.FieldUnitID, 0, IccEntityType.None, IccEntityType.FilterProgram, fp.Id);
             authority = (int)acc;
             if (acc >= AccessType.Edit)
             {

@@ -152,7 +152,7 @@ namespace ElreLio.Models
 
             // Permissions come from the Commission authority on the owning field unit, not on the
             // module itself.
-            var at = User.GetUserAuthority(Role.Authorities.Commission, impact.FieldUnitId, 0, IccEntityType.Undefined, IccEntityType.FieldUnit, impact.FieldUnitId);
+            var at = User.GetUserAuthority(Role.Authorities.Commission, impact.FieldUnitId, 0, IccEntityType.None, IccEntityType.FieldUnit, impact.FieldUnitId);
             // The level is cached before it is compared, so only the first call ever queries the
             // user's authority.
             authority = (int)at;
@@ -172,7 +172,7 @@ namespace ElreLio.Models
             if (impact == null)
                 return false;
 
-            var at = User.GetUserAuthority(Role.Authorities.Commission, impact.FieldUnitId, 0, IccEntityType.Undefined, IccEntityType.FieldUnit, impact.FieldUnitId);
+            var at = User.GetUserAuthority(Role.Authorities.Commission, impact.FieldUnitId, 0, IccEntityType.None, IccEntityType.FieldUnit, impact.FieldUnitId);
             authority = (int)at;
             if (at >= Role.AccessType.Edit)
             {

@@ -1761,7 +1761,7 @@ namespace ElreLio.Models
                 return false;
 
             int outputId = 0;
-            IccEntityType outputType = IccEntityType.Unknown;
+            IccEntityType outputType = IccEntityType.None;
             IrrigationProgramValve ipValve = IrrigationProgramBL.GetFirstValve(ip);
             if (ipValve != null)
             {
@@ -1790,7 +1790,7 @@ namespace ElreLio.Models
                 return false;
 
             int outputId = 0;
-            IccEntityType outputType = IccEntityType.Unknown;
+            IccEntityType outputType = IccEntityType.None;
             IrrigationProgramValve ipValve = IrrigationProgramBL.GetFirstValve(ip);
             if (ipValve != null)
             {
@@ -1814,7 +1814,7 @@ namespace ElreLio.Models
             if (ip == null || ip.IrrigationGroup == null) return false;
 
             int outputId = 0;
-            IccEntityType outputType = IccEntityType.Unknown;
+            IccEntityType outputType = IccEntityType.None;
             IrrigationProgramValve ipValve = IrrigationProgramBL.GetFirstValve(ip);
             if (ipValve != null)
             {

@@ -218,7 +218,7 @@ namespace ElreLio.Models
 
             // Permissions come from the Commission authority on the owning field unit. The level
             // is cached even when it is below the threshold.
-            var at = User.GetUserAuthority(Role.Authorities.Commission, adapter.FieldUnitId, 0, IccEntityType.Undefined, IccEntityType.FieldUnit, adapter.FieldUnitId);
+            var at = User.GetUserAuthority(Role.Authorities.Commission, adapter.FieldUnitId, 0, IccEntityType.None, IccEntityType.FieldUnit, adapter.FieldUnitId);
             authority = (int)at;
             if (at >= Role.AccessType.Operate)
             {
@@ -236,7 +236,7 @@ namespace ElreLio.Models
             if (adapter == null)
                 return false;
 
-            var at = User.GetUserAuthority(Role.Authorities.Commission, adapter.FieldUnitId, 0, IccEntityType.Undefined, IccEntityType.FieldUnit, adapter.FieldUnitId);
+            var at = User.GetUserAuthority(Role.Authorities.Commission, adapter.FieldUnitId, 0, IccEntityType.None, IccEntityType.FieldUnit, adapter.FieldUnitId);
             authority = (int)at;
             if (at >= Role.AccessType.Edit)
             {

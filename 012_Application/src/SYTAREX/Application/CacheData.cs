@@ -3,21 +3,16 @@ using SYTAREX.Domain;
 using System;
 using System.Collections.Generic;
 
-using SYTAREX.Common.Data;
 
 
-using SYTAREX.Service.Interfaces.Catalog;
-using SYTAREX.Service.Interfaces.IO;
 using System.ComponentModel.Composition;
 using Newtonsoft.Json.Serialization;
 
 using System.ComponentModel;
 using System.Linq;
 
-using SYTAREX.Common.Interfaces;
 
 using SYTAREX.Resources;
-using SYTAREX.Service.Interfaces.SourDec;
 
 
 namespace SYTAREX.Application
@@ -237,7 +232,7 @@ namespace SYTAREX.Application
         /// SlotType is an enum while IOModuleType.SlotType is stored as an int, so the enum is cast
         /// for the comparison.
         /// </summary>
-        public List<LookupData> GetModuleTypeLookup(SYTAREX.Service.Interfaces.IO.SlotType slotType)
+        public List<LookupData> GetModuleTypeLookup(SYTAREX.Application.SlotType slotType)
         {
             return ModuleTypeList
                 .Where(mt => mt.SlotType == (int)slotType)

@@ -1,6 +1,7 @@
 using SYTAREX.Domain;
 using org.mariuszgromada.math.mxparser;
 using org.mariuszgromada.math.mxparser.parsertokens;
+using Expression = org.mariuszgromada.math.mxparser.Expression;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,7 +51,7 @@ namespace SYTAREX.Application
                 [DataMember]
                 public string Alias { get; set; }
                 [DataMember]
-                public SytarexEntityType ElementType { get; set; }
+                public IccEntityType ElementType { get; set; }
                 [DataMember]
                 public int ElementId { get; set; }
                 [DataMember]
@@ -141,7 +142,7 @@ namespace SYTAREX.Application
         /// Evaluates the formula using live values fetched through getElementValue, one call per
         /// variable.
         /// </summary>
-        public static double Calculate(CalcValue cv, Func<SytarexEntityType, int, byte, double> getElementValue)
+        public static double Calculate(CalcValue cv, Func<IccEntityType, int, byte, double> getElementValue)
         {
             CalcValueDetails details = Common.XmlHelper.DeserializeFromJson<CalcValueDetails>(cv.Details);
             // Removes the built-in constant "e" so a variable aliased "e" is not taken as Euler's

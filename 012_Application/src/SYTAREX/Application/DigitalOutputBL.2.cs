@@ -13,7 +13,7 @@ namespace SYTAREX.Application
     /// Business rules for a digital output valve: maps its status bits to display text, tooltips,
     /// fault lines and open-state checks.
     /// </summary>
-    public class DigitalOutputBL
+    public partial class DigitalOutputBL
     {
         public enum FilterId
         {
@@ -205,7 +205,7 @@ namespace SYTAREX.Application
 
             string programStatus = string.Empty;
             if (IrrigationProgramBL.IsAlarmStatus(programAlarm))
-                programStatus = IrrigationProgramBL.GetProgramStatus((SYTAREX.Domain.IrrigationProgram.ProgramStatuses)programAlarm, SYTAREX.Domain.IrrigationGroup.GroupStatuses.Stopping);
+                programStatus = IrrigationProgramBL.GetProgramStatus((SYTAREX.Domain.IrrigationProgram.ProgramStatuses)programAlarm, SYTAREX.Domain.IrrigationGroup.GroupStatuses.Stop);
 
             // Example: status 0x10 | 0x80000 gives num 2, so the result is the generic HWFailure
             // text and not CommFail or AC failure.
@@ -213,7 +213,7 @@ namespace SYTAREX.Application
             {
                 if (!string.IsNullOrEmpty(programStatus))
                     return programStatus;
-                return IccDictionary.StatusOK;
+                return SytarexDictionary.StatusOK;
             }
             if (num == 1)
             {
@@ -378,15 +378,15 @@ namespace SYTAREX.Application
         public static string GetFaultsText(int status, int hwStatus, int pct, int programStatus, IccEntityType ownerType, int ownerStatus)
         {
             StringBuilder str = new StringBuilder();
-            if (ownerType == IccEntityType.Program || ownerType == IccEntityType.ProgramLine)
+            if (ownerType == IccEntityType.IrrigationProgram || ownerType == IccEntityType.MainLine)
             {
                 if (IrrigationProgramBL.IsAlarmStatus((byte)programStatus))
                 {
-                    str.AppendToLine(IrrigationProgramBL.GetProgramStatus((SYTAREX.Domain.IrrigationProgram.ProgramStatuses)(byte)programStatus, SYTAREX.Domain.IrrigationGroup.GroupStatuses.Stopping));
+                    str.AppendToLine(IrrigationProgramBL.GetProgramStatus((SYTAREX.Domain.IrrigationProgram.ProgramStatuses)(byte)programStatus, SYTAREX.Domain.IrrigationGroup.GroupStatuses.Stop));
                 }
             }
 
-            if (ownerType == IccEntityType.ProgramLine)
+            if (ownerType == IccEntityType.MainLine)
             {
                 // The upper 16 bits of ownerStatus hold the mainline status. For example,
                 // 0x00030000 gives 3.
@@ -397,7 +397,7 @@ namespace SYTAREX.Application
                 }
             }
 
-            if (ownerType == IccEntityType.FilterLine)
+            if (ownerType == IccEntityType.FertPump)
             {
                 if ((ownerStatus & 0x100) != 0 || (ownerStatus & 0x8) != 0)
                     str.AppendToLine(FertPumpBL.GetStatus(ownerStatus));

@@ -5,30 +5,8 @@ using System.Collections.Generic;
 
 namespace SYTAREX.Application
 {
-    public class DigitalOutputBL
+    public partial class DigitalOutputBL
     {
-        private SYTAREX.Domain.DigitalOutput digOut;
-        public DigitalOutputBL(SYTAREX.Domain.DigitalOutput digOut)
-        {
-            this.digOut = digOut;
-        }
-
-        /// <summary>
-        /// Returns OK for every status value.
-        /// </summary>
-        public static string StatusText(int status)
-        {
-            return SytarexDictionary.StatusOK;
-        }
-
-        /// <summary>
-        /// The same list as RuntimeProperties plus OwnerStatus.
-        /// </summary>
-        public static List<string> RealtimeDatabaseProperties = new List<string> { "ChannelStatus", "MainLineAlarm", "PickupStatus", "MalfunctionStatus", "EventStatus", "LineAlarm", "TimeInAlarm", "LineAlarmStatus", "FilterGroupStatus", "RequestToStopByEvent", "ScheduleStatus", "AttachedStatus", "TimeToAcceptRemoteCommand", "StatusBits", "OwnerStatus" };
-        /// <summary>
-        /// Used by CommonBL for the DOValve type, even though a separate DOValve list exists below.
-        /// </summary>
-        public static string[] RuntimeProperties = { "ChannelStatus", "MainLineAlarm", "PickupStatus", "MalfunctionStatus", "EventStatus", "LineAlarm", "TimeInAlarm", "LineAlarmStatus", "FilterGroupStatus", "RequestToStopByEvent", "ScheduleStatus", "AttachedStatus", "TimeToAcceptRemoteCommand", "StatusBits" };
         /// <summary>
         /// Valve list: it leaves out MainLineAlarm, FilterGroupStatus and AttachedStatus.
         /// </summary>
@@ -40,27 +18,6 @@ namespace SYTAREX.Application
         public static string[] DOAuxiliaryRuntimeProperties = { "ChannelStatus", "MainLineAlarm", "PickupStatus", "MalfunctionStatus", "EventStatus", "LineAlarm", "LineAlarmStatus", "RequestToStopByEvent", "ScheduleStatus", "TimeToAcceptRemoteCommand", "StatusBits" };
 
         #region Data Access
-
-        public enum Columns 
-        {
-            None = 0,
-            Name = 1,
-            Description = 2,
-            AccessId = 3,
-            RecordHistory = 5,
-            IOType = 7,
-            ModuleId = 8,
-            Channel = 9,
-            BypassDelay = 20,
-            ImpactNode = 25,
-            ImpactCardId = 26,
-            ImpactNodeChannel = 27,
-            FilterGroup = 36,
-            FullId = 40,
-            PhysicalConnectionLookup = 44,
-            StatusBitsText = 45,
-            PhysicalConnectionPreview = 46
-        }
 
         /// <summary>
         /// Enum values are column ids, so the same number means the same column across these enums
@@ -129,20 +86,6 @@ namespace SYTAREX.Application
             PhysicalConnectionPreview = 46
         }
 
-        /// <summary>
-        /// Filter ids here use the same values as AnalogOutputBL.FilterId.
-        /// </summary>
-        public enum FilterId
-        {
-            OK = 1,
-            CommFail = 3,
-            HardwareFail = 4
-        }
-
-        public enum Properties
-        {
-            CurrentValue = 0,
-        }
         #endregion Data Access
     }
 

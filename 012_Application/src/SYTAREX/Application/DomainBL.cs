@@ -4,7 +4,6 @@ using Resources = SYTAREX.Resources.SytarexDictionary;
 
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
-using SYTAREX.Common.DependencyUtil;
 
 namespace SYTAREX.Application
 {

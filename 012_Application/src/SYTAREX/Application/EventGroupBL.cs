@@ -21,6 +21,14 @@ namespace SYTAREX.Application
             All = 0x00000
         }
 
+        /// <summary>
+        /// Event group codes (EventGroup.SytarexId); each group gathers one range of
+        /// EventTypeBL.EventCode.
+        /// </summary>
+        public enum GroupCode
+        {
+        }
+
         public static string[] RuntimeProperties = new string[] {};
 
         public static void Translate(IList<EventGroup> eventGroups)

@@ -341,9 +341,9 @@ namespace SYTAREX.Application
                 case IccEntityType.FieldUnit: text = UpdateFieldUnitEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.DigitalInput: text = UpdateDigitalInputEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.DigitalOutput: text = UpdateDigitalOutputEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
-                case IccEntityType.Meter: text = UpdateMeterEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
+                case IccEntityType.MeterDI: text = UpdateMeterEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.VirtualMeter: text = UpdateVirtualMeterEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
-                case IccEntityType.Sensor: text = UpdateSensorEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
+                case IccEntityType.SensorDI: text = UpdateSensorEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.AnalogInput: text = UpdateAnalogInputEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.AnalogOutput: text = UpdateAnalogOutputEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.MainLine: text = UpdateMainLineEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
@@ -356,20 +356,20 @@ namespace SYTAREX.Application
                 case IccEntityType.ExternalFlag: text = UpdateExternalFlagEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.LogicFlag: text = UpdateLogicFlagEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.Scorpio: text = UpdateScorpioEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
-                case IccEntityType.Piccolo: text = UpdatePiccoloEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
-                case IccEntityType.MSlave: text = UpdateIRRInetMSlaveEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
+                case IccEntityType.PiccoloXR: text = UpdatePiccoloEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
+                case IccEntityType.IRRInetMSlave: text = UpdateIRRInetMSlaveEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.SrcDec: text = UpdateSrcDecEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.SrcDecAdapter: text = UpdateSrcDecAdapterEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.Impact: text = UpdateImpactEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.PIU: text = UpdatePIUEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.EmailMessage: text = UpdateEmailMessageEventText(eventType, text, data, formattedText, mapElementInfo); break;
-                case IccEntityType.NetworkProtect: text = UpdateNetProtectEventText(elementId, eventType, text, data, formattedText, mapElementInfo); translateElement = false; break;
-                case IccEntityType.CropTypeXCulture: text = UpdateCropTypeEventText(elementId, eventType, text, data, formattedText, mapElementInfo); translateElement = false; break;
+                case IccEntityType.NetProtect: text = UpdateNetProtectEventText(elementId, eventType, text, data, formattedText, mapElementInfo); translateElement = false; break;
+                case IccEntityType.CropType: text = UpdateCropTypeEventText(elementId, eventType, text, data, formattedText, mapElementInfo); translateElement = false; break;
                 case IccEntityType.WeatherStation: text = UpdateWeatherStationEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.OperationalDomain: text = UpdateOperationalDomainEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.SMSMessage: text = UpdateSMSMessageEventText(eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.User: text = UpdateUserEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
-                case IccEntityType.Domains: text = UpdateDomainEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
+                case IccEntityType.Domain: text = UpdateDomainEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.CalcValueAnalog: text = UpdateCalcValueAnalogEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
                 case IccEntityType.CalcValueDigital: text = UpdateCalcValueDigitalEventText(elementId, eventType, text, data, formattedText, mapElementInfo); break;
             }
@@ -554,14 +554,14 @@ namespace SYTAREX.Application
         private static string UpdatePiccoloEventText(int elementId, EventTypeBL.EventCode eventType,
             string text, Dictionary<string, object> data, bool formattedText, Dictionary<IccEntityType, Dictionary<int,ElementInfo>> mapElementInfo)
         {
-            string remoteUnitName = GetRemoteId(elementId, IccEntityType.Piccolo, data, formattedText, mapElementInfo);
+            string remoteUnitName = GetRemoteId(elementId, IccEntityType.PiccoloXR, data, formattedText, mapElementInfo);
             text = text.Replace(@"$remoteunitid$", remoteUnitName);
             return text;
         }
         private static string UpdateIRRInetMSlaveEventText(int elementId, EventTypeBL.EventCode eventType,
             string text, Dictionary<string, object> data, bool formattedText, Dictionary<IccEntityType, Dictionary<int,ElementInfo>> mapElementInfo)
         {
-            string remoteUnitName = GetRemoteId(elementId, IccEntityType.MSlave, data, formattedText, mapElementInfo);
+            string remoteUnitName = GetRemoteId(elementId, IccEntityType.IRRInetMSlave, data, formattedText, mapElementInfo);
             text = text.Replace(@"$remoteunitid$", remoteUnitName);
             return text;
         }
@@ -589,12 +589,12 @@ namespace SYTAREX.Application
             object value;
             if(data!=null)
             {
-                // "act" and "prs" are volumes stored in the LootDop base unit. They are converted
-                // to the project's water quantity unit, or stay in LootDop if there is no project
+                // "act" and "prs" are volumes stored in the base unit (1 liter). They are converted
+                // to the project's water quantity unit, or stay in liters if there is no project
                 // or that unit is missing.
                 if(data.ContainsKey("act") || data.ContainsKey("prs"))
                 {
-                    Unit volumeUnit = CacheData.Cache.GetUnit((int)Unit.Units.LootDop);
+                    Unit volumeUnit = CacheData.Cache.GetUnit((int)Unit.Units.Liter1);
                     Project p = ProjectBL.GetProject();
                     if(p!=null)
                     {
@@ -605,7 +605,7 @@ namespace SYTAREX.Application
                     if(data.TryGetValue("act", out value))
                     {
                         double v = Convert.ToDouble(value);
-                        v = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, v);
+                        v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
                         string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$act$", str);
@@ -613,7 +613,7 @@ namespace SYTAREX.Application
                     if (data.TryGetValue("prs", out value))
                     {
                         double v = Convert.ToDouble(value);
-                        v = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, v);
+                        v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
                         string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$prs$", str);
@@ -1016,7 +1016,7 @@ namespace SYTAREX.Application
                     text = text.Replace(@"$fertpumpid$", str);
                     break;
                 // A user change of a valve accumulator: previous ("pd") and new ("nd") values in
-                // LootDop, accumulator type "at" and time "tm" in UTC.
+                // liters, accumulator type "at" and time "tm" in UTC.
                 case EventTypeBL.EventCode.UserChangeAcc:
                     if (data != null)
                     {
@@ -1058,9 +1058,9 @@ namespace SYTAREX.Application
                             time = Utilities.FromUTC(time);
                         }
                         //convert volume units
-                        Unit.Units volumeUnit = Unit.Units.LootDop;
+                        Unit.Units volumeUnit = Unit.Units.Liter1;
                         // Used only when there is no project. Without a project the volume also
-                        // stays in LootDop.
+                        // stays in liters.
                         int decimalPlaces = 2;
                         Project project = ProjectBL.GetProject();
                         if (project != null)
@@ -1076,8 +1076,8 @@ namespace SYTAREX.Application
                                 decimalPlaces = project.WaterVolumeDecimalPlaces;
                             }
                         }
-                        previous = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, previous);
-                        next = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, next);
+                        previous = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, previous);
+                        next = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, next);
                         string unitText = string.Empty;
                         if (CacheData.Cache != null)
                         {
@@ -1116,7 +1116,7 @@ namespace SYTAREX.Application
             {
                 if (data.ContainsKey("act") || data.ContainsKey("prs"))
                 {
-                    Unit volumeUnit = CacheData.Cache.GetUnit((int)Unit.Units.LootDop);
+                    Unit volumeUnit = CacheData.Cache.GetUnit((int)Unit.Units.Liter1);
                     Project p = ProjectBL.GetProject();
                     if (p != null)
                     {
@@ -1128,7 +1128,7 @@ namespace SYTAREX.Application
                     if (data.TryGetValue("act", out value))
                     {
                         double v = Convert.ToDouble(value);
-                        v = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, v);
+                        v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
                         string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$act$", str);
@@ -1136,7 +1136,7 @@ namespace SYTAREX.Application
                     if (data.TryGetValue("prs", out value))
                     {
                         double v = Convert.ToDouble(value);
-                        v = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, v);
+                        v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
                         string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$prs$", str);
@@ -1149,13 +1149,13 @@ namespace SYTAREX.Application
         private static string UpdateDomainEventText(int elementId, EventTypeBL.EventCode eventType,
             string text, Dictionary<string, object> data, bool formattedText, Dictionary<IccEntityType, Dictionary<int, ElementInfo>> mapElementInfo)
         {
-            string domainName = GetElementId(elementId, IccEntityType.Domains, data, formattedText, mapElementInfo);
+            string domainName = GetElementId(elementId, IccEntityType.Domain, data, formattedText, mapElementInfo);
             text = text.Replace(@"$elementid$", domainName);
             if (data != null)
             {
                 if (data.ContainsKey("act") || data.ContainsKey("prs"))
                 {
-                    Unit volumeUnit = CacheData.Cache.GetUnit((int)Unit.Units.LootDop);
+                    Unit volumeUnit = CacheData.Cache.GetUnit((int)Unit.Units.Liter1);
                     Project p = ProjectBL.GetProject();
                     if (p != null)
                     {
@@ -1167,7 +1167,7 @@ namespace SYTAREX.Application
                     if (data.TryGetValue("act", out value))
                     {
                         double v = Convert.ToDouble(value);
-                        v = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, v);
+                        v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
                         string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$act$", str);
@@ -1175,7 +1175,7 @@ namespace SYTAREX.Application
                     if (data.TryGetValue("prs", out value))
                     {
                         double v = Convert.ToDouble(value);
-                        v = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, v);
+                        v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
                         string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$prs$", str);
@@ -1235,7 +1235,7 @@ namespace SYTAREX.Application
         private static string UpdateMeterEventText(int elementId, EventTypeBL.EventCode eventType, 
             string text, Dictionary<string, object> data, bool formattedText, Dictionary<IccEntityType, Dictionary<int,ElementInfo>> mapElementInfo)
         {
-            string meterAddress = GetElementId(elementId, IccEntityType.Meter,
+            string meterAddress = GetElementId(elementId, IccEntityType.MeterDI,
             data, formattedText, mapElementInfo);
             text = text.Replace(@"$elementid$", meterAddress);
             text = text.Replace("$elementtype$", IccDictionary.Meter);
@@ -1246,7 +1246,7 @@ namespace SYTAREX.Application
             {
                 if (data.ContainsKey(@"act") || data.ContainsKey(@"prs"))
                 {
-                    Unit volumeUnit = CacheData.Cache.GetUnit((int)Unit.Units.LootDop);
+                    Unit volumeUnit = CacheData.Cache.GetUnit((int)Unit.Units.Liter1);
                     Project p = ProjectBL.GetProject();
                     if (p != null)
                     {
@@ -1257,7 +1257,7 @@ namespace SYTAREX.Application
                     if (data.TryGetValue(@"act", out value))
                     {
                         double v = Convert.ToDouble(value);
-                        v = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, v);
+                        v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
                         string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$act$", str);
@@ -1265,7 +1265,7 @@ namespace SYTAREX.Application
                     if (data.TryGetValue(@"prs", out value))
                     {
                         double v = Convert.ToDouble(value);
-                        v = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, v);
+                        v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
                         string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$prs$", str);
@@ -1273,7 +1273,7 @@ namespace SYTAREX.Application
                 }
             }
             // Meter accumulator change: "mt" true selects the fertiliser unit and decimals,
-            // otherwise water is used. Values are stored in LootDop.
+            // otherwise water is used. Values are stored in liters.
             if (data != null && eventType == EventTypeBL.EventCode.UserChangeAcc)
             {
                 double previous = 0, next = 0;
@@ -1291,7 +1291,7 @@ namespace SYTAREX.Application
                     time = Utilities.FromUTC(time);
                 }
                 //convert volume units
-                Unit.Units volumeUnit = Unit.Units.LootDop;
+                Unit.Units volumeUnit = Unit.Units.Liter1;
                 int decimalPlaces = 2;
                 Project project = ProjectBL.GetProject();
                 if (project != null)
@@ -1307,8 +1307,8 @@ namespace SYTAREX.Application
                         decimalPlaces = project.WaterVolumeDecimalPlaces;
                     }
                 }
-                previous = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, previous);
-                next = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, next);
+                previous = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, previous);
+                next = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, next);
                 string unitText = string.Empty;
                 if(CacheData.Cache!=null)
                 {
@@ -1341,7 +1341,7 @@ namespace SYTAREX.Application
             {
                 if (data.ContainsKey(@"act") || data.ContainsKey(@"prs"))
                 {
-                    Unit volumeUnit = CacheData.Cache.GetUnit((int)Unit.Units.LootDop);
+                    Unit volumeUnit = CacheData.Cache.GetUnit((int)Unit.Units.Liter1);
                     Project p = ProjectBL.GetProject();
                     if (p != null)
                     {
@@ -1352,7 +1352,7 @@ namespace SYTAREX.Application
                     if (data.TryGetValue(@"act", out value))
                     {
                         double v = Convert.ToDouble(value);
-                        v = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, v);
+                        v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
                         string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$act$", str);
@@ -1360,7 +1360,7 @@ namespace SYTAREX.Application
                     if (data.TryGetValue(@"prs", out value))
                     {
                         double v = Convert.ToDouble(value);
-                        v = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, v);
+                        v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
                         string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$prs$", str);
@@ -1386,7 +1386,7 @@ namespace SYTAREX.Application
                     time = Utilities.FromUTC(time);
                 }
                 //convert volume units
-                Unit.Units volumeUnit = Unit.Units.LootDop;
+                Unit.Units volumeUnit = Unit.Units.Liter1;
                 int decimalPlaces = 2;
                 Project project = ProjectBL.GetProject();
                 if (project != null)
@@ -1402,8 +1402,8 @@ namespace SYTAREX.Application
                         decimalPlaces = project.WaterVolumeDecimalPlaces;
                     }
                 }
-                previous = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, previous);
-                next = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, next);
+                previous = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, previous);
+                next = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, next);
                 string unitText = string.Empty;
                 if (CacheData.Cache != null)
                 {
@@ -1425,7 +1425,7 @@ namespace SYTAREX.Application
             string text, Dictionary<string, object> data, bool formattedText, Dictionary<IccEntityType, Dictionary<int,ElementInfo>> mapElementInfo)
         {
             string sensorAddress = GetElementId(elementId,
-                IccEntityType.Sensor, data, formattedText, mapElementInfo);
+                IccEntityType.SensorDI, data, formattedText, mapElementInfo);
             text = text.Replace(@"$elementid$", sensorAddress);
             return text;
         }
@@ -1469,7 +1469,7 @@ namespace SYTAREX.Application
         private static string UpdateNetProtectEventText(int elementId, EventTypeBL.EventCode eventType, string text,
             Dictionary<string, object> data, bool formattedText, Dictionary<IccEntityType, Dictionary<int, ElementInfo>> mapElementInfo)
         {
-            string netProtectAddress = GetElementId(elementId, IccEntityType.NetworkProtect,
+            string netProtectAddress = GetElementId(elementId, IccEntityType.NetProtect,
                 data, formattedText, mapElementInfo);
             text = text.Replace(@"$elementid$", netProtectAddress);
             string userName = GetUserId(0, data, mapElementInfo);
@@ -1503,12 +1503,12 @@ namespace SYTAREX.Application
                 case EventTypeBL.EventCode.NetProtectPositiveAccDevFailure:
                 case EventTypeBL.EventCode.NetProtectNegativeAccDevRecover:
                 case EventTypeBL.EventCode.NetProtectPositiveAccDevRecover:
-                    // Accumulation deviations are volumes in LootDop, converted to the project's
+                    // Accumulation deviations are volumes in liters, converted to the project's
                     // water quantity unit.
                     if(data.TryGetValue("dev", out value))
                     {
                         double v = Convert.ToDouble(value);
-                        Unit volumeUnit = CacheData.Cache.GetUnit((int)Unit.Units.LootDop);
+                        Unit volumeUnit = CacheData.Cache.GetUnit((int)Unit.Units.Liter1);
                         Project p = ProjectBL.GetProject();
                         if (p != null)
                         {
@@ -1516,7 +1516,7 @@ namespace SYTAREX.Application
                             if (u != null)
                                 volumeUnit = u;
                         }
-                        v = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, v);
+                        v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
                         string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace("$dev$", str);
@@ -1526,12 +1526,12 @@ namespace SYTAREX.Application
                 case EventTypeBL.EventCode.NetProtectPositiveFlowDevFailure:
                 case EventTypeBL.EventCode.NetProtectNegativeFlowDevRecover:
                 case EventTypeBL.EventCode.NetProtectPositiveFlowDevRecover:
-                    // Flow deviations are stored in LphLootPsec and converted to the project's
+                    // Flow deviations are stored in liters per hour and converted to the project's
                     // water flow unit and decimals.
                     if (data.TryGetValue("dev", out value))
                     {
                         double v = Convert.ToDouble(value);
-                        Unit flowUnit = CacheData.Cache.GetUnit((int)Unit.Units.LphLootPsec);
+                        Unit flowUnit = CacheData.Cache.GetUnit((int)Unit.Units.LiterPerHour);
                         Project p = ProjectBL.GetProject();
                         if (p != null)
                         {
@@ -1539,7 +1539,7 @@ namespace SYTAREX.Application
                             if (u != null)
                                 flowUnit = u;
                         }
-                        v = UnitBL.Convert(Unit.Units.LphLootPsec, flowUnit, v);
+                        v = UnitBL.Convert(Unit.Units.LiterPerHour, flowUnit, v);
                         string str = Utilities.GetFormattedValue(v, p.WaterFlowDecimalPlaces, flowUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace("$dev$", str);
@@ -1555,7 +1555,7 @@ namespace SYTAREX.Application
         private static string UpdateCropTypeEventText(int elementId, EventTypeBL.EventCode eventType, string text,
             Dictionary<string, object> data, bool formattedText, Dictionary<IccEntityType, Dictionary<int, ElementInfo>> mapElementInfo)
         {
-            string cropTypeAddress = GetElementId(elementId, IccEntityType.CropTypeXCulture,
+            string cropTypeAddress = GetElementId(elementId, IccEntityType.CropType,
                 data, formattedText, mapElementInfo);
             text = text.Replace(@"$elementid$", cropTypeAddress);
             string userName = GetUserId(0, data, mapElementInfo);
@@ -1670,7 +1670,7 @@ namespace SYTAREX.Application
             //update text and detail in equipment error
             switch(eventType)
             {
-                case EventTypeBL.EventCode.SMSMessageEquipmentError:
+                case EventTypeBL.EventCode.SMSEquipmentError:
                 case EventTypeBL.EventCode.SMSMessageServiceError:
                     object value;
                     // "$response$" holds the raw SMS reply, which SmsBL turns into a message and
@@ -1907,9 +1907,9 @@ namespace SYTAREX.Application
             text = text.Replace(@"$elementid$", fertTankId);
             text = text.Replace(@"$ferttankid$", fertTankId);
             string volumeUnitText = string.Empty;
-            Unit.Units volumeUnit = Unit.Units.LootDop;
+            Unit.Units volumeUnit = Unit.Units.Liter1;
             // Uses the project's fertiliser quantity unit. An unknown unit leaves the values in
-            // LootDop with no abbreviation.
+            // liters with no abbreviation.
             Unit u = CacheData.Cache.GetUnit(ProjectBL.GetProject().FertQuantityUnit);
             if (u != null)
             {
@@ -1920,7 +1920,7 @@ namespace SYTAREX.Application
             if(data.TryGetValue("value", out value))
             {
                 double v = Convert.ToDouble(value);
-                v = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, v);
+                v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
                 string str = Utilities.GetFormattedValue(v, ProjectBL.GetProject().FertVolumeDecimalPlaces, volumeUnitText);
                 str = GetValueString(str, formattedText);
                 text = text.Replace(@"$value$", str);
@@ -1928,7 +1928,7 @@ namespace SYTAREX.Application
             if (data.TryGetValue("currentvolume", out value))
             {
                 double v = Convert.ToDouble(value);
-                v = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, v);
+                v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
                 string str = Utilities.GetFormattedValue(v, ProjectBL.GetProject().FertVolumeDecimalPlaces, volumeUnitText);
                 str = GetValueString(str, formattedText);
                 text = text.Replace(@"$currentquantity$",  str);
@@ -1936,7 +1936,7 @@ namespace SYTAREX.Application
             if (data.TryGetValue("fillvolume", out value))
             {
                 double v = Convert.ToDouble(value);
-                v = UnitBL.Convert(Unit.Units.LootDop, volumeUnit, v);
+                v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
                 string str = Utilities.GetFormattedValue(v, ProjectBL.GetProject().FertVolumeDecimalPlaces, volumeUnitText);
                 str=GetValueString(str, formattedText);
                 text = text.Replace(@"$filledquantity$", str);
@@ -2184,9 +2184,9 @@ namespace SYTAREX.Application
                 if (data.TryGetValue("$statuscode$", out value))
                     detailText = value as string;
             }
-            if (detailText == SMSErrorCodes.NotMatchDNMask.ToString())
+            if (detailText == SYTAREX.SMS.SMSErrorCode.NotMatchDNMask.ToString())
                 detailText = IccDictionary.UserDef_CellPhone + " " + IccDictionary.Messages_ErrorEmptyValue;
-            else if(detailText == SMSErrorCodes.SMSServiceBitNotEnabled.ToString())
+            else if(detailText == SYTAREX.SMS.SMSErrorCode.SMSServiceBitNotEnabled.ToString())
                 detailText = IccDictionary.ProjectDef_SMS_Warning_NotEnabled;
             if (data.TryGetValue("$message$", out value))
                 message = value as string;
@@ -2199,7 +2199,7 @@ namespace SYTAREX.Application
             {
                 if (!string.IsNullOrEmpty(eventDetailText))
                     eventDetailText += "\n";
-                eventDetailText = eventDetailText + IccDictionary.SMS_Message_SendingMessage + ": " + message;
+                eventDetailText = eventDetailText + SytarexDictionary.SMS_Message_SendingMessage + ": " + message;
             }
             if (!string.IsNullOrEmpty(detailText))
             {
@@ -2423,7 +2423,7 @@ namespace SYTAREX.Application
             if (expFlow != null)
             {
                 string expFlowStr = IrrigationProgramBL.GetFormattedFlow(expFlow.GetValueOrDefault(), flowUnit, flowDecimalPlaces);
-                ret += string.Format(" {0} {1}", IccDictionary.IrrigationProgramDef_ExpectedFlow, expFlowStr);
+                ret += string.Format(" {0} {1}", SytarexDictionary.IrrigationProgramDef_ExpectedFlow, expFlowStr);
             }
             return ret;
         }
@@ -2777,10 +2777,10 @@ namespace SYTAREX.Application
                 case IccEntityType.AnalogOutput: return @"AO";
                 case IccEntityType.CalcValueAnalog: return @"CVA";
                 case IccEntityType.CalcValueDigital: return @"CVD";
-                case IccEntityType.CropTypeXCulture: return @"CT";
+                case IccEntityType.CropType: return @"CT";
                 case IccEntityType.DigitalInput: return @"DI";
                 case IccEntityType.DigitalOutput: return @"DO";
-                case IccEntityType.Domains: return @"DN";
+                case IccEntityType.Domain: return @"DN";
                 case IccEntityType.DummyFlag: return "IF";
                 case IccEntityType.ExternalFlag: return "EF";
                 case IccEntityType.FeedForward: return "FF";
@@ -2790,21 +2790,21 @@ namespace SYTAREX.Application
                 case IccEntityType.Impact: return "PT";
                 case IccEntityType.IrrigationGroup: return "IG";
                 case IccEntityType.IrrigationProgram: return "IP";
-                case IccEntityType.MSlave: return "MS";
+                case IccEntityType.IRRInetMSlave: return "MS";
                 case IccEntityType.LocalModule: return "LM";
                 case IccEntityType.LogicFlag: return "LF";
                 case IccEntityType.MainLine: return "ML";
-                case IccEntityType.Meter: return "MR";
-                case IccEntityType.NetworkProtect: return "NP";
+                case IccEntityType.MeterDI: return "MR";
+                case IccEntityType.NetProtect: return "NP";
                 case IccEntityType.OperationalDomain: return "OD";
-                case IccEntityType.Piccolo: return "XR";
+                case IccEntityType.PiccoloXR: return "XR";
                 case IccEntityType.PIU: return "PU";
                 case IccEntityType.RTU: return "RD";
                 case IccEntityType.Scorpio: return "SC";
-                case IccEntityType.Sensor: return "SN";
+                case IccEntityType.SensorDI: return "SN";
                 case IccEntityType.SMSMessage: return "SM";
                 case IccEntityType.User: return "U";
-                case IccEntityType.VirtualAnalogInput: return "VAI";
+                case IccEntityType.VirtualAI: return "VAI";
                 case IccEntityType.VirtualMeter: return "VM";
                 case IccEntityType.WeatherStation: return "WS";
             }
@@ -2822,10 +2822,10 @@ namespace SYTAREX.Application
                 case @"AO": return IccEntityType.AnalogOutput;
                 case @"CVA": return IccEntityType.CalcValueAnalog;
                 case @"CVD": return IccEntityType.CalcValueDigital;
-                case @"CT": return IccEntityType.CropTypeXCulture;
+                case @"CT": return IccEntityType.CropType;
                 case @"DI": return IccEntityType.DigitalInput;
                 case @"DO": return IccEntityType.DigitalOutput;
-                case @"DN": return IccEntityType.Domains;
+                case @"DN": return IccEntityType.Domain;
                 case "IF": return IccEntityType.DummyFlag;
                 case "EF": return IccEntityType.ExternalFlag;
                 case "FF": return IccEntityType.FeedForward;
@@ -2835,21 +2835,21 @@ namespace SYTAREX.Application
                 case "PT": return IccEntityType.Impact;
                 case "IG": return IccEntityType.IrrigationGroup;
                 case "IP": return IccEntityType.IrrigationProgram;
-                case "MS": return IccEntityType.MSlave;
+                case "MS": return IccEntityType.IRRInetMSlave;
                 case "LM": return IccEntityType.LocalModule;
                 case "LF": return IccEntityType.LogicFlag;
                 case "ML": return IccEntityType.MainLine;
-                case "MR": return IccEntityType.Meter;
-                case "NP": return IccEntityType.NetworkProtect;
+                case "MR": return IccEntityType.MeterDI;
+                case "NP": return IccEntityType.NetProtect;
                 case "OD": return IccEntityType.OperationalDomain;
-                case "XR": return IccEntityType.Piccolo;
+                case "XR": return IccEntityType.PiccoloXR;
                 case "PU": return IccEntityType.PIU;
                 case "RD": return IccEntityType.RTU;
                 case "SC": return IccEntityType.Scorpio;
-                case "SN": return IccEntityType.Sensor;
+                case "SN": return IccEntityType.SensorDI;
                 case "SM": return IccEntityType.SMSMessage;
                 case "U": return IccEntityType.User;
-                case "VAI": return IccEntityType.VirtualAnalogInput;
+                case "VAI": return IccEntityType.VirtualAI;
                 case "VM": return IccEntityType.VirtualMeter;
                 case "WS": return IccEntityType.WeatherStation;
             }

@@ -1,6 +1,4 @@
 using SYTAREX.Common;
-using SYTAREX.Common.DependencyUtil;
-using SYTAREX.Common.FormulaParser;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces;

@@ -4,7 +4,6 @@ using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
 using System.Collections.Generic;
 using System.Windows;
-using SYTAREX.Common.DependencyUtil;
 using System.ComponentModel;
 
 namespace SYTAREX.Application

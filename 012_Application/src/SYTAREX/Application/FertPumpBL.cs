@@ -21,9 +21,9 @@ namespace SYTAREX.Application
         public static Utilities.StatusType GetStatusType(int status)
         {
             var statusType = Utilities.StatusType.Ok;
-            statusType = Utilities.SetStatusType(status, (int)ICC.Index.FertPumpStatus.InUse, statusType, Utilities.StatusType.Warning);
-            statusType = Utilities.SetStatusType(status, (int)ICC.Index.FertPumpStatus.Uncontroled, statusType, Utilities.StatusType.Fail);
-            statusType = Utilities.SetStatusType(status, (int)ICC.Index.FertPumpStatus.Unopen, statusType, Utilities.StatusType.Fail);
+            statusType = Utilities.SetStatusType(status, (int)FertPump.FertPumpStatuses.InUse, statusType, Utilities.StatusType.Warning);
+            statusType = Utilities.SetStatusType(status, (int)FertPump.FertPumpStatuses.UncontrolPump, statusType, Utilities.StatusType.Fail);
+            statusType = Utilities.SetStatusType(status, (int)FertPump.FertPumpStatuses.UnopenPump, statusType, Utilities.StatusType.Fail);
             return statusType;
         }
 
@@ -36,31 +36,31 @@ namespace SYTAREX.Application
         {
             var sb = new StringBuilder();
 
-            if ((status & (int)ICC.Index.FertPumpStatus.Uncontroled) > 0)
+            if ((status & (int)FertPump.FertPumpStatuses.UncontrolPump) > 0)
                 Utilities.AppendToLine(sb, IccDictionary.FertPumpStatus_Uncontroled);     
 
-            if ((status & ( int)ICC.Index.FertPumpStatus.Unopen) > 0)
+            if ((status & ( int)FertPump.FertPumpStatuses.UnopenPump) > 0)
                 Utilities.AppendToLine(sb, IccDictionary.FertPumpStatus_Unopen);      
 
-            if ((status & (int)ICC.Index.FertPumpStatus.ACFailure) > 0)
+            if ((status & (int)FertPump.FertPumpStatuses.ACFailed) > 0)
                 Utilities.AppendToLine(sb, IccDictionary.FertPumpStatus_ACFailed);    
 
-            if ((status & (int)ICC.Index.FertPumpStatus.ACOverCurrent) > 0)
+            if ((status & (int)FertPump.FertPumpStatuses.ACOverCurrent) > 0)
                 Utilities.AppendToLine(sb, IccDictionary.FertPumpStatus_ACOverCurrent);
 
-            if ((status & (int)ICC.Index.FertPumpStatus.InUse) > 0)
+            if ((status & (int)FertPump.FertPumpStatuses.InUse) > 0)
                 Utilities.AppendToLine(sb, IccDictionary.FertPumpStatus_InUse);
 
-            if ((status & (int)ICC.Index.FertPumpStatus.MeterCommFail) > 0)
+            if ((status & (int)FertPump.FertPumpStatuses.MeterCommFail) > 0)
                 Utilities.AppendToLine(sb, IccDictionary.FertPumpStatus_MeterCommFail);
 
-            if ((status & (int)ICC.Index.FertPumpStatus.MeterDefective) > 0)
+            if ((status & (int)FertPump.FertPumpStatuses.MeterHWDefective) > 0)
                 Utilities.AppendToLine(sb, IccDictionary.FertPumpStatus_MeterHWDefective);
 
-            if ((status & (int)ICC.Index.FertPumpStatus.OutputCommFail) > 0)
+            if ((status & (int)FertPump.FertPumpStatuses.OutputCommFail) > 0)
                 Utilities.AppendToLine(sb, IccDictionary.FertPumpStatus_OutputCommFail);
 
-            if ((status & (int)ICC.Index.FertPumpStatus.OutputDefective) > 0)
+            if ((status & (int)FertPump.FertPumpStatuses.OutputHWDefective) > 0)
                 Utilities.AppendToLine(sb, IccDictionary.FertPumpStatus_OutputHWDefective);
 
             return sb.ToString();
@@ -101,12 +101,12 @@ namespace SYTAREX.Application
                     alarm = entity.FertPumpAlarm.InAlarmToolTip;
                 }
                 else
-                    if ((entity.Status & (int)ICC.Index.MainLineStatus.Running) > 0)
+                    if ((entity.Status & (int)MainLine.MainLineStatuses.Run) > 0)
                     {
                         status = IccDictionary.FertPump_PumpInUse;
                     }
                     else
-                        status = IccDictionary.StatusOK;
+                        status = SytarexDictionary.StatusOK;
 
             // Parts are joined in the order alarm, open text, status, separated by "; ". For
             // example, with communication failed and the pump fertilizing, the result is the comm
@@ -152,23 +152,23 @@ namespace SYTAREX.Application
             if (fp == null)
                 return string.Empty;
             string res = string.Empty;
-            if ((fp.Status & (int)ICC.Index.FertPumpStatus.Uncontroled) != 0)
+            if ((fp.Status & (int)FertPump.FertPumpStatuses.UncontrolPump) != 0)
                 res += IccDictionary.FertPump_UncontrolPump + " ";
-            if ((fp.Status & (int)ICC.Index.FertPumpStatus.Unopen) != 0)
+            if ((fp.Status & (int)FertPump.FertPumpStatuses.UnopenPump) != 0)
                 res += IccDictionary.FertPump_UnOpenPump + " ";
 
-            if ((fp.Status & (int)ICC.Index.FertPumpStatus.OutputDefective) != 0)
+            if ((fp.Status & (int)FertPump.FertPumpStatuses.OutputHWDefective) != 0)
                 res += IccDictionary.FertPumpStatus_OutputHWDefective + " ";
-            if ((fp.Status & (int)ICC.Index.FertPumpStatus.MeterDefective) != 0)
+            if ((fp.Status & (int)FertPump.FertPumpStatuses.MeterHWDefective) != 0)
                 res += IccDictionary.FertPumpStatus_MeterHWDefective + " ";
 
-            if ((fp.Status & (int)ICC.Index.FertPumpStatus.MeterCommFail) != 0)
+            if ((fp.Status & (int)FertPump.FertPumpStatuses.MeterCommFail) != 0)
                 res += IccDictionary.FertPump_MeterCommFail + " ";
             // The output comm fail bit maps to the pump comm fail text.
-            if ((fp.Status & (int)ICC.Index.FertPumpStatus.OutputCommFail) > 0)
+            if ((fp.Status & (int)FertPump.FertPumpStatuses.OutputCommFail) > 0)
                 res += IccDictionary.FertPump_PumpCommFail + " ";
 
-            if ((fp.Status & (int)ICC.Index.FertPumpStatus.InUse) > 0)
+            if ((fp.Status & (int)FertPump.FertPumpStatuses.InUse) > 0)
                 res += IccDictionary.FertPump_PumpInUse;
 
             return res;
@@ -183,9 +183,9 @@ namespace SYTAREX.Application
         {
             // Only the Uncontroled and Unopen bits count as an alarm. Comm, meter, AC and InUse
             // bits do not.
-            if ((status & (int)ICC.Index.FertPumpStatus.Uncontroled) != 0)
+            if ((status & (int)FertPump.FertPumpStatuses.UncontrolPump) != 0)
                 return true;
-            if ((status & (int)ICC.Index.FertPumpStatus.Unopen) != 0)
+            if ((status & (int)FertPump.FertPumpStatuses.UnopenPump) != 0)
                 return true;
 
             return false;
@@ -197,13 +197,13 @@ namespace SYTAREX.Application
         /// </summary>
         public static bool IsDefective(int status)
         {
-            if ((status & (int)ICC.Index.FertPumpStatus.Uncontroled) != 0)
+            if ((status & (int)FertPump.FertPumpStatuses.UncontrolPump) != 0)
                 return true;
-            if ((status & (int)ICC.Index.FertPumpStatus.Unopen) != 0)
+            if ((status & (int)FertPump.FertPumpStatuses.UnopenPump) != 0)
                 return true;
-            if ((status & (int)ICC.Index.FertPumpStatus.MeterCommFail) != 0)
+            if ((status & (int)FertPump.FertPumpStatuses.MeterCommFail) != 0)
                 return true;
-            if ((status & (int)ICC.Index.FertPumpStatus.OutputCommFail) != 0)
+            if ((status & (int)FertPump.FertPumpStatuses.OutputCommFail) != 0)
                 return true;
 
             return false;

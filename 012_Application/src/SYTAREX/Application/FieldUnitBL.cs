@@ -1,7 +1,5 @@
-using ICC.Business;
 using SYTAREX.Common;
 using SYTAREX.Domain;
-using SYTAREX.Service.Interfaces.Data.DO;
 using SYTAREX.Service.Interfaces.DataEntities;
 using SYTAREX.Resources;
 using System;
@@ -278,73 +276,73 @@ namespace SYTAREX.Application
                 tooltip += (!string.IsNullOrWhiteSpace(tooltip) ? "\n" : String.Empty);
                 // Stages missing from this switch leave tooltip empty, but the download caption is
                 // still returned. The stage set here is narrower than in DownloadStageCaption, and
-                // dstSampleBeforeReset gets a different text here than there.
+                // the first sample stage gets a different text here than there.
                 switch ((FieldUnit.DownloadState)downloadState)
                 {
-                    case FieldUnit.DownloadState.dstAfterReset:
+                    case FieldUnit.DownloadState.AfterReset:
                         tooltip += IccDictionary.DownloadState_AfterReset;
                         break;
-                    case FieldUnit.DownloadState.dstDoAnalogInputs:
+                    case FieldUnit.DownloadState.DownloadAnalogInputs:
                         tooltip += IccDictionary.DownloadState_DownloadAnalogInputs;
                         break;
-                    case FieldUnit.DownloadState.dstDoAnalogOutputs:
+                    case FieldUnit.DownloadState.DownloadAnalogOutputs:
                         tooltip += IccDictionary.DownloadState_DownloadAnalogOutputs;
                         break;
-                    case FieldUnit.DownloadState.dstDoFieldUnitGeneralData:
+                    case FieldUnit.DownloadState.DownloadApplData:
                         tooltip += IccDictionary.DownloadState_DownloadFieldUnitGeneralData;
                         break;
-                    case FieldUnit.DownloadState.dstDoIODevices:
+                    case FieldUnit.DownloadState.DownloadDigitalInputs:
                         tooltip += IccDictionary.DownloadState_DownloadDigitalInputs;
                         break;
-                    case FieldUnit.DownloadState.dstDoIODevicesOutputs:
+                    case FieldUnit.DownloadState.DownloadDigitalOutputs:
                         tooltip += IccDictionary.DownloadState_DownloadDigitalOutputs;
                         break;
-                    case FieldUnit.DownloadState.dstDoExternalFlags:
+                    case FieldUnit.DownloadState.DownloadExternals:
                         tooltip += IccDictionary.DownloadState_DownloadExternalFlags;
                         break;
-                    case FieldUnit.DownloadState.dstDoImpact:
+                    case FieldUnit.DownloadState.DownloadImpacts:
                         tooltip += IccDictionary.DownloadState_DownloadImpacts;
                         break;
-                    case FieldUnit.DownloadState.dstDoInternalFlags:
+                    case FieldUnit.DownloadState.DownloadInternals:
                         tooltip += IccDictionary.DownloadState_DownloadInternalFlags;
                         break;
-                    case FieldUnit.DownloadState.dstDoLogicFlags:
+                    case FieldUnit.DownloadState.DownloadLogicConditions:
                         tooltip += IccDictionary.DownloadState_DownloadLogicFlags;
                         break;
-                    case FieldUnit.DownloadState.dstDoMeterPulses:
+                    case FieldUnit.DownloadState.DownloadMeters:
                         tooltip += IccDictionary.DownloadState_DownloadMeters;
                         break;
-                    case FieldUnit.DownloadState.dstDoScorpios:
+                    case FieldUnit.DownloadState.DownloadScorpios:
                         tooltip += IccDictionary.DownloadState_DownloadScorpios;
                         break;
-                    case FieldUnit.DownloadState.dstDoSensorPulses:
+                    case FieldUnit.DownloadState.DownloadSensors:
                         tooltip += IccDictionary.DownloadState_DownloadSensors;
                         break;
-                    case FieldUnit.DownloadState.dstDoVirtualAI:
+                    case FieldUnit.DownloadState.DownloadVirtualAIs:
                         tooltip += IccDictionary.DownloadState_DownloadVirtualAI;
                         break;
-                    case FieldUnit.DownloadState.dstDoVirtualMeters:
+                    case FieldUnit.DownloadState.DownloadVirtualMeters:
                         tooltip += IccDictionary.DownloadState_DownloadVirtualMeters;
                         break;
-                    case FieldUnit.DownloadState.dstResetting:
+                    case FieldUnit.DownloadState.Resetting:
                         tooltip += IccDictionary.DownloadState_Resetting;
                         break;
-                    case FieldUnit.DownloadState.dstSampleBeforeReset:
+                    case FieldUnit.DownloadState.PrepareToDownload:
                         tooltip += IccDictionary.DownloadState_SampleBeforeReset;
                         break;
-                    case FieldUnit.DownloadState.dstSampleBeforeReset2:
+                    case FieldUnit.DownloadState.SampleBeforeDownload:
                         tooltip += IccDictionary.DownloadState_SampleBeforeReset;
                         break;
-                    case FieldUnit.DownloadState.dstSendClock:
+                    case FieldUnit.DownloadState.SendClock:
                         tooltip += IccDictionary.DownloadState_SendClock;
                         break;
-                    case FieldUnit.DownloadState.dstWaitCloseAllValves:
+                    case FieldUnit.DownloadState.WaitCloseAllValves:
                         tooltip += IccDictionary.DownloadState_WaitCloseAllValves;
                         break;
-                    case FieldUnit.DownloadState.dstPreReset:
+                    case FieldUnit.DownloadState.SendPreDownloadCommand:
                         tooltip += IccDictionary.DownloadState_PreReset;
                         break;
-                    case FieldUnit.DownloadState.dstWaitForColdRestart:
+                    case FieldUnit.DownloadState.WaitForColdRestartEvent:
                         tooltip += IccDictionary.DownloadState_WaitForColdRestart;
                         break;
                 }
@@ -408,11 +406,11 @@ namespace SYTAREX.Application
         {
             switch (moduleType)
             {
-                case IccEntityType.SCORPIO:
+                case IccEntityType.Scorpio:
                 case IccEntityType.REMOTEC:
                 case IccEntityType.REMOTES:
                     return ScorpioBL.GetAlarmStatusText(hwStatus, true, false);
-                case IccEntityType.LOCALC:
+                case IccEntityType.LocalModule:
                     return LocalModuleBL.GetAlarmStatusText(hwStatus, true);
             }
             return string.Empty;
@@ -426,11 +424,11 @@ namespace SYTAREX.Application
         {
             switch (moduleType)
             {
-                case IccEntityType.SCORPIO:
+                case IccEntityType.Scorpio:
                 case IccEntityType.REMOTEC:
                 case IccEntityType.REMOTES:
                     return ScorpioBL.GetAlarmStatusType(hwStatus);
-                case IccEntityType.LOCALC:
+                case IccEntityType.LocalModule:
                     return LocalModuleBL.GetAlarmStatusType(hwStatus);
             }
             return Utilities.StatusType.NONE;
@@ -466,11 +464,11 @@ namespace SYTAREX.Application
         {
             switch (moduleType)
             {
-                case IccEntityType.SCORPIO:
+                case IccEntityType.Scorpio:
                 case IccEntityType.REMOTEC:
                 case IccEntityType.REMOTES:
                     return ScorpioBL.GetAlarmStatusTooltip(hwStatus);
-                case IccEntityType.LOCALC:
+                case IccEntityType.LocalModule:
                     return LocalModuleBL.GetAlarmStatusTooltip(hwStatus);
             }
             return string.Empty;
@@ -498,126 +496,126 @@ namespace SYTAREX.Application
 
         /// <summary>
         /// Several pre-reset stages share the SampleBeforeReset caption on purpose. Only the first
-        /// sample stage reads as "prepare to download". dstFinish shows the general OK text.
+        /// sample stage reads as "prepare to download". the completed stage shows the general OK text.
         /// </summary>
         public static string DownloadStageCaption(int downloadStage)
         {
             string text = String.Empty;
             switch ((FieldUnit.DownloadState)downloadStage)
             {
-                case FieldUnit.DownloadState.dstSampleBeforeReset: 
+                case FieldUnit.DownloadState.PrepareToDownload: 
                     text = IccDictionary.DownloadState_PrepareToDownload; 
                     break;  
-                case FieldUnit.DownloadState.dstSampleBeforeReset2: 
+                case FieldUnit.DownloadState.SampleBeforeDownload: 
                     text = IccDictionary.DownloadState_SampleBeforeReset; 
                     break;  
-                case FieldUnit.DownloadState.dstSampleBeforeReset3: 
+                case FieldUnit.DownloadState.SampleModules: 
                     text = IccDictionary.DownloadState_SampleBeforeReset; 
                     break;  
-                case FieldUnit.DownloadState.dstGetAlarmArrays_2: 
+                case FieldUnit.DownloadState.SampleApplDataCrc: 
                     text = IccDictionary.DownloadState_SampleBeforeReset; 
                     break;  
-                case FieldUnit.DownloadState.dstRemoveScorpiosWeathermatFlagKeyinprogramsGroupsIrrigation: 
+                case FieldUnit.DownloadState.SampleIrrigationProgramFertsStatus: 
                     text = IccDictionary.DownloadState_SampleBeforeReset; 
                     break;  
-                case FieldUnit.DownloadState.dstReCalAlarms: 
+                case FieldUnit.DownloadState.SampleIrrigationProgramsStatus: 
                     text = IccDictionary.DownloadState_SampleBeforeReset; 
                     break;  
-                case FieldUnit.DownloadState.dstStopIrrigation: 
+                case FieldUnit.DownloadState.CloseAllValves: 
                     text = IccDictionary.DownloadState_SampleBeforeReset; 
                     break;  
-                case FieldUnit.DownloadState.dstWaitCloseAllValves: 
+                case FieldUnit.DownloadState.WaitCloseAllValves: 
                     text = IccDictionary.DownloadState_WaitCloseAllValves; 
                     break;  
-                case FieldUnit.DownloadState.dstPreReset: 
+                case FieldUnit.DownloadState.SendPreDownloadCommand: 
                     text = IccDictionary.DownloadState_PreReset; 
                     break;  
-                case FieldUnit.DownloadState.dstResetting: 
+                case FieldUnit.DownloadState.Resetting: 
                     text = IccDictionary.DownloadState_Resetting; 
                     break;  
-                case FieldUnit.DownloadState.dstWaitForColdRestart: 
+                case FieldUnit.DownloadState.WaitForColdRestartEvent: 
                     text = IccDictionary.DownloadState_WaitForColdRestart; 
                     break;  
-                case FieldUnit.DownloadState.dstAfterReset: 
+                case FieldUnit.DownloadState.AfterReset: 
                     text = IccDictionary.DownloadState_AfterReset; 
                     break;  
-                case FieldUnit.DownloadState.dstSendClock: 
+                case FieldUnit.DownloadState.SendClock: 
                     text = IccDictionary.DownloadState_SendClock; 
                     break;  
-                case FieldUnit.DownloadState.dstDoFieldUnitGeneralData: 
+                case FieldUnit.DownloadState.DownloadApplData: 
                     text = IccDictionary.DownloadState_DownloadFieldUnitGeneralData; 
                     break;  
-                case FieldUnit.DownloadState.dstDoFieldUnitGeneralData_2: 
+                case FieldUnit.DownloadState.DownloadLocalModules: 
                     text = IccDictionary.DownloadState_DownloadLocalModules; 
                     break;  
-                case FieldUnit.DownloadState.dstDoScorpios: 
+                case FieldUnit.DownloadState.DownloadScorpios: 
                     text = IccDictionary.DownloadState_DownloadScorpios; 
                     break;  
-                case FieldUnit.DownloadState.dstDoImpact: 
+                case FieldUnit.DownloadState.DownloadImpacts: 
                     text = IccDictionary.DownloadState_DownloadImpacts; 
                     break;  
-                case FieldUnit.DownloadState.dstDoIODevicesOutputs: 
+                case FieldUnit.DownloadState.DownloadDigitalOutputs: 
                     text = IccDictionary.DownloadState_DownloadDigitalOutputs; 
                     break;  
-                case FieldUnit.DownloadState.dstDoIODevices: 
+                case FieldUnit.DownloadState.DownloadDigitalInputs: 
                     text = IccDictionary.DownloadState_DownloadDigitalInputs; 
                     break;  
-                case FieldUnit.DownloadState.dstDoAnalogInputs: 
+                case FieldUnit.DownloadState.DownloadAnalogInputs: 
                     text = IccDictionary.DownloadState_DownloadAnalogInputs; 
                     break;  
-                case FieldUnit.DownloadState.dstDoAnalogOutputs: 
+                case FieldUnit.DownloadState.DownloadAnalogOutputs: 
                     text = IccDictionary.DownloadState_DownloadAnalogOutputs; 
                     break;  
-                case FieldUnit.DownloadState.dstDoMeterPulses: 
+                case FieldUnit.DownloadState.DownloadMeters: 
                     text = IccDictionary.DownloadState_DownloadMeters; 
                     break;  
-                case FieldUnit.DownloadState.dstDoVirtualMeters: 
+                case FieldUnit.DownloadState.DownloadVirtualMeters: 
                     text = IccDictionary.DownloadState_DownloadVirtualMeters; 
                     break;  
-                case FieldUnit.DownloadState.dstDoInternalFlags: 
+                case FieldUnit.DownloadState.DownloadInternals: 
                     text = IccDictionary.DownloadState_DownloadInternalFlags; 
                     break;  
-                case FieldUnit.DownloadState.dstDoExternalFlags: 
+                case FieldUnit.DownloadState.DownloadExternals: 
                     text = IccDictionary.DownloadState_DownloadExternalFlags; 
                     break;  
-                case FieldUnit.DownloadState.dstDoLogicFlags: 
+                case FieldUnit.DownloadState.DownloadLogicConditions: 
                     text = IccDictionary.DownloadState_DownloadLogicFlags; 
                     break;  
-                case FieldUnit.DownloadState.dstDoVirtualAI: 
+                case FieldUnit.DownloadState.DownloadVirtualAIs: 
                     text = IccDictionary.DownloadState_DownloadVirtualAI; 
                     break;  
-                case FieldUnit.DownloadState.dstDoDataLoggers: 
+                case FieldUnit.DownloadState.DownloadDataLoggers: 
                     text = IccDictionary.DownloadState_DownloadDataLoggers; 
                     break;  
-                case FieldUnit.DownloadState.dstDoFertTanks: 
+                case FieldUnit.DownloadState.DownloadFertPumps: 
                     text = IccDictionary.DownloadState_DownloadFertPumps; 
                     break;  
-                case FieldUnit.DownloadState.dstDoFilterPrograms: 
+                case FieldUnit.DownloadState.DownloadFilterPrograms: 
                     text = IccDictionary.DownloadState_DownloadFilterPrograms; 
                     break;  
-                case FieldUnit.DownloadState.dstDoMainLines: 
+                case FieldUnit.DownloadState.DownloadMainLines: 
                     text = IccDictionary.DownloadState_DownloadMainLines; 
                     break;  
-                case FieldUnit.DownloadState.dstDoIrrigationPrograms: 
+                case FieldUnit.DownloadState.DownloadIrrigationPrograms: 
                     text = IccDictionary.DownloadState_DownloadIrrigationPrograms; 
                     break;  
-                case FieldUnit.DownloadState.dstDoValveAccumulations: 
+                case FieldUnit.DownloadState.DownloadValveAccumulation: 
                     text = IccDictionary.DownloadState_DownloadValveAccumulations; 
                     break;  
-                case FieldUnit.DownloadState.dstManualOpenValves: 
+                case FieldUnit.DownloadState.ManualOpenValves: 
                     text = IccDictionary.DownloadState_ManualOpenValves; 
                     break;  
-                case FieldUnit.DownloadState.dstStartMainLines: 
+                case FieldUnit.DownloadState.StartMainLines: 
                     text = IccDictionary.DownloadState_StartMainLines; 
                     break;  
-                case FieldUnit.DownloadState.dstRestartIrrigation: 
+                case FieldUnit.DownloadState.RestartIrrigation: 
                     text = IccDictionary.DownloadState_RestartIrrigation; 
                     break;  
-                case FieldUnit.DownloadState.dstDoFieldUnitGeneralDataEnd: 
+                case FieldUnit.DownloadState.DownloadCRCs: 
                     text = IccDictionary.DownloadState_DownloadFieldUnitGeneralData; 
                     break;  
-                case FieldUnit.DownloadState.dstFinish: 
-                    text = IccDictionary.StatusOK; 
+                case FieldUnit.DownloadState.DownloadCompleteOk: 
+                    text = SytarexDictionary.StatusOK; 
                     break; 
                 // Unknown stage numbers are not localised. The raw number is embedded, e.g. 999
                 // gives "Unknown Download State 999".
@@ -630,7 +628,7 @@ namespace SYTAREX.Application
 
         /// <summary>
         /// Upload stages and UploadError_* results share one numeric space, so the same number can
-        /// be either a stage or an error cause. dstFinish's counterpart ustFinish also shows the OK
+        /// be either a stage or an error cause. the completed upload also shows the OK
         /// text.
         /// </summary>
         public static string UploadStageCaption(int uploadStage)
@@ -638,58 +636,58 @@ namespace SYTAREX.Application
             string text = string.Empty;
             switch ((FieldUnit.UploadState)uploadStage)
             {
-                case FieldUnit.UploadState.ustSampleBeforeReset: text = IccDictionary.UploadState_PrepareToUpload; break;
-                case FieldUnit.UploadState.ustSampleBeforeReset2 : text = IccDictionary.UploadState_SampleBeforeUpload; break;
-                case FieldUnit.UploadState.ustSampleSystemParameters: text = IccDictionary.UploadState_SampleGeneralParameters; break;
-                case FieldUnit.UploadState.ustUploadAnalogInputs: text = IccDictionary.UploadState_UploadAnalogInputs; break;
-                case FieldUnit.UploadState.ustUploadAnalogOutputs: text = IccDictionary.UploadState_UploadAnalogOutputs; break;
-                case FieldUnit.UploadState.ustUploadDigitalInputs: text = IccDictionary.UploadState_UploadDigitalInputs; break;
-                case FieldUnit.UploadState.ustUploadDigitalOutputs: text = IccDictionary.UploadState_UploadDigitalOutputs; break;
-                case FieldUnit.UploadState.ustUploadExternalFlags: text = IccDictionary.UploadState_UploadExternalFlags; break;
-                case FieldUnit.UploadState.ustUploadFertPumps: text = IccDictionary.UploadState_UploadFertPumps; break;
-                case FieldUnit.UploadState.ustUploadFilterPrograms: text = IccDictionary.UploadState_UploadFilterPrograms; break;
-                case FieldUnit.UploadState.ustUploadImpacts: text = IccDictionary.UploadState_UploadImpacts; break;
-                case FieldUnit.UploadState.ustUploadInternalFlags: text = IccDictionary.UploadState_UploadInternalFlags; break;
-                case FieldUnit.UploadState.ustUploadIrrigationPrograms: text = IccDictionary.UploadState_UploadIrrigationPrograms; break;
-                case FieldUnit.UploadState.ustUploadLocalModules: text = IccDictionary.UploadState_UploadLocalModules; break;
-                case FieldUnit.UploadState.ustUploadLogicFlags: text = IccDictionary.UploadState_UploadLogicalFlags; break;
+                case FieldUnit.UploadState.PrepareToUpload: text = IccDictionary.UploadState_PrepareToUpload; break;
+                case FieldUnit.UploadState.SampleBeforeUpload : text = IccDictionary.UploadState_SampleBeforeUpload; break;
+                case FieldUnit.UploadState.UploadApplData: text = IccDictionary.UploadState_SampleGeneralParameters; break;
+                case FieldUnit.UploadState.UploadAnalogInputs: text = IccDictionary.UploadState_UploadAnalogInputs; break;
+                case FieldUnit.UploadState.UploadAnalogOutputs: text = IccDictionary.UploadState_UploadAnalogOutputs; break;
+                case FieldUnit.UploadState.UploadDigitalInputs: text = IccDictionary.UploadState_UploadDigitalInputs; break;
+                case FieldUnit.UploadState.UploadDigitalOutputs: text = IccDictionary.UploadState_UploadDigitalOutputs; break;
+                case FieldUnit.UploadState.UploadExternals: text = IccDictionary.UploadState_UploadExternalFlags; break;
+                case FieldUnit.UploadState.UploadFertPumps: text = IccDictionary.UploadState_UploadFertPumps; break;
+                case FieldUnit.UploadState.UploadFilterPrograms: text = IccDictionary.UploadState_UploadFilterPrograms; break;
+                case FieldUnit.UploadState.UploadImpacts: text = IccDictionary.UploadState_UploadImpacts; break;
+                case FieldUnit.UploadState.UploadInternals: text = IccDictionary.UploadState_UploadInternalFlags; break;
+                case FieldUnit.UploadState.UploadIrrigationPrograms: text = IccDictionary.UploadState_UploadIrrigationPrograms; break;
+                case FieldUnit.UploadState.UploadLocalModules: text = IccDictionary.UploadState_UploadLocalModules; break;
+                case FieldUnit.UploadState.UploadLogicConditions: text = IccDictionary.UploadState_UploadLogicalFlags; break;
                 // The end-of-logic-flags stage deliberately reuses the logic flags caption.
-                case FieldUnit.UploadState.ustUploadEndLogicFlags: text = IccDictionary.UploadState_UploadLogicalFlags; break;
-                case FieldUnit.UploadState.ustUploadMainLines: text = IccDictionary.UploadState_UploadMainLines; break;
-                case FieldUnit.UploadState.ustUploadMeters: text = IccDictionary.UploadState_UploadMeters; break;
-                case FieldUnit.UploadState.ustUploadRemoteModules: text = IccDictionary.UploadState_UploadRemoteModules; break;
-                case FieldUnit.UploadState.ustUploadVirtualAIs: text = IccDictionary.UploadState_UploadVirtualAIs; break;
-                case FieldUnit.UploadState.ustUploadVirtualMeters: text = IccDictionary.UploadState_UploadVirtualMeters; break;
-                case FieldUnit.UploadState.ustFinish: text = IccDictionary.StatusOK; break;
-                case FieldUnit.UploadState.ustUpdateDatabase: text = IccDictionary.UploadState_UpdateDatabase; break;
-                case FieldUnit.UploadState.ustValveAccumulation: text = IccDictionary.UploadState_ValveAccumulation; break;
-                case FieldUnit.UploadState.ustSendClock: text = IccDictionary.UploadState_SendClock; break;
-                case FieldUnit.UploadState.ustDataLoggers: text = IccDictionary.UploadState_DataLoggers; break;
-                case FieldUnit.UploadState.UploadError_FieldUnitTypeMismatch: 
+                case FieldUnit.UploadState.UploadLogicConditionDetails: text = IccDictionary.UploadState_UploadLogicalFlags; break;
+                case FieldUnit.UploadState.UploadMainLines: text = IccDictionary.UploadState_UploadMainLines; break;
+                case FieldUnit.UploadState.UploadMeters: text = IccDictionary.UploadState_UploadMeters; break;
+                case FieldUnit.UploadState.UploadScorpios: text = IccDictionary.UploadState_UploadRemoteModules; break;
+                case FieldUnit.UploadState.UploadVirtualAIs: text = IccDictionary.UploadState_UploadVirtualAIs; break;
+                case FieldUnit.UploadState.UploadVirtualMeters: text = IccDictionary.UploadState_UploadVirtualMeters; break;
+                case FieldUnit.UploadState.UploadCompleteOk: text = SytarexDictionary.StatusOK; break;
+                case FieldUnit.UploadState.UpdateDatabase: text = IccDictionary.UploadState_UpdateDatabase; break;
+                case FieldUnit.UploadState.UploadValveAccumulation: text = IccDictionary.UploadState_ValveAccumulation; break;
+                case FieldUnit.UploadState.SendClock: text = IccDictionary.UploadState_SendClock; break;
+                case FieldUnit.UploadState.UploadDataLoggers: text = IccDictionary.UploadState_DataLoggers; break;
+                case FieldUnit.UploadState.ErrFieldUnitTypeIncompatible: 
                     text = IccDictionary.UploadState_Err_FieldUnitTypeMismatch; 
                     break;
-                case FieldUnit.UploadState.UploadError_FieldUnitVersionMismatch: 
+                case FieldUnit.UploadState.ErrFieldUnitVersionIncompatible: 
                     text = IccDictionary.UploadState_Err_FieldUnitVersionMismatch; 
                     break;
-                case FieldUnit.UploadState.UploadError_Unexpected: 
+                case FieldUnit.UploadState.UnexpectedFailure: 
                     text = IccDictionary.UploadFailure_Unexpected; 
                     break;
-                case FieldUnit.UploadState.UploadError_ApplicationDataNotExists: 
+                case FieldUnit.UploadState.ErrApplDataNotExists: 
                     text = IccDictionary.UploadFailure_ApplDataNotExists; 
                     break;
-                case FieldUnit.UploadState.UploadError_FieldUnitCommFailure: 
+                case FieldUnit.UploadState.ErrCommFailure: 
                     text = IccDictionary.UploadFailure_FieldUnitCommFail; 
                     break;
-                case FieldUnit.UploadState.UploadError_FieldUnitDataVersionIncomparability: 
+                case FieldUnit.UploadState.ErrFieldUnitCDataMismatch: 
                     text = IccDictionary.UploadFailure_FieldUnitCDataVersionIncompatible; 
                     break;
-                case FieldUnit.UploadState.UploadError_FieldUnitNotFound: 
+                case FieldUnit.UploadState.ErrFieldUnitNotFound: 
                     text = IccDictionary.UploadFailure_FieldUnitNotFound; 
                     break;
-                case FieldUnit.UploadState.UploadError_SpecialRowNotExists: 
+                case FieldUnit.UploadState.ErrSpecialRowNotExists: 
                     text = IccDictionary.UploadFailure_SpecialRowNotExists; 
                     break;
-                case FieldUnit.UploadState.UploadError_FieldUnitEmpty: 
+                case FieldUnit.UploadState.FieldUnitEmpty: 
                     text = IccDictionary.UploadFailure_FieldUnitEmpty; 
                     break;
                 // Same unlocalised fallback as downloads, e.g. "Unknown Upload State 999".
@@ -772,32 +770,32 @@ namespace SYTAREX.Application
         {
             switch (iccType)
             {
-                case IccEntityType.ANALOG_INPUT: return (o as AI)?.FieldUnitId;
-                case IccEntityType.ANALOG_OUTPUT: return (o as AO)?.FieldUnitId;
-                case IccEntityType.DIGITAL: return (o as DI)?.FieldUnitId;
-                case IccEntityType.VALVE: return (o as DOValve)?.FieldUnitId;
-                case IccEntityType.EXTERNAL_FLAG: return (o as ExternalFlag)?.FieldUnitId;
-                case IccEntityType.DUMMY_FLAG: return (o as DummyFlag)?.FieldUnitId;
-                case IccEntityType.LOGIC_FLAG: return (o as LogicFlag)?.FieldUnitId;
-                case IccEntityType.METERDI:  return (o as MeterDI)?.FieldUnitId;
-                case IccEntityType.SENSORDI: return (o as SensorDI)?.FieldUnitId;
-                case IccEntityType.VIRTUAL_AI: return (o as VirtualAI)?.FieldUnitId;
-                case IccEntityType.VIRTUAL_METER: return (o as VirtualMeter)?.FieldUnitId;  
+                case IccEntityType.AnalogInput: return (o as AI)?.FieldUnitId;
+                case IccEntityType.AnalogOutput: return (o as AO)?.FieldUnitId;
+                case IccEntityType.DigitalInput: return (o as DI)?.FieldUnitId;
+                case IccEntityType.DigitalOutput: return (o as DOValve)?.FieldUnitId;
+                case IccEntityType.ExternalFlag: return (o as ExternalFlag)?.FieldUnitId;
+                case IccEntityType.DummyFlag: return (o as DummyFlag)?.FieldUnitId;
+                case IccEntityType.LogicFlag: return (o as LogicFlag)?.FieldUnitId;
+                case IccEntityType.MeterDI:  return (o as MeterDI)?.FieldUnitId;
+                case IccEntityType.SensorDI: return (o as SensorDI)?.FieldUnitId;
+                case IccEntityType.VirtualAI: return (o as VirtualAI)?.FieldUnitId;
+                case IccEntityType.VirtualMeter: return (o as VirtualMeter)?.FieldUnitId;  
                 
-                case IccEntityType.IRRIGATION_PROGRAM: return (o as IrrigationProgram)?.FieldUnitId;
-                case IccEntityType.MAIN_LINE: return (o as MainLine)?.FieldUnitId;
+                case IccEntityType.IrrigationProgram: return (o as IrrigationProgram)?.FieldUnitId;
+                case IccEntityType.MainLine: return (o as MainLine)?.FieldUnitId;
                 // The fertigation and filter types expose FieldUnitID with a capital D. The other
                 // types use FieldUnitId.
-                case IccEntityType.FERT_FARM: return (o as FertFarm)?.FieldUnitID;
-                case IccEntityType.FERT_PUMP: return (o as FertPump)?.FieldUnitID;
-                case IccEntityType.FERT_TANK: return (o as FertTank)?.FieldUnitID;
-                case IccEntityType.FILTER_PROGRAM: return (o as FilterProgram)?.FieldUnitID;
+                case IccEntityType.FertFarm: return (o as FertFarm)?.FieldUnitID;
+                case IccEntityType.FertPump: return (o as FertPump)?.FieldUnitID;
+                case IccEntityType.FertTank: return (o as FertTank)?.FieldUnitID;
+                case IccEntityType.FilterProgram: return (o as FilterProgram)?.FieldUnitID;
                 // The three Scorpio-family entity types are all stored as Scorpio objects.
-                case IccEntityType.SCORPIO:
+                case IccEntityType.Scorpio:
                 case IccEntityType.REMOTEC:
                 case IccEntityType.REMOTES: return (o as Scorpio)?.FieldUnitId;
-                case IccEntityType.IRRINETM_SLAVE: return (o as IRRInetMSlave)?.FieldUnitId;
-                case IccEntityType.PICCOLO: return (o as Piccolo)?.FieldUnitId;
+                case IccEntityType.IRRInetMSlave: return (o as IRRInetMSlave)?.FieldUnitId;
+                case IccEntityType.PiccoloXR: return (o as Piccolo)?.FieldUnitId;
                 case IccEntityType.PIU: return (o as PIU)?.FieldUnitId;  
                 
                 default:

@@ -109,9 +109,7 @@ namespace SYTAREX.Application
         /// </summary>
         public static bool IsDPON(int status)
         {
-            // This tests ICC.Index.FlushingStatus.DP, while GetStatus tests
-            // ICC.Index.FilterProgramStatus.DP.
-            if ((status & (int)ICC.Index.FlushingStatus.DP) != 0)
+            if ((status & (int)SYTAREX.Domain.FilterProgram.StatusBits.DP) != 0)
                 return true;
             else
                 return false;
@@ -125,10 +123,10 @@ namespace SYTAREX.Application
         {
             var sb = new StringBuilder();
 
-            if ((status & (int)ICC.Index.FilterProgramStatus.DP) > 0)
+            if ((status & (int)SYTAREX.Domain.FilterProgram.StatusBits.DP) > 0)
                 Utilities.AppendToLine(sb, IccDictionary.FilterProgramDef_DPInput);
 
-            if ((status & (int)ICC.Index.FilterProgramStatus.Flushing) > 0)
+            if ((status & (int)SYTAREX.Domain.FilterProgram.StatusBits.Flushing) > 0)
                 Utilities.AppendToLine(sb, IccDictionary.FilterProgramView_FilterOption_Flushing);
 
             return sb.ToString();

@@ -83,7 +83,7 @@ namespace SYTAREX.Application
                 }
                 else
                 {
-                    sts = Resources.IccDictionary.StatusOK;
+                    sts = Resources.SytarexDictionary.StatusOK;
                 }
             }
             return sts;

@@ -2,7 +2,6 @@ using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
 using System.Collections.Generic;
 using System.Windows;
-using SYTAREX.Common.DependencyUtil;
 
 namespace SYTAREX.Application
 {

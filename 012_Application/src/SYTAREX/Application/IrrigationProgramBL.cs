@@ -267,14 +267,14 @@ namespace SYTAREX.Application
         }
 
         /// <summary>
-        /// Water and Time bases below 14400 give MMSS, and 14400 or more give HHMM. For example
+        /// TimeInMinutes and Time bases below 14400 give MMSS, and 14400 or more give HHMM. For example
         /// 14399 gives MMSS and 14400 gives HHMM. Every other basis gives PULSES.
         /// GetIrrigationBasis below handles Time and unknown bases differently.
         /// </summary>
         public static FieldIrrigationBasis GetFieldIrrigationBasis(IrrigationBasisTypes irrigationBasis, double quantity)
         {
             FieldIrrigationBasis result;
-            if (irrigationBasis == IrrigationBasisTypes.Water || irrigationBasis == IrrigationBasisTypes.Time)
+            if (irrigationBasis == IrrigationBasisTypes.TimeInMinutes || irrigationBasis == IrrigationBasisTypes.Time)
                 result = (quantity < 14400)
                     ? FieldIrrigationBasis.MMSS
                     : FieldIrrigationBasis.HHMM;
@@ -292,9 +292,9 @@ namespace SYTAREX.Application
         {
             string result = null;
 
-            // This depends on the order of IrrigationBasisTypes: every basis at or below Water is
+            // This depends on the order of IrrigationBasisTypes: every basis at or below TimeInMinutes is
             // shown as a time duration. The cast truncates fractions, so 90.9 is formatted as 90.
-            if (irrigationBasis <= IrrigationBasisTypes.Water)
+            if (irrigationBasis <= IrrigationBasisTypes.TimeInMinutes)
             {
                 int time = (int)quantity;
                 result = Utilities.GetFormattedTimeDuration(time);
@@ -357,51 +357,51 @@ namespace SYTAREX.Application
             // program status falls back to the group status text.
             switch (programStatus)
             {
-                case ProgramStatuses.FlowAlarm_HighFlow:
+                case ProgramStatuses.AlarmHighFlow:
                     return SytarexDictionary.IrrigationProgramStatus_HighFlow;
-                case ProgramStatuses.FlowAlarm_LowFlow:
+                case ProgramStatuses.AlarmLowFlow:
                     return SytarexDictionary.IrrigationProgramStatus_LowFlow;
-                case ProgramStatuses.FlowAlarm_UnOpen:
+                case ProgramStatuses.AlarmNoFlow:
                     return SytarexDictionary.IrrigationProgramStatus_UnOpen;
-                case ProgramStatuses.FlowAlarm_UnOpenFert:
+                case ProgramStatuses.AlarmNoFertFlow:
                     return SytarexDictionary.IrrigationProgramStatus_UnOpenFert;
-                case ProgramStatuses.StopDuringACFail:
+                case ProgramStatuses.StopACFail:
                     return SytarexDictionary.IrrigationProgramStatus_StopACFail;
-                case ProgramStatuses.StopAcOverCurrent:
+                case ProgramStatuses.StopACOverCurrent:
                     return SytarexDictionary.IrrigationProgramStatus_StopACOverCurrent;
-                case ProgramStatuses.StopFertMeterFailed:
+                case ProgramStatuses.StopFertMeterCommFail:
                     return SytarexDictionary.IrrigationProgramStatus_StopFertMeterCommFail;
-                case ProgramStatuses.StopFertOutputFailed:
+                case ProgramStatuses.StopFertOutputCommFail:
                     return SytarexDictionary.IrrigationProgramStatus_StopFertOutputCommFail;
-                case ProgramStatuses.StopFertUnControl:
+                case ProgramStatuses.StopFertUncontrol:
                     return SytarexDictionary.IrrigationProgramStatus_StopFertUnControl;
-                case ProgramStatuses.StopMainFailed:
+                case ProgramStatuses.StopMainValveCommFail:
                     return SytarexDictionary.IrrigationProgramStatus_StopMainValveCommFail;
-                case ProgramStatuses.StopMeterFailed:
+                case ProgramStatuses.StopMeterCommFail:
                     return SytarexDictionary.IrrigationProgramStatus_StopMeterCommFail;
                 case ProgramStatuses.StopStopCondition:
                     return SytarexDictionary.IrrigationProgramStatus_StopStopCondition;
-                case ProgramStatuses.StopTime:
+                case ProgramStatuses.StopStopTime:
                     return SytarexDictionary.IrrigationProgramStatus_StopStopTime;
-                case ProgramStatuses.StopUnOpenFert:
+                case ProgramStatuses.StopFertNoFlow:
                     return SytarexDictionary.IrrigationProgramStatus_StopUnopenFert;
-                case ProgramStatuses.StopWaterFailed:
+                case ProgramStatuses.StopWaterValveCommFail:
                     return SytarexDictionary.IrrigationProgramStatus_StopWaterValveCommFail;
                 case ProgramStatuses.WaitACFail:
                     return SytarexDictionary.IrrigationProgramStatus_WaitACFail;
-                case ProgramStatuses.WaitAcOverCurrent:
+                case ProgramStatuses.WaitACOverCurrent:
                     return SytarexDictionary.IrrigationProgramStatus_WaitACOverCurrent;
-                case ProgramStatuses.WaitFertMeterFailed:
+                case ProgramStatuses.WaitFertMeterCommFail:
                     return SytarexDictionary.IrrigationProgramStatus_WaitFertMeterCommFail;
-                case ProgramStatuses.WaitFertOutputFailed:
+                case ProgramStatuses.WaitFertOutputCommFail:
                     return SytarexDictionary.IrrigationProgramStatus_WaitFertOutputCommFail;
-                case ProgramStatuses.WaitMainFailed:
+                case ProgramStatuses.WaitMainValveCommFail:
                     return SytarexDictionary.IrrigationProgramStatus_WaitMainValveCommFail;
-                case ProgramStatuses.WaitMeterFailed:
+                case ProgramStatuses.WaitMeterCommFail:
                     return SytarexDictionary.IrrigationProgramStatus_WaitMeterCommFail;
-                case ProgramStatuses.WaitWaterFailed:
+                case ProgramStatuses.WaitWaterValveCommFail:
                     return SytarexDictionary.IrrigationProgramStatus_WaitWaterValveCommFail;
-                case ProgramStatuses.IsWatering:
+                case ProgramStatuses.Watering:
                     return SytarexDictionary.IrrigationProgramStatus_Watering;
 
                 default:
@@ -432,10 +432,10 @@ namespace SYTAREX.Application
                 case IrrigationGroup.GroupStatuses.Finished:
                     return SytarexDictionary.IrrigationGroupStatus_Finished;
 
-                case IrrigationGroup.GroupStatuses.Stopped:
+                case IrrigationGroup.GroupStatuses.Stop:
                     return SytarexDictionary.IrrigationGroupStatus_Stopped;
 
-                case IrrigationGroup.GroupStatuses.WaitForRelease:
+                case IrrigationGroup.GroupStatuses.WaitToRelease:
                     return SytarexDictionary.IrrigationGroupStatus_WaitForRelease;
 
                 default:
@@ -445,14 +445,14 @@ namespace SYTAREX.Application
 
         /// <summary>
         /// This range check depends on the declared order of ProgramStatuses. Every value between
-        /// StopTime and StopDuringACFail counts as a stop status, so reordering that enum changes
+        /// StopStopTime and StopACFail counts as a stop status, so reordering that enum changes
         /// the result.
         /// </summary>
         public static bool IsStopStatus(ProgramStatuses program_Status)
         {
             return
-                program_Status >= ProgramStatuses.StopTime &&
-                program_Status <= ProgramStatuses.StopDuringACFail;
+                program_Status >= ProgramStatuses.StopStopTime &&
+                program_Status <= ProgramStatuses.StopACFail;
         }
 
         /// <summary>
@@ -462,10 +462,10 @@ namespace SYTAREX.Application
         {
             switch ((ProgramStatuses)status)
             {
-                case ProgramStatuses.FlowAlarm_HighFlow:
-                case ProgramStatuses.FlowAlarm_LowFlow:
-                case ProgramStatuses.FlowAlarm_UnOpen:
-                case ProgramStatuses.FlowAlarm_UnOpenFert:
+                case ProgramStatuses.AlarmHighFlow:
+                case ProgramStatuses.AlarmLowFlow:
+                case ProgramStatuses.AlarmNoFlow:
+                case ProgramStatuses.AlarmNoFertFlow:
                     return true;
 
                 default:
@@ -475,12 +475,12 @@ namespace SYTAREX.Application
 
         /// <summary>
         /// This depends on the order of ProgramStatuses in the same way as IsStopStatus, from
-        /// WaitMeterFailed to WaitACFail.
+        /// WaitMeterCommFail to WaitACFail.
         /// </summary>
         public static bool IsWaitstatus(ProgramStatuses programStatus)
         {
             return
-                programStatus >= ProgramStatuses.WaitMeterFailed &&
+                programStatus >= ProgramStatuses.WaitMeterCommFail &&
                 programStatus <= ProgramStatuses.WaitACFail;
         }
 
@@ -545,7 +545,7 @@ namespace SYTAREX.Application
 
         /// <summary>
         /// Unlike GetFieldIrrigationBasis, Time here always gives HHMM, and an unknown basis byte
-        /// also gives HHMM. Only Water uses the 14400 threshold.
+        /// also gives HHMM. Only TimeInMinutes uses the 14400 threshold.
         /// </summary>
         public static FieldIrrigationBasis GetIrrigationBasis(byte irrigationProgramIrrigationBasis, double irrigationProgramQuantity)
         {
@@ -556,14 +556,14 @@ namespace SYTAREX.Application
                     result = FieldIrrigationBasis.HHMM;
                     break;
 
-                case IrrigationBasisTypes.Water:
+                case IrrigationBasisTypes.TimeInMinutes:
                     if (irrigationProgramQuantity < 14400)
                         result = FieldIrrigationBasis.MMSS;
                     else
                         result = FieldIrrigationBasis.HHMM;
                     break;
 
-                case IrrigationBasisTypes.Pulses:
+                case IrrigationBasisTypes.Quantity:
                     result = FieldIrrigationBasis.PULSES;
                     break;
             }

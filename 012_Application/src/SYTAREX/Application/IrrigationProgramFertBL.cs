@@ -4,8 +4,6 @@ using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
 using System.Collections.Generic;
 using System.Windows;
-using SYTAREX.Common.DependencyUtil;
-using SYTAREX.Common.FormulaParser;
 
 namespace SYTAREX.Application
 {

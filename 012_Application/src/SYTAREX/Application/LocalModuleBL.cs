@@ -1,4 +1,3 @@
-using ICC.App.Common;
 using SYTAREX.Common;
 using SYTAREX.Resources;
 
@@ -74,7 +73,7 @@ namespace SYTAREX.Application
         {
             // The starting value is what comes back when no mask bit matches. It is the OK text
             // when returnOK is set, otherwise an empty string.
-            string result = IccDictionary.StatusOK;
+            string result = SytarexDictionary.StatusOK;
 
             if (!returnOK)
                 result = string.Empty;

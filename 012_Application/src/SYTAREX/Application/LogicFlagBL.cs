@@ -1,7 +1,6 @@
 using SYTAREX.Common;
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
-using SYTAREX.Service.Interfaces.CommonUnfiled;
 using System;
 using System.Collections.Generic;
 

@@ -2,9 +2,7 @@ using SYTAREX.Common;
 using System.Collections.Generic;
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
-using SYTAREX.Service.Interfaces.CommonUnfiled;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Common.Interfaces;
 
 namespace SYTAREX.Application
 {
@@ -314,9 +312,9 @@ namespace SYTAREX.Application
                 {
                     case MainLine.MainLineAlarms.Unknown:
                         return string.Empty;
-                    case MainLine.MainLineAlarms.UncontroledWater:
+                    case MainLine.MainLineAlarms.UncontrolWater:
                         return SYTAREX.Resources.IccDictionary.MainLineStatus_UncontroledWater;
-                    case MainLine.MainLineAlarms.UncontroledFert:
+                    case MainLine.MainLineAlarms.UncontrolFert:
                         return SYTAREX.Resources.IccDictionary.MainLineStatus_UncontroledFert;
                     case MainLine.MainLineAlarms.Burst:
                         return SYTAREX.Resources.IccDictionary.MainLineStatus_Burst;
@@ -340,10 +338,10 @@ namespace SYTAREX.Application
                 string alarm = string.Empty;
                 switch ((MainLine.MainLineAlarms)ml.Alarm)
                 {
-                    case MainLine.MainLineAlarms.UncontroledWater:
+                    case MainLine.MainLineAlarms.UncontrolWater:
                         alarm = SYTAREX.Resources.IccDictionary.MainLineStatus_UncontroledWater;
                         break;
-                    case MainLine.MainLineAlarms.UncontroledFert:
+                    case MainLine.MainLineAlarms.UncontrolFert:
                         alarm = SYTAREX.Resources.IccDictionary.MainLineStatus_UncontroledFert;
                         break;
                     case MainLine.MainLineAlarms.Burst:
@@ -383,10 +381,10 @@ namespace SYTAREX.Application
                 string alarm = string.Empty;
                 switch ((MainLine.MainLineAlarms)ml.Alarm)
                 {
-                    case MainLine.MainLineAlarms.UncontroledWater:
+                    case MainLine.MainLineAlarms.UncontrolWater:
                         alarm = SYTAREX.Resources.IccDictionary.MainLineStatus_UncontroledWater;
                         break;
-                    case MainLine.MainLineAlarms.UncontroledFert:
+                    case MainLine.MainLineAlarms.UncontrolFert:
                         alarm = SYTAREX.Resources.IccDictionary.MainLineStatus_UncontroledFert;
                         break;
                     case MainLine.MainLineAlarms.Burst:

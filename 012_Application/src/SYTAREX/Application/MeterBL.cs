@@ -513,7 +513,7 @@ namespace SYTAREX.Application
             {
                 return Resources.IccDictionary.HWFailure;
             }
-            return Resources.IccDictionary.StatusOK;
+            return Resources.SytarexDictionary.StatusOK;
         }
 
         /// <summary>
@@ -643,8 +643,8 @@ namespace SYTAREX.Application
             }
             var array = new List<LookupData>()
             {
-                new LookupData(0, Resources.IccDictionary.SrcDecNormalMeter, Resources.IccDictionary.SrcDecNormalMeterDescription),
-                new LookupData(1, Resources.IccDictionary.SrcDecFastMeter, Resources.IccDictionary.SrcDecFastMeterDescription)
+                new LookupData(0, Resources.SytarexDictionary.SrcDecNormalMeter, Resources.SytarexDictionary.SrcDecNormalMeterDescription),
+                new LookupData(1, Resources.SytarexDictionary.SrcDecFastMeter, Resources.SytarexDictionary.SrcDecFastMeterDescription)
             };
             srcDecMeterTypes = array;
             return array;
@@ -658,7 +658,7 @@ namespace SYTAREX.Application
         {
             string meterStatus = StatusTooltip(m.StatusBits ?? 0);
             if (string.IsNullOrWhiteSpace(meterStatus))
-                meterStatus = Resources.IccDictionary.StatusOK;
+                meterStatus = Resources.SytarexDictionary.StatusOK;
 
             Unit ucAppFlow = CacheData.Cache.GetUnit(6);
             Unit ucLiterPerHour = CacheData.Cache.GetUnit(50);
@@ -678,7 +678,7 @@ namespace SYTAREX.Application
 
             string accText = string.Format("{0:F" + m.VolumeDecimalPlaces.ToString() + "}", acc) + " " + ucFlowUnit.Abbreviation;
 
-            return string.Format(Resources.IccDictionary.SMS_Meter_StatusMessage,
+            return string.Format(Resources.SytarexDictionary.SMS_Meter_StatusMessage,
                     m.Name, m.Description, flowText, accText, meterStatus, Common.Utilities.GetFormattedDateTime(m.LastSample));
         }
         /// <summary>
@@ -690,14 +690,14 @@ namespace SYTAREX.Application
         public static string GetFaultsText(int status, byte ownerType, int hwStatus, byte pct, int programStatus, int ownerStatus)
         {
             StringBuilder sb = new StringBuilder();
-            if (ownerType == (int)TableTypes.IrrigationProgram || ownerType == (int)TableTypes.MainLine)
+            if (ownerType == (int)IccEntityType.IrrigationProgram || ownerType == (int)IccEntityType.MainLine)
             {
                 // IRRIGATION PROGRAM CHECK
                 if (IrrigationProgramBL.IsAlarmStatus((byte)programStatus))
-                    SYTAREX.Common.Utilities.AppendToLine(sb, IrrigationProgramBL.GetProgramStatus((IrrigationProgram.ProgramStatuses)(byte)programStatus, (IrrigationGroup.GroupStatuses)(byte)(int)(TableTypes.Irrigation)));
+                    SYTAREX.Common.Utilities.AppendToLine(sb, IrrigationProgramBL.GetProgramStatus((IrrigationProgram.ProgramStatuses)(byte)programStatus, IrrigationGroup.GroupStatuses.Stop));
             }
 
-            if (ownerType == (int)TableTypes.MainLine)
+            if (ownerType == (int)IccEntityType.MainLine)
             {
                 // The main-line status code sits in the upper 16 bits of ownerStatus; 0 means
                 // there is nothing to report.
@@ -708,7 +708,7 @@ namespace SYTAREX.Application
                 }
             }
 
-            if (ownerType == (int)TableTypes.FertOperation)
+            if (ownerType == (int)IccEntityType.FertPump)
             {
                 if ((ownerStatus & FertilizerOperation.MAX_PUMPOPERATION_EXCEEDED) != 0 ||   // MAX_PUMPOPERATION_EXCEEDED
                     (ownerStatus & FertilizerOperation.CHECKSPEED_ABORT) != 0 ||  // CHECKSPEED_ABORT
@@ -756,16 +756,16 @@ namespace SYTAREX.Application
             // owners; other owner types ignore them.
             if ((status & 0x00400000) > 0)
             {
-                if (ownerType == (int)TableTypes.FertOperation)
+                if (ownerType == (int)IccEntityType.FertPump)
                     SYTAREX.Common.Utilities.AppendToLine(sb, SYTAREX.Resources.IccDictionary.MainLineStatus_UncontroledFert);
-                else if (ownerType == (int)TableTypes.MainLine)
+                else if (ownerType == (int)IccEntityType.MainLine)
                     SYTAREX.Common.Utilities.AppendToLine(sb, SYTAREX.Resources.IccDictionary.MainLineStatus_UncontroledWater);
             }
             if ((status & 0x00200000) > 0)
             {
-                if (ownerType == (int)TableTypes.FertOperation)
+                if (ownerType == (int)IccEntityType.FertPump)
                     SYTAREX.Common.Utilities.AppendToLine(sb, SYTAREX.Resources.IccDictionary.FertPump_UnOpenPump);
-                else if (ownerType == (int)TableTypes.MainLine)
+                else if (ownerType == (int)IccEntityType.MainLine)
                     SYTAREX.Common.Utilities.AppendToLine(sb, SYTAREX.Resources.IccDictionary.IrrigationProgramStatus_UnOpen);
             }
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
-using SYTAREX.Common.DependencyUtil;
 using SYTAREX.Resources;
 
 namespace SYTAREX.Application

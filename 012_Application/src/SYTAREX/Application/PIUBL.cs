@@ -32,7 +32,7 @@ namespace SYTAREX.Application
             }
             else
             {
-                ret = SYTAREX.Resources.IccDictionary.StatusOK;
+                ret = SYTAREX.Resources.SytarexDictionary.StatusOK;
             }
             return ret;
         }

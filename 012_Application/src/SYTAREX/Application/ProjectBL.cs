@@ -381,8 +381,8 @@ namespace SYTAREX.Application
             // scaled. Any other type is thinned by exact equality instead.
             Dictionary<IccEntityType, Dictionary<int, Tuple<double, double>>> sensorsScales = new Dictionary<IccEntityType, Dictionary<int, Tuple<double, double>>>();
             sensorsScales.Add(IccEntityType.AnalogInput, new Dictionary<int, Tuple<double, double>>());
-            sensorsScales.Add(IccEntityType.SensorInput, new Dictionary<int, Tuple<double, double>>());
-            sensorsScales.Add(IccEntityType.SensorAi, new Dictionary<int, Tuple<double, double>>());
+            sensorsScales.Add(IccEntityType.MeterDI, new Dictionary<int, Tuple<double, double>>());
+            sensorsScales.Add(IccEntityType.SensorDI, new Dictionary<int, Tuple<double, double>>());
             sensorsScales.Add(IccEntityType.DigitalInput, new Dictionary<int, Tuple<double, double>>());
             sensorsScales.Add(IccEntityType.MeasuringDevice, new Dictionary<int, Tuple<double, double>>());
             sensorsScales.Add(IccEntityType.VirtualMeter, new Dictionary<int, Tuple<double, double>>());
@@ -419,7 +419,7 @@ namespace SYTAREX.Application
                         int id = reader.GetInt32(0);
                         double min = reader.GetDouble(1);
                         double max = reader.GetDouble(2);
-                        sensorsScales[IccEntityType.SensorInput].Add(id, new Tuple<double, double>(min, max));
+                        sensorsScales[IccEntityType.MeterDI].Add(id, new Tuple<double, double>(min, max));
 
                     }
                 }
@@ -437,7 +437,7 @@ namespace SYTAREX.Application
                         int id = reader.GetInt32(0);
                         double min = reader.GetDouble(1);
                         double max = reader.GetDouble(2);
-                        sensorsScales[IccEntityType.SensorAi].Add(id, new Tuple<double, double>(min, max));
+                        sensorsScales[IccEntityType.SensorDI].Add(id, new Tuple<double, double>(min, max));
 
                     }
                 }

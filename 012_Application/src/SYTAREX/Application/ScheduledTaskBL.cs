@@ -381,14 +381,14 @@ namespace SYTAREX.Application
 			if ((st.Status & (ushort) Statuses.FailureInvalidSchedule) != 0) s += " " + IccDictionary.ScheduledTaskStatus_FailureInvalidSchedule;
 			if ((st.Status & (ushort) Statuses.Failure) != 0) s += " " + IccDictionary.ScheduledTaskStatus_Failure;
 			// InvalidUser and NotAuthorized share one text, so both set still add it only once.
-			if ((st.Status & (ushort)Statuses.InvalidUser) != 0 || (st.Status & (ushort)Statuses.NotAuthorized) != 0) s += " " + IccDictionary.TabAuthorization;
+			if ((st.Status & (ushort)Statuses.InvalidUser) != 0 || (st.Status & (ushort)Statuses.NotAuthorized) != 0) s += " " + SytarexDictionary.TabAuthorization;
 			 
 			// Disabled (2) and OK (1) add no text; with no failure bits the text comes from
 			// Enabled alone.
 			if (string.IsNullOrEmpty(s))
 			{
 				if (!st.Enabled) return IccDictionary.NetProtectStatus_NotActive;
-				return IccDictionary.StatusOK;
+				return SytarexDictionary.StatusOK;
 			}
 			return s;
 		}

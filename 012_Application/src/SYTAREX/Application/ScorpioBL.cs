@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using ICC.App.Common;
 using SYTAREX.Common;
 using SYTAREX.Resources;
 
@@ -83,7 +82,7 @@ namespace SYTAREX.Application
                 }
                 else
                 {
-                    status_out = IccDictionary.StatusOK;
+                    status_out = SytarexDictionary.StatusOK;
                 }
             }
 
@@ -130,7 +129,7 @@ namespace SYTAREX.Application
                 // With no matching bit, the result is the OK text when returnOK is set, otherwise
                 // an empty string.
                 if (returnOK)
-                    result = IccDictionary.StatusOK;
+                    result = SytarexDictionary.StatusOK;
             }
 
             return result;

@@ -338,7 +338,7 @@ namespace SYTAREX.Application
             {
                 return SYTAREX.Resources.IccDictionary.HWFailure;
             }
-            return SYTAREX.Resources.IccDictionary.StatusOK;
+            return SYTAREX.Resources.SytarexDictionary.StatusOK;
         }
         /// <summary>
         /// An empty tooltip means no fault bit is set, which is reported as OK. An unknown unit
@@ -348,14 +348,14 @@ namespace SYTAREX.Application
         {
             string status = SYTAREX.Application.SensorBL.StatusTooltip(s.StatusBits.GetValueOrDefault());
             if (string.IsNullOrWhiteSpace(status))
-                status = SYTAREX.Resources.IccDictionary.StatusOK;
+                status = SYTAREX.Resources.SytarexDictionary.StatusOK;
 
             SYTAREX.Domain.Unit u = SYTAREX.Application.CacheData.Cache.GetUnit(s.Unit.GetValueOrDefault());
             if (u == null)
                 u = SYTAREX.Application.CacheData.Cache.GetUnit(700);
             string val = string.Format("{0:F" + s.IOSample.DecimalPlaces + "}", s.Value) + " " + u.Abbreviation; ;
 
-            return string.Format(SYTAREX.Resources.IccDictionary.SMS_Sensor_StatusMessage, 
+            return string.Format(SYTAREX.Resources.SytarexDictionary.SMS_Sensor_StatusMessage, 
                 s.Name, s.Description, val, status, SYTAREX.Common.Utilities.GetFormattedDateTime(s.LastSample));
         }
 

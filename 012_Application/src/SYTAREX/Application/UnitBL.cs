@@ -1,4 +1,4 @@
-using SYTAREX.Application.CacheData;
+using static SYTAREX.Application.CacheData;
 using SYTAREX.Domain;
 using System;
 using System.Collections.Generic;

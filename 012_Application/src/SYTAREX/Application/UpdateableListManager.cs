@@ -156,7 +156,7 @@ namespace SYTAREX.Application
 
         private void ReplaceProperty(TEntity entity, string p, object v)
         {
-            var pi = EntityTypeService.GetProperty(entity, p);
+            var pi = EntityTypeService.GetProperties(entity).FirstOrDefault(x => x.Name == p);
             if(pi == null)
             {
                 return;

@@ -208,7 +208,7 @@ namespace SYTAREX.Application
 
             if (currentUser.Supervisor == true)
             {
-                return (int)Role.AccessType.ReadWrite;
+                return (int)Role.AccessType.EditAll;
             }
 
             foreach (var urd in currentUser.UserRoleDomains)
@@ -280,15 +280,15 @@ namespace SYTAREX.Application
 
             if (Math.Max(Math.Max(r0, r1), r3) >= 10)
             {
-                return (int)Role.AccessType.ReadWrite;
+                return (int)Role.AccessType.EditAll;
             }
             else if (Math.Max(Math.Max(r0, r1), r3) >= 5)
             {
-                return (int)Role.AccessType.ReadOnly;
+                return (int)Role.AccessType.Operate;
             }
             else if (Math.Max(Math.Max(r0, r1), r3) >= 1)
             {
-                return (int)Role.AccessType.View;
+                return (int)Role.AccessType.ViewOnly;
             }
             else
             {
@@ -360,7 +360,7 @@ namespace SYTAREX.Application
 
             if (currentUser.Supervisor == true)
             {
-                return (int)Role.AccessType.ReadWrite;
+                return (int)Role.AccessType.EditAll;
             }
 
             foreach (var urd in currentUser.UserRoleDomains)
@@ -428,22 +428,22 @@ namespace SYTAREX.Application
                 r3 = owner2access[ownerId];
             }
 
-            if (Math.Max(Math.Max(r0, r1), r3) >= (int)Role.AccessType.ReadWrite)
+            if (Math.Max(Math.Max(r0, r1), r3) >= (int)Role.AccessType.EditAll)
             {
-                return (int)Role.AccessType.ReadWrite;
+                return (int)Role.AccessType.EditAll;
             }
 
             else if (Math.Max(Math.Max(r0, r1), r3) >= (int)Role.AccessType.ReadWriteRemote)
             {
                 return (int)Role.AccessType.ReadWriteRemote;
             }
-            else if (Math.Max(Math.Max(r0, r1), r3) >= (int)Role.AccessType.ReadOnly)
+            else if (Math.Max(Math.Max(r0, r1), r3) >= (int)Role.AccessType.Operate)
             {
-                return (int)Role.AccessType.ReadOnly;
+                return (int)Role.AccessType.Operate;
             }
-            else if (Math.Max(Math.Max(r0, r1), r3) >= (int)Role.AccessType.View)
+            else if (Math.Max(Math.Max(r0, r1), r3) >= (int)Role.AccessType.ViewOnly)
             {
-                return (int)Role.AccessType.View;
+                return (int)Role.AccessType.ViewOnly;
             }
             else
             {
@@ -455,23 +455,23 @@ namespace SYTAREX.Application
         {
             switch (roleAuthority)
             {
-                case Role.Authorities.FieldUnit:
+                case Role.Authorities.FieldUnitDefAccess:
                     return (Role.AccessType)role.FieldUnitDefAccess;
-                case Role.Authorities.FertFarm:
+                case Role.Authorities.FertFarmDefAccess:
                     return (Role.AccessType)role.FertFarmDefAccess;
-                case Role.Authorities.FertTank:
+                case Role.Authorities.FertTankDefAccess:
                     return (Role.AccessType)role.FertTankDefAccess;
-                case Role.Authorities.FertPump:
+                case Role.Authorities.FertPumpDefAccess:
                     return (Role.AccessType)role.FertPumpDefAccess;
-                case Role.Authorities.FilterProgram:
+                case Role.Authorities.FilterDefAccess:
                     return (Role.AccessType)role.FilterDefAccess;
-                case Role.Authorities.HW:
+                case Role.Authorities.HWDefAccess:
                     return (Role.AccessType)role.HWDefAccess;
-                case Role.Authorities.IO:
+                case Role.Authorities.IODefAccess:
                     return (Role.AccessType)role.IODefAccess;
-                case Role.Authorities.IrrigationProgram:
+                case Role.Authorities.IrrProgramDefAccess:
                     return (Role.AccessType)role.IrrProgramDefAccess;
-                case Role.Authorities.MainLine:
+                case Role.Authorities.MainLineDefAccess:
                     return (Role.AccessType)role.MainLineDefAccess;
                 default:
                     return (Role.AccessType)Role.AccessType.None;

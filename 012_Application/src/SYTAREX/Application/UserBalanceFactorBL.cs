@@ -1,4 +1,3 @@
-using SYTAREX.Common.DependencyUtil;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Domain;
 using SYTAREX.Resources;

@@ -1,4 +1,3 @@
-using SYTAREX.Domain.System;
 using SYTAREX.Resources;
 using SYTAREX.Domain;
 using SYTAREX.Common;

@@ -384,7 +384,7 @@ namespace SYTAREX.Application
                     doubleValue = meter.AccYear;
                     break;
             }
-            var Liter = CacheData.Cache.GetUnit((int)Unit.Units.VolumeLiter);
+            var Liter = CacheData.Cache.GetUnit((int)Unit.Units.Liter);
             var accUnit = meter.VolumeUnit;
             string unitAbb = Liter.Abbreviation;
 
@@ -455,11 +455,11 @@ namespace SYTAREX.Application
             {
                 case Unit.Units.cf3PerMinute:
                 case Unit.Units.MLiterPerMinute:
-                    hour = (Unit.Units.HundredUSgal);
+                    hour = (Unit.Units.Gallon100);
                     break;
                 case Unit.Units.MLiterPerHour:
-                case Unit.Units.USgalPerHour:
-                    hour = (Unit.Units.m3PerMinute);
+                case Unit.Units.GallonPerHour:
+                    hour = (Unit.Units.CubicMeterPerMinute);
                     break;
                 case Unit.Units.LiterPerHour:
                 case Unit.Units.cf3PerSecond:
@@ -509,41 +509,41 @@ namespace SYTAREX.Application
 
             switch ((Unit.Units)meter.PulseUnit.GetValueOrDefault())
             {
-                case Unit.Units.HundredUSgal:
-                case Unit.Units.ThousandUSgal:
+                case Unit.Units.Gallon100:
+                case Unit.Units.KiloGallon1:
                     meter.FlowUnit = (int)Unit.Units.cf3PerMinute;
                     meter.IOSample.DecimalPlaces = 0;
                     meter.VolumeUnit = (int)Unit.Units.cf3;
                     meter.VolumeDecimalPlaces = (byte)0;
                     break;
-                case Unit.Units.USgal:
+                case Unit.Units.Gallon1:
                     meter.FlowUnit = (int)Unit.Units.cf3PerMinute;
                     meter.IOSample.DecimalPlaces = 1;
                     meter.VolumeUnit = (int)Unit.Units.cf3;
                     meter.VolumeDecimalPlaces = (byte)1;
                     break;
-                case Unit.Units.USgalPerMinute:
+                case Unit.Units.GallonPerMinute:
                     meter.FlowUnit = (int)Unit.Units.cf3PerMinute;
                     meter.IOSample.DecimalPlaces = 2;
                     meter.VolumeUnit = (int)Unit.Units.cf3;
                     meter.VolumeDecimalPlaces = (byte)2;
                     break;
-                case Unit.Units.TenLiter:
-                case Unit.Units.HundredLiter:
-                case Unit.Units.m3:
+                case Unit.Units.Liter10:
+                case Unit.Units.Liter100:
+                case Unit.Units.CubicMeter1:
                     meter.FlowUnit = (int)Unit.Units.MLiterPerHour;
                     meter.IOSample.DecimalPlaces = 3;
                     meter.VolumeUnit = (int)Unit.Units.MLiter;
                     meter.VolumeDecimalPlaces = (byte)3;
                     break;
-                case Unit.Units.m3PerMinute:
+                case Unit.Units.CubicMeterPerMinute:
                     meter.FlowUnit = (int)Unit.Units.MLiterPerHour;
                     meter.IOSample.DecimalPlaces = 1;
                     meter.VolumeUnit = (int)Unit.Units.MLiter;
                     meter.VolumeDecimalPlaces = (byte)1;
                     break;
-                case Unit.Units.TenM3:
-                case Unit.Units.HundredM3:
+                case Unit.Units.CubicMeter10:
+                case Unit.Units.CubicMeter100:
                     meter.FlowUnit = (int)Unit.Units.MLiterPerHour;
                     meter.IOSample.DecimalPlaces = 1;
                     meter.VolumeUnit = (int)Unit.Units.MLiter;
@@ -553,21 +553,21 @@ namespace SYTAREX.Application
                 case Unit.Units.HundredKiloliter:
                     meter.FlowUnit = (int)Unit.Units.LiterPerHour;
                     meter.IOSample.DecimalPlaces = 1;
-                    meter.VolumeUnit = (int)Unit.Units.Kiloliter;
+                    meter.VolumeUnit = (int)Unit.Units.CubicMeter;
                     meter.VolumeDecimalPlaces = (byte)0;
                     break;
-                case Unit.Units.DeciLiter:
+                case Unit.Units.Liter0_1:
                 case Unit.Units.YDSgal:
                 case Unit.Units.YDSgalPerMinute:
                     meter.FlowUnit = (int)Unit.Units.LiterPerSecond;
                     meter.IOSample.DecimalPlaces = 1;
-                    meter.VolumeUnit = (int)Unit.Units.VolumeLiter;
+                    meter.VolumeUnit = (int)Unit.Units.Liter;
                     meter.VolumeDecimalPlaces = (byte)1;
                     break;
                 case Unit.Units.Liter:
                     meter.FlowUnit = (int)Unit.Units.LiterPerSecond;
                     meter.IOSample.DecimalPlaces = 0;
-                    meter.VolumeUnit = (int)Unit.Units.VolumeLiter;
+                    meter.VolumeUnit = (int)Unit.Units.Liter;
                     meter.VolumeDecimalPlaces = (byte)0;
                     break;
                 default:
@@ -638,7 +638,7 @@ namespace SYTAREX.Application
                                   " " + accUnit.Abbreviation;
 
             string message = string.Format(
-                IccDictionary.SMS_VirtualMeter_StatusMessage,
+                SytarexDictionary.SMS_VirtualMeter_StatusMessage,
                 m.Name, // 0
                 m.Description, // 1
                 meterData, // 2

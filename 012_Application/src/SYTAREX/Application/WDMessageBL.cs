@@ -94,13 +94,13 @@ namespace SYTAREX.Application
             if (availableElementTypes == null)
             {
                 availableElementTypes = new List<object>();
-                availableElementTypes.Add(new LookupData(imgWaterAssoc, (int)SytarexEntityType.WDWaterAssoc, SytarexDictionary.MainMenu_WDWaterAssoc, string.Empty));
-                availableElementTypes.Add(new LookupData(imgWaterSource, (int)SytarexEntityType.WDWaterSource, SytarexDictionary.MainMenu_WDWaterSources, string.Empty));
-                availableElementTypes.Add(new LookupData(imgDistNode, (int)SytarexEntityType.WDDistNode, SytarexDictionary.MainMenu_WDDistNodes, string.Empty));
-                availableElementTypes.Add(new LookupData(imgConsumerPoint, (int)SytarexEntityType.WDConsumerPoint, SytarexDictionary.MainMenu_WDConsumerPoints, string.Empty));
+                availableElementTypes.Add(new LookupData(imgWaterAssoc, (int)IccEntityType.WDWaterAssoc, SytarexDictionary.MainMenu_WDWaterAssoc, string.Empty));
+                availableElementTypes.Add(new LookupData(imgWaterSource, (int)IccEntityType.WDWaterSource, SytarexDictionary.MainMenu_WDWaterSources, string.Empty));
+                availableElementTypes.Add(new LookupData(imgDistNode, (int)IccEntityType.WDDistNode, SytarexDictionary.MainMenu_WDDistNodes, string.Empty));
+                availableElementTypes.Add(new LookupData(imgConsumerPoint, (int)IccEntityType.WDConsumerPoint, SytarexDictionary.MainMenu_WDConsumerPoints, string.Empty));
                 // WDRequest and Valve both use the valve image.
-                availableElementTypes.Add(new LookupData(imgValve, (int)SytarexEntityType.WDRequest, SytarexDictionary.WDRequest, string.Empty));
-                availableElementTypes.Add(new LookupData(imgValve, (int)SytarexEntityType.Valve, SytarexDictionary.Valve, string.Empty));
+                availableElementTypes.Add(new LookupData(imgValve, (int)IccEntityType.WDRequest, SytarexDictionary.WDRequest, string.Empty));
+                availableElementTypes.Add(new LookupData(imgValve, (int)IccEntityType.DigitalOutput, SytarexDictionary.Valve, string.Empty));
             }
 
             return availableElementTypes;
@@ -130,21 +130,21 @@ namespace SYTAREX.Application
                 // earlier value, which may be null.
                 if (message.Element.GetValueOrDefault() != 0)
                 {
-                    switch ((SytarexEntityType)(message.ElementType.GetValueOrDefault()))
+                    switch ((IccEntityType)(message.ElementType.GetValueOrDefault()))
                     {
-                        case SytarexEntityType.WDConsumerPoint:
+                        case IccEntityType.WDConsumerPoint:
                             message.ElementTypeName = SytarexDictionary.WDConsumerPointDef_Header;
                             break;
-                        case SytarexEntityType.WDDistNode:
+                        case IccEntityType.WDDistNode:
                             message.ElementTypeName = SytarexDictionary.WDDistNodeDef_Header;
                             break;
-                        case SytarexEntityType.WDWaterSource:
+                        case IccEntityType.WDWaterSource:
                             message.ElementTypeName = SytarexDictionary.WDWaterSourceDef_Header;
                             break;
-                        case SytarexEntityType.WDWaterAssoc:
+                        case IccEntityType.WDWaterAssoc:
                             message.ElementTypeName = SytarexDictionary.WDWaterAssocDef_Header;
                             break;
-                        case SytarexEntityType.WDRequest:
+                        case IccEntityType.WDRequest:
                             message.ElementTypeName = SytarexDictionary.WDRequest;
                             break;
                         default:

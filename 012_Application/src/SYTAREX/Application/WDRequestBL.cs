@@ -127,7 +127,7 @@ namespace SYTAREX.Application
                 return 0;
             }
 
-            if (r.Status == (byte)WDRequest.Statuses.Watering)
+            if (r.Status == (byte)WDRequest.Statuses.Started)
             {
                 return r.ActualQuantity;
             }
@@ -158,12 +158,12 @@ namespace SYTAREX.Application
                 return 0;
             }
 
-            if (r.Status == (byte)WDRequest.Statuses.Future || r.Status == (byte)WDRequest.Statuses.SoonValveNotOpen)
+            if (r.Status == (byte)WDRequest.Statuses.Future || r.Status == (byte)WDRequest.Statuses.Today)
             {
                 return r.Quantity;
             }
 
-            if (r.Status == (byte)WDRequest.Statuses.Watering)
+            if (r.Status == (byte)WDRequest.Statuses.Started)
             {
                 return Math.Max(0, (r.Quantity - r.ActualQuantity));
             }
@@ -180,17 +180,17 @@ namespace SYTAREX.Application
 
             switch ((WDRequest.Statuses)r.Status)
             {
-                case WDRequest.Statuses.EndedByQuantity:
+                case WDRequest.Statuses.EndByQuantity:
                     return Resources.SytarexDictionary.WDRequestStatus_EndByQuantity;
-                case WDRequest.Statuses.EndedByTime:
+                case WDRequest.Statuses.EndByTime:
                     return Resources.SytarexDictionary.WDRequestStatus_EndByTime;
-                case WDRequest.Statuses.ErrorNoFlow:
+                case WDRequest.Statuses.NoFlow:
                     return Resources.SytarexDictionary.WDRequestStatus_NoFlow;
-                case WDRequest.Statuses.ErrorConsumerPointHighFlow:
+                case WDRequest.Statuses.EndConsumerPointHighFlow:
                     return Resources.SytarexDictionary.WDRequestStatus_ConsumerPointHighFlow;
-                case WDRequest.Statuses.ErrorDistNodeHighFlow:
+                case WDRequest.Statuses.EndDistNodeHighFlow:
                     return Resources.SytarexDictionary.WDRequestStatus_DistNodeHighFlow;
-                case WDRequest.Statuses.ErrorValveHighFlow:
+                case WDRequest.Statuses.EndValveHighFlow:
                     return Resources.SytarexDictionary.WDRequestStatus_ValveHighFlow;
                 case WDRequest.Statuses.Future:
                     return Resources.SytarexDictionary.WDRequestStatus_Future;
@@ -198,9 +198,9 @@ namespace SYTAREX.Application
                     return Resources.SytarexDictionary.WDRequestStatus_Missed;
                 case WDRequest.Statuses.NotMeetLimitationsError:
                     return Resources.SytarexDictionary.WDRequestStatus_NotMeetLimitations;
-                case WDRequest.Statuses.Watering:
+                case WDRequest.Statuses.Started:
                     return Resources.SytarexDictionary.WDRequestStatus_Watering;
-                case WDRequest.Statuses.SoonValveNotOpen:
+                case WDRequest.Statuses.Today:
                     return Resources.SytarexDictionary.WDRequestStatus_IrrigateSoon;
             }
 

@@ -1,5 +1,4 @@
 using SYTAREX.Common;
-using SYTAREX.Common.DependencyUtil;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces;
@@ -90,10 +89,10 @@ namespace SYTAREX.Application
 
             foreach (string filename in Directory.GetFiles(path, Driver.GetFilePattern(Driver.DriverType.WeatherStation)))
             {
-                // LoadFrom and GetTypes may throw on a bad file; nothing here catches those.
+                // LoadFrom may throw on a bad file; nothing here catches that.
                 Assembly asm = Assembly.LoadFrom(filename);
 
-                foreach (Type t in asm.GetTypes())
+                foreach (Type t in GetLoadableTypes(asm))
                 {
                     if (t.GetInterface("IDriverData") != null)
                     {
@@ -133,7 +132,7 @@ namespace SYTAREX.Application
                 return null;
 
             Assembly asm = driverData.GetType().Assembly;
-            Type[] types = asm.GetTypes();
+            Type[] types = GetLoadableTypes(asm);
 
             foreach (var type in types)
             {
@@ -144,6 +143,22 @@ namespace SYTAREX.Application
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// The plug-in's types; where some cannot load (a settings view whose UI framework the
+        /// runtime lacks), the ones that did.
+        /// </summary>
+        private static Type[] GetLoadableTypes(Assembly asm)
+        {
+            try
+            {
+                return asm.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return Array.FindAll(e.Types, t => t != null);
+            }
         }
 
         /// <summary>

@@ -10,8 +10,6 @@ namespace SYTAREX.Application
         /// added.
         /// </summary>
         None = 0,
-        NONE = None, NoType = None, Unknown = None, IccUnknown = None, NO_DATA = None, NoDefine = None,
-        NotAsigned = None, NotDefined = None, NotSet = None, Undefined = None,
         DigitalInput = 1,
         DigitalOutput = 2,
         AnalogInput = 3,
@@ -160,15 +158,6 @@ namespace SYTAREX.Application
         WDTicketNote = 120,
         WDRequest = 121,
         WDWaterAssocTechnician = 122,
-        /// <summary>
-        /// Other names of the members above, as their callers use them: valve owner types, the
-        /// accumulation history keys and the water-message selectors.
-        /// </summary>
-        IccPctFilter = FilterProgram, IccPctMainLine = MainLine, IccPctInjector = FertPump,
-        IrriDO = DigitalOutput, IrriMeter = MeterDI, IrriVitrualMeter = VirtualMeter, IrriAccSensor = SensorDI,
-        SubSystem = SubSystemSummary,
-        WDMsgsConsumerPoint = WDConsumerPoint, WDMsgsDistNode = WDDistNode, WDMsgsWaterSource = WDWaterSource,
-        WDMsgsWaterAssoc = WDWaterAssoc,
         /// <summary>
         /// All is 255, the highest value listed here.
         /// </summary>

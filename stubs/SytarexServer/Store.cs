@@ -1,0 +1,378 @@
+// Part of the SYTAREX server stand-in (stubs/SytarexServer): the in-memory store behind every hosted
+// operation. It is loaded from the JSON project file given at start-up and kept in memory (the file
+// is never written back). One generic rule set answers all contracts: Get* operations return what
+// is stored, filtered by the request's selectors; Update*/Save*/Add* operations store, renumber or
+// delete the entities they carry; every other operation is a command for the field units, which
+// are not here: it is logged and answered with an empty reply.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.ServiceModel;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using SYTAREX.Service.Interfaces;
+using TrackableEntities;
+
+namespace SytarexServer
+{
+    public static class Store
+    {
+        private static readonly object gate = new object();
+        private static readonly Dictionary<Type, List<object>> tables = new Dictionary<Type, List<object>>();
+        private static readonly Dictionary<string, List<Type>> typesByName = new Dictionary<string, List<Type>>();
+        private static readonly HashSet<Type> entityTypes = new HashSet<Type>();
+        private static JObject server = new JObject();
+
+        /// <summary>
+        /// Reads the project file: "Server" holds the server's own answers (ServerVersion, SystemId,
+        /// and the licence flags, which stay false unless the file names them); every other key is a
+        /// DataContract type name (simple or full) with one object or an array of them.
+        /// </summary>
+        public static void Load(string path, Assembly contracts)
+        {
+            var assemblies = new[] { contracts }.Concat(contracts.GetReferencedAssemblies()
+                .Where(a => a.Name.StartsWith("SYTAREX")).Select(Assembly.Load));
+            foreach (Type t in assemblies.SelectMany(Loadable))
+            {
+                if (!t.IsClass || t.IsAbstract || t.IsGenericTypeDefinition || t.GetCustomAttribute<DataContractAttribute>() == null)
+                    continue;
+                foreach (string name in new[] { t.Name, t.FullName })
+                {
+                    if (!typesByName.TryGetValue(name, out List<Type> list))
+                        typesByName[name] = list = new List<Type>();
+                    list.Add(t);
+                }
+            }
+            // The types the clients save through a request's DataList are the server's tables.
+            foreach (MethodInfo op in contracts.GetTypes().Where(t => t.IsInterface).SelectMany(t => t.GetMethods()))
+                foreach (ParameterInfo p in op.GetParameters())
+                {
+                    Type element = ElementType(p.ParameterType.GetProperty("DataList")?.PropertyType);
+                    if (element != null)
+                        entityTypes.Add(element);
+                }
+
+            var serializer = JsonSerializer.Create(new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Local });
+            JObject file = JObject.Parse(File.ReadAllText(path));
+            foreach (JProperty section in file.Properties())
+            {
+                if (section.Name == "Server")
+                {
+                    server = (JObject)section.Value;
+                    continue;
+                }
+                if (!typesByName.TryGetValue(section.Name, out List<Type> candidates))
+                    throw new InvalidDataException($"'{section.Name}' names no DataContract type of the server's contracts");
+                if (candidates.Count > 1)
+                    throw new InvalidDataException($"'{section.Name}' is ambiguous, use one of: " + string.Join(", ", candidates.Select(c => c.FullName)));
+                Type type = candidates[0];
+                IEnumerable<JToken> items = section.Value is JArray array ? array : new[] { section.Value };
+                foreach (JToken item in items)
+                    Save(item.ToObject(type, serializer), null);
+            }
+        }
+
+        /// <summary>The types of an assembly that load here (WPF types of a library do not under Mono).</summary>
+        private static IEnumerable<Type> Loadable(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                return ex.Types.Where(t => t != null);
+            }
+        }
+
+        /// <summary>Answers one call of the operation <paramref name="key"/> ("Contract.Operation").</summary>
+        public static object Invoke(string key, object[] args)
+        {
+            MethodInfo op = SyncContracts.Operations[key];
+            Type ret = SyncContracts.Unwrap(op.ReturnType);
+            object request = args.FirstOrDefault(a => a != null && a.GetType().GetCustomAttribute<DataContractAttribute>() != null);
+            Type primary = ElementType(request?.GetType().GetProperty("DataList")?.PropertyType);
+            try
+            {
+                lock (gate)
+                {
+                    if (op.Name.StartsWith("Get"))
+                        return Answer(Read(ret, request, primary));
+                    if (op.Name.StartsWith("Update") || op.Name.StartsWith("Save") || op.Name.StartsWith("Add"))
+                        return Answer(Write(ret, request));
+                    Console.WriteLine($"command {key} {Describe(args)}: no field units here");
+                    return Answer(New(ret));
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine($"{key} failed: {ex}");
+                throw new FaultException<IccServerException>(new IccServerException
+                {
+                    ErrorCode = (int)SytarexServerErrorCodes.UnknownException,
+                    Message = ex.Message,
+                    Details = ex.ToString()
+                }, ex.Message);
+            }
+        }
+
+        private static object Read(Type ret, object request, Type primary)
+        {
+            Type element = ElementType(ret);
+            if (element != null)
+                return TypedList(element, Select(element, request, primary));
+            object response = New(ret);
+            if (response == null || ret.IsValueType || ret == typeof(string))
+                return response;
+            foreach (PropertyInfo p in ret.GetProperties().Where(p => p.CanWrite))
+            {
+                element = ElementType(p.PropertyType);
+                if (element != null && element != typeof(object) && (tables.Keys.Any(element.IsAssignableFrom) || entityTypes.Contains(element)))
+                    p.SetValue(response, TypedList(element, Select(element, request, primary)));
+                else if (element != null && p.Name == "LookupDataList" && primary != null)
+                    p.SetValue(response, TypedList(element, Select(primary, request, primary).Select(e => Project(e, element))));
+                else if (element == null && tables.ContainsKey(p.PropertyType))
+                    p.SetValue(response, Select(p.PropertyType, request, primary).FirstOrDefault());
+            }
+            return response;
+        }
+
+        private static object Write(Type ret, object request)
+        {
+            var saved = new List<object>();
+            if (request != null)
+                foreach (PropertyInfo p in request.GetType().GetProperties())
+                {
+                    object value = p.GetValue(request);
+                    if (value == null)
+                        continue;
+                    if (ElementType(p.PropertyType) is Type element && element.GetCustomAttribute<DataContractAttribute>() != null)
+                        foreach (object item in (IEnumerable)value)
+                            saved.Add(Save(item, p.Name));
+                    else if (p.PropertyType.GetCustomAttribute<DataContractAttribute>() != null && p.PropertyType.IsClass)
+                        saved.Add(Save(value, p.Name));
+                }
+            saved.RemoveAll(s => s == null);
+            Type listed = ElementType(ret);
+            if (listed != null)
+                return TypedList(listed, saved.Where(listed.IsInstanceOfType));
+            object response = New(ret);
+            if (response == null || ret.IsValueType || ret == typeof(string))
+                return response;
+            foreach (PropertyInfo p in ret.GetProperties().Where(p => p.CanWrite))
+            {
+                Type element = ElementType(p.PropertyType);
+                if (element != null && saved.Any(element.IsInstanceOfType))
+                    p.SetValue(response, TypedList(element, saved.Where(element.IsInstanceOfType)));
+                else if (element == null && saved.Any(p.PropertyType.IsInstanceOfType))
+                    p.SetValue(response, saved.First(p.PropertyType.IsInstanceOfType));
+            }
+            return response;
+        }
+
+        /// <summary>
+        /// Stores one entity: Deleted removes the stored one with its Id, a new one without an Id
+        /// gets the next free Id, otherwise it replaces the one with its Id. Returns what is stored,
+        /// or null for a deletion.
+        /// </summary>
+        private static object Save(object entity, string from)
+        {
+            Type type = entity.GetType();
+            if (!tables.TryGetValue(type, out List<object> table))
+                tables[type] = table = new List<object>();
+            PropertyInfo idProperty = IdProperty(type);
+            int id = idProperty == null ? 0 : Convert.ToInt32(idProperty.GetValue(entity));
+            var trackable = entity as ITrackable;
+            List<string> modified = trackable?.TrackingState == TrackingState.Modified ? trackable.ModifiedProperties?.ToList() : null;
+            if (trackable?.TrackingState == TrackingState.Deleted)
+            {
+                table.RemoveAll(e => Convert.ToInt32(idProperty?.GetValue(e) ?? 0) == id);
+                Log(from, type, id, "deleted");
+                return null;
+            }
+            if (idProperty != null && id == 0)
+                idProperty.SetValue(entity, id = table.Select(e => Convert.ToInt32(idProperty.GetValue(e))).DefaultIfEmpty().Max() + 1);
+            int index = idProperty == null ? -1 : table.FindIndex(e => Convert.ToInt32(idProperty.GetValue(e)) == id);
+            if (index >= 0)
+                table[index] = entity;
+            else
+                table.Add(entity);
+            AcceptChanges(entity);
+            Log(from, type, id, index >= 0 ? "replaced" : "added");
+            if (modified != null && modified.Count > 0 && idProperty != null)
+                DispatcherService.Publish(type, id, modified.Select(name => type.GetProperty(name)).Where(p => p != null).ToList(), entity);
+            return entity;
+        }
+
+        /// <summary>What the database would hold: no tracking states, deleted children gone.</summary>
+        private static void AcceptChanges(object entity)
+        {
+            if (!(entity is ITrackable trackable))
+                return;
+            trackable.TrackingState = TrackingState.Unchanged;
+            trackable.ModifiedProperties = null;
+            foreach (PropertyInfo p in entity.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0))
+            {
+                if (!(ElementType(p.PropertyType) is Type element) || !typeof(ITrackable).IsAssignableFrom(element))
+                    continue;
+                if (!(p.GetValue(entity) is IList children))
+                    continue;
+                foreach (ITrackable child in children.Cast<ITrackable>().Where(c => c?.TrackingState == TrackingState.Deleted).ToList())
+                    children.Remove(child);
+                foreach (object child in children)
+                    AcceptChanges(child);
+            }
+        }
+
+        /// <summary>
+        /// The stored entities of a type (or deriving from it) that match the request's selectors: Id and every Select*
+        /// member with a value, matched to the entity member of that name (SelectByIds and
+        /// SelectedIds to Id, SelectFieldUnitIds to FieldUnitId, SelectInternalNum to
+        /// InternalNumber, ...). Id selectors name the contract's own entities only; a selector
+        /// that names no member of the type does not filter it.
+        /// </summary>
+        private static IEnumerable<object> Select(Type type, object request, Type primary)
+        {
+            IEnumerable<object> items = tables.Where(t => type.IsAssignableFrom(t.Key)).SelectMany(t => t.Value);
+            if (request == null)
+                return items.ToList();
+            foreach (PropertyInfo p in request.GetType().GetProperties())
+            {
+                if (p.Name != "Id" && !p.Name.StartsWith("Select"))
+                    continue;
+                object value = p.GetValue(request);
+                if (!IsSelector(value))
+                    continue;
+                string name = p.Name == "Id" ? "Id"
+                    : p.Name.StartsWith("Selected") ? p.Name.Substring(8)
+                    : p.Name.StartsWith("SelectBy") ? p.Name.Substring(8) : p.Name.Substring(6);
+                bool many = !(value is string) && value is IEnumerable;
+                if (many && name.EndsWith("Ids"))
+                    name = name.Substring(0, name.Length - 1);
+                if (name == "Id" && primary != null && type != primary)
+                    continue;
+                PropertyInfo member = Member(type, name);
+                if (member == null)
+                    continue;
+                List<object> wanted = many ? ((IEnumerable)value).Cast<object>().ToList() : new List<object> { value };
+                items = items.Where(e => wanted.Any(w => Same(member.GetValue(e), w))).ToList();
+            }
+            return items.ToList();
+        }
+
+        private static bool IsSelector(object value)
+        {
+            switch (value)
+            {
+                case null: return false;
+                case string s: return s.Length > 0;
+                case bool _: return false;
+                case DateTime _: return false;
+                case Guid g: return g != Guid.Empty;
+                case IEnumerable e: return e.Cast<object>().Any();
+                default: return value.GetType().IsPrimitive || value.GetType().IsEnum ? Convert.ToInt64(value) != 0 : false;
+            }
+        }
+
+        private static PropertyInfo Member(Type type, string name)
+        {
+            PropertyInfo[] props = type.GetProperties().Where(p => p.GetIndexParameters().Length == 0).ToArray();
+            return props.FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase))
+                ?? props.FirstOrDefault(p => string.Equals(p.Name, name + "Id", StringComparison.OrdinalIgnoreCase))
+                ?? (props.Count(p => p.Name.StartsWith(name)) == 1 ? props.First(p => p.Name.StartsWith(name)) : null);
+        }
+
+        private static bool Same(object stored, object wanted)
+        {
+            if (stored == null)
+                return false;
+            if (stored is string s)
+                return string.Equals(s, wanted as string, StringComparison.OrdinalIgnoreCase);
+            if ((stored.GetType().IsPrimitive || stored.GetType().IsEnum) && (wanted.GetType().IsPrimitive || wanted.GetType().IsEnum))
+                return Convert.ToInt64(stored) == Convert.ToInt64(wanted);
+            return stored.Equals(wanted);
+        }
+
+        /// <summary>A lookup row made from an entity: the members both have by name.</summary>
+        private static object Project(object entity, Type lookupType)
+        {
+            object row = New(lookupType);
+            foreach (PropertyInfo target in lookupType.GetProperties().Where(p => p.CanWrite && p.GetIndexParameters().Length == 0))
+            {
+                PropertyInfo source = entity.GetType().GetProperty(target.Name);
+                if (source != null && source.CanRead && target.PropertyType.IsAssignableFrom(source.PropertyType))
+                    target.SetValue(row, source.GetValue(entity));
+            }
+            return row;
+        }
+
+        /// <summary>The server's own values ("Server" in the project file) on every reply that has them.</summary>
+        private static object Answer(object response)
+        {
+            if (response == null || response.GetType().IsValueType || response is string || response is IEnumerable)
+                return response;
+            foreach (JProperty value in server.Properties())
+            {
+                PropertyInfo p = response.GetType().GetProperty(value.Name);
+                if (p != null && p.CanWrite)
+                    p.SetValue(response, value.Value.ToObject(p.PropertyType));
+            }
+            return response;
+        }
+
+        private static object New(Type type)
+        {
+            if (type == typeof(void))
+                return null;
+            if (type.IsValueType)
+                return Activator.CreateInstance(type);
+            if (type == typeof(string))
+                return null;
+            return type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : FormatterServices.GetUninitializedObject(type);
+        }
+
+        private static IList TypedList(Type element, IEnumerable<object> items)
+        {
+            IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+            foreach (object item in items)
+                list.Add(item);
+            return list;
+        }
+
+        private static Type ElementType(Type type)
+        {
+            if (type == null || type == typeof(string) || !type.IsGenericType)
+                return null;
+            Type[] args = type.GetGenericArguments();
+            return args.Length == 1 && typeof(IEnumerable).IsAssignableFrom(type) ? args[0] : null;
+        }
+
+        private static PropertyInfo IdProperty(Type type)
+        {
+            PropertyInfo p = type.GetProperty("Id") ?? type.GetProperty("ID");
+            return p != null && p.PropertyType == typeof(int) && p.CanWrite ? p : null;
+        }
+
+        private static string Describe(object[] args)
+        {
+            return string.Join(", ", args.Select(a => a == null || a.GetType().IsPrimitive || a is string ? a?.ToString() ?? "null"
+                : string.Join(" ", a.GetType().GetProperties().Select(p => (p.Name, Value: p.GetValue(a)))
+                    .Where(v => IsSelector(v.Value) || v.Value is true).Select(v => $"{v.Name}={Text(v.Value)}"))));
+        }
+
+        private static string Text(object value)
+        {
+            return value is IEnumerable e && !(value is string) ? "[" + string.Join(",", e.Cast<object>()) + "]" : value.ToString();
+        }
+
+        private static void Log(string from, Type type, int id, string what)
+        {
+            if (from != null)
+                Console.WriteLine($"{type.Name} {id} {what}");
+        }
+    }
+}

@@ -196,7 +196,7 @@ namespace SYTAREX.External.WS.AgrarMeteorologie
           
           if (driver.DriverPars.ET != 0 && ais[driver.DriverPars.ET] != null) {
             DataLoggerData hd = new DataLoggerData();
-            hd.Type = SytarexEntityType.AI;
+            hd.Type = IccEntityType.AnalogInput;
             hd.Time = time.ToUniversalTime();
             hd.Data = et;
             var ai = ais[driver.DriverPars.ET];
@@ -223,7 +223,7 @@ namespace SYTAREX.External.WS.AgrarMeteorologie
             
           if (driver.DriverPars.Rain != 0 && ais[driver.DriverPars.Rain] != null) {
             DataLoggerData hd = new DataLoggerData();
-            hd.Type = SytarexEntityType.AI;
+            hd.Type = IccEntityType.AnalogInput;
             hd.Time = time.ToUniversalTime();
             hd.Data = rain;
             var ai = ais[driver.DriverPars.Rain];

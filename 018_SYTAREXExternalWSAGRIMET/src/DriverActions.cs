@@ -49,7 +49,7 @@ namespace SYTAREX.External.WS.AGRIMET
             string data = string.Empty;
             try
             {
-                data = getData(queryString);
+                data = getData(driver.DriverPars.ServerAddress, queryString);
             }
             catch(Exception e)
             {
@@ -74,8 +74,8 @@ namespace SYTAREX.External.WS.AGRIMET
                     records.Add(new WSDataRecord()
                     {
                         Date = date,
-                        ET = Application.UnitBL.Convert(Domain.Unit.Units.Inches, Domain.Unit.Units.Millimeter, etTalley),
-                        PP = Application.UnitBL.Convert(Domain.Unit.Units.Inches, Domain.Unit.Units.Millimeter, ppTalley),
+                        ET = Application.UnitBL.Convert(Domain.Unit.Units.Inch, Domain.Unit.Units.Milimeter, etTalley),
+                        PP = Application.UnitBL.Convert(Domain.Unit.Units.Inch, Domain.Unit.Units.Milimeter, ppTalley),
                     });
                 }
             }
@@ -158,9 +158,8 @@ namespace SYTAREX.External.WS.AGRIMET
             return lines;
         }
 
-        private string getData(string queryString)
+        private string getData(string hostPath, string queryString)
         {
-            string hostPath = "https://www.usbr.gov/pn-bin/daily.pl?";
             string url = hostPath + queryString;
 
             try

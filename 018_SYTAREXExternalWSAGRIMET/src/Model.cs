@@ -30,6 +30,22 @@ namespace SYTAREX.External.WS.AGRIMET
             }
         }
 
+        /// <summary>
+        /// The vendor's daily data page; the query follows the '?'.
+        /// </summary>
+        private string serverAddress = "https://www.usbr.gov/pn-bin/daily.pl?";
+        public string ServerAddress
+        {
+            get
+            {
+                return serverAddress;
+            }
+            set
+            {
+                serverAddress = value;
+            }
+        }
+
         private string preview = string.Empty;
         public string Preview
         {

@@ -183,7 +183,7 @@ namespace SYTAREX.External.WS.FTP
                     {
                         ChartElement ce = new ChartElement();
                         ce.ElementId = ai.Id;
-                        ce.ElementType = SytarexEntityType.AnalogInput;
+                        ce.ElementType = IccEntityType.AnalogInput;
                         ce.Property = 0;
                         elements.Add(ce);
                         mapIdToElementIndex.Add(elements.Count - 1, ai.Id);
@@ -191,7 +191,7 @@ namespace SYTAREX.External.WS.FTP
 
                     await service.GetChartData(DateTime.Today.AddDays(1), DateTime.Today.AddDays(2), elements);
 
-                    if (service.ErrorCode != ServiceErrorCode.ServiceSuccess)
+                    if (service.ErrorCode != SytarexServerErrorCodes.NoError)
                     {
                         return historyRecords;
                     }
@@ -326,7 +326,7 @@ namespace SYTAREX.External.WS.FTP
                             continue;
                         
                         DataLoggerData hd = new DataLoggerData();
-                        hd.Type = SytarexEntityType.AnalogInput;
+                        hd.Type = IccEntityType.AnalogInput;
                         hd.Time = dateTime.ToUniversalTime();
                         hd.Data = tmpVal; 
                         if (ais.ContainsKey(aiId))
@@ -349,7 +349,7 @@ namespace SYTAREX.External.WS.FTP
                         DateTime ls = ai.LastSample ?? DateTime.MinValue;
                         if (ls < hd.Time)
                         {
-                            ai.LastSample = DateTime.UtcNow;
+                            ai.LastSample = hd.Time;
                             AnalogInputBL.Update(ai, tmpVal);
                         }
                     }
@@ -383,7 +383,7 @@ namespace SYTAREX.External.WS.FTP
                         int aiId = mapChannelToAI[etChannel];
                         ChartElement ce = new ChartElement();
                         ce.ElementId = aiId;
-                        ce.ElementType = SytarexEntityType.AnalogInput;
+                        ce.ElementType = IccEntityType.AnalogInput;
                         ce.Property = 0;
                         elements.Add(ce);
                         etId = elements.Count - 1;
@@ -397,7 +397,7 @@ namespace SYTAREX.External.WS.FTP
                         int aiId = mapChannelToAI[rainChannel];
                         ChartElement ce = new ChartElement();
                         ce.ElementId = aiId;
-                        ce.ElementType = SytarexEntityType.AnalogInput;
+                        ce.ElementType = IccEntityType.AnalogInput;
                         ce.Property = 0;
                         elements.Add(ce);
                         rainId = elements.Count - 1;
@@ -411,7 +411,7 @@ namespace SYTAREX.External.WS.FTP
                         ChartSAL service = new ChartSAL();
                         service.ForceServer = true;
                         await service.GetChartData(d.Date, d.AddDays(1).AddSeconds(-1), elements);
-                        if (service.ErrorCode != ServiceErrorCode.ServiceSuccess)
+                        if (service.ErrorCode != SytarexServerErrorCodes.NoError)
                         {
                             return historyRecords;
                         }

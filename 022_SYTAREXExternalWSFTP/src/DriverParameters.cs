@@ -1,6 +1,4 @@
 using System;
-using WSIntegration.Base;
-using SYTAREX.Domain.Network;
 
 namespace SYTAREX.External.WS.FTP
 {

@@ -356,7 +356,7 @@ namespace SYTAREX.External.WS.FTP
                 PART_LicenseCodeBtn.Visibility = Visibility.Hidden;
 
                 MessageBox.Show(
-                    this.GetWindow(),
+                    Utils.GetWindow(this),
                     SytarexDictionary.DriverActivated,
                     SytarexDictionary.WeatherStationDef_Driver,
                     MessageBoxButton.OK,
@@ -369,7 +369,7 @@ namespace SYTAREX.External.WS.FTP
                 PART_LicenseCode.IsReadOnly = false;
                 PART_LicenseCodeBtn.Visibility = Visibility.Visible;
                 MessageBox.Show(
-                    this.GetWindow(),
+                    Utils.GetWindow(this),
                     SytarexDictionary.InvalidDriverLicense,
                     SytarexDictionary.WeatherStationDef_Driver,
                     MessageBoxButton.OK,

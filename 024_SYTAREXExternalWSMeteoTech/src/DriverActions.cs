@@ -198,7 +198,7 @@ namespace SYTAREX.External.WS.MeteoTech
             {
                 using (WebClient client = new WebClient())
                 {
-                    data = client.DownloadString("http://meteo-tech.co.il/negev/negev_weekly.asp?" + queryString);
+                    data = client.DownloadString(driverData.DriverPars.ServerAddress + "negev_weekly.asp?" + queryString);
 
                     // The weekly page only links to the report file, and the file name sits inside
                     // the brackets of the FileDownload(...) call.
@@ -213,7 +213,7 @@ namespace SYTAREX.External.WS.MeteoTech
                         data = data.Substring(0, linkPosition);
                         // The name inside the brackets becomes weekly_<name>.asc, and that file is
                         // downloaded with the same client.
-                        string link = "http://meteo-tech.co.il/negev/client/weekly_" + data + ".asc";
+                        string link = driverData.DriverPars.ServerAddress + "client/weekly_" + data + ".asc";
                         data = client.DownloadString(link);
                     }
                     else

@@ -10,6 +10,10 @@ namespace SYTAREX.External.WS.MeteoTech
         private int etField = 1;
         private int rainField = 2;
         private string preview = string.Empty;
+        /// <summary>
+        /// The vendor's folder that holds the weekly page and, below client/, the report files.
+        /// </summary>
+        private string serverAddress = "http://meteo-tech.co.il/negev/";
 
         /// <summary>
         /// Gets the text parameters.
@@ -46,6 +50,12 @@ namespace SYTAREX.External.WS.MeteoTech
         {
             get { return preview; }
             set { preview = value; }
+        }
+
+        public string ServerAddress
+        {
+            get { return serverAddress; }
+            set { serverAddress = value; }
         }
     }
 }

@@ -39,7 +39,14 @@ namespace SYTAREX.Service.Interfaces {
         /// <summary>The account is not authorized to login</summary>
         NotAuthorized = 6,
         /// <summary>Locked after too many retries</summary>
-        LockedToManyRetries = 7
+        LockedToManyRetries = 7,
+        // The second-factor outcomes the web client (038) tells apart.
+        /// <summary>Password right, second code wrong</summary>
+        InvalidSecondCodeEntered = 8,
+        /// <summary>Wrong one-time password</summary>
+        IncorrectOtpPassword = 9,
+        /// <summary>The one-time password has expired</summary>
+        ExpiredOtp = 10
     }
 
     /// <summary>Login by codes</summary>
@@ -165,6 +172,19 @@ namespace SYTAREX.Service.Interfaces {
         /// <summary>General license exceeded warning (licensed mode is off)</summary>
         LicenseExceeded = -99999,
         ExceedMaxElements = LicenseExceeded,
+        // Further codes the client's error display (034 BaseController) tells apart.
+        /// <summary>The requested item does not exist</summary>
+        NotFound = -6,
+        /// <summary>A database error that is not shown to the user</summary>
+        SQLError_UNKNOW = -51,
+        /// <summary>The server refused the application's licence</summary>
+        LicenseError = -99996,
+        /// <summary>The calling application is not registered at the server</summary>
+        UnRegisteredApp = -4002,
+        /// <summary>No user is registered for the request; the server's message tells more</summary>
+        ThereIsNoRegistratedUser = -4003,
+        /// <summary>A chip proportion needed by the calculation is missing</summary>
+        MissingChipProportionError = -3009,
     }
 
     /// <summary>A response can be one of the following states</summary>

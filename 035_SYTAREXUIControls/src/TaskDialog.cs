@@ -147,6 +147,14 @@ namespace SYTAREX.UI.Controls
 
         public static TaskDialogResult Show(Window owner, string header, string content, string detail, TaskDialogButton buttons, TaskDialogIcon icon)
         {
+            return Show(owner, header, header, content, detail, buttons, icon);
+        }
+
+        /// <summary>
+        /// The same with a window title of its own above the header.
+        /// </summary>
+        public static TaskDialogResult Show(Window owner, string title, string header, string content, string detail, TaskDialogButton buttons, TaskDialogIcon icon)
+        {
             var dialog = new TaskDialog
             {
                 Header = header,
@@ -159,7 +167,7 @@ namespace SYTAREX.UI.Controls
             var window = new Window
             {
                 Owner = owner,
-                Title = header,
+                Title = title,
                 Content = dialog,
                 SizeToContent = SizeToContent.WidthAndHeight,
                 ResizeMode = ResizeMode.NoResize,

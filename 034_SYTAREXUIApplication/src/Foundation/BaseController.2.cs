@@ -13,8 +13,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using SYTAREX.Application;
 using SYTAREX.Application.Helper;
-using SYTAREX.App.Common;
-using SYTAREX.App.Helper;
 using SYTAREX.Common;
 using SYTAREX.Domain;
 using SYTAREX.Domain.DataClass;
@@ -447,7 +445,7 @@ namespace SYTAREX.UI.Application.Foundation
         /// 0 are skipped, so unsaved rows and rows without an owner never block a delete. usedByDic
         /// must already be created by ResetUsedItems.
         /// </summary>
-        protected void AddUsedItems<T>(List<T> usedList, SytarexEntityType entityType) where T: ILookupData
+        protected void AddUsedItems<T>(List<T> usedList, IccEntityType entityType) where T: ILookupData
         {
             foreach (var val in usedList)
             {
@@ -468,7 +466,7 @@ namespace SYTAREX.UI.Application.Foundation
             }
         }
 
-        protected void AddUsedItems(List<LookupData> usedList, SytarexEntityType entityType)
+        protected void AddUsedItems(List<LookupData> usedList, IccEntityType entityType)
         {
             AddUsedItems<LookupData>(usedList, entityType);
         }
@@ -528,7 +526,7 @@ namespace SYTAREX.UI.Application.Foundation
                 var rc = listViewModel.GridView as UserControl;
                 if (rc != null)
                 {
-                    var dgr = rc.Content as DataGrid;
+                    var dgr = rc.Content as System.Windows.Controls.DataGrid;
                     if (dgr != null)
                         dgr.RowHeaderStyle = (SpecialGridRowHeader as System.Windows.Style);
                 }
@@ -1432,7 +1430,7 @@ namespace SYTAREX.UI.Application.Foundation
 
             if (ListViewModel.Entities.Count >= maximum)
             {
-                ShowWarning(Container, ListViewModel.View, SytarexDictionary.Messages_CannotAddMoreElementsHeader, SytarexDictionary.Messages_CannotAddMoreElementsContent);
+                ShowWarning(Container, ListViewModel.View, SytarexDictionary.Messages_CannotAddMoreElementsHeader, SytarexDictionary.Messages_CannotAddMoreElementsContent, string.Empty);
                 return false;
             }
 

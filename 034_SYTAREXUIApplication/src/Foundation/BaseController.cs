@@ -1,5 +1,4 @@
 using SYTAREX.Application;
-using SYTAREX.Application.Foundation;
 using SYTAREX.Application.Helper;
 using SYTAREX.Common;
 using System;
@@ -19,7 +18,7 @@ namespace SYTAREX.UI.Application.Foundation {
 		protected Dictionary<string, int> mapColumnNameToIndex;
 
 		public List<SYTAREX.Service.Interfaces.GroupHeader> SubSystemGroups { get; protected set; }
-		public SYTAREX.Application.SytarexEntityType GroupBy { get; protected set; }
+		public SYTAREX.Application.IccEntityType GroupBy { get; protected set; }
 		public List<int> Filters { get; protected set; }
 		public List<int> SortFields { get; protected set; }
 
@@ -495,7 +494,7 @@ namespace SYTAREX.UI.Application.Foundation {
 			if (!this.RunAsHidden) {
 				var ct = this.GetCancellationSource();
 				try {
-					using (var bw = SYTAREX.UI.Controls.BusyWindow.Start(ct, false)) {
+					using (var bw = BusyWindow.Start(ct, false)) {
 						await LoadData(ct);
                     }
 				}
@@ -814,13 +813,13 @@ namespace SYTAREX.UI.Application.Foundation {
 				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.SQLError_UNKNOW:
 					return false;
 
-				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.IrrNoFUnitTypeError:
+				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.CannotResolveFieldUnitType:
 					message = SYTAREX.Resources.SytarexDictionary.Messages_ServiceFaultCannotResolveFieldUnitType;
 					break;
-				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.IrrServerPartImportError:
+				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.CannotUpdateIRRInetServer:
 					message = SYTAREX.Resources.SytarexDictionary.Messages_ServiceFaultCannotUpdateIRRInetServer;
 					break;
-				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.CommunicationError:
+				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.CommunicationFailureWithService:
 					message = SYTAREX.Resources.SytarexDictionary.Messages_ServiceFaultCommunicationProblem;
 					break;
 				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.UnRegisteredApp:
@@ -835,19 +834,19 @@ namespace SYTAREX.UI.Application.Foundation {
 					message = detail;
 					break;
 
-				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.LicenseWarning_ExceedMaxElements:
+				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.LicenseExceeded:
 					message = SYTAREX.Resources.SytarexDictionary.SYTAREX_Service_License_Warning_ExceedMaxElements;
 					break;
 
-				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.LicenseWarning_ExceedMaxUserTableElements:
+				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.LicenseUserTableExceeded:
 					message = SYTAREX.Resources.SytarexDictionary.SYTAREX_Service_License_Warning_ExceedMaxUserTableElements;
 					break;
 
-				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.LicenseWarning_ExceedMaxNewIrriv:
+				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.LicenseNewIrrivExceeded:
 					message = SYTAREX.Resources.SytarexDictionary.SYTAREX_Service_License_Warning_ExceedMaxNewIrriv;
 					break;
 				/*----------- Common ------------*/
-				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.SQLError_FKViol:
+				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.UpdateDatabaseError:
 					message = service.ErrorMessage;
 					detail = service.LastExceptionMessage + "\n" + service.LastExceptionDetail;
 					break;
@@ -964,13 +963,13 @@ namespace SYTAREX.UI.Application.Foundation {
 					break;
 				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.SQLError_UNKNOW:
 					break;
-				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.IrrNoFUnitTypeError:
+				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.CannotResolveFieldUnitType:
 					ms.Value.ShowError(view, SYTAREX.Resources.SytarexDictionary.ProblemInSYTAREXApplication, header, service.ErrorMessage);
 					break;
-				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.IrrServerPartImportError:
+				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.CannotUpdateIRRInetServer:
 					ms.Value.ShowError(view, SYTAREX.Resources.SytarexDictionary.ProblemInSYTAREXApplication, header, service.ErrorMessage);
 					break;
-				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.CommunicationError:
+				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.CommunicationFailureWithService:
 					ms.Value.ShowError(view, SYTAREX.Resources.SytarexDictionary.ProblemInSYTAREXApplication, header, service.ErrorMessage);
 					break;
 				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.UnRegisteredApp:
@@ -982,17 +981,17 @@ namespace SYTAREX.UI.Application.Foundation {
 				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.ThereIsNoRegistratedUser:
 					ms.Value.ShowError(view, SYTAREX.Resources.SytarexDictionary.ProblemInSYTAREXApplication, header, service.ErrorMessage);
 					break;
-				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.LicenseWarning_ExceedMaxElements:
+				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.LicenseExceeded:
 					ms.Value.ShowError(view, SYTAREX.Resources.SytarexDictionary.SYTAREX_Service_License, header, service.ErrorMessage);
 					break;
-				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.LicenseWarning_ExceedMaxUserTableElements:
+				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.LicenseUserTableExceeded:
 					ms.Value.ShowError(view, SYTAREX.Resources.SytarexDictionary.SYTAREX_Service_License, header, service.ErrorMessage);
 					break;
-				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.LicenseWarning_ExceedMaxNewIrriv:
+				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.LicenseNewIrrivExceeded:
 					ms.Value.ShowError(view, SYTAREX.Resources.SytarexDictionary.SYTAREX_Service_License, header, service.ErrorMessage);
 					break;
 				/*----------- Common ------------*/
-				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.SQLError_FKViol:
+				case SYTAREX.Service.Interfaces.SytarexServerErrorCodes.UpdateDatabaseError:
 					ms.Value.ShowException(view, header, service.ErrorMessage, service.LastExceptionMessage, service.LastExceptionDetail);
 					break;
 				default:
@@ -1139,8 +1138,8 @@ namespace SYTAREX.UI.Application.Foundation {
 		private bool canRevert;
 		private readonly DelegateCommand addNewCommand;
 		private readonly DelegateCommand deleteCommand;
-		private readonly ICommand saveCommand;
-		private readonly ICommand revertCommand;
+		private readonly DelegateCommandAsync saveCommand;
+		private readonly DelegateCommandAsync revertCommand;
 
 		protected static Dictionary<Type, ViewModelPresentation> viewModelItemPresentation;
 		protected static Dictionary<Type, ViewModelPresentation> viewModelToolBarPresentation;

@@ -118,7 +118,7 @@ namespace SYTAREX.UI.Application.Foundation
         /// </summary>
         private Dictionary<int, byte> editableEntities;
         private Dictionary<int, byte> editableFieldUnits;
-        private Dictionary<SytarexEntityType, Dictionary<int, byte>> editableOwners;
+        private Dictionary<IccEntityType, Dictionary<int, byte>> editableOwners;
         private bool inAddingViewModel;
 
         private bool canEdit;
@@ -245,9 +245,9 @@ namespace SYTAREX.UI.Application.Foundation
             return this.canPerformCustomSort;
         }
 
-        protected virtual SytarexEntityType GetSytarexEntityType()
+        protected virtual IccEntityType GetSytarexEntityType()
         {
-            return SytarexEntityType.None;
+            return IccEntityType.None;
         }
 
         protected bool IsInFieldUnit { get; set; }
@@ -270,22 +270,22 @@ namespace SYTAREX.UI.Application.Foundation
             }
         }
 
-        public void AddOwnerItem(SytarexEntityType type, int id)
+        public void AddOwnerItem(IccEntityType type, int id)
         {
             this.ownerItemsHandler.AddOwnerItem(type, id);
         }
 
-        public void RemoveOwnerItem(SytarexEntityType type, int id)
+        public void RemoveOwnerItem(IccEntityType type, int id)
         {
             this.ownerItemsHandler.RemoveOwnerItem(type, id);
         }
 
-        public void SetOwnerItemsList(SytarexEntityType type, List<LookupData> list)
+        public void SetOwnerItemsList(IccEntityType type, List<LookupData> list)
         {
             this.ownerItemsHandler.SetOwnerItemsList(type, list);
         }
 
-        public void SetOwnerItemsList<T>(SytarexEntityType type, List<T> list) where T : ILookupData
+        public void SetOwnerItemsList<T>(IccEntityType type, List<T> list) where T : ILookupData
         {
             this.ownerItemsHandler.SetOwnerItemsList(type, list);
         }
@@ -350,7 +350,7 @@ namespace SYTAREX.UI.Application.Foundation
             }
         }
 
-        public ILookupData GetItem(SytarexEntityType type, int id)
+        public ILookupData GetItem(IccEntityType type, int id)
         {
             if (this.ownerItemsHandler == null)
             {
@@ -2042,7 +2042,7 @@ namespace SYTAREX.UI.Application.Foundation
         protected Dictionary<int, byte> EditableEntities => this.editableEntities;
 
         protected Dictionary<int, byte> EditableFieldUnits => this.editableFieldUnits;
-        protected Dictionary<SytarexEntityType, Dictionary<int, byte>> EditableOwners => this.editableOwners;
+        protected Dictionary<IccEntityType, Dictionary<int, byte>> EditableOwners => this.editableOwners;
 
         /// <summary>
         /// Builds access-level maps from the current user's role domains, keyed by this list's
@@ -2054,7 +2054,7 @@ namespace SYTAREX.UI.Application.Foundation
         {
             this.editableEntities = new Dictionary<int, byte>();
             this.editableFieldUnits = new Dictionary<int, byte>();
-            this.editableOwners = new Dictionary<SytarexEntityType, Dictionary<int, byte>>();
+            this.editableOwners = new Dictionary<IccEntityType, Dictionary<int, byte>>();
 
             if (UserBL.CurrUser == null)
             {
@@ -2101,7 +2101,7 @@ namespace SYTAREX.UI.Application.Foundation
                                     this.editableEntities[domainItem.EntityId] = Math.Max(roleItemAccess, this.editableEntities[domainItem.EntityId]);
                                 }
                             }
-                            if (this.IsInFieldUnit && domainItem.EntityType == (byte)SytarexEntityType.FieldUnit)
+                            if (this.IsInFieldUnit && domainItem.EntityType == (byte)IccEntityType.FieldUnit)
                             {
                                 if (!this.editableFieldUnits.ContainsKey(domainItem.EntityId))
                                 {
@@ -2112,20 +2112,20 @@ namespace SYTAREX.UI.Application.Foundation
                                     this.editableFieldUnits[domainItem.EntityId] = Math.Max(roleItemAccess, this.editableFieldUnits[domainItem.EntityId]);
                                 }
                             }
-                            if (domainItem.EntityType != (byte)SytarexEntityType.None)
+                            if (domainItem.EntityType != (byte)IccEntityType.None)
                             {
-                                if (!this.editableOwners.ContainsKey((SytarexEntityType)domainItem.EntityType))
+                                if (!this.editableOwners.ContainsKey((IccEntityType)domainItem.EntityType))
                                 {
-                                    this.editableOwners.Add((SytarexEntityType)domainItem.EntityType, new Dictionary<int, byte>());
+                                    this.editableOwners.Add((IccEntityType)domainItem.EntityType, new Dictionary<int, byte>());
                                 }
-                                if (!this.editableOwners[(SytarexEntityType)domainItem.EntityType].ContainsKey(domainItem.EntityId))
+                                if (!this.editableOwners[(IccEntityType)domainItem.EntityType].ContainsKey(domainItem.EntityId))
                                 {
-                                    this.editableOwners[(SytarexEntityType)domainItem.EntityType].Add(domainItem.EntityId, roleItemAccess);
+                                    this.editableOwners[(IccEntityType)domainItem.EntityType].Add(domainItem.EntityId, roleItemAccess);
                                 }
                                 else
                                 {
-                                    this.editableOwners[(SytarexEntityType)domainItem.EntityType][domainItem.EntityId]
-                                        = Math.Max(roleItemAccess, this.editableOwners[(SytarexEntityType)domainItem.EntityType][domainItem.EntityId]);
+                                    this.editableOwners[(IccEntityType)domainItem.EntityType][domainItem.EntityId]
+                                        = Math.Max(roleItemAccess, this.editableOwners[(IccEntityType)domainItem.EntityType][domainItem.EntityId]);
                                 }
                             }
                         }
@@ -2142,8 +2142,8 @@ namespace SYTAREX.UI.Application.Foundation
 
         /// <summary>
         /// The effective level is the highest of the entity's own level, its field unit level and
-        /// its owner level. Edit needs OverrideDel or Supervisor level; operate needs Validate
-        /// level. Example: entity level 0 and owner level at Validate grants operate only.
+        /// its owner level. Edit needs EditAll level; operate needs Operate level. Example: entity
+        /// level 0 and owner level at Operate grants operate only.
         /// </summary>
         protected virtual void SetItemAuthority(TItemViewModel item)
         {
@@ -2172,20 +2172,20 @@ namespace SYTAREX.UI.Application.Foundation
                 byte ownerLevel = 0;
                 var ownerSytarexEntityType = GetOwnerType(item.Entity);
                 var ownerEntityId = GetOwnerId(item.Entity);
-                if (ownerSytarexEntityType != SytarexEntityType.None && ownerEntityId > 0 && this.editableOwners.ContainsKey(ownerSytarexEntityType) && this.editableOwners[ownerSytarexEntityType].ContainsKey(ownerEntityId))
+                if (ownerSytarexEntityType != IccEntityType.None && ownerEntityId > 0 && this.editableOwners.ContainsKey(ownerSytarexEntityType) && this.editableOwners[ownerSytarexEntityType].ContainsKey(ownerEntityId))
                 {
                     ownerLevel = this.editableOwners[ownerSytarexEntityType][ownerEntityId];
                 }
                 byte maxLevel = Math.Max(Math.Max(level, fieldUnitLevel), ownerLevel);
-                if (maxLevel >= (byte)Role.AccessType.OverrideDel)
+                if (maxLevel >= (byte)Role.AccessType.EditAll)
                 {
                     canEdit = true;
                 }
-                if (maxLevel >= (byte)Role.AccessType.Supervisor)
+                if (maxLevel >= (byte)Role.AccessType.EditAll)
                 {
                     canEdit = true;
                 }
-                if (maxLevel >= (byte)Role.AccessType.Validate)
+                if (maxLevel >= (byte)Role.AccessType.Operate)
                 {
                     canOperate = true;
                 }
@@ -2201,9 +2201,9 @@ namespace SYTAREX.UI.Application.Foundation
             return 0;
         }
 
-        protected virtual SytarexEntityType GetOwnerType(TEntity item)
+        protected virtual IccEntityType GetOwnerType(TEntity item)
         {
-            return SytarexEntityType.None;
+            return IccEntityType.None;
         }
 
         protected virtual int GetOwnerId(TEntity item)
@@ -2215,7 +2215,7 @@ namespace SYTAREX.UI.Application.Foundation
 
         protected virtual Role.AccessType GetRoleItemAccess(Role role)
         {
-            return Role.AccessType.Read;
+            return Role.AccessType.ViewOnly;
         }
 
         public bool CanAdd
@@ -2401,7 +2401,7 @@ namespace SYTAREX.UI.Application.Foundation
 
             if (x is string)
             {
-                return SearchUtility.CompareStrings(x as string, y as string, ListSortDirection.Ascending);
+                return AlphanumComparatorFast.CompareStrings(x as string, y as string);
             }
 
             if (x is int)

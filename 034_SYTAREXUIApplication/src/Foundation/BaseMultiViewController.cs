@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using SYTAREX.Common;
-using SYTAREX.SAL;
-using SYTAREX.Domain.Service;
 using SYTAREX.Domain;
-using SYTAREX.SAL.Service;
 using System.Waf.Applications;
 using SYTAREX.UI.Application.Services;
 using System.ComponentModel.Composition.Hosting;
@@ -12,7 +9,6 @@ using SYTAREX.UI.Application.Views;
 using System.ComponentModel.Composition;
 using SYTAREX.Resources;
 using System.Security.Principal;
-using SYTAREX.App.Common;
 using System.ComponentModel;
 using System.Windows;
 using System.Collections.Concurrent;
@@ -158,7 +154,7 @@ namespace SYTAREX.UI.Application.Foundation
         protected void ShowError(string header, string message)
         {
             var view = GetMainView();
-            BaseController.ShowError(container, view, header, message);
+            BaseController.ShowError(container, view, header, message, string.Empty);
         }
 
         /// <summary>

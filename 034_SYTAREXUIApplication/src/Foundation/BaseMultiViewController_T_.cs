@@ -4,23 +4,16 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using System.Waf.Applications;
-using SYTAREX.Application.States;
-using SYTAREX.Application.Base;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
 using SYTAREX.UI.Application.Services;
 using System.Security.Principal;
-using SYTAREX.App.Common;
 using SYTAREX.UI.Application.Views;
 using System.Windows;
-using SYTAREX.SAL.Service;
 using SYTAREX.Common;
-using SYTAREX.Service.Interfaces.Security;
-using SYTAREX.Service.Basic;
 using System.Threading.Tasks;
 using System.IdentityModel.Policy;
 using System.ServiceModel.Description;
-using SYTAREX.Configuration;
 using System.ServiceModel;
 using System.ComponentModel.Composition.Primitives;
 using System.Reflection.Emit;
@@ -113,6 +106,14 @@ namespace SYTAREX.UI.Application.Foundation
 
         protected virtual void Init()
         {
+        }
+
+        /// <summary>
+        /// Loads what the selection view offers; a screen with selection data overrides it.
+        /// </summary>
+        protected virtual Task LoadSelectionData()
+        {
+            return Task.CompletedTask;
         }
 
         public async Task RunForm(BaseController controller)

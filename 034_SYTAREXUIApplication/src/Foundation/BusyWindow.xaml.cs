@@ -11,7 +11,7 @@ using System.Waf.Foundation;
 
 namespace SYTAREX.UI.Application.Foundation
 {
-    public partial class BusyWindow : Window, IBusyWindow
+    public partial class BusyWindow : Window, IBusyWindow, IDisposable
     {
         /// <summary>
         /// Defaults to the localized "please wait" text.

@@ -1,11 +1,6 @@
 using SYTAREX.Application;
 using SYTAREX.Application.Helper;
-using SYTAREX.Application.ViewModels;
 using SYTAREX.Common;
-using SYTAREX.Domain.Communications;
-using SYTAREX.Domain.Controllers;
-using SYTAREX.Domain.Metering;
-using SYTAREX.Domain.Network;
 using SYTAREX.Resources;
 using SYTAREX.Service;
 using SYTAREX.Service.Helper;

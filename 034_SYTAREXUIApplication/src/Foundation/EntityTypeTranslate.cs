@@ -1,6 +1,4 @@
 using SYTAREX.Application;
-using SYTAREX.Domain.Communications;
-using SYTAREX.Domain.Metering;
 using SYTAREX.Resources;
 
 namespace SYTAREX.UI.Application.Foundation
@@ -8,135 +6,131 @@ namespace SYTAREX.UI.Application.Foundation
     public class EntityTypeTranslate
     {
         /// <summary>
-        /// Maps an entity type to its localized label. PiccoloXR_Failure shares the PiccoloXR
-        /// label, and the calculated-value and water-distribution types use differently named
+        /// Maps an entity type to its localized label. The calculated-value and water-distribution types use differently named
         /// resource keys. Any type not listed falls back to its numeric enum value, for example
         /// "57", instead of throwing.
         /// </summary>
-        public static string GetEntityTypeTranslation(SytarexEntityType entityType)
+        public static string GetEntityTypeTranslation(IccEntityType entityType)
         {
             string res;
 
             switch (entityType)
             {
-                case SytarexEntityType.AnalogInput:
+                case IccEntityType.AnalogInput:
                     res = SytarexDictionary.AnalogInput;
                     break;
-                case SytarexEntityType.AnalogOutput:
+                case IccEntityType.AnalogOutput:
                     res = SytarexDictionary.AnalogOutput;
                     break;
-                case SytarexEntityType.CommProfile:
+                case IccEntityType.CommProfile:
                     res = SytarexDictionary.CommProfile;
                     break;
-                case SytarexEntityType.DataLogger:
+                case IccEntityType.DataLogger:
                     res = SytarexDictionary.DataLogger;
                     break;
-                case SytarexEntityType.DigitalInput:
+                case IccEntityType.DigitalInput:
                     res = SytarexDictionary.DigitalInput;
                     break;
-                case SytarexEntityType.DigitalOutput:
+                case IccEntityType.DigitalOutput:
                     res = SytarexDictionary.DigitalOutput;
                     break;
-                case SytarexEntityType.DummyFlag:
+                case IccEntityType.DummyFlag:
                     res = SytarexDictionary.DummyFlag;
                     break;
-                case SytarexEntityType.ExternalFlag:
+                case IccEntityType.ExternalFlag:
                     res = SytarexDictionary.ExternalFlag;
                     break;
-                case SytarexEntityType.FertFarm:
+                case IccEntityType.FertFarm:
                     res = SytarexDictionary.FertFarm;
                     break;
-                case SytarexEntityType.FertPump:
+                case IccEntityType.FertPump:
                     res = SytarexDictionary.FertPump;
                     break;
-                case SytarexEntityType.FieldUnit:
+                case IccEntityType.FieldUnit:
                     res = SytarexDictionary.FieldUnit;
                     break;
-                case SytarexEntityType.FieldUnitType:
+                case IccEntityType.FieldUnitType:
                     res = SytarexDictionary.FieldUnitType;
                     break;
-                case SytarexEntityType.FilterProgram:
+                case IccEntityType.FilterProgram:
                     res = SytarexDictionary.FilterProgram;
                     break;
-                case SytarexEntityType.FilterProgramValve:
+                case IccEntityType.FilterProgramValve:
                     res = SytarexDictionary.FilterProgramValve;
                     break;
-                case SytarexEntityType.Impact:
+                case IccEntityType.Impact:
                     res = SytarexDictionary.Impact;
                     break;
-                case SytarexEntityType.IRRInetMSlaveMdlc:
+                case IccEntityType.IRRInetMSlaveMdlc:
                     res = SytarexDictionary.IRRInetMSlaveMdlc;
                     break;
-                case SytarexEntityType.IODef_IRRInetMSlave:
+                case IccEntityType.IRRInetMSlave:
                     res = SytarexDictionary.IODef_IRRInetMSlave;
                     break;
-                case SytarexEntityType.LocalModule:
+                case IccEntityType.LocalModule:
                     res = SytarexDictionary.LocalModule;
                     break;
-                case SytarexEntityType.LogicFlag:
+                case IccEntityType.LogicFlag:
                     res = SytarexDictionary.LogicFlag;
                     break;
-                case SytarexEntityType.MainLine:
+                case IccEntityType.MainLine:
                     res = SytarexDictionary.MainLine;
                     break;
-                case SytarexEntityType.Meter:
+                case IccEntityType.MeterDI:
                     res = SytarexDictionary.Meter;
                     break;
-                case SytarexEntityType.MeterDigitalInput:
+                case IccEntityType.MeterDigitalInput:
                     res = SytarexDictionary.MeterDigitalInput;
                     break;
-                case SytarexEntityType.ParametersProfile:
+                case IccEntityType.ParameterProfile:
                     res = SytarexDictionary.ParametersProfile;
                     break;
-                case SytarexEntityType.PiccoloXR:
+                case IccEntityType.PiccoloXR:
                     res = SytarexDictionary.PiccoloXR;
                     break;
-                case SytarexEntityType.PiccoloXR_Failure:
-                    res = SytarexDictionary.PiccoloXR;
-                    break;
-                case SytarexEntityType.PIU:
+                case IccEntityType.PIU:
                     res = SytarexDictionary.PIU;
                     break;
-                case SytarexEntityType.SampleProfile:
+                case IccEntityType.SampleProfile:
                     res = SytarexDictionary.SampleProfile;
                     break;
-                case SytarexEntityType.SampleProgram:
+                case IccEntityType.SampleProgram:
                     res = SytarexDictionary.SampleProgram;
                     break;
-                case SytarexEntityType.Scorpio:
+                case IccEntityType.Scorpio:
                     res = SytarexDictionary.Scorpio;
                     break;
-                case SytarexEntityType.Sensor:
+                case IccEntityType.SensorDI:
                     res = SytarexDictionary.Sensor;
                     break;
-                case SytarexEntityType.SensorDigitalInput:
+                case IccEntityType.SensorDigitalInput:
                     res = SytarexDictionary.SensorDigitalInput;
                     break;
-                case SytarexEntityType.VirtualAI:
+                case IccEntityType.VirtualAI:
                     res = SytarexDictionary.VirtualAI;
                     break;
-                case SytarexEntityType.VirtualMeter:
+                case IccEntityType.VirtualMeter:
                     res = SytarexDictionary.VirtualMeter;
                     break;
-                case SytarexEntityType.IrrigationGroup:
+                case IccEntityType.IrrigationGroup:
                     res = SytarexDictionary.IrrigationGroup;
                     break;
-                case SytarexEntityType.IrrigationProgram:
+                case IccEntityType.IrrigationProgram:
                     res = SytarexDictionary.IrrigationProgram;
                     break;
-                case SytarexEntityType.CalcValue_Analog:
+                case IccEntityType.CalcValueAnalog:
                     res = SytarexDictionary.ConditionDef_AnalogCalcValue;
                     break;
-                case SytarexEntityType.CalcValue_Digital:
+                case IccEntityType.CalcValueDigital:
                     res = SytarexDictionary.ConditionDef_DigitalCalcValue;
                     break;
-                case SytarexEntityType.WDConsumerPoint:
+                case IccEntityType.WDConsumerPoint:
                     res = SytarexDictionary.WDConsumerPointDef_Header;
                     break;
-                case SytarexEntityType.WDDistNode:
+                case IccEntityType.WDDistNode:
                     res = SytarexDictionary.WDDistNodeDef_Header;
                     break;
-                case SytarexEntityType.WDWaterSource:
+                case IccEntityType.WDWaterSource:
                     res = SytarexDictionary.WDWaterSourceDef_Header;
                     break;
                 default:

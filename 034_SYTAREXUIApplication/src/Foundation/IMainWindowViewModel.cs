@@ -42,8 +42,8 @@ namespace SYTAREX.UI.Application.Foundation
         /// The item is identified by its id and type together, since ids alone are not shown to be
         /// unique across entity types.
         /// </summary>
-        void RemoveItemFromEntity(int itemId, SytarexEntityType itemType, IValidatedModel entity);
-        void ItemDeleted(int itemId, SytarexEntityType itemType, IValidatedModel entity);       
+        void RemoveItemFromEntity(int itemId, IccEntityType itemType, IValidatedModel entity);
+        void ItemDeleted(int itemId, IccEntityType itemType, IValidatedModel entity);       
     }
 
     public interface ITabItemViewModel

@@ -25,8 +25,8 @@ namespace SYTAREX.UI.Application.Foundation
         /// <summary>
         /// Null until ResetOwnerItems is called; most members dereference it without a check.
         /// </summary>
-        Dictionary<SytarexEntityType, Dictionary<int, ILookupData>> ownerItemsIndex; //<entity type <id <description>>
-        SytarexEntityType entityType;
+        Dictionary<IccEntityType, Dictionary<int, ILookupData>> ownerItemsIndex; //<entity type <id <description>>
+        IccEntityType entityType;
         ObservableCollection<TEntity> entities;
         int currentEntityId = 0;
         IHandleOwnerItems handler;
@@ -86,7 +86,7 @@ namespace SYTAREX.UI.Application.Foundation
         public int CurrentEntityId { get { return currentEntityId; } }
 
 
-        public OwnerItemsHandler(IHandleOwnerItems handler, SytarexEntityType entityType)
+        public OwnerItemsHandler(IHandleOwnerItems handler, IccEntityType entityType)
         {
             this.handler = handler;
             this.entityType = entityType;
@@ -99,7 +99,7 @@ namespace SYTAREX.UI.Application.Foundation
         public void ResetOwnerItems(ObservableCollection<TEntity> entities)
         {
             newEntitiesDic = new Dictionary<TEntity, int>();
-            ownerItemsIndex = new Dictionary<SytarexEntityType, Dictionary<int, ILookupData>>();
+            ownerItemsIndex = new Dictionary<IccEntityType, Dictionary<int, ILookupData>>();
             currentEntityId = 0;
         }
 
@@ -186,7 +186,7 @@ namespace SYTAREX.UI.Application.Foundation
         /// <summary>
         /// Links the item to the current entity. Unknown types or ids are ignored silently.
         /// </summary>
-        public void AddOwnerItem(SytarexEntityType type, int id)
+        public void AddOwnerItem(IccEntityType type, int id)
         {
             if (ownerItemsIndex.Keys.Contains(type))
             {
@@ -199,7 +199,7 @@ namespace SYTAREX.UI.Application.Foundation
             }
         }
 
-        public void RemoveOwnerItem(SytarexEntityType type, int id)
+        public void RemoveOwnerItem(IccEntityType type, int id)
         {
             if (ownerItemsIndex.Keys.Contains(type))
             {
@@ -240,7 +240,7 @@ namespace SYTAREX.UI.Application.Foundation
         /// <summary>
         /// A duplicate Id in the list throws on Add.
         /// </summary>
-        public void SetOwnerItemsList<T>(SytarexEntityType type, List<T> newList)
+        public void SetOwnerItemsList<T>(IccEntityType type, List<T> newList)
             where T: ILookupData
         {
             Dictionary<int, ILookupData> items = new Dictionary<int, ILookupData>();
@@ -274,7 +274,7 @@ namespace SYTAREX.UI.Application.Foundation
         /// Replaces the cached items of one type with a freshly loaded list. Before that it
         /// reconciles links held in the old list, so the reload does not lose pending edits.
         /// </summary>
-        public void SetOwnerItemsList(SytarexEntityType type, Dictionary<int, ILookupData> newList)
+        public void SetOwnerItemsList(IccEntityType type, Dictionary<int, ILookupData> newList)
         {
             if (ownerItemsIndex == null)
                 return;
@@ -343,7 +343,7 @@ namespace SYTAREX.UI.Application.Foundation
             ownerItemsIndex.Add(type, newList);
         }
 
-        public ILookupData GetItem(SytarexEntityType type, int id)
+        public ILookupData GetItem(IccEntityType type, int id)
         {
             if (ownerItemsIndex.ContainsKey(type) && ownerItemsIndex[type].ContainsKey(id))
             {
@@ -379,7 +379,7 @@ namespace SYTAREX.UI.Application.Foundation
                 if (modId < 0)  
                 {
                     //we need to refresh the ownerId in the lookup items
-                    foreach (SytarexEntityType type in ownerItemsIndex.Keys)
+                    foreach (IccEntityType type in ownerItemsIndex.Keys)
                     {
                         Dictionary<int, ILookupData> items = ownerItemsIndex[type];
                         // Only a property of each value changes, so enumerating the keys stays

@@ -69,7 +69,7 @@ namespace SYTAREX.Application.Factories
                         cv.IOSample.NormalMaximumRange = 100;
                         cv.IOSample.ValidMinimumRange = 0;
                         cv.IOSample.ValidMaximumRange = 100;
-                        cv.Unit = (int)Units.Percentage;
+                        cv.Unit = (int)Unit.Units.Percent;
                 }
 
                 #endregion Methods 

@@ -36,8 +36,8 @@ namespace SYTAREX.Application.Factories
                 condition.ExecuteForStarted = new System.DateTime(1900, 1, 1);
             }
             condition.Description = string.Empty;
-            // New conditions combine their If clauses with And and start active.
-            condition.IfType = (byte)IfType.And;
+            // New conditions start with the plain If type and active.
+            condition.IfType = (byte)Condition.IfTypes.If;
             condition.Active = true; 
             
         }

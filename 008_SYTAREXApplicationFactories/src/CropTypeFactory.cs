@@ -1,6 +1,5 @@
 using SYTAREX.Application.Validation;
 using SYTAREX.Domain;
-using SYTAREX.Domain.DA;
 using SYTAREX.Resources;
 using System.Threading.Tasks;
 

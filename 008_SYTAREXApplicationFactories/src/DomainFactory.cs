@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using SYTAREX.Domain;
 using SYTAREX.Application.Validation;
-using SYTAREX.Domain.DA;
 using SYTAREX.Resources;
 
 namespace SYTAREX.Application.Factories

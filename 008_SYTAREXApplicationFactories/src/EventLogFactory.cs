@@ -15,7 +15,7 @@ namespace SYTAREX.Application.Factories
         /// SetDefault runs first, so LogTime is always stamped now, while StartTime comes from the
         /// caller and may be null.
         /// </summary>
-        static public EventLog CreateEventLog(EventTypeBL.EventCode eventType, SytarexEntityType? elementType, int? elementId, DateTime? startTime, Dictionary<string, object> data)
+        static public EventLog CreateEventLog(EventTypeBL.EventCode eventType, IccEntityType? elementType, int? elementId, DateTime? startTime, Dictionary<string, object> data)
         {
             EventLog e = new EventLog();
             SetDefault(e);
@@ -94,7 +94,7 @@ namespace SYTAREX.Application.Factories
 		{
 			eg.Name = string.Empty;
 			eg.Description = string.Empty;
-			eg.SytarexId = 0;
+			eg.IccId = 0;
 		}
 
 		public EventGroup CreateEventGroup(ValidationEventGroups validationList)
@@ -113,7 +113,7 @@ namespace SYTAREX.Application.Factories
 
         /// <summary>
         /// Rebuilds the code lookup from the given list and keeps that list, so groups added later
-        /// go into the caller's list. A repeated SytarexId throws when added to the dictionary.
+        /// go into the caller's list. A repeated IccId throws when added to the dictionary.
         /// </summary>
         public void CreateEventGroups(List<EventGroup> eventGroups)
         {
@@ -121,7 +121,7 @@ namespace SYTAREX.Application.Factories
 			dicGroups = new Dictionary<EventGroupBL.GroupCode, EventGroup>();
             foreach (EventGroup g in eventGroups)
 			{
-                dicGroups.Add((EventGroupBL.GroupCode)g.SytarexId, g);
+                dicGroups.Add((EventGroupBL.GroupCode)g.IccId, g);
 			}
         }
 
@@ -136,7 +136,7 @@ namespace SYTAREX.Application.Factories
             if (!dicGroups.TryGetValue(code, out g))
             {
                 g = new EventGroup();
-                g.SytarexId = (int)code;
+                g.IccId = (int)code;
                 eventGroups.Add(g);
             }
 		    g.Name = name;

@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using SYTAREX.Domain;
 using SYTAREX.Application.Validation;
-using SYTAREX.Domain.DA;
 
 namespace SYTAREX.Application.Factories
 {
@@ -38,14 +37,14 @@ namespace SYTAREX.Application.Factories
             irrGroup.StartTime = 60;
             irrGroup.StopTime = null;
             irrGroup.StartCondElement = 0;
-            irrGroup.StartCondElementType = (byte)ELEMENT.ELEMENT_TYPE_NONE;
-            irrGroup.StartCondCheck = (byte)CHECK_TYPE.CHECK_DISABLE;
+            irrGroup.StartCondElementType = (byte)IccEntityType.None;
+            irrGroup.StartCondCheck = (byte)IrrigationGroup.CondCheckTypes.Off;
             irrGroup.StopCondElement = 0;
-            irrGroup.StopCondElementType = (byte)ELEMENT.ELEMENT_TYPE_NONE;
-            irrGroup.StopCondCheck = (byte)CHECK_TYPE.CHECK_DISABLE;
+            irrGroup.StopCondElementType = (byte)IccEntityType.None;
+            irrGroup.StopCondCheck = (byte)IrrigationGroup.CondCheckTypes.Off;
             irrGroup.WaitCondElement = 0;
-            irrGroup.WaitCondElementType = (byte)ELEMENT.ELEMENT_TYPE_NONE;
-            irrGroup.WaitCondCheck = (byte)CHECK_TYPE.CHECK_DISABLE;
+            irrGroup.WaitCondElementType = (byte)IccEntityType.None;
+            irrGroup.WaitCondCheck = (byte)IrrigationGroup.CondCheckTypes.Off;
             irrGroup.DayInterval = (byte)1;
             irrGroup.IrrigationDays = 0;
             // One cycle every day: DayInterval 1, NumberOfCycles 1, no pause between cycles.
@@ -53,7 +52,7 @@ namespace SYTAREX.Application.Factories
             irrGroup.IntervalBetweenCycles = 0;
             irrGroup.ActionOnCommFail = (byte)1;
             irrGroup.IntervalType = (byte)1;
-            irrGroup.Group_Status = (byte)PROGRAM_STATUS.OFF_WAIT;
+            irrGroup.Group_Status = (byte)IrrigationGroup.GroupStatuses.Waiting;
         }
         /// <summary>
         /// AccessId is taken from the next free number in the validation list, after the

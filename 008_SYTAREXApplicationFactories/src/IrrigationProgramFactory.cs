@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using SYTAREX.Domain;
 using SYTAREX.Application.Validation;
 using System;
-using SYTAREX.Domain.DA;
 
 namespace SYTAREX.Application.Factories
 {
@@ -55,7 +54,7 @@ namespace SYTAREX.Application.Factories
             {
                 irrProgram.ControlType = 0;
             }
-            irrProgram.Program_Status = (byte)PROGRAM_STATUS.OFF;
+            irrProgram.Program_Status = (byte)IrrigationProgram.ProgramStatuses.Ready;
 
         }
 

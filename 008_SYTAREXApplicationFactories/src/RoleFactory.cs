@@ -1,6 +1,5 @@
 using SYTAREX.Application.Validation;
 using SYTAREX.Domain;
-using SYTAREX.Domain.DA;
 
 namespace SYTAREX.Application.Factories
 {

@@ -1,6 +1,4 @@
-using SYTAREX.Application.BusinessLogic;
 using SYTAREX.Application.Validation;
-using SYTAREX.Common.Constants;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
 using System.ComponentModel.Composition;

@@ -1,4 +1,3 @@
-using SYTAREX.Application.BusinessLogic;
 using SYTAREX.Application.Validation;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
@@ -85,7 +84,7 @@ namespace SYTAREX.Application.Factories
             sensor.IOSample.NormalMaximumRange = 100.00;
             sensor.IOSample.ValidMinimumRange = 0.00;
             sensor.IOSample.ValidMaximumRange = 100.00;
-            sensor.Unit = (int?)UnitType.Percent;
+            sensor.Unit = (int?)Unit.Units.Percent;
         }
 
         public async Task<SensorDI> CreateSensorDI(int fuId, ValidationSensorDIs validationList, int? fieldUnitAccessId)

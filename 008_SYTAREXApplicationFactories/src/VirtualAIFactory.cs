@@ -1,6 +1,4 @@
-using SYTAREX.Application.BusinessLogic;
 using SYTAREX.Application.Validation;
-using SYTAREX.Common.Constants;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
 using System.ComponentModel.Composition;
@@ -84,7 +82,7 @@ namespace SYTAREX.Application.Factories
             virtualAI.IOSample.NormalMaximumRange = 100.00;
             virtualAI.IOSample.ValidMinimumRange = 0.00;
             virtualAI.IOSample.ValidMaximumRange = 100.00;
-            virtualAI.Unit = (int?)UnitType.Percent;
+            virtualAI.Unit = (int?)Unit.Units.Percent;
         }
 
         public async Task<VirtualAI> CreateVirtualAI(int fuId, ValidationVirtualAIs validationList, int? fieldUnitAccessId)

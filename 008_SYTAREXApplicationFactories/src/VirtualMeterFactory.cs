@@ -75,7 +75,7 @@ namespace SYTAREX.Application.Factories
         public void SetDefault(VirtualMeter virtualMeter, int fuId)
         {
             virtualMeter.FieldUnitId = fuId;
-            virtualMeter.IOSample.FieldUnitRangeType = (int)RangeType.None;
+            virtualMeter.IOSample.FieldUnitRangeType = 0;
 
             virtualMeter.IOSample.FieldUnitMinimumRange = 0;
             // A new meter starts with a raw range of 0 to 32000 mapped onto scaled, normal and
@@ -91,9 +91,9 @@ namespace SYTAREX.Application.Factories
             virtualMeter.IOSample.ValidMinimumRange = 0;
             virtualMeter.IOSample.ValidMaximumRange = 100;
 
-            virtualMeter.PulseUnit = (int)EnumPulseUnit.NumberOfPulses;
-            virtualMeter.FlowUnit = (int)EnumFlowUnit.NumberPerSecond;
-            virtualMeter.VolumeUnit = (int)EnumVolumeUnit.CubicMeters;
+            virtualMeter.PulseUnit = (int)Unit.Units.Liter1;
+            virtualMeter.FlowUnit = (int)Unit.Units.LiterPerSecond;
+            virtualMeter.VolumeUnit = (int)Unit.Units.CubicMeter;
             virtualMeter.IncludeInSum = true;
             // Totals start at zero, so a new meter counts from nothing.
             virtualMeter.AccDay = 0;

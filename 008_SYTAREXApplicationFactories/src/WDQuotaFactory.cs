@@ -37,7 +37,7 @@ namespace SYTAREX.Application.Factories
             node.QuotaFactor = 0;
             // The quota is off by default (IsQuotaFactor false, factor 0), and times are read as
             // day of year.
-            node.TimeType = (int)ETimeType.DayOfYear;
+            node.TimeType = (int)WDQuota.TimeTypes.Yearly;
         }
 
         public async Task<WDQuota> CreateWDQuota(ValidationWDQuotas validationList)

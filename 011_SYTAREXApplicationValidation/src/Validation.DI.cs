@@ -4,7 +4,6 @@ using SYTAREX.Common;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces;
-using SYTAREX.Application.Commons;
 
 namespace SYTAREX.Application.Validation
 {

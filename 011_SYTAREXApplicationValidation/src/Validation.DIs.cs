@@ -6,8 +6,6 @@ using SYTAREX.Domain;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Application.Commons;
-using SYTAREX.Application.Commons.SAL;
 
 namespace SYTAREX.Application.Validation
 {

@@ -1,8 +1,5 @@
-using SYTAREX.App.Common;
-using SYTAREX.App.Helper;
 using SYTAREX.Common;
 using SYTAREX.Domain;
-using SYTAREX.Domain.IODef;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces.DataEntities;
 using System;

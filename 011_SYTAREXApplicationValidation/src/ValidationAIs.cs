@@ -1,5 +1,3 @@
-using SYTAREX.App.Services;
-using SYTAREX.App.Helper;
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces.DataEntities;
 using System;
@@ -7,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition.Hosting;
 using System.Threading.Tasks;
-using SYTAREX.App.Common;
 
 namespace SYTAREX.Application.Validation
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using SYTAREX.App.Services;
 using SYTAREX.Common;
 using SYTAREX.Domain;
 using SYTAREX.Resources;

@@ -530,7 +530,7 @@ namespace SYTAREX.Application.Validation
         /// This turns seconds into h:mm:ss with hours not capped. For example, 3725 gives "1:02:05"
         /// and 90000 gives "25:00:00".
         /// </summary>
-        private string GetFormattedTime(int time)
+        protected string GetFormattedTime(int time)
         {
             int hours = time / 3600;
             int minutes = (time - hours * 3600) / 60;

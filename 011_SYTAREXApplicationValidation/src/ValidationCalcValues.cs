@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using SYTAREX.Domain;
-using SYTAREX.SAL;
 using SYTAREX.Service.Interfaces.DataEntities;
 
 namespace SYTAREX.Application.Validation
@@ -19,7 +18,7 @@ namespace SYTAREX.Application.Validation
         /// Must be set before SetListValidationData runs, because it chooses which calculated
         /// values are loaded for the name check.
         /// </summary>
-        public SytarexEntityType CalcValueType
+        public IccEntityType CalcValueType
         {
             get;
             set;

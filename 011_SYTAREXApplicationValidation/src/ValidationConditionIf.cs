@@ -47,8 +47,8 @@ namespace SYTAREX.Application.Validation
         public override async Task CheckValidity()
         {
             var conditionIf = Model as Domain.ConditionIf;
-            // EntityId cannot be empty if the if type is different than TIME.
-            if (conditionIf.Type != (char)Domain.ConditionIf.Types.TIME && conditionIf.EntityId == 0)
+            // EntityId cannot be empty if the if type is different than Time.
+            if (conditionIf.Type != (byte)Domain.ConditionIf.Types.Time && conditionIf.EntityId == 0)
             {
                 SetErrorValidation(ValidationProperty.EntityId.ToString(), Resources.SytarexDictionary.Messages_ErrorEmptyValue);
             }
@@ -57,14 +57,15 @@ namespace SYTAREX.Application.Validation
             {
                 SetErrorValidation(ValidationProperty.Type.ToString(), Resources.SytarexDictionary.Messages_ErrorEmptyValue);
             }
-            // Sign cannot be empty if the if type is SPEED, SPEEDAVERAGE, KILOMETER, ODOMETER, DEVICE MIN, DEVICE MAX or ENGINE HOURS
-            if (conditionIf.Type == (char)Domain.ConditionIf.Types.SPEED ||
-                conditionIf.Type == (char)Domain.ConditionIf.Types.SPEEDAVERAGE ||
-                conditionIf.Type == (char)Domain.ConditionIf.Types.KILOMETER ||
-                conditionIf.Type == (char)Domain.ConditionIf.Types.ODOMETER ||
-                conditionIf.Type == (char)Domain.ConditionIf.Types.DEVICEMIN ||
-                conditionIf.Type == (char)Domain.ConditionIf.Types.DEVICEMAX  ||
-                conditionIf.Type == (char)Domain.ConditionIf.Types.ENGINEHOURS
+            // Sign cannot be empty if the if type compares a value (analog, meter flow, sensor,
+            // virtual AI or analog calculated value).
+            if (conditionIf.Type == (byte)Domain.ConditionIf.Types.AnalogOutputValue ||
+                conditionIf.Type == (byte)Domain.ConditionIf.Types.AnalogInputValue ||
+                conditionIf.Type == (byte)Domain.ConditionIf.Types.MeterFlow ||
+                conditionIf.Type == (byte)Domain.ConditionIf.Types.SensorValue ||
+                conditionIf.Type == (byte)Domain.ConditionIf.Types.VirtualMeterFlow ||
+                conditionIf.Type == (byte)Domain.ConditionIf.Types.VirtualAIValue  ||
+                conditionIf.Type == (byte)Domain.ConditionIf.Types.CalcValueAnalog
                 )
             {
                 if (conditionIf.Sign == 0)

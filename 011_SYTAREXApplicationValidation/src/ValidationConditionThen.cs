@@ -18,16 +18,19 @@ namespace SYTAREX.Application.Validation
         {
             var conditionThen = Model as Domain.ConditionThen;
 
-            // EntityId cannot be empty if the type is ZONARELE, ZONAPULS or ZONA.
+            // EntityId cannot be empty if the type acts on an element.
             if (conditionThen.EntityId == 0)
             {
-                // Only the zone-related action types need a target entity, so an EntityId of 0 is
-                // accepted for every other type.
+                // Only the action types that act on an element need a target entity, so an
+                // EntityId of 0 is accepted for sending a message and clearing alarms.
                 switch (conditionThen.Type)
                 {
-                    case (char)Domain.ConditionThen.Types.ZONA:
-                    case (char)Domain.ConditionThen.Types.ZONAPULS:
-                    case (char)Domain.ConditionThen.Types.ZONARELE:
+                    case (byte)Domain.ConditionThen.Types.DigitalOutputStatus:
+                    case (byte)Domain.ConditionThen.Types.AnalogOutputValue:
+                    case (byte)Domain.ConditionThen.Types.ExternalFlagStatus:
+                    case (byte)Domain.ConditionThen.Types.MainLineStatus:
+                    case (byte)Domain.ConditionThen.Types.OperationalDomainStatus:
+                    case (byte)Domain.ConditionThen.Types.CropTypeStatus:
                         SetErrorValidation(ValidationProperty.EntityId.ToString(), Resources.SytarexDictionary.Messages_ErrorEmptyValue);
                         break;
                 }

@@ -59,7 +59,7 @@ namespace SYTAREX.Application.Validation
                     // keeps centimeters when there is no project.
                     if (depth.Depth < 0 || depth.Depth > 30)
                     {
-                        Unit.Units unit = Unit.Units.CENTIMETER;
+                        Unit.Units unit = Unit.Units.Centimeter;
                         Project project = ProjectBL.GetProject();
                         if (null != project)
                         {
@@ -67,7 +67,7 @@ namespace SYTAREX.Application.Validation
                         }
                         // The stored depth is compared with 30 before conversion, so it is taken
                         // to be in centimeters.
-                        double maxDepth = UnitBL.Convert(Unit.Units.CENTIMETER, unit, 30);
+                        double maxDepth = UnitBL.Convert(Unit.Units.Centimeter, unit, 30);
                         SetErrorValidation("DailyDepth", depth.Date.ToShortDateString() + " " + string.Format(IccDictionary.Messages_ErrorRange, 0, maxDepth));
                     }
                 }

@@ -3,7 +3,6 @@ using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces.DataEntities;
 using System;
 using System.Threading.Tasks;
-using SYTAREX.Application.Common;
 
 namespace SYTAREX.Application.Validation
 {

@@ -15,6 +15,15 @@ namespace SYTAREX.Application.Validation
     /// </summary>
     public class ValidationDummyFlag : ValidationBase
     {
+        public enum ValidationProperty
+        {
+            Name,
+            AccessId,
+            Latitude,
+            Longitude,
+            Zoom
+        }
+
         public override async Task CheckValidity()
         {
             var flag = Model as DummyFlag;

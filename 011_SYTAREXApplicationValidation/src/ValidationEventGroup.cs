@@ -27,7 +27,7 @@ namespace SYTAREX.Application.Validation
             EventGroup eventGroup = Model as EventGroup;
 
             // Zero or negative ids count as empty.
-            if (eventGroup.SytarexId < 1)
+            if (eventGroup.IccId < 1)
                 SetErrorValidation(ValidationProperty.SytarexId.ToString(), SytarexDictionary.Messages_ErrorEmptyValue);
 
             // Check Unique Validation

@@ -4,7 +4,6 @@ using System.ComponentModel.Composition.Hosting;
 using System.Threading.Tasks;
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.SAL;
 using System;
 
 namespace SYTAREX.Application.Validation
@@ -44,7 +43,7 @@ namespace SYTAREX.Application.Validation
                 case "Name":
                     return modelEvent.Name.ToUpper();
                 case "SytarexId":
-                    return modelEvent.SytarexId;
+                    return modelEvent.IccId;
                 default:
                     throw new ArgumentOutOfRangeException("listKey");
             }
@@ -64,7 +63,7 @@ namespace SYTAREX.Application.Validation
             foreach (EventGroupValidationList sys in validationList)
             {
                 keyValue.Add(sys.Id, sys.Name.ToUpper().Trim());
-                keyValueSytarexId.Add(sys.Id, sys.SytarexId);
+                keyValueSytarexId.Add(sys.Id, sys.IccId);
             }
 
             // Set the validation dictionary

@@ -1,6 +1,5 @@
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.SAL;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;
@@ -41,7 +40,7 @@ namespace SYTAREX.Application.Validation
                     // built below, which are also untrimmed. A null name throws here.
                     return modelSys.Name.ToUpper();
                 case "SytarexId":
-                    return modelSys.SytarexId;
+                    return modelSys.IccId;
                 default:
                     throw new ArgumentOutOfRangeException("listKey");
             }
@@ -61,7 +60,7 @@ namespace SYTAREX.Application.Validation
             foreach (EventTypeValidationList sys in validationList)
             {
                 keyValue.Add(sys.Id, sys.Name.ToUpper());
-                keyValueSytarexId.Add(sys.Id, sys.SytarexId);
+                keyValueSytarexId.Add(sys.Id, sys.IccId);
             }
 
             // Set the validation dictionary

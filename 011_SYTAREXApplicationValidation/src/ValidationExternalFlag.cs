@@ -17,6 +17,15 @@ namespace SYTAREX.Application.Validation
     /// </summary>
     public class ValidationExternalFlag : ValidationBase
     {
+        public enum ValidationProperty
+        {
+            Name,
+            AccessId,
+            Latitude,
+            Longitude,
+            Zoom
+        }
+
 
         public override async Task CheckValidity()
         {

@@ -70,7 +70,7 @@ namespace SYTAREX.Application.Validation
         {
             get
             {
-                var p = Domain.BusinessLogic.ProjectBL.GetProject();
+                var p = ProjectBL.GetProject();
                 if (p == null)
                     return false;
                 return p.ForceEnterInstallationData;
@@ -85,7 +85,7 @@ namespace SYTAREX.Application.Validation
         {
             get
             {
-                if (Domain.BusinessLogic.UserBL.CurrUser != null && Domain.BusinessLogic.UserBL.CurrUser.Technician) return true;
+                if (UserBL.CurrUser != null && UserBL.CurrUser.Technician) return true;
                 return false;
             }
         }

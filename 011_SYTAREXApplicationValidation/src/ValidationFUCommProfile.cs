@@ -153,9 +153,9 @@ namespace SYTAREX.Application.Validation
                         }
 
                         break;
-                    // IntraCenter entries are compared with ScorpioRetriesLevel and reported under
+                    // Scorpio entries are compared with ScorpioRetriesLevel and reported under
                     // VelvetroRetries.
-                    case CommProfile.CommRetryTypes.IntraCenter:
+                    case CommProfile.CommRetryTypes.Scorpio:
                         if (commRetry.Index <= model.ScorpioRetriesLevel && !bScorpio)
                         {
                             if (commRetry.ResendDelay < 1 || commRetry.ResendDelay > 32767)
@@ -165,7 +165,7 @@ namespace SYTAREX.Application.Validation
                         }
 
                         break;
-                    case CommProfile.CommRetryTypes.Event:
+                    case CommProfile.CommRetryTypes.Events:
                         if (commRetry.Index <= model.EventRetriesLevel && !bEvent)
                         {
                             if (commRetry.ResendDelay < 1 || commRetry.ResendDelay > 32767)
@@ -228,7 +228,7 @@ namespace SYTAREX.Application.Validation
                     return Resources.SytarexDictionary.CommProfileDef_ImpactRetries;
                 case ValidationProperty.ImpactRetriesLevel:
                     return Resources.SytarexDictionary.CommProfileDef_ImpactRetriesLevel;
-                // VelvetroRetries is shown with the Scorpio retries label, matching the IntraCenter
+                // VelvetroRetries is shown with the Scorpio retries label, matching the Scorpio
                 // entries it covers.
                 case ValidationProperty.VelvetroRetries:
                     return Resources.SytarexDictionary.CommProfileDef_ScorpioRetries;

@@ -6,7 +6,6 @@ using IccDict = SYTAREX.Resources.IccDictionary;
 
 namespace SYTAREX.Application.Validation
 {
-using EventMessaging;
     /// <summary>
     /// Validates a PIU: name, a 20-bit address and a unique address within the list.
     /// </summary>

@@ -6,8 +6,6 @@ using SYTAREX.Service.Interfaces.DataEntities;
 using IccDict = SYTAREX.Resources.IccDictionary;
 namespace SYTAREX.Application.Validation
 {
-using EventMessaging;
-using ICC.Business;
 
     /// <summary>
     /// Validates a Piccolo field unit: addresses, required PIU and module type, address uniqueness

@@ -7,7 +7,6 @@ using SYTAREX.Service.Interfaces.DataEntities;
 
 namespace SYTAREX.Application.Validation
 {
-using EventMessaging;
     /// <summary>
     /// List-level validator for Piccolo units that tracks Address, SecondaryAddress and Name.
     /// </summary>

@@ -28,7 +28,7 @@ namespace SYTAREX.Application.Validation
         /// </summary>
         public async Task Initialize(int fuId, Dictionary<int, LookupData> fieldUnitsDic)
         {
-            List<Scorpio> scorpios = await new ScorpioSAL().GetByFieldUnitId(fuId);
+            List<Scorpio> scorpios = await new ScorpioSAL().GetByFieldUnitId(fuId, false, false, false);
             usedRaouters = new List<int>();
             foreach (Scorpio scorpio in scorpios)
             {

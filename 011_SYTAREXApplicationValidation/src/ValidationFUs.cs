@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using SYTAREX.Domain;
-using SYTAREX.SAL;
 using SYTAREX.Service.Interfaces.DataEntities;
 
 namespace SYTAREX.Application.Validation

@@ -1,10 +1,8 @@
-using SYTAREX.Application.Resources.Dictionary;
 using SYTAREX.Domain;
 using System.Threading.Tasks;
 using IccDict = SYTAREX.Resources.IccDictionary;
 namespace SYTAREX.Application.Validation
 {
-using EventMessaging;
     /// <summary>
     /// A fertilizer farm needs only a name, an access ID and valid GIS data.
     /// </summary>

@@ -6,7 +6,6 @@ using IccDict = SYTAREX.Resources.IccDictionary;
 
 namespace SYTAREX.Application.Validation
 {
-using EventMessaging;
     /// <summary>
     /// Validates one fertilizer pump: name, access ID, numeric ranges, and that its meter can count
     /// each pumped-volume fertilizer quantity within 65535 pulses.
@@ -74,7 +73,7 @@ using EventMessaging;
                     {
                         // Only fertilizer entries dosed by pumped volume and tied to this pump
                         // need a meter.
-                        if (fert.FertBasis == (int)IrrigationProgram.IrrigationFertBasisEnum.PumpedVolume && fert.FertPumpId == entity.Id)
+                        if (fert.FertBasis == (int)IrrigationProgramFertBL.FertilizationBases.Liter && fert.FertPumpId == entity.Id)
                         {
                             //There is a program based on the meter
                             if (entity.MeterID == 0)
@@ -101,7 +100,7 @@ using EventMessaging;
                                 // the lookup.
                                 if (pulseUnitId == 0)
                                 {
-                                    SetErrorValidation(ValidationProperty.MeterID.ToString(), IccDict.IrrigationProgramDef_NoMeterFound);
+                                    SetErrorValidation(ValidationProperty.MeterID.ToString(), Resources.SytarexDictionary.IrrigationProgramDef_NoMeterFound);
                                     break;
                                 }
                                 else
@@ -109,14 +108,14 @@ using EventMessaging;
                                     // Converts the litre quantity to meter pulses and truncates to
                                     // int. For example, 70000 L on a 1 L per pulse meter gives
                                     // 70000 pulses, over the 65535 limit.
-                                    int fqPulse = (int)UnitBL.Convert(CacheData.Cache.GetUnit((int)UnitBL.Units.Litter), CacheData.Cache.GetUnit((int)pulseUnitId), fert.FertQuantity);
+                                    int fqPulse = (int)UnitBL.Convert(CacheData.Cache.GetUnit((int)Unit.Units.Liter), CacheData.Cache.GetUnit((int)pulseUnitId), fert.FertQuantity);
                                     if (fqPulse > 65535)
                                     {
                                         // Reports the largest allowed quantity as 65535 pulses
                                         // expressed in the meter's volume unit.
                                         double maxValue = UnitBL.Convert(CacheData.Cache.GetUnit((int)pulseUnitId),
                                        CacheData.Cache.GetUnit((int)volUnitId), 65535);
-                                        SetErrorValidation(ValidationProperty.MeterID.ToString(), string.Format(IccDict.IrrigationProgramDef_FertQuantityRangeProblem,
+                                        SetErrorValidation(ValidationProperty.MeterID.ToString(), string.Format(Resources.SytarexDictionary.IrrigationProgramDef_FertQuantityRangeProblem,
                                             maxValue, CacheData.Cache.GetUnit((int)volUnitId).Abbreviation));
                                         break;
                                     }

@@ -1,4 +1,3 @@
-using ICC.App.Services.Model;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces.DataEntities;

@@ -4,7 +4,6 @@ using System.ComponentModel.Composition.Hosting;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using SYTAREX.Domain;
-using ICC.App.Services.Model;
 using SYTAREX.Service.Interfaces.DataEntities;
 namespace SYTAREX.Application.Validation
 {

@@ -1,6 +1,5 @@
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.SAL;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;

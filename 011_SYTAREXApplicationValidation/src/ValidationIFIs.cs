@@ -15,8 +15,8 @@ namespace SYTAREX.Application.Validation
 
         public override void GetListValidations()
         {
-            // Changing either CommType or CommPort re-runs the endpoint uniqueness check.
-            base.AddListValidation<string>(nameof(IFI.CommPort), new string[] { nameof(IFI.CommType), nameof(IFI.CommPort) });
+            // Changing either the serial/IP choice or CommPort re-runs the endpoint uniqueness check.
+            base.AddListValidation<string>(nameof(IFI.CommPort), new string[] { nameof(IFI.SerialCommActive), nameof(IFI.CommPort) });
             base.AddListValidation<string>(nameof(IFI.Name), new string[] { nameof(IFI.Name) });
         }
 

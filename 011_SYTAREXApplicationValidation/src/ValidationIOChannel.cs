@@ -1,6 +1,7 @@
 using SYTAREX.Domain;
 using System.ComponentModel.Composition;
 using SYTAREX.Resources;
+using System.Threading.Tasks;
 
 namespace SYTAREX.Application.Validation
 {
@@ -9,5 +10,8 @@ namespace SYTAREX.Application.Validation
     /// </summary>
     public class ValidationIOChannel : ValidationBase
     {
+        public override async Task CheckValidity()
+        {
+        }
     }
 }

@@ -89,7 +89,7 @@ namespace SYTAREX.Application.Validation
             {
                 if (fertMeter != null)
                 {
-                    Unit unitOne = CacheData.Cache.GetUnit((int)Unit.Units.HUNDREDTHS_SECOND);
+                    Unit unitOne = CacheData.Cache.GetUnit((int)Unit.Units.Liter);
                     Double liter0_1Max = 0.0;
                     String min = String.Empty;
                     String max = String.Empty;
@@ -177,7 +177,7 @@ namespace SYTAREX.Application.Validation
                         // The water amount is converted into the program meter's pulse unit, so
                         // the 65535 limit applies to pulses rather than liters despite the
                         // variable name.
-                        Double preFertInLiter = UnitBL.Convert(Unit.Units.HUNDREDTHS_SECOND, (Unit.Units)programMeter.PulseUnit, irrFert.PreFertWater);
+                        Double preFertInLiter = UnitBL.Convert(Unit.Units.Liter, (Unit.Units)programMeter.PulseUnit, irrFert.PreFertWater);
 
                         if (preFertInLiter > UInt16.MaxValue || preFertInLiter < 0)
                         {
@@ -197,7 +197,7 @@ namespace SYTAREX.Application.Validation
                         // Otherwise the field is not validated.
                         if (irrFert.IrrigationProgram.PostFertPerPump)
                         {
-                            preFertInLiter = UnitBL.Convert(Unit.Units.HUNDREDTHS_SECOND, (Unit.Units)programMeter.PulseUnit, irrFert.PostFertWater);
+                            preFertInLiter = UnitBL.Convert(Unit.Units.Liter, (Unit.Units)programMeter.PulseUnit, irrFert.PostFertWater);
                             if (preFertInLiter > UInt16.MaxValue || preFertInLiter < 0)
                             {
                                 if (meterConfigVolumeUnit != null)
@@ -223,7 +223,7 @@ namespace SYTAREX.Application.Validation
                 // For time-based programs, water volume is estimated from the duration and the
                 // expected flow. For example, 7200 seconds at a flow of 10 gives (7200/3600)*10 =
                 // 20.
-                if (irrProgram.IrrigationBasis != (int)IrrigationBasisEnum.WATER)
+                if (irrProgram.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
                 {
                     value = (irrProgram.ActualWaterQuantity.GetValueOrDefault() / 3600) * irrProgram.ExpectedFlow;
                 }
@@ -235,7 +235,7 @@ namespace SYTAREX.Application.Validation
 
             Double value2 = 0.0;
 
-            if (irrFert.FertBasis == (int)FertBasisEnum.UNIT_PER_WATER)
+            if (irrFert.FertBasis == (int)IrrigationProgramFertBL.FertilizationBases.Liter)
             {
                 // Zero water volume or no pump skips the ratio check, which also avoids dividing
                 // by zero.
@@ -256,7 +256,7 @@ namespace SYTAREX.Application.Validation
             #endregion
 
             #region FertQuantity Vs Max Liters Per Dunam
-            if (irrFert.FertBasis == (int)FertBasisEnum.UNIT_PER_WATER)
+            if (irrFert.FertBasis == (int)IrrigationProgramFertBL.FertilizationBases.Liter)
             {
                 if (irrProgram != null)
                 {
@@ -274,7 +274,7 @@ namespace SYTAREX.Application.Validation
                                 // ground area. Other output types and unknown ids add nothing.
                                 foreach (IrrigationProgramValve iv in irrProgram.IrrigationProgramValves)
                                 {
-                                    if (iv.OutputType == (int)DigitalOutputType.Valve)
+                                    if (iv.OutputType == (int)IccEntityType.DigitalOutput)
                                     {
                                         if (valvesDic.ContainsKey(iv.OutputId))
                                         {
@@ -302,13 +302,13 @@ namespace SYTAREX.Application.Validation
                                 // unit.
                                 if ((value2 > 0) && (fertMeter != null))
                                 {
-                                    value2 = UnitBL.Convert(Unit.Units.HUNDREDTHS_SECOND, (Unit.Units)fertMeter.VolumeUnit, value2);
+                                    value2 = UnitBL.Convert(Unit.Units.Liter, (Unit.Units)fertMeter.VolumeUnit, value2);
                                     String min = String.Empty;
                                     String max = String.Empty;
 
-                                    // fertMeterVolumeUnit is set only in the basis-3 branch, but
-                                    // this block runs only for UNIT_PER_WATER, so it can still be
-                                    // null here.
+                                    // fertMeterVolumeUnit is set in the liter-basis branch above;
+                                    // it is still null here when the cache lacks the meter's
+                                    // volume unit.
                                     min = Common.Utilities.GetFormattedValue(0, (int)fertMeter.VolumeDecimalPlaces, fertMeterVolumeUnit.Abbreviation);
                                     max = Common.Utilities.GetFormattedValue(value2, (int)fertMeter.VolumeDecimalPlaces, fertMeterVolumeUnit.Abbreviation);
                                     SetErrorValidation(ValidationProperty.FertQuantity.ToString(), String.Format(SYTAREX.Resources.SytarexDictionary.Messages_ErrorRange, min, max));
@@ -334,7 +334,7 @@ namespace SYTAREX.Application.Validation
 
             if (maxFertRatio > 0)
             {
-                if (irrFert.FertBasis == (int)FertBasisEnum.UNIT_PER_WATER)
+                if (irrFert.FertBasis == (int)IrrigationProgramFertBL.FertilizationBases.Liter)
                 {
                     // A ratio of zero counts as unset and passes. Only negative values or values
                     // above the maximum are flagged.
@@ -347,7 +347,7 @@ namespace SYTAREX.Application.Validation
 
             if (maxLiterPerDunam > 0)
             {
-                if (irrFert.FertBasis == (int)FertBasisEnum.UNIT_PER_WATER)
+                if (irrFert.FertBasis == (int)IrrigationProgramFertBL.FertilizationBases.Liter)
                 {
                     if (irrFert.LiterPerDunam < 0 || (irrFert.LiterPerDunam > 0 && maxLiterPerDunam < irrFert.LiterPerDunam))
                     {

@@ -40,7 +40,7 @@ namespace SYTAREX.Application.Validation
             this.Container = container;
             cacheService = Container.GetExportedValue<ICacheData>();
             // The liter unit is read from the cache once, when the list is built.
-            liter0_1Unit = cacheService.GetUnit((int)Unit.Units.LITER);
+            liter0_1Unit = cacheService.GetUnit((int)Unit.Units.Liter);
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Composition.Hosting;
 using System.Threading.Tasks;
 using SYTAREX.Domain;
-using SYTAREX.SAL;
 using SYTAREX.Service.Interfaces.DataEntities;
 
 namespace SYTAREX.Application.Validation

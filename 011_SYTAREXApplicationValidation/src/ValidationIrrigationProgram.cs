@@ -62,8 +62,8 @@ namespace SYTAREX.Application.Validation
                     SYTAREX.Service.Interfaces.DataEntities.DigitalOutputLookupData doValveData;
                     // Casting ValidationList assumes this validator always belongs to a
                     // ValidationIrrigationPrograms. A missing lookup counts as not found.
-                    if (valve.OutputType == (int)SytarexEntityType.DigitalOutput && ((ValidationIrrigationPrograms)ValidationList).DOValvesDic != null &&
-                        ((ValidationIrrigationPrograms)ValidationList).DOValvesDic.TryGetValue(valve.OutputId, out doValveData) && doValveData.OwnerType == SytarexEntityType.MainLine)
+                    if (valve.OutputType == (int)IccEntityType.DigitalOutput && ((ValidationIrrigationPrograms)ValidationList).DOValvesDic != null &&
+                        ((ValidationIrrigationPrograms)ValidationList).DOValvesDic.TryGetValue(valve.OutputId, out doValveData) && doValveData.OwnerType == IccEntityType.MainLine)
                     {
                         mainLineFound = true;
                         break;
@@ -93,10 +93,10 @@ namespace SYTAREX.Application.Validation
 
             // Basis selects the checks: no water is an error, flow checks quantities in meter
             // units, and anything else is treated as time.
-            if (ip.IrrigationBasis == (int)WateringByTimeNames.BasisNoWater)
+            if (ip.IrrigationBasis == (int)IrrigationProgram.IrrigationBasisTypes.None)
                 SetErrorValidation(ValidationProperty.IrrigationBasis.ToString(), SytarexDictionary.IrrigationProgramDef_NoIrrigationBasis);
 
-            else if (ip.IrrigationBasis == (int)WateringByTimeNames.BasisFlow)
+            else if (ip.IrrigationBasis == (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
             {
                 // MeterUnit, WaterQuantityUnit
                 if (ip.MeterUnit <= 0)

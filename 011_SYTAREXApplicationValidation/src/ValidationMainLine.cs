@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 
 namespace SYTAREX.Application.Validation
 {
-using EventMessaging;
     /// <summary>
     /// Validates one main line: ranges, required valves, timing, meter choice, central fertilizer
     /// nesting, and water quantities of programs on this line.
@@ -89,14 +88,14 @@ using EventMessaging;
                 // Check that the mainValve is not in the irrigation valves list
                 if (entity.MainValve != 0 && vl.ValvesInIrrProg.Contains(entity.MainValve))
                 {
-                    SetErrorValidation(ValidationProperty.MainValve.ToString(), IccDict.IrrigationProgramDef_MainValveInIrrigationValvesError);
+                    SetErrorValidation(ValidationProperty.MainValve.ToString(), Resources.SytarexDictionary.IrrigationProgramDef_MainValveInIrrigationValvesError);
                 }
 
 
                 // Check that meter is set in case there is an irrigation program based on water quantity on this main line
                 foreach (var irriProgram in vl.IrrProgsList)
                 {
-                    if (irriProgram.IrrigationBasis == (int)IrrigationProgram.IrrigationBasisEnum.WaterQuantity && irriProgram.MainLineId == entity.Id)
+                    if (irriProgram.IrrigationBasis == (int)IrrigationProgram.IrrigationBasisTypes.Quantity && irriProgram.MainLineId == entity.Id)
                     {
                         //There is a program based on the meter
                         if (entity.MeterID == 0)
@@ -144,7 +143,7 @@ using EventMessaging;
 
                         // A program's water quantity in litres must stay within 65535 pulses of
                         // this meter.
-                        int irrQuantityPulse = (int)UnitBL.Convert(CacheData.Cache.GetUnit((int)UnitBL.Units.Litter), CacheData.Cache.GetUnit((int)pulseUnitId), irriProgram.IrrQuantity);
+                        int irrQuantityPulse = (int)UnitBL.Convert(CacheData.Cache.GetUnit((int)Unit.Units.Liter), CacheData.Cache.GetUnit((int)pulseUnitId), irriProgram.IrrQuantity);
                         if (irrQuantityPulse > 65535)
                         {
                             double maxValue = UnitBL.Convert(CacheData.Cache.GetUnit((int)pulseUnitId),

@@ -1,5 +1,4 @@
 using SYTAREX.Domain;
-using ICC.Business;
 using SYTAREX.Service.Interfaces.DataEntities;
 using System;
 using System.Collections.Generic;

@@ -83,18 +83,18 @@ namespace SYTAREX.Application.Validation
             // The pulse check needs both units and the program list; if either unit is missing,
             // the empty-unit errors above are already reported.
             if (measurementUnit != null && volumeUnit != null && validations.IrrProgsList != null)
-                if (model.OwnerType == (int)InstrumentOwnerType.Tank || model.OwnerType == (int)InstrumentOwnerType.Fertilizer)
+                if (model.OwnerType == (int)IccEntityType.MainLine || model.OwnerType == (int)IccEntityType.FertPump)
                 {
                     var tankID = 0;
                     var fertpumpID = 0;
                     // Exactly one of the two ids is set; the other stays 0, so a program on line 0
                     // or a pump id of 0 can still match the unset one.
-                    if (model.OwnerType == (int)InstrumentOwnerType.Tank)
+                    if (model.OwnerType == (int)IccEntityType.MainLine)
                         tankID = model.OwnerID;
                     else
                         fertpumpID = model.OwnerID;
 
-                    var m3 = CacheData.Cache.GetUnit(EVolUnits.M3);
+                    var m3 = CacheData.Cache.GetUnit((int)Unit.Units.Liter);
                     foreach (var prog in validations.IrrProgsList)
                     {
                         // Only volume-based programs (irrigation basis 3) on the tank this meter
@@ -102,7 +102,7 @@ namespace SYTAREX.Application.Validation
                         // first failing program.
                         if (tankID > 0 && prog.MainLineId == tankID && (int)prog.IrrigationBasis == 3)
                         {
-                            // The quantity is stored in m3 and converted to pulses; more than
+                            // The quantity is stored in liters and converted to pulses; more than
                             // 65535 pulses cannot be counted, so only programs at or under that
                             // limit skip the error.
                             if ((int)UnitBL.Convert(m3, measurementUnit, prog.ActualWaterQuantity.GetValueOrDefault()) <= ushort.MaxValue)
@@ -150,9 +150,9 @@ namespace SYTAREX.Application.Validation
             {
                 // Modbus, simulated and valve inputs are exempt; other analog inputs need a field
                 // unit range type other than 0.
-                if ((PhysicalConnectionType?)model.PhysicalConnectionType != PhysicalConnectionType.Modbus
-                    && (PhysicalConnectionType?)model.PhysicalConnectionType != PhysicalConnectionType.Simulated
-                    && (PhysicalConnectionType?)model.PhysicalConnectionType != PhysicalConnectionType.Valve
+                if ((IOPhysicalConnectionType?)model.PhysicalConnectionType != IOPhysicalConnectionType.Modbus
+                    && (IOPhysicalConnectionType?)model.PhysicalConnectionType != IOPhysicalConnectionType.Simulated
+                    && (IOPhysicalConnectionType?)model.PhysicalConnectionType != IOPhysicalConnectionType.Valve
                     && (model.IOSample == null || model.IOSample.FieldUnitRangeType == null || (int)model.IOSample?.FieldUnitRangeType == 0))
                     SetErrorValidation(ValidationProperty.FieldUnitRangeType.ToString(), SytarexDictionary.Messages_ErrorEmptyValue);
             }
@@ -216,11 +216,11 @@ namespace SYTAREX.Application.Validation
                 maxChanel = moduleType.DI;
             // A simulated analog meter is still checked against the digital channel count and
             // base.
-            if (entity.AnalogInput && entity.PhysicalConnectionType != (byte)PhysicalConnectionType.Simulated)
+            if (entity.AnalogInput && entity.PhysicalConnectionType != (byte)IOPhysicalConnectionType.Simulated)
                 maxChanel = moduleType.AI;
 
             int alternativeBase = moduleType.Base_DI ?? 0;
-            if (entity.AnalogInput && entity.PhysicalConnectionType != (byte)PhysicalConnectionType.Simulated)
+            if (entity.AnalogInput && entity.PhysicalConnectionType != (byte)IOPhysicalConnectionType.Simulated)
                 alternativeBase = moduleType.Base_AI ?? 0;
 
             minChannel += alternativeBase;

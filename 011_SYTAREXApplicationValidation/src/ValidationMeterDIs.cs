@@ -5,7 +5,6 @@ using System.ComponentModel.Composition.Hosting;
 using System.Threading.Tasks;
 using SYTAREX.Common;
 using SYTAREX.Domain;
-using SYTAREX.SAL;
 using SYTAREX.Service.Interfaces.DataEntities;
 
 namespace SYTAREX.Application.Validation

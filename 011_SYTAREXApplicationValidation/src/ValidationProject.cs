@@ -119,7 +119,7 @@ namespace SYTAREX.Application.Validation
                 // is 01:00:00 to 22:59:59.
                 if (project.UpdateClockHour >= 82800 || project.UpdateClockHour < 3600)
                 {
-                    SetErrorValidation(ValidationProperty.UpdateClockHour.ToString(), string.Format(Resources.SytarexDictionary.Messages_ErrorRange, Common.Utilities.GetFormattedTime(3600), Common.Utilities.GetFormattedTime(82799)));
+                    SetErrorValidation(ValidationProperty.UpdateClockHour.ToString(), string.Format(Resources.SytarexDictionary.Messages_ErrorRange, GetFormattedTime(3600), GetFormattedTime(82799)));
                 }
             }
             if (project.Longitude < -180 || project.Longitude > 180)

@@ -145,7 +145,7 @@ namespace SYTAREX.Application.Validation
         {
             // The channel property is watched so that changing it triggers validation again, as
             // described above.
-            RegisterPropertiesToMonitor(nameof(SensorDI.IOChannelDI));
+            RegisterPropertiesToMonitor(nameof(SensorDI.IOSample));
         }
 
         #endregion [Public methods]

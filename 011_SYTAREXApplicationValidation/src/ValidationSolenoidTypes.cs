@@ -4,7 +4,6 @@ using System.ComponentModel.Composition.Hosting;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using SYTAREX.Domain;
-using ICC.App.Services.Model;
 using SYTAREX.Service.Interfaces.DataEntities;
 namespace SYTAREX.Application.Validation
 {
@@ -35,7 +34,7 @@ namespace SYTAREX.Application.Validation
         }
         public override async Task SetListValidationData()
         {
-            var sal = new ICC.App.Services.Model.SolenoidTypeSAL();
+            var sal = new SolenoidTypeSAL();
             var data = await sal.GetValidationList();
             var names = new Dictionary<int, object>();
             var accesses = new Dictionary<int, object>();
@@ -76,7 +75,7 @@ namespace SYTAREX.Application.Validation
         }
         public override async Task SetListValidationData()
         {
-            var sal = new ICC.App.Services.Model.FlowSourceSAL();
+            var sal = new FlowSourceSAL();
             var data = await sal.GetValidationList();
             var names = new Dictionary<int, object>();
             var accesses = new Dictionary<int, object>();

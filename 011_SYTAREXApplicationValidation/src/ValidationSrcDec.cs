@@ -1,11 +1,8 @@
-using ICC.App.Services.Model;
-using ICC.App.Common.Business;
 using SYTAREX.Service.Interfaces.DataEntities;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
 using System.Threading.Tasks;
 using System;
-using ICC.App.Common;
 namespace SYTAREX.Application.Validation
 {
     /// <summary>
@@ -108,7 +105,7 @@ namespace SYTAREX.Application.Validation
                     }
                 case ValidationProperty.AdapterId:
                     {
-                        return IccDictionary.SrcDecAdapter;
+                        return SytarexDictionary.SrcDecAdapter;
                     }
                 default:
                     {

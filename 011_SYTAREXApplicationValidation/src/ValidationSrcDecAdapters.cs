@@ -45,7 +45,7 @@ namespace SYTAREX.Application.Validation
         }
         public override async Task SetListValidationData()
         {
-            var sal = new ICC.App.Services.Model.SrcDecAdapterSAL();
+            var sal = new SrcDecAdapterSAL();
             var data = await sal.GetValidationList();
             var names = new Dictionary<int, object>();
             var addresses = new Dictionary<int, object>();

@@ -47,7 +47,7 @@ namespace SYTAREX.Application.Validation
         }
         public override async Task SetListValidationData()
         {
-            var sal = new ICC.App.Services.Model.SrcDecSAL();
+            var sal = new SrcDecSAL();
             var data = await sal.GetValidationList();
             var names = new Dictionary<int, object>();
             var addresses = new Dictionary<int, object>();

@@ -59,7 +59,7 @@ namespace SYTAREX.Application.Validation
             UnitSAL unitSAL = new UnitSAL();
             // The reference data is the cached time units. The same dictionary feeds both keys, so
             // a new abbreviation also clashes with a time-unit name.
-            var luvals = CacheData.Cache.GetUnitsLookup(UnitClassification.Time);
+            var luvals = CacheData.Cache.GetUnitsLookup(Common.UnitClassification.Time);
 
             Dictionary<int, object> dicNames = new Dictionary<int, object>();
 
@@ -99,7 +99,7 @@ namespace SYTAREX.Application.Validation
             }
 
             // A is required only for weight units; 0 counts as not set.
-            if (unit.A == 0 && unit.Class == Common.UnitClassification.Weight)
+            if (unit.A == 0 && unit.Class == (int)Common.UnitClassification.Weight)
             {
                 SetErrorValidation("A", Resources.SytarexDictionary.Messages_ErrorEmptyValue);
             }

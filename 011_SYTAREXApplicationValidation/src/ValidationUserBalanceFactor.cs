@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
-using SYTAREX.SAL;
 
 namespace SYTAREX.Application.Validation
 {

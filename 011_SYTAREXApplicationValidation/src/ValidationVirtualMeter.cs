@@ -121,7 +121,7 @@ namespace SYTAREX.Application.Validation
             {
                 // Only meters owned by a water main line are checked against the volume-based
                 // programs on that line.
-                if (virtualMeter.OwnerType == (int)IODef.IOOwners.WaterMainLine)
+                if (virtualMeter.OwnerType == (int)IccEntityType.MainLine)
                 {
                     var mlid = virtualMeter.OwnerID;
                     // Unit id 6 is the unit in which program water quantities are stored;
@@ -129,7 +129,7 @@ namespace SYTAREX.Application.Validation
                     var irrigunit = CacheData.Cache.GetUnit(6);
                     foreach (var ip in list.IrrProgsList)
                     {
-                        if (mlid > 0 && ip.MainLineId == mlid && ip.IrrigationBasis == (int)IrrigationBasisEnum.Volume)
+                        if (mlid > 0 && ip.MainLineId == mlid && ip.IrrigationBasis == (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
                         {
                             // A program's volume, expressed in pulses, must fit in 0..65535. For
                             // example, if one pulse is 10 units, the largest quantity that fits is

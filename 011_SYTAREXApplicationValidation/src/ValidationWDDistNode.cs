@@ -52,7 +52,7 @@ namespace SYTAREX.Application.Validation
             switch (validationProperty)
             {
                 case ValidationProperty.MainLineId:
-                    return IccDictionary.WDWaterSourceDef_MainLineId;
+                    return SytarexDictionary.WDWaterSourceDef_MainLineId;
 
                 default:
                     break;

@@ -1,10 +1,7 @@
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Service.Interfaces.Services;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
-using SYTAREX.Common.ServiceAccess;
-using SYTAREX.Model;
 using System;
 
 namespace SYTAREX.Application.Validation

@@ -1,11 +1,8 @@
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Service.Interfaces.Services;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
-using SYTAREX.Common.ServiceAccess;
-using SYTAREX.Model;
 using System;
 
 namespace SYTAREX.Application.Validation

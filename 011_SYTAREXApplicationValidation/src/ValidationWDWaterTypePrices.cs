@@ -1,8 +1,6 @@
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Service.Interfaces.Services;
 using System.Collections.ObjectModel;
-using SYTAREX.Common.ServiceAccess;
 
 namespace SYTAREX.Application.Validation
 {

@@ -65,7 +65,7 @@ namespace SYTAREX.Application.Validation
             switch (validationProperty)
             {
                 case ValidationProperty.DriverParameters:
-                    return IccDictionary.WeatherStationDef_DriverParameters;
+                    return SytarexDictionary.WeatherStationDef_DriverParameters;
 
                 default:
                     break;

@@ -9,7 +9,7 @@ namespace SYTAREX.Domain
 	/// The Impact: ICC.Domain.Impact
 	/// </summary>
 	[Serializable, JsonObject(IsReference = true), DataContract(IsReference=true, Namespace="http://schemas.datacontract.org/2004/07/TrackableEntities.Models")]
-	public class Impact : ModelBase<Impact>, IEquatable<Impact>, IIOModule, IElement
+	public class Impact : ModelBase<Impact>, IEquatable<Impact>, IValidatedModel, IIOModule, IElement
     {
         #region Constructors
         /// <summary>

@@ -113,7 +113,7 @@ namespace SYTAREX.Application.Validation.IODef
             }
             catch (Exception ex)
             {
-                IccLogging.MainLogDebugMessage(ex.ToString());
+                SytarexLogging.MainLogDebugMessage(ex.ToString());
             }
 
             return errors.Count == 0;
@@ -158,8 +158,8 @@ namespace SYTAREX.Application.Validation.IODef
                 // meter's flow unit.
                 double max = GetEngValue(7200, meter);
 
-                string unit = Utilities.GetFormattedValue(min, Math.Max(meter.VolumeDecimalPlaces, 2), unitStr);
-                string unitMax = Utilities.GetFormattedValue(max, Math.Max(meter.VolumeDecimalPlaces, 2), unitStr);
+                string unit = Utilities.GetFormattedValue(min, Math.Max((int)meter.VolumeDecimalPlaces, 2), unitStr);
+                string unitMax = Utilities.GetFormattedValue(max, Math.Max((int)meter.VolumeDecimalPlaces, 2), unitStr);
                 errorMessage = string.Format(errorMessageFormat, unit, unitMax);
             }
 
@@ -177,8 +177,8 @@ namespace SYTAREX.Application.Validation.IODef
                 double min = GetEngValue(1, meter);
                 double max = GetEngValue(7200, meter);
 
-                string unit = Utilities.GetFormattedValue(min, Math.Max(meter.VolumeDecimalPlaces, 2), unitStr);
-                string unitMax = Utilities.GetFormattedValue(max, Math.Max(meter.VolumeDecimalPlaces, 2), unitStr);
+                string unit = Utilities.GetFormattedValue(min, Math.Max((int)meter.VolumeDecimalPlaces, 2), unitStr);
+                string unitMax = Utilities.GetFormattedValue(max, Math.Max((int)meter.VolumeDecimalPlaces, 2), unitStr);
                 errorMessage = string.Format(errorMessageFormat, unit, unitMax);
             }
 
@@ -314,7 +314,7 @@ namespace SYTAREX.Application.Validation.IODef
             // converted to the meter's unit.
             double flow1 = mbl.GetFlow((ushort)flow);
             // A null FlowUnit falls back to the enum value 0.
-            return UnitBL.Convert(Unit.Units.LITERPERHOUR, (Unit.Units)meter.FlowUnit.GetValueOrDefault(), flow1);
+            return UnitBL.Convert(Unit.Units.LiterPerHour, (Unit.Units)meter.FlowUnit.GetValueOrDefault(), flow1);
         }
 
         private static double GetVirtualMeterFlowInFieldUnit(double flow, VirtualMeter meter)
@@ -327,7 +327,7 @@ namespace SYTAREX.Application.Validation.IODef
         {
             VirtualMeterBL vmbl = new VirtualMeterBL(meter);
             double flow1 = vmbl.GetFlow((ushort)flow);
-            return UnitBL.Convert(Unit.Units.LITERPERHOUR, (Unit.Units)meter.FlowUnit.GetValueOrDefault(), flow1);
+            return UnitBL.Convert(Unit.Units.LiterPerHour, (Unit.Units)meter.FlowUnit.GetValueOrDefault(), flow1);
         }
     }
 }

@@ -15,5 +15,15 @@ namespace SYTAREX.Application
         /// FertDebt is runtime only and not read from the realtime database.
         /// </summary>
         public static string[] RuntimeProperties = new string[] { "FertFlow", "RemainingFert", "RemainingPreFert", "FertDebt" };
+
+        /// <summary>
+        /// The FertBasis of a program's fertiliser: by time (seconds) or by volume (liters,
+        /// counted through the fertiliser meter's pulses).
+        /// </summary>
+        public enum FertilizationBases : byte
+        {
+            Time = 1,
+            Liter = 3
+        }
     }
 }

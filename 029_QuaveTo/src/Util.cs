@@ -3,6 +3,10 @@ namespace QuaveTo {
     using System.Collections.Generic;
 
     public class Util {
+        // HRESULTs the plug-in hands back to the OPC server.
+        public const int S_OK = 0;
+        public const int S_FALSE = 1;
+        public const int E_INVALIDARG = unchecked((int)0x80070057);
 
         /// <summary>
         /// Returns a copy of the elements from startIndex to the end. For example, [a, b, c] from 1

@@ -71,6 +71,17 @@ namespace OPCToolkit
         }
 
         /// <summary>
+        /// The full item id of a name under a branch, as a browsing client asks for it; null when
+        /// the plug-in refuses it.
+        /// </summary>
+        public string GetItemId(string branch, string name)
+        {
+            var args = new object[] { name, branch, null };
+            int hr = Call("BrowseGetFullItemID", new[] { typeof(string), typeof(string), Out<string>() }, args);
+            return HRESULTS.Succeeded(hr) ? (string)args[2] : null;
+        }
+
+        /// <summary>
         /// Asks the plug-in to validate and create the items a client adds; returns the count it
         /// reports. The items it creates land in the server's table.
         /// </summary>

@@ -62,7 +62,7 @@ namespace QuaveTo.Entities
             itemData.Public = false;
             itemData.IsLoaded = false;
             itemData.itemDefs = new ConfigDefs();
-            itemData.itemDefs.accRight = (int)(DisrupterOPCServer2.AccessRights.OPC_READABLE);
+            itemData.itemDefs.accRight = (int)(OPCAccess.READABLE);
             itemData.itemDefs.quality = 0X40;
             itemData.itemDefs.scanRate = 100;
 
@@ -72,7 +72,7 @@ namespace QuaveTo.Entities
                 Owner = this,
                 itemDefs = new ConfigDefs()
                 {
-                    accRight = (int)(DisrupterOPCServer2.AccessRights.OPC_READABLE),
+                    accRight = (int)(OPCAccess.READABLE),
                     accRightSpecified = true,
                     activeDef = true,
                     dataType = drvtypes.Type.GetQName(typeof(bool)),
@@ -96,7 +96,7 @@ namespace QuaveTo.Entities
                 Owner = this,
                 itemDefs = new ConfigDefs()
                 {
-                    accRight = (int)(DisrupterOPCServer2.AccessRights.OPC_READABLE),
+                    accRight = (int)(OPCAccess.READABLE),
                     accRightSpecified = true,
                     activeDef = true,
                     dataType = drvtypes.Type.GetQName(typeof(bool)),
@@ -120,7 +120,7 @@ namespace QuaveTo.Entities
                 Owner = this,
                 itemDefs = new ConfigDefs()
                 {
-                    accRight = (int)(DisrupterOPCServer2.AccessRights.OPC_READABLE),
+                    accRight = (int)(OPCAccess.READABLE),
                     accRightSpecified = true,
                     activeDef = true,
                     dataType = drvtypes.Type.GetQName(typeof(bool)),
@@ -144,7 +144,7 @@ namespace QuaveTo.Entities
                 Owner = this,
                 itemDefs = new ConfigDefs()
                 {
-                    accRight = (int)(DisrupterOPCServer2.AccessRights.OPC_READABLE),
+                    accRight = (int)(OPCAccess.READABLE),
                     accRightSpecified = true,
                     activeDef = true,
                     dataType = drvtypes.Type.GetQName(typeof(bool)),
@@ -168,7 +168,7 @@ namespace QuaveTo.Entities
                 Owner = this,
                 itemDefs = new ConfigDefs()
                 {
-                    accRight = (int)(DisrupterOPCServer2.AccessRights.OPC_READABLE | DisrupterOPCServer2.AccessRights.OPC_WRITEABLE),
+                    accRight = (int)(OPCAccess.READABLE | OPCAccess.WRITEABLE),
                     accRightSpecified = true,
                     activeDef = true,
                     dataType = drvtypes.Type.GetQName(typeof(System.Int32)),
@@ -192,7 +192,7 @@ namespace QuaveTo.Entities
                 Owner = this,
                 itemDefs = new ConfigDefs()
                 {
-                    accRight = (int)(DisrupterOPCServer2.AccessRights.OPC_WRITEABLE),
+                    accRight = (int)(OPCAccess.WRITEABLE),
                     accRightSpecified = true,
                     activeDef = true,
                     dataType = drvtypes.Type.GetQName(typeof(bool)),

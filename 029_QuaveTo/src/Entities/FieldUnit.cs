@@ -436,7 +436,7 @@ namespace QuaveTo.Entities
 
             FieldUnitSAL sal = new FieldUnitSAL();
 
-            FieldUnit fu = sal.GetByIdSync(lookup.Id);
+            FieldUnit fu = sal.GetByIdSync(lookup.Id, false, false);
 
             if (sal.ErrorCode != SytarexServerErrorCodes.Success)
                 return;

@@ -4,7 +4,6 @@ using SYTAREX.OPC.Helper;
 using SYTAREX.Service.Interfaces.DataEntities;
 using System.Collections.Generic;
 using System.Linq;
-using static SYTAREX.Service.Helper.Helper;
 using System;
 using drvtypes;
 using Type = drvtypes.Type;

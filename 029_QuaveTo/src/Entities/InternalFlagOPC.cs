@@ -3,7 +3,6 @@ using SYTAREX.Domain;
 using SYTAREX.OPC.Helper;
 using System.Collections.Generic;
 using System.Linq;
-using static SYTAREX.Service.Helper.Helper;
 using System;
 using drvtypes;
 using Type = drvtypes.Type;

@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SYTAREX.Application;
-using SYTAREX.Application.CacheData;
+using static SYTAREX.Application.CacheData;
 using SYTAREX.Domain;
 using SYTAREX.OPC.Helper;
 using SYTAREX.Service.Interfaces;
-using Ivy.OPC.AE;
 using SYTAREX.Service.Interfaces.DataEntities;
 
 namespace QuaveTo.Entities
@@ -847,7 +846,7 @@ namespace QuaveTo.Entities
                     if (mainLine.Id == entityTmp.MainLineId)
                     {
                         MeterLookupData meter = null;
-                        if (mainLine.MeterType == (byte)MLMeterType.Virtual)
+                        if (mainLine.MeterType == (byte)IccEntityType.VirtualMeter)
                         {
                             if (sal.VirtualMeter_Lookup != null)
                             {
@@ -892,8 +891,8 @@ namespace QuaveTo.Entities
             // arrive afterwards find the entity.
             Entity = entityTmp;
 
-            Unit unitSecond = Cache.GetUnit(DataBase.UnitType.TYPE_SECOND);
-            Unit unitHour = Cache.GetUnit(DataBase.UnitType.TYPE_HOURS);
+            Unit unitSecond = Cache.GetUnit((int)Unit.Units.Liter1);
+            Unit unitHour = Cache.GetUnit((int)Unit.Units.LiterPerHour);
 
             ItemData activateValueData;
             ItemData irrigationBasisData;
@@ -961,7 +960,7 @@ namespace QuaveTo.Entities
             wateringQuantityData.Owner = this;
             // Only a volume basis converts the amount into the meter's volume unit. Time-based
             // amounts are shown as stored. A null actual quantity appears as 0.
-            if (entityTmp.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisType.Volume)
+            if (entityTmp.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
             {
                 wateringQuantityData.Value = UnitBL.Convert(unitSecond, unitVolume, entityTmp.ActualWaterQuantity.GetValueOrDefault());
             }
@@ -975,7 +974,7 @@ namespace QuaveTo.Entities
 
             remainingWateringQuantityData = GetItemData(RemainingWateringQuantityLeaf);
             remainingWateringQuantityData.Owner = this;
-            if (entityTmp.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisType.Volume)
+            if (entityTmp.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
             {
                 remainingWateringQuantityData.Value = UnitBL.Convert(unitSecond, unitVolume, entityTmp.RemainingWater);
             }
@@ -1056,14 +1055,14 @@ namespace QuaveTo.Entities
 
             irrigateByDaysIntervalRadioData = GetItemData(IrrigateByDaysIntervalLeaf);
             irrigateByDaysIntervalRadioData.Owner = this;
-            irrigateByDaysIntervalRadioData.Value = entityTmp.IrrigationGroup.DayInterval == (byte)IrrigationProgramBL.IrrigationDaysType.DayInterval;
+            irrigateByDaysIntervalRadioData.Value = entityTmp.IrrigationGroup.DayInterval == (byte)IrrigationProgramBL.IrrigationDaysType.Interval;
             irrigateByDaysIntervalRadioData.Timestamp = sal.TimeStamp;
             irrigateByDaysIntervalRadioData.Quality = 192;
             irrigateByDaysIntervalRadioData.IsLoaded = true;
 
             irrigateByWeekDaysRadioData = GetItemData(IrrigateByWeekDaysLeaf);
             irrigateByWeekDaysRadioData.Owner = this;
-            irrigateByWeekDaysRadioData.Value = entityTmp.IrrigationGroup.DayInterval == (byte)IrrigationProgramBL.IrrigationDaysType.DayWeek;
+            irrigateByWeekDaysRadioData.Value = entityTmp.IrrigationGroup.DayInterval == (byte)IrrigationProgramBL.IrrigationDaysType.WeekDays;
             irrigateByWeekDaysRadioData.Timestamp = sal.TimeStamp;
             irrigateByWeekDaysRadioData.Quality = 192;
             irrigateByWeekDaysRadioData.IsLoaded = true;
@@ -1178,8 +1177,8 @@ namespace QuaveTo.Entities
             if (entityTmp == null)
                 return null;
 
-            Unit unitSecond = Cache.GetUnit(DataBase.UnitType.TYPE_SECOND);
-            Unit unitHour = Cache.GetUnit(DataBase.UnitType.TYPE_HOURS);
+            Unit unitSecond = Cache.GetUnit((int)Unit.Units.Liter1);
+            Unit unitHour = Cache.GetUnit((int)Unit.Units.LiterPerHour);
 
             // The units come from the meter found at load. With no meter, both stay null, and the
             // same conversion as at load is used.
@@ -1231,16 +1230,16 @@ namespace QuaveTo.Entities
                             (IrrigationProgramBL.IrrigationDaysType)entityTmp.IrrigationGroup.DayInterval;
 
                         itemDataTmp = this.itemData.DataFields[IrrigateByDaysIntervalLeaf];
-                        itemDataTmp.Value = type == IrrigationProgramBL.IrrigationDaysType.DayInterval;
+                        itemDataTmp.Value = type == IrrigationProgramBL.IrrigationDaysType.Interval;
                         itemDataTmp.Timestamp = timeStamp;
                         retValues.Add(itemDataTmp);
 
                         itemDataTmp = this.itemData.DataFields[IrrigateByWeekDaysLeaf];
-                        itemDataTmp.Value = type == IrrigationProgramBL.IrrigationDaysType.DayWeek;
+                        itemDataTmp.Value = type == IrrigationProgramBL.IrrigationDaysType.WeekDays;
                         itemDataTmp.Timestamp = timeStamp;
                         retValues.Add(itemDataTmp);
 
-                        if (type == IrrigationProgramBL.IrrigationDaysType.DayWeek)
+                        if (type == IrrigationProgramBL.IrrigationDaysType.WeekDays)
                         {
                             itemDataTmp = this.itemData.DataFields[IrrigationDaysLeaf];
                             itemDataTmp.Value = entityTmp.IrrigationGroup.IrrigationDays;
@@ -1274,7 +1273,7 @@ namespace QuaveTo.Entities
                     {
                         entityTmp.IrrigationGroup.IrrigationDays = (int)value;
 
-                        if (entityTmp.IrrigationGroup.DayInterval == (byte)IrrigationProgramBL.IrrigationDaysType.DayWeek)
+                        if (entityTmp.IrrigationGroup.DayInterval == (byte)IrrigationProgramBL.IrrigationDaysType.WeekDays)
                         {
                             itemDataTmp = this.itemData.DataFields[IrrigationDaysLeaf];
                             itemDataTmp.Value = entityTmp.IrrigationGroup.IrrigationDays;
@@ -1349,7 +1348,7 @@ namespace QuaveTo.Entities
                         // The conversion depends on the basis at the time of the change. A
                         // quantity that arrives before a basis change is converted under the old
                         // basis.
-                        if (entityTmp.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisType.Volume)
+                        if (entityTmp.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                         {
                             val = UnitBL.Convert(unitSecond, unitVolume, entityTmp.WaterQuantity);
                         }
@@ -1368,7 +1367,7 @@ namespace QuaveTo.Entities
 
                         itemDataTmp = this.itemData.DataFields[RemainingWateringQuantityLeaf];
                         Double val;
-                        if (entityTmp.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisType.Volume)
+                        if (entityTmp.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                         {
                             val = UnitBL.Convert(unitSecond, unitVolume, entityTmp.RemainingWater);
                         }
@@ -1465,8 +1464,8 @@ namespace QuaveTo.Entities
             // changed, so each assignment below is recorded as a modification for the save.
             var changeTracking = new TrackableEntities.Client.ChangeTrackingCollection<IrrigationProgram>(new List<IrrigationProgram> { entityTmp });
 
-            Unit unitSecond = Cache.GetUnit(DataBase.UnitType.TYPE_SECOND);
-            Unit unitHour = Cache.GetUnit(DataBase.UnitType.TYPE_HOURS);
+            Unit unitSecond = Cache.GetUnit((int)Unit.Units.Liter1);
+            Unit unitHour = Cache.GetUnit((int)Unit.Units.LiterPerHour);
 
             Unit unitVolume = null;
             Unit unitFlow = null;
@@ -1487,7 +1486,7 @@ namespace QuaveTo.Entities
                             return;
 
                         if ((bool)value)
-                            sal.IrrigateSync(entityTmp.Id, IrrigationGroup.IrrigationCommandType.DayNow);
+                            sal.IrrigateSync(entityTmp.Id, IrrigationGroup.IrrigationCommandType.IrrigateNow);
                         else
                             return;
 
@@ -1499,7 +1498,7 @@ namespace QuaveTo.Entities
                             return;
 
                         if ((bool)value)
-                            sal.IrrigateSync(entityTmp.Id, IrrigationGroup.IrrigationCommandType.Today);
+                            sal.IrrigateSync(entityTmp.Id, IrrigationGroup.IrrigationCommandType.IrrigateToday);
                         else
                             return;
 
@@ -1511,7 +1510,7 @@ namespace QuaveTo.Entities
                             return;
 
                         if ((bool)value)
-                            sal.IrrigateSync(entityTmp.Id, IrrigationGroup.IrrigationCommandType.NowSelectedDebt);
+                            sal.IrrigateSync(entityTmp.Id, IrrigationGroup.IrrigationCommandType.IrrigateNowDebts);
                         else
                             return;
 
@@ -1523,7 +1522,7 @@ namespace QuaveTo.Entities
                             return;
 
                         if ((bool)value)
-                            sal.IrrigateSync(entityTmp.Id, IrrigationGroup.IrrigationCommandType.TodaySelectedDebt);
+                            sal.IrrigateSync(entityTmp.Id, IrrigationGroup.IrrigationCommandType.IrrigateTodayDebts);
                         else
                             return;
 
@@ -1535,7 +1534,7 @@ namespace QuaveTo.Entities
                             return;
 
                         if ((bool)value)
-                            sal.IrrigateSync(entityTmp.Id, IrrigationGroup.IrrigationCommandType.NowSelected);
+                            sal.IrrigateSync(entityTmp.Id, IrrigationGroup.IrrigationCommandType.IrrigateNowSelected);
                         else
                             return;
 
@@ -1547,7 +1546,7 @@ namespace QuaveTo.Entities
                             return;
 
                         if ((bool)value)
-                            sal.IrrigateSync(entityTmp.Id, IrrigationGroup.IrrigationCommandType.IrrigateNowSelected);
+                            sal.IrrigateSync(entityTmp.Id, IrrigationGroup.IrrigationCommandType.IrrigateTodaySelected);
                         else
                             return;
 
@@ -1622,7 +1621,7 @@ namespace QuaveTo.Entities
                         // value is converted to the unit stored on the entity before saving. This
                         // is the reverse of the read-side conversion, so a value read and written
                         // back round-trips.
-                        if (entityTmp.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisType.Volume)
+                        if (entityTmp.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                         {
                             entityTmp.WaterQuantity = UnitBL.Convert(unitVolume, unitSecond, (double)value);
                         }
@@ -1642,8 +1641,8 @@ namespace QuaveTo.Entities
                         // a quantity stored in one basis from being read in the other. The zeroed
                         // points are pushed to OPC clients right away, before the save.
                         int val = Convert.ToInt32(value);
-                        if (entityTmp.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisType.Volume &&
-                            val != (byte)IrrigationProgram.IrrigationBasisType.Volume)
+                        if (entityTmp.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity &&
+                            val != (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                         {
                             //clean the volume data
                             entityTmp.WaterQuantity = 0;
@@ -1651,7 +1650,7 @@ namespace QuaveTo.Entities
                             // The basis flips to the other of the two values, not to the written
                             // value. Writing the basis the program already has changes nothing
                             // except the save that follows.
-                            entityTmp.IrrigationBasis = (byte)IrrigationProgram.IrrigationBasisType.Time;
+                            entityTmp.IrrigationBasis = (byte)IrrigationProgram.IrrigationBasisTypes.Time;
 
                             ItemData tmp = this.itemData.DataFields[WateringQuantityLeaf];
                             tmp.Value = 0.0;
@@ -1664,13 +1663,13 @@ namespace QuaveTo.Entities
                             tmp.Value = 0.0;
                             Helper.OpcUpdater.SetItemValue(tmp.handle, tmp.Value, tmp.Quality, DateTime.UtcNow);
                         }
-                        else if (entityTmp.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisType.Time &&
-                            val != (byte)IrrigationProgram.IrrigationBasisType.Time)
+                        else if (entityTmp.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Time &&
+                            val != (byte)IrrigationProgram.IrrigationBasisTypes.Time)
                         {
                             //clean the time data
                             entityTmp.WaterQuantity = 0;
                             entityTmp.RemainingWater = 0;
-                            entityTmp.IrrigationBasis = (byte)IrrigationProgram.IrrigationBasisType.Volume;
+                            entityTmp.IrrigationBasis = (byte)IrrigationProgram.IrrigationBasisTypes.Quantity;
 
                             ItemData tmp = this.itemData.DataFields[WateringQuantityLeaf];
                             tmp.Value = 0.0;
@@ -1687,7 +1686,7 @@ namespace QuaveTo.Entities
                     }
                 case RemainingWateringQuantityLeaf:
                     {
-                        if (entityTmp.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisType.Volume)
+                        if (entityTmp.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                         {
                             // Same volume-unit conversion as the watering quantity, so remaining
                             // water is also stored in the entity's own unit.
@@ -1784,7 +1783,7 @@ namespace QuaveTo.Entities
                         // other mode is active switches the mode. Any other value, or re-selecting
                         // the current mode, does nothing. The days value is reset to 0 because it
                         // means something different in each mode.
-                        byte val = (byte)IrrigationProgramBL.IrrigationDaysType.DayInterval;
+                        byte val = (byte)IrrigationProgramBL.IrrigationDaysType.Interval;
 
                         if (Convert.ToByte(value) != (byte)1 ||
                             entityTmp.IrrigationGroup.DayInterval == val)
@@ -1801,7 +1800,7 @@ namespace QuaveTo.Entities
                         if (entityTmp.IrrigationGroup == null)
                             break;
 
-                        byte val = (byte)IrrigationProgramBL.IrrigationDaysType.DayWeek;
+                        byte val = (byte)IrrigationProgramBL.IrrigationDaysType.WeekDays;
 
                         if (Convert.ToByte(value) != (byte)1 ||
                             entityTmp.IrrigationGroup.DayInterval == val)

@@ -1,7 +1,6 @@
 using SYTAREX.Application;
 using SYTAREX.OPC.Helper;
 using SYTAREX.Service.Interfaces.DataEntities;
-using Softing.OPCToolbox.Server;
 using System.Collections.Generic;
 
 namespace QuaveTo.Entities

@@ -4,8 +4,6 @@ namespace QuaveTo.Entities {
     using System.Collections.Generic;
     using SYTAREX.Domain;
     using SYTAREX.Application;
-    using SYTAREX.Common.Utils;
-    using drvSensorTypes;
     using drvtypes;
     using SYTAREX.OPC.Helper;
     using SYTAREX.Application.Helper;
@@ -196,7 +194,7 @@ namespace QuaveTo.Entities {
             data.Owner = this;
             data.Value = ai.Value;
             data.Timestamp = analogInputSAL.TimeStamp;                
-            data.Quality = (short)SYTAREX.OPC.Definitions.OpcDaQualityCode.GOOD;
+            data.Quality = (short)OPCQuality.GOOD;
             data.IsLoaded = true;
             if (unit != null) {
                 // OPC DA property ids: 100 engineering units, 102 and 103 high and low EU, 104 and
@@ -216,14 +214,14 @@ namespace QuaveTo.Entities {
             // HWFailure, and null sets neither.
             data.Value = Util.CheckBit(ai.StatusBits, 2);
             data.Timestamp = analogInputSAL.TimeStamp;
-            data.Quality = (short)SYTAREX.OPC.Definitions.OpcDaQualityCode.GOOD;
+            data.Quality = (short)OPCQuality.GOOD;
             data.IsLoaded = true;
 
             data = GetItemData(CommFailureLeaf);
             data.Owner = this;
             data.Value = Util.CheckBit(ai.StatusBits, 1);
             data.Timestamp = analogInputSAL.TimeStamp;
-            data.Quality = (short)SYTAREX.OPC.Definitions.OpcDaQualityCode.GOOD;
+            data.Quality = (short)OPCQuality.GOOD;
             data.IsLoaded = true;
 
             data = GetItemData(SampleLeaf);
@@ -232,7 +230,7 @@ namespace QuaveTo.Entities {
             // value.
             data.Value = false;
             data.Timestamp = analogInputSAL.TimeStamp;
-            data.Quality = (short)SYTAREX.OPC.Definitions.OpcDaQualityCode.GOOD;
+            data.Quality = (short)OPCQuality.GOOD;
             data.IsLoaded = true;
 
             Helper.updater.SubscribeNotifications(ai,this,AnalogInputBL.RealtimeDatabaseProperties,analogInputSAL.TimeStamp);
@@ -508,7 +506,7 @@ namespace QuaveTo.Entities {
             data.Owner = this;
             data.Value = ao.Value;
             data.Timestamp = analogOutputSAL.TimeStamp;
-            data.Quality = (short)SYTAREX.OPC.Definitions.OpcDaQualityCode.GOOD;
+            data.Quality = (short)OPCQuality.GOOD;
             data.IsLoaded = true;
             if (unit != null) {
                 data.itemDefs.properties = new PropertyDef[]{
@@ -525,21 +523,21 @@ namespace QuaveTo.Entities {
             // for inputs.
             data.Value = Util.CheckBit(ao.StatusBits, 2);
             data.Timestamp = analogOutputSAL.TimeStamp;
-            data.Quality = (short)SYTAREX.OPC.Definitions.OpcDaQualityCode.GOOD;
+            data.Quality = (short)OPCQuality.GOOD;
             data.IsLoaded = true;
 
             data = GetItemData(CommFailureLeaf);
             data.Owner = this;
             data.Value = Util.CheckBit(ao.StatusBits, 1);
             data.Timestamp = analogOutputSAL.TimeStamp;
-            data.Quality = (short)SYTAREX.OPC.Definitions.OpcDaQualityCode.GOOD;
+            data.Quality = (short)OPCQuality.GOOD;
             data.IsLoaded = true;
 
             data = GetItemData(SampleLeaf);
             data.Owner = this;
             data.Value = false;
             data.Timestamp = analogOutputSAL.TimeStamp;
-            data.Quality = (short)SYTAREX.OPC.Definitions.OpcDaQualityCode.GOOD;
+            data.Quality = (short)OPCQuality.GOOD;
             data.IsLoaded = true;
 
             Helper.updater.SubscribeNotifications(ao, this, AnalogOutputBL.RealtimeDatabaseProperties, analogOutputSAL.TimeStamp);

@@ -6,7 +6,6 @@ using SYTAREX.Application;
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.OPC.Helper;
-using SYTAREX.App.Common;
 using static SYTAREX.Domain.Unit;
 using SYTAREX.Common;
 using TrackableEntities.Client;
@@ -447,9 +446,9 @@ namespace QuaveTo.Entities
             Unit accUnit = cache.GetUnit(meter.VolumeUnit);
             data = GetItemData(AccumulatorLeaf);
             data.Owner = this;
-            // The server stores volumes in pulses. Every accumulator leaf is converted from pulses
+            // The server stores volumes in liters. Every accumulator leaf is converted from liters
             // into the meter's volume unit before it is published.
-            double val = UnitBL.Convert(Units.SytarexPulses, (Units) meter.VolumeUnit, meter.Accumulator);
+            double val = UnitBL.Convert(Units.Liter, (Units) meter.VolumeUnit, meter.Accumulator);
             data.Value = val;
             data.Timestamp = sal.TimeStamp;
             data.Quality = (int) OpcRcw.Da.OPCQUALITY.OPC_QUALITY_GOOD;
@@ -468,14 +467,14 @@ namespace QuaveTo.Entities
             data.Owner = this;
             // Failure flags are single bits of StatusBits, so one status word drives both
             // HWFailure and CommFailure.
-            data.Value = Util.CheckBit(meter.StatusBits, (int)StatusBits.HWFailure);
+            data.Value = Util.CheckBit(meter.StatusBits, (int)VirtualMeterBL.StatusBits.HWFail);
             data.Timestamp = sal.TimeStamp;
             data.Quality = (int)OpcRcw.Da.OPCQUALITY.OPC_QUALITY_GOOD;
             data.IsLoaded = true;
 
             data = GetItemData(CommFailureLeaf);
             data.Owner = this;
-            data.Value = Util.CheckBit(meter.StatusBits, (int)StatusBits.CommFailure);
+            data.Value = Util.CheckBit(meter.StatusBits, (int)VirtualMeterBL.StatusBits.CommFail);
             data.Timestamp = sal.TimeStamp;
             data.Quality = (int)OpcRcw.Da.OPCQUALITY.OPC_QUALITY_GOOD;
             data.IsLoaded = true;
@@ -497,7 +496,7 @@ namespace QuaveTo.Entities
 
             data = GetItemData(DailyAccLeaf);
             data.Owner = this;
-            val = UnitBL.Convert(Units.SytarexPulses, (Units) meter.VolumeUnit, meter.AccDay);
+            val = UnitBL.Convert(Units.Liter, (Units) meter.VolumeUnit, meter.AccDay);
             data.Value = val;
             data.Timestamp = sal.TimeStamp;
             data.Quality = (int) OpcRcw.Da.OPCQUALITY.OPC_QUALITY_GOOD;
@@ -512,7 +511,7 @@ namespace QuaveTo.Entities
             
             data = GetItemData(YesterdayAccLeaf);
             data.Owner = this;
-            val = UnitBL.Convert(Units.SytarexPulses, (Units)meter.VolumeUnit, meter.AccYesterday);
+            val = UnitBL.Convert(Units.Liter, (Units)meter.VolumeUnit, meter.AccYesterday);
             data.Value = val;
             data.Timestamp = sal.TimeStamp;
             data.Quality = (int)OpcRcw.Da.OPCQUALITY.OPC_QUALITY_GOOD;
@@ -530,7 +529,7 @@ namespace QuaveTo.Entities
 
             data = GetItemData(WeeklyAccLeaf);
             data.Owner = this;
-            val = UnitBL.Convert(Units.SytarexPulses, (Units) meter.VolumeUnit, meter.AccWeek);
+            val = UnitBL.Convert(Units.Liter, (Units) meter.VolumeUnit, meter.AccWeek);
             data.Value = val;
             data.Timestamp = sal.TimeStamp;
             data.Quality = (int) OpcRcw.Da.OPCQUALITY.OPC_QUALITY_GOOD;
@@ -545,7 +544,7 @@ namespace QuaveTo.Entities
             
             data = GetItemData(MonthlyAccLeaf);
             data.Owner = this;
-            val = UnitBL.Convert(Units.SytarexPulses, (Units) meter.VolumeUnit, meter.AccMonth);
+            val = UnitBL.Convert(Units.Liter, (Units) meter.VolumeUnit, meter.AccMonth);
             data.Value = val;
             data.Timestamp = sal.TimeStamp;
             data.Quality = (int) OpcRcw.Da.OPCQUALITY.OPC_QUALITY_GOOD;
@@ -560,7 +559,7 @@ namespace QuaveTo.Entities
 
             data = GetItemData(YearlyAccLeaf);
             data.Owner = this;
-            val = UnitBL.Convert(Units.SytarexPulses, (Units) meter.VolumeUnit, meter.AccYear);
+            val = UnitBL.Convert(Units.Liter, (Units) meter.VolumeUnit, meter.AccYear);
             data.Value = val;
             data.Timestamp = sal.TimeStamp;
             data.Quality = (int) OpcRcw.Da.OPCQUALITY.OPC_QUALITY_GOOD;
@@ -598,8 +597,8 @@ namespace QuaveTo.Entities
                     // throw. Both failure leaves are republished on every StatusBits change, even
                     // if only one bit moved.
                     meter.StatusBits = (int?)value;
-                    bool hw = Util.CheckBit(meter.StatusBits, (int)StatusBits.HWFailure);
-                    bool comm = Util.CheckBit(meter.StatusBits, (int)StatusBits.CommFailure);
+                    bool hw = Util.CheckBit(meter.StatusBits, (int)VirtualMeterBL.StatusBits.HWFail);
+                    bool comm = Util.CheckBit(meter.StatusBits, (int)VirtualMeterBL.StatusBits.CommFail);
                     // Send messages to OPC server
                     data = itemData.DataFields[HWFailureLeaf];
                     data.Value = hw;
@@ -623,7 +622,7 @@ namespace QuaveTo.Entities
                     double valueDiag = Convert.ToDouble(value);
                     // Incoming flow arrives in the IOSample engineering unit and is converted to
                     // the meter's flow unit before it is stored and published.
-                    meter.Flow = UnitBL.Convert(Units.IOSampleEU, flowUnit, valueDiag);
+                    meter.Flow = UnitBL.Convert(Units.LiterPerHour, flowUnit, valueDiag);
                         // Send messages to OPC server
                     data = itemData.DataFields[FlowLeaf];
                     data.Value = meter.Flow;
@@ -637,8 +636,8 @@ namespace QuaveTo.Entities
                     Units accUnit = (Units)meter.VolumeUnit;
                     double valueAcc = Convert.ToDouble(value);
                     // The stored accumulator holds the converted figure, in the meter's volume
-                    // unit, not raw pulses. The same holds for every period total below.
-                    meter.Accumulator = UnitBL.Convert(Units.SytarexPulses, accUnit, valueAcc);
+                    // unit, not raw liters. The same holds for every period total below.
+                    meter.Accumulator = UnitBL.Convert(Units.Liter, accUnit, valueAcc);
                         // Send messages to OPC server
                     data = itemData.DataFields[AccumulatorLeaf];
                     // Only the changed leaf is sent, using the field timestamp rather than the
@@ -655,7 +654,7 @@ namespace QuaveTo.Entities
 
                     Units accDayUnit = (Units)meter.VolumeUnit;
                     double valueAccDay = Convert.ToDouble(value);
-                    meter.AccDay = UnitBL.Convert(Units.SytarexPulses, accDayUnit, valueAccDay);
+                    meter.AccDay = UnitBL.Convert(Units.Liter, accDayUnit, valueAccDay);
                         // Send messages to OPC server
                     data = itemData.DataFields[DailyAccLeaf];
                     data.Value = meter.AccDay;
@@ -669,7 +668,7 @@ namespace QuaveTo.Entities
 
                     Units accYesterdayUnit = (Units)meter.VolumeUnit;
                     double valueYesterdayAcc = Convert.ToDouble(value);
-                    meter.AccYesterday = UnitBL.Convert(Units.SytarexPulses, accYesterdayUnit, valueYesterdayAcc);
+                    meter.AccYesterday = UnitBL.Convert(Units.Liter, accYesterdayUnit, valueYesterdayAcc);
                         // Send messages to OPC server
                     data = itemData.DataFields[YesterdayAccLeaf];
                     data.Value = meter.AccYesterday;
@@ -683,7 +682,7 @@ namespace QuaveTo.Entities
 
                     Units accWeekUnit = (Units)meter.VolumeUnit;
                     double valueAccWeek = Convert.ToDouble(value);
-                    meter.AccWeek = UnitBL.Convert(Units.SytarexPulses, accWeekUnit, valueAccWeek);
+                    meter.AccWeek = UnitBL.Convert(Units.Liter, accWeekUnit, valueAccWeek);
                         // Send messages to OPC server
                     data = itemData.DataFields[WeeklyAccLeaf];
                     data.Value = meter.AccWeek;
@@ -697,7 +696,7 @@ namespace QuaveTo.Entities
 
                     Units accMonthUnit = (Units)meter.VolumeUnit;
                     double valueAccMonth = Convert.ToDouble(value);
-                    meter.AccMonth = UnitBL.Convert(Units.SytarexPulses, accMonthUnit, valueAccMonth);
+                    meter.AccMonth = UnitBL.Convert(Units.Liter, accMonthUnit, valueAccMonth);
                         // Send messages to OPC server
                     data = itemData.DataFields[MonthlyAccLeaf];
                     data.Value = meter.AccMonth;
@@ -711,7 +710,7 @@ namespace QuaveTo.Entities
 
                     Units accYearUnit = (Units)meter.VolumeUnit;
                     double valueAccYear = Convert.ToDouble(value);
-                    meter.AccYear = UnitBL.Convert(Units.SytarexPulses, accYearUnit, valueAccYear);
+                    meter.AccYear = UnitBL.Convert(Units.Liter, accYearUnit, valueAccYear);
                         // Send messages to OPC server
                     data = itemData.DataFields[YearlyAccLeaf];
                     data.Value = meter.AccYear;
@@ -754,9 +753,9 @@ namespace QuaveTo.Entities
                     Units accUnit = (Units)meter.VolumeUnit;
                     double valueAcc = Convert.ToDouble(value);
                     // The conversion runs the opposite way from the read path: the client gives
-                    // volume units and the server stores pulses. For example, with a unit worth 10
-                    // pulses, a write of 5 is stored as 50.
-                    meter.Accumulator = UnitBL.Convert(accUnit, Units.SytarexPulses, valueAcc);
+                    // volume units and the server stores liters. For example, with a unit worth 10
+                    // liters, a write of 5 is stored as 50.
+                    meter.Accumulator = UnitBL.Convert(accUnit, Units.Liter, valueAcc);
                     // The saved copy returned by the server replaces the local meter, so later
                     // field updates modify what was persisted.
                     meter = sal.SaveSync(meter);

@@ -5,7 +5,6 @@ using SYTAREX.Application;
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.OPC.Helper;
-using SYTAREX.App.Common;
 
 namespace QuaveTo.Entities
 {

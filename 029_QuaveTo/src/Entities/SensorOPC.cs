@@ -6,7 +6,6 @@ using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.OPC.Helper;
 using OpcRcw.Da;
-using SYTAREX.App.Common;
 using TrackableEntities.Client;
 
 namespace QuaveTo.Entities
@@ -270,14 +269,14 @@ namespace QuaveTo.Entities
             data = GetItemData(HWFailureLeaf);
             data.Owner = this;
             // Both failure flags are single bits of the same StatusBits word.
-            data.Value = Util.CheckBit(sensor.StatusBits, (int)StatusBits.HWFailure);
+            data.Value = Util.CheckBit(sensor.StatusBits, (int)VirtualMeterBL.StatusBits.HWFail);
             data.Timestamp = sal.TimeStamp;
             data.Quality = (int)OpcRcw.Da.OPCQUALITY.OPC_QUALITY_GOOD;
             data.IsLoaded = true;
 
             data = GetItemData(CommFailureLeaf);
             data.Owner = this;
-            data.Value = Util.CheckBit(sensor.StatusBits, (int)StatusBits.CommFailure);
+            data.Value = Util.CheckBit(sensor.StatusBits, (int)VirtualMeterBL.StatusBits.CommFail);
             data.Timestamp = sal.TimeStamp;
             data.Quality = (int)OpcRcw.Da.OPCQUALITY.OPC_QUALITY_GOOD;
             data.IsLoaded = true;
@@ -319,8 +318,8 @@ namespace QuaveTo.Entities
                     // The value must be a boxed int or null for this cast. Both flags are
                     // republished on every change.
                     sensor.StatusBits = (int?)value;
-                    bool hw = Util.CheckBit(sensor.StatusBits, (int)StatusBits.HWFailure);
-                    bool comm = Util.CheckBit(sensor.StatusBits, (int)StatusBits.CommFailure);
+                    bool hw = Util.CheckBit(sensor.StatusBits, (int)VirtualMeterBL.StatusBits.HWFail);
+                    bool comm = Util.CheckBit(sensor.StatusBits, (int)VirtualMeterBL.StatusBits.CommFail);
                         // Send messages to OPC server
                     data = itemData.DataFields[HWFailureLeaf];
                     data.Value = hw;

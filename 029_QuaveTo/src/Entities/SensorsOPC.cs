@@ -42,5 +42,9 @@ namespace QuaveTo.Entities
         {
             return new SensorOPC(fieldUnitId, lookup);
         }
+
+        protected override void LoadLeaves()
+        {
+        }
     }
 }

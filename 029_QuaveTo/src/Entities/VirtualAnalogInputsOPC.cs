@@ -41,5 +41,9 @@ namespace QuaveTo.Entities
             // Each child receives the field unit id, which it later uses for sample requests.
             return new VirtualAnalogInputOPC(fieldUnitId, lookup);
         }
+
+        protected override void LoadLeaves()
+        {
+        }
     }
 }

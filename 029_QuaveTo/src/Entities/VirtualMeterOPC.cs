@@ -261,10 +261,10 @@ namespace QuaveTo.Entities
             unit = cache.GetUnit(vm.PulseUnit.GetValueOrDefault());
             item = GetItemData(AccumulatorLeaf);
             item.Owner = this;
-            // Volumes on load are passed to UnitBL.Convert with milliliters first and the meter's
+            // Volumes on load are passed to UnitBL.Convert with liters first and the meter's
             // volume unit second; the same order is used for pushed updates.
-            Unit.Units sourceUnit = vm.VolumeUnit;
-            Unit.Units destUnit = Unit.Units.Mililiter;
+            Unit.Units sourceUnit = (Unit.Units)vm.VolumeUnit;
+            Unit.Units destUnit = Unit.Units.Liter;
             var distance = vm.Accumulator;
             // The converted value goes to the leaf, while vm.Accumulator keeps the backend value.
             distance = UnitBL.Convert(destUnit, sourceUnit, distance);
@@ -362,10 +362,10 @@ namespace QuaveTo.Entities
                     {
                         // FlowUnit.Value throws when the meter has no flow unit, unlike the
                         // GetValueOrDefault used on load.
-                        Unit.Units sourceUnit = vm.FlowUnit.Value;
-                        // Pushed flow is converted with InchWC as the destination argument, unlike
+                        Unit.Units sourceUnit = (Unit.Units)vm.FlowUnit.Value;
+                        // Pushed flow is converted with InchWater as the destination argument, unlike
                         // the load path, which shows the raw Flow.
-                        Unit.Units destUnit = Unit.Units.InchWC;
+                        Unit.Units destUnit = Unit.Units.InchWater;
                         var distance = Convert.ToDouble(value);
                         vm.Flow = UnitBL.Convert(destUnit, sourceUnit, distance);
                         var itemData = this.itemData.DataFields[FlowLeaf];
@@ -377,8 +377,8 @@ namespace QuaveTo.Entities
                 case AccumulatorLeaf:
                     if (value != null)
                     {
-                        Unit.Units sourceUnit = vm.VolumeUnit;
-                        Unit.Units destUnit = Unit.Units.Mililiter;
+                        Unit.Units sourceUnit = (Unit.Units)vm.VolumeUnit;
+                        Unit.Units destUnit = Unit.Units.Liter;
                         var distance = Convert.ToDouble(value);
                         // Here the entity field receives the converted value, unlike LoadLeaves,
                         // where vm.Accumulator stays raw.
@@ -394,8 +394,8 @@ namespace QuaveTo.Entities
                 case "AccDay":
                     if (value != null)
                     {
-                        Unit.Units sourceUnit = vm.VolumeUnit;
-                        Unit.Units destUnit = Unit.Units.Mililiter;
+                        Unit.Units sourceUnit = (Unit.Units)vm.VolumeUnit;
+                        Unit.Units destUnit = Unit.Units.Liter;
                         var distance = Convert.ToDouble(value);
                         vm.AccDay = UnitBL.Convert(destUnit, sourceUnit, distance);
                         var itemData = this.itemData.DataFields[DailyAccLeaf];
@@ -407,8 +407,8 @@ namespace QuaveTo.Entities
                 case "AccWeek":
                     if (value != null)
                     {
-                        Unit.Units sourceUnit = vm.VolumeUnit;
-                        Unit.Units destUnit = Unit.Units.Mililiter;
+                        Unit.Units sourceUnit = (Unit.Units)vm.VolumeUnit;
+                        Unit.Units destUnit = Unit.Units.Liter;
                         var distance = Convert.ToDouble(value);
                         vm.AccWeek = UnitBL.Convert(destUnit, sourceUnit, distance);
                         var itemData = this.itemData.DataFields[WeeklyAccLeaf];
@@ -420,8 +420,8 @@ namespace QuaveTo.Entities
                 case "AccMonth":
                     if (value != null)
                     {
-                        Unit.Units sourceUnit = vm.VolumeUnit;
-                        Unit.Units destUnit = Unit.Units.Mililiter;
+                        Unit.Units sourceUnit = (Unit.Units)vm.VolumeUnit;
+                        Unit.Units destUnit = Unit.Units.Liter;
                         var distance = Convert.ToDouble(value);
                         vm.AccMonth = UnitBL.Convert(destUnit, sourceUnit, distance);
                         var itemData = this.itemData.DataFields[MonthlyAccLeaf];
@@ -433,8 +433,8 @@ namespace QuaveTo.Entities
                 case "AccYear":
                     if (value != null)
                     {
-                        Unit.Units sourceUnit = vm.VolumeUnit;
-                        Unit.Units destUnit = Unit.Units.Mililiter;
+                        Unit.Units sourceUnit = (Unit.Units)vm.VolumeUnit;
+                        Unit.Units destUnit = Unit.Units.Liter;
                         var distance = Convert.ToDouble(value);
                         vm.AccYear = UnitBL.Convert(destUnit, sourceUnit, distance);
                         var itemData = this.itemData.DataFields[YearlyAccLeaf];
@@ -467,8 +467,8 @@ namespace QuaveTo.Entities
                     d_SAL.SampleSync(fieldUnitId, 0, true);
                     break;
                 case AccumulatorLeaf:
-                    Unit.Units sourceUnit = vm.VolumeUnit;
-                    Unit.Units destUnit = Unit.Units.Mililiter;
+                    Unit.Units sourceUnit = (Unit.Units)vm.VolumeUnit;
+                    Unit.Units destUnit = Unit.Units.Liter;
                     var distance = Convert.ToDouble(value);
                     // The argument order here is the reverse of the load path, so a client value
                     // is converted back toward the meter's volume unit before saving.

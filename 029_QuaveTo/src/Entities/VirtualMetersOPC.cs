@@ -41,5 +41,9 @@ namespace QuaveTo.Entities
             // Each child gets the field unit id, which it needs for sample requests.
             return new VirtualMeterOPC(fieldUnitId, lookup);
         }
+
+        protected override void LoadLeaves()
+        {
+        }
     }
 }

@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using SYTAREX.External.WeatherStation.Tests;
+using OPCToolkit;
+using SYTAREX.Domain;
+using SYTAREX.Service.Helper;
+using SYTAREX.Service.Interfaces;
+using SYTAREX.Service.Interfaces.DataEntities;
+using Xunit;
+
+namespace QuaveTo.Tests
+{
+    /// <summary>
+    /// The FieldUnits address space as the OPC server reaches it through AppPlugin, against one
+    /// server world: field units North (1) and South (2), valve "Valve 5" on North. One class: the
+    /// plug-in's tree and the host's item table live for the whole process.
+    /// </summary>
+    public class AddressSpaceTests : IDisposable
+    {
+        private const string Valve = "FieldUnits.North.DigitalOutputs.Valve 5";
+        private readonly ServerFake server = new ServerFake();
+        private readonly List<KeyValuePair<string, DOValveRequest>> valveCalls = new List<KeyValuePair<string, DOValveRequest>>();
+        private bool licensed = true;
+
+        public AddressSpaceTests()
+        {
+            // Nothing listens here: the dispatcher subscription fails at once and stays off.
+            ServiceHelper.ServiceURI = "net.tcp://localhost:1/NewSytarex/";
+            server.Serve<IUserService>((op, request) => Task.FromResult<UserResponse>(null))
+                .Serve<IProjectService>((op, request) => Task.FromResult(new ProjectResponse { Project = new Project { Id = 1, WaterQuantityUnit = 42 }, LicenseHasOPC = licensed }))
+                .Serve<IUnitService>((op, request) => Task.FromResult(new UnitResponse { Units = new List<Unit> { new Unit { Id = 42, Name = "Cubic meter", Abbreviation = "m3", A = 1 } } }))
+                .Serve<IFieldUnitService>((op, request) => Task.FromResult(new FieldUnitResponse
+                {
+                    LookupDataList = new List<SYTAREX.Application.LookupData> { new SYTAREX.Application.LookupData(2, "South"), new SYTAREX.Application.LookupData(1, "North") }
+                }))
+                .Serve<IDOValveService>((op, request) =>
+                {
+                    var r = (DOValveRequest)request;
+                    lock (valveCalls)
+                        valveCalls.Add(new KeyValuePair<string, DOValveRequest>(op, r));
+                    if (op != "GetData")
+                        return Task.FromResult(new DOValveResponse());
+                    if (r.JustLookup)
+                        return Task.FromResult(new DOValveResponse { LookupDataList = r.SelectFieldUnitId == 1 ? new List<DigitalOutputLookupData> { new DigitalOutputLookupData { Id = 5, Name = "Valve 5" } } : new List<DigitalOutputLookupData>() });
+                    return Task.FromResult(new DOValveResponse { DOValves = new List<DOValve> { new DOValve { Id = 5, Name = "Valve 5", FieldUnitId = 1, StatusBits = 4 | 16, AccDay = 2.5 } } });
+                });
+        }
+
+        public void Dispose() => server.Dispose();
+
+        private static string[] Names(BrowseNodeInfo[] nodes, int flags) => nodes.Where(n => n.Flags == flags).Select(n => n.Name).ToArray();
+
+        [Fact]
+        public void Browse_GoesDownFromTheRoot_ToAValvesLeaves()
+        {
+            var host = new ServerHost(new AppPlugin());
+            host.Start();
+
+            Assert.Equal(new[] { "FieldUnits" }, Names(host.Browse(""), 1));
+            Assert.Equal(new[] { "North", "South" }, Names(host.Browse("FieldUnits"), 1));
+            BrowseNodeInfo[] unit = host.Browse(" fieldunits .NORTH");
+            Assert.Contains("DigitalOutputs", Names(unit, 1));
+            Assert.Equal(15, Names(unit, 1).Length);
+            Assert.Contains("CommFail", Names(unit, 2));
+            Assert.Equal(new[] { "Valve 5" }, Names(host.Browse("FieldUnits.North.DigitalOutputs"), 1));
+            Assert.Empty(host.Browse("FieldUnits.South.DigitalOutputs"));
+            BrowseNodeInfo[] valve = host.Browse(Valve);
+            Assert.Empty(Names(valve, 1));
+            Assert.Equal(new[] { "CommFailure", "DailyAcc", "HWFailure", "ManualStatus", "MonthlyAcc", "Sample", "Status", "WeeklyAcc", "YearlyAcc", "YesterdayAcc" }, Names(valve, 2));
+            Assert.Empty(host.Browse("Plants"));
+        }
+
+        [Fact]
+        public void FullItemId_IsGivenOnlyForAnExistingLeafUnderTheRoot()
+        {
+            var plugin = new AppPlugin();
+
+            Assert.Equal(Util.S_OK, plugin.BrowseGetFullItemID("status", Valve, out string id));
+            Assert.Equal(Valve + ".status", id);
+            Assert.Equal(Util.E_INVALIDARG, plugin.BrowseGetFullItemID("Pressure", Valve, out id));
+            Assert.Null(id);
+            Assert.Equal(Util.E_INVALIDARG, plugin.BrowseGetFullItemID("Status", "FieldUnits.North.DigitalOutputs.Valve 9", out id));
+            Assert.Equal(Util.E_INVALIDARG, plugin.BrowseGetFullItemID("Status", "Plants.North", out id));
+            Assert.Equal(Util.S_OK, plugin.BrowseGetFullItemID("fieldunits", "", out id));
+            Assert.Equal("FieldUnits", id);
+        }
+
+        [Fact]
+        public void WithoutTheOpcLicence_NoItemIdIsGivenAndNoItemCreated()
+        {
+            licensed = false;
+            var host = new ServerHost(new AppPlugin());
+            host.Start();
+
+            var plugin = (AppPlugin)host.Plugin;
+            Assert.Equal(Util.E_INVALIDARG, plugin.BrowseGetFullItemID("Status", Valve, out string id));
+            // The licence is asked once a minute; its answer stands in between.
+            Assert.Equal(Util.E_INVALIDARG, plugin.BrowseGetFullItemID("HWFailure", Valve, out id));
+            Assert.Equal(0, host.AddItems(Valve + ".HWFailure"));
+            Assert.Null(host.Read(Valve + ".HWFailure"));
+            Assert.DoesNotContain(valveCalls, c => c.Value.SelectById == 5);
+        }
+
+        [Fact]
+        public void WrittenLeaves_BecomeTheValveCommands()
+        {
+            var host = new ServerHost(new AppPlugin());
+            host.Start();
+
+            Assert.Equal(3, host.AddItems(Valve + ".Status", Valve + ".ManualStatus", Valve + ".Sample", Valve + ".NoSuchLeaf"));
+            ServerItem status = host.Read(Valve + ".Status");
+            Assert.Equal(true, status.Value);
+            Assert.Equal((short)OPCQuality.GOOD, status.Quality);
+            Assert.Null(host.Read(Valve + ".CommFailure"));
+
+            Assert.Equal(0, host.Write(Valve + ".ManualStatus", true));
+            Assert.Equal(0, host.Write(Valve + ".ManualStatus", false));
+            Assert.Equal(0, host.Write(Valve + ".ManualStatus", "open"));
+            Assert.Equal(0, host.Write(Valve + ".Sample", false));
+
+            var commands = valveCalls.Where(c => c.Key != "GetData").ToList();
+            Assert.Equal(new[] { "OpenManually", "CloseManually", "Sample" }, commands.Select(c => c.Key));
+            DOValveRequest open = commands[0].Value;
+            Assert.Equal(5, open.SelectById);
+            Assert.Equal(DateTime.MaxValue, open.OperationEndTime);
+            Assert.Equal(5, commands[1].Value.SelectById);
+            Assert.Equal(1, commands[2].Value.SelectFieldUnitId);
+        }
+    }
+}

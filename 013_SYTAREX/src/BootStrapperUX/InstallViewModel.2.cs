@@ -1,6 +1,5 @@
 using SYTAREX.BootStrapperUX.Foundation;
 using SYTAREX.BootStrapperUX.ViewModels;
-using SYTAREX.BootStrapperUX.Views;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Microsoft.Tools.WindowsInstallerXml.UX;
 using Microsoft.Win32;
@@ -130,7 +129,7 @@ namespace SYTAREX.BootStrapperUX
 				SytarexBootStrapperUX.SetNumericVariable("InstallVCRT_2015", 1);
 				// An excluded or missing OPC feature clears InstallNetFx2 as well as InstallOPC.
 				// The package checks below can still set either back to 1.
-				var opcFeature = GetFeatureData(InstallFeatureData.FeatureIds.SYTAREX2012OPCServer);
+				var opcFeature = GetFeatureData(InstallFeatureData.FeatureIds.ICC2012OPCServer);
 				if (opcFeature == null || !opcFeature.IncludeInInstall)
 				{
 					SytarexBootStrapperUX.SetNumericVariable("InstallOPC", 0);
@@ -204,7 +203,7 @@ namespace SYTAREX.BootStrapperUX
 			{
 				if (installationPackages.TryGetValue("NetFx2Fullx64", out module))
 				{
-					if (module.InstallationStatus == InstallationStatus.ToInstall)
+					if (module.InstallationStatus == InstallationModuleData.PackageInstallationStatus.ToInstall)
 					{
 						SytarexBootStrapperUX.SetNumericVariable("InstallNetFx2", 1);
 					}
@@ -214,7 +213,7 @@ namespace SYTAREX.BootStrapperUX
 			{
 				if (installationPackages.TryGetValue("NetFx2Fullx86", out module))
 				{
-					if (module.InstallationStatus == InstallationStatus.ToInstall)
+					if (module.InstallationStatus == InstallationModuleData.PackageInstallationStatus.ToInstall)
 					{
 						SytarexBootStrapperUX.SetNumericVariable("InstallNetFx2", 1);
 					}
@@ -224,7 +223,7 @@ namespace SYTAREX.BootStrapperUX
 			{
 				if (installationPackages.TryGetValue("SQLEXPR32X64", out module))
 				{
-					if (module.InstallationStatus == InstallationStatus.ToInstall)
+					if (module.InstallationStatus == InstallationModuleData.PackageInstallationStatus.ToInstall)
 					{
 						SytarexBootStrapperUX.SetNumericVariable("InstallSQL2008", 1);
 					}
@@ -234,7 +233,7 @@ namespace SYTAREX.BootStrapperUX
 			{
 				if (installationPackages.TryGetValue("SQLEXPR32X86", out module))
 				{
-					if (module.InstallationStatus == InstallationStatus.ToInstall)
+					if (module.InstallationStatus == InstallationModuleData.PackageInstallationStatus.ToInstall)
 					{
 						SytarexBootStrapperUX.SetNumericVariable("InstallSQL2008", 1);
 					}
@@ -244,7 +243,7 @@ namespace SYTAREX.BootStrapperUX
 			{
 				if (installationPackages.TryGetValue("SQLLocalDBX64", out module))
 				{
-					if (module.InstallationStatus == InstallationStatus.ToInstall)
+					if (module.InstallationStatus == InstallationModuleData.PackageInstallationStatus.ToInstall)
 					{
 						SytarexBootStrapperUX.SetNumericVariable("InstallSQLLocalDB", 1);
 					}
@@ -254,7 +253,7 @@ namespace SYTAREX.BootStrapperUX
 			{
 				if (installationPackages.TryGetValue("SQLLocalDBX86", out module))
 				{
-					if (module.InstallationStatus == InstallationStatus.ToInstall)
+					if (module.InstallationStatus == InstallationModuleData.PackageInstallationStatus.ToInstall)
 					{
 						SytarexBootStrapperUX.SetNumericVariable("InstallSQLLocalDB", 1);
 					}
@@ -264,7 +263,7 @@ namespace SYTAREX.BootStrapperUX
 			{
 				if (installationPackages.TryGetValue("VCRedistX64_2010", out module))
 				{
-					if (module.InstallationStatus == InstallationStatus.ToInstall)
+					if (module.InstallationStatus == InstallationModuleData.PackageInstallationStatus.ToInstall)
 					{
 						SytarexBootStrapperUX.SetNumericVariable("InstallVCRT_2010", 1);
 					}
@@ -274,7 +273,7 @@ namespace SYTAREX.BootStrapperUX
 			// systems. On a 64-bit system either package can turn the variable on.
 			if (installationPackages.TryGetValue("VCRedistX86_2010", out module))
 			{
-				if (module.InstallationStatus == InstallationStatus.ToInstall)
+				if (module.InstallationStatus == InstallationModuleData.PackageInstallationStatus.ToInstall)
 				{
 					SytarexBootStrapperUX.SetNumericVariable("InstallVCRT_2010", 1);
 				}
@@ -283,7 +282,7 @@ namespace SYTAREX.BootStrapperUX
 			{
 				if (installationPackages.TryGetValue("VCRedistX64_2015", out module))
 				{
-					if (module.InstallationStatus == InstallationStatus.ToInstall)
+					if (module.InstallationStatus == InstallationModuleData.PackageInstallationStatus.ToInstall)
 					{
 						SytarexBootStrapperUX.SetNumericVariable("InstallVCRT_2015", 1);
 					}
@@ -292,7 +291,7 @@ namespace SYTAREX.BootStrapperUX
 			// As with 2010, the x86 package is checked regardless of bitness.
 			if (installationPackages.TryGetValue("VCRedistX86_2015", out module))
 			{
-				if (module.InstallationStatus == InstallationStatus.ToInstall)
+				if (module.InstallationStatus == InstallationModuleData.PackageInstallationStatus.ToInstall)
 				{
 					SytarexBootStrapperUX.SetNumericVariable("InstallVCRT_2015", 1);
 				}
@@ -301,7 +300,7 @@ namespace SYTAREX.BootStrapperUX
 			{
 				if (installationPackages.TryGetValue("OPCCoreX86", out module))
 				{
-					if (module.InstallationStatus == InstallationStatus.ToInstall)
+					if (module.InstallationStatus == InstallationModuleData.PackageInstallationStatus.ToInstall)
 					{
 						SytarexBootStrapperUX.SetNumericVariable("InstallOPC", 1);
 					}
@@ -311,7 +310,7 @@ namespace SYTAREX.BootStrapperUX
 			{
 				if (installationPackages.TryGetValue("OPCCoreX86", out module))
 				{
-					if (module.InstallationStatus == InstallationStatus.ToInstall)
+					if (module.InstallationStatus == InstallationModuleData.PackageInstallationStatus.ToInstall)
 					{
 						SytarexBootStrapperUX.SetNumericVariable("InstallOPC", 1);
 					}

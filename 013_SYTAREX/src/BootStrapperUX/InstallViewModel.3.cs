@@ -14,7 +14,6 @@ using SYTAREX.BootStrapperUX;
 using SYTAREX.BootStrapper;
 using SYTAREX.BootStrapperUX.Foundation;
 using SYTAREX.BootStrapperUX.ViewModels;
-using Microsoft.Tools.WindowsInstallerXml.UX.IccBootStrapperUX.Model;
 
 namespace SYTAREX.BootStrapperUX
 {
@@ -136,7 +135,8 @@ namespace SYTAREX.BootStrapperUX
                 bool runSql = this.CheckRestartRequired();
                 if (runSql)
                 {
-                    e.Result = Result.Reload;
+                    // IDRELOAD (104), which this BootstrapperCore's Result does not name.
+                    e.Result = (Result)104;
                 }
             }
             CurrentInstallingPackageDetails = string.Empty;
@@ -151,7 +151,7 @@ namespace SYTAREX.BootStrapperUX
         }
         private void Bootstrapper_ExecuteComplete(object sender, Microsoft.Tools.WindowsInstallerXml.Bootstrapper.ExecuteCompleteEventArgs e)
         {
-            Command BootstrapperCommand = Microsoft.Tools.WindowsInstallerXml.UX.IccBootStrapperUX.Model.Bootstrapper.Command;
+            Command BootstrapperCommand = Microsoft.Tools.WindowsInstallerXml.UX.SytarexBootStrapperUX.Model.Bootstrapper.Command;
 
             CurrentInstallSequence = InstallSequence.Summary;
             
@@ -159,7 +159,7 @@ namespace SYTAREX.BootStrapperUX
             // The summary is never waited on, and e.Status is not consulted here.
             if (BootstrapperCommand.Display != Display.Full)
             {
-                Microsoft.Tools.WindowsInstallerXml.UX.IccBootStrapperUX.Model.Engine.Quit(0);
+                Microsoft.Tools.WindowsInstallerXml.UX.SytarexBootStrapperUX.Model.Engine.Quit(0);
             }
         }
 
@@ -255,7 +255,7 @@ namespace SYTAREX.BootStrapperUX
                     case "ICC_Server_Host":
                     case "ICC_Server":
                     case "ICC_IRRInet":
-                        installFeatureData = GetFeatureData(ICC.BootStrapperUX.ViewModels.InstallFeatureData.FeatureIds.ICC2012Server);
+                        installFeatureData = GetFeatureData(InstallFeatureData.FeatureIds.ICC2012Server);
 
                         // Gets null when the selected type has no server entry. For example,
                         // ClientOnly lists only the client, so these features are planned Absent.
@@ -271,7 +271,7 @@ namespace SYTAREX.BootStrapperUX
                         break;
 
                     case "OPCServer":
-                        installFeatureData = GetFeatureData(ICC.BootStrapperUX.ViewModels.InstallFeatureData.FeatureIds.ICC2012OPCServer);
+                        installFeatureData = GetFeatureData(InstallFeatureData.FeatureIds.ICC2012OPCServer);
                         if (installFeatureData != null && installFeatureData.IncludeInInstall == true)
                         {
                             currentState = FeatureState.Local;
@@ -284,7 +284,7 @@ namespace SYTAREX.BootStrapperUX
                         break;
 
                     case "ElreLioSite":
-                        installFeatureData = GetFeatureData(ICC.BootStrapperUX.ViewModels.InstallFeatureData.FeatureIds.SELDELIA);
+                        installFeatureData = GetFeatureData(InstallFeatureData.FeatureIds.SELDELIA);
                         if (installFeatureData != null && installFeatureData.IncludeInInstall == true)
                         {
                             currentState = FeatureState.Local;
@@ -327,27 +327,27 @@ namespace SYTAREX.BootStrapperUX
             switch (e.FeatureId)
             {
                 case "ICC_Client":
-                    if (!this.installationPackages.TryGetValue("ICC2012Client", out moduleData))
+                    if (!this.installationPackages.TryGetValue("SYTAREX2012Client", out moduleData))
                     {
-                        moduleData = CreateModuleData("ICC2012Client");
+                        moduleData = CreateModuleData("SYTAREX2012Client");
                     }
                     break;
                 case "ICC_Server":
-                    if (!this.installationPackages.TryGetValue("ICC2012Server", out moduleData))
+                    if (!this.installationPackages.TryGetValue("SYTAREX2012Server", out moduleData))
                     {
-                        moduleData = CreateModuleData("ICC2012Server");
+                        moduleData = CreateModuleData("SYTAREX2012Server");
                     }
                     break;
                 case "OPCServer":
-                    if (!this.installationPackages.TryGetValue("ICC2012OPCServer", out moduleData))
+                    if (!this.installationPackages.TryGetValue("SYTAREX2012OPCServer", out moduleData))
                     {
-                        moduleData = CreateModuleData("ICC2012OPCServer");
+                        moduleData = CreateModuleData("SYTAREX2012OPCServer");
                     }
                     break;
                 case "ICC_Server_Host":
-                    if (!this.installationPackages.TryGetValue("ICC2012ServerHost", out moduleData))
+                    if (!this.installationPackages.TryGetValue("SYTAREX2012ServerHost", out moduleData))
                     {
-                        moduleData = CreateModuleData("ICC2012ServerHost");
+                        moduleData = CreateModuleData("SYTAREX2012ServerHost");
                     }
                     break;
 
@@ -650,7 +650,7 @@ namespace SYTAREX.BootStrapperUX
             // installed on the listed systems. If none of these hold, Full carries no database
             // entry.
             if (SqlServerLocalDBModData != null
-                && SqlServerLocalDBModData.InstallationStatus == InstallationStatusTypes.Installed)
+                && SqlServerLocalDBModData.InstallationStatus == InstallationModuleData.PackageInstallationStatus.Installed)
             {
 
                 fullInstallFeatures.Add(new InstallFeatureData()
@@ -663,7 +663,7 @@ namespace SYTAREX.BootStrapperUX
                 });
 
             }
-            else if (SqlExpressModData != null && ((SqlExpressModData.InstallationStatus != InstallationStatusTypes.Installed)
+            else if (SqlExpressModData != null && ((SqlExpressModData.InstallationStatus != InstallationModuleData.PackageInstallationStatus.Installed)
                     || SqlExpressModData.CanInstall))
             {
                 fullInstallFeatures.Add(new InstallFeatureData()
@@ -786,7 +786,7 @@ namespace SYTAREX.BootStrapperUX
                     CanChangeSelection = true,
                     ModuleData = SqlServerLocalDBModData
                 };
-                if (SqlServerLocalDBModData.InstallationStatus == InstallationStatusTypes.Installed)
+                if (SqlServerLocalDBModData.InstallationStatus == InstallationModuleData.PackageInstallationStatus.Installed)
                 {
                     feature.IncludeInInstall = true;
                     skipExpressInstall = true;

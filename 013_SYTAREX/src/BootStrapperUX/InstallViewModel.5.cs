@@ -430,7 +430,7 @@ namespace SYTAREX.BootStrapperUX
 
                     if (!installSqlServer)
                     {
-                        InstallFeatureData feature = GetFeatureData(InstallFeatureData.FeatureIds.SYTAREX2012Server);
+                        InstallFeatureData feature = GetFeatureData(InstallFeatureData.FeatureIds.ICC2012Server);
                         if (feature != null)
                         {
                             if (feature.IncludeInInstall)

@@ -11,14 +11,12 @@ using Microsoft.Tools.WindowsInstallerXml.UX;
 using System.ComponentModel;
 using SYTAREX.BootStrapperUX.Foundation;
 using SYTAREX.BootStrapperUX.ViewModels;
-using SYTAREX.BootStrapperUX.Model;
 using System.IO;
 using System.Windows.Xps.Packaging;
 using System.Windows.Controls;
 using System.Windows.Xps;
 using System.Windows.Documents;
 using System.Security.Principal;
-using SYTAREX.BootStrapperUX.Utilities;
 using Microsoft.Win32;
 using System.Management;
 using System.Security;
@@ -124,7 +122,7 @@ namespace SYTAREX.BootStrapperUX
             if (operatingSystemNotCompatible)
             {
                 ShowMsgBox(operatingSystemNotCompatibleFreindlyMessage, "Installation Failure", MessageBoxButton.OK, MessageBoxImage.Hand);
-                IccBootStrapperUX.Model.Engine.Quit(-1);
+                SytarexBootStrapperUX.Model.Engine.Quit(-1);
             }
 
             return !operatingSystemNotCompatible;
@@ -134,7 +132,7 @@ namespace SYTAREX.BootStrapperUX
         {
             // RebootPending is a Burn built-in variable. A nonzero value settles the answer
             // without touching the registry.
-            if (IccBootStrapperUX.GetNumericVariable("RebootPending") != 0)
+            if (SytarexBootStrapperUX.GetNumericVariable("RebootPending") != 0)
             {
                 return true;
             }
@@ -198,9 +196,9 @@ namespace SYTAREX.BootStrapperUX
                 "\nPlease reboot the system." +
                 "\nDo you want to restart now?", "ICC Installation", MessageBoxButton.YesNo, MessageBoxImage.Hand) == MessageBoxResult.Yes)
                 {
-                    IccBootStrapperUX.Reboot();
+                    SytarexBootStrapperUX.Reboot();
                 }
-                IccBootStrapperUX.Model.Engine.Quit(-1);
+                SytarexBootStrapperUX.Model.Engine.Quit(-1);
             }
 
             // Always false, whether or not a reboot is pending. When one is pending, Quit(-1) is
@@ -888,7 +886,7 @@ namespace SYTAREX.BootStrapperUX
             Canceled = false;
             try
             {
-                Microsoft.Tools.WindowsInstallerXml.UX.IccBootStrapperUX.Model.Engine.Detect();
+                Microsoft.Tools.WindowsInstallerXml.UX.SytarexBootStrapperUX.Model.Engine.Detect();
             }
              catch(Exception ex)
             {
@@ -902,8 +900,8 @@ namespace SYTAREX.BootStrapperUX
                 {
                     ShowMsgBox(ex.Message, "ICC Installation", MessageBoxButton.OK, MessageBoxImage.Hand);
 
-                    Microsoft.Tools.WindowsInstallerXml.UX.IccBootStrapperUX.Model.Engine.Log(LogLevel.Error, ex.ToString());
-                    Microsoft.Tools.WindowsInstallerXml.UX.IccBootStrapperUX.Model.Engine.Quit(-1);
+                    Microsoft.Tools.WindowsInstallerXml.UX.SytarexBootStrapperUX.Model.Engine.Log(LogLevel.Error, ex.ToString());
+                    Microsoft.Tools.WindowsInstallerXml.UX.SytarexBootStrapperUX.Model.Engine.Quit(-1);
                     return;
                 }
             }
@@ -999,7 +997,7 @@ namespace SYTAREX.BootStrapperUX
             {
                 InstallationModuleData moduleBundle;
                 string key = string.Empty;
-                key = "ICC2012Client";
+                key = "SYTAREX2012Client";
                 if (!installationPackages.TryGetValue(key, out moduleBundle))
                 {
                     return null;
@@ -1014,7 +1012,7 @@ namespace SYTAREX.BootStrapperUX
             {
                 InstallationModuleData moduleBundle;
                 string key = string.Empty;
-                key = "ICC2012Server";
+                key = "SYTAREX2012Server";
                 if (!installationPackages.TryGetValue(key, out moduleBundle))
                 {
                     return null;
@@ -1029,7 +1027,7 @@ namespace SYTAREX.BootStrapperUX
             {
                 InstallationModuleData moduleBundle;
                 string key = string.Empty;
-                key = "ICC2012OPCServer";
+                key = "SYTAREX2012OPCServer";
                 if (!installationPackages.TryGetValue(key, out moduleBundle))
                 {
                     return null;

@@ -5,7 +5,6 @@ using System.Windows.Documents;
 using System.Windows.Xps.Packaging;
 using System.Diagnostics;
 using Microsoft.Tools.WindowsInstallerXml.UX;
-using SYTAREX.BootStrapperUX.Support;
 using System.Runtime.InteropServices;
 using System.Security.Principal;
 using System.Windows.Threading;
@@ -81,7 +80,7 @@ namespace SYTAREX.BootStrapperUX
                 List<InstallationModuleData> components = new List<InstallationModuleData>();
                 InstallationModuleData d;
 
-                if(installationPackages.TryGetValue("ICC2012Client", out d) == true)
+                if(installationPackages.TryGetValue("SYTAREX2012Client", out d) == true)
                 {
                     components.Add(d);
                 }
@@ -89,7 +88,7 @@ namespace SYTAREX.BootStrapperUX
                 var server = GetFeatureData(InstallFeatureData.FeatureIds.ICC2012Server);
                 if (server != null && server.IncludeInInstall == true)
                 {
-                    if (installationPackages.TryGetValue("ICC2012Server", out d) == true)
+                    if (installationPackages.TryGetValue("SYTAREX2012Server", out d) == true)
                     {
                         components.Add(d);
                     }
@@ -98,7 +97,7 @@ namespace SYTAREX.BootStrapperUX
                 var opc = GetFeatureData(InstallFeatureData.FeatureIds.ICC2012OPCServer);
                 if (opc != null && opc.IncludeInInstall == true)
                 {
-                    if (installationPackages.TryGetValue("ICC2012OPCServer", out d) == true)
+                    if (installationPackages.TryGetValue("SYTAREX2012OPCServer", out d) == true)
                     {
                         components.Add(d);
                     }
@@ -394,7 +393,7 @@ namespace SYTAREX.BootStrapperUX
                 Process.Start(path);
                 // Reached only if Process.Start did not throw. On failure the installer stays open
                 // and shows the path and error.
-                IccBootStrapperUX.Model.Engine.Quit(0);
+                SytarexBootStrapperUX.Model.Engine.Quit(0);
             }
             catch (Exception ex)
             {
@@ -613,7 +612,7 @@ namespace SYTAREX.BootStrapperUX
             RaiseCanStepNext();
 
             // The window handle is passed so the elevation prompt has a parent window.
-            IccBootStrapperUX.Model.Engine.Elevate(viewHwnd);
+            SytarexBootStrapperUX.Model.Engine.Elevate(viewHwnd);
 
             waitForElevationThread = new Thread(CheckElevationThread);
             waitForElevationThread.Start();
@@ -639,11 +638,11 @@ namespace SYTAREX.BootStrapperUX
                 if (this.Canceled == true)
                 {
                     // On cancel the engine quits with -5 and elevated is never set.
-                    IccBootStrapperUX.Model.Engine.Quit(-5);
+                    SytarexBootStrapperUX.Model.Engine.Quit(-5);
                     return;
                 }
 
-                long elevatedVariable = IccBootStrapperUX.GetNumericVariable("WixBundleElevated");
+                long elevatedVariable = SytarexBootStrapperUX.GetNumericVariable("WixBundleElevated");
                 if (elevatedVariable != 0)
                 {
                     // Runs on this worker thread, not the UI thread. It finishes before elevated
@@ -701,12 +700,12 @@ namespace SYTAREX.BootStrapperUX
             set
             {
                 sqlServerPassword = value;
-                IccBootStrapperUX.SetStringVariable("SQLPassword", value);
+                SytarexBootStrapperUX.SetStringVariable("SQLPassword", value);
             }
         }
 
         /// <summary>
-        /// Hidden for client-only installs and when the engine reports ICC_WATERCONTROLInstalled as
+        /// Hidden for client-only installs and when the engine reports SYTAREX_WATERCONTROLInstalled as
         /// 1. Otherwise shown only when SQL Express is included; LocalDB alone does not show it.
         /// Reads the engine variable on every access.
         /// </summary>
@@ -715,7 +714,7 @@ namespace SYTAREX.BootStrapperUX
             get
             {
                 if (SelectClientOnlyInstallation == true) return false;
-                if (IccBootStrapperUX.GetNumericVariable("ICC_WATERCONTROLInstalled") == 1) return false;
+                if (SytarexBootStrapperUX.GetNumericVariable("SYTAREX_WATERCONTROLInstalled") == 1) return false;
                 var srvr = GetFeatureData(InstallFeatureData.FeatureIds.SQLServerExpress);
                 if (srvr != null && srvr.IncludeInInstall == true) return true;
                 return false;

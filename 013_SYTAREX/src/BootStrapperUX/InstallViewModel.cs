@@ -576,14 +576,14 @@ namespace SYTAREX.BootStrapperUX
 
             switch (featureIds)
             {
-                case InstallFeatureData.FeatureIds.SYTAREX2012Client:
+                case InstallFeatureData.FeatureIds.ICC2012Client:
                     if (this.installationPackages.TryGetValue("SYTAREX2012Client", out data))
                     {
                         data.NeedInstall = true;
                     }
 
                     break;
-                case InstallFeatureData.FeatureIds.SYTAREX2012Server:
+                case InstallFeatureData.FeatureIds.ICC2012Server:
                     {
                         if (this.installationPackages.TryGetValue("SYTAREX2012Server", out data))
                         {
@@ -655,7 +655,7 @@ namespace SYTAREX.BootStrapperUX
 
                     OnPropertyChanged("ShowSqlPassword");
                     break;
-                case InstallFeatureData.FeatureIds.SYTAREX2012OPCServer:
+                case InstallFeatureData.FeatureIds.ICC2012OPCServer:
                     {
                         if (this.installationPackages.TryGetValue("SYTAREX2012OPCServer", out data))
                         {

@@ -1,5 +1,5 @@
 using SYTAREX.UI.Controls;
-using Microsoft.Tools.WindowsInstallerXml.UX.IccBootStrapperUX.Model;
+using Microsoft.Tools.WindowsInstallerXml.UX;
 using System;
 using System.Windows;
 using System.Windows.Input;
@@ -39,7 +39,7 @@ namespace SYTAREX.BootStrapperUX
             vm.ViewHwnd = new WindowInteropHelper(this).Handle;
             vm.MainWindow = this;
             vm.Detect();
-            Engine.CloseSplashScreen();
+            SytarexBootStrapperUX.Model.Engine.CloseSplashScreen();
         }
 
         /// <summary>

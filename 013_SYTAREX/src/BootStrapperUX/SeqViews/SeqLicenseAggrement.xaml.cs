@@ -57,7 +57,7 @@ namespace SYTAREX.BootStrapperUX.SeqViews
 
             Uri uri = new Uri($"pack://application:,,,/{assemblyName};component/Docs/English/License.xps");
 
-            var package = Package.Open(Application.GetResourceStream(uri).Stream);
+            var package = Package.Open(System.Windows.Application.GetResourceStream(uri).Stream);
 
             // Registers the package under this pack URI so XpsDocument can resolve its parts; the
             // key must match uri.AbsoluteUri passed below.

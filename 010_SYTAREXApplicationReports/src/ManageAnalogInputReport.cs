@@ -1,4 +1,3 @@
-using SYTAREX.App.Common;
 using SYTAREX.Application.Reports.Reports.InputsOutputs.AnalogInputReport;
 using SYTAREX.Common;
 using SYTAREX.Service.Interfaces;
@@ -63,7 +62,7 @@ namespace SYTAREX.Application.Reports
             if (reportDef.Elements == null || reportDef.Elements.Count == 0)
                 return;
             foreach (int id in reportDef.Elements)
-                channels.Add(new ChartElement() { ElementId = id, ElementType = SytarexEntityType.AnalogInput, Property = ChartProperty.Id });
+                channels.Add(new ChartElement() { ElementId = id, ElementType = IccEntityType.AnalogInput, Property = ChartProperty.Id });
 
             // ForceServer makes the data come from the server. The token lets the fetch be
             // cancelled.
@@ -129,13 +128,13 @@ namespace SYTAREX.Application.Reports
                         case TimeDeltaType.Seconds:
                             currTime = currTime.AddSeconds(customResolution);
                             break;
-                        case TimeDeltaType.Days:
+                        case TimeDeltaType.Day:
                             currTime = currTime.AddDays(customResolution);
                             break;
-                        case TimeDeltaType.Months:
+                        case TimeDeltaType.Month:
                             currTime = currTime.AddMonths(customResolution);
                             break;
-                        case TimeDeltaType.Years:
+                        case TimeDeltaType.Year:
                             currTime = currTime.AddYears(customResolution);
                             break;
                     }

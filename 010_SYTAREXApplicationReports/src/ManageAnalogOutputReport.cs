@@ -1,4 +1,3 @@
-using SYTAREX.Application.Common;
 using SYTAREX.Application.Reports;
 using SYTAREX.Application.Reports.Reports.InputsOutputs.AnalogOutputReport;
 using SYTAREX.Common;
@@ -68,7 +67,7 @@ namespace SYTAREX.Application.Reports
                 chartElements.Add(new ChartElement()
                 {
                     ElementId = elementId,
-                    ElementType = SytarexEntityType.AlarmIndication,
+                    ElementType = IccEntityType.AlarmIndication,
                     Property = BiStatus.On
                 });
             }
@@ -144,7 +143,7 @@ namespace SYTAREX.Application.Reports
 
                     switch (tdt)
                     {
-                        case TimeDeltaType.Second:
+                        case TimeDeltaType.Seconds:
                             {
                                 currentTime = currentTime.AddSeconds(step);
                                 break;

@@ -3,7 +3,12 @@ using SYTAREX.Domain;
 using SYTAREX.Application;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.ReportDef;
+using SYTAREX.Service.Interfaces.ReportDef.ChartReport;
 using OxyPlot;
+using OxyPlot.Annotations;
+using OxyPlot.Axes;
+using OxyPlot.Legends;
+using OxyPlot.Series;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,33 +44,33 @@ namespace SYTAREX.Application.Reports
         /// </summary>
         static ManageChart()
             {
-            singleChannelColor = OxyColor.FromRGB(49, 110, 146);
+            singleChannelColor = OxyColor.FromRgb(49, 110, 146);
 
             seriesColors = new OxyColor[MAX_CHANNELS];
-            seriesColors[0] = OxyColor.FromRGB(0, 0, 0);
-            seriesColors[1] = OxyColor.FromRGB(0, 128, 0);
-            seriesColors[2] = OxyColor.FromRGB(0, 0, 139);
-            seriesColors[3] = OxyColor.FromRGB(218, 165, 32);
-            seriesColors[4] = OxyColor.FromRGB(255, 20, 147);
-            seriesColors[5] = OxyColor.FromRGB(139, 69, 19);
-            seriesColors[6] = OxyColor.FromRGB(139, 0, 139);
-            seriesColors[7] = OxyColor.FromRGB(154, 205, 50);
-            seriesColors[8] = OxyColor.FromRGB(255, 69, 0);
-            seriesColors[9] = OxyColor.FromRGB(255, 255, 0);
-            seriesColors[10] = OxyColor.FromRGB(105, 105, 105);
-            seriesColors[11] = OxyColor.FromRGB(102, 205, 170);
-            seriesColors[12] = OxyColor.FromRGB(127, 255, 0);
-            seriesColors[13] = OxyColor.FromRGB(220, 20, 60);
-            seriesColors[14] = OxyColor.FromRGB(0, 250, 154);
-            seriesColors[15] = OxyColor.FromRGB(0, 0, 255);
-            seriesColors[16] = OxyColor.FromRGB(216, 191, 216);
-            seriesColors[17] = OxyColor.FromRGB(255, 0, 255);
-            seriesColors[18] = OxyColor.FromRGB(219, 144, 115);
-            seriesColors[19] = OxyColor.FromRGB(238, 232, 170);
-            seriesColors[20] = OxyColor.FromRGB(100, 149, 237);
-            seriesColors[21] = OxyColor.FromRGB(123, 104, 238);
-            seriesColors[22] = OxyColor.FromRGB(255, 160, 122);
-            seriesColors[23] = OxyColor.FromRGB(238, 130, 238);
+            seriesColors[0] = OxyColor.FromRgb(0, 0, 0);
+            seriesColors[1] = OxyColor.FromRgb(0, 128, 0);
+            seriesColors[2] = OxyColor.FromRgb(0, 0, 139);
+            seriesColors[3] = OxyColor.FromRgb(218, 165, 32);
+            seriesColors[4] = OxyColor.FromRgb(255, 20, 147);
+            seriesColors[5] = OxyColor.FromRgb(139, 69, 19);
+            seriesColors[6] = OxyColor.FromRgb(139, 0, 139);
+            seriesColors[7] = OxyColor.FromRgb(154, 205, 50);
+            seriesColors[8] = OxyColor.FromRgb(255, 69, 0);
+            seriesColors[9] = OxyColor.FromRgb(255, 255, 0);
+            seriesColors[10] = OxyColor.FromRgb(105, 105, 105);
+            seriesColors[11] = OxyColor.FromRgb(102, 205, 170);
+            seriesColors[12] = OxyColor.FromRgb(127, 255, 0);
+            seriesColors[13] = OxyColor.FromRgb(220, 20, 60);
+            seriesColors[14] = OxyColor.FromRgb(0, 250, 154);
+            seriesColors[15] = OxyColor.FromRgb(0, 0, 255);
+            seriesColors[16] = OxyColor.FromRgb(216, 191, 216);
+            seriesColors[17] = OxyColor.FromRgb(255, 0, 255);
+            seriesColors[18] = OxyColor.FromRgb(219, 144, 115);
+            seriesColors[19] = OxyColor.FromRgb(238, 232, 170);
+            seriesColors[20] = OxyColor.FromRgb(100, 149, 237);
+            seriesColors[21] = OxyColor.FromRgb(123, 104, 238);
+            seriesColors[22] = OxyColor.FromRgb(255, 160, 122);
+            seriesColors[23] = OxyColor.FromRgb(238, 130, 238);
 
             legendTextsColors = new OxyColor[MAX_CHANNELS];
             legendTextsColors[0] = OxyColors.White;
@@ -129,18 +134,18 @@ namespace SYTAREX.Application.Reports
             {
             model = new PlotModel();
             model.IsLegendVisible = showLegend;
-            model.LegendBackground = OxyColor.FromAColor(200, OxyColors.White);
-            model.LegendPosition = LegendPosition.TopLeft;
-            model.LegendPlacement = LegendPlacement.Outside;
-            model.LegendOrientation = LegendOrientation.Horizontal;
-            model.LegendItemOrder = LegendItemOrder.Normal;
-            model.LegendItemAlignment = OxyPlot.HorizontalTextAlign.Left;
-            model.LegendSymbolPlacement = OxyPlot.LegendSymbolPlacement.Left;
-            model.LegendOnSeriesRectangleColor = true;
-            model.UseMinizedLegends = UseMinizedLegends;
+            Legend legend = new Legend();
+            model.Legends.Add(legend);
+            legend.LegendBackground = OxyColor.FromAColor(200, OxyColors.White);
+            legend.LegendPosition = LegendPosition.TopLeft;
+            legend.LegendPlacement = LegendPlacement.Outside;
+            legend.LegendOrientation = LegendOrientation.Horizontal;
+            legend.LegendItemOrder = LegendItemOrder.Normal;
+            legend.LegendItemAlignment = OxyPlot.HorizontalAlignment.Left;
+            legend.LegendSymbolPlacement = LegendSymbolPlacement.Left;
             model.PlotType = PlotType.XY;
             model.PlotAreaBorderColor = OxyColors.LightGray;
-            model.LegendFont = "Arial";
+            legend.LegendFont = "Arial";
 
             DateTimeAxis dta = new DateTimeAxis();
             dta.Position = AxisPosition.Bottom;
@@ -151,10 +156,6 @@ namespace SYTAREX.Application.Reports
 
             model.TextColor = OxyColors.Black;
             model.Axes.Add(dta);
-            // Light gray background between major grid lines on the time axis.
-            dta.MajorGridlineBackground = OxyColor.FromRGB(247, 247, 247);
-
-            model.ShowAxisRanges = ShowAxisRanges;
         }
 
         public PlotModel Model
@@ -246,7 +247,7 @@ namespace SYTAREX.Application.Reports
             if (service.Channels == null)
                 return;
 
-            model.LegendBorderThickness = 0;
+            model.Legends[0].LegendBorderThickness = 0;
 
             // The legend is hidden when nothing is returned, even if ShowLegend is on.
             if (service.Channels.Count < 1)
@@ -265,7 +266,7 @@ namespace SYTAREX.Application.Reports
 
                 double minimumValue = double.MaxValue, maximumValue = double.MinValue;
 
-                LinearAxis yaxis = new LinearAxis(AxisPosition.Left);
+                LinearAxis yaxis = new LinearAxis { Position = AxisPosition.Left };
                 yaxis.MajorGridlineStyle = LineStyle.Solid;
                 yaxis.AxislineColor = OxyColors.Gray;
                 yaxis.MajorGridlineColor = OxyColors.LightGray;
@@ -307,12 +308,12 @@ namespace SYTAREX.Application.Reports
                 // length.
                 switch (channels[i].ElementType)
                     {
-                    case SytarexEntityType.DigitalInput:
-                    case SytarexEntityType.DigitalOutput:
-                    case SytarexEntityType.InternalFlag:
-                    case SytarexEntityType.ExternalFlag:
-                    case SytarexEntityType.LogicFlag:
-                    case SytarexEntityType.CalcValueDigital:
+                    case IccEntityType.DigitalInput:
+                    case IccEntityType.DigitalOutput:
+                    case IccEntityType.DummyFlag:
+                    case IccEntityType.ExternalFlag:
+                    case IccEntityType.LogicFlag:
+                    case IccEntityType.CalcValueDigital:
                         // Each digital channel gets a top of i + 1.5, e.g. 1.5 for the first and
                         // 3.5 for the third. Channels with a higher index get more headroom above
                         // their 0/1 values.
@@ -320,11 +321,11 @@ namespace SYTAREX.Application.Reports
                         yaxis.Minimum = 0;
                         yaxis.Title = string.Format("{0}", cd.Name);
                         break;
-                    case SytarexEntityType.AnalogInput:
-                    case SytarexEntityType.AnalogOutput:
-                    case SytarexEntityType.SensorInput:
-                    case SytarexEntityType.VirtualAI:
-                    case SytarexEntityType.CalcValueAnalog:
+                    case IccEntityType.AnalogInput:
+                    case IccEntityType.AnalogOutput:
+                    case IccEntityType.SensorDI:
+                    case IccEntityType.VirtualAI:
+                    case IccEntityType.CalcValueAnalog:
                         SensorLookupData sd = cd as SensorLookupData;
                         if (sd != null)
                             {
@@ -342,9 +343,9 @@ namespace SYTAREX.Application.Reports
                                 }
                             }
                         break;
-                    case SytarexEntityType.MeterChannel:
-                    case SytarexEntityType.VirtualMeterChannel:
-                    case SytarexEntityType.IrrigationProgramFlow:
+                    case IccEntityType.MeterDI:
+                    case IccEntityType.VirtualMeter:
+                    case IccEntityType.Chart_IrrigationProgram_MeterDI_Flow:
                         MeterLookupData ml = cd as MeterLookupData;
                         if (ml != null)
                             {
@@ -364,12 +365,12 @@ namespace SYTAREX.Application.Reports
                             // Limit lines are set only for positive normal bounds. Zero or
                             // negative bounds are treated as not set.
                             if (ml.NormalMinimum > 0)
-                                lineSerie.MinimumLimitValue = ml.NormalMinimum;
+                                AddLimitLine(yaxis.Key, ml.NormalMinimum);
                             if (ml.NormalMaximum > 0)
-                                lineSerie.MaximumLimitValue = ml.NormalMaximum;
+                                AddLimitLine(yaxis.Key, ml.NormalMaximum);
                             }
                         break;
-                    case SytarexEntityType.PipeMeter:
+                    case IccEntityType.Chart_Meter_Acc:
                         {
                         yaxis.Minimum = 0;
                         yaxis.Maximum = 1000;
@@ -383,7 +384,7 @@ namespace SYTAREX.Application.Reports
                             }
                         }
                         break;
-                    case SytarexEntityType.MeterPulseOutputDigitalChannel:
+                    case IccEntityType.Chart_DO_Acc:
                         yaxis.Minimum = 0;
                         yaxis.Maximum = 1000;
                         Unit unitPulse = CacheData.Cache.GetUnit(ProjectBL.GetProject().WaterQuantityUnit);
@@ -395,7 +396,7 @@ namespace SYTAREX.Application.Reports
                             lineSerie.TrackerFormatString = format;
                             }
                         break;
-                    case SytarexEntityType.MeterWaterAccumulation:
+                    case IccEntityType.Chart_VirtualMeter_Acc:
                         yaxis.Minimum = 0;
                         yaxis.Maximum = 1000;
                         Unit unitWater2 = CacheData.Cache.GetUnit(ProjectBL.GetProject().WaterQuantityUnit);
@@ -407,7 +408,7 @@ namespace SYTAREX.Application.Reports
                             lineSerie.TrackerFormatString = format;
                             }
                         break;
-                    case SytarexEntityType.IrrigationProgramStatus:
+                    case IccEntityType.Chart_IrrigationProgram_Alarms:
                         if (cd is IrrProgLookupData)
                             {
                             yaxis.Minimum = 0;
@@ -449,7 +450,7 @@ namespace SYTAREX.Application.Reports
 
                             }
                         break;
-                    case SytarexEntityType.MainLineStatus:
+                    case IccEntityType.MainLine:
                         // The same comma-separated list of status labels, prefixed with "L", is
                         // given as both axis and tracker format. Its order must match the status
                         // values coming from the history data.
@@ -457,7 +458,7 @@ namespace SYTAREX.Application.Reports
                         yaxis.StringFormat = s;
                         lineSerie.TrackerFormatString = s;
                         break;
-                    case SytarexEntityType.FertilizerTank:
+                    case IccEntityType.FertTank:
                         yaxis.Minimum = 0;
                         yaxis.Maximum = 1000;
                         Unit unitFertTank = CacheData.Cache.GetUnit(ProjectBL.GetProject().FertQuantityUnit);
@@ -476,7 +477,7 @@ namespace SYTAREX.Application.Reports
                 minimumValue = yaxis.Minimum;
 
                 lineSerie.Title = cd.Name;
-                if (channels[i].ElementType == SytarexEntityType.IrrigationProgramStatus)
+                if (channels[i].ElementType == IccEntityType.Chart_IrrigationProgram_Alarms)
                     {
                     lineSerie.Title = SytarexDictionary.StatusFailures;
                     }
@@ -484,7 +485,7 @@ namespace SYTAREX.Application.Reports
 
                 // The single-channel color is set again here on each pass, so the value from the
                 // static constructor is not the one used.
-                singleChannelColor = OxyColor.FromRGB(113, 174, 210);
+                singleChannelColor = OxyColor.FromRgb(113, 174, 210);
 
                 OxyColor serieColor = singleChannelColor;
                 OxyColor legendTextColor = OxyColors.White;
@@ -499,7 +500,6 @@ namespace SYTAREX.Application.Reports
                     }
 
                 lineSerie.Color = serieColor;
-                lineSerie.LegendTextColor = legendTextColor;
 
                 // Limit bands are applied only for analog and meter types. Other types leave the
                 // axis ranges unchanged.
@@ -510,7 +510,7 @@ namespace SYTAREX.Application.Reports
                 // fill.
                 if (i == 0)
                     {
-                    lineSerie.IsSelected = true;
+                    lineSerie.Select();
                     yaxis.IsAxisVisible = true;
                     if (null != areaSerie)
                         areaSerie.Fill = OxyColor.FromAColor(32, serieColor);
@@ -530,14 +530,14 @@ namespace SYTAREX.Application.Reports
                     // Reverse2 closes the polygon back along it, and the baseline line itself is
                     // not drawn.
                     areaSerie.Reverse2 = true;
-                    areaSerie.Point2Color = OxyColors.Transparent;
+                    areaSerie.Color2 = OxyColors.Transparent;
                     }
 
                 model.Series.Add(lineSerie);
-                List<ChartReport.ChartPointData> serieData = service.HistoryData[i];
+                List<ChartPointData> serieData = service.HistoryData[i];
                 double? lastValue = null;
                 double maxDigConnected = 0;
-                foreach (ChartReport.ChartPointData pointData in serieData)
+                foreach (ChartPointData pointData in serieData)
                     {
                     DateTime time = Utilities.FromUTC(pointData.Time);
 
@@ -582,9 +582,9 @@ namespace SYTAREX.Application.Reports
 
                 // Accumulated water values use a scale set from the data. The fixed 0..1000 is
                 // replaced by 1% above the highest sample, e.g. a peak of 500 gives 505.
-                if (service.Channels[i].ElementType == SytarexEntityType.PipeMeter ||
-                    service.Channels[i].ElementType == SytarexEntityType.MeterPulseOutputDigitalChannel ||
-                    service.Channels[i].ElementType == SytarexEntityType.MeterWaterAccumulation
+                if (service.Channels[i].ElementType == IccEntityType.Chart_Meter_Acc ||
+                    service.Channels[i].ElementType == IccEntityType.Chart_DO_Acc ||
+                    service.Channels[i].ElementType == IccEntityType.Chart_VirtualMeter_Acc
                     )
                     {
                     // maxDigConnected starts at 0, so if no samples exist or all are zero or
@@ -630,15 +630,15 @@ namespace SYTAREX.Application.Reports
 
             switch (c.ElementType)
                 {
-                case SytarexEntityType.DigitalInput:
+                case IccEntityType.DigitalInput:
                     if (service.DigitalInputs != null)
                         cd = LookupData.GetData(service.DigitalInputs, c.ElementId);
                     break;
-                case SytarexEntityType.DigitalOutput:
+                case IccEntityType.DigitalOutput:
                     if (service.DigitalOutputs != null)
                         cd = LookupData.GetData(service.DigitalOutputs, c.ElementId);
                     break;
-                case SytarexEntityType.MeterPulseOutputDigitalChannel:
+                case IccEntityType.Chart_DO_Acc:
                     if (service.DigitalOutputs != null)
                         {
                         cd = LookupData.GetData(service.DigitalOutputs, c.ElementId);
@@ -647,25 +647,25 @@ namespace SYTAREX.Application.Reports
                         cd.Name = SytarexDictionary.Accumulator;
                         }
                     break;
-                case SytarexEntityType.AnalogInput:
+                case IccEntityType.AnalogInput:
                     if (service.AnalogInputs != null)
                         cd = LookupData.GetData(service.AnalogInputs, c.ElementId);
                     break;
-                case SytarexEntityType.AnalogOutput:
+                case IccEntityType.AnalogOutput:
                     if (service.AnalogOutputs != null)
                         cd = LookupData.GetData(service.AnalogOutputs, c.ElementId);
                     break;
-                case SytarexEntityType.VirtualAI:
+                case IccEntityType.VirtualAI:
                     if (service.VirtualAIs != null)
                         cd = LookupData.GetData(service.VirtualAIs, c.ElementId);
                     break;
-                case SytarexEntityType.MeterChannel:
+                case IccEntityType.MeterDI:
                     if (service.MeterDIs != null)
                         cd = LookupData.GetData(service.MeterDIs, c.ElementId);
                     break;
                 // A program's flow is charted from the meter of its main line. It is null when the
                 // program has no main line or the meter type is neither of the two below.
-                case SytarexEntityType.IrrigationProgramFlow:
+                case IccEntityType.Chart_IrrigationProgram_MeterDI_Flow:
                     IrrigationProgram_SAL programSAL = new IrrigationProgram_SAL();
                     MainLineSAL mainLineSAL = new MainLineSAL();
                     var series = programSAL.GetByProgramIdsSync(new List<int>() { c.ElementId }, false, false);
@@ -685,10 +685,10 @@ namespace SYTAREX.Application.Reports
                             }
                         }
                     break;
-                case SytarexEntityType.IrrigationProgramStatus:
+                case IccEntityType.Chart_IrrigationProgram_Alarms:
                     cd = LookupData.GetData(service.IrrigationPrograms, c.ElementId);
                     break;
-                case SytarexEntityType.PipeMeter:
+                case IccEntityType.Chart_Meter_Acc:
                     if (service.MeterDIs != null)
                         {
                         cd = LookupData.GetData(service.MeterDIs, c.ElementId);
@@ -696,7 +696,7 @@ namespace SYTAREX.Application.Reports
                         cd.Name = SytarexDictionary.Accumulator;
                         }
                     break;
-                case SytarexEntityType.MeterWaterAccumulation:
+                case IccEntityType.Chart_VirtualMeter_Acc:
                     if (service.VirtualMeters != null)
                         {
                         cd = LookupData.GetData(service.VirtualMeters, c.ElementId);
@@ -704,37 +704,37 @@ namespace SYTAREX.Application.Reports
                         cd.Name = SytarexDictionary.Accumulator;
                         }
                     break;
-                case SytarexEntityType.VirtualMeterChannel:
+                case IccEntityType.VirtualMeter:
                     if (service.VirtualMeters != null)
                         {
                         cd = LookupData.GetData(service.VirtualMeters, c.ElementId);
                         }
                     break;
-                case SytarexEntityType.SensorInput:
+                case IccEntityType.SensorDI:
                     if (service.SensorDIs != null)
                         cd = LookupData.GetData(service.SensorDIs, c.ElementId);
                     break;
-                case SytarexEntityType.InternalFlag:
+                case IccEntityType.DummyFlag:
                     if (service.InternalFlags != null)
                         cd = LookupData.GetData(service.InternalFlags, c.ElementId);
                     break;
-                case SytarexEntityType.ExternalFlag:
+                case IccEntityType.ExternalFlag:
                     if (service.ExternalFlags != null)
                         cd = LookupData.GetData(service.ExternalFlags, c.ElementId);
                     break;
-                case SytarexEntityType.LogicFlag:
+                case IccEntityType.LogicFlag:
                     if (service.LogicFlags != null)
                         cd = LookupData.GetData(service.LogicFlags, c.ElementId);
                     break;
-                case SytarexEntityType.CalcValueAnalog:
+                case IccEntityType.CalcValueAnalog:
                     if (service.CalcValueAnalogs != null)
                         cd = LookupData.GetData(service.CalcValueAnalogs, c.ElementId);
                     break;
-                case SytarexEntityType.CalcValueDigital:
+                case IccEntityType.CalcValueDigital:
                     if (service.CalcValueDigitals != null)
                         cd = LookupData.GetData(service.CalcValueDigitals, c.ElementId);
                     break;
-                case SytarexEntityType.FertilizerTank:
+                case IccEntityType.FertTank:
                     if (service.FertTanks != null)
                         cd = LookupData.GetData(service.FertTanks, c.ElementId);
                     break;
@@ -744,44 +744,62 @@ namespace SYTAREX.Application.Reports
             }
 
         /// <summary>
+        /// A horizontal limit line on the series' Y axis (OxyPlot.Core has no limit values on a
+        /// series, nor range bands on an axis).
+        /// </summary>
+        private void AddLimitLine(string axisKey, double value)
+            {
+            model.Annotations.Add(new LineAnnotation { Type = LineAnnotationType.Horizontal, Y = value, YAxisKey = axisKey, Color = OxyColors.LightGray });
+            }
+
+        /// <summary>
+        /// A range bound of an axis, drawn only while ShowAxisRanges is set.
+        /// </summary>
+        private void AddRangeLine(LinearAxis a, double value)
+            {
+            if (ShowAxisRanges)
+                AddLimitLine(a.Key, value);
+            }
+
+        /// <summary>
         /// Sets the low-low, low, high and high-high bands of an axis from the element's valid and
         /// normal limits. Digital types and any type not listed leave the axis unchanged.
         /// </summary>
-        private void FillSeriesRanges(LinearAxis a, SytarexEntityType entityType, ILookupData cd)
+        private void FillSeriesRanges(LinearAxis a, IccEntityType entityType, ILookupData cd)
             {
             switch (entityType)
                 {
-                case SytarexEntityType.DigitalInput:
-                case SytarexEntityType.DigitalOutput:
-                case SytarexEntityType.InternalFlag:
-                case SytarexEntityType.ExternalFlag:
-                case SytarexEntityType.LogicFlag:
+                case IccEntityType.DigitalInput:
+                case IccEntityType.DigitalOutput:
+                case IccEntityType.DummyFlag:
+                case IccEntityType.ExternalFlag:
+                case IccEntityType.LogicFlag:
 
 
                     return;
-                case SytarexEntityType.AnalogInput:
-                case SytarexEntityType.AnalogOutput:
-                case SytarexEntityType.SensorInput:
-                case SytarexEntityType.VirtualAI:
-                case SytarexEntityType.CalcValueAnalog:
+                case IccEntityType.AnalogInput:
+                case IccEntityType.AnalogOutput:
+                case IccEntityType.SensorDI:
+                case IccEntityType.VirtualAI:
+                case IccEntityType.CalcValueAnalog:
 
                     // The cast assumes analog types always come with SensorLookupData.
                     SensorLookupData sd = cd as SensorLookupData;
-                    a.RangeLowLow = sd.ValidMinimum;
-                    a.RangeHighHigh = sd.ValidMaximum;
-                    a.RangeLow = sd.NormalMinimum;
-                    a.RangeHigh = sd.NormalMaximum;
+                    AddRangeLine(a, sd.ValidMinimum);
+                    AddRangeLine(a, sd.ValidMaximum);
+                    AddRangeLine(a, sd.NormalMinimum);
+                    AddRangeLine(a, sd.NormalMaximum);
                     return;
-                case SytarexEntityType.MeterChannel:
-                case SytarexEntityType.VirtualMeterChannel:
-                case SytarexEntityType.IrrigationProgramFlow:
+                case IccEntityType.MeterDI:
+                case IccEntityType.VirtualMeter:
+                case IccEntityType.Chart_IrrigationProgram_MeterDI_Flow:
                     // The cast assumes meter and program-flow types always come with
                     // MeterLookupData.
                     MeterLookupData ml = cd as MeterLookupData;
-                    a.RangeLowLow = ml.ValidMinimum;
-                    a.RangeHighHigh = ml.ValidMaximum;
-                    a.RangeLow = ml.NormalMinimum;
-                    a.RangeHigh = ml.NormalMaximum;
+                    AddRangeLine(a, ml.ValidMinimum);
+                    AddRangeLine(a, ml.ValidMaximum);
+                    AddRangeLine(a, ml.NormalMinimum);
+                    AddRangeLine(a, ml.NormalMaximum);
                     return;
                 }
             }
@@ -790,25 +808,25 @@ namespace SYTAREX.Application.Reports
         /// Maps a raw history value to the value plotted for the element type. Any type not listed
         /// plots as 0.
         /// </summary>
-        private double GetChartValue(SytarexEntityType sytarexEntityType, ILookupData cd, double value)
+        private double GetChartValue(IccEntityType sytarexEntityType, ILookupData cd, double value)
             {
             int iv = 0;
             switch (sytarexEntityType)
                 {
-                case SytarexEntityType.AnalogInput:
+                case IccEntityType.AnalogInput:
                     return value;
-                case SytarexEntityType.AnalogOutput:
+                case IccEntityType.AnalogOutput:
                     return value;
-                case SytarexEntityType.CalcValueAnalog:
+                case IccEntityType.CalcValueAnalog:
                     return value;
-                case SytarexEntityType.DigitalInput:
+                case IccEntityType.DigitalInput:
                     // Digital input state is bit 0, e.g. 3 plots as 1 and 2 plots as 0.
                     iv = (int)value;
                     if ((iv & 1) != 0)
                         return 1;
                     else
                         return 0;
-                case SytarexEntityType.DigitalOutput:
+                case IccEntityType.DigitalOutput:
                     // A digital output is on when bit 0 or bit 1 is set, e.g. 2 or 3 plot as 1 and
                     // 4 plots as 0.
                     iv = (int)value;
@@ -816,62 +834,62 @@ namespace SYTAREX.Application.Reports
                         return 1;
                     else
                         return 0;
-                case SytarexEntityType.InternalFlag:
+                case IccEntityType.DummyFlag:
                     // Flags plot as 1 for any nonzero value, after truncation to int.
                     iv = (int)value;
                     if (iv != 0)
                         return 1;
                     else
                         return 0;
-                case SytarexEntityType.ExternalFlag:
+                case IccEntityType.ExternalFlag:
                     iv = (int)value;
                     if (iv != 0)
                         return 1;
                     else
                         return 0;
-                case SytarexEntityType.LogicFlag:
+                case IccEntityType.LogicFlag:
                     iv = (int)value;
                     if (iv != 0)
                         return 1;
                     else
                         return 0;
-                case SytarexEntityType.CalcValueDigital:
+                case IccEntityType.CalcValueDigital:
                     if (CalcValueBL.GetDigitalValue(value))
                         return 1;
                     else
                         return 0;
-                case SytarexEntityType.SensorInput:
+                case IccEntityType.SensorDI:
                     return value;
-                case SytarexEntityType.VirtualAI:
+                case IccEntityType.VirtualAI:
                     return value;
-                case SytarexEntityType.MeterChannel:
-                case SytarexEntityType.VirtualMeterChannel:
-                case SytarexEntityType.IrrigationProgramFlow:
+                case IccEntityType.MeterDI:
+                case IccEntityType.VirtualMeter:
+                case IccEntityType.Chart_IrrigationProgram_MeterDI_Flow:
                     MeterLookupData md = (cd as MeterLookupData);
                     // Flow is stored in the metric flow unit and converted to the meter's own
                     // unit. Without meter data the raw value is used.
                     if (md == null)
                         return value;
                     else
-                        return UnitBL.Convert(Unit.Units.FlowMetric, (Unit.Units)md.FlowUnit, value);
-                case SytarexEntityType.MeterPulseOutputDigitalChannel:
+                        return UnitBL.Convert(Unit.Units.CubicMeterPerHour, (Unit.Units)md.FlowUnit, value);
+                case IccEntityType.Chart_DO_Acc:
                     if (!(cd is DigitalOutputLookupData))
                         return value;
                     else
-                        return UnitBL.Convert(Unit.Units.WaterMetric, CacheData.Cache.GetUnit(ProjectBL.GetProject().WaterQuantityUnit), value);
-                case SytarexEntityType.PipeMeter:
-                case SytarexEntityType.MeterWaterAccumulation:
+                        return UnitBL.Convert(Unit.Units.Liter, CacheData.Cache.GetUnit(ProjectBL.GetProject().WaterQuantityUnit), value);
+                case IccEntityType.Chart_Meter_Acc:
+                case IccEntityType.Chart_VirtualMeter_Acc:
                     if (!(cd is MeterLookupData))
                         return value;
                     else
-                        return UnitBL.Convert(Unit.Units.WaterMetric, CacheData.Cache.GetUnit(ProjectBL.GetProject().WaterQuantityUnit), value);
-                case SytarexEntityType.IrrigationProgramStatus:
+                        return UnitBL.Convert(Unit.Units.Liter, CacheData.Cache.GetUnit(ProjectBL.GetProject().WaterQuantityUnit), value);
+                case IccEntityType.Chart_IrrigationProgram_Alarms:
                     return value;
-                case SytarexEntityType.FertilizerTank:
+                case IccEntityType.FertTank:
                     if (!(cd is FertTankLookupData))
                         return value;
                     else
-                        return UnitBL.Convert(Unit.Units.WaterMetric, CacheData.Cache.GetUnit(ProjectBL.GetProject().FertQuantityUnit), value);
+                        return UnitBL.Convert(Unit.Units.Liter, CacheData.Cache.GetUnit(ProjectBL.GetProject().FertQuantityUnit), value);
                 default:
                     return 0;
                 }

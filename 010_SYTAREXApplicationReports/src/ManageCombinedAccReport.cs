@@ -106,19 +106,19 @@ namespace SYTAREX.Application.Reports
                     if (!selectedItems.ContainsKey(sectionItem.SectionId))
                     {
                         selectedItems.Add(sectionItem.SectionId, new Dictionary<IccEntityType, Dictionary<int, int>>());
-                        selectedItems[sectionItem.SectionId].Add(IccEntityType.ValveMaster, new Dictionary<int, int>());
-                        selectedItems[sectionItem.SectionId].Add(IccEntityType.Meter, new Dictionary<int, int>());
+                        selectedItems[sectionItem.SectionId].Add(IccEntityType.DigitalOutput, new Dictionary<int, int>());
+                        selectedItems[sectionItem.SectionId].Add(IccEntityType.MeterDI, new Dictionary<int, int>());
                         selectedItems[sectionItem.SectionId].Add(IccEntityType.VirtualMeter, new Dictionary<int, int>());
                     }
                     if (sectionItem.ItemType == CombinedAccReportDef.ITEMTYPE_VALVE)
                     {
                         // Dictionary.Add throws if the definition lists the same item twice in one
                         // section.
-                        selectedItems[sectionItem.SectionId][IccEntityType.ValveMaster].Add(sectionItem.Id, 0);
+                        selectedItems[sectionItem.SectionId][IccEntityType.DigitalOutput].Add(sectionItem.Id, 0);
                     }
                     else if (sectionItem.ItemType == CombinedAccReportDef.ITEMTYPE_METER)
                     {
-                        selectedItems[sectionItem.SectionId][IccEntityType.Meter].Add(sectionItem.Id, 0);
+                        selectedItems[sectionItem.SectionId][IccEntityType.MeterDI].Add(sectionItem.Id, 0);
                     }
                     else if (sectionItem.ItemType == CombinedAccReportDef.ITEMTYPE_VIRTUALMETER)
                     {
@@ -150,8 +150,8 @@ namespace SYTAREX.Application.Reports
                     if (!selectedItems.ContainsKey(section.Id))
                     {
                         selectedItems.Add(section.Id, new Dictionary<IccEntityType, Dictionary<int, int>>());
-                        selectedItems[section.Id].Add(IccEntityType.ValveMaster, new Dictionary<int, int>());
-                        selectedItems[section.Id].Add(IccEntityType.Meter, new Dictionary<int, int>());
+                        selectedItems[section.Id].Add(IccEntityType.DigitalOutput, new Dictionary<int, int>());
+                        selectedItems[section.Id].Add(IccEntityType.MeterDI, new Dictionary<int, int>());
                         selectedItems[section.Id].Add(IccEntityType.VirtualMeter, new Dictionary<int, int>());
                     }
 
@@ -196,7 +196,7 @@ namespace SYTAREX.Application.Reports
                                 hasSectionLookupData.Add(section.ContentId, null);
                             }
                             break;
-                        case IccEntityType.ValveMaster:
+                        case IccEntityType.DigitalOutput:
                             // Valve-master sections only feed the global selections. Their items
                             // were already registered in selectedItems at 83.
                             foreach (var sectionItem in sectionsDictionary[section.Id])
@@ -235,7 +235,7 @@ namespace SYTAREX.Application.Reports
                             {
                                 foreach (var item in domain.DomainItems)
                                 {
-                                    if (item.EntityType == (int)IccEntityType.ValveMaster)
+                                    if (item.EntityType == (int)IccEntityType.DigitalOutput)
                                     {
                                         domainValves.Add(item.EntityId);
                                     }
@@ -282,15 +282,15 @@ namespace SYTAREX.Application.Reports
                         var dict = Utilities.List2Dic(sectionValves);
                         foreach (var sectionItem in this.reportDef.SectionItems)
                         {
-                            if (sectionItem.SectionId == section.Id && sectionItem.ItemType == (int)IccEntityType.ValveMaster && dict.ContainsKey(sectionItem.Id))
+                            if (sectionItem.SectionId == section.Id && sectionItem.ItemType == (int)IccEntityType.DigitalOutput && dict.ContainsKey(sectionItem.Id))
                             {
-                                if (!selectedItems[section.Id].ContainsKey(IccEntityType.ValveMaster))
+                                if (!selectedItems[section.Id].ContainsKey(IccEntityType.DigitalOutput))
                                 {
-                                    selectedItems[section.Id].Add(IccEntityType.ValveMaster, new Dictionary<int, int>());
+                                    selectedItems[section.Id].Add(IccEntityType.DigitalOutput, new Dictionary<int, int>());
                                 }
-                                if (!selectedItems[section.Id][IccEntityType.ValveMaster].ContainsKey(sectionItem.Id))
+                                if (!selectedItems[section.Id][IccEntityType.DigitalOutput].ContainsKey(sectionItem.Id))
                                 {
-                                    selectedItems[section.Id][IccEntityType.ValveMaster].Add(sectionItem.Id, 0);
+                                    selectedItems[section.Id][IccEntityType.DigitalOutput].Add(sectionItem.Id, 0);
                                     sectionsDictionary[section.Id].Add(new CombinedAccReportDef.SectionItem
                                     {
                                         Id = sectionItem.Id,
@@ -310,14 +310,14 @@ namespace SYTAREX.Application.Reports
                                 selectedValves.Add(val.Id, 0);
                             }
 
-                            if (!selectedItems[section.Id].ContainsKey(IccEntityType.ValveMaster))
+                            if (!selectedItems[section.Id].ContainsKey(IccEntityType.DigitalOutput))
                             {
-                                selectedItems[section.Id].Add(IccEntityType.ValveMaster, new Dictionary<int, int>());
+                                selectedItems[section.Id].Add(IccEntityType.DigitalOutput, new Dictionary<int, int>());
                             }
 
-                            if (!selectedItems[section.Id][IccEntityType.ValveMaster].ContainsKey(val.Id))
+                            if (!selectedItems[section.Id][IccEntityType.DigitalOutput].ContainsKey(val.Id))
                             {
-                                selectedItems[section.Id][IccEntityType.ValveMaster].Add(val.Id, 0);
+                                selectedItems[section.Id][IccEntityType.DigitalOutput].Add(val.Id, 0);
                                 sectionsDictionary[section.Id].Add(new CombinedAccReportDef.SectionItem
                                 {
                                     Id = val.Id,
@@ -333,15 +333,15 @@ namespace SYTAREX.Application.Reports
                         var dict = Utilities.List2Dic(sectionMeters);
                         foreach (var sectionItem in this.reportDef.SectionItems)
                         {
-                            if (sectionItem.SectionId == section.Id && sectionItem.ItemType == (int)IccEntityType.Meter && dict.ContainsKey(sectionItem.Id))
+                            if (sectionItem.SectionId == section.Id && sectionItem.ItemType == (int)IccEntityType.MeterDI && dict.ContainsKey(sectionItem.Id))
                             {
-                                if (!selectedItems[section.Id].ContainsKey(IccEntityType.Meter))
+                                if (!selectedItems[section.Id].ContainsKey(IccEntityType.MeterDI))
                                 {
-                                    selectedItems[section.Id].Add(IccEntityType.Meter, new Dictionary<int, int>());
+                                    selectedItems[section.Id].Add(IccEntityType.MeterDI, new Dictionary<int, int>());
                                 }
-                                if (!selectedItems[section.Id][IccEntityType.Meter].ContainsKey(sectionItem.Id))
+                                if (!selectedItems[section.Id][IccEntityType.MeterDI].ContainsKey(sectionItem.Id))
                                 {
-                                    selectedItems[section.Id][IccEntityType.Meter].Add(sectionItem.Id, 0);
+                                    selectedItems[section.Id][IccEntityType.MeterDI].Add(sectionItem.Id, 0);
                                     sectionsDictionary[section.Id].Add(new CombinedAccReportDef.SectionItem
                                     {
                                         Id = sectionItem.Id,
@@ -359,14 +359,14 @@ namespace SYTAREX.Application.Reports
                                 selectedMeters.Add(met.Id, 0);
                             }
 
-                            if (!selectedItems[section.Id].ContainsKey(IccEntityType.Meter))
+                            if (!selectedItems[section.Id].ContainsKey(IccEntityType.MeterDI))
                             {
-                                selectedItems[section.Id].Add(IccEntityType.Meter, new Dictionary<int, int>());
+                                selectedItems[section.Id].Add(IccEntityType.MeterDI, new Dictionary<int, int>());
                             }
 
-                            if (!selectedItems[section.Id][IccEntityType.Meter].ContainsKey(met.Id))
+                            if (!selectedItems[section.Id][IccEntityType.MeterDI].ContainsKey(met.Id))
                             {
-                                selectedItems[section.Id][IccEntityType.Meter].Add(met.Id, 0);
+                                selectedItems[section.Id][IccEntityType.MeterDI].Add(met.Id, 0);
                                 sectionsDictionary[section.Id].Add(new CombinedAccReportDef.SectionItem
                                 {
                                     Id = met.Id,
@@ -634,7 +634,7 @@ namespace SYTAREX.Application.Reports
                         var ownOwnerId = 0;
                         // The owner id is kept only for fertilizer-center owners. Every other
                         // owner leaves it at 0.
-                        if (val.OwnerType == IccEntityType.FertCenter)
+                        if (val.OwnerType == IccEntityType.FertFarm)
                         {
                             ownOwnerId = val.OwnerId;
                         }
@@ -693,7 +693,7 @@ namespace SYTAREX.Application.Reports
                             }
                         }
 
-                        if (val.OwnerType == IccEntityType.FertCenter)
+                        if (val.OwnerType == IccEntityType.FertFarm)
                         {
                             ownOwnerId = val.OwnerId;
                         }
@@ -748,7 +748,7 @@ namespace SYTAREX.Application.Reports
                             }
                         }
 
-                        if (val.OwnerType == IccEntityType.FertCenter)
+                        if (val.OwnerType == IccEntityType.FertFarm)
                         {
                             ownOwnerId = val.OwnerId;
                         }
@@ -852,7 +852,7 @@ namespace SYTAREX.Application.Reports
                 // are ignored.
                 foreach (var acc in meterAccumulations)
                 {
-                    if (acc.EntityType == (int)IccEntityType.Meter)
+                    if (acc.EntityType == (int)IccEntityType.MeterDI)
                     {
                         if (!metAccums.ContainsKey(acc.EntityId))
                         {
@@ -903,7 +903,7 @@ namespace SYTAREX.Application.Reports
                 var firstTime = this.FirstTime;
                 var lastTime = this.LastTime;
                 var elems = 0;
-                var delta = TimeDeltaType.Second;
+                var delta = TimeDeltaType.Seconds;
                 this.GetReportPeriodTime(this.FirstTime, this.LastTime, (ReportTimeReolution)rep.TimeResolution, rep.CustomTimeResolution, out firstTime, out lastTime, out elems, out delta);
                 var sectionToRemove = new List<CombinedAccReportDef.CombinedReportSection>();
 
@@ -1131,8 +1131,8 @@ namespace SYTAREX.Application.Reports
                         var existingItem = sectionsDictionary[section.Id].Where(i => i.Id == item.Id && i.ItemType == item.ItemType).FirstOrDefault();
                         
                         if (section.ContentType == (int)IccEntityType.VirtualMeter ||
-                            section.ContentType == (int)IccEntityType.Meter ||
-                            section.ContentType == (int)IccEntityType.ValveMaster ||
+                            section.ContentType == (int)IccEntityType.MeterDI ||
+                            section.ContentType == (int)IccEntityType.DigitalOutput ||
                             existingItem != null)
                         {
                             sectionItemsToRemove.Add(item);
@@ -1201,7 +1201,7 @@ namespace SYTAREX.Application.Reports
 
                             switch (delta)
                             {
-                                case TimeDeltaType.Second:
+                                case TimeDeltaType.Seconds:
                                     // elems is the step size in the unit given by delta. A delta
                                     // value not handled by this switch would never advance time.
                                     time = time.AddSeconds(elems);
@@ -1250,7 +1250,7 @@ namespace SYTAREX.Application.Reports
 
                             switch (delta)
                             {
-                                case TimeDeltaType.Second:
+                                case TimeDeltaType.Seconds:
                                     time = time.AddSeconds(elems);
                                     break;
                                 case TimeDeltaType.Day:
@@ -1364,7 +1364,7 @@ namespace SYTAREX.Application.Reports
                                                 // in millimetres.
                                                 if (unit > 0)
                                                 {
-                                                    avgDepth = UnitBL.Convert(Unit.Units.LengthMilliMeter, (Unit.Units)unit, avgDepth);
+                                                    avgDepth = UnitBL.Convert(Unit.Units.Milimeter, (Unit.Units)unit, avgDepth);
                                                 }
                                             }
 
@@ -1528,7 +1528,7 @@ namespace SYTAREX.Application.Reports
                     var unitR = waterUnit;
                     // Only plain meters owned by a fertilizer center use the fertilizer unit.
                     // Virtual meters and valves use the water unit.
-                    if (dt.ItemType == CombinedAccReportDef.ITEMTYPE_METER && meters.ContainsKey(dt.ItemId) && meters[dt.ItemId].OwnerType == IccEntityType.FertCenter)
+                    if (dt.ItemType == CombinedAccReportDef.ITEMTYPE_METER && meters.ContainsKey(dt.ItemId) && meters[dt.ItemId].OwnerType == IccEntityType.FertFarm)
                     {
                         unitR = fertUnit;
                     }

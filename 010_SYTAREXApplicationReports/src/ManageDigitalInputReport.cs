@@ -1,21 +1,15 @@
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.ReportDef;
-using SYTAREX.SAL;
 using SYTAREX.Domain;
 using System;
 using System.Collections.Generic;
-using EntityCommonSAL = SYTAREX.SAL.CommonSAL<SYTAREX.Domain.DomEntity>;
 using SYTAREX.Common;
 using System.Threading.Tasks;
 using System.Threading;
 using SYTAREX.Application.Reports.Reports.InputsOutputs.DigitalInputReport;
 using SYTAREX.Service.Interfaces.ReportDef.ChartReport;
 using SYTAREXResources = SYTAREX.Resources;
-using AppCommon = SYTAREX.Application.Common;
-using AppCommonConsts = SYTAREX.Application.Common.Constants;
-using CommonConsts = SYTAREX.Common.Constants;
 using EntitiesData = SYTAREX.Service.Interfaces.DataEntities;
-using static SYTAREX.Application.Common.Constants;
 
 namespace SYTAREX.Application.Reports
 {
@@ -73,7 +67,7 @@ namespace SYTAREX.Application.Reports
                 channels.Add(new SYTAREX.Service.Interfaces.ChartElement()
                 {
                     ElementId = elementId,
-                    ElementType = SytarexEntityType.InputChannel,
+                    ElementType = IccEntityType.DigitalInput,
                     Property = (int)ChartProperty.EU
                 });
             }
@@ -120,7 +114,7 @@ namespace SYTAREX.Application.Reports
             DateTime periodStartTime = FirstTime;
             DateTime periodLastTime = LastTime;
             int increment;
-            TimeDeltaType deltaType = TimeDeltaType.Second;
+            TimeDeltaType deltaType = TimeDeltaType.Seconds;
             GetReportPeriodTime(FirstTime, LastTime, timeResolution, reqDef.CustomTimeResolution, out periodStartTime,
                 out periodLastTime, out increment, out deltaType);
 
@@ -140,7 +134,7 @@ namespace SYTAREX.Application.Reports
                     // never end.
                     switch (deltaType)
                     {
-                        case SYTAREX.Service.Interfaces.ReportDef.TimeDeltaType.Second:
+                        case SYTAREX.Service.Interfaces.ReportDef.TimeDeltaType.Seconds:
                             beginTime = beginTime.AddSeconds(increment);
                             break;
                         case SYTAREX.Service.Interfaces.ReportDef.TimeDeltaType.Day:
@@ -357,7 +351,7 @@ namespace SYTAREX.Application.Reports
             {
                 // FullRange produces a single period, so the report groups by channel only and
                 // does not group by period.
-                group1 = (reportDef.TimeResolution == (int)ReportTimeReolution.FullRange) ? 
+                group1 = (reportDef.TimeResolution == (int)ReportTimeReolution.None) ? 
                     (int)ReportGroupBy.Channel : (int)ReportGroupBy.PeriodAndChannel;
                 // When grouped by channel, detail mode shows the history events under each
                 // channel.
@@ -365,7 +359,7 @@ namespace SYTAREX.Application.Reports
             }
             else
             {
-                group1 = (reportDef.TimeResolution == (int)ReportTimeReolution.FullRange) ? 
+                group1 = (reportDef.TimeResolution == (int)ReportTimeReolution.None) ? 
                     (int)ReportGroupBy.Channel : (int)ReportGroupBy.Period;
                 // When grouped by period, detail mode shows the per-period details.
                 group2 = reportDef.ShowDetails ? (int)ReportDetailLevel.DetailsPerPeriod : (int)ReportDetailLevel.SummarizedData;

@@ -1,7 +1,5 @@
 using SYTAREX.Application.Helper;
-using SYTAREX.Application.Verification;
 using SYTAREX.Common;
-using SYTAREX.Common.Interfaces;
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
@@ -15,8 +13,6 @@ using System.Threading;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces.ReportDef;
 using Microsoft.Reporting.WinForms;
-using SYTAREX.Application.Reports.Reports.EventReport.EventLogsDataSetTableAdapters;
-using SYTAREX.Domain.Verification;
 
 namespace SYTAREX.Application.Reports
 {
@@ -42,7 +38,7 @@ namespace SYTAREX.Application.Reports
         public Dictionary<int, List<int>> EventLogToDOValveMap { get; set; }
         public Dictionary<int, int> EventLogToFilterProgramMap { get; set; }
         private Dictionary<int, EventType> eventTypes { get; set; }
-        public Dictionary<SytarexEntityType, Dictionary<int, ElementInfo>> ElementsInfo { get; private set; }
+        public Dictionary<IccEntityType, Dictionary<int, ElementInfo>> ElementsInfo { get; private set; }
 
 
         private bool isSavedReport = true; 
@@ -79,7 +75,7 @@ namespace SYTAREX.Application.Reports
             await PrepareReport(reportDef);
 
             bool hasDetailedField = false;
-            if (reportDef.TablesDef[0].DisplayedColumns.Contains((int)EventLogsField.EventData))
+            if (reportDef.TablesDef[0].DisplayedColumns.Contains((int)EventReportDef.Columns.Details))
             {
                 hasDetailedField = true;
             }
@@ -238,7 +234,7 @@ namespace SYTAREX.Application.Reports
                 {
                     // The payload of IP address and user agent events holds a serialized map. The
                     // keys "ip" and "ca" are read, and a missing key gives an empty value.
-                    if (item.EventType == (int)EventTypes.IpAddress || item.EventType == (int)EventTypes.UserAgent)
+                    if (item.EventType == (int)EventTypeBL.EventCode.UserLogin || item.EventType == (int)EventTypeBL.EventCode.UserLogout)
                     {
                         var dict = XmlHelper.DeserializeMapObject(item.Data);
                         string ip = String.Empty;
@@ -262,7 +258,7 @@ namespace SYTAREX.Application.Reports
                     // Details of the element the event itself concerns are left out here. Only
                     // related main lines, valves, fertilizer pumps and filter programs are
                     // appended, one per line.
-                    if (item.ElementType.GetValueOrDefault() != (int)SytarexEntityType.MainLines)
+                    if (item.ElementType.GetValueOrDefault() != (int)IccEntityType.MainLine)
                     {
                         if (EventLogToMainLineMap.ContainsKey(item.Id))
                         {
@@ -279,7 +275,7 @@ namespace SYTAREX.Application.Reports
                         }
                     }
 
-                    if (item.ElementType.GetValueOrDefault() != (int)SytarexEntityType.DigitalOutputs)
+                    if (item.ElementType.GetValueOrDefault() != (int)IccEntityType.DigitalOutput)
                     {
                         if (EventLogToDOValveMap.ContainsKey(item.Id))
                         {
@@ -299,7 +295,7 @@ namespace SYTAREX.Application.Reports
                         }
                     }
 
-                    if (item.ElementType.GetValueOrDefault() != (int)SytarexEntityType.FertPumps)
+                    if (item.ElementType.GetValueOrDefault() != (int)IccEntityType.FertPump)
                     {
                         if (EventLogToFertPumpMap.ContainsKey(item.Id))
                         {
@@ -320,7 +316,7 @@ namespace SYTAREX.Application.Reports
                         }
                     }
 
-                    if (item.ElementType.GetValueOrDefault() != (int)SytarexEntityType.FilterPrograms)
+                    if (item.ElementType.GetValueOrDefault() != (int)IccEntityType.FilterProgram)
                     {
                         if (EventLogToFilterProgramMap.ContainsKey(item.Id))
                         {
@@ -491,7 +487,7 @@ namespace SYTAREX.Application.Reports
                         }
                         // Last keeps only the head of each run. Every row after the head up to i
                         // is marked Repeated, and the selection below keeps Repeated = False rows.
-                        if (reportDef.RepeatEventsDisplayOption == (int)EventReportDef.RepeatEventDisplayOptions.Last)
+                        if (reportDef.RepeatEventsDisplayOption == (int)EventReportDef.RepeatShowTypes.AllEventsFirstOnly)
                         {
                             row.Repeated = false;
                             // The walk back stops at the head row. The j > 0 bound means view[0]
@@ -505,13 +501,13 @@ namespace SYTAREX.Application.Reports
                                 view[j].Row["Repeated"] = true;
                             }
                         }
-                        else if (reportDef.RepeatEventsDisplayOption == (int)EventReportDef.RepeatEventDisplayOptions.Last_Repeats)
+                        else if (reportDef.RepeatEventsDisplayOption == (int)EventReportDef.RepeatShowTypes.RepeatsOnlyFirstOnly)
                         {
                             // Last_Repeats marks only the head. Rows that are in no run stay
                             // false, so only run heads are selected.
                             row.Repeated = true;
                         }
-                        else if (reportDef.RepeatEventsDisplayOption == (int)EventReportDef.RepeatEventDisplayOptions.Each)
+                        else if (reportDef.RepeatEventsDisplayOption == (int)EventReportDef.RepeatShowTypes.RepeatsOnly)
                         {
                             // Each marks the head and every row between it and i, so all members
                             // of a run are kept.
@@ -535,7 +531,7 @@ namespace SYTAREX.Application.Reports
                 DataRow[] rows = null;
                 // Last keeps rows not flagged as followers. The other options keep flagged rows,
                 // so events that are in no run are dropped.
-                if (reportDef.RepeatEventsDisplayOption == (int)EventReportDef.RepeatEventDisplayOptions.Last)
+                if (reportDef.RepeatEventsDisplayOption == (int)EventReportDef.RepeatShowTypes.AllEventsFirstOnly)
                 {
                     rows = events.EventLogs.Select("Repeated = False");
                 }
@@ -594,9 +590,9 @@ namespace SYTAREX.Application.Reports
                 eventTypes = new Dictionary<int, EventType>();
                 foreach (EventType cp in tmpList)
                 {
-                    if (!eventTypes.ContainsKey(cp.SytarexId.GetValueOrDefault()))
+                    if (!eventTypes.ContainsKey(cp.IccId.GetValueOrDefault()))
                     {
-                        eventTypes.Add(cp.SytarexId.GetValueOrDefault(), cp);
+                        eventTypes.Add(cp.IccId.GetValueOrDefault(), cp);
                     }
                 }
 
@@ -623,22 +619,21 @@ namespace SYTAREX.Application.Reports
             ecSAL.CT = cts;
             List<EventLog> list = await ecSAL.GetEventLogs
             (
-                fromtime: Utilities.GetUTC(FirstTime),
-                totime: Utilities.GetUTC(LastTime),
+                fromTime: Utilities.GetUTC(FirstTime),
+                toTime: Utilities.GetUTC(LastTime),
                 domainId: reportDef.DomainId,
                 fieldUnitId: reportDef.FieldUnitId,
                 elementType: reportDef.ElementType,
                 elementId: reportDef.ElementId,
                 eventType: reportDef.EventType,
                 eventGroup: reportDef.EventGroup,
-                showFailure: reportDef.ShowFailure,
+                showFailures: reportDef.ShowFailure,
                 showAlarms: reportDef.ShowAlarm,
                 showUserActions: reportDef.ShowUserAction,
-                showEvents: reportDef.ShowTrace,
-                includeAdditionalData: true,
+                showTraces: reportDef.ShowTrace,
+                includeLookupdata: true,
                 isSavedReport: isSavedReport,
-                maxEvents: 10000,
-                eventIds: null
+                maxRecords: 10000
             );
             RestoreCurrentLang();
 

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using SYTAREX.Application.Reports.Reports.EventReport;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
-using SYTAREX.SAL;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
 using SYTAREX.Service.Interfaces.ReportDef;
@@ -58,7 +57,7 @@ namespace SYTAREX.Application.Reports
         public Dictionary<int, int> EventLogToFertTankMap { get; set; }
         public Dictionary<int, List<int>> EventLogToDOValveMap { get; set; }
         public Dictionary<int, int> EventLogToFilterProgramMap { get; set; }
-        public Dictionary<SytarexEntityType, Dictionary<int, ElementInfo>> ElementsInfo { get; private set; }
+        public Dictionary<IccEntityType, Dictionary<int, ElementInfo>> ElementsInfo { get; private set; }
 
         /// <summary>
         /// Report definition is stored as XML inside the saved ReportDefinition.
@@ -91,7 +90,7 @@ namespace SYTAREX.Application.Reports
             bool hasDetailedField = false;
             // Details are composed only when the first table shows the Details column. Otherwise
             // every row gets an empty details string.
-            if (reportDef.TablesDef[0].DisplayedColumns.Contains((int)EventLogFields.Details))
+            if (reportDef.TablesDef[0].DisplayedColumns.Contains((int)EventReportDef.Columns.Details))
                 hasDetailedField = true;
 
             var events = new EventLogsDataSet();
@@ -227,7 +226,7 @@ namespace SYTAREX.Application.Reports
                     // Boot and login events carry a serialized map in Data. The "ip" and "ca" keys
                     // are read from it, and a missing key or non-string value becomes an empty
                     // string.
-                    if (l.EventType == (int)EventsBL.ApplicationBoot || l.EventType == (int)EventsBL.UserLogin)
+                    if (l.EventType == (int)EventTypeBL.EventCode.StartApplication || l.EventType == (int)EventTypeBL.EventCode.UserLogin)
                     {
                         var dics = XmlHelper.DeserializeMapObject(l.Data);
 
@@ -252,7 +251,7 @@ namespace SYTAREX.Application.Reports
                     // The element the event is about is already shown in the event text. Each
                     // related-element section below therefore skips the kind that matches the
                     // event's own ElementType.
-                    if (l.ElementType != (int)SytarexEntityType.MainLine)
+                    if (l.ElementType != (int)IccEntityType.MainLine)
                     {
                         if (EventLogToMainLineMap.ContainsKey(l.Id))
                         {
@@ -270,7 +269,7 @@ namespace SYTAREX.Application.Reports
                         }
                     }
 
-                    if (l.ElementType != (int)SytarexEntityType.DigOut)
+                    if (l.ElementType != (int)IccEntityType.DigitalOutput)
                     {
                         if (EventLogToDOValveMap.ContainsKey(l.Id))
                         {
@@ -287,7 +286,7 @@ namespace SYTAREX.Application.Reports
                         }
                     }
 
-                    if (l.ElementType != (int)SytarexEntityType.FertPump)
+                    if (l.ElementType != (int)IccEntityType.FertPump)
                     {
                         if (EventLogToFertPumpMap.ContainsKey(l.Id))
                         {
@@ -304,7 +303,7 @@ namespace SYTAREX.Application.Reports
                         }
                     }
 
-                    if (l.ElementType != (int)SytarexEntityType.FertTank)
+                    if (l.ElementType != (int)IccEntityType.FertTank)
                     {
                         if (EventLogToFertTankMap.ContainsKey(l.Id))
                         {
@@ -319,7 +318,7 @@ namespace SYTAREX.Application.Reports
                         }
                     }
 
-                    if (l.ElementType != (int)SytarexEntityType.FilterProgram)
+                    if (l.ElementType != (int)IccEntityType.FilterProgram)
                     {
                         if (EventLogToFilterProgramMap.ContainsKey(l.Id))
                         {
@@ -474,7 +473,7 @@ namespace SYTAREX.Application.Reports
                 else
                     lastRow.RepeatCount++;
 
-                if (reportDef.RepeatEventsDisplayOption == (int)EventReportDef.RepeatEventDisplayOptions.DisplayFirst)
+                if (reportDef.RepeatEventsDisplayOption == (int)EventReportDef.RepeatShowTypes.AllEventsFirstOnly)
                 {
                     lastRow.Repeated = false;
 
@@ -489,11 +488,11 @@ namespace SYTAREX.Application.Reports
                     }
                 }
                 else
-                    if (reportDef.RepeatEventsDisplayOption == (int)EventReportDef.RepeatEventDisplayOptions.DisplayLast)
+                    if (reportDef.RepeatEventsDisplayOption == (int)EventReportDef.RepeatShowTypes.RepeatsOnlyFirstOnly)
                 {
                     lastRow.Repeated = true;
                 }
-                else if (reportDef.RepeatEventsDisplayOption == (int)EventReportDef.RepeatEventDisplayOptions.DisplayAll)
+                else if (reportDef.RepeatEventsDisplayOption == (int)EventReportDef.RepeatShowTypes.RepeatsOnly)
                 {
                     lastRow.Repeated = true;
 
@@ -516,7 +515,7 @@ namespace SYTAREX.Application.Reports
             // The meaning of Repeated differs by option. With DisplayFirst the flagged rows are
             // dropped and the unflagged anchors are kept. With DisplayLast and DisplayAll the
             // flagged rows are the ones kept.
-            if (reportDef.RepeatEventsDisplayOption == (int)EventReportDef.RepeatEventDisplayOptions.DisplayFirst)
+            if (reportDef.RepeatEventsDisplayOption == (int)EventReportDef.RepeatShowTypes.AllEventsFirstOnly)
                 dr = events.EventLogs.Select("Repeated = False");
             else
                 dr = events.EventLogs.Select("Repeated = True");
@@ -562,7 +561,7 @@ namespace SYTAREX.Application.Reports
                 eventTypes = new Dictionary<int, EventType>();
                 foreach (var evT in eventTypesList)
                 {
-                    int type = evT.SytarexId ?? 0;
+                    int type = evT.IccId ?? 0;
                     if (!eventTypes.ContainsKey(type))
                         eventTypes.Add(type, evT);
                 }

@@ -1,13 +1,10 @@
 using SYTAREX.Application.Reports.Reports;
-using SYTAREX.Application.Reports.Reports.InputsOutputs.AnalogInputsReport;
 using SYTAREX.Application.Reports.Reports.InputsOutputs.AnalogOutputReport;
 using SYTAREX.Application.Reports.Reports.InputsOutputs.DigitalInputReport;
 using SYTAREX.Application.Reports.Reports.InputsOutputs.DigitalOutputReport;
 using SYTAREX.Application.Reports.Reports.InputsOutputs.InternalFlagReport;
-using SYTAREX.Application.Reports.Reports.InputsOutputs.StatisticalReport;
 using SYTAREX.Common;
 using SYTAREX.Domain;
-using SYTAREX.HostService.DataConcentrator;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
@@ -86,7 +83,7 @@ namespace SYTAREX.Application.Reports
 
             foreach (int channelId in reportDef.Elements)
             {
-                reqList.Add(new ChartElement { ElementId = channelId, ElementType = SytarexEntityType.InternalFlag, Property = 0 });
+                reqList.Add(new ChartElement { ElementId = channelId, ElementType = IccEntityType.DummyFlag, Property = 0 });
             }
 
             var chartSAL = new ChartSAL { ForceServer = true, CT = cts };
@@ -154,13 +151,13 @@ namespace SYTAREX.Application.Reports
                         case TimeDeltaType.Seconds:
                             lastTime = lastTime.AddSeconds(currentPeriodDelta);
                             break;
-                        case TimeDeltaType.Days:
+                        case TimeDeltaType.Day:
                             lastTime = lastTime.AddDays(currentPeriodDelta);
                             break;
-                        case TimeDeltaType.Months:
+                        case TimeDeltaType.Month:
                             lastTime = lastTime.AddMonths(currentPeriodDelta);
                             break;
-                        case TimeDeltaType.Years:
+                        case TimeDeltaType.Year:
                             lastTime = lastTime.AddYears(currentPeriodDelta);
                             break;
                     }
@@ -392,7 +389,7 @@ namespace SYTAREX.Application.Reports
             // details always sets group 2 to 0.
             if (reportDef.ReportGrouping == ReportGrouping.GroupByChannel)
             {
-                if (reportDef.TimeResolution == (int)ReportTimeReolution.FullRange)
+                if (reportDef.TimeResolution == (int)ReportTimeReolution.None)
                 {
                     reportGroup1 = 0;
                 }
@@ -412,7 +409,7 @@ namespace SYTAREX.Application.Reports
             }
             else
             {
-                if (reportDef.TimeResolution == (int)ReportTimeReolution.FullRange)
+                if (reportDef.TimeResolution == (int)ReportTimeReolution.None)
                 {
                     reportGroup1 = 0;
                 }
@@ -495,7 +492,7 @@ namespace SYTAREX.Application.Reports
 
             foreach (int channelId in this.reportDef.Elements)
             {
-                reqList.Add(new ChartElement { ElementId = channelId, ElementType = SytarexEntityType.DigitalOutput, Property = 0 });
+                reqList.Add(new ChartElement { ElementId = channelId, ElementType = IccEntityType.DigitalOutput, Property = 0 });
             }
 
             var chartSAL = new ChartSAL { ForceServer = true, CT = cts };
@@ -556,13 +553,13 @@ namespace SYTAREX.Application.Reports
                         case TimeDeltaType.Seconds:
                             lastTime = lastTime.AddSeconds(currentPeriodDelta);
                             break;
-                        case TimeDeltaType.Days:
+                        case TimeDeltaType.Day:
                             lastTime = lastTime.AddDays(currentPeriodDelta);
                             break;
-                        case TimeDeltaType.Months:
+                        case TimeDeltaType.Month:
                             lastTime = lastTime.AddMonths(currentPeriodDelta);
                             break;
-                        case TimeDeltaType.Years:
+                        case TimeDeltaType.Year:
                             lastTime = lastTime.AddYears(currentPeriodDelta);
                             break;
                     }
@@ -762,7 +759,7 @@ namespace SYTAREX.Application.Reports
 
             if (reportDef.ReportGrouping == ReportGrouping.GroupByChannel)
             {
-                if (reportDef.TimeResolution == (int)ReportTimeReolution.FullRange)
+                if (reportDef.TimeResolution == (int)ReportTimeReolution.None)
                 {
                     reportGroup1 = 0;
                 }
@@ -782,7 +779,7 @@ namespace SYTAREX.Application.Reports
             }
             else
             {
-                if (reportDef.TimeResolution == (int)ReportTimeReolution.FullRange)
+                if (reportDef.TimeResolution == (int)ReportTimeReolution.None)
                 {
                     reportGroup1 = 0;
                 }

@@ -62,7 +62,7 @@ namespace SYTAREX.Application.Reports
             foreach (int elementId in reportDef.Elements)
             {
                 // Every chosen id is requested as a logic flag with property 0.
-                selectedElements.Add(new ChartElement { ElementId = elementId, ElementType = Common.SytarexEntityType.LogicFlag, Property = (short)0 });
+                selectedElements.Add(new ChartElement { ElementId = elementId, ElementType = IccEntityType.LogicFlag, Property = (short)0 });
             }
 
             // The history is requested in UTC. Each point is converted back to local time below,
@@ -116,7 +116,7 @@ namespace SYTAREX.Application.Reports
                     historyDataByGroup[ch].Add(periodTime, new List<ChartPointData>());
                     switch (delta)
                     {
-                        case TimeDeltaType.Second:
+                        case TimeDeltaType.Seconds:
                             periodTime = periodTime.AddSeconds(timeLength);
                             break;
                         case TimeDeltaType.Day:
@@ -325,7 +325,7 @@ namespace SYTAREX.Application.Reports
             // details turns off group 2.
             if (reportDef.ReportGrouping == ReportGrouping.BySignal)
             {
-                if (reportDef.TimeResolution == ReportTimeReolution.RawData)
+                if (reportDef.TimeResolution == ReportTimeReolution.None)
                     reportGroup1 = 0;
                 else
                     reportGroup1 = 1;
@@ -337,7 +337,7 @@ namespace SYTAREX.Application.Reports
             }
             else
             {
-                if (reportDef.TimeResolution == ReportTimeReolution.RawData)
+                if (reportDef.TimeResolution == ReportTimeReolution.None)
                     reportGroup1 = 0;
                 else
                     reportGroup1 = 2;

@@ -13,6 +13,7 @@ namespace SYTAREX.Application.Reports
     using SYTAREX.Service.Interfaces;
     using SYTAREX.Service.Interfaces.DataEntities;
     using SYTAREX.Service.Interfaces.ReportDef;
+    using static SYTAREX.Service.Interfaces.ReportDef.MainLineInstallationReportDef;
 
     public class ManageMainLineInstallationReport : ManageReport
     {
@@ -72,7 +73,7 @@ namespace SYTAREX.Application.Reports
             // The current language is saved because service calls may change it. It is restored
             // after each await.
             this.StoreCurrentLang();
-            this.ReportName = IccDictionary.Reports_MainLineInstallationReport;
+            this.ReportName = SytarexDictionary.Reports_MainLineInstallationReport;
             await this.PrepareReport(this.reportDef);
             // With no sections nothing is loaded and no data source is set.
             if (this.reportDef.Sections != null && this.reportDef.Sections.Count > 0)
@@ -307,7 +308,7 @@ namespace SYTAREX.Application.Reports
                         // Only a meter of entity type Meter whose lookup was returned is followed.
                         // Meters on field unit hardware fall through all branches because the
                         // field unit is already queued from the line itself.
-                        if (ml.MeterID > 0 && ml.MeterType == (int)IccEntityType.Meter && mapMeters.ContainsKey(ml.MeterID))
+                        if (ml.MeterID > 0 && ml.MeterType == (int)IccEntityType.MeterDI && mapMeters.ContainsKey(ml.MeterID))
                         {
                             var lkp = mapMeters[ml.MeterID];
                             if (lkp.PhysicalConnectionType == IOPhysicalConnectionType.IRRInetM
@@ -536,14 +537,14 @@ namespace SYTAREX.Application.Reports
                         Dictionary<IccEntityType, Dictionary<int, bool>> mapControllers = new Dictionary<IccEntityType, Dictionary<int, bool>>();
                         mapControllers.Add(IccEntityType.FieldUnit, new Dictionary<int, bool>());
                         mapControllers.Add(IccEntityType.Scorpio, new Dictionary<int, bool>());
-                        mapControllers.Add(IccEntityType.Piccolo, new Dictionary<int, bool>());
+                        mapControllers.Add(IccEntityType.PiccoloXR, new Dictionary<int, bool>());
                         mapControllers.Add(IccEntityType.IRRInetMSlave, new Dictionary<int, bool>());
 
                         // The meter is checked first, then the main valve and the line valves. The
                         // first controller found for a line creates its row and later ones are
                         // appended to it, so this order decides the order of the stacked values in
                         // each cell.
-                        if (mainLine.MeterType == (int)IccEntityType.Meter
+                        if (mainLine.MeterType == (int)IccEntityType.MeterDI
                         && mainLine.MeterID > 0 && mapMeters.ContainsKey(mainLine.MeterID)
                         && mapMeters[mainLine.MeterID] != null)
                         {
@@ -573,9 +574,9 @@ namespace SYTAREX.Application.Reports
                             }
                             else if (lkp.PhysicalConnectionType == IOPhysicalConnectionType.Piccolo)
                             {
-                                if (!mapControllers[IccEntityType.Piccolo].ContainsKey(lkp.ModuleId))
+                                if (!mapControllers[IccEntityType.PiccoloXR].ContainsKey(lkp.ModuleId))
                                 {
-                                    mapControllers[IccEntityType.Piccolo].Add(lkp.ModuleId, true);
+                                    mapControllers[IccEntityType.PiccoloXR].Add(lkp.ModuleId, true);
                                     var cot = ds.Controllers.FindByControllerTypeControllerId((int)IOPhysicalConnectionType.Piccolo, lkp.ModuleId);
                                     this.AddMainLine(mainLine, ds, cot);
                                 }
@@ -634,9 +635,9 @@ namespace SYTAREX.Application.Reports
                             }
                             else if (valve.PhysicalConnectionType == IOPhysicalConnectionType.Piccolo)
                             {
-                                if (!mapControllers[IccEntityType.Piccolo].ContainsKey(valve.ModuleId))
+                                if (!mapControllers[IccEntityType.PiccoloXR].ContainsKey(valve.ModuleId))
                                 {
-                                    mapControllers[IccEntityType.Piccolo].Add(valve.ModuleId, true);
+                                    mapControllers[IccEntityType.PiccoloXR].Add(valve.ModuleId, true);
                                     var cot = ds.Controllers.FindByControllerTypeControllerId((int)IOPhysicalConnectionType.Piccolo, valve.ModuleId);
                                     this.AddMainLine(mainLine, ds, cot);
                                 }
@@ -842,7 +843,7 @@ namespace SYTAREX.Application.Reports
             }
 
             // The text shown when the report has no rows.
-            parameters.Add("NoData", IccDictionary.Reports_NoDataInRange);
+            parameters.Add("NoData", SytarexDictionary.Reports_NoDataInRange);
 
             int intGroup1 = 0;
             int intGroup2 = 0;

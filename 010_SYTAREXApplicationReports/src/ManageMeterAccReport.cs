@@ -65,7 +65,7 @@ namespace SYTAREX.Application.Reports
                 // sections are appended to them below.
                 Dictionary<int, List<MeterAccReportDef.SectionItem>> dicMaterSectionItems = new Dictionary<int, List<MeterAccReportDef.SectionItem>>();//SectionId, list section item(meter...)
 
-                Dictionary<int, Dictionary<SytarexEntityType, Dictionary<int, int>>> dicItemsBySection = new Dictionary<int, Dictionary<SytarexEntityType, Dictionary<int, int>>>();//section -> entity type -> id
+                Dictionary<int, Dictionary<IccEntityType, Dictionary<int, int>>> dicItemsBySection = new Dictionary<int, Dictionary<IccEntityType, Dictionary<int, int>>>();//section -> entity type -> id
                 foreach (var item in this.reportDef.SectionItems)
                 {
                     if (!dicMaterSectionItems.ContainsKey(item.SectionId))
@@ -76,15 +76,15 @@ namespace SYTAREX.Application.Reports
 
                     if(!dicItemsBySection.ContainsKey(item.SectionId))
                     {
-                        dicItemsBySection.Add(item.SectionId, new Dictionary<SytarexEntityType, Dictionary<int, int>>());
+                        dicItemsBySection.Add(item.SectionId, new Dictionary<IccEntityType, Dictionary<int, int>>());
                     }
-                    if(!dicItemsBySection[item.SectionId].ContainsKey((SytarexEntityType)item.ItemType))
+                    if(!dicItemsBySection[item.SectionId].ContainsKey((IccEntityType)item.ItemType))
                     {
-                        dicItemsBySection[item.SectionId].Add((SytarexEntityType)item.ItemType, new Dictionary<int, int>());
+                        dicItemsBySection[item.SectionId].Add((IccEntityType)item.ItemType, new Dictionary<int, int>());
                     }
                     // Add throws if the same item id and type appear twice in one section of the
                     // definition.
-                    dicItemsBySection[item.SectionId][(SytarexEntityType)item.ItemType].Add(item.Id, 0);
+                    dicItemsBySection[item.SectionId][(IccEntityType)item.ItemType].Add(item.Id, 0);
                 }
 
                 Dictionary<int, int> dicMeters = new Dictionary<int, int>();//all meters is selected (meter, virtual meter)
@@ -108,38 +108,38 @@ namespace SYTAREX.Application.Reports
 
                     if (!dicItemsBySection.ContainsKey(sec.Id))
                     {
-                        dicItemsBySection.Add(sec.Id, new Dictionary<SytarexEntityType, Dictionary<int, int>>());
+                        dicItemsBySection.Add(sec.Id, new Dictionary<IccEntityType, Dictionary<int, int>>());
                     }
                     //select all the views of current section. "5" for meter and "7" for virtual meter
-                    if (!dicItemsBySection[sec.Id].ContainsKey(SytarexEntityType.Meter))
+                    if (!dicItemsBySection[sec.Id].ContainsKey(IccEntityType.MeterDI))
                     {
-                        dicItemsBySection[sec.Id].Add(SytarexEntityType.Meter, new Dictionary<int, int>());
+                        dicItemsBySection[sec.Id].Add(IccEntityType.MeterDI, new Dictionary<int, int>());
                     }
-                    if (!dicItemsBySection[sec.Id].ContainsKey(SytarexEntityType.VirtualMeter))
+                    if (!dicItemsBySection[sec.Id].ContainsKey(IccEntityType.VirtualMeter))
                     {
-                        dicItemsBySection[sec.Id].Add(SytarexEntityType.VirtualMeter, new Dictionary<int, int>());
+                        dicItemsBySection[sec.Id].Add(IccEntityType.VirtualMeter, new Dictionary<int, int>());
                     }
 
                     List<MeterLookupData> lmd = new List<MeterLookupData>();
                     List<MeterLookupData> lvmd = new List<MeterLookupData>();
 
-                    switch ((SytarexEntityType)sec.ContentType)
+                    switch ((IccEntityType)sec.ContentType)
                     {
                         // Meter sections use only the items that are explicitly listed. No lookup
                         // is made.
-                        case SytarexEntityType.Meter://all meters in the section is selected  (meter section)
+                        case IccEntityType.MeterDI://all meters in the section is selected  (meter section)
                             foreach (var item in dicMaterSectionItems[sec.Id])
                             {
                                 if(item.SectionId == sec.Id)
                                 {
-                                    if(item.ItemType == (int)SytarexEntityType.Meter)
+                                    if(item.ItemType == (int)IccEntityType.MeterDI)
                                     {
                                         if (!dicMeters.ContainsKey(item.Id))
                                         {
                                             dicMeters.Add(item.Id, 0);
                                         }
                                     }
-                                    else if(item.ItemType == (int)SytarexEntityType.VirtualMeter)
+                                    else if(item.ItemType == (int)IccEntityType.VirtualMeter)
                                     {
                                         if(!dicVirtualMeters.ContainsKey(item.Id))
                                         {
@@ -149,7 +149,7 @@ namespace SYTAREX.Application.Reports
                                 }
                             }
                             break;
-                        case SytarexEntityType.OperationalDomain:
+                        case IccEntityType.OperationalDomain:
                             //Meters and virtual meters in operational domain and its descendant is selected  (domain section)
                             lmd = await meterSAL.GetLookupInDomain(sec.ContentId); 
                             // The language is restored after every awaited server call, because
@@ -172,7 +172,7 @@ namespace SYTAREX.Application.Reports
                                 dicOpDomain.Add(sec.ContentId, null);
                             }
                             break;
-                        case SytarexEntityType.FieldUnit:
+                        case IccEntityType.FieldUnit:
                             //Meters and virtual meters in field unit is selected (field unit section)
                             lmd = await meterSAL.GetLookup(sec.ContentId, 0); 
                             RestoreCurrentLang();
@@ -243,13 +243,13 @@ namespace SYTAREX.Application.Reports
                         // keep their configured order ahead of the other resolved meters.
                         foreach (var item in this.reportDef.SectionItems)//this meter is added to the specific section
                         {
-                            if (item.SectionId == sec.Id && item.ItemType == (int)SytarexEntityType.Meter && dicMeter.ContainsKey(item.Id))
+                            if (item.SectionId == sec.Id && item.ItemType == (int)IccEntityType.MeterDI && dicMeter.ContainsKey(item.Id))
                             {
-                                if(!dicItemsBySection[sec.Id][SytarexEntityType.Meter].ContainsKey(item.Id))
+                                if(!dicItemsBySection[sec.Id][IccEntityType.MeterDI].ContainsKey(item.Id))
                                 {
-                                    dicItemsBySection[sec.Id][SytarexEntityType.Meter].Add(item.Id, 0);
+                                    dicItemsBySection[sec.Id][IccEntityType.MeterDI].Add(item.Id, 0);
 
-                                    dicMaterSectionItems[sec.Id].Add(new MeterAccReportDef.SectionItem() { Id = item.Id, ItemType = (int)SytarexEntityType.Meter, SectionId = sec.Id });
+                                    dicMaterSectionItems[sec.Id].Add(new MeterAccReportDef.SectionItem() { Id = item.Id, ItemType = (int)IccEntityType.MeterDI, SectionId = sec.Id });
                                 }
                             }
                         }
@@ -261,11 +261,11 @@ namespace SYTAREX.Application.Reports
                                 dicMeters.Add(item.Id, 0);
                             }
 
-                            if(!dicItemsBySection[sec.Id][SytarexEntityType.Meter].ContainsKey(item.Id))
+                            if(!dicItemsBySection[sec.Id][IccEntityType.MeterDI].ContainsKey(item.Id))
                             { 
-                                dicItemsBySection[sec.Id][SytarexEntityType.Meter].Add(item.Id, 0);
+                                dicItemsBySection[sec.Id][IccEntityType.MeterDI].Add(item.Id, 0);
 
-                                dicMaterSectionItems[sec.Id].Add(new MeterAccReportDef.SectionItem() { Id = item.Id, ItemType = (int)SytarexEntityType.Meter, SectionId = sec.Id });
+                                dicMaterSectionItems[sec.Id].Add(new MeterAccReportDef.SectionItem() { Id = item.Id, ItemType = (int)IccEntityType.MeterDI, SectionId = sec.Id });
                             }
                         }
                     }
@@ -275,13 +275,13 @@ namespace SYTAREX.Application.Reports
                         Dictionary<int, MeterLookupData> dicMeter = Utilities.List2Dic(lvmd);
                         foreach (var item in this.reportDef.SectionItems)//this meter is added to the specific section
                         {
-                            if (item.SectionId == sec.Id && item.ItemType == (int)SytarexEntityType.VirtualMeter && dicMeter.ContainsKey(item.Id))
+                            if (item.SectionId == sec.Id && item.ItemType == (int)IccEntityType.VirtualMeter && dicMeter.ContainsKey(item.Id))
                             {
-                                if(!dicItemsBySection[sec.Id][SytarexEntityType.VirtualMeter].ContainsKey(item.Id))
+                                if(!dicItemsBySection[sec.Id][IccEntityType.VirtualMeter].ContainsKey(item.Id))
                                 { 
-                                    dicItemsBySection[sec.Id][SytarexEntityType.VirtualMeter].Add(item.Id, 0);
+                                    dicItemsBySection[sec.Id][IccEntityType.VirtualMeter].Add(item.Id, 0);
 
-                                    dicMaterSectionItems[sec.Id].Add(new MeterAccReportDef.SectionItem() { Id = item.Id, ItemType = (int)SytarexEntityType.VirtualMeter, SectionId = sec.Id });
+                                    dicMaterSectionItems[sec.Id].Add(new MeterAccReportDef.SectionItem() { Id = item.Id, ItemType = (int)IccEntityType.VirtualMeter, SectionId = sec.Id });
                                 }
                             }
                         }
@@ -292,11 +292,11 @@ namespace SYTAREX.Application.Reports
                             {
                                 dicVirtualMeters.Add(item.Id, 0);
                             }
-                            if(!dicItemsBySection[sec.Id][SytarexEntityType.VirtualMeter].ContainsKey(item.Id))
+                            if(!dicItemsBySection[sec.Id][IccEntityType.VirtualMeter].ContainsKey(item.Id))
                             { 
-                                dicItemsBySection[sec.Id][SytarexEntityType.VirtualMeter].Add(item.Id, 0);
+                                dicItemsBySection[sec.Id][IccEntityType.VirtualMeter].Add(item.Id, 0);
 
-                               dicMaterSectionItems[sec.Id].Add(new MeterAccReportDef.SectionItem() { Id = item.Id, ItemType = (int)SytarexEntityType.VirtualMeter, SectionId = sec.Id });
+                               dicMaterSectionItems[sec.Id].Add(new MeterAccReportDef.SectionItem() { Id = item.Id, ItemType = (int)IccEntityType.VirtualMeter, SectionId = sec.Id });
                             }
                         }
                     }
@@ -348,10 +348,10 @@ namespace SYTAREX.Application.Reports
                 MeterAccData ds = new MeterAccData();
                 foreach (var sec in this.reportDef.Sections)
                 {
-                    var et = (SytarexEntityType)sec.ContentType;
+                    var et = (IccEntityType)sec.ContentType;
                     string name = string.Empty;
                     string description = string.Empty;
-                    if (et == SytarexEntityType.OperationalDomain)
+                    if (et == IccEntityType.OperationalDomain)
                     {
                         if (dicOpDomain.ContainsKey(sec.ContentId))
                         {
@@ -361,7 +361,7 @@ namespace SYTAREX.Application.Reports
                             description = dicOpDomain[sec.ContentId].Description;
                         }
                     }
-                    else if (et == SytarexEntityType.FieldUnit)
+                    else if (et == IccEntityType.FieldUnit)
                     {
                         if (dicMainLine.ContainsKey(sec.ContentId))
                         {
@@ -413,7 +413,7 @@ namespace SYTAREX.Application.Reports
                         int fid = item.FieldUnitId;
                         string fname = string.Empty;
                         //MainLine
-                        int mlid = item.OwnerType == SytarexEntityType.MainLine ? item.OwnerId : 0;
+                        int mlid = item.OwnerType == IccEntityType.MainLine ? item.OwnerId : 0;
                         string mlname = string.Empty;
                         //opdomain
                         int opid = 0;
@@ -440,7 +440,7 @@ namespace SYTAREX.Application.Reports
                             opname = dicOpDomains[opid].Name;
                         }
 
-                        ds.Entity.AddEntityRow(item.Id, item.Name, item.Description, (int)SytarexEntityType.Meter, mlid, mlname, fid, fname, opid, opname, 0);
+                        ds.Entity.AddEntityRow(item.Id, item.Name, item.Description, (int)IccEntityType.MeterDI, mlid, mlname, fid, fname, opid, opname, 0);
                     }
                 }
                 //virtual meter lookupdata
@@ -452,7 +452,7 @@ namespace SYTAREX.Application.Reports
                         int fid = item.FieldUnitId;
                         string fname = string.Empty;
                         //MainLine
-                        int mlid = item.OwnerType == SytarexEntityType.MainLine ? item.OwnerId : 0;
+                        int mlid = item.OwnerType == IccEntityType.MainLine ? item.OwnerId : 0;
                         string mlname = string.Empty;
                         //opdomain
                         int opid = 0;
@@ -479,7 +479,7 @@ namespace SYTAREX.Application.Reports
                             opname = dicOpDomains[opid].Name;
                         }
 
-                        ds.Entity.AddEntityRow(item.Id, item.Name, item.Description, (int)SytarexEntityType.VirtualMeter, mlid, mlname, fid, fname, opid, opname, 0);
+                        ds.Entity.AddEntityRow(item.Id, item.Name, item.Description, (int)IccEntityType.VirtualMeter, mlid, mlname, fid, fname, opid, opname, 0);
                     }
                 }
                 //Sensors
@@ -507,7 +507,7 @@ namespace SYTAREX.Application.Reports
                             opname = dicOpDomains[opid].Name;
                         }
 
-                        ds.Entity.AddEntityRow(item.Id, item.Name, item.Description, (int)SytarexEntityType.Sensor, 0, string.Empty, fid, fname, opid, opname, 0);
+                        ds.Entity.AddEntityRow(item.Id, item.Name, item.Description, (int)IccEntityType.SensorDI, 0, string.Empty, fid, fname, opid, opname, 0);
                     }
                 }
 
@@ -516,7 +516,7 @@ namespace SYTAREX.Application.Reports
                 var dicVirtualMeterAccumulationHistory = new Dictionary<int, List<HistoryMeterAccumulation>>();//virtual meter id -> history accumulation
                 foreach (var item in lst)
                 {
-                    if (item.EntityType == (int)SytarexEntityType.Meter)
+                    if (item.EntityType == (int)IccEntityType.MeterDI)
                     {
                         if(!dicMeterAccumulationHistory.ContainsKey(item.EntityId))
                         {
@@ -524,7 +524,7 @@ namespace SYTAREX.Application.Reports
                         }
                         dicMeterAccumulationHistory[item.EntityId].Add(item);
                     }
-                    else if(item.EntityType == (int)SytarexEntityType.VirtualMeter)
+                    else if(item.EntityType == (int)IccEntityType.VirtualMeter)
                     {
                         if (!dicVirtualMeterAccumulationHistory.ContainsKey(item.EntityId))
                         {
@@ -560,7 +560,7 @@ namespace SYTAREX.Application.Reports
 
                 DateTime firstTime = rep.TimeScope.FirstTime;
                 DateTime lastTime = rep.TimeScope.LastTime;
-                TimeDeltaType deltaType = TimeDeltaType.TimeSpan;
+                TimeDeltaType deltaType = TimeDeltaType.Seconds;
                 // This overwrites the rep.TimeScope values read just above with the aligned period
                 // bounds and the step size and type for the loops below.
                 GetReportPeriodTime(FirstTime, LastTime, (ReportTimeReolution)rep.TimeResolution, rep.CustomTimeResolution, out firstTime, out lastTime, out int deltaNumber, out deltaType);
@@ -571,8 +571,8 @@ namespace SYTAREX.Application.Reports
                 // by item type and then id. The rebuild below uses it to keep those items out of
                 // every section, including sections that show empty items.
                 Dictionary<int, Dictionary<int, bool>> dicExist = new Dictionary<int, Dictionary<int, bool>>();//如果此时间范围entity 存在，entitytype -> id
-                dicExist.Add(((int)SytarexEntityType.Meter), new Dictionary<int, bool>());
-                dicExist.Add(((int)SytarexEntityType.VirtualMeter), new Dictionary<int, bool>());
+                dicExist.Add(((int)IccEntityType.MeterDI), new Dictionary<int, bool>());
+                dicExist.Add(((int)IccEntityType.VirtualMeter), new Dictionary<int, bool>());
                 foreach (var sec in rep.Sections)
                 {
                     // Empty items are pruned only for sections that do not ask to show them.
@@ -588,22 +588,22 @@ namespace SYTAREX.Application.Reports
 
                             foreach (var item in dicMaterSectionItems[sec.Id])
                             {
-                                if (item.ItemType == (int)SytarexEntityType.Meter)
+                                if (item.ItemType == (int)IccEntityType.MeterDI)
                                 {
                                     if (!dicMeterAccumulationHistory.ContainsKey(item.Id))//meter与围内没有记录
                                     {
                                         lstDeleteItem.Add(item);
-                                        if (!dicExist[(int)SytarexEntityType.Meter].ContainsKey(item.Id))
+                                        if (!dicExist[(int)IccEntityType.MeterDI].ContainsKey(item.Id))
                                         {
-                                            dicExist[(int)SytarexEntityType.Meter].Add(item.Id, false);
+                                            dicExist[(int)IccEntityType.MeterDI].Add(item.Id, false);
                                         }
                                     }
                                     else if (dicMeterAccumulationHistory[item.Id].Count == 1 && dicMeterAccumulationHistory[item.Id][0].Time < FirstTime)
                                     {//有记录，而且只有一条[l,r] out of range
                                         lstDeleteItem.Add(item);
-                                        if (!dicExist[(int)SytarexEntityType.Meter].ContainsKey(item.Id))
+                                        if (!dicExist[(int)IccEntityType.MeterDI].ContainsKey(item.Id))
                                         {
-                                            dicExist[(int)SytarexEntityType.Meter].Add(item.Id, false);
+                                            dicExist[(int)IccEntityType.MeterDI].Add(item.Id, false);
                                         }
                                     }
                                     else
@@ -623,29 +623,29 @@ namespace SYTAREX.Application.Reports
                                         if (all0)
                                         {
                                             lstDeleteItem.Add(item);
-                                            if (!dicExist[(int)SytarexEntityType.Meter].ContainsKey(item.Id))
+                                            if (!dicExist[(int)IccEntityType.MeterDI].ContainsKey(item.Id))
                                             {
-                                                dicExist[(int)SytarexEntityType.Meter].Add(item.Id, false);
+                                                dicExist[(int)IccEntityType.MeterDI].Add(item.Id, false);
                                             }
                                         }
                                     }
                                 }
-                                else if (item.ItemType == (int)SytarexEntityType.VirtualMeter)
+                                else if (item.ItemType == (int)IccEntityType.VirtualMeter)
                                 {
                                     if (!dicVirtualMeterAccumulationHistory.ContainsKey(item.Id))//meter与围内没有记录
                                     {
                                         lstDeleteItem.Add(item);
-                                        if (!dicExist[(int)SytarexEntityType.VirtualMeter].ContainsKey(item.Id))
+                                        if (!dicExist[(int)IccEntityType.VirtualMeter].ContainsKey(item.Id))
                                         {
-                                            dicExist[(int)SytarexEntityType.VirtualMeter].Add(item.Id, false);
+                                            dicExist[(int)IccEntityType.VirtualMeter].Add(item.Id, false);
                                         }
                                     }
                                     else if (dicVirtualMeterAccumulationHistory[item.Id].Count == 1 && dicVirtualMeterAccumulationHistory[item.Id][0].Time < FirstTime)
                                     {//有记录，而且只有一条[l,r] out of range
                                         lstDeleteItem.Add(item);
-                                        if (!dicExist[(int)SytarexEntityType.VirtualMeter].ContainsKey(item.Id))
+                                        if (!dicExist[(int)IccEntityType.VirtualMeter].ContainsKey(item.Id))
                                         {
-                                            dicExist[(int)SytarexEntityType.VirtualMeter].Add(item.Id, false);
+                                            dicExist[(int)IccEntityType.VirtualMeter].Add(item.Id, false);
                                         }
                                     }
                                     else
@@ -662,9 +662,9 @@ namespace SYTAREX.Application.Reports
                                         if (all0)
                                         {
                                             lstDeleteItem.Add(item);
-                                            if (!dicExist[(int)SytarexEntityType.VirtualMeter].ContainsKey(item.Id))
+                                            if (!dicExist[(int)IccEntityType.VirtualMeter].ContainsKey(item.Id))
                                             {
-                                                dicExist[(int)SytarexEntityType.VirtualMeter].Add(item.Id, false);
+                                                dicExist[(int)IccEntityType.VirtualMeter].Add(item.Id, false);
                                             }
                                         }
                                     }
@@ -711,7 +711,7 @@ namespace SYTAREX.Application.Reports
                                 // In domain and field unit sections, a configured item counts only
                                 // if the lookup for the section also returned it.
                                 var oriexist = dicMaterSectionItems[sec.Id].Where(i => i.Id == item.Id && i.ItemType == item.ItemType).FirstOrDefault();
-                                if (sec.ContentType == (int)SytarexEntityType.Meter || sec.ContentType == (int)SytarexEntityType.VirtualMeter || oriexist != null)
+                                if (sec.ContentType == (int)IccEntityType.MeterDI || sec.ContentType == (int)IccEntityType.VirtualMeter || oriexist != null)
                                 {
                                     lstNew.Add(item);
                                 }
@@ -743,13 +743,13 @@ namespace SYTAREX.Application.Reports
 
                 foreach (var sec in rep.Sections)
                 {
-                    if (!sec.ShowElements && sec.ContentType != (int)SytarexEntityType.Meter)
+                    if (!sec.ShowElements && sec.ContentType != (int)IccEntityType.MeterDI)
                     { //如果该section展开，则section item相同的item不用展开了，如果在同一个section中出现多次，以第一次为准
                         // Collapsed non-meter sections are rendered as one entity row keyed by the
                         // section id, with one AccData row per period. Every item's history is
                         // then summed into that single series.
                         DateTime fir = firstTime;
-                        SytarexEntityType tp = (SytarexEntityType)sec.ContentType;
+                        IccEntityType tp = (IccEntityType)sec.ContentType;
                         var sitem = ds.Entity.FindByEntityTypeId((int)tp, sec.Id);
                         if (sitem != null)
                         {
@@ -776,7 +776,7 @@ namespace SYTAREX.Application.Reports
                                 // of a fixed number of seconds.
                                 switch (deltaType)
                                 {
-                                    case TimeDeltaType.TimeSpan:
+                                    case TimeDeltaType.Seconds:
                                         fir = fir.AddSeconds(deltaNumber);
                                         break;
                                     case TimeDeltaType.Day:
@@ -813,7 +813,7 @@ namespace SYTAREX.Application.Reports
 
                                     switch (deltaType)
                                     {
-                                        case TimeDeltaType.TimeSpan:
+                                        case TimeDeltaType.Seconds:
                                             fir = fir.AddSeconds(deltaNumber);
                                             break;
                                         case TimeDeltaType.Day:
@@ -841,7 +841,7 @@ namespace SYTAREX.Application.Reports
                         //根据类型获取相应的历史记录，进行插入
                         int etype = sec.ContentType;
                         List<HistoryMeterAccumulation> lhma = null;
-                        if(item.ItemType == (int)SytarexEntityType.Meter)
+                        if(item.ItemType == (int)IccEntityType.MeterDI)
                         {
                             if (!dicMeterAccumulationHistory.ContainsKey(item.Id))
                             {
@@ -849,7 +849,7 @@ namespace SYTAREX.Application.Reports
                             }
                             lhma = dicMeterAccumulationHistory[item.Id];
                         }
-                        else if(item.ItemType == (int)SytarexEntityType.VirtualMeter)
+                        else if(item.ItemType == (int)IccEntityType.VirtualMeter)
                         {
                             if (!dicVirtualMeterAccumulationHistory.ContainsKey(item.Id))
                             {
@@ -865,7 +865,7 @@ namespace SYTAREX.Application.Reports
                         {
                             MeterAccData.AccDataRow row = null;
                             //只有当section showItemWithoutData不为空时 entity有可能重复，其他情况一个entity只有一条记录，不会重复
-                            if (sec.ShowElements || sec.ContentType == (int)SytarexEntityType.Meter)
+                            if (sec.ShowElements || sec.ContentType == (int)IccEntityType.MeterDI)
                             {
                                 row = GetHistoryRecord(ds, item.Id, item.ItemType, hisitem.Time, (ReportTimeReolution)rep.TimeResolution, rep.CustomTimeResolution);
                             }
@@ -892,7 +892,7 @@ namespace SYTAREX.Application.Reports
                                 }
                                 // Section total rows keep an accumulator of -1 here, because only
                                 // single meters and virtual meters carry a running total.
-                                if (row.EntityType == (int)SytarexEntityType.Meter || row.EntityType == (int)SytarexEntityType.VirtualMeter)
+                                if (row.EntityType == (int)IccEntityType.MeterDI || row.EntityType == (int)IccEntityType.VirtualMeter)
                                 {
                                     row.QuantityAccumulator = hisitem.Accumulator;
                                 }
@@ -927,7 +927,7 @@ namespace SYTAREX.Application.Reports
                         // no earlier reading for the entity or when the row belongs to a section
                         // total rather than a meter or virtual meter; otherwise it copies the
                         // previous reading.
-                        if(last_row == null || (item.EntityType != (int)SytarexEntityType.VirtualMeter && item.EntityType != (int)SytarexEntityType.Meter))
+                        if(last_row == null || (item.EntityType != (int)IccEntityType.VirtualMeter && item.EntityType != (int)IccEntityType.MeterDI))
                         {
                             item.QuantityAccumulator = 0;
                         }

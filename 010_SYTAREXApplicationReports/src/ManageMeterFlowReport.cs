@@ -1,4 +1,3 @@
-using SYTAREX.Application.CacheData;
 using SYTAREX.Application.Reports.Reports.InputsOutputs.MeterFlowReport;
 using SYTAREX.Application.Reports.Reports.MeterAccReport;
 using SYTAREX.Common;
@@ -73,7 +72,7 @@ namespace SYTAREX.Application.Reports
                 elements.Add(new ChartElement()
                 {
                     ElementId = inst,
-                    ElementType = SytarexEntityType.SYTAREX_POWER_METER,
+                    ElementType = IccEntityType.SYTAREX_POWER_METER,
                     Property = 0,
                 });
             }
@@ -133,7 +132,7 @@ namespace SYTAREX.Application.Reports
 
             DateTime rangeStartTime = FirstTime, rangeEndTime = LastTime;
             int secondsDelta;
-            TimeDeltaType tdt = TimeDeltaType.Second;
+            TimeDeltaType tdt = TimeDeltaType.Seconds;
 
             GetReportPeriodTime(FirstTime, LastTime,
                 (ReportTimeReolution)rd.TimeResolution,
@@ -160,7 +159,7 @@ namespace SYTAREX.Application.Reports
                     // does not end.
                     switch (tdt)
                     {
-                        case TimeDeltaType.Second:
+                        case TimeDeltaType.Seconds:
                             rangeTime = rangeTime.AddSeconds(secondsDelta);
                             break;
                         case TimeDeltaType.Day:

@@ -1,11 +1,6 @@
-using SYTAREX.Application.Common;
-using SYTAREX.Application.Common.SytarexAsyncHelpers;
-using SYTAREX.Application.Helper.Chart;
 using SYTAREX.Common;
-using SYTAREX.Common.ConfigurationSerializer;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
-using SYTAREX.SAL;
 using SYTAREX.Service.Interfaces.ReportDef;
 using Microsoft.Reporting.WinForms;
 using System;
@@ -17,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace SYTAREX.Application.Reports
 {
-    public class ManageReport : IDisposable
+    public partial class ManageReport : IDisposable
     {
 
         public bool NoTimeParameters { get; set; }
@@ -212,6 +207,15 @@ namespace SYTAREX.Application.Reports
             return Task.FromResult(false);
         }
 
+        /// <summary>
+        /// Builds the report: each report kind fetches its data, fills its data set and hands it to
+        /// the report through SetDataSource.
+        /// </summary>
+        public virtual Task RunReport(CancellationToken cts)
+        {
+            return Task.FromResult(false);
+        }
+
 
         #region DIspose
         LocalReportHelper reportHelper;
@@ -243,7 +247,7 @@ namespace SYTAREX.Application.Reports
 
             switch (accumulationTimeReolution)
             {
-                case ReportTimeReolution.FullDuration:
+                case ReportTimeReolution.None:
                     start = FirstTime;
                     break;
                 case ReportTimeReolution.Hourly:
@@ -262,10 +266,10 @@ namespace SYTAREX.Application.Reports
                 case ReportTimeReolution.Quarterly:
                     start = Utilities.GetStartQuarterDate(time);
                     break;
-                case ReportTimeReolution.Annually:
+                case ReportTimeReolution.Yearly:
                     start = new DateTime(time.Year, 1, 1);
                     break;
-                case ReportTimeReolution.CustomResolution:
+                case ReportTimeReolution.Custom:
                     if(customTimeResolution > 1)
                     {
                         // Seconds since FirstTime are floored to a whole multiple of the
@@ -289,7 +293,7 @@ namespace SYTAREX.Application.Reports
 
             switch (accumulationTimeReolution)
             {
-                case ReportTimeReolution.FullDuration:
+                case ReportTimeReolution.None:
                     end = LastTime;
                     break;
                 case ReportTimeReolution.Hourly:
@@ -313,10 +317,10 @@ namespace SYTAREX.Application.Reports
                 case ReportTimeReolution.Quarterly:
                     end = Utilities.GetStartQuarterDate(time).AddMonths(3);
                     break;
-                case ReportTimeReolution.Annually:
+                case ReportTimeReolution.Yearly:
                     end = new DateTime(time.Year + 1, 1, 1);
                     break;
-                case ReportTimeReolution.CustomResolution:
+                case ReportTimeReolution.Custom:
                     if (customTimeResolution > 1)
                     {
                         // Uses the same floor-to-bucket arithmetic as GetPeriodStartTime, so start
@@ -359,12 +363,12 @@ namespace SYTAREX.Application.Reports
                 case ReportTimeReolution.Quarterly:
                     endTime = periodStart.AddMonths(3);
                     break;
-                case ReportTimeReolution.Annually:
+                case ReportTimeReolution.Yearly:
                     endTime = periodStart.AddYears(1);
                     break;
-                case ReportTimeReolution.FullDuration:
+                case ReportTimeReolution.None:
                     break;
-                case ReportTimeReolution.CustomResolution:
+                case ReportTimeReolution.Custom:
                     // customResolution is in seconds. With the default 0 the period is empty and
                     // the result is 0.
                     endTime = periodStart.AddSeconds(customResolution);
@@ -386,10 +390,10 @@ namespace SYTAREX.Application.Reports
             DateTime tmpSTime, tmpETime;
             switch (reportTimeReolution)
             {
-                case ReportTimeReolution.FullDuration:
+                case ReportTimeReolution.None:
                     str = string.Format("{0} - {1}", this.FirstTime.ToString(), this.LastTime.ToString());
                     break;
-                case ReportTimeReolution.CustomResolution:
+                case ReportTimeReolution.Custom:
                     tmpSTime = new DateTime(tmpDate.Year, tmpDate.Month, tmpDate.Day, tmpDate.Hour, tmpDate.Minute, 0);
                     tmpETime = tmpSTime.AddSeconds(customReolution);
                     // The end date is shown only when the period crosses midnight. Seconds are
@@ -430,7 +434,7 @@ namespace SYTAREX.Application.Reports
                     tmpETime = tmpSTime.AddMonths(2);
                     str = string.Format("{0} - {1}", tmpSTime.ToString("MMMM yyyy"), tmpETime.ToString("MMMM yyyy"));
                     break;
-                case ReportTimeReolution.Annually:
+                case ReportTimeReolution.Yearly:
                     str = string.Format("{0}", tmpDate.Year);
                     break;
             }
@@ -454,25 +458,25 @@ namespace SYTAREX.Application.Reports
                     break;
                 case ReportTimeReolution.Daily:
                     periodTime = 1;
-                    periodTimeType = TimeDeltaType.Days;
+                    periodTimeType = TimeDeltaType.Day;
                     break;
                 case ReportTimeReolution.Weekly:
                     periodTime = 7;
-                    periodTimeType = TimeDeltaType.Days;
+                    periodTimeType = TimeDeltaType.Day;
                     break;
                 case ReportTimeReolution.Monthly:
                     periodTime = 1;
-                    periodTimeType = TimeDeltaType.Months;
+                    periodTimeType = TimeDeltaType.Month;
                     break;
                 case ReportTimeReolution.Quarterly:
                     periodTime = 3;
-                    periodTimeType = TimeDeltaType.Months;
+                    periodTimeType = TimeDeltaType.Month;
                     break;
-                case ReportTimeReolution.Annually:
+                case ReportTimeReolution.Yearly:
                     periodTime = 1;
-                    periodTimeType = TimeDeltaType.Years;
+                    periodTimeType = TimeDeltaType.Year;
                     break;
-                case ReportTimeReolution.CustomResolution:
+                case ReportTimeReolution.Custom:
                     // The custom step is in seconds, the same as the default periodTimeType.
                     periodTime = customTimeResolution;
                     break;
@@ -497,23 +501,23 @@ namespace SYTAREX.Application.Reports
                     break;
                 case ReportTimeReolution.Daily:
                     periodTime = 1;
-                    periodTimeType = TimeDeltaType.Days;
+                    periodTimeType = TimeDeltaType.Day;
                     break;
                 case ReportTimeReolution.Weekly:
                     periodTime = 7;
-                    periodTimeType = TimeDeltaType.Days;
+                    periodTimeType = TimeDeltaType.Day;
                     break;
                 case ReportTimeReolution.Monthly:
                     periodTime = 1;
-                    periodTimeType = TimeDeltaType.Months;
+                    periodTimeType = TimeDeltaType.Month;
                     break;
                 case ReportTimeReolution.Quarterly:
                     periodTime = 3;
-                    periodTimeType = TimeDeltaType.Months;
+                    periodTimeType = TimeDeltaType.Month;
                     break;
-                case ReportTimeReolution.Annually:
+                case ReportTimeReolution.Yearly:
                     periodTime = 1;
-                    periodTimeType = TimeDeltaType.Years;
+                    periodTimeType = TimeDeltaType.Year;
                     break;
             }
         }

@@ -8,13 +8,11 @@ using SYTAREX.Service.Interfaces;
 
 using SYTAREX.Domain;
 using SYTAREX.Resources;
-using SYTAREX.Service.Interfaces.SytarexElements;
 
 using SYTAREX.Application.Reports.Reports.InputsOutputs.SensorReport;
 using SYTAREX.Service.Interfaces.DataEntities;
 using SYTAREX.Service.Interfaces.ReportDef;
 using SYTAREX.Service.Interfaces.ReportDef.ChartReport;
-using SYTAREX.Service.Interfaces.ReportDef.EventReport;
 
 using Utilities = SYTAREX.Common.Utilities;
 
@@ -78,7 +76,7 @@ namespace SYTAREX.Application.Reports
                 elements.Add(new ChartElement
                 {
                     ElementId = el,
-                    ElementType = SytarexEntityType.SensorDI,
+                    ElementType = IccEntityType.SensorDI,
                     Property = 0
                 });
             }
@@ -149,13 +147,13 @@ namespace SYTAREX.Application.Reports
                         case TimeDeltaType.Seconds:
                             timeKey = timeKey.AddSeconds(deltaTime);
                             break;
-                        case TimeDeltaType.Days:
+                        case TimeDeltaType.Day:
                             timeKey = timeKey.AddDays(deltaTime);
                             break;
-                        case TimeDeltaType.Months:
+                        case TimeDeltaType.Month:
                             timeKey = timeKey.AddMonths(deltaTime);
                             break;
-                        case TimeDeltaType.Years:
+                        case TimeDeltaType.Year:
                             timeKey = timeKey.AddYears(deltaTime);
                             break;
                     }

@@ -2,7 +2,6 @@ using SYTAREX.Application.Reports.Reports.ValveAccReport;
 using SYTAREX.Common;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
-using SYTAREX.SAL;
 using SYTAREX.Service.Interfaces.DataEntities;
 using SYTAREX.Service.Interfaces.ReportDef;
 using System;
@@ -170,7 +169,7 @@ namespace SYTAREX.Application.Reports
                 List<DigitalOutputLookupData> tmpSectionValves = new List<DigitalOutputLookupData>();
                 switch (section.ContentType)
                 {
-                    case (int)SytarexEntityType.Channel:
+                    case (int)IccEntityType.DigitalOutput:
                         // Add all section valves
                         for (int ix = 0; ix < reportDef.SectionItems.Count; ix++)
                         {
@@ -184,13 +183,13 @@ namespace SYTAREX.Application.Reports
                         {
                             // In channel sections, only hand-picked channel items get their
                             // history fetched.
-                            if (sectionItem.ItemType == (int)SytarexEntityType.Channel && !valves.ContainsKey(sectionItem.Id))
+                            if (sectionItem.ItemType == (int)IccEntityType.DigitalOutput && !valves.ContainsKey(sectionItem.Id))
                             {
                                 valves.Add(sectionItem.Id, 0);
                             }
                         }
                         break;
-                    case (int)SytarexEntityType.FieldUnit:
+                    case (int)IccEntityType.FieldUnit:
                         // Get valves that belong to a fieldunit
                         List<DigitalOutputLookupData> fieldUnitValves = await serviceValves.GetLookupByFieldUnit(section.ContentId, false);
                         RestoreCurrentLang();
@@ -213,7 +212,7 @@ namespace SYTAREX.Application.Reports
                             fieldUnits.Add(section.ContentId, null);
                         }
                         break;
-                    case (int)SytarexEntityType.MainLine:
+                    case (int)IccEntityType.MainLine:
                         // Get MainLine valves
                         await serviceMainLine.Get(section.ContentId);
                         RestoreCurrentLang();
@@ -227,7 +226,7 @@ namespace SYTAREX.Application.Reports
                         {
                             // Main valves and valves owned by a fertilizer pump are left out of
                             // main line sections.
-                            if (!val.MainValve && val.OwnerType != SytarexEntityType.Fert)
+                            if (!val.MainValve && val.OwnerType != IccEntityType.FertPump)
                             {
                                 tmpSectionValves.Add(val);
                             }
@@ -238,7 +237,7 @@ namespace SYTAREX.Application.Reports
                             mainLines.Add(section.ContentId, null);
                         }
                         break;
-                    case (int)SytarexEntityType.OpDomain:
+                    case (int)IccEntityType.OperationalDomain:
                         // Get valves that belong to a domain (domain assigned directly to channel or to
                         // the channel fieldunit
                         List<DigitalOutputLookupData> domainValves = await serviceValves.GetLookupByDomain(section.ContentId);
@@ -259,7 +258,7 @@ namespace SYTAREX.Application.Reports
                         {
                             foreach (DomainItem di in domain.DomainItems)
                             {
-                                if (di.EntityType == (int)SytarexEntityType.Channel)
+                                if (di.EntityType == (int)IccEntityType.DigitalOutput)
                                 {
                                     channelIds.Add(di.EntityId);
                                 }
@@ -282,7 +281,7 @@ namespace SYTAREX.Application.Reports
                             domains.Add(section.ContentId, null);
                         }
                         break;
-                    case (int)SytarexEntityType.CropType:
+                    case (int)IccEntityType.CropType:
                         // Get valves that belong to a cropType
                         tmpSectionValves = await serviceValves.GetLookupByCropType(section.ContentId);
                         RestoreCurrentLang();
@@ -307,14 +306,14 @@ namespace SYTAREX.Application.Reports
                     var lookup = Utilities.List2Dic(tmpSectionValves);
                     foreach (var sectionItem in reportDef.SectionItems)
                     {
-                        if (sectionItem.SectionId == section.Id && sectionItem.ItemType == (int)SytarexEntityType.Channel)
+                        if (sectionItem.SectionId == section.Id && sectionItem.ItemType == (int)IccEntityType.DigitalOutput)
                         {
                             // sectionItemsMap keeps a valve from being listed twice in a section
                             // when it is both picked by hand and part of the group lookup.
                             if (lookup.ContainsKey(sectionItem.Id) && !sectionItemsMap[section.Id].ContainsKey(sectionItem.Id))
                             {
                                 sectionItemsMap[section.Id].Add(sectionItem.Id, 0);
-                                sectionValves[section.Id].Add(new ValveAccReportDef.SectionItem() { Id = sectionItem.Id, ItemType = (int)SytarexEntityType.Channel, SectionId = section.Id });
+                                sectionValves[section.Id].Add(new ValveAccReportDef.SectionItem() { Id = sectionItem.Id, ItemType = (int)IccEntityType.DigitalOutput, SectionId = section.Id });
                             }
                         }
                     }
@@ -328,7 +327,7 @@ namespace SYTAREX.Application.Reports
                         if (!sectionItemsMap[section.Id].ContainsKey(val.Id))
                         {
                             sectionItemsMap[section.Id].Add(val.Id, 0);
-                            sectionValves[section.Id].Add(new ValveAccReportDef.SectionItem() { Id = val.Id, ItemType = (int)SytarexEntityType.Channel, SectionId = section.Id });
+                            sectionValves[section.Id].Add(new ValveAccReportDef.SectionItem() { Id = val.Id, ItemType = (int)IccEntityType.DigitalOutput, SectionId = section.Id });
                         }
                     }
                 }
@@ -365,12 +364,12 @@ namespace SYTAREX.Application.Reports
             Dictionary<int, int> tmpFertPumps = new Dictionary<int, int>();
             foreach (DigitalOutputLookupData val in valvesMap.Values)
             {
-                if (val.OwnerType == SytarexEntityType.MainLine && val.OwnerId > 0
+                if (val.OwnerType == IccEntityType.MainLine && val.OwnerId > 0
                     && !mainLines.ContainsKey(val.OwnerId) && !tmpMainLines.ContainsKey(val.OwnerId))
                 {
                     tmpMainLines.Add(val.OwnerId, 0);
                 }
-                if (val.OwnerType == SytarexEntityType.Fert && val.OwnerId > 0
+                if (val.OwnerType == IccEntityType.FertPump && val.OwnerId > 0
                     && !fertPumps.ContainsKey(val.OwnerId) && !tmpFertPumps.ContainsKey(val.OwnerId))
                 {
                     tmpFertPumps.Add(val.OwnerId, 0);
@@ -540,7 +539,7 @@ namespace SYTAREX.Application.Reports
                 Dictionary<int, int> mainLineIds = new Dictionary<int, int>();
                 foreach (var val in service2.Valves)
                 {
-                    if (val.OwnerType == SytarexEntityType.MainLine && val.OwnerId > 0
+                    if (val.OwnerType == IccEntityType.MainLine && val.OwnerId > 0
                         && !mainLineIds.ContainsKey(val.OwnerId))
                     {
                         mainLineIds.Add(val.OwnerId, 0);
@@ -687,7 +686,7 @@ namespace SYTAREX.Application.Reports
                 FertPumpLookupData fp = null;
                 int valveFlId = valve.FieldUnitId;
                 string flUnitName = string.Empty;
-                int mainLineId = valve.OwnerType == SytarexEntityType.MainLine ? valve.OwnerId : 0;
+                int mainLineId = valve.OwnerType == IccEntityType.MainLine ? valve.OwnerId : 0;
                 string mainLineName = string.Empty;
                 int opdId = valve.OperationalDomain;
                 string opdName = string.Empty;
@@ -732,7 +731,7 @@ namespace SYTAREX.Application.Reports
                 bool hasFert3Meters = false;
                 bool hasFert4Meters = false;
                 int fId = 0;
-                if (valve.OwnerType == SytarexEntityType.Fert)
+                if (valve.OwnerType == IccEntityType.FertPump)
                 {
                     // For a fertilizer-pump valve this keeps the pump only when the valve has no
                     // main line. When ml is set, each main line fertilizer branch resets fp to
@@ -815,40 +814,40 @@ namespace SYTAREX.Application.Reports
                     hasMeter, hasFert1, (hasFert1Meters && valve.GroundArea > 0), hasFert1Meters, hasFert2,
                     (hasFert2Meters && valve.GroundArea > 0), hasFert2Meters, hasFert3,
                     (hasFert3Meters && valve.GroundArea > 0), hasFert3Meters, hasFert4,
-                    (hasFert4Meters && valve.GroundArea > 0), hasFert4Meters, (int)SytarexEntityType.Channel,
+                    (hasFert4Meters && valve.GroundArea > 0), hasFert4Meters, (int)IccEntityType.DigitalOutput,
                     cropTypeName, valve.GroundArea, valve.NominalFlow, mainLineName, valve.FieldUnitId,
                     flUnitName, valve.CropType, opdId, opdName, 0);
             }
             //Now add new sections to valve table
             foreach (ValveAccReportDef.ValveReportSection section in reportDef.Sections)
             {
-                SytarexEntityType conentType = (SytarexEntityType)section.ContentType;
+                IccEntityType conentType = (IccEntityType)section.ContentType;
                 string contentName = string.Empty;
                 string contentDescription = string.Empty;
                 switch (conentType)
                 {
-                    case SytarexEntityType.OpDomain:
+                    case IccEntityType.OperationalDomain:
                         if (domains.ContainsKey(section.ContentId))
                         {
                             contentName = domains[section.ContentId]?.Name ?? string.Empty;
                             contentDescription = domains[section.ContentId]?.Description ?? string.Empty;
                         }
                         break;
-                    case SytarexEntityType.FieldUnit:
+                    case IccEntityType.FieldUnit:
                         if (fieldUnits.ContainsKey(section.ContentId))
                         {
                             contentName = fieldUnits[section.ContentId]?.Name ?? string.Empty;
                             contentDescription = fieldUnits[section.ContentId]?.Description ?? string.Empty;
                         }
                         break;
-                    case SytarexEntityType.MainLine:
+                    case IccEntityType.MainLine:
                         if (mainLines.ContainsKey(section.ContentId))
                         {
                             contentName = mainLines[section.ContentId]?.Name ?? string.Empty;
                             contentDescription = mainLines[section.ContentId]?.Description ?? string.Empty;
                         }
                         break;
-                    case SytarexEntityType.CropType:
+                    case IccEntityType.CropType:
                         if (cropTypes2.ContainsKey(section.ContentId))
                         {
                             contentName = cropTypes2[section.ContentId]?.Name ?? string.Empty;
@@ -862,7 +861,7 @@ namespace SYTAREX.Application.Reports
                 foreach (var item in sectionValves[section.Id])
                 {
                     index++;
-                    if (item.ItemType == (int)SytarexEntityType.Channel)
+                    if (item.ItemType == (int)IccEntityType.DigitalOutput)
                     {
                         //This assures that all valves will  have index set and can be filtered properly.
                         ValveAccData.ValveRow vr = ds.Valve.FindByEntityTypeId(item.ItemType, item.Id);
@@ -885,8 +884,8 @@ namespace SYTAREX.Application.Reports
                     double nf = 0;
                     foreach (var item in sectionValves[section.Id])
                     {
-                        SytarexEntityType type = (SytarexEntityType)section.ContentType;
-                        if (item.ItemType == (int)SytarexEntityType.Channel)
+                        IccEntityType type = (IccEntityType)section.ContentType;
+                        if (item.ItemType == (int)IccEntityType.DigitalOutput)
                         {
                             ValveAccData.ValveRow vr = ds.Valve.FindByEntityTypeId(item.ItemType, item.Id);
                             if (vr != null && !vr.IsGroundAreaNull())
@@ -1053,7 +1052,7 @@ namespace SYTAREX.Application.Reports
                         var selectedItem = sectionValves[section.Id].Where(i => i.Id == item.Id && i.ItemType == item.ItemType).FirstOrDefault();
                         // For group sections, a definition item is kept only if it is still among
                         // the section's resolved valves.
-                        if (section.ContentType != (int)SytarexEntityType.Channel && selectedItem == null)
+                        if (section.ContentType != (int)IccEntityType.DigitalOutput && selectedItem == null)
                         {
                             continue;
                         }
@@ -1091,7 +1090,7 @@ namespace SYTAREX.Application.Reports
             {
                 // When elements are hidden, data is gathered into one row per section period,
                 // keyed by section id and content type, instead of per valve.
-                if ((!section.ShowElements) && (section.ContentType != (int)SytarexEntityType.Channel))
+                if ((!section.ShowElements) && (section.ContentType != (int)IccEntityType.DigitalOutput))
                 {
                     // Elements are not shown, so default rows are built for the section itself.
                     DateTime firstReportTimeBySection = firstReportTime;
@@ -1128,13 +1127,13 @@ namespace SYTAREX.Application.Reports
                                 case TimeDeltaType.Seconds:
                                     firstReportTimeBySection = firstReportTimeBySection.AddSeconds(timeDelta);
                                     break;
-                                case TimeDeltaType.Days:
+                                case TimeDeltaType.Day:
                                     firstReportTimeBySection = firstReportTimeBySection.AddDays(timeDelta);
                                     break;
-                                case TimeDeltaType.Months:
+                                case TimeDeltaType.Month:
                                     firstReportTimeBySection = firstReportTimeBySection.AddMonths(timeDelta);
                                     break;
-                                case TimeDeltaType.Years:
+                                case TimeDeltaType.Year:
                                     firstReportTimeBySection = firstReportTimeBySection.AddYears(timeDelta);
                                     break;
                             }
@@ -1178,13 +1177,13 @@ namespace SYTAREX.Application.Reports
                                         case TimeDeltaType.Seconds:
                                             firstReportTimeBySection = firstReportTimeBySection.AddSeconds(timeDelta);
                                             break;
-                                        case TimeDeltaType.Days:
+                                        case TimeDeltaType.Day:
                                             firstReportTimeBySection = firstReportTimeBySection.AddDays(timeDelta);
                                             break;
-                                        case TimeDeltaType.Months:
+                                        case TimeDeltaType.Month:
                                             firstReportTimeBySection = firstReportTimeBySection.AddMonths(timeDelta);
                                             break;
-                                        case TimeDeltaType.Years:
+                                        case TimeDeltaType.Year:
                                             firstReportTimeBySection = firstReportTimeBySection.AddYears(timeDelta);
                                             break;
                                     }
@@ -1233,8 +1232,8 @@ namespace SYTAREX.Application.Reports
 
                                 // The section or section item may not be there if there is data history, but the channel or
                                 // the section item valve doesn't exists anymore. 
-                                if (section.ShowElements || section.ContentType == (int)SytarexEntityType.Channel)
-                                    row = GetHistoryRecord(ds, item.Id, (int)SytarexEntityType.Channel, accTime, (ReportTimeReolution)reportDef.TimeResolution,
+                                if (section.ShowElements || section.ContentType == (int)IccEntityType.DigitalOutput)
+                                    row = GetHistoryRecord(ds, item.Id, (int)IccEntityType.DigitalOutput, accTime, (ReportTimeReolution)reportDef.TimeResolution,
                                         reportDef.CustomTimeResolution);
                                 else
                                     row = GetHistoryRecord(ds, section.Id, eId, accTime, (ReportTimeReolution)reportDef.TimeResolution,
@@ -1260,7 +1259,7 @@ namespace SYTAREX.Application.Reports
                                             if (hasWaterDistributionData && valvesMap.ContainsKey(acc1.ValveId))
                                             {
                                                 DigitalOutputLookupData dav = valvesMap[acc1.ValveId];
-                                                if (dav.OwnerType == SytarexEntityType.MainLine && mainLineToWaterType.ContainsKey(dav.OwnerId))
+                                                if (dav.OwnerType == IccEntityType.MainLine && mainLineToWaterType.ContainsKey(dav.OwnerId))
                                                 {
                                                     int waterTypeId = mainLineToWaterType[dav.OwnerId];
                                                     WDWaterTypePrice wdp = null;
@@ -1359,7 +1358,7 @@ namespace SYTAREX.Application.Reports
                                                 row.Fert4Depth = ((row.GroundArea > 0) ? (row.Fert4Quantity / row.GroundArea) : 0);
                                         }
                                         //Check is this channel valve because there is no need to add acc data for main areas
-                                        if (row.EntityType == (int)SytarexEntityType.Channel)
+                                        if (row.EntityType == (int)IccEntityType.DigitalOutput)
                                         {
                                             // Running totals are copied only for channel rows.
                                             // Section rows keep their accumulators until the carry
@@ -1422,7 +1421,7 @@ namespace SYTAREX.Application.Reports
                 else
                 {
                     // Current result row must be updated
-                    if (pAccRow != null && dr.EntityType == (int)SytarexEntityType.Channel)
+                    if (pAccRow != null && dr.EntityType == (int)IccEntityType.DigitalOutput)
                     {
                         dr.QuantityAccumulator = pAccRow.QuantityAccumulator;
                         dr.DepthAccumulator = pAccRow.DepthAccumulator;
@@ -1473,11 +1472,11 @@ namespace SYTAREX.Application.Reports
             Unit qol = CacheData.Cache.GetUnit(reportDef.QuantityUnit);
             Unit fertQu = CacheData.Cache.GetUnit(reportDef.FertUnit);
             // Depth.
-            Unit cou = CacheData.Cache.GetUnit((int)SYTAREX.Domain.Unit.Units.MilliMeter);
+            Unit cou = CacheData.Cache.GetUnit((int)SYTAREX.Domain.Unit.Units.Milimeter);
             Unit dou = CacheData.Cache.GetUnit(reportDef.DepthUnit);
             Unit fou = CacheData.Cache.GetUnit(reportDef.FertDepthUnit);
             // Valve ground area and nominal flow
-            Unit valveGaSourceUnit = CacheData.Cache.GetUnit((int)SYTAREX.Domain.Unit.Units.MeterSquared);
+            Unit valveGaSourceUnit = CacheData.Cache.GetUnit((int)SYTAREX.Domain.Unit.Units.SquareMeter);
             Unit valveGaDestUnit = CacheData.Cache.GetUnit(proj?.GroundAreaUnit ?? 0);
             Unit valveNfSourceUnit = CacheData.Cache.GetUnit((int)SYTAREX.Domain.Unit.Units.LiterPerHour);
             Unit valveNfDestUnit = CacheData.Cache.GetUnit(proj?.WaterFlowUnit ?? 0);
@@ -1485,7 +1484,7 @@ namespace SYTAREX.Application.Reports
             Unit fertAreaDensity = CacheData.Cache.GetUnit(reportDef.FertAreaDensityUnit);
             if (fertAreaDensity == null)
             {
-                fertAreaDensity = CacheData.Cache.GetUnit((int)SYTAREX.Domain.Unit.Units.KilogramDunam);
+                fertAreaDensity = CacheData.Cache.GetUnit((int)SYTAREX.Domain.Unit.Units.KiloGramPerDunam);
             }
             if (valveGaDestUnit == null)
             {
@@ -1593,7 +1592,7 @@ namespace SYTAREX.Application.Reports
                 dr.FertType10DepthAcc = UnitBL.Convert(cou, fou, dr.FertType10DepthAcc);
                 // In Dry display, the shown amount is replaced by the per-area figure after depth
                 // conversion.
-                if (reportDef.FertTypeDisplay == FertTypeDisplayOptions.Dry)
+                if (reportDef.FertTypeDisplay == FertTypeDisplayOptions.FertUnit)
                 {
                     dr.FertType1 = dr.FertType1Depth;
                     dr.FertType1Acc = dr.FertType1DepthAcc;
@@ -1627,12 +1626,12 @@ namespace SYTAREX.Application.Reports
                 }
                 // N, P and K are worked out in kg per dunam and converted here to the chosen
                 // area-density unit.
-                dr.N = UnitBL.Convert(Unit.Units.KilogramDunam, fertAreaDensity, dr.N);
-                dr.NAcc = UnitBL.Convert(Unit.Units.KilogramDunam, fertAreaDensity, dr.NAcc);
-                dr.P = UnitBL.Convert(Unit.Units.KilogramDunam, fertAreaDensity, dr.P);
-                dr.PAcc = UnitBL.Convert(Unit.Units.KilogramDunam, fertAreaDensity, dr.PAcc);
-                dr.K = UnitBL.Convert(Unit.Units.KilogramDunam, fertAreaDensity, dr.K);
-                dr.KAcc = UnitBL.Convert(Unit.Units.KilogramDunam, fertAreaDensity, dr.KAcc);
+                dr.N = UnitBL.Convert(Unit.Units.KiloGramPerDunam, fertAreaDensity, dr.N);
+                dr.NAcc = UnitBL.Convert(Unit.Units.KiloGramPerDunam, fertAreaDensity, dr.NAcc);
+                dr.P = UnitBL.Convert(Unit.Units.KiloGramPerDunam, fertAreaDensity, dr.P);
+                dr.PAcc = UnitBL.Convert(Unit.Units.KiloGramPerDunam, fertAreaDensity, dr.PAcc);
+                dr.K = UnitBL.Convert(Unit.Units.KiloGramPerDunam, fertAreaDensity, dr.K);
+                dr.KAcc = UnitBL.Convert(Unit.Units.KiloGramPerDunam, fertAreaDensity, dr.KAcc);
             }
             // Fix valve rows ground area and nominal flow
             foreach (var valveRow in ds.Valve)
@@ -1669,10 +1668,10 @@ namespace SYTAREX.Application.Reports
             {
                 switch (reportDef.FertTypeDisplay)
                 {
-                    case FertTypeDisplayOptions.Liquid:
+                    case FertTypeDisplayOptions.Weight:
                         fv = deltaQuantity * ft.SpecificGravity; // [Kg=L*Kg/L]
                         break;
-                    case FertTypeDisplayOptions.Dry:
+                    case FertTypeDisplayOptions.FertUnit:
                         if (ft.LiterInUnit > 0)
                         {
                             fv = deltaQuantity / ft.LiterInUnit;
@@ -1982,99 +1981,99 @@ namespace SYTAREX.Application.Reports
             // columns, per-period or running total, is displayed in the first table.
             foreach (var c in reportDef.TablesDef[0].DisplayedColumns)
             {
-                if (c == (int)ReportValveAccColumnDef.Fert1Quantity)
+                if (c == (int)ValveAccReportDef.Columns.Fert1Quantity)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert1QuantityAccumulator)
+                if (c == (int)ValveAccReportDef.Columns.Fert1QuantityAccumulator)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert1Depth)
+                if (c == (int)ValveAccReportDef.Columns.Fert1Depth)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert1DepthAccumulator)
+                if (c == (int)ValveAccReportDef.Columns.Fert1DepthAcc)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert2Quantity)
+                if (c == (int)ValveAccReportDef.Columns.Fert2Quantity)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert2QuantityAccumulator)
+                if (c == (int)ValveAccReportDef.Columns.Fert2QuantityAccumulator)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert2Depth)
+                if (c == (int)ValveAccReportDef.Columns.Fert2Depth)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert2DepthAccumulator)
+                if (c == (int)ValveAccReportDef.Columns.Fert2DepthAcc)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert3Quantity)
+                if (c == (int)ValveAccReportDef.Columns.Fert3Quantity)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert3QuantityAccumulator)
+                if (c == (int)ValveAccReportDef.Columns.Fert3QuantityAccumulator)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert3Depth)
+                if (c == (int)ValveAccReportDef.Columns.Fert3Depth)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert3DepthAccumulator)
+                if (c == (int)ValveAccReportDef.Columns.Fert3DepthAcc)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert4Quantity)
+                if (c == (int)ValveAccReportDef.Columns.Fert4Quantity)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert4QuantityAccumulator)
+                if (c == (int)ValveAccReportDef.Columns.Fert4QuantityAccumulator)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert4Depth)
+                if (c == (int)ValveAccReportDef.Columns.Fert4Depth)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert4DepthAccumulator)
+                if (c == (int)ValveAccReportDef.Columns.Fert4DepthAcc)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert1Duration)
+                if (c == (int)ValveAccReportDef.Columns.Fert1TimeDuration)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert1DurationAccumulator)
+                if (c == (int)ValveAccReportDef.Columns.Fert1TimeAccumulator)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert2Duration)
+                if (c == (int)ValveAccReportDef.Columns.Fert2TimeDuration)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert2DurationAccumulator)
+                if (c == (int)ValveAccReportDef.Columns.Fert2TimeAccumulator)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert3Duration)
+                if (c == (int)ValveAccReportDef.Columns.Fert3TimeDuration)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert3DurationAccumulator)
+                if (c == (int)ValveAccReportDef.Columns.Fert3TimeAccumulator)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert4Duration)
+                if (c == (int)ValveAccReportDef.Columns.Fert4TimeDuration)
                 {
                     hasFert = true; break;
                 }
-                if (c == (int)ReportValveAccColumnDef.Fert4DurationAccumulator)
+                if (c == (int)ValveAccReportDef.Columns.Fert4TimeAccumulator)
                 {
                     hasFert = true; break;
                 }
@@ -2105,11 +2104,11 @@ namespace SYTAREX.Application.Reports
             // the headers match the values SetFertTypeQuantity produces.
             switch (reportDef.FertTypeDisplay)
             {
-                case FertTypeDisplayOptions.Dry:
+                case FertTypeDisplayOptions.FertUnit:
                     ftu = SytarexDictionary.IrrigationProgramDef_Fert_FertUnit;
                     fdu1 = "U/Dm";
                     break;
-                case FertTypeDisplayOptions.Liquid:
+                case FertTypeDisplayOptions.Weight:
                     ftu = "Kg";
                     fdu1 = "Kg/Dm";
                     break;
@@ -2183,8 +2182,8 @@ namespace SYTAREX.Application.Reports
 
             // Show total on Section or Valve column (if section with all columns).
             bool showTotalOnSection = true;
-            int firstSectionColumn = reportDef.TablesDef[0].DisplayedColumns.IndexOf((int)ReportValveAccColumnDef.SectionName);
-            int firstValveColumn = reportDef.TablesDef[0].DisplayedColumns.IndexOf((int)ReportValveAccColumnDef.ValveName);
+            int firstSectionColumn = reportDef.TablesDef[0].DisplayedColumns.IndexOf((int)ValveAccReportDef.Columns.SectionName);
+            int firstValveColumn = reportDef.TablesDef[0].DisplayedColumns.IndexOf((int)ValveAccReportDef.Columns.ValveName);
             // Totals go in the section column when it is displayed and comes before the valve
             // column, or when there is no valve column.
             if (firstSectionColumn < 0 || firstValveColumn >= 0 && firstSectionColumn > firstValveColumn)

@@ -1,6 +1,5 @@
 using SYTAREX.Application.Reports;
 using SYTAREX.Application.Reports.Reports.InputsOutputs.VirtualAnalogInputReport;
-using SYTAREX.Common.Event;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces;
@@ -67,7 +66,7 @@ namespace SYTAREX.Application.Reports
             if (this.reportDef.Elements == null || this.reportDef.Elements.Count == 0) return;
             foreach (int elementId in this.reportDef.Elements)
             {
-                chartElements.Add(new ChartElement() { ElementId = elementId, ElementType = SytarexEntityType.VirtualAnalogInput, Property = (int)SytarexVirtualAnalogInput.CurrentValue });
+                chartElements.Add(new ChartElement() { ElementId = elementId, ElementType = IccEntityType.VirtualAI, Property = (int)SytarexVirtualAnalogInput.CurrentValue });
             }
 
             Common.ChartSAL chartService = new Common.ChartSAL();
@@ -145,13 +144,13 @@ namespace SYTAREX.Application.Reports
                         case TimeDeltaType.Seconds:
                             periodTime = periodTime.AddSeconds(resolutionValue);
                             break;
-                        case TimeDeltaType.Days:
+                        case TimeDeltaType.Day:
                             periodTime = periodTime.AddDays(resolutionValue);
                             break;
-                        case TimeDeltaType.Months:
+                        case TimeDeltaType.Month:
                             periodTime = periodTime.AddMonths(resolutionValue);
                             break;
-                        case TimeDeltaType.Years:
+                        case TimeDeltaType.Year:
                             periodTime = periodTime.AddYears(resolutionValue);
                             break;
                     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using SYTAREX.Domain;
-using SYTAREX.Domain.ET0;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
@@ -98,7 +97,7 @@ namespace SYTAREX.Application.Reports
             {
                 // Every selected id is requested as a virtual meter's Value history, so each
                 // channel maps back to one meter through its ElementId.
-                channels.Add(new ChartElement { ElementId = id, ElementType = SytarexEntityType.VirtualMeter, Property = (int)HistoricalVariable.Value });
+                channels.Add(new ChartElement { ElementId = id, ElementType = IccEntityType.VirtualMeter, Property = (int)HistoricalVariable.Value });
             }
 
             ChartSAL chartSAL = new ChartSAL();
@@ -161,7 +160,7 @@ namespace SYTAREX.Application.Reports
             DateTime firstTime = this.FirstTime;
             DateTime lastTime = this.LastTime;
 
-            TimeDeltaType deltaType = TimeDeltaType.None;
+            TimeDeltaType deltaType = TimeDeltaType.Seconds;
             // firstTime and lastTime are replaced by the aligned report range, and delta and
             // deltaType give the step between periods.
             this.GetReportPeriodTime(this.FirstTime, this.LastTime, resolution, rd.CustomTimeResolution, out firstTime, out lastTime, out int delta, out deltaType);
@@ -180,19 +179,19 @@ namespace SYTAREX.Application.Reports
                     // If deltaType has no case here, dt never advances and the loop does not end.
                     switch (deltaType)
                     {
-                        case TimeDeltaType.None:
+                        case TimeDeltaType.Seconds:
                             dt = dt.AddSeconds(delta);
                             break;
 
-                        case TimeDeltaType.Days:
+                        case TimeDeltaType.Day:
                             dt = dt.AddDays(delta);
                             break;
 
-                        case TimeDeltaType.Months:
+                        case TimeDeltaType.Month:
                             dt = dt.AddMonths(delta);
                             break;
 
-                        case TimeDeltaType.Years:
+                        case TimeDeltaType.Year:
                             dt = dt.AddYears(delta);
                             break;
                     }

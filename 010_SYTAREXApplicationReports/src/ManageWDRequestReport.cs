@@ -109,15 +109,15 @@ namespace SYTAREX.Application.Reports
                 WDWaterAssocLookupData waterAssocLookupData = waterAssocDic[valveWaterAssocDic[request.DOValveId]];
                 // Stored quantities are converted from Q_Water into the association's volume unit;
                 // the valve row carries that unit's abbreviation and decimal digits for display.
-                double quantity = UnitBL.Convert(Unit.Units.Q_Water, (Unit.Units)waterAssocLookupData.WaterVolumeUnit, request.Quantity);
-                double remainingQuantity = UnitBL.Convert(Unit.Units.Q_Water, (Unit.Units)waterAssocLookupData.WaterVolumeUnit, request.RemainingQuantity);
-                double actualQuantity = UnitBL.Convert(Unit.Units.Q_Water, (Unit.Units)waterAssocLookupData.WaterVolumeUnit, request.ActualQuantity);
+                double quantity = UnitBL.Convert(Unit.Units.Liter, (Unit.Units)waterAssocLookupData.WaterVolumeUnit, request.Quantity);
+                double remainingQuantity = UnitBL.Convert(Unit.Units.Liter, (Unit.Units)waterAssocLookupData.WaterVolumeUnit, request.RemainingQuantity);
+                double actualQuantity = UnitBL.Convert(Unit.Units.Liter, (Unit.Units)waterAssocLookupData.WaterVolumeUnit, request.ActualQuantity);
                 // Flow is converted from Q_Flow into the association's flow unit, matching the
                 // flow abbreviation on the valve row.
-                double flowLong = UnitBL.Convert(Unit.Units.Q_Flow, (Unit.Units)waterAssocLookupData.FlowUnit, request.ActualFlow);
+                double flowLong = UnitBL.Convert(Unit.Units.CubicMeterPerHour, (Unit.Units)waterAssocLookupData.FlowUnit, request.ActualFlow);
                 // Depth uses the project-wide depth unit, not the association's, which is why
                 // FillExtraParameters passes it as a single report parameter.
-                double longDepth = UnitBL.Convert(Unit.Units.Depth, (Unit.Units)depth_unit_id, request.Depth);
+                double longDepth = UnitBL.Convert(Unit.Units.Milimeter, (Unit.Units)depth_unit_id, request.Depth);
                 // Start and end times are stored in UTC and converted for display; the trailing
                 // empty strings and zeros fill columns this report leaves blank.
                 requestsDataset.Request.AddRequestRow(valveRowDic[request.DOValveId], Utilities.FromUTC(request.ActualStartTime), Utilities.FromUTC(request.ActualEndTime), longDepth, quantity, request.Duration, statusForDisplay, remainingQuantity, actualQuantity, flowLong, Utilities.FromUTC(request.Start), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, 0.0, string.Empty, 0, string.Empty, 0);

@@ -168,7 +168,7 @@ namespace SYTAREX.Application.Reports
             DateTime lastTime = rd.TimeScope.LastTime;
 
             // For scheduled reports, get the report period of past time
-            TimeDeltaType deltaType = TimeDeltaType.Days;
+            TimeDeltaType deltaType = TimeDeltaType.Day;
             // The TimeScope values above are overwritten here by the aligned period range.
             this.GetReportPeriodTime(this.FirstTime, this.LastTime, (ReportTimeReolution)rd.TimeResolution, rd.CustomTimeResolution, out firstTime, out lastTime, out int delta, out deltaType);
 
@@ -184,19 +184,19 @@ namespace SYTAREX.Application.Reports
 
                 switch (deltaType)
                 {
-                    case TimeDeltaType.Days:
+                    case TimeDeltaType.Day:
                         dt = dt.AddDays(delta);
                         break;
 
-                    case TimeDeltaType.Months:
+                    case TimeDeltaType.Month:
                         dt = dt.AddMonths(delta);
                         break;
 
-                    case TimeDeltaType.Years:
+                    case TimeDeltaType.Year:
                         dt = dt.AddYears(delta);
                         break;
 
-                    case TimeDeltaType.None:
+                    case TimeDeltaType.Seconds:
                         // With no delta type, the range is one period, and jumping to lastTime
                         // ends the loop after one row.
                         dt = lastTime;

@@ -16,7 +16,7 @@ namespace SYTAREX.Domain
     [Serializable]
     [JsonObject(IsReference = true)]
     [DataContract(IsReference = true, Namespace = "http://schemas.datacontract.org/2004/07/TrackableEntities.Models")]
-    public class IRRInetMSlave : ModelBase<IRRInetMSlave>, IEquatable<IRRInetMSlave>, IValidatedModel, IIOModule
+    public class IRRInetMSlave : ModelBase<IRRInetMSlave>, IEquatable<IRRInetMSlave>, TrackableEntities.ITrackable, IValidatedModel, IIOModule, IElement, IGISElement
     {
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace SYTAREX.Domain
     [Serializable]
     [JsonObject(IsReference = true)]
     [DataContract(IsReference = true, Namespace = "http://schemas.datacontract.org/2004/07/TrackableEntities.Models")]
-    public class Piccolo : ModelBase<Piccolo>, IEquatable<Piccolo>, TrackableEntities.ITrackable, IValidatedModel, IIOModule
+    public class Piccolo : ModelBase<Piccolo>, IEquatable<Piccolo>, TrackableEntities.ITrackable, IValidatedModel, IIOModule, IElement, IGISElement
     {
         /// <summary>
         /// Carried in both JSON and data-contract payloads alongside the public identifier.

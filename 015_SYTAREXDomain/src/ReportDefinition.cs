@@ -12,7 +12,7 @@ namespace SYTAREX.Domain
     /// a serialized graph.
     /// </summary>
     [JsonObject(IsReference = true), DataContract(IsReference = true, Namespace = "http://schemas.datacontract.org/2004/07/TrackableEntities.Models"), Serializable]
-    public class ReportDefinition : ModelBase<ReportDefinition>, IEquatable<ReportDefinition>, ITrackable, IValidatedModel, IElement
+    public partial class ReportDefinition : ModelBase<ReportDefinition>, IEquatable<ReportDefinition>, ITrackable, IValidatedModel, IElement
     {
         public int GetId()
         {
@@ -50,6 +50,15 @@ namespace SYTAREX.Domain
             WDRequest = 41,
 
             Chart = 80,
+
+            // The scheduled accumulation exports (037 AccReport); each value is also the id of its
+            // definition.
+            DailyReport = 101,
+            WeeklyReport = 102,
+            MonthlyReport = 103,
+            YearlyReport = 104,
+            PersonalReport = 105,
+            DatesPersonalReport = 106,
 
         };
 

@@ -1,8 +1,5 @@
 using SYTAREX.Application;
-using SYTAREX.Application.CacheData;
-using SYTAREX.Application.Common;
-using SYTAREX.Application.Reports;
-using SYTAREX.Application.Reports.Reports.InputsOutputs.AnalogInputReport;
+using static SYTAREX.Application.CacheData;
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
@@ -54,7 +51,7 @@ namespace ElreLio
 
             //Gets all analog inputs
             var aisSal = new AnalogInputSAL();
-            List<SYTAREX.Service.Interfaces.DataEntities.SensorLookupData> analogInputs = await aisSal.GetLookup();
+            List<SYTAREX.Service.Interfaces.DataEntities.SensorLookupData> analogInputs = await aisSal.GetLookup(0);
             if (aisSal.ErrorCode != SytarexServerErrorCodes.Success)
                 return InternalServerError(new ApplicationException(aisSal.ErrorMessage));
 
@@ -140,7 +137,7 @@ namespace ElreLio
                 foreach (AI ai in ais)
                 {
                     //We remove analog inputs that user does not have access
-                    if (GetAccessType(ai) == Role.AccessType.No)
+                    if (GetAccessType(ai) == Role.AccessType.None)
                         aisToRemove.Add(ai);
                 }
 
@@ -151,7 +148,7 @@ namespace ElreLio
             }
             else
             {
-                ais = await aisSal.GetAIsInFieldUnit();
+                ais = await aisSal.GetAIsInFieldUnit(0, false, true, false);
                 if (aisSal.ErrorCode != SytarexServerErrorCodes.Success)
                     return InternalServerError(new ApplicationException(aisSal.ErrorMessage));
                 if (ais == null)
@@ -164,7 +161,7 @@ namespace ElreLio
                     mapFieldUnits.Add(ai.FieldUnitId, null);
             }
 
-            foreach (FieldUnit unit in await new FieldUnitSAL().GetByIds(mapFieldUnits.Keys.ToList()))
+            foreach (FieldUnit unit in await new FieldUnitSAL().GetByIds(mapFieldUnits.Keys.ToList(), false, false))
             {
                 mapFieldUnits[unit.Id] = new FldUnitViewLookupData() { Id = unit.Id, AccessId = unit.AccessId, CommFailureSince = unit.CommFailureSince, SuspendCommunication = unit.SuspendCommunication };
             }
@@ -189,14 +186,14 @@ namespace ElreLio
         private SYTAREX.Domain.Role.AccessType GetAccessType(AI ai)
         {
             var authority = UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic,
-               Role.Authorities.View, ai.FieldUnitId, 0, SytarexEntityType.None, SytarexEntityType.AnalogInput, ai.Id);
+               Role.Authorities.IODefAccess, ai.FieldUnitId, 0, IccEntityType.None, IccEntityType.AnalogInput, ai.Id);
             if (authority >= 10)
-                return Role.AccessType.Dosing;
+                return Role.AccessType.EditAll;
             if (authority >= 5)
-                return Role.AccessType.Configuration;
+                return Role.AccessType.EditAll;
             if (authority >= 1)
-                return Role.AccessType.Simple;
-            return Role.AccessType.No;
+                return Role.AccessType.ViewOnly;
+            return Role.AccessType.None;
         }
 
         /// <summary>

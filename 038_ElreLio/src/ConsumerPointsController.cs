@@ -1,5 +1,4 @@
 using SYTAREX.Application;
-using SYTAREX.Application.FieldUnitConnectivity;
 using SYTAREX.Common;
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
@@ -70,7 +69,7 @@ namespace ElreLio
             var consumerPointsSal = new WDConsumerPointSAL();
 
             var cps = await consumerPointsSal.GetLookupByUser(CurrentUser.User.Id, doid, true, doid != 0);
-            if (consumerPointsSal.ErrorCode != IccServerErrorCodes.NoError)
+            if (consumerPointsSal.ErrorCode != SytarexServerErrorCodes.NoError)
             {
                 return InternalServerError(new ApplicationException(consumerPointsSal.ErrorMessage));
             }
@@ -205,7 +204,7 @@ namespace ElreLio
             var consumerPointsSal = new WDConsumerPointSAL();
 
             var cps = await consumerPointsSal.GetLookupByUser(CurrentUser.User.Id, 0, true, false);
-            if (consumerPointsSal.ErrorCode != IccServerErrorCodes.NoError)
+            if (consumerPointsSal.ErrorCode != SytarexServerErrorCodes.NoError)
             {
                 return InternalServerError(new ApplicationException(consumerPointsSal.ErrorMessage));
             }
@@ -270,7 +269,7 @@ namespace ElreLio
             {
                 var sensorsToRemove = new List<SensorDI>();
                 sensors = await sensorsSal.Get(sensorIds);
-                if (sensorsSal.ErrorCode != IccServerErrorCodes.NoError)
+                if (sensorsSal.ErrorCode != SytarexServerErrorCodes.NoError)
                 {
                     return InternalServerError(new ApplicationException(sensorsSal.ErrorMessage));
                 }
@@ -284,7 +283,7 @@ namespace ElreLio
 
                 foreach (var sensor in sensors)
                 {
-                    if (GetAccessType(sensor) == Role.AccessType.NoAccess)
+                    if (GetAccessType(sensor) == Role.AccessType.None)
                     {
                         sensorsToRemove.Add(sensor);
                     }
@@ -296,8 +295,8 @@ namespace ElreLio
             }
             else
             {
-                sensors = await sensorsSal.GetSensorDIsInFieldUnit(0);
-                if (sensorsSal.ErrorCode != IccServerErrorCodes.NoError)
+                sensors = await sensorsSal.GetSensorDIsInFieldUnit(0, true, false, false);
+                if (sensorsSal.ErrorCode != SytarexServerErrorCodes.NoError)
                 {
                     return InternalServerError(new ApplicationException(sensorsSal.ErrorMessage));
                 }
@@ -320,7 +319,7 @@ namespace ElreLio
 
             var fieldUnitsSal = new FieldUnitSAL();
 
-            var fieldUnits = await fieldUnitsSal.GetByIds(mapFieldUnits.Keys.ToList());
+            var fieldUnits = await fieldUnitsSal.GetByIds(mapFieldUnits.Keys.ToList(), false, false);
 
             foreach (var fu in fieldUnits)
             {
@@ -400,13 +399,13 @@ namespace ElreLio
         private Role.AccessType GetAccessType(SensorDI s)
         {
             var ua = UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic,
-                Role.Authorities.FieldUnitControl_600, s.FieldUnitId, 0, IccEntityType.FieldUnitConnectivity,
+                Role.Authorities.IODefAccess, s.FieldUnitId, 0, IccEntityType.None,
                 IccEntityType.SensorDI, s.Id);
 
-            if (ua >= (int)Role.AccessType.FullControl) return Role.AccessType.FullControl;
-            if (ua >= (int)Role.AccessType.Control) return Role.AccessType.Control;
-            if (ua >= (int)Role.AccessType.ViewProperties) return Role.AccessType.ViewProperties;
-            return Role.AccessType.NoAccess;
+            if (ua >= (int)Role.AccessType.EditAll) return Role.AccessType.EditAll;
+            if (ua >= (int)Role.AccessType.Operate) return Role.AccessType.Operate;
+            if (ua >= (int)Role.AccessType.ViewOnly) return Role.AccessType.ViewOnly;
+            return Role.AccessType.None;
         }
     }
 }

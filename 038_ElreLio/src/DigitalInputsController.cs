@@ -1,6 +1,4 @@
 using SYTAREX.Application;
-using SYTAREX.Application.Reports;
-using SYTAREX.Application.Reports.Reports.InputsOutputs;
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
@@ -56,9 +54,9 @@ namespace ElreLio
             var disSal = new DigitalInputSAL();
 
             // Get digital inputs
-            var dis = await disSal.GetDIsLookupInFieldUnitAsync(0);
+            var dis = await disSal.GetDIsLookupInFieldUnitAsync(0, null, null);
 
-            if (disSal.ErrorCode != IccServerErrorCodes.NoError)
+            if (disSal.ErrorCode != SytarexServerErrorCodes.NoError)
             {
                 return InternalServerError(new ApplicationException(disSal.ErrorMessage));
             }
@@ -143,7 +141,7 @@ namespace ElreLio
 
                 dis = await disSal.Get(digitalInputsIds);
 
-                if (disSal.ErrorCode != IccServerErrorCodes.NoError)
+                if (disSal.ErrorCode != SytarexServerErrorCodes.NoError)
                 {
                     return InternalServerError(new ApplicationException(disSal.ErrorMessage));
                 }
@@ -155,7 +153,7 @@ namespace ElreLio
 
                 foreach (var di in dis)
                 {
-                    if (GetAccessType(di) == Role.AccessType.NOACCESS)
+                    if (GetAccessType(di) == Role.AccessType.None)
                     {
                         disToRemove.Add(di);
                     }
@@ -168,9 +166,9 @@ namespace ElreLio
             }
             else
             {
-                dis = await disSal.GetDIsInFieldUnitAsync(0, IccEntityType.ALL);
+                dis = await disSal.GetDIsInFieldUnitAsync(0, IccEntityType.None, null, null);
 
-                if (disSal.ErrorCode != IccServerErrorCodes.NoError)
+                if (disSal.ErrorCode != SytarexServerErrorCodes.NoError)
                 {
                     return InternalServerError(new ApplicationException(disSal.ErrorMessage));
                 }
@@ -251,24 +249,24 @@ namespace ElreLio
 
         private Role.AccessType GetAccessType(DI di)
         {
-            var accType = UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, Role.Authorities.ViewIO,
-                di.FieldUnitId, 0, IccEntityType.ALL, IccEntityType.DI, di.Id);
+            var accType = UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, Role.Authorities.IODefAccess,
+                di.FieldUnitId, 0, IccEntityType.None, IccEntityType.DigitalInput, di.Id);
 
-            if (accType >= (int)Role.AccessType.READ_MODIFY)
+            if (accType >= (int)Role.AccessType.EditAll)
             {
-                return Role.AccessType.READ_MODIFY;
+                return Role.AccessType.EditAll;
             }
 
-            if (accType >= (int)Role.AccessType.READ)
+            if (accType >= (int)Role.AccessType.ViewOnly)
             {
-                return Role.AccessType.READ;
+                return Role.AccessType.ViewOnly;
             }
 
-            if (accType >= (int)Role.AccessType.READ_COMMAND)
+            if (accType >= (int)Role.AccessType.Operate)
             {
-                return Role.AccessType.READ_COMMAND;
+                return Role.AccessType.Operate;
             }
-            return Role.AccessType.NOACCESS;
+            return Role.AccessType.None;
         }
     }
 }

@@ -60,7 +60,7 @@ namespace ElreLio
             if (mainLinesIds.Count == 0)
             {
                 // get all lines in all field units
-                mainLines = await mlSal.GetLookup();
+                mainLines = await mlSal.GetLookup(0);
             }
             else
             {
@@ -68,7 +68,7 @@ namespace ElreLio
                 mainLines = await mlSal.GetLookup(mainLinesIds);
             }
 
-            if (mlSal.ErrorCode != IccServerErrorCodes.NoError)
+            if (mlSal.ErrorCode != SytarexServerErrorCodes.NoError)
             {
                 return InternalServerError(new ApplicationException(mlSal.ErrorMessage));
             }
@@ -159,9 +159,9 @@ namespace ElreLio
             {
                 var mlsToRemove = new List<SYTAREX.Domain.MainLine>();
 
-                mls = await mlsSal.GetByIds(mainLinesIds);
+                mls = await mlsSal.GetByIds(mainLinesIds, false, true);
 
-                if (mlsSal.ErrorCode != IccServerErrorCodes.NoError)
+                if (mlsSal.ErrorCode != SytarexServerErrorCodes.NoError)
                 {
                     return InternalServerError(new ApplicationException(mlsSal.ErrorMessage));
                 }
@@ -173,7 +173,7 @@ namespace ElreLio
 
                 foreach (var m in mls)
                 {
-                    if (GetAccessType(m) == Role.AccessType.NOACCESS)
+                    if (GetAccessType(m) == Role.AccessType.None)
                     {
                         mlsToRemove.Add(m);
                     }
@@ -187,9 +187,9 @@ namespace ElreLio
             else
             {
                 // get all lines in all field units
-                mls = await mlsSal.GetFromFieldUnit(0, false, false, false, false, IccEntityType.ALL);
+                mls = await mlsSal.GetFromFieldUnit(0, false, false, false, false, IccEntityType.None);
 
-                if (mlsSal.ErrorCode != IccServerErrorCodes.NoError)
+                if (mlsSal.ErrorCode != SytarexServerErrorCodes.NoError)
                 {
                     return InternalServerError(new ApplicationException(mlsSal.ErrorMessage));
                 }
@@ -242,24 +242,24 @@ namespace ElreLio
 
         private Role.AccessType GetAccessType(SYTAREX.Domain.MainLine m)
         {
-            var accType = UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, Role.Authorities.ViewMainLine,
-                m.FieldUnitId, 0, IccEntityType.ALL, IccEntityType.MAINLINE, m.Id);
+            var accType = UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, Role.Authorities.MainLineDefAccess,
+                m.FieldUnitId, 0, IccEntityType.None, IccEntityType.MainLine, m.Id);
 
-            if (accType >= (int)Role.AccessType.READ_MODIFY)
+            if (accType >= (int)Role.AccessType.EditAll)
             {
-                return Role.AccessType.READ_MODIFY;
+                return Role.AccessType.EditAll;
             }
 
-            if (accType >= (int)Role.AccessType.READ)
+            if (accType >= (int)Role.AccessType.ViewOnly)
             {
-                return Role.AccessType.READ;
+                return Role.AccessType.ViewOnly;
             }
 
-            if (accType >= (int)Role.AccessType.READ_COMMAND)
+            if (accType >= (int)Role.AccessType.Operate)
             {
-                return Role.AccessType.READ_COMMAND;
+                return Role.AccessType.Operate;
             }
-            return Role.AccessType.NOACCESS;
+            return Role.AccessType.None;
         }
     }
 }

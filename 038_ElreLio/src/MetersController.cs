@@ -54,7 +54,7 @@ namespace ElreLio
 
             MeterDI_SAL sal = new MeterDI_SAL();
             List<MeterLookupData> meters = await sal.GetLookup(0, 0);
-            if (sal.ErrorCode != SYTAREX.Service.Interfaces.IccServerErrorCodes.NoError)
+            if (sal.ErrorCode != SYTAREX.Service.Interfaces.SytarexServerErrorCodes.NoError)
             {
                 return InternalServerError(new ApplicationException(sal.ErrorMessage));
             }
@@ -71,13 +71,13 @@ namespace ElreLio
                 int ownerType = 0;
                 switch (m.OwnerType)
                 {
-                    case IccEntityType.MeterGroup:
+                    case IccEntityType.VirtualMeterInOut:
                         ownerType = 1;
                         break;
                     case IccEntityType.VirtualMeter:
                         ownerType = 2;
                         break;
-                    case IccEntityType.Meter:
+                    case IccEntityType.MeterDI:
                         ownerType = 3;
                         break;
                     default:
@@ -163,7 +163,7 @@ namespace ElreLio
 
                 //Get MeterDI using Domain classes
                 meters = await sal.Get(meterIds);
-                if (sal.ErrorCode != SYTAREX.Service.Interfaces.IccServerErrorCodes.NoError)
+                if (sal.ErrorCode != SYTAREX.Service.Interfaces.SytarexServerErrorCodes.NoError)
                 {
                     return InternalServerError(new ApplicationException(sal.ErrorMessage));
                 }
@@ -176,7 +176,7 @@ namespace ElreLio
                 foreach (var m in meters)
                 {
                     SYTAREX.Domain.Role.AccessType iccAccessType = GetAccessType(m);
-                    if (iccAccessType == SYTAREX.Domain.Role.AccessType.NoAccess)
+                    if (iccAccessType == SYTAREX.Domain.Role.AccessType.None)
                     {
                         metersToRemove.Add(m);
                     }
@@ -189,8 +189,8 @@ namespace ElreLio
             else
             {
                 //Get MeterDI using Domain classes
-                meters = await sal.GetMeterDIsInFieldUnit(0);
-                if (sal.ErrorCode != SYTAREX.Service.Interfaces.IccServerErrorCodes.NoError)
+                meters = await sal.GetMeterDIsInFieldUnit(0, false, true, false, false);
+                if (sal.ErrorCode != SYTAREX.Service.Interfaces.SytarexServerErrorCodes.NoError)
                 {
                     return InternalServerError(new ApplicationException(sal.ErrorMessage));
                 }
@@ -246,14 +246,14 @@ namespace ElreLio
             int authMeter = UserBL.GetUserAuthority(
                 CurrentUser.User, userRolesDic,
                 userDomainsDic,
-                SYTAREX.Domain.Role.Authorities.PointOfDelivery,
+                SYTAREX.Domain.Role.Authorities.IODefAccess,
                 m.FieldUnitId,
                 0,
                 IccEntityType.None, IccEntityType.MeterDI, m.Id);
-            if (authMeter >= 10) { return SYTAREX.Domain.Role.AccessType.Admin; }
-            if (authMeter >= 5) { return SYTAREX.Domain.Role.AccessType.Write; }
-            if (authMeter >= 1) { return SYTAREX.Domain.Role.AccessType.Read; }
-            return SYTAREX.Domain.Role.AccessType.NoAccess;
+            if (authMeter >= 10) { return SYTAREX.Domain.Role.AccessType.EditAll; }
+            if (authMeter >= 5) { return SYTAREX.Domain.Role.AccessType.Operate; }
+            if (authMeter >= 1) { return SYTAREX.Domain.Role.AccessType.ViewOnly; }
+            return SYTAREX.Domain.Role.AccessType.None;
         }
     }
 }

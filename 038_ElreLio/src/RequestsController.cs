@@ -1,9 +1,6 @@
 using SYTAREX.Application;
 using SYTAREX.Application.Factories;
-using SYTAREX.Application.Helpers;
-using SYTAREX.Common.Interfaces;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Dto;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
@@ -138,7 +135,7 @@ namespace ElreLio
 
             var requestsSal = new WDRequestSAL();
             var requests = await requestsSal.GetRequest(CurrentUser.User.Supervisor ? 0: CurrentUser.User.Id, 0, 0, valveId, false, start, end, null, null);
-            if (requestsSal.ErrorCode != IccServerErrorCodes.NoError)
+            if (requestsSal.ErrorCode != SytarexServerErrorCodes.NoError)
             {
                 return InternalServerError(new ApplicationException(requestsSal.ErrorMessage));
             }
@@ -162,7 +159,7 @@ namespace ElreLio
             endPeriod = endPeriod.Date.AddDays(1);
 
             var response = await requestsSal.GetAnaulConsumtionDetails(0, 0, 0, 0, valveId, startPeriod, endPeriod);
-            if (requestsSal.ErrorCode != IccServerErrorCodes.NoError)
+            if (requestsSal.ErrorCode != SytarexServerErrorCodes.NoError)
             {
                 return InternalServerError(new ApplicationException(requestsSal.ErrorMessage));
             }
@@ -177,7 +174,7 @@ namespace ElreLio
         {
             var requestsSal = new WDRequestSAL();
             var values = await requestsSal.GetDayLimits(CurrentUser.User.Id, valveId, checkDate, requestId, days);
-            if (requestsSal.ErrorCode != IccServerErrorCodes.NoError)
+            if (requestsSal.ErrorCode != SytarexServerErrorCodes.NoError)
             {
                 return InternalServerError(new ApplicationException(requestsSal.ErrorMessage));
             }
@@ -230,7 +227,7 @@ namespace ElreLio
 
             if (requestInfo == null)
             {
-                result.Status = (int)CustomErrorCodes.BadRequestParameters;
+                result.Status = (int)SytarexServerErrorCodes.InvalidParameter;
                 return Ok(result);
             }
 
@@ -248,7 +245,7 @@ namespace ElreLio
                     var current = await service.Get(r.Id);
                     if (current == null)
                     {
-                        result.Status = (int)ElreLioServerErrorCodes.RecordNotFound;
+                        result.Status = (int)SytarexServerErrorCodes.NotFound;
                         return Ok(result);
                     }
                     var requestCollection = new ChangeTrackingCollection<WDRequest>(new List<WDRequest> { current });
@@ -283,9 +280,9 @@ namespace ElreLio
             if (checkDuplicate)
             {
                 await service.Save(requests, false, true);
-                if (service.ErrorCode == IccServerErrorCodes.NoError && ((service.Problems == null) || (service.Problems.Count == 0)))
+                if (service.ErrorCode == SytarexServerErrorCodes.NoError && ((service.Problems == null) || (service.Problems.Count == 0)))
                 {
-                    result.Status = (int)IccServerErrorCodes.NoError;
+                    result.Status = (int)SytarexServerErrorCodes.NoError;
                     result.MaxOngoing = service.MaxOngoingWeeks;
                     return Ok(result);
                 }
@@ -293,11 +290,11 @@ namespace ElreLio
             else
             {
                 await service.Save(requests, false, false);
-                if (service.ErrorCode == IccServerErrorCodes.NoError)
+                if (service.ErrorCode == SytarexServerErrorCodes.NoError)
                 {
                     if ((service.Problems == null) || (service.Problems.Count == 0))
                     {
-                        result.Status = (int)IccServerErrorCodes.NoError;
+                        result.Status = (int)SytarexServerErrorCodes.NoError;
                         return Ok(result);
                     }
                 }
@@ -318,7 +315,7 @@ namespace ElreLio
                 }
             }
 
-            result.Status = (int)CustomErrorCodes.CannotSave;
+            result.Status = (int)SytarexServerErrorCodes.UpdateDatabaseError;
             result.Problems = problems;
 
             return Ok(result);

@@ -1,14 +1,10 @@
 using SYTAREX.Application;
-using SYTAREX.Application.CacheData;
-using SYTAREX.Application.Reports;
+using static SYTAREX.Application.CacheData;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Protocol;
-using SYTAREX.Domain.Role;
+using static SYTAREX.Domain.Role;
 using SYTAREX.Service.Interfaces.DataEntities;
 using SYTAREX.Service.Interfaces.ReportDef;
 using ElreLio.AppLogic;
-using ElreLio.ReportBL;
-using ElreLio.ViewModels.SensorsView;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -16,12 +12,9 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using System.Web;
 using System.Web.Http;
-using SYTAREX.Application.Reports.Reports.InputsOutputs.SensorReport;
 using System;
-using ICC.Model.Output;
 using SYTAREX.Service.Interfaces;
 using WD.Model;
-using static SYTAREX.Application.Reports.Reports.InputsOutputs.SensorReport.SensorData;
 
 namespace ElreLio
 {
@@ -54,7 +47,7 @@ namespace ElreLio
 
 			SensorDI_SAL sensorsSal = new SensorDI_SAL();
 			List<SensorLookupData> sensors = await sensorsSal.GetLookup(0, 0);
-			if (sensorsSal.ErrorCode != IccServerErrorCodes.Success)
+			if (sensorsSal.ErrorCode != SytarexServerErrorCodes.Success)
 				return InternalServerError(new System.ApplicationException(sensorsSal.ErrorMessage));
 
 			List<SensorInfo> answer = new List<SensorInfo>();
@@ -117,14 +110,14 @@ namespace ElreLio
 			{
 				List<SensorDI> sensorsToRemove = new List<SensorDI>();
 				sensors = await sensorsSal.Get(lSensorIds);
-				if (sensorsSal.ErrorCode != IccServerErrorCodes.Success)
+				if (sensorsSal.ErrorCode != SytarexServerErrorCodes.Success)
 					return InternalServerError(new System.ApplicationException(sensorsSal.ErrorMessage));
 				if (sensors == null)
 					return InternalServerError(new System.ApplicationException("Cannot get sensors data"));
 
 				foreach (SensorDI s in sensors)
 				{
-					if (GetAccessType(s) == AccessType.Disallowed)
+					if (GetAccessType(s) == AccessType.None)
 					{
 						sensorsToRemove.Add(s);
 					}
@@ -136,13 +129,13 @@ namespace ElreLio
 			}
 			else
 			{
-				sensors = await sensorsSal.GetSensorDIsInFieldUnit(0);
-				if (sensorsSal.ErrorCode != IccServerErrorCodes.Success)
+				sensors = await sensorsSal.GetSensorDIsInFieldUnit(0, true, false, false);
+				if (sensorsSal.ErrorCode != SytarexServerErrorCodes.Success)
 					return InternalServerError(new System.ApplicationException(sensorsSal.ErrorMessage));
 				if (sensors == null)
 					return InternalServerError(new System.ApplicationException("Cannot get sensors data"));
 
-				sensors.RemoveAll(s => GetAccessType(s) == AccessType.Disallowed);
+				sensors.RemoveAll(s => GetAccessType(s) == AccessType.None);
 			}
 
 			foreach (SensorDI s in sensors)
@@ -153,7 +146,7 @@ namespace ElreLio
 				}
 			}
 
-			List<FieldUnit> fus = await new FieldUnitSAL().GetByIds(mapFieldUnits.Keys.ToList());
+			List<FieldUnit> fus = await new FieldUnitSAL().GetByIds(mapFieldUnits.Keys.ToList(), false, false);
 			foreach (FieldUnit fu in fus)
 			{
 				mapFieldUnits[fu.Id] = new FldUnitViewLookupData
@@ -184,15 +177,15 @@ namespace ElreLio
 		private AccessType GetAccessType(SensorDI s)
 		{
 			int authority = UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic,
-				Authorities.MONITOR, s.FieldUnitId, 0, IccEntityType.NA, IccEntityType.SensorDI, s.Id);
+				Authorities.IODefAccess, s.FieldUnitId, 0, IccEntityType.None, IccEntityType.SensorDI, s.Id);
 
 			if (authority >= 10)
-				return AccessType.FullAccess;
+				return AccessType.EditAll;
 			if (authority >= 5)
-				return AccessType.ReadWrite;
+				return AccessType.ReadWriteRemote;
 			if (authority >= 1)
-				return AccessType.ReadOnly;
-			return AccessType.Disallowed;
+				return AccessType.ViewOnly;
+			return AccessType.None;
 		}
 
 

@@ -1,7 +1,5 @@
 using SYTAREX.Application;
-using SYTAREX.Application.Common;
 using SYTAREX.Domain;
-using ICC.Factory;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
 using Newtonsoft.Json;
@@ -97,9 +95,9 @@ namespace ElreLio
 
 
             DOValveSAL valvesSal = new DOValveSAL();
-            List<DigitalOutputLookupData> lookupList = await valvesSal.GetLookupByFieldUnit();
+            List<DigitalOutputLookupData> lookupList = await valvesSal.GetLookupByFieldUnit(0, false);
 
-            if (valvesSal.ErrorCode != IccServerErrorCodes.NoError)
+            if (valvesSal.ErrorCode != SytarexServerErrorCodes.NoError)
             {
                 return InternalServerError(new System.ApplicationException(valvesSal.ErrorMessage));
             }
@@ -120,10 +118,10 @@ namespace ElreLio
                     case IccEntityType.MainLine:
                         entityType = 1;
                         break;
-                    case IccEntityType.DripLine:
+                    case IccEntityType.FilterProgram:
                         entityType = 2;
                         break;
-                    case IccEntityType.Pump:
+                    case IccEntityType.FertPump:
                         entityType = 3;
                         break;
                 }
@@ -143,7 +141,7 @@ namespace ElreLio
         {
             DOValveSAL valvesSal = new DOValveSAL();
             List<DOValve> valves = await valvesSal.GetByFieldUnitId(0, false, true, true);
-            if (valvesSal.ErrorCode != IccServerErrorCodes.NoError)
+            if (valvesSal.ErrorCode != SytarexServerErrorCodes.NoError)
             {
                 // A null result signals a load failure to callers, which answer with an internal
                 // server error.
@@ -206,7 +204,7 @@ namespace ElreLio
                     {
                         // When a valve belongs to several programs with groups, the last program
                         // visited sets its irrigation days.
-                        if (irrigationValve.OutputType == OutputType.DigitalOutput && valvesInfo.ContainsKey(irrigationValve.OutputId))
+                        if ((IccEntityType)irrigationValve.OutputType == IccEntityType.DigitalOutput && valvesInfo.ContainsKey(irrigationValve.OutputId))
                         {
                             valveGISData v = valvesInfo[irrigationValve.OutputId];
                             v.IrrigationDaysType = irrigation.IrrigationGroup.DayInterval;
@@ -277,7 +275,7 @@ namespace ElreLio
             newSnapshot.TrackingState = TrackableEntities.TrackingState.Added;
             newSnapshot.ClientId = clientId;
             newSnapshot.Data = data;
-            newSnapshot.DataId = (byte)ApiSnapshotIds.ValvesGISData;
+            newSnapshot.DataId = (byte)1;
             await new ApiSnapshotSAL().Save(newSnapshot);
 
             return Ok(clientInfo);
@@ -337,7 +335,7 @@ namespace ElreLio
                 MainLine mainLine = await new MainLineSAL().Get(tmp[0].OwnerId);
                 if(mainLine != null)
                 {
-                    await new MeterDI_SAL().SampleFromRemote(new List<int>() { mainLine.MeterID });
+                    await new MeterDI_SAL().SampleFromRemote(new List<int>() { mainLine.MeterID }, new List<int>());
                 }
             }
 
@@ -392,7 +390,7 @@ namespace ElreLio
             ApiSnapshotSAL sal = new ApiSnapshotSAL();
             // Only a snapshot created earlier by CreateGISDataSnapshot for this client id can be
             // refreshed; an unknown id is reported as a bad request.
-            ApiSnapshot snapshot = await sal.GetApiSnapshot(clientId, (byte)ApiSnapshotIds.ValvesGISData);
+            ApiSnapshot snapshot = await sal.GetApiSnapshot(clientId, (byte)1);
             if(snapshot == null)
             {
                 return BadRequest("Invalid Client Id");
@@ -479,7 +477,7 @@ namespace ElreLio
                 clientInfo.valvesData = new List<valveGISData>();
                 clientInfo.valveChange = new List<valveChangeInfo>();
 
-                ApiSnapshot snapshot = await new SYTAREX.Application.ApiSnapshotSAL().GetApiSnapshot(clientId, (byte)ApiSnapshotIds.ValvesGISData);
+                ApiSnapshot snapshot = await new SYTAREX.Application.ApiSnapshotSAL().GetApiSnapshot(clientId, (byte)1);
                 if (snapshot == null)
                 {
                     return BadRequest("Invalid Client Id");
@@ -611,7 +609,7 @@ namespace ElreLio
 
             DOValveSAL valvesSal = new DOValveSAL();
             List<DOValve> valves = await valvesSal.GetByFieldUnitId(0, false, true, true);
-            if (valvesSal.ErrorCode != IccServerErrorCodes.NoError)
+            if (valvesSal.ErrorCode != SytarexServerErrorCodes.NoError)
             {
                 return InternalServerError(new System.ApplicationException(valvesSal.ErrorMessage));
             }
@@ -714,7 +712,7 @@ namespace ElreLio
                     foreach (var irrigationValve in irrigation.IrrigationProgramValves)
                     {
                         
-                        if (irrigationValve.OutputType == OutputType.DigitalOutput && valvesStatusMap.ContainsKey(irrigationValve.OutputId))
+                        if ((IccEntityType)irrigationValve.OutputType == IccEntityType.DigitalOutput && valvesStatusMap.ContainsKey(irrigationValve.OutputId))
                         {
                             valveStatus v = valvesStatusMap[irrigationValve.OutputId];
                             // Only alarm statuses are exposed; any other program status is

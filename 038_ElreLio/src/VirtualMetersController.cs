@@ -1,12 +1,9 @@
 using SYTAREX.Application;
-using SYTAREX.Application.CacheData;
+using static SYTAREX.Application.CacheData;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Protocol;
-using SYTAREX.Domain.Role;
+using static SYTAREX.Domain.Role;
 using SYTAREX.Service.Interfaces.DataEntities;
 using ElreLio.AppLogic;
-using ElreLio.ReportBL;
-using ElreLio.ViewModels.SensorsView;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -39,7 +36,7 @@ namespace ElreLio
 
 			VirtualMeterSAL metersSal = new VirtualMeterSAL();
 			List<MeterLookupData> meters = await metersSal.GetLookup(0);
-			if (metersSal.ErrorCode != IccServerErrorCodes.Success)
+			if (metersSal.ErrorCode != SytarexServerErrorCodes.Success)
 				return InternalServerError(new System.ApplicationException(metersSal.ErrorMessage));
 
 			await ElreLioUtils.PrepareCacheData();
@@ -114,14 +111,14 @@ namespace ElreLio
 			{
 				List<VirtualMeter> metersToRemove = new List<VirtualMeter>();
 				meters = await metersSal.Get(lMeterIds);
-				if (metersSal.ErrorCode != IccServerErrorCodes.Success)
+				if (metersSal.ErrorCode != SytarexServerErrorCodes.Success)
 					return InternalServerError(new System.ApplicationException(metersSal.ErrorMessage));
 				if (meters == null)
 					return InternalServerError(new System.ApplicationException("Cannot get meters data"));
 
 				foreach (VirtualMeter m in meters)
 				{
-					if (GetAccessType(m) == AccessType.Disallowed)
+					if (GetAccessType(m) == AccessType.None)
 					{
 						metersToRemove.Add(m);
 					}
@@ -133,13 +130,13 @@ namespace ElreLio
 			}
 			else
 			{
-				meters = await metersSal.GetVirtualMetersInFieldUnit(0);
-				if (metersSal.ErrorCode != IccServerErrorCodes.Success)
+				meters = await metersSal.GetVirtualMetersInFieldUnit(0, false, true, false, false);
+				if (metersSal.ErrorCode != SytarexServerErrorCodes.Success)
 					return InternalServerError(new System.ApplicationException(metersSal.ErrorMessage));
 				if (meters == null)
 					return InternalServerError(new System.ApplicationException("Cannot get meters data"));
 
-				meters.RemoveAll(m => GetAccessType(m) == AccessType.Disallowed);
+				meters.RemoveAll(m => GetAccessType(m) == AccessType.None);
 			}
 
 			foreach (VirtualMeter m in meters)
@@ -150,7 +147,7 @@ namespace ElreLio
 				}
 			}
 
-			List<FieldUnit> fus = await new FieldUnitSAL().GetByIds(mapFieldUnits.Keys.ToList());
+			List<FieldUnit> fus = await new FieldUnitSAL().GetByIds(mapFieldUnits.Keys.ToList(), false, false);
 			foreach (FieldUnit fu in fus)
 			{
 				mapFieldUnits[fu.Id] = new FldUnitViewLookupData
@@ -182,15 +179,15 @@ namespace ElreLio
 		private AccessType GetAccessType(VirtualMeter m)
 		{
 			int authority = UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic,
-				Authorities.MONITOR, m.FieldUnitId, 0, IccEntityType.NA, IccEntityType.VirtualMeter, m.Id);
+				Authorities.IODefAccess, m.FieldUnitId, 0, IccEntityType.None, IccEntityType.VirtualMeter, m.Id);
 
 			if (authority >= 10)
-				return AccessType.FullAccess;
+				return AccessType.EditAll;
 			if (authority >= 5)
-				return AccessType.ReadWrite;
+				return AccessType.ReadWriteRemote;
 			if (authority >= 1)
-				return AccessType.ReadOnly;
-			return AccessType.Disallowed;
+				return AccessType.ViewOnly;
+			return AccessType.None;
 		}
 
 

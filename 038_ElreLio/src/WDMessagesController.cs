@@ -124,7 +124,7 @@ namespace ElreLio
                     message.Data = msgInfo.Message;
                     message.Element = msgInfo.ElementId;
                     message.ElementType = msgInfo.ElementType;
-                    message.MessageType = WDMessage.MessageTypes.MESSAGE;
+                    message.MessageType = (int)WDMessage.MessageTypes.FreeText;
                     message.StartTime = DateTime.UtcNow;
 
                     message.TrackingState = TrackableEntities.TrackingState.Added;
@@ -136,7 +136,7 @@ namespace ElreLio
 
                 }
 
-                if (service.ErrorCode != IccServerErrorCodes.NoError)
+                if (service.ErrorCode != SytarexServerErrorCodes.NoError)
                 {
                     return Ok((int)service.ErrorCode);
                 }

@@ -89,7 +89,8 @@ namespace SYTAREX.Service.Interfaces.ReportDef
             N = 58,
             P = 59,
             K = 60,
-            Price = 64
+            Price = 64,
+            SectionName = 65
         }
 
         #endregion

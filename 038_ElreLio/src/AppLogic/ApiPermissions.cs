@@ -1,4 +1,3 @@
-using ElreLio.AppLogic.OutputEvents;
 
 namespace ElreLio.AppLogic
 {

@@ -13,7 +13,6 @@ using System.Web;
 using System.Web.Http;
 using System.Web.Http.Controllers;
 using System.Web.Http.Description;
-using Microsoft.Owin.Security.OAuth;
 
 namespace ElreLio.AppLogic
 {
@@ -75,10 +74,14 @@ namespace ElreLio.AppLogic
                 string requestUri = "GetClientPermission";
                 try
                 {
-                    // The shared HttpClient is configured once, on first use.
+                    // The shared HttpClient is configured once, on first use, with the licence
+                    // server the settings name; without one no client is authorized.
                     if (client.BaseAddress == null)
                     {
-                        client.BaseAddress = new Uri("https://license.example/IccProLicenseAdmin/api/license/");
+                        var licenseServer = Settings.Read(HttpContext.Current.Server.MapPath("~/App_Data/settings.txt"))?.LicenseServerAddress;
+                        if (string.IsNullOrWhiteSpace(licenseServer))
+                            return false;
+                        client.BaseAddress = new Uri(licenseServer);
 
                         client.DefaultRequestHeaders.Accept.Clear();
                         client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
@@ -111,7 +114,7 @@ namespace ElreLio.AppLogic
                 }
                 catch (Exception ex)
                 {
-                    IccLogging.MainLogDebugMessage(ex.ToString());
+                    SytarexLogging.MainLogDebugMessage(ex.ToString());
                     return false;
                 }
             }
@@ -176,9 +179,9 @@ namespace ElreLio.AppLogic
             if (port == 0)
                 port = 8090;
             if (string.IsNullOrWhiteSpace(serverIpAdrs))
-                ServiceHelper.ServiceURI = string.Format("net.tcp://localhost:{0}/NewIcc/", port);
+                ServiceHelper.ServiceURI = string.Format("net.tcp://localhost:{0}/NewSytarex/", port);
             else
-                ServiceHelper.ServiceURI = string.Format("net.tcp://{0}:{1}/NewIcc/", serverIpAdrs, port);
+                ServiceHelper.ServiceURI = string.Format("net.tcp://{0}:{1}/NewSytarex/", serverIpAdrs, port);
         }
 
         protected async Task<string> CheckSystemLicense()

@@ -6,11 +6,9 @@ using System.Web.Configuration;
 using System.Web.Mvc;
 using System.Web.Routing;
 using SYTAREX.Application;
-using ICC.AppCommon.Helpers;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
-using ElreLio.Filters;
 using SYTAREX.Resources;
 
 namespace ElreLio.AppLogic
@@ -68,11 +66,11 @@ namespace ElreLio.AppLogic
         {
             string errMsg = String.Empty;
             // A null return means no error, and callers go on with their normal result.
-            if (service.ErrorCode == IccServerErrorCodes.NoErr)
+            if (service.ErrorCode == SytarexServerErrorCodes.NoError)
                 return null;
             // This error code swaps the service message for a fixed dictionary text, formatted
             // with an empty argument.
-            if (service.ErrorCode == IccServerErrorCodes.CannotOperateACLWhileInUpload)
+            if (service.ErrorCode == SytarexServerErrorCodes.CannotChangeWhileInUploadOrDownload)
                 errMsg = string.Format(IccDictionary.CannotChangeWhileInUploadOrDownload, string.Empty);
             else
                 errMsg = service.ErrorMessage;
@@ -217,10 +215,10 @@ namespace ElreLio.AppLogic
 
             // A blank or whitespace address targets localhost on the same port.
             if (string.IsNullOrWhiteSpace(address))
-                ServiceHelper.ServiceURI = $"net.tcp://localhost:{port}/NewIcc/";
+                ServiceHelper.ServiceURI = $"net.tcp://localhost:{port}/NewSytarex/";
             else
             {
-                ServiceHelper.ServiceURI = $"net.tcp://{address}:{port}/NewIcc/";
+                ServiceHelper.ServiceURI = $"net.tcp://{address}:{port}/NewSytarex/";
             }
             
         }

@@ -1,7 +1,5 @@
 using System.Web.Mvc;
 using ElreLio.Models;
-using SYTAREX.App.Common;
-using SYTAREX.App.Common.Models;
 
 namespace ElreLio.AppLogic
 {

@@ -3,6 +3,7 @@ using System.Web;
 using System.Web.Mvc;
 using ElreLio.Models;
 using SYTAREX.Application;
+using SYTAREX.Application.Factories;
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Common;
@@ -12,7 +13,6 @@ using SeldeLia.AppLogic;
 using SYTAREX.Application.Helper;
 using System.Threading.Tasks;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Application.Factories;
 
 namespace ElreLio.Controllers
 {
@@ -138,15 +138,15 @@ namespace ElreLio.Controllers
                     forceCaptch = await NeedShowCaptcha(model.UserName);
                     ModelState.AddModelError("", Utilities.GetFormattedText(IccDictionary.UserLogin_LoginFailed));
                 }
-                else if (identity.LoginStatus == SYTAREX.Service.Interfaces.LoginStatus.PasswordUnused)
+                else if (identity.LoginStatus == SYTAREX.Service.Interfaces.LoginStatus.LockedAfterNotLogin)
                 {
                     ModelState.AddModelError("", Utilities.GetFormattedText(IccDictionary.UserLogin_AccountLocked_NotUsedLongTime));
                 }
-                else if (identity.LoginStatus == SYTAREX.Service.Interfaces.LoginStatus.Locked)
+                else if (identity.LoginStatus == SYTAREX.Service.Interfaces.LoginStatus.LockedToManyRetries)
                 {
                     ModelState.AddModelError("", Utilities.GetFormattedText(IccDictionary.ICC_Service_LockedToManyRetries));
                 }
-                else if (identity.LoginStatus == SYTAREX.Service.Interfaces.LoginStatus.IncorreOtspPassword)
+                else if (identity.LoginStatus == SYTAREX.Service.Interfaces.LoginStatus.IncorrectOtpPassword)
                 {
                     ModelState.AddModelError("", Utilities.GetFormattedText(IccDictionary.UserLogin_LoginFailed));
                 }
@@ -154,7 +154,7 @@ namespace ElreLio.Controllers
                 {
                     ModelState.AddModelError("", Utilities.GetFormattedText(IccDictionary.UserLogin_LoginFailed));
                 }
-                else if (identity.LoginStatus == SYTAREX.Service.Interfaces.LoginStatus.IncorrectPassword)
+                else if (identity.LoginStatus == SYTAREX.Service.Interfaces.LoginStatus.WrongPassword)
                 {
                     forceCaptch = await NeedShowCaptcha(model.UserName);
                     ModelState.AddModelError("", Utilities.GetFormattedText(IccDictionary.UserLogin_LoginFailed));
@@ -203,7 +203,7 @@ namespace ElreLio.Controllers
                     try
                     {
                         // save log to file if throughly  need
-                        IccLogging.MainLogErrorMessage(
+                        SytarexLogging.MainLogErrorMessage(
                             string.Format("User {0} logged in from web.\nClient address: {1}\nClient Agent: {2}",
                             userLogin, ipAddress, clientAgent));
                     }
@@ -288,7 +288,7 @@ namespace ElreLio.Controllers
             try
             {
                 // save log to file if throughly  need
-                IccLogging.MainLogErrorMessage(
+                SytarexLogging.MainLogErrorMessage(
                     string.Format("User {0} logged out from web.\nClient address: {1}\nClient Agent: {2}",
                     userLogin, ipAddress, clientAgent));
             }
@@ -376,11 +376,11 @@ namespace ElreLio.Controllers
                 // 2 and 8 have the same content (not exists or password is not correct)
                 switch ((UserBL.SendOtpResultCodes)lookupData.Id)
                 {
-                    case UserBL.SendOtpResultCodes.UserNotExistsOrPassIncorrect:
-                    case UserBL.SendOtpResultCodes.UserNotExists:
+                    case UserBL.SendOtpResultCodes.WrongUserNameOrPassword:
+                    case UserBL.SendOtpResultCodes.UserNotFound:
                         res = IccDictionary.UserLogin_LoginFailed;
                         break;
-                    case UserBL.SendOtpResultCodes.NotUsedLongTime:
+                    case UserBL.SendOtpResultCodes.AccountLocked:
                         res = IccDictionary.UserLogin_AccountLocked_NotUsedLongTime;
                         break;
                     default:
@@ -475,7 +475,7 @@ namespace ElreLio.Controllers
                     }
                     else
                     {
-                        if (userService.LoginStatus == LoginStatus.IncorrectPassword)
+                        if (userService.LoginStatus == LoginStatus.WrongPassword)
                             ModelState.AddModelError("", Utilities.GetFormattedText(IccDictionary.ICC_Service_WrongPassword));
                         else
                         {
@@ -489,34 +489,32 @@ namespace ElreLio.Controllers
                             var passwordStatus = userService.PasswordStatus;
                             switch (passwordStatus)
                             {
-                                case PasswordStatuses.UnusedTooLong:
+                                case PasswordStatuses.Age:
                                     ModelState.AddModelError("", Utilities.GetFormattedText(IccDictionary.UserChangePassword_AgeProblem));
                                     break;
                                 case PasswordStatuses.History:
                                     ModelState.AddModelError("", Utilities.GetFormattedText(IccDictionary.UserChangePassword_HistoryProblem));
                                     break;
-                                case PasswordStatuses.MinLength:
+                                case PasswordStatuses.TooShort:
                                     ModelState.AddModelError("", Utilities.GetFormattedText(string.Format(IccDictionary.UserChangePassword_LengthProblem, passwordPolicy.MinimumLength)));
                                     break;
-                                case PasswordStatuses.MinDigits:
+                                case PasswordStatuses.Digits:
                                     ModelState.AddModelError("", Utilities.GetFormattedText(IccDictionary.UserChangePassword_DigitsProblem));
                                     break;
-                                case PasswordStatuses.MinSpecialChars:
+                                case PasswordStatuses.SpecialChars:
                                     ModelState.AddModelError("", Utilities.GetFormattedText(IccDictionary.UserChangePassword_SpecialCharsProblem));
                                     break;
-                                case PasswordStatuses.MinUppercaseChars:
+                                case PasswordStatuses.Uppercase:
                                     ModelState.AddModelError("", Utilities.GetFormattedText(IccDictionary.UserChangePassword_UppercaseProblem));
                                     break;
-                                case PasswordStatuses.MinLowercaseChars:
+                                case PasswordStatuses.Lowercase:
                                     ModelState.AddModelError("", Utilities.GetFormattedText(IccDictionary.UserChangePassword_LowercaseProblem));
                                     break;
                                 case PasswordStatuses.MinimalPasswordPolicy:
                                     ModelState.AddModelError("", Utilities.GetFormattedText(IccDictionary.PasswordStrengh_MinimalPasswordPolicy));
                                     break;
 
-                                case PasswordStatuses.NoMatch:
-                                case PasswordStatuses.MatchInactiveUser:
-                                case PasswordStatuses.MatchUnknownUser:
+                                case PasswordStatuses.OK:
                                 default:
                                     ModelState.AddModelError("", "Unknown problem: " + userService.PasswordStatus);
                                     break;

@@ -7,8 +7,6 @@ using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
 using ElreLio.AppLogic;
 using ElreLio.Models;
-using Microsoft.Owin;
-using Microsoft.Owin.Logging;
 using TrackableEntities.Client;
 
 namespace ElreLio.Controllers

@@ -10,7 +10,7 @@ using System.IO;
 using System.Xml.XPath;
 using SYTAREX.Common;
 using System.ComponentModel.DataAnnotations;
-using ICC.SAL;
+using SYTAREX.Application;
 using Newtonsoft.Json;
 
 namespace ElreLio.Controllers

@@ -214,7 +214,7 @@ namespace ElreLio.Controllers
             var ais = await service.Get(ids);
             var statusData = new List<object>();
             // Field units are resolved in one batch for all inputs before the loop.
-            var mapFieldUnits = await ElreLioUtils.GetFieldUnits<AI>(SytarexEntityType.AI, ais);
+            var mapFieldUnits = await ElreLioUtils.GetFieldUnits<AI>(IccEntityType.AnalogInput, ais);
             foreach (var ai in ais)
             {
                 var amodel = new AnalogInputModel(ai, mapFieldUnits[ai.FieldUnitId], UtcOffset);
@@ -262,9 +262,9 @@ namespace ElreLio.Controllers
 
             // The same domain-over-field-unit priority as LoadAnalogInputs applies here.
             if (domainId > 0)
-                analogInputs = await service.GetAIsInDomain(domainId);
+                analogInputs = await service.GetAIsInDomain(domainId, false, true, false);
             else
-                analogInputs = await service.GetAIsInFieldUnit(fieldUnitId);
+                analogInputs = await service.GetAIsInFieldUnit(fieldUnitId, false, true, false);
 
             // Obtiene las unidades de campo de todas las entradas analógicas
             var ufIds = new List<int>();

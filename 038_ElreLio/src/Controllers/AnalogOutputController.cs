@@ -15,7 +15,6 @@ using SYTAREX.Service.Interfaces.DataEntities;
 using ElreLio.AppLogic;
 using ElreLio.Models;
 using TrackableEntities.Client;
-using Microsoft.Owin;
 
 namespace ElreLio.Controllers
 {
@@ -60,15 +59,15 @@ namespace ElreLio.Controllers
                         // NA adds no filter, and any flag not listed here is ignored. For example
                         // "1,3" maps NORMAL and WARNING_WITH_ALARM to the codes sent to the
                         // service, not the flag values themselves.
-                        case (int)StatusFlag.NA:
+                        case (int)0:
                             break;
-                        case (int)StatusFlag.NORMAL:
+                        case (int)1:
                             filters.Add(1);
                             break;
-                        case (int)StatusFlag.WARNING_WITH_ALARM:
+                        case (int)3:
                             filters.Add(3);
                             break;
-                        case (int)StatusFlag._ALARM:
+                        case (int)4:
                             filters.Add(4);
                             break;
                     }
@@ -197,9 +196,9 @@ namespace ElreLio.Controllers
 
             List<AO> aos = null;
             if (domainId > 0)
-                aos = await service.GetAOsInDomain(domainId);
+                aos = await service.GetAOsInDomain(domainId, true, false);
             else
-                aos = await service.GetAOsInFieldUnit(fieldUnitId);
+                aos = await service.GetAOsInFieldUnit(fieldUnitId, true, false);
 
             // Each field unit is sampled once even when it owns many outputs.
             var fieldUnits = new List<int>();
@@ -331,7 +330,7 @@ namespace ElreLio.Controllers
 
             var statusData = new List<object>();
 
-            var mapFieldUnits = await ElreLioUtils.GetFieldUnits<AO>(IccEntityType.AO, aos);
+            var mapFieldUnits = await ElreLioUtils.GetFieldUnits<AO>(IccEntityType.AnalogOutput, aos);
 
             foreach (var ao in aos)
             {

@@ -86,7 +86,7 @@ namespace ElreLio.Controllers
 			service.SpecialUserId = UserId;
 			List<SensorLookupData> calcvAis = null;
 			var sensorTypes = new List<int>() { 1 };
-			var task = service.GetCalcValuesLookup(IccEntityType.AnalogCalcValue, filters, sensorTypes);
+			var task = service.GetCalcValuesLookup(IccEntityType.CalcValueAnalog, filters, sensorTypes);
 			await task;
 			calcvAis = task.Result;
 

@@ -80,7 +80,7 @@ namespace ElreLio.Controllers
 			var service = new CalcValueSAL();
 			service.SpecialUserId = UserId;
 			var sensorTypes = new List<int>() { 1 };
-			var task = service.GetCalcValuesLookup(IccEntityType.DigitalCalcValue, filters, sensorTypes);
+			var task = service.GetCalcValuesLookup(IccEntityType.CalcValueDigital, filters, sensorTypes);
 			await task;
 			var calcvDis = task.Result;
 

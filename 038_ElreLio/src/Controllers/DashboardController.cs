@@ -68,12 +68,12 @@ namespace ElreLio.Controllers
                 if (CurrentUser.User.Supervisor)
                 {
                     subSystem = new SubSystemSummary();
-                    SubSystemSummaryBL.Update(subSystem, subSystems.Where(s => s.SubSystemType == (int) SubSystemType.FIELD_UNIT).ToList(), false);
+                    SubSystemSummaryBL.Update(subSystem, subSystems.Where(s => s.SubSystemType == (int) IccEntityType.FieldUnit).ToList(), false);
                 }
                 else
                 {
                     foreach (var sts in subSystems)
-                        if (sts.SubSystemType == (int) SubSystemType.ALL_MODULES)
+                        if (sts.SubSystemType == (int) IccEntityType.All)
                         {
                             subSystem = sts;
                             break;
@@ -98,12 +98,12 @@ namespace ElreLio.Controllers
                     return new JsonResult();
 
                 // Name and description stay empty when the id is missing from the lookup map.
-                if (subSystem.SubSystemType == (int) SubSystemType.FIELD_UNIT && fieldUnitsMap.ContainsKey(subSystem.SubSystemId))
+                if (subSystem.SubSystemType == (int) IccEntityType.FieldUnit && fieldUnitsMap.ContainsKey(subSystem.SubSystemId))
                 {
                     name = fieldUnitsMap[subSystem.SubSystemId].Name;
                     description = fieldUnitsMap[subSystem.SubSystemId].Description;
                 }
-                if (subSystem.SubSystemType == (int) SubSystemType.DOMAIN && domainsMap.ContainsKey(subSystem.SubSystemId))
+                if (subSystem.SubSystemType == (int) IccEntityType.Domain && domainsMap.ContainsKey(subSystem.SubSystemId))
                 {
                     name = domainsMap[subSystem.SubSystemId].Name;
                     description = domainsMap[subSystem.SubSystemId].Description;

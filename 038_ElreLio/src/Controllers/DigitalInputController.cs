@@ -7,9 +7,7 @@ using System.Web.Mvc;
 using ElreLio.AppLogic;
 using ElreLio.Models;
 using SYTAREX.Domain;
-using ICC.SAL;
 using SYTAREX.Application;
-using SYTAREX.Service.Interfaces.DataServices;
 using SYTAREX.Service.Interfaces.DataEntities;
 using Newtonsoft.Json;
 using System.Net;
@@ -51,16 +49,16 @@ namespace ElreLio.Controllers
                     switch (sint)
                     {
                         case 1:
-                            filters.Add((int)Enumerations.DigitalInputTypes.Failure);
+                            filters.Add((int)DigitalInputBL.FilterId.HardwareFail);
                             break;
                         case 2:
-                            filters.Add((int)Enumerations.DigitalInputTypes.Alarm);
+                            filters.Add((int)DigitalInputBL.FilterId.CommFail);
                             break;
                         case 4:
-                            filters.Add((int)Enumerations.DigitalInputTypes.GeneralStatus);
+                            filters.Add((int)DigitalInputBL.FilterId.On);
                             break;
                         case 8:
-                            filters.Add((int)Enumerations.DigitalInputTypes.Totalizer);
+                            filters.Add((int)DigitalInputBL.FilterId.Off);
                             break;
                     }
                 }
@@ -81,7 +79,7 @@ namespace ElreLio.Controllers
             //get all digital inputs for project in a list
             var sal = new DigitalInputSAL() { SpecialUserId = UserId };
             List<DigitalInputLookupData> digitalInputs = null;
-            var statusFilter = new List<int>() { (int)Enumerations.DataQualityStates.OK };
+            var statusFilter = new List<int>() { (int)1 };
 
             // A positive domainId takes precedence; otherwise the field unit id is used, including
             // the default 0.
@@ -173,9 +171,9 @@ namespace ElreLio.Controllers
             var service = new DigitalInputSAL() { SpecialUserId = UserId };
             List<DI> digitalInputs = null;
             if (domainId > 0)
-                digitalInputs = await service.GetDIsInDomainAsync(domainId);
+                digitalInputs = await service.GetDIsInDomainAsync(domainId, IccEntityType.None, null, null);
             else
-                digitalInputs = await service.GetDIsInFieldUnitAsync(fieldUnitId);
+                digitalInputs = await service.GetDIsInFieldUnitAsync(fieldUnitId, IccEntityType.None, null, null);
 
             // Each field unit is sampled once even when it holds several inputs.
             List<int> fids = new List<int>();
@@ -241,7 +239,7 @@ namespace ElreLio.Controllers
             var service = new DigitalInputSAL() { SpecialUserId = UserId };
             var dis = await service.Get(elemsed);
             var statusData = new List<object>();
-            var fieldUnits = await ElreLioUtils.GetFieldUnits<SYTAREX.Domain.DI>(IccEntityType.DI, dis);
+            var fieldUnits = await ElreLioUtils.GetFieldUnits<SYTAREX.Domain.DI>(IccEntityType.DigitalInput, dis);
             foreach (var di in dis)
             {
                 var m = new DigitalInputModel(di, fieldUnits[di.FieldUnitId], UtcOffset);

@@ -48,34 +48,34 @@ namespace ElreLio.Controllers
                 switch (i)
                 {
                     case 1:
-                        filters.Add((int)DigitalOutputFilters.Open);
+                        filters.Add((int)DigitalOutputBL.FilterId.AutoOpen);
                         break;
                     case 2:
-                        filters.Add((int)DigitalOutputFilters.Close);
+                        filters.Add((int)DigitalOutputBL.FilterId.Close);
                         break;
                     case 4:
-                        filters.Add((int)DigitalOutputFilters.Disabled);
+                        filters.Add((int)DigitalOutputBL.FilterId.FreeValve);
                         break;
                     case 8:
-                        filters.Add((int)DigitalOutputFilters.Installed);
+                        filters.Add((int)DigitalOutputBL.FilterId.MainLineValve);
                         break;
                     case 16:
-                        filters.Add((int)DigitalOutputFilters.NonInstalled);
+                        filters.Add((int)DigitalOutputBL.FilterId.FreeValve);
                         break;
                     case 32:
-                        filters.Add((int)DigitalOutputFilters.Discrepant);
+                        filters.Add((int)DigitalOutputBL.FilterId.ManualOpen);
                         break;
                     case 64:
-                        filters.Add((int)DigitalOutputFilters.DecoderCommMalfunction);
+                        filters.Add((int)DigitalOutputBL.FilterId.CommFail);
                         break;
                     case 128:
-                        filters.Add((int)DigitalOutputFilters.MainLineCommMalfunction);
+                        filters.Add((int)DigitalOutputBL.FilterId.MainValve);
                         break;
                     case 256:
-                        filters.Add((int)DigitalOutputFilters.IODeviceNoPresentDescrepant);
+                        filters.Add((int)DigitalOutputBL.FilterId.HardwareFail);
                         break;
                     case 512:
-                        filters.Add((int)DigitalOutputFilters.Alarms);
+                        filters.Add((int)DigitalOutputBL.FilterId.HardwareFail);
                         break;
                 }
             }
@@ -97,7 +97,7 @@ namespace ElreLio.Controllers
             // This sets the service's user from the UserId property, not the userId parameter,
             // which goes unused in this method.
             service.SpecialUserId = UserId;
-            var digitalOutputView = new List<int> { (int)DigitalOutputView.DOValve };
+            var digitalOutputView = new List<int> { (int)IccEntityType.DigitalOutput };
 
             Task<List<SYTAREX.Service.Interfaces.DataEntities.DigitalOutputLookupData>> task;
 
@@ -179,11 +179,11 @@ namespace ElreLio.Controllers
 
             if (domainId > 0)
             {
-                doValves = await service.GetInDomain(domainId);
+                doValves = await service.GetInDomain(domainId, false, true, false);
             }
             else
             {
-                doValves = await service.GetByFieldUnitId(fieldUnitId);
+                doValves = await service.GetByFieldUnitId(fieldUnitId, false, true, false);
             }
             List<int> fieldUnitIds = new List<int>();
             foreach (var v in doValves)
@@ -248,21 +248,21 @@ namespace ElreLio.Controllers
 
                 if (service.MainLinesLookup != null)
                 {
-                    foreach (var ml in service.MainLinesLookup)
+                    foreach (var mainLine in service.MainLinesLookup)
                     {
-                        if (!mapMainLines.ContainsKey(ml.Id))
+                        if (!mapMainLines.ContainsKey(mainLine.Id))
                         {
-                            mapMainLines.Add(ml.Id, ml);
+                            mapMainLines.Add(mainLine.Id, mainLine);
                         }
                     }
                 }
                 if (service.FertPumpsLookup != null)
                 {
-                    foreach (var fp in service.FertPumpsLookup)
+                    foreach (var fertPump in service.FertPumpsLookup)
                     {
-                        if (!mapFertPumps.ContainsKey(fp.Id))
+                        if (!mapFertPumps.ContainsKey(fertPump.Id))
                         {
-                            mapFertPumps.Add(fp.Id, fp);
+                            mapFertPumps.Add(fertPump.Id, fertPump);
                         }
                     }
                 }
@@ -301,7 +301,7 @@ namespace ElreLio.Controllers
                         ml = mapMainLines[v.OwnerID];
                     }
                 }
-                else if (v.OwnerType == (int)IccEntityType.FertilizerPump)
+                else if (v.OwnerType == (int)IccEntityType.FertPump)
                 {
                     if (mapFertPumps.ContainsKey(v.OwnerID))
                     {
@@ -433,7 +433,7 @@ namespace ElreLio.Controllers
             var dos = await service.Get(ids);
 
             var statusData = new List<object>();
-            var mapFieldUnits = await ElreLioUtils.GetFieldUnits(IccEntityType.DOValve, dos);
+            var mapFieldUnits = await ElreLioUtils.GetFieldUnits(IccEntityType.DigitalOutput, dos);
 
             foreach (var v in dos)
             {
@@ -459,7 +459,7 @@ namespace ElreLio.Controllers
 
             var fieldUnitSAL = new SYTAREX.Application.FieldUnitSAL();
             // doValve is dereferenced without a null check, so an unknown id throws here.
-            var fu = await fieldUnitSAL.GetById(doValve.FieldUnitId);
+            var fu = await fieldUnitSAL.GetById(doValve.FieldUnitId, false, false);
             var model = new DigitalOutputModel(doValve, fu, this.UtcOffset);
 
             model.PhysicalConnection = await ElreLioUtils.FillPhysicalConnectionStr(doValve.FieldUnitId, doValve.PhysicalConnectionType, doValve.IOModuleId, doValve.IOModuleChannel);

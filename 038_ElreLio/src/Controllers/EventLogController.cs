@@ -342,7 +342,7 @@ namespace ElreLio.Controllers
                     FertPumpSAL fertPumpSAL = new FertPumpSAL() { SpecialUserId = this.UserId };
                     await fertPumpSAL.ResetAlarmFertPump(objectId);
                     break;
-                case IccEntityType.PROGRAM:
+                case IccEntityType.IrrigationProgram:
                     IrrigationProgram_SAL irrProgSAL = new IrrigationProgram_SAL() { SpecialUserId = this.UserId };
                     await irrProgSAL.ResetAlarm(objectId, false);
                     break;

@@ -91,11 +91,11 @@ namespace ElreLio.Controllers
 
             // Fetch data
             var filter1 = new List<int>() { 1 };
-            var data = domainId > 0 ? await externalFlagSAL.GetByDomain(domainId, tracking: true, entityType: IccEntityType.None, openCloseFilters: filters, sampleFilters: filter1)
-                                 : await externalFlagSAL.GetByFieldUnitId(fieldUnitId, tracking: true, entityType: IccEntityType.None, openCloseFilters: filters, sampleFilters: filter1);
+            var data = domainId > 0 ? await externalFlagSAL.GetByDomain(domainId, true, IccEntityType.None, filters)
+                                 : await externalFlagSAL.GetByFieldUnitId(fieldUnitId, true, IccEntityType.None, filters);
 
             // Cache misc data
-            var fieldUnits = await ElreLioUtils.GetFieldUnits(IccEntityType.EF, data);
+            var fieldUnits = await ElreLioUtils.GetFieldUnits(IccEntityType.ExternalFlag, data);
 
             // Build models
             var models = new List<ExternalFlagModel>();
@@ -191,11 +191,11 @@ namespace ElreLio.Controllers
             List<ExternalFlag> data = null;
             if (domainId > 0)
             {
-                data = await service.GetByDomain(domainId, tracking: false, entityType: IccEntityType.None);
+                data = await service.GetByDomain(domainId, true, IccEntityType.None);
             }
             else
             {
-                data = await service.GetByFieldUnitId(fieldUnitId, tracking: false, entityType: IccEntityType.None);
+                data = await service.GetByFieldUnitId(fieldUnitId, true, IccEntityType.None);
             }
 
             // Get field unit ids
@@ -274,7 +274,7 @@ namespace ElreLio.Controllers
             var statusData = new List<object>();
 
             // Cache misc data
-            var fieldUnits = await ElreLioUtils.GetFieldUnits(IccEntityType.EF, flags);
+            var fieldUnits = await ElreLioUtils.GetFieldUnits(IccEntityType.ExternalFlag, flags);
 
             foreach (var f in flags)
             {

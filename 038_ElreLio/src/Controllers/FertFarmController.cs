@@ -40,10 +40,10 @@ namespace ElreLio.Controllers
                     switch (n)
                     {
                         case 1:
-                            filters.Add((int)FertFarmStatus.InUse);
+                            filters.Add((int)FertFarmBL.FilterId.InUse);
                             break;
                         case 2:
-                            filters.Add((int)FertFarmStatus.NotInUse);
+                            filters.Add((int)FertFarmBL.FilterId.Free);
                             break;
                     }
                 }
@@ -68,16 +68,16 @@ namespace ElreLio.Controllers
             // A positive domainId takes precedence, and fieldUnitId is then not used.
             if (domainId > 0)
             {
-                fertFarmsTask = service.GetBydomain(domainId, true, SytarexEntityType.None, filters, visibilityFilters); 
+                fertFarmsTask = service.GetBydomain(domainId, true, IccEntityType.None, filters, visibilityFilters); 
             }
             else
             {
-                fertFarmsTask = service.GetByFieldUnit(fieldUnitId, true, SytarexEntityType.None, filters, visibilityFilters);
+                fertFarmsTask = service.GetByFieldUnit(fieldUnitId, true, IccEntityType.None, filters, visibilityFilters);
             }
             await fertFarmsTask;
             var fertFarms = fertFarmsTask.Result;
 
-            var mapFieldUnits = await ElreLioUtils.GetFieldUnits<FertFarm>(SytarexEntityType.FertFarm, fertFarms);
+            var mapFieldUnits = await ElreLioUtils.GetFieldUnits<FertFarm>(IccEntityType.FertFarm, fertFarms);
 
             var models = new List<FertFarmModel>();
 
@@ -199,7 +199,7 @@ namespace ElreLio.Controllers
             // status flags. Otherwise it keeps whatever value the model constructor gave it.
             foreach (var fp in service.FertPumps)
             {
-                if (fp.FertFarmID == ff.Id && (fp.Status & (int)FertPumpStatus.ON) != 0)
+                if (fp.FertFarmID == ff.Id && (fp.Status & (int)FertPump.FertPumpStatuses.InUse) != 0)
                 {
                     model.InUse = true;
                 }

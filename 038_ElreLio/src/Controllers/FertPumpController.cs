@@ -131,7 +131,7 @@ namespace ElreLio.Controllers
                 var meterService = new MeterDI_SAL();
                 await meterService.Sample(0, fertPump.MeterID);
             }
-            await service.Sample(fertPump.FieldUnitID, requestWR: true);
+            await service.Sample(fertPump.FieldUnitID);
             return Json(new { notexist = false });
         }
 
@@ -145,16 +145,16 @@ namespace ElreLio.Controllers
             service.SpecialUserId = UserId;
             List<FertPump> stations = null;
             if (domainId > 0)
-                stations = await service.GetFromDomain(domainId);
+                stations = await service.GetFromDomain(domainId, false, true);
             else
-                stations = await service.GetFromFieldUnit(fieldUnitId);
+                stations = await service.GetFromFieldUnit(fieldUnitId, false, true);
             var fieldunitids = new List<int>();
             foreach (var fert in stations)
             {
                 if (!fieldunitids.Contains(fert.FieldUnitID))
                     fieldunitids.Add(fert.FieldUnitID);
             }
-            await service.Sample(fieldunitids, requestWR: true);
+            await service.Sample(fieldunitids);
             return Json(new { });
         }
 
@@ -195,7 +195,7 @@ namespace ElreLio.Controllers
         {
             var service = new FertPumpSAL();
             service.SpecialUserId = UserId;
-            var fertPumps = await service.GetByIds(new List<int>() { id }, navDomain: true, navDevices: true);
+            var fertPumps = await service.GetByIds(new List<int>() { id }, true, true);
             var fertPump = fertPumps.FirstOrDefault();
             if (fertPump == null)
                 return null;

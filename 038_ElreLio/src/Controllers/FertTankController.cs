@@ -1,7 +1,5 @@
 using SYTAREX.Application;
-using SYTAREX.Application.Interfaces;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Lookup;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces.DataEntities;
 using ElreLio.AppLogic;
@@ -200,7 +198,7 @@ namespace ElreLio.Controllers
             var success = await LoginUser();
             if (!success) return UserNotAuthenticate();
 
-            const int fertQttUnit = (int)Unit.EntityUnits.VolumeFertTank;
+            const int fertQttUnit = (int)Unit.Units.Liter;
 
             FertTank_SAL service = new FertTank_SAL { SpecialUserId = UserId };
 
@@ -233,7 +231,7 @@ namespace ElreLio.Controllers
             var success = await LoginUser();
             if (!success) return UserNotAuthenticate();
 
-            const int fertQttUnit = (int)Unit.EntityUnits.VolumeFertTank;
+            const int fertQttUnit = (int)Unit.Units.Liter;
 
             FertTank_SAL service = new FertTank_SAL { SpecialUserId = UserId };
 

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using System.Web.Mvc;
 using ElreLio.AppLogic;
 using SYTAREX.Service.Interfaces;
-using ICC.App.Helper;
+using SYTAREX.Application.Helper;
 using SYTAREX.Service.Helper;
 using SYTAREX.Application;
 using SYTAREX.Domain;
@@ -43,8 +43,8 @@ namespace ElreLio.Controllers
             if (!await LoginUser()) return UserNotAuthenticate();
 
             List<int> list = new List<int>();
-            // The status argument is a comma-separated list of single flag values, e.g. "1,8"
-            // selects hardware communication and pressure status. Entries that are not numbers,
+            // The status argument is a comma-separated list of single flag values, bit n standing
+            // for field unit filter n + 1, e.g. "1,8" selects the OK and comm-paused units. Entries that are not numbers,
             // are zero or less, or match no listed flag are ignored, so an empty string means no
             // status filter.
             foreach (string statusString in status.Split(','))
@@ -56,16 +56,16 @@ namespace ElreLio.Controllers
                     {
                         switch (fltr)
                         {
-                            case 0x00000001: list.Add((int)IccEntityType.STATUS_HW_COMMUNICATION); break;
-                            case 0x00000002: list.Add((int)IccEntityType.STATUS_PIU_COMMUNICATION); break;
-                            case 0x00000004: list.Add((int)IccEntityType.STATUS_HW_CONTROL); break;
-                            case 0x00000008: list.Add((int)IccEntityType.STATUS_HW_PRESSURE); break;
-                            case 0x00000010: list.Add((int)IccEntityType.ALARM_INFORMATION); break;
-                            case 0x00000020: list.Add((int)IccEntityType.ALARM_DELIVERY); break;
-                            case 0x00000040: list.Add((int)IccEntityType.ALARM_BATTERY); break;
-                            case 0x00000080: list.Add((int)IccEntityType.ALARM_FLOW); break;
-                            case 0x00000100: list.Add((int)IccEntityType.ALARM_WAKEUP_IP); break;
-                            case 0x00000200: list.Add((int)IccEntityType.STATUS_MODEM); break;
+                            case 0x00000001: list.Add((int)FieldUnitBL.FilterId.OK); break;
+                            case 0x00000002: list.Add((int)FieldUnitBL.FilterId.CommFail); break;
+                            case 0x00000004: list.Add((int)FieldUnitBL.FilterId.HardwareFail); break;
+                            case 0x00000008: list.Add((int)FieldUnitBL.FilterId.CommPaused); break;
+                            case 0x00000010: list.Add((int)FieldUnitBL.FilterId.IrrigationPaused); break;
+                            case 0x00000020: list.Add((int)FieldUnitBL.FilterId.FU_Type_Ace); break;
+                            case 0x00000040: list.Add((int)FieldUnitBL.FilterId.FU_Type_M); break;
+                            case 0x00000080: list.Add((int)FieldUnitBL.FilterId.FU_Type_XL); break;
+                            case 0x00000100: list.Add((int)FieldUnitBL.FilterId.FU_Type_XM); break;
+                            case 0x00000200: list.Add((int)FieldUnitBL.FilterId.UploadDownloadNeeded); break;
                         };
                     }
                 }
@@ -87,25 +87,25 @@ namespace ElreLio.Controllers
             var service = new FieldUnitSAL { SpecialUserId = UserId };
             List<FieldUnit> mylist = null;
 
-            List<int> streamtypes = new List<int> { (int)IccEntityType.STREAM_DATA_BASIC_TYPE };
+            List<int> streamtypes = new List<int> { (int)IccEntityType.None };
 
 			// A domain id takes precedence over a unit id; with neither given, all units are
 			// loaded.
 			if (domainId > 0)
             {
-                var task = service.GetByDomain(domainId, true, true, IccEntityType.SYSTEM, filters, streamtypes);
+                var task = service.GetByDomain(domainId, true, true, IccEntityType.None, filters, streamtypes);
                 await task;
                 mylist = task.Result;
 			}
 			else if (fieldUnitId > 0)
 			{
-				var fu = await service.GetById(fieldUnitId, true, true, IccEntityType.SYSTEM, filters, streamtypes);
+				var fu = await service.GetById(fieldUnitId, true, true, IccEntityType.None, filters, streamtypes);
 				// A missing unit still yields a one-item list whose item is null.
 				mylist = new List<FieldUnit>() { fu };
 			}
             else
             {
-				var task = service.GetAll(true, true, true, IccEntityType.SYSTEM, filters, streamtypes);
+				var task = service.GetAll(true, true, true, IccEntityType.None, filters, streamtypes);
 				await task;
 				mylist = task.Result;
 			}
@@ -166,7 +166,7 @@ namespace ElreLio.Controllers
 
             var service = new FieldUnitSAL();
             // No status or stream filters are passed here, unlike the list load.
-            var fu = await service.GetById(id, true, true, IccEntityType.SYSTEM, null, null);
+            var fu = await service.GetById(id, true, true, IccEntityType.None, null, null);
 
             var fum = await GetModel(fu, service, true);
             if (fum == null)
@@ -181,7 +181,7 @@ namespace ElreLio.Controllers
         internal async Task<FieldUnitModel> GetModel(int id)
         {
             var service = new FieldUnitSAL { SpecialUserId = UserId };
-            var fu = await service.GetById(id, true, true, IccEntityType.SYSTEM, null, null);
+            var fu = await service.GetById(id, true, true, IccEntityType.None, null, null);
             if (fu == null) return null;
 
             return await GetModel(fu, service);
@@ -350,7 +350,7 @@ namespace ElreLio.Controllers
 				links = await service.GetAvailableLinks();
 				// On a service error or a null result the previous cache and lookup tables are
 				// left untouched, so details pages keep using the last good link list.
-				if (service.ErrorCode != IccServerErrorCodes.Ok || links == null) return false;
+				if (service.ErrorCode != SytarexServerErrorCodes.Ok || links == null) return false;
 				cachedLinks = links;
 				cachedLinkTime = DateTime.Now;
 			}
@@ -391,7 +391,7 @@ namespace ElreLio.Controllers
 			var service = new FieldUnitSAL { SpecialUserId = UserId };
 			// The unit is loaded without the extra data the list and details views request, since
 			// only its coordinates are changed.
-			var fu = await service.GetById(id, false, false, IccEntityType.SYSTEM, null, null);
+			var fu = await service.GetById(id, false, false, IccEntityType.None, null, null);
 			if (fu == null)
                 return Json(new { error = true });
 

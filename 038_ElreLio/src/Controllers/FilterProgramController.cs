@@ -36,25 +36,25 @@ namespace ElreLio.Controllers
                 int sInt = 0;
                 if (int.TryParse(s, out sInt) && sInt > 0)
                 {
-                    if (sInt == (int)FilterProgramStatusFilter.Fault)
+                    if (sInt == (int)1)
                     {
                         //Do nothing. Fault status is not available in FilterProgram.
                     }
-                    else if (sInt == (int)FilterProgramStatusFilter.Alarm)
+                    else if (sInt == (int)2)
                     {
-                        intStatus.Add((int)FilterProgramStatus.Alarm);
+                        intStatus.Add((int)FilterProgramBL.FilterId.Flushing);
                     }
-                    else if (sInt == (int)FilterProgramStatusFilter.Warning)
+                    else if (sInt == (int)4)
                     {
-                        intStatus.Add((int)FilterProgramStatus.Warning);
+                        intStatus.Add((int)FilterProgramBL.FilterId.ProgramOpen);
                     }
-                    else if (sInt == (int)FilterProgramStatusFilter.NonCritical)
+                    else if (sInt == (int)8)
                     {
-                        intStatus.Add((int)FilterProgramStatus.NonCritical);
+                        intStatus.Add((int)FilterProgramBL.FilterId.ManualOpen);
                     }
-                    else if (sInt == (int)FilterProgramStatusFilter.Unreachable)
+                    else if (sInt == (int)16)
                     {
-                        intStatus.Add((int)FilterProgramStatus.Unreachable);
+                        intStatus.Add((int)FilterProgramBL.FilterId.Close);
                     }
                 }
             }
@@ -137,9 +137,9 @@ namespace ElreLio.Controllers
             var serv = new FilterProgramSAL { SpecialUserId = UserId };
             List<FilterProgram> filterPrograms = null;            
             if (domainId > 0)
-                filterPrograms = await serv.GetFromDomain(domainId);
+                filterPrograms = await serv.GetFromDomain(domainId, false, true);
             else
-                filterPrograms = await serv.GetFromFieldUnit(fieldUnitId);
+                filterPrograms = await serv.GetFromFieldUnit(fieldUnitId, false, true);
 
             var fieldUnitIds = new List<int>();
             foreach (var fp in filterPrograms)
@@ -218,12 +218,12 @@ namespace ElreLio.Controllers
 
                     if (mainline.MeterID > 0)
                     {
-                        if (mainline.MeterType == (short)IrrigationTools.Meter.MeterType.Meter)
+                        if (mainline.MeterType == (short)IccEntityType.MeterDI)
                         {
                             MeterLookupData meter = mlService.Meter_Lookup.Where(m => m.Id == mainline.MeterID).FirstOrDefault();
                             await model.PrepareAllData(meter, DPInput, valvesList, valveToClose, mainline, doLkpList);
                         }
-                        else if (mainline.MeterType == (short)IrrigationTools.Meter.MeterType.VirtualMeter)
+                        else if (mainline.MeterType == (short)IccEntityType.VirtualMeter)
                         {
                             MeterLookupData meter = mlService.VirtualMeter_Lookup.Where(m => m.Id == mainline.MeterID).FirstOrDefault();
                             await model.PrepareAllData(meter, DPInput, valvesList, valveToClose, mainline, doLkpList);
@@ -232,7 +232,7 @@ namespace ElreLio.Controllers
                 }
             }
             else            
-                await model.PrepareAllData(null, DPInput, valvesList, valveToClose);
+                await model.PrepareAllData(null, DPInput, valvesList, valveToClose, null, null);
 
             return model;
         }

@@ -45,13 +45,13 @@ namespace ElreLio.Controllers
             // domainId takes precedence: when it is above zero, fieldUnitId is ignored. With both
             // left at their default of zero, the field-unit lookup runs with id 0.
             if (domainId > 0)
-                list = await service.GetByDomain(domainId, false, IccEntityType.Null);
+                list = await service.GetByDomain(domainId, false, IccEntityType.None);
             else
-                list = await service.GetByFieldUnitId(fieldUnitId, false, false, IccEntityType.Null);
+                list = await service.GetByFieldUnitId(fieldUnitId, false, false, IccEntityType.None);
 
             // Service failures come back as an ordinary JSON body with error and code fields, not
             // as an HTTP error status. Callers must check for the error field before reading rows.
-            if (service.ErrorCode != IccServerErrorCodes.NoError)
+            if (service.ErrorCode != SytarexServerErrorCodes.NoError)
                 return Json(new { error = service.ErrorMessage, code = (int)service.ErrorCode }, JsonRequestBehavior.AllowGet);
 
             // Builds the field unit lookup from the fetched entities so UpdateList can attach
@@ -90,9 +90,9 @@ namespace ElreLio.Controllers
             if (domainId > 0)
                 list = await service.GetBydomain(domainId);
             else
-                list = await service.GetByFieldUnit(fieldUnitId, false, IccEntityType.Null);
+                list = await service.GetByFieldUnit(fieldUnitId, false, IccEntityType.None);
 
-            if (service.ErrorCode != IccServerErrorCodes.NoError)
+            if (service.ErrorCode != SytarexServerErrorCodes.NoError)
                 return Json(new { error = service.ErrorMessage, code = (int)service.ErrorCode }, JsonRequestBehavior.AllowGet);
 
 
@@ -129,7 +129,7 @@ namespace ElreLio.Controllers
             else
                 list = await service.GetFromFieldUnit(fieldUnitId, true, false);
 
-            if (service.ErrorCode != IccServerErrorCodes.NoError)
+            if (service.ErrorCode != SytarexServerErrorCodes.NoError)
                 return Json(new { error = service.ErrorMessage, code = (int)service.ErrorCode }, JsonRequestBehavior.AllowGet);
 
 
@@ -185,7 +185,7 @@ namespace ElreLio.Controllers
             else
                 list = await service.GetByFieldUnit(fieldUnitId, true);
 
-            if (service.ErrorCode != IccServerErrorCodes.NoError)
+            if (service.ErrorCode != SytarexServerErrorCodes.NoError)
                 return Json(new { error = service.ErrorMessage, code = (int)service.ErrorCode }, JsonRequestBehavior.AllowGet);
 
 
@@ -221,7 +221,7 @@ namespace ElreLio.Controllers
             else
                 list = await service.GetFromFieldUnit(fieldUnitId, false, false);
 
-            if (service.ErrorCode != IccServerErrorCodes.NoError)
+            if (service.ErrorCode != SytarexServerErrorCodes.NoError)
                 return Json(new { error = service.ErrorMessage, code = (int)service.ErrorCode }, JsonRequestBehavior.AllowGet);
 
 
@@ -258,13 +258,13 @@ namespace ElreLio.Controllers
 
             // The same CalcValueSAL call serves both the digital and the analog action. Only the
             // entity type passed in selects which set is returned.
-            list = await service.GetCalcValues(IccEntityType.CalcValueDigital);
+            list = await service.GetCalcValues(IccEntityType.CalcValueDigital, false, false);
 
-            if (service.ErrorCode != IccServerErrorCodes.NoError)
+            if (service.ErrorCode != SytarexServerErrorCodes.NoError)
                 return Json(new { error = service.ErrorMessage, code = (int)service.ErrorCode }, JsonRequestBehavior.AllowGet);
 
 
-            var fList = this.UpdateList(list, iccType, defaultZoom);
+            var fList = this.UpdateList(list, iccType, defaultZoom, new Dictionary<int, FieldUnit>());
 
             realTimeData.FillEntitiesData(list, iccType, CalcValueBL.RealtimeDatabaseProperties, service.TimeStamp);
             log("Exit GetUserCalcDigital");
@@ -289,14 +289,14 @@ namespace ElreLio.Controllers
             CalcValueSAL service = new CalcValueSAL();
             List<CalcValue> list = null;
 
-            list = await service.GetCalcValues(IccEntityType.CalcValueAnalog);
+            list = await service.GetCalcValues(IccEntityType.CalcValueAnalog, false, false);
 
 
-            if (service.ErrorCode != IccServerErrorCodes.NoError)
+            if (service.ErrorCode != SytarexServerErrorCodes.NoError)
                 return Json(new { error = service.ErrorMessage, code = (int)service.ErrorCode }, JsonRequestBehavior.AllowGet);
 
 
-            var fList = this.UpdateList(list, iccType, defaultZoom);
+            var fList = this.UpdateList(list, iccType, defaultZoom, new Dictionary<int, FieldUnit>());
 
             realTimeData.FillEntitiesData(list, iccType, CalcValueBL.RealtimeDatabaseProperties, service.TimeStamp);
             log("Exit GetUserCalcAnalog");
@@ -354,7 +354,7 @@ namespace ElreLio.Controllers
             else
                 list = await service.GetFromFieldUnit(fieldUnitId, true, false);
 
-            if (service.ErrorCode != IccServerErrorCodes.NoError)
+            if (service.ErrorCode != SytarexServerErrorCodes.NoError)
                 return Json(new { error = service.ErrorMessage, code = (int)service.ErrorCode }, JsonRequestBehavior.AllowGet);
 
 
@@ -435,12 +435,12 @@ namespace ElreLio.Controllers
             else
                 list = await service.GetAll(false, false, false);
 
-            if (service.ErrorCode != IccServerErrorCodes.NoError)
+            if (service.ErrorCode != SytarexServerErrorCodes.NoError)
                 return Json(new { error = service.ErrorMessage, code = (int)service.ErrorCode }, JsonRequestBehavior.AllowGet);
 
 
             // No field unit map here, since the rows are themselves field units.
-            var fList = this.UpdateList(list, iccType, defaultZoom);
+            var fList = this.UpdateList(list, iccType, defaultZoom, new Dictionary<int, FieldUnit>());
 
             realTimeData.FillEntitiesData(list, iccType, FieldUnitBL.RealtimeDatabaseProperties, service.TimeStamp);
             log("Exit GetUserFieldunit");
@@ -468,11 +468,11 @@ namespace ElreLio.Controllers
             List<Scorpio> list;
 
             if (domainId > 0)
-                list = await service.GetByDomainId(domainId);
+                list = await service.GetByDomainId(domainId, false, true);
             else
-                list = await service.GetByFieldUnitId(fieldUnitId);
+                list = await service.GetByFieldUnitId(fieldUnitId, false, true, false);
 
-            if (service.ErrorCode != IccServerErrorCodes.NoError)
+            if (service.ErrorCode != SytarexServerErrorCodes.NoError)
                 return Json(new { error = service.ErrorMessage, code = (int)service.ErrorCode }, JsonRequestBehavior.AllowGet);
 
 
@@ -498,22 +498,22 @@ namespace ElreLio.Controllers
             if (!ActiveUserFilterViews.Map_Hardware)
                 return GetEmptyList();
 
-            IccEntityType iccType = IccEntityType.Piccolo;
+            IccEntityType iccType = IccEntityType.PiccoloXR;
             var defaultZoom = await this.GetDefaultZoom(UserId);
 
             PiccoloSAL service = new PiccoloSAL();
             List<Piccolo> list;
 
             if (domainId > 0)
-                list = await service.GetByDomainId(domainId);
+                list = await service.GetByDomainId(domainId, false, true);
             else
-                list = await service.GetByFieldUnitId(fieldUnitId);
+                list = await service.GetByFieldUnitId(fieldUnitId, false, true, false);
 
-            if (service.ErrorCode != IccServerErrorCodes.NoError)
+            if (service.ErrorCode != SytarexServerErrorCodes.NoError)
                 return Json(new { error = service.ErrorMessage, code = (int)service.ErrorCode }, JsonRequestBehavior.AllowGet);
 
 
-            var fieldUnitsMap = await FillFieldUnitsMap(IccEntityType.Piccolo, list);
+            var fieldUnitsMap = await FillFieldUnitsMap(IccEntityType.PiccoloXR, list);
             var fList = this.UpdateList(list, iccType, defaultZoom, fieldUnitsMap);
 
             realTimeData.FillEntitiesData(list, iccType, PiccoloBL.RealtimeDatabaseProperties, service.TimeStamp);
@@ -542,11 +542,11 @@ namespace ElreLio.Controllers
             List<IRRInetMSlave> list;
 
             if (domainId > 0)
-                list = await service.GetByDomainId(domainId);
+                list = await service.GetByDomainId(domainId, false, true);
             else
-                list = await service.GetByFieldUnitId(fieldUnitId);
+                list = await service.GetByFieldUnitId(fieldUnitId, false, true, false);
 
-            if (service.ErrorCode != IccServerErrorCodes.NoError)
+            if (service.ErrorCode != SytarexServerErrorCodes.NoError)
                 return Json(new { error = service.ErrorMessage, code = (int)service.ErrorCode }, JsonRequestBehavior.AllowGet);
 
 

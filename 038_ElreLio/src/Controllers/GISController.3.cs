@@ -45,13 +45,13 @@ namespace ElreLio.Controllers
             var piu_Service = new PiuSAL();
             List<PIU> elements;
             if (domainId > 0) {
-                elements = await piu_Service.GetByDomainId(domainId);
+                elements = await piu_Service.GetByDomainId(domainId, false, true, false);
             } else {
-                elements = await piu_Service.GetByDomainId(fieldUnitId);
+                elements = await piu_Service.GetByFieldUnitId(fieldUnitId, false, true, false);
             }
 
             // A service failure is returned as JSON with Error and Bug fields instead of throwing.
-            if (piu_Service.ErrorCode != IccServerErrorCodes.NoError)
+            if (piu_Service.ErrorCode != SytarexServerErrorCodes.NoError)
             {
                 return Json(new { Error = piu_Service.ErrorMessage, Bug = (int)piu_Service.ErrorCode }, JsonRequestBehavior.AllowGet);
             }
@@ -125,22 +125,22 @@ namespace ElreLio.Controllers
 
             int? fuid = null;
             switch (iccType) {
-                case IccEntityType.AI:
+                case IccEntityType.AnalogInput:
                     fuid = (e as AI)?.FieldUnitId;
                     break;
-                case IccEntityType.AO:
+                case IccEntityType.AnalogOutput:
                     fuid = (e as AO)?.FieldUnitId;
                     break;
-                case IccEntityType.DI:
+                case IccEntityType.DigitalInput:
                     fuid = (e as DI)?.FieldUnitId;
                     break;
-                case IccEntityType.DOValve:
+                case IccEntityType.DigitalOutput:
                     fuid = (e as DOValve)?.FieldUnitId;
                     break;
                 case IccEntityType.ExternalFlag:
                     fuid = (e as ExternalFlag)?.FieldUnitId;
                     break;
-                case IccEntityType.InternalFlag:
+                case IccEntityType.DummyFlag:
                     // InternalFlag elements are DummyFlag instances.
                     fuid = (e as DummyFlag)?.FieldUnitId;
                     break;
@@ -178,7 +178,7 @@ namespace ElreLio.Controllers
                 case IccEntityType.Scorpio:
                     fuid = (e as Scorpio)?.FieldUnitId;
                     break;
-                case IccEntityType.Piccolo:
+                case IccEntityType.PiccoloXR:
                     fuid = (e as Piccolo)?.FieldUnitId;
                     break;
                 case IccEntityType.PIU:
@@ -187,21 +187,7 @@ namespace ElreLio.Controllers
                 case IccEntityType.IRRInetMSlave:
                     fuid = (e as IRRInetMSlave)?.FieldUnitId;
                     break;
-                case IccEntityType.Meter:
-                    break;
-                case IccEntityType.Program:
-                    break;
-                case IccEntityType.BaseModel:
-                    break;
-                case IccEntityType.Model:
-                    break;
-                case IccEntityType.AlarmEvent:
-                    break;
-                case IccEntityType.Graph:
-                    break;
-                case IccEntityType.Globals:
-                    break;
-                case IccEntityType.GraphDetail:
+                case IccEntityType.IrrigationProgram:
                     break;
             }
 
@@ -225,7 +211,7 @@ namespace ElreLio.Controllers
             
             if (this.elementsMap == null)
             {
-                return Json(new { Error = IccDictionary.Reports_NoDataInRange, Bug = -1 }, JsonRequestBehavior.AllowGet);
+                return Json(new { Error = SytarexDictionary.Reports_NoDataInRange, Bug = -1 }, JsonRequestBehavior.AllowGet);
             }
 
             var list = new List<object>();
@@ -316,28 +302,28 @@ namespace ElreLio.Controllers
             var text = string.Empty;
             switch (k)
             {
-                case IccEntityType.AI:
+                case IccEntityType.AnalogInput:
                     AI ai = e as AI;
 
                     img = GIS_BL.GetAnalogInputImage(ai, fu);
                     text = Utilities.GetFormattedValue(ai.Value, ai.IOSample?.DecimalPlaces ?? 0, CacheData.Cache.GetUnit(ai.Unit ?? 0)?.Abbreviation ?? string.Empty);
                     break;
-                case IccEntityType.AO:
+                case IccEntityType.AnalogOutput:
                     AO ao = e as AO;
 
                     img = GIS_BL.GetAnalogOutputImage(ao, fu);
                     text = Utilities.GetFormattedValue(ao.Value, ao.IOSample?.DecimalPlaces ?? 0, CacheData.Cache.GetUnit(ao.Unit ?? 0)?.Abbreviation ?? string.Empty);
                     break;
-                case IccEntityType.DI:
+                case IccEntityType.DigitalInput:
                     img = GIS_BL.GetDigitalInputImage(e as DI, fu);
                     break;
-                case IccEntityType.DOValve:
+                case IccEntityType.DigitalOutput:
                     img = GIS_BL.GetDigitalOutputImage(e as DOValve, fu);
                     break;
                 case IccEntityType.ExternalFlag:
                     img = GIS_BL.GetExternalFlagImage(e as ExternalFlag, fu);
                     break;
-                case IccEntityType.InternalFlag:
+                case IccEntityType.DummyFlag:
                     img = GIS_BL.GetInternalFlagImage(e as DummyFlag, fu);
                     break;
                 case IccEntityType.LogicFlag:
@@ -349,13 +335,13 @@ namespace ElreLio.Controllers
                     img = GIS_BL.GetMeterImage(meter, fu);
                     // Flow is converted from litres per second into the meter's own unit before
                     // formatting. An unknown unit id leaves the abbreviation empty.
-                    text = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.LperSec, CacheData.Cache.GetUnit(meter.FlowUnit ?? 0), meter.Flow), meter.IOSample?.DecimalPlaces ?? 0, CacheData.Cache.GetUnit(meter.FlowUnit ?? 0)?.Abbreviation ?? string.Empty);
+                    text = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.LiterPerSecond, CacheData.Cache.GetUnit(meter.FlowUnit ?? 0), meter.Flow), meter.IOSample?.DecimalPlaces ?? 0, CacheData.Cache.GetUnit(meter.FlowUnit ?? 0)?.Abbreviation ?? string.Empty);
                     break;
                 case IccEntityType.VirtualMeter:
                     VirtualMeter vmeter = e as VirtualMeter;
 
                     img = GIS_BL.GetVirtualMeterImage(vmeter, fu);
-                    text = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.LperSec, CacheData.Cache.GetUnit(vmeter.FlowUnit ?? 0), vmeter.Flow), vmeter.IOSample?.DecimalPlaces ?? 0, CacheData.Cache.GetUnit(vmeter.FlowUnit ?? 0)?.Abbreviation ?? string.Empty);
+                    text = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.LiterPerSecond, CacheData.Cache.GetUnit(vmeter.FlowUnit ?? 0), vmeter.Flow), vmeter.IOSample?.DecimalPlaces ?? 0, CacheData.Cache.GetUnit(vmeter.FlowUnit ?? 0)?.Abbreviation ?? string.Empty);
                     break;
                 case IccEntityType.SensorDI:
                     SensorDI sensor = e as SensorDI;
@@ -375,7 +361,7 @@ namespace ElreLio.Controllers
                 case IccEntityType.Scorpio:
                     img = GIS_BL.GetVelvetroImage(e as Scorpio, fu);
                     break;
-                case IccEntityType.Piccolo:
+                case IccEntityType.PiccoloXR:
                     img = GIS_BL.GetPiccoloXRImage(e as Piccolo, fu);
                     break;
                 case IccEntityType.IRRInetMSlave:
@@ -394,7 +380,7 @@ namespace ElreLio.Controllers
 
                     // Only a MeterDI flow meter gives the pump any text. Other meter types, or a
                     // MeterID of 0 or less, leave the text empty.
-                    if(fp.MeterID > 0 && fp.MeterType == (int)ElementTypeInFertPump.MeterDI)
+                    if(fp.MeterID > 0 && fp.MeterType == (int)IccEntityType.MeterDI)
                     {
                         // With a FertPumpSAL, values come from its lookup list, which belongs to
                         // the same load. Otherwise the current real-time element is used.
@@ -405,7 +391,7 @@ namespace ElreLio.Controllers
                                 if(item.Id == fp.MeterID)
                                 {
                                     var unit = CacheData.Cache.GetUnit(item.FlowUnit);
-                                    text = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.LperSec, unit, item.Flow), item.DecimalPlaces, unit?.Abbreviation ?? string.Empty);
+                                    text = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.LiterPerSecond, unit, item.Flow), item.DecimalPlaces, unit?.Abbreviation ?? string.Empty);
                                     break;
                                 }
                             }
@@ -414,7 +400,7 @@ namespace ElreLio.Controllers
                         {
                             if (realTimeData.GetElement(IccEntityType.MeterDI, fp.MeterID) is MeterDI meterDi)
                             {
-                                text = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.LperSec, CacheData.Cache.GetUnit(meterDi.FlowUnit ?? 0), meterDi.Flow), meterDi.IOSample?.DecimalPlaces ?? 0, CacheData.Cache.GetUnit(meterDi.FlowUnit ?? 0)?.Abbreviation ?? string.Empty);
+                                text = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.LiterPerSecond, CacheData.Cache.GetUnit(meterDi.FlowUnit ?? 0), meterDi.Flow), meterDi.IOSample?.DecimalPlaces ?? 0, CacheData.Cache.GetUnit(meterDi.FlowUnit ?? 0)?.Abbreviation ?? string.Empty);
                             }
                         }
                     }
@@ -455,14 +441,14 @@ namespace ElreLio.Controllers
                     // The lookup lists on the service are used when the service is a MainLineSAL.
                     // Any other service, including null, falls back to the real-time cache.
                     if (service is MainLineSAL mainLineSAL) {
-                        if (mainLine.MeterID > 0 && mainLine.MeterType == (int)ElementTypeInMainline.MeterDI) {
+                        if (mainLine.MeterID > 0 && mainLine.MeterType == (int)IccEntityType.MeterDI) {
                             foreach (var item in mainLineSAL.Meter_Lookup) {
                                 if (item.Id == mainLine.MeterID) {
                                     meterData = item;
                                     break;
                                 }
                             }
-                        } else if (mainLine.MeterID > 0 && mainLine.MeterType == (int)ElementTypeInMainline.VirtualMeter) {
+                        } else if (mainLine.MeterID > 0 && mainLine.MeterType == (int)IccEntityType.VirtualMeter) {
                             foreach (var item in mainLineSAL.VirtualMeter_Lookup) {
                                 if (item.Id == mainLine.MeterID) {
                                     meterData = item;
@@ -473,25 +459,25 @@ namespace ElreLio.Controllers
 
                         if (meterData != null) {
                             var unit = CacheData.Cache.GetUnit(meterData.FlowUnit);
-                            text = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.LperSec, unit, meterData.Flow), meterData.DecimalPlaces, unit?.Abbreviation ?? string.Empty);
+                            text = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.LiterPerSecond, unit, meterData.Flow), meterData.DecimalPlaces, unit?.Abbreviation ?? string.Empty);
                         }
 
                     } else if (realTimeData != null && mainLine.MeterID > 0) {
-                        if (mainLine.MeterType == (int)ElementTypeInMainline.MeterDI) {
+                        if (mainLine.MeterType == (int)IccEntityType.MeterDI) {
                             if (realTimeData.GetElement(IccEntityType.MeterDI, mainLine.MeterID) is MeterDI meterDi) {
-                                text = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.LperSec, CacheData.Cache.GetUnit(meterDi.FlowUnit ?? 0), meterDi.Flow), meterDi.IOSample?.DecimalPlaces ?? 0, CacheData.Cache.GetUnit(meterDi.FlowUnit ?? 0)?.Abbreviation ?? string.Empty);
+                                text = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.LiterPerSecond, CacheData.Cache.GetUnit(meterDi.FlowUnit ?? 0), meterDi.Flow), meterDi.IOSample?.DecimalPlaces ?? 0, CacheData.Cache.GetUnit(meterDi.FlowUnit ?? 0)?.Abbreviation ?? string.Empty);
                             }
-                        } else if (mainLine.MeterType == (int)ElementTypeInMainline.VirtualMeter) {
+                        } else if (mainLine.MeterType == (int)IccEntityType.VirtualMeter) {
                             if (realTimeData.GetElement(IccEntityType.VirtualMeter, mainLine.MeterID) is VirtualMeter virtualMeter) {
-                                text = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.LperSec, CacheData.Cache.GetUnit(virtualMeter.FlowUnit ?? 0), virtualMeter.Flow), virtualMeter.IOSample?.DecimalPlaces ?? 0, CacheData.Cache.GetUnit(virtualMeter.FlowUnit ?? 0)?.Abbreviation ?? string.Empty);
+                                text = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.LiterPerSecond, CacheData.Cache.GetUnit(virtualMeter.FlowUnit ?? 0), virtualMeter.Flow), virtualMeter.IOSample?.DecimalPlaces ?? 0, CacheData.Cache.GetUnit(virtualMeter.FlowUnit ?? 0)?.Abbreviation ?? string.Empty);
                             }
                         }
                     }
                     break;
-                case IccEntityType.CalcValue:
+                case IccEntityType.CalcValueDigital:
                     img = GIS_BL.GetCalcValueImage(e as CalcValue);
                     break;
-                case IccEntityType.LevelSensor:
+                case IccEntityType.CalcValueAnalog:
                     // A LevelSensor element is a CalcValue and uses the calculated-value image,
                     // with its value formatted as text.
                     CalcValue level = e as CalcValue;
@@ -529,7 +515,7 @@ namespace ElreLio.Controllers
         {
             var service = new FertFarm_SAL();
             service.SpecialUserId = UserId;
-            var element = await service.Get(id, includeReadOnlyProps: false);
+            var element = await service.Get(id, false);
             if (element == null)
             {
                 return null;

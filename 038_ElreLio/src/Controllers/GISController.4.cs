@@ -8,7 +8,6 @@ using System.Web.Mvc;
 using SYTAREX.Application;
 using SYTAREX.Common;
 using SYTAREX.Domain;
-using SYTAREX.Domain.IOClasses;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces.DataEntities;
 using ElreLio.AppLogic;
@@ -63,10 +62,10 @@ namespace ElreLio.Controllers
                 case IccEntityType.AnalogOutput:
                     fieldUnitId = await FillAnalogOutputInfo(id, ei);
                     break;
-                case IccEntityType.Meter:
+                case IccEntityType.MeterDI:
                     fieldUnitId = await FillMeterInfo(id, ei);
                     break;
-                case IccEntityType.Sensor:
+                case IccEntityType.SensorDI:
                     fieldUnitId = await FillSensorInfo(id, ei);
                     break;
                 case IccEntityType.VirtualMeter:
@@ -75,7 +74,7 @@ namespace ElreLio.Controllers
                 case IccEntityType.VirtualAI:
                     fieldUnitId = await FillVirtualAIInfo(id, ei);
                     break;
-                case IccEntityType.InternalFlag:
+                case IccEntityType.DummyFlag:
                     fieldUnitId = await FillInternalFlagInfo(id, ei);
                     break;
                 case IccEntityType.ExternalFlag:
@@ -105,29 +104,18 @@ namespace ElreLio.Controllers
                 case IccEntityType.Scorpio:
                     fieldUnitId = await FillScorpioInfo(id, ei);
                     break;
-                case IccEntityType.Piccolo:
+                case IccEntityType.PiccoloXR:
                     fieldUnitId = await FillPiccoloXRInfo(id, ei);
                     break;
-                case IccEntityType.IrrinetSlave:
+                case IccEntityType.IRRInetMSlave:
                     fieldUnitId = await FillIRRInetMSlaveInfo(id, ei);
                     break;
-                case IccEntityType.Piu:
+                case IccEntityType.PIU:
                     fieldUnitId = await FillPiuInfo(id, ei);
                     break;
                 // These types show only the name and description, with no details and no owning
                 // field unit.
-                case IccEntityType.Reserved:
-                case IccEntityType.DoserAC:
-                case IccEntityType.Cilindro:
-                case IccEntityType.CompleteRow:
-                case IccEntityType.CommGroup:
-                case IccEntityType.WaterSource:
-                case IccEntityType.ClimateControl:
-                case IccEntityType.Favorite:
                 case IccEntityType.IrrigationProgram:
-                case IccEntityType.FilterCenter:
-                case IccEntityType.DosingCenter:
-                case IccEntityType.Rule:
                     break;
             }
 
@@ -139,7 +127,7 @@ namespace ElreLio.Controllers
             {
                 // Get field unit info
                 var iccService = new FieldUnitSAL();
-                fu = await iccService.GetById(fieldUnitId);
+                fu = await iccService.GetById(fieldUnitId, false, false);
                 if (fu != null)
                 {
                     ElementInfo einfo = GetFieldUnitInfo(fu, false);
@@ -199,7 +187,7 @@ namespace ElreLio.Controllers
             // The Scorpio entity type marks this entry as the physical connection tab.
             // GetElementInfo relies on it to find the entry and remove the rack detail.
             var pcInfo = new ElementInfo();
-            pcInfo.Name = IccDictionary.TabPhysicalConnection;
+            pcInfo.Name = SytarexDictionary.TabPhysicalConnection;
             pcInfo.EntityType = IccEntityType.Scorpio;
             if (physicalConnectionType == IOPhysicalConnectionType.Modbus)
             {
@@ -268,9 +256,9 @@ namespace ElreLio.Controllers
                 ei.ElementType = IccDictionary.DummyFlag;
                 fieldUnitId = d.FieldUnitId;
                 if (d.Status)
-                    ei.Details.Add(IccDictionary.Status, IccDictionary.On);
+                    ei.Details.Add(SytarexDictionary.Status, IccDictionary.On);
                 else
-                    ei.Details.Add(IccDictionary.Status, IccDictionary.Off);
+                    ei.Details.Add(SytarexDictionary.Status, IccDictionary.Off);
 
                 if (d.LastSample.HasValue)
                     ei.Details.Add(IccDictionary.LastSample,
@@ -290,9 +278,9 @@ namespace ElreLio.Controllers
                 ei.ElementType = IccDictionary.ExternalFlag;
                 fieldUnitId = d.FieldUnitId;
                 if (d.Status)
-                    ei.Details.Add(IccDictionary.Status, IccDictionary.On);
+                    ei.Details.Add(SytarexDictionary.Status, IccDictionary.On);
                 else
-                    ei.Details.Add(IccDictionary.Status, IccDictionary.Off);
+                    ei.Details.Add(SytarexDictionary.Status, IccDictionary.Off);
 
                 if (d.LastSample.HasValue)
                     ei.Details.Add(IccDictionary.LastSample,
@@ -312,9 +300,9 @@ namespace ElreLio.Controllers
                 ei.ElementType = IccDictionary.LogicalFlag;
                 fieldUnitId = d.FieldUnitId;
                 if (d.Status)
-                    ei.Details.Add(IccDictionary.Status, IccDictionary.On);
+                    ei.Details.Add(SytarexDictionary.Status, IccDictionary.On);
                 else
-                    ei.Details.Add(IccDictionary.Status, IccDictionary.Off);
+                    ei.Details.Add(SytarexDictionary.Status, IccDictionary.Off);
 
                 if (d.LastSample.HasValue)
                     ei.Details.Add(IccDictionary.LastSample,
@@ -342,7 +330,7 @@ namespace ElreLio.Controllers
                     // to the meter's own unit before they are formatted. If that unit is not in
                     // the cache, the line is left out instead of being shown in the stored unit.
                     var flow = Utilities.GetFormattedValue(
-                        UnitBL.Convert(Unit.Units.L_H, (Unit.Units) flowUnit.Id, meter.Flow),
+                        UnitBL.Convert(Unit.Units.LiterPerHour, (Unit.Units) flowUnit.Id, meter.Flow),
                         meter.IOSample.DecimalPlaces, abbreviation);
                     ei.Details.Add(IccDictionary.CurrnetFlow, flow);
                 }
@@ -352,7 +340,7 @@ namespace ElreLio.Controllers
                 {
                     abbreviation = volUnit.Abbreviation;
                     var acc = Utilities.GetFormattedValue(
-                        UnitBL.Convert(Unit.Units.L, (Unit.Units) volUnit.Id, meter.Accumulator),
+                        UnitBL.Convert(Unit.Units.Liter, (Unit.Units) volUnit.Id, meter.Accumulator),
                         meter.VolumeDecimalPlaces, abbreviation);
                     ei.Details.Add(IccDictionary.Accumulator, acc);
                 }
@@ -375,13 +363,13 @@ namespace ElreLio.Controllers
                         // Only statuses 131 to 134 have a description. Any other alarm status
                         // still adds a failure line, but with an empty text after the colon.
                         if (meter.ProgramStatus == 133)
-                            statusDesc = IccDictionary.IrrigationProgramDef_StatusUnOpen;
+                            statusDesc = SytarexDictionary.IrrigationProgramDef_StatusUnOpen;
                         else if (meter.ProgramStatus == 132)
-                            statusDesc = IccDictionary.IrrigationProgramDef_StatusLowFlow;
+                            statusDesc = SytarexDictionary.IrrigationProgramDef_StatusLowFlow;
                         else if (meter.ProgramStatus == 131)
-                            statusDesc = IccDictionary.IrrigationProgramDef_StatusHighFlow;
+                            statusDesc = SytarexDictionary.IrrigationProgramDef_StatusHighFlow;
                         else if (meter.ProgramStatus == 134)
-                            statusDesc = IccDictionary.IrrigationProgramDef_StatusStopUnopenFert;
+                            statusDesc = SytarexDictionary.IrrigationProgramDef_StatusStopUnopenFert;
 
                         failure += ": " + statusDesc;
                         ei.Failures.Add(failure);
@@ -489,7 +477,7 @@ namespace ElreLio.Controllers
                         // failure bit adds its own line, so several failures can be listed at
                         // once. FillFertPumpInfo decodes the same bits in the same order, so a
                         // change to the mapping must be made in both places.
-                        fpInfo.Details.Add(IccDictionary.Status,
+                        fpInfo.Details.Add(SytarexDictionary.Status,
                             (p.Status & 1) != 0 ? IccDictionary.FertPump_PumpInUse : IccDictionary.FertPump_PumpClosed);
 
                         if ((p.Status & 1024) != 0)
@@ -529,9 +517,9 @@ namespace ElreLio.Controllers
                 // These are the same bit meanings as in FillFertFarmInfo, applied to a single pump
                 // instead of one entry per pump.
                 if ((d.Status & 1) != 0)
-                    ei.Details.Add(IccDictionary.Status, IccDictionary.FertPump_PumpInUse);
+                    ei.Details.Add(SytarexDictionary.Status, IccDictionary.FertPump_PumpInUse);
                 else
-                    ei.Details.Add(IccDictionary.Status, IccDictionary.FertPump_PumpClosed);
+                    ei.Details.Add(SytarexDictionary.Status, IccDictionary.FertPump_PumpClosed);
 
                 if ((d.Status & 1024) != 0)
                     ei.Failures.Add(IccDictionary.FertPumpStatus_ACFailed);
@@ -567,7 +555,7 @@ namespace ElreLio.Controllers
                 ei.ElementType = IccDictionary.FertTank;
                 fieldUnitId = d.FieldUnitID;
                 if (FertTankBL.IsLowLevel(d))
-                    ei.Details.Add(IccDictionary.Status, IccDictionary.FertTankStatus_LowLevel);
+                    ei.Details.Add(SytarexDictionary.Status, IccDictionary.FertTankStatus_LowLevel);
             }
 
             return fieldUnitId;
@@ -623,7 +611,7 @@ namespace ElreLio.Controllers
                         if (waterUnit != null)
                         {
                             string value = Utilities.GetFormattedValue(
-                                UnitBL.Convert(Unit.Units.L, (Unit.Units) waterUnit.Id, d.RemainingIntervalBetweenFlushes),
+                                UnitBL.Convert(Unit.Units.Liter, (Unit.Units) waterUnit.Id, d.RemainingIntervalBetweenFlushes),
                                 project.WaterVolumeDecimalPlaces,
                                 waterUnit.Abbreviation);
                             ei.Details.Add(IccDictionary.FilterProgramDef_RemainingIntervalBetweenFlushes, value);
@@ -647,9 +635,9 @@ namespace ElreLio.Controllers
 
                 // Status 2 is shown as stopped, and every other value is shown as running.
                 if (d.Status == 2)
-                    ei.Details.Add(IccDictionary.Status, IccDictionary.MainLineStatus_Stop);
+                    ei.Details.Add(SytarexDictionary.Status, IccDictionary.MainLineStatus_Stop);
                 else
-                    ei.Details.Add(IccDictionary.Status, IccDictionary.MainLineStatus_Run);
+                    ei.Details.Add(SytarexDictionary.Status, IccDictionary.MainLineStatus_Run);
 
 
                 var status = MainLineBL.GetMainLineStatus(d.Status, d.Alarm);

@@ -5,7 +5,6 @@ using System.Web.Mvc;
 
 using SYTAREX.Application;
 using SYTAREX.Common;
-using SYTAREX.Common.Collections;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
 
@@ -141,7 +140,7 @@ namespace ElreLio.Controllers
 
             // This reads DecimalPlaces from IOSample without a null check, so the Get call above
             // must return the sample loaded with the input.
-            var cvfmt = Common.Utilities.GetFormattedValue(ai.Value, ai.IOSample.DecimalPlaces, u);
+            var cvfmt = SYTAREX.Common.Utilities.GetFormattedValue(ai.Value, ai.IOSample.DecimalPlaces, u);
             ei.Details.Add(IccDictionary.CurrentValue, cvfmt);
 
             if (ai.LastSample != null)
@@ -202,7 +201,7 @@ namespace ElreLio.Controllers
                 }
             }
 
-            var cvfmt = Common.Utilities.GetFormattedValue(ao.Value, ao.IOSample.DecimalPlaces, u);
+            var cvfmt = SYTAREX.Common.Utilities.GetFormattedValue(ao.Value, ao.IOSample.DecimalPlaces, u);
             ei.Details.Add(IccDictionary.CurrentValue, cvfmt);
 
             if (ao.LastSample != null)
@@ -225,7 +224,8 @@ namespace ElreLio.Controllers
         {
             int fieldUnitId = 0;
 
-            var di = await new DigitalInputSAL().Get(id, true, true);
+            var diSal = new DigitalInputSAL();
+            var di = await diSal.Get(id, true, true);
 
             if (di == null)
             {
@@ -248,30 +248,8 @@ namespace ElreLio.Controllers
                 ei.Failures.Add(IccDictionary.CommFail);
             }
 
-            if (di.OutOfScan == true)
-            {
-                ei.Failures.Add(IccDictionary.IODef_DO_OutOfScanLong);
-            }
-
-            string st = null;
-            string firstCaption = null;
-            // Only a value of 0 counts as inactive; every other value uses the active texts.
-            if (di.Value == 0)
-            {
-                st = di.InactiveDescription;
-                firstCaption = di.InactiveCaption;
-
-            } 
-            else
-            {
-                st = di.ActiveDescription;
-                firstCaption = di.ActiveCaption;
-            }
-
-            // The caption that matches the current state becomes the Details key. Details is a
-            // Dictionary, so a null caption throws on Add, and so does a caption equal to a key
-            // added later, such as the last sample caption.
-            ei.Details.Add(firstCaption, st);
+            // The input's state (stable on or off) under the Status caption.
+            ei.Details.Add(SytarexDictionary.Status, DigitalInputBL.GetStatusText(hwstatus));
 
             if (di.LastSample != null)
             {
@@ -280,7 +258,7 @@ namespace ElreLio.Controllers
 
             if (di.PhysicalConnectionType != null && di.IOModuleId > 0)
             {
-                await FillPhysicalConnection(ei, di.IOModuleChannel, (IOPhysicalConnectionType)di.PhysicalConnectionType.Value, di.IOModuleId, new DigitalInputSAL().PhysicalConnectionPreview);
+                await FillPhysicalConnection(ei, di.IOModuleChannel, (IOPhysicalConnectionType)di.PhysicalConnectionType.Value, di.IOModuleId, diSal.PhysicalConnectionPreview);
             }
 
             return fieldUnitId;
@@ -294,8 +272,8 @@ namespace ElreLio.Controllers
         {
             int fieldUnitId = 0; 
             
-            DigitalOutputSAL dos = new DigitalOutputSAL();
-            DO d = await dos.Get(id, true, true);
+            DOValveSAL dos = new DOValveSAL();
+            DOValve d = await dos.Get(id, true, true);
 
             if (d == null)
             {
@@ -318,47 +296,18 @@ namespace ElreLio.Controllers
                 ei.Failures.Add(IccDictionary.CommFail);
             }
 
-            if (d.OverCurrentFailure == true)
+            if ((hwstatus & (int)DOValve.StatusBit.OverCurrent) != 0)
             {
                 ei.Failures.Add(IccDictionary.IODef_DO_OverCurrent);
             }
 
-            // Manual mode and force mode both produce the same single manual mode message.
-            if (d.ManualMode == true ||
-                d.ForceMode == true)
+            if (DigitalOutputBL.IsManualOpen(hwstatus))
             {
                 ei.Failures.Add(IccDictionary.IODef_DO_ManualModeLong);
             }
 
-            if (d.OutOfScan == true)
-            {
-                ei.Failures.Add(IccDictionary.IODef_DO_OutOfScanLong);
-            }
-            
-            string status           = null;
-            string commandCaption   = null;
-            string commandExecCaption = null;
-
-            // A value of 0 selects the first command captions and any other value selects the
-            // second. The Details entry shows the command caption paired with its execution
-            // caption, not the state description held in status.
-            if (d.Value == 0)
-            {
-                status              = d.InactiveDescription;
-                commandCaption      = d.FirstCommandCaption;
-                commandExecCaption  = d.FirstExecCommandCaption;
-
-            }
-            else
-            {
-                status              = d.ActiveDescription;
-                commandCaption      = d.SecondCommandCaption;
-                commandExecCaption  = d.SecondExecCommandCaption;
-           }
-            
-            // Dictionary.Add throws on a null key or a duplicate key, so the command caption has
-            // to be non-null and must differ from the last sample caption.
-            ei.Details.Add(commandCaption, commandExecCaption);
+            // The output's state (open or closed, and how) under the Status caption.
+            ei.Details.Add(SytarexDictionary.Status, DigitalOutputBL.GetStatusText(hwstatus));
 
             if (d.LastSample != null)
             {
@@ -369,87 +318,6 @@ namespace ElreLio.Controllers
             {
                 await FillPhysicalConnection(ei, d.IOModuleChannel, (IOPhysicalConnectionType)d.PhysicalConnectionType.Value, d.IOModuleId, dos.PhysicalConnectionPreview);
             }
-            return fieldUnitId;
-        }
-
-        /// <summary>
-        /// Group status bits are not nullable here, and the value is formatted with the invariant
-        /// culture so the number does not depend on the server's locale.
-        /// </summary>
-        async private Task<int> FillDigitalInputGroupInfo(int id, ElementInfo ei)
-        {
-            int fieldUnitId = 0;
-
-            var dg = await new DigitalInputGroupSAL().Get(id);
-            if (dg == null)
-            {
-                return fieldUnitId;
-            }
-
-            ei.ElementType = IccDictionary.DigitalInputGroup;
-
-            fieldUnitId = dg.FieldUnitId; 
-            
-            var hwstatus = dg.StatusBits;
-            
-            if (DigitalInputGroupBL.HasHWProblems(hwstatus))
-            {
-                ei.Failures.Add(IccDictionary.IODef_DI_Group_HardwareFailures);
-            }
-
-            if (DigitalInputGroupBL.HasCommFail(hwstatus))
-            {
-                ei.Failures.Add(IccDictionary.IODef_DI_Group_CommFail);
-
-            }
-
-            var cvfmt = IccDictionary.IODef_DI_Group_Value + FormattableString.Invariant($": {dg.Value}");
-            ei.Details.Add(IccDictionary.CurrentValue, cvfmt);
-
-            if (dg.LastSample != null)
-            {
-                ei.Details.Add(IccDictionary.LastSample, Utilities.GetFormattedDateTime(dg.LastSample, UtcOffset));
-            }
-            
-            return fieldUnitId; 
-        }
-
-        async private Task<int> FillDigitalOutputGroupInfo(int id, ElementInfo ei)
-        {
-            int fieldUnitId = 0;
-            
-            var dg = await new DigitalOutputGroupSAL().Get(id);
-            if (dg == null)
-            {
-                return fieldUnitId;
-            }
-
-            ei.ElementType = IccDictionary.DigitalOutputGroup;
-
-            fieldUnitId = dg.FieldUnitId;
-            
-            // The output group reuses the input group failure captions.
-            int hwstatus = dg.StatusBits;
-            if (DigitalOutputGroupBL.HasHWProblems(hwstatus))
-            {
-                ei.Failures.Add(IccDictionary.IODef_DI_Group_HardwareFailures);
-
-            }
-
-            if (DigitalOutputGroupBL.HasCommFail(hwstatus))
-            {
-                ei.Failures.Add(IccDictionary.IODef_DI_Group_CommFail);
-
-            }
-            
-            var cvfmt = IccDictionary.IODef_DO_Group_Value + FormattableString.Invariant($": {dg.Value}");
-            ei.Details.Add(IccDictionary.CurrentValue, cvfmt); 
-
-            if (dg.LastSample != null)
-            {
-                ei.Details.Add(IccDictionary.LastSample, Utilities.GetFormattedDateTime(dg.LastSample, UtcOffset));
-            }
-
             return fieldUnitId;
         }
 
@@ -622,7 +490,7 @@ namespace ElreLio.Controllers
             ei.Details = new Dictionary<string, string>();
             // Status starts empty and is overwritten below only when a transfer stage is active,
             // so the key is always present in Details.
-            ei.Details.Add(IccDictionary.Status, string.Empty);
+            ei.Details.Add(SytarexDictionary.Status, string.Empty);
             ei.Details.Add(IccDictionary.FieldUnitDef_Address, fu.Address.ToString());
              
             // *** Información ***
@@ -638,7 +506,7 @@ namespace ElreLio.Controllers
             if (ds > 0 && ds != 1000)
             {
                 downloadStage = true;
-                ei.Details[IccDictionary.Status] = IccDictionary.FieldUnitDef_DownloadToFieldUnit;
+                ei.Details[SytarexDictionary.Status] = IccDictionary.FieldUnitDef_DownloadToFieldUnit;
             }
             // This runs after the download check, so when both stages are active the upload
             // caption overwrites the Status entry. The detail line below still comes from the
@@ -646,7 +514,7 @@ namespace ElreLio.Controllers
             if (us > 0 && us != 1000)
             {
                 uploadStage = true;
-                ei.Details[IccDictionary.Status] = IccDictionary.FieldUnitDef_UploadFromFieldUnit;
+                ei.Details[SytarexDictionary.Status] = IccDictionary.FieldUnitDef_UploadFromFieldUnit;
             }
             
             if (downloadStage)
@@ -709,7 +577,7 @@ namespace ElreLio.Controllers
                 {
                     // The sample time is converted from UTC using the viewer's offset before it is
                     // displayed.
-                    var ssk = string.Format("{0}", Common.Utilities.FromUTC(fu.SampleTimeDateTime, UtcOffset));
+                    var ssk = string.Format("{0}", SYTAREX.Common.Utilities.FromUTC(fu.SampleTimeDateTime, UtcOffset));
                     ei.Details.Add(IccDictionary.FieldUnitDef_SampleTimeDateTime, ssk);
                 }
 
@@ -773,7 +641,7 @@ namespace ElreLio.Controllers
         {
             ElementInfo ei = new ElementInfo();
             ei.ElementType = IccDictionary.Scorpio;
-            ei.EntityType = IccEntityType.RemoteUnitScorpio;
+            ei.EntityType = IccEntityType.Scorpio;
 
             // With allData false this is a summary for the module an I/O point connects to, so the
             // connection type and name are added; the full view omits them.
@@ -818,7 +686,7 @@ namespace ElreLio.Controllers
         {
             ElementInfo ei = new ElementInfo();
             ei.ElementType = IccDictionary.IODef_PiccoloXR;
-            ei.EntityType = IccEntityType.RemoteUnitPiccolo;
+            ei.EntityType = IccEntityType.PiccoloXR;
 
             if (allData == false) {
                 ei.Details.Add(IccDictionary.IOConnectionDef_PhysicalConnectionType, IccDictionary.IODef_PiccoloXR);
@@ -858,7 +726,7 @@ namespace ElreLio.Controllers
         {
             ElementInfo ei = new ElementInfo();
             ei.ElementType = IccDictionary.PIU;
-            ei.EntityType = IccEntityType.PiccoloUnit;
+            ei.EntityType = IccEntityType.PIU;
 
             if (allData == false)
             {
@@ -890,7 +758,7 @@ namespace ElreLio.Controllers
         {
             ElementInfo ei = new ElementInfo();
             ei.ElementType = IccDictionary.IODef_IRRInetMSlave;
-            ei.EntityType = IccEntityType.RemoteUnitCI10;
+            ei.EntityType = IccEntityType.IRRInetMSlave;
 
             if (allData == false)
             {
@@ -933,7 +801,7 @@ namespace ElreLio.Controllers
         {
             ElementInfo ei = new ElementInfo();
             ei.ElementType = IccDictionary.LocalModule;
-            ei.EntityType = IccEntityType.CentralIOModuleLocal;
+            ei.EntityType = IccEntityType.LocalModule;
             
             ei.Details.Add(IccDictionary.IOConnectionDef_PhysicalConnectionType, IccDictionary.LocalModule);
             

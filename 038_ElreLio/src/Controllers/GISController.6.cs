@@ -695,6 +695,87 @@ namespace ElreLio.Controllers
             ei.Details.Add(IccDictionary.Flow, (meter.Flow ?? -9999).ToString("#,0.0"));
             return meter.FieldUnitId;
         }
+        /// <summary>
+        /// Group status bits are not nullable here, and the value is formatted with the invariant
+        /// culture so the number does not depend on the server's locale.
+        /// </summary>
+        async private Task<int> FillDigitalInputGroupInfo(int id, ElementInfo ei)
+        {
+            int fieldUnitId = 0;
+
+            var dg = await new DigitalInputGroupSAL().Get(id);
+            if (dg == null)
+            {
+                return fieldUnitId;
+            }
+
+            ei.ElementType = IccDictionary.DigitalInputGroup;
+
+            fieldUnitId = dg.FieldUnitId; 
+            
+            var hwstatus = dg.StatusBits;
+            
+            if (DigitalInputGroupBL.HasHWProblems(hwstatus))
+            {
+                ei.Failures.Add(IccDictionary.IODef_DI_Group_HardwareFailures);
+            }
+
+            if (DigitalInputGroupBL.HasCommFail(hwstatus))
+            {
+                ei.Failures.Add(IccDictionary.IODef_DI_Group_CommFail);
+
+            }
+
+            var cvfmt = IccDictionary.IODef_DI_Group_Value + FormattableString.Invariant($": {dg.Value}");
+            ei.Details.Add(IccDictionary.CurrentValue, cvfmt);
+
+            if (dg.LastSample != null)
+            {
+                ei.Details.Add(IccDictionary.LastSample, Utilities.GetFormattedDateTime(dg.LastSample, UtcOffset));
+            }
+            
+            return fieldUnitId; 
+        }
+
+        async private Task<int> FillDigitalOutputGroupInfo(int id, ElementInfo ei)
+        {
+            int fieldUnitId = 0;
+            
+            var dg = await new DigitalOutputGroupSAL().Get(id);
+            if (dg == null)
+            {
+                return fieldUnitId;
+            }
+
+            ei.ElementType = IccDictionary.DigitalOutputGroup;
+
+            fieldUnitId = dg.FieldUnitId;
+            
+            // The output group reuses the input group failure captions.
+            int hwstatus = dg.StatusBits;
+            if (DigitalOutputGroupBL.HasHWProblems(hwstatus))
+            {
+                ei.Failures.Add(IccDictionary.IODef_DI_Group_HardwareFailures);
+
+            }
+
+            if (DigitalOutputGroupBL.HasCommFail(hwstatus))
+            {
+                ei.Failures.Add(IccDictionary.IODef_DI_Group_CommFail);
+
+            }
+            
+            var cvfmt = IccDictionary.IODef_DO_Group_Value + FormattableString.Invariant($": {dg.Value}");
+            ei.Details.Add(IccDictionary.CurrentValue, cvfmt); 
+
+            if (dg.LastSample != null)
+            {
+                ei.Details.Add(IccDictionary.LastSample, Utilities.GetFormattedDateTime(dg.LastSample, UtcOffset));
+            }
+
+            return fieldUnitId;
+        }
+
         #endregion Aux Methods, GIS
     }
 }

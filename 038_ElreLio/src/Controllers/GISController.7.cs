@@ -7,28 +7,15 @@ using System.Xml.Serialization;
 using System.Xml.Xsl;
 
 using ElreLio.AppLogic;
-using ElreLio.Models.GoogleMap;
 
 using SYTAREX.Application;
-using ICC.App.Common;
-using ICC.App.Factory;
-using ICC.App.Helper;
-using ICC.App.Validation;
+using SYTAREX.Application.Helper;
 using SYTAREX.Common;
-using SYTAREX.Common.Enums;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Common;
-using SYTAREX.Domain.Helper;
 using SYTAREX.Resources;
 using SYTAREX.Service.Helper;
-using SYTAREX.Service.Interfaces.ServiceInterfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Service.Interfaces.DataEntities.Import;
-using ICC.SAL;
-using SYTAREX.Domain.WDModels;
 using Newtonsoft.Json;
-using View = WD.Model.View;
-using SYTAREX.Domain.Enums;
 
 namespace ElreLio.Controllers
 {
@@ -49,16 +36,16 @@ namespace ElreLio.Controllers
 
 			// OwnerType picks the visual type; a main-line owner shows as a main valve only when
 			// the MainValve flag is set, and any other owner shows as a plain digital output.
-			if (doValve.OwnerType == (byte)LinkType.FilterValve)
-				ei.ElementType = IccDictionary.UserView_Enum_VisualTypes_FilterValve;
-			else if (doValve.OwnerType == (byte)LinkType.FertValve)
-				ei.ElementType = IccDictionary.UserView_Enum_VisualTypes_FertValve;
-			else if (doValve.OwnerType == (byte)LinkType.MainValve)
+			if (doValve.OwnerType == (byte)IccEntityType.FilterProgram)
+				ei.ElementType = SytarexDictionary.UserView_Enum_VisualTypes_FilterValve;
+			else if (doValve.OwnerType == (byte)IccEntityType.FertPump)
+				ei.ElementType = SytarexDictionary.UserView_Enum_VisualTypes_FertValve;
+			else if (doValve.OwnerType == (byte)IccEntityType.MainLine)
 			{
 				if (doValve.MainValve)
-					ei.ElementType = IccDictionary.UserView_Enum_VisualTypes_MainValve;
+					ei.ElementType = SytarexDictionary.UserView_Enum_VisualTypes_MainValve;
 				else
-					ei.ElementType = IccDictionary.UserView_Enum_VisualTypes_Valve;
+					ei.ElementType = SytarexDictionary.UserView_Enum_VisualTypes_Valve;
 			}
 			else
 				ei.ElementType = IccDictionary.DigitalOutput;
@@ -74,13 +61,13 @@ namespace ElreLio.Controllers
 			// Manual and program open are separate bits, so both can be set at once and get their
 			// own combined status text.
 			if (manualOpen && autoOpen)
-				ei.Details.Add(IccDictionary.Status, IccDictionary.DigitalOutputStatus_ManualAutoOpen);
+				ei.Details.Add(SytarexDictionary.Status, IccDictionary.DigitalOutputStatus_ManualAutoOpen);
 			else if (manualOpen)
-				ei.Details.Add(IccDictionary.Status, IccDictionary.DigitalOutputStatus_ManualOpen);
+				ei.Details.Add(SytarexDictionary.Status, IccDictionary.DigitalOutputStatus_ManualOpen);
 			else if (autoOpen)
-				ei.Details.Add(IccDictionary.Status, IccDictionary.DigitalOutputStatus_AutoOpen);
+				ei.Details.Add(SytarexDictionary.Status, IccDictionary.DigitalOutputStatus_AutoOpen);
 			else
-				ei.Details.Add(IccDictionary.Status, IccDictionary.DigitalOutputStatus_Closed);
+				ei.Details.Add(SytarexDictionary.Status, IccDictionary.DigitalOutputStatus_Closed);
 
 			if (doValve.LastSample != null)
 				ei.Details.Add(IccDictionary.LastSample, Utilities.GetFormattedDateTime(doValve.LastSample, this.UtcOffset));
@@ -99,20 +86,20 @@ namespace ElreLio.Controllers
 
 					// A status that passes IsAlarmStatus but matches none of these leaves failures
 					// empty, giving "Program X: " with nothing after it.
-					if (doValve.ProgramStatus == (byte)IOIrrigationProgramStatus.UnopenedValves)
-						failures = IccDictionary.IrrigationProgramDef_StatusUnOpen;
-					else if (doValve.ProgramStatus == (byte)IOIrrigationProgramStatus.LowFlow)
-						failures = IccDictionary.IrrigationProgramDef_StatusLowFlow;
-					else if (doValve.ProgramStatus == (byte)IOIrrigationProgramStatus.HighFlow)
-						failures = IccDictionary.IrrigationProgramDef_StatusHighFlow;
-					else if (doValve.ProgramStatus == (byte)IOIrrigationProgramStatus.FertUnopen)
-						failures = IccDictionary.IrrigationProgramDef_StatusStopUnopenFert;
+					if (doValve.ProgramStatus == (byte)IrrigationProgram.ProgramStatuses.AlarmNoFlow)
+						failures = SytarexDictionary.IrrigationProgramDef_StatusUnOpen;
+					else if (doValve.ProgramStatus == (byte)IrrigationProgram.ProgramStatuses.AlarmLowFlow)
+						failures = SytarexDictionary.IrrigationProgramDef_StatusLowFlow;
+					else if (doValve.ProgramStatus == (byte)IrrigationProgram.ProgramStatuses.AlarmHighFlow)
+						failures = SytarexDictionary.IrrigationProgramDef_StatusHighFlow;
+					else if (doValve.ProgramStatus == (byte)IrrigationProgram.ProgramStatuses.AlarmNoFertFlow)
+						failures = SytarexDictionary.IrrigationProgramDef_StatusStopUnopenFert;
 
 					ei.Failures.Add(String.Concat(program, ": ", failures));
 				}
 			}			
 
-			if (doValve.OwnerType == (byte)LinkType.MainValve)
+			if (doValve.OwnerType == (byte)IccEntityType.MainLine)
 			{
 				// Looked up again further down for the totals; this copy is only used for the
 				// alarm text.
@@ -125,17 +112,17 @@ namespace ElreLio.Controllers
 
 					// Alarm is compared by equality, so only one main-line alarm text is shown; an
 					// unmatched value still adds a line with an empty reason.
-					if (ml.Alarm == (int)MainLineStatusAlarm.AlarmUncontrolWater)
+					if (ml.Alarm == (int)MainLine.MainLineAlarms.UncontrolWater)
 						failures = IccDictionary.MainLineDef_InUncontrolWaterAlarm;
-					else if (ml.Alarm == (int)MainLineStatusAlarm.AlarmUncontrolFert)
+					else if (ml.Alarm == (int)MainLine.MainLineAlarms.UncontrolFert)
 						failures = IccDictionary.MainLineDef_InUncontrolFertAlarm;
-					else if (ml.Alarm == (int)MainLineStatusAlarm.AlarmBust)
+					else if (ml.Alarm == (int)MainLine.MainLineAlarms.Burst)
 						failures = IccDictionary.MainLineStatus_Burst;
 
 					ei.Failures.Add(String.Concat(mainLine, ": ", failures));
 				}
 			}
-			else if (doValve.OwnerType == (byte)LinkType.FertValve)
+			else if (doValve.OwnerType == (byte)IccEntityType.FertPump)
 			{
 				var fertPump = doVAL.FertPumpsLookup.Where(l => l.Id == doValve.OwnerID).FirstOrDefault();
 
@@ -146,9 +133,9 @@ namespace ElreLio.Controllers
 
 					// Status is a bit set; when both bits are set, the uncontrolled alarm wins and
 					// the not-open alarm is not shown.
-					if ((fertPump.Status & (int)FPFertPumpStatus.InUncontrolFertAlarm) != 0)
+					if ((fertPump.Status & (int)FertPump.FertPumpStatuses.UncontrolPump) != 0)
 						failures = IccDictionary.FertPumpStatus_Uncontroled;
-					else if ((fertPump.Status & (int)FPFertPumpStatus.AlarmNotOpen) != 0)
+					else if ((fertPump.Status & (int)FertPump.FertPumpStatuses.UnopenPump) != 0)
 						failures = IccDictionary.FertPumpStatus_Unopen;
 
 					ei.Failures.Add(String.Concat(fertPp, ": ", failures));
@@ -169,13 +156,13 @@ namespace ElreLio.Controllers
 				MainLineLookupData ml = null;
 				FertPumpLookupData fertPump = null;
 
-				if (doValve.OwnerType == (byte)LinkType.MainValve && doValve.OwnerID > 0)
+				if (doValve.OwnerType == (byte)IccEntityType.MainLine && doValve.OwnerID > 0)
 				{
 					if (doVAL.MainLinesLookup != null)
 					{
 						ml = doVAL.MainLinesLookup.Where(l => l.Id == doValve.OwnerID).FirstOrDefault();
 
-						if (ml != null && ml.MeterID > 0 && ml.MeterType == (int)MeterType.Virtual)
+						if (ml != null && ml.MeterID > 0 && ml.MeterType == (int)IccEntityType.VirtualMeter)
 						{
 							// When the main line's meter is virtual it is looked up in
 							// VirtualMetersLookup, otherwise in MetersLookup; a meter id with no
@@ -199,9 +186,9 @@ namespace ElreLio.Controllers
 					// Stored volumes are in cubic metres and are converted to the meter's volume
 					// unit; unitId 0 means no unit, so no volume is shown.
 					if (unitId > 0)
-						waterQuantity = UnitBL.Convert(Unit.Units.Metro3, (Unit.Units)unitId, doValve.ValveAccumulation.WaterVolume);
+						waterQuantity = UnitBL.Convert(Unit.Units.CubicMeter, (Unit.Units)unitId, doValve.ValveAccumulation.WaterVolume);
 				}
-				else if (doValve.OwnerType == (byte)LinkType.FertValve && doValve.OwnerID > 0)
+				else if (doValve.OwnerType == (byte)IccEntityType.FertPump && doValve.OwnerID > 0)
 				{
 					if (doVAL.FertPumpsLookup != null)
 					{
@@ -220,7 +207,7 @@ namespace ElreLio.Controllers
 					}
 
 					if (unitId > 0)
-						waterQuantity = UnitBL.Convert(Unit.Units.Metro3, (Unit.Units)unitId, doValve.ValveAccumulation.WaterVolume);
+						waterQuantity = UnitBL.Convert(Unit.Units.CubicMeter, (Unit.Units)unitId, doValve.ValveAccumulation.WaterVolume);
 				}
 
 				// Both the converted value and the cached unit are needed, because the unit
@@ -258,7 +245,7 @@ namespace ElreLio.Controllers
 								unit = SYTAREX.Application.CacheData.Cache.GetUnit(unitId);
 
 								if (unitId > 0)
-									waterQuantity = UnitBL.Convert(Unit.Units.Metro3, (Unit.Units)unitId, doValve.ValveAccumulation.Fert1Volume);
+									waterQuantity = UnitBL.Convert(Unit.Units.CubicMeter, (Unit.Units)unitId, doValve.ValveAccumulation.Fert1Volume);
 							}
 
 							if (waterQuantity != null && unit != null)
@@ -289,7 +276,7 @@ namespace ElreLio.Controllers
 								unit = SYTAREX.Application.CacheData.Cache.GetUnit(unitId);
 
 								if (unitId > 0)
-									waterQuantity = UnitBL.Convert(Unit.Units.Metro3, (Unit.Units)unitId, doValve.ValveAccumulation.Fert2Volume);
+									waterQuantity = UnitBL.Convert(Unit.Units.CubicMeter, (Unit.Units)unitId, doValve.ValveAccumulation.Fert2Volume);
 							}
 
 							if (waterQuantity != null && unit != null)
@@ -320,7 +307,7 @@ namespace ElreLio.Controllers
 								unit = SYTAREX.Application.CacheData.Cache.GetUnit(unitId);
 
 								if (unitId > 0)
-									waterQuantity = UnitBL.Convert(Unit.Units.Metro3, (Unit.Units)unitId, doValve.ValveAccumulation.Fert3Volume);
+									waterQuantity = UnitBL.Convert(Unit.Units.CubicMeter, (Unit.Units)unitId, doValve.ValveAccumulation.Fert3Volume);
 							}
 
 							if (waterQuantity != null && unit != null)
@@ -351,7 +338,7 @@ namespace ElreLio.Controllers
 								unit = SYTAREX.Application.CacheData.Cache.GetUnit(unitId);
 
 								if (unitId > 0)
-									waterQuantity = UnitBL.Convert(Unit.Units.Metro3, (Unit.Units)unitId, doValve.ValveAccumulation.Fert4Volume);
+									waterQuantity = UnitBL.Convert(Unit.Units.CubicMeter, (Unit.Units)unitId, doValve.ValveAccumulation.Fert4Volume);
 							}
 
 							if (waterQuantity != null && unit != null)
@@ -372,24 +359,24 @@ namespace ElreLio.Controllers
 				ei.Failures.Add(IccDictionary.CommFail);
 
 			// Each hardware bit adds its own failure, so one output can list several of them.
-			if ((statusBits & (int)IOErrorStatus.HWStatus_ACFaiure) > 0)
+			if ((statusBits & (int)DOValve.StatusBit.ACFail) > 0)
 				ei.Failures.Add(IccDictionary.DigitalOutputHWStatus_ACFailure);
-			if ((statusBits & (int)IOErrorStatus.HWStatus_ModuleOverflowFailure) > 0)
+			if ((statusBits & (int)DOValve.StatusBit.ModuleOverflow) > 0)
 				ei.Failures.Add(IccDictionary.DigitalOutputHWStatus_ModuleOverflowFailure);
-			if ((statusBits & (int)IOErrorStatus.HWStatus_OverCurrent) > 0)
+			if ((statusBits & (int)DOValve.StatusBit.OverCurrent) > 0)
 				ei.Failures.Add(IccDictionary.DigitalOutputHWStatus_OverCurrent);
-			if ((statusBits & (int)IOErrorStatus.HWStatus_OverflowFailure) > 0)
+			if ((statusBits & (int)DOValve.StatusBit.Overflow) > 0)
 				ei.Failures.Add(IccDictionary.DigitalOutputHWStatus_OverflowFailure);
 			// An RTU failure hides the general hardware-failure bit, since that bit is only
 			// checked when the RTU bit is clear.
-			if ((statusBits & (int)IOErrorStatus.HWStatus_RTUFailure) > 0)
+			if ((statusBits & (int)DOValve.StatusBit.RTUFailure) > 0)
 				ei.Failures.Add(IccDictionary.DigitalOutputHWStatus_RTUFailure);
-			else if ((statusBits & (int)IOErrorStatus.HWStatus_Failure) > 0)
+			else if ((statusBits & (int)DOValve.StatusBit.HWFailure) > 0)
 				ei.Failures.Add(IccDictionary.DigitalOutputHWStatus_HWFailure);
 
-			if ((statusBits & (int)IOErrorStatus.HWStatus_SolenoidMechanicalProblem) > 0)
+			if ((statusBits & (int)DOValve.StatusBit.SolenoidMechanicalProblem) > 0)
 				ei.Failures.Add(IccDictionary.DigitalOutputHWStatus_SolenoidMechanicalProblem);
-			if ((statusBits & (int)IOErrorStatus.HWStatus_SolenoidNotConnected) > 0)
+			if ((statusBits & (int)DOValve.StatusBit.SolenoidNotConnected) > 0)
 				ei.Failures.Add(IccDictionary.DigitalOutputHWStatus_SolenoidNotConnected);
 
 			// The physical connection is only shown when a connection type is set and the valve is
@@ -416,8 +403,8 @@ namespace ElreLio.Controllers
 			{
 				fieldUnitId = MeterDI.FieldUnitId;
 
-				if (MeterDI.OwnerType == (byte)LinkType.MainLine
-					|| MeterDI.OwnerType == (byte)LinkType.VirtualMainLine)
+				if (MeterDI.OwnerType == (byte)IccEntityType.MainLine
+					|| MeterDI.OwnerType == (byte)IccEntityType.VirtualMeter)
 				{
 					ei.ElementType = IccDictionary.UserView_Enum_VisualTypes_MainLine;
 
@@ -430,11 +417,11 @@ namespace ElreLio.Controllers
 					{
 						var failures = string.Empty;
 
-						if (ml.Alarm == (int)MainLineStatusAlarm.AlarmUncontrolWater)
+						if (ml.Alarm == (int)MainLine.MainLineAlarms.UncontrolWater)
 							failures = IccDictionary.MainLineDef_InUncontrolWaterAlarm;
-						else if (ml.Alarm == (int)MainLineStatusAlarm.AlarmUncontrolFert)
+						else if (ml.Alarm == (int)MainLine.MainLineAlarms.UncontrolFert)
 							failures = IccDictionary.MainLineDef_InUncontrolFertAlarm;
-						else if (ml.Alarm == (int)MainLineStatusAlarm.AlarmBust)
+						else if (ml.Alarm == (int)MainLine.MainLineAlarms.Burst)
 							failures = IccDictionary.MainLineStatus_Burst;
 
 						// Unlike the valve path, the label is only the word for main line, without
@@ -443,7 +430,7 @@ namespace ElreLio.Controllers
 
 					}
 				}
-				else if (MeterDI.OwnerType == (byte)LinkType.FertPump)
+				else if (MeterDI.OwnerType == (byte)IccEntityType.FertPump)
 				{
 					ei.ElementType = IccDictionary.FertPump;
 
@@ -455,9 +442,9 @@ namespace ElreLio.Controllers
 					{
 						var failures = string.Empty;
 
-						if ((fertPump.Status & (int)FPFertPumpStatus.InUncontrolFertAlarm) != 0)
+						if ((fertPump.Status & (int)FertPump.FertPumpStatuses.UncontrolPump) != 0)
 							failures = IccDictionary.FertPumpStatus_Uncontroled;
-						else if ((fertPump.Status & (int)FPFertPumpStatus.AlarmNotOpen) != 0)
+						else if ((fertPump.Status & (int)FertPump.FertPumpStatuses.UnopenPump) != 0)
 							failures = IccDictionary.FertPumpStatus_Unopen;
 
 						ei.Failures.Add(String.Concat(IccDictionary.IODef_FILTER_PUMP_ALARMFERT, ": ", failures));

@@ -1,9 +1,7 @@
 using SYTAREX.Application;
-using SYTAREX.Application.Factories;
 using SYTAREX.Application.Helper;
 using SYTAREX.Common;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Result;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
@@ -29,7 +27,7 @@ namespace ElreLio.Controllers
         /// <param name="ei">Element information to fill.</param>
         /// <param name="id">Meter id.</param>
         /// <returns>Field unit id of the meter</returns>
-        private async Task<int> FillMeterInfo(ElementInfo ei, int id)
+        private async Task<int> FillMeterInfo(int id, ElementInfo ei)
         {
             // Zero is returned when the meter cannot be loaded, so callers receive 0 as the field
             // unit id for a missing meter.
@@ -43,11 +41,11 @@ namespace ElreLio.Controllers
 
             // The owner type selects the caption shown, and further down it decides whether
             // main-line or fert-pump alarms are read; meters of any other owner type get neither.
-            if (meter.OwnerType == (int)IccEntityType.WaterMeter)  // If Meter_DI belongs to a Water Meter
+            if (meter.OwnerType == (int)IccEntityType.MeterDI)  // If Meter_DI belongs to a Water Meter
             {
                 ei.ElementType = IccDictionary.WaterMeter;
             }
-            else if (meter.OwnerType == (int)IccEntityType.FertMeter) // If Meter_DI belongs to a Fert Meter
+            else if (meter.OwnerType == (int)IccEntityType.MeterDI) // If Meter_DI belongs to a Fert Meter
             {
                 ei.ElementType = IccDictionary.FertMeter;
             }
@@ -68,7 +66,7 @@ namespace ElreLio.Controllers
 
             // The RTU-failure bit is checked before the general hardware check, so only one
             // hardware message is added and the RTU message wins when both apply.
-            if ((status & (int)MeterStatus.DigitalOutputHWStatus_RTUFailure) != 0)
+            if ((status & (int)MeterDI.StatusBit.RTUFailure) != 0)
             {
                 ei.Failures.Add(IccDictionary.DigitalOutputHWStatus_RTUFailure);
             }
@@ -88,7 +86,7 @@ namespace ElreLio.Controllers
                 unitAbbr = unit.Abbreviation;
                 // Flow is converted from cubic meters per hour into the meter's display unit, then
                 // formatted with the IO sample's decimal places.
-                string str = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.CubicMetersPerHour, (Unit.Units)unit.Id, meter.Flow),
+                string str = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.CubicMeterPerHour, (Unit.Units)unit.Id, meter.Flow),
                     meter.IOSample.DecimalPlaces,
                     unitAbbr);
                 ei.Details.Add(IccDictionary.CurrnetFlow, str);
@@ -100,7 +98,7 @@ namespace ElreLio.Controllers
                 unitAbbr = unit.Abbreviation;
                 // Volume uses its own decimal-place setting rather than the IO sample's, and is
                 // converted from cubic meters.
-                string str = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.CubicMeters, (Unit.Units)unit.Id, meter.Accumulator),
+                string str = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.CubicMeter, (Unit.Units)unit.Id, meter.Accumulator),
                     (int)meter.VolumeDecimalPlaces,
                     unitAbbr);
                 ei.Details.Add(IccDictionary.Accumulator, str);
@@ -122,54 +120,54 @@ namespace ElreLio.Controllers
                     // When the status is an alarm that none of the branches below match, the line
                     // still appears with an empty text after the colon.
                     string txt = string.Empty;
-                    if(meter.ProgramStatus == (int)IrrigationProgramStatus.UnopenValve)
+                    if(meter.ProgramStatus == (int)IrrigationProgram.ProgramStatuses.AlarmNoFlow)
                     {
-                        txt =IccDictionary.IrrigationProgramDef_StatusUnOpen;
+                        txt =SytarexDictionary.IrrigationProgramDef_StatusUnOpen;
                     }
-                    else if (meter.ProgramStatus == (int)IrrigationProgramStatus.LowFlow)
+                    else if (meter.ProgramStatus == (int)IrrigationProgram.ProgramStatuses.AlarmLowFlow)
                     {
-                        txt = IccDictionary.IrrigationProgramDef_StatusLowFlow;
+                        txt = SytarexDictionary.IrrigationProgramDef_StatusLowFlow;
                     }
-                    else if (meter.ProgramStatus == (int)IrrigationProgramStatus.HighFlow)
+                    else if (meter.ProgramStatus == (int)IrrigationProgram.ProgramStatuses.AlarmHighFlow)
                     {
-                        txt = IccDictionary.IrrigationProgramDef_StatusHighFlow;
+                        txt = SytarexDictionary.IrrigationProgramDef_StatusHighFlow;
                     }
-                    else if (meter.ProgramStatus == (int)IrrigationProgramStatus.StopUnopenValveOrFert)
+                    else if (meter.ProgramStatus == (int)IrrigationProgram.ProgramStatuses.StopFertNoFlow)
                     {
-                        txt = IccDictionary.IrrigationProgramDef_StatusStopUnopenFert;
+                        txt = SytarexDictionary.IrrigationProgramDef_StatusStopUnopenFert;
                     }
                     ei.Failures.Add(program + ": " + txt);
                 }
             }
 
             //Add main line information about alarm status
-            if (meter.OwnerType == (int)IccEntityType.WaterMeter)  // If Meter_DI belongs to a Water Meter
+            if (meter.OwnerType == (int)IccEntityType.MeterDI)  // If Meter_DI belongs to a Water Meter
             {
                 // The main line is matched on the meter's owner id; if there is no match or the
                 // alarm is zero, nothing is added.
-                MainLineLookupData ml = sal.MainLinesLookup.Where(x => x.Id == meter.OwnerId).FirstOrDefault();
+                MainLineLookupData ml = sal.MainLinesLookup.Where(x => x.Id == meter.OwnerID).FirstOrDefault();
                 if (ml != null && ml.Alarm > 0)
                 {
                     string mainline = string.Format("{0} {1}", IccDictionary.MainLine, ml.Name);
                     string txt = string.Empty;
-                    if(ml.Alarm == (byte)MainlineAlarm.Water)
+                    if(ml.Alarm == (byte)MainLine.MainLineAlarms.UncontrolWater)
                     {
                         txt = IccDictionary.MainLineDef_InUncontrolWaterAlarm;
                     }
-                    else if (ml.Alarm == (byte)MainlineAlarm.Fert)
+                    else if (ml.Alarm == (byte)MainLine.MainLineAlarms.UncontrolFert)
                     {
                         txt = IccDictionary.MainLineDef_InUncontrolFertAlarm;
                     }
-                    else if (ml.Alarm == (byte)MainlineAlarm.Burst)
+                    else if (ml.Alarm == (byte)MainLine.MainLineAlarms.Burst)
                     {
                         txt = IccDictionary.MainLineStatus_Burst;
                     }
                     ei.Failures.Add(mainline + ": " + txt);
                 }
             }
-            else if (meter.OwnerType == (int)IccEntityType.FertMeter) // If Meter_DI belongs to a Fert Meter
+            else if (meter.OwnerType == (int)IccEntityType.MeterDI) // If Meter_DI belongs to a Fert Meter
             {
-                FertPumpLookupData fp = sal.FertPumpsLookup.Where(x => x.Id == meter.OwnerId).FirstOrDefault();
+                FertPumpLookupData fp = sal.FertPumpsLookup.Where(x => x.Id == meter.OwnerID).FirstOrDefault();
                 if (fp != null)
                 {
                     if(FertPumpBL.IsAlarm(fp.Status))
@@ -178,11 +176,11 @@ namespace ElreLio.Controllers
                         string txt = string.Empty;
                         // The company-off bit is checked before the open-error bit, so it takes
                         // priority when both are set; any other alarm leaves the text empty.
-                        if ((fp.Status & (int)FertPumpStatus.CompanyOff) != 0)
+                        if ((fp.Status & (int)FertPump.FertPumpStatuses.OutputCommFail) != 0)
                         {
                            txt = IccDictionary.FertPumpStatus_Uncontroled;
                         }
-                        else if ((fp.Status & (int)FertPumpStatus.OpenError) != 0)
+                        else if ((fp.Status & (int)FertPump.FertPumpStatuses.UnopenPump) != 0)
                         {
                             txt = IccDictionary.FertPumpStatus_Unopen;
                         }
@@ -211,7 +209,7 @@ namespace ElreLio.Controllers
         /// <param name="ei">Element information to fill.</param>
         /// <param name="id">Sensor id.</param>
         /// <returns>Field unit id of the sensor</returns>
-        private async Task<int> FillSensorInfo(ElementInfo ei, int id)
+        private async Task<int> FillSensorInfo(int id, ElementInfo ei)
         {
             // Zero is returned when the sensor cannot be loaded, in the same way as for meters.
             int unitId = 0;
@@ -254,7 +252,7 @@ namespace ElreLio.Controllers
             }
             // Sensor status is tested against the meter RTU-failure bit, so both element kinds
             // share that bit's meaning.
-            if ((status & (int)MeterStatus.DigitalOutputHWStatus_RTUFailure) != 0)
+            if ((status & (int)MeterDI.StatusBit.RTUFailure) != 0)
             {
                 ei.Failures.Add(IccDictionary.DigitalOutputHWStatus_RTUFailure);
             }

@@ -65,7 +65,7 @@ namespace ElreLio.Controllers
         // Surrounding spaces are removed, so a padded name still matches.
         name = name.Trim();
         // The second code is passed as text. Its default of 0 is sent as "0".
-        SeldeLia.AppLogic.CustomIdentity identity = await SeldeLia.AppLogic.CustomPrincipal.Login(name, password, secondCode.ToString(), saveCookie: true, sslOnly: HttpsOnly);
+        SeldeLia.AppLogic.CustomIdentity identity = await SeldeLia.AppLogic.CustomPrincipal.Login(name, password, secondCode.ToString(), true, HttpsOnly);
         if (identity == null || !identity.IsAuthenticated)
         {
           return RedirectToAction("Index", "Home");
@@ -118,12 +118,12 @@ namespace ElreLio.Controllers
       List<AI> elements;
       // A positive domainId takes precedence. Otherwise the field unit query runs with
       // fieldUnitId, which defaults to 0.
-      if (domainId > 0) { elements = await service.GetAIsInDomain(domainId); }
-      else { elements = await service.GetAIsInFieldUnit(fieldUnitId); }
+      if (domainId > 0) { elements = await service.GetAIsInDomain(domainId, false, true, false); }
+      else { elements = await service.GetAIsInFieldUnit(fieldUnitId, false, true, false); }
       
       // On a service error, the client gets the error message and code instead of points, and no
       // live data is filled.
-      if (service.ErrorCode != IccServerErrorCodes.NoError)
+      if (service.ErrorCode != SytarexServerErrorCodes.NoError)
       {
         return Json(new { error = service.ErrorMessage, errorCode = service.ErrorCode }, JsonRequestBehavior.AllowGet);
       }
@@ -183,7 +183,7 @@ namespace ElreLio.Controllers
       if (fieldUnitsIdToLoad.Count > 0) //there are field units not in memeory
       {
         var fuSal = new FieldUnitSAL();
-        var list = await fuSal.GetByIds(fieldUnitsIdToLoad);
+        var list = await fuSal.GetByIds(fieldUnitsIdToLoad, false, false);
         foreach(var item in list)
         {
           mapFieldUnits[item.Id] = item;
@@ -215,9 +215,9 @@ namespace ElreLio.Controllers
 
       AnalogOutputSAL service = new AnalogOutputSAL();
       List<AO> elements;
-      if (domainId > 0) { elements = await service.GetAOsInDomain(domainId); }
-      else { elements = await service.GetAOsInFieldUnit(fieldUnitId); }
-      if (service.ErrorCode != IccServerErrorCodes.NoError)
+      if (domainId > 0) { elements = await service.GetAOsInDomain(domainId, true, false); }
+      else { elements = await service.GetAOsInFieldUnit(fieldUnitId, true, false); }
+      if (service.ErrorCode != SytarexServerErrorCodes.NoError)
       {
         return Json(new { error = service.ErrorMessage, errorCode = service.ErrorCode }, JsonRequestBehavior.AllowGet);
       }
@@ -243,9 +243,9 @@ namespace ElreLio.Controllers
 
       DigitalInputSAL service = new DigitalInputSAL();
       List<DI> elements;
-      if (domainId > 0) { elements = await service.GetDIsInDomainAsync(domainId); }
-      else { elements = await service.GetDIsInFieldUnitAsync(fieldUnitId); }
-      if (service.ErrorCode != IccServerErrorCodes.NoError)
+      if (domainId > 0) { elements = await service.GetDIsInDomainAsync(domainId, IccEntityType.None, null, null); }
+      else { elements = await service.GetDIsInFieldUnitAsync(fieldUnitId, IccEntityType.None, null, null); }
+      if (service.ErrorCode != SytarexServerErrorCodes.NoError)
       {
         return Json(new { error = service.ErrorMessage, errorCode = service.ErrorCode }, JsonRequestBehavior.AllowGet);
       }
@@ -271,9 +271,9 @@ namespace ElreLio.Controllers
 
       DOValveSAL service = new DOValveSAL();
       List<DOValve> elements;
-      if (domainId > 0) { elements = await service.GetInDomain(domainId); }
-      else { elements = await service.GetByFieldUnitId(fieldUnitId); }
-      if (service.ErrorCode != IccServerErrorCodes.NoError)
+      if (domainId > 0) { elements = await service.GetInDomain(domainId, false, true, false); }
+      else { elements = await service.GetByFieldUnitId(fieldUnitId, false, true, false); }
+      if (service.ErrorCode != SytarexServerErrorCodes.NoError)
       {
         return Json(new { error = service.ErrorMessage, errorCode = service.ErrorCode }, JsonRequestBehavior.AllowGet);
       }
@@ -303,9 +303,9 @@ namespace ElreLio.Controllers
 
       MeterDI_SAL service = new MeterDI_SAL();
       List<MeterDI> elements;
-      if (domainId > 0) { elements = await service.GetMeterDIsInDomain(domainId); }
-      else { elements = await service.GetMeterDIsInFieldUnit(fieldUnitId); }
-      if (service.ErrorCode != IccServerErrorCodes.NoError)
+      if (domainId > 0) { elements = await service.GetMeterDIsInDomain(domainId, false, true, false); }
+      else { elements = await service.GetMeterDIsInFieldUnit(fieldUnitId, false, true, false, false); }
+      if (service.ErrorCode != SytarexServerErrorCodes.NoError)
       {
         return Json(new { error = service.ErrorMessage, errorCode = service.ErrorCode }, JsonRequestBehavior.AllowGet);
       }
@@ -331,9 +331,9 @@ namespace ElreLio.Controllers
 
       SensorDI_SAL service = new SensorDI_SAL();
       List<SensorDI> elements;
-      if (domainId > 0) { elements = await service.GetSensorDIsInDomain(domainId); }
-      else { elements = await service.GetSensorDIsInFieldUnit(fieldUnitId); }
-      if (service.ErrorCode != IccServerErrorCodes.NoError)
+      if (domainId > 0) { elements = await service.GetSensorDIsInDomain(domainId, true, false); }
+      else { elements = await service.GetSensorDIsInFieldUnit(fieldUnitId, true, false, false); }
+      if (service.ErrorCode != SytarexServerErrorCodes.NoError)
       {
         return Json(new { error = service.ErrorMessage, errorCode = service.ErrorCode }, JsonRequestBehavior.AllowGet);
       }
@@ -358,9 +358,9 @@ namespace ElreLio.Controllers
 
       VirtualMeterSAL service = new VirtualMeterSAL();
       List<VirtualMeter> elements;
-      if (domainId > 0) { elements = await service.GetVirtualMetersInDomain(domainId); }
-      else { elements = await service.GetVirtualMetersInFieldUnit(fieldUnitId); }
-      if (service.ErrorCode != IccServerErrorCodes.NoError)
+      if (domainId > 0) { elements = await service.GetVirtualMetersInDomain(domainId, false, true, false); }
+      else { elements = await service.GetVirtualMetersInFieldUnit(fieldUnitId, false, true, false, false); }
+      if (service.ErrorCode != SytarexServerErrorCodes.NoError)
       {
         return Json(new { error = service.ErrorMessage, errorCode = service.ErrorCode }, JsonRequestBehavior.AllowGet);
       }
@@ -386,9 +386,9 @@ namespace ElreLio.Controllers
 
       VirtualAI_SAL service = new VirtualAI_SAL();
       List<VirtualAI> elements;
-      if (domainId > 0) { elements = await service.GetVirtualAIsInDomain(domainId); }
-      else { elements = await service.GetVirtualAIsInFieldUnit(fieldUnitId); }
-      if (service.ErrorCode != IccServerErrorCodes.NoError)
+      if (domainId > 0) { elements = await service.GetVirtualAIsInDomain(domainId, true, false); }
+      else { elements = await service.GetVirtualAIsInFieldUnit(fieldUnitId, true, false); }
+      if (service.ErrorCode != SytarexServerErrorCodes.NoError)
       {
         return Json(new { error = service.ErrorMessage, errorCode = service.ErrorCode }, JsonRequestBehavior.AllowGet);
       }
@@ -414,9 +414,9 @@ namespace ElreLio.Controllers
 
       ExternalFlagSAL service = new ExternalFlagSAL();
       List<ExternalFlag> elements;
-      if (domainId > 0) { elements = await service.GetByDomain(domainId); }
-      else { elements = await service.GetByFieldUnitId(fieldUnitId); }
-      if (service.ErrorCode != IccServerErrorCodes.NoError)
+      if (domainId > 0) { elements = await service.GetByDomain(domainId, true); }
+      else { elements = await service.GetByFieldUnitId(fieldUnitId, true); }
+      if (service.ErrorCode != SytarexServerErrorCodes.NoError)
       {
         return Json(new { error = service.ErrorMessage, errorCode = service.ErrorCode }, JsonRequestBehavior.AllowGet); 
       }
@@ -443,9 +443,9 @@ namespace ElreLio.Controllers
 
       DummyFlagSAL service = new DummyFlagSAL();
       List<DummyFlag> elements;
-      if (domainId > 0) { elements = await service.GetByDomain(domainId); }
-      else { elements = await service.GetByFieldUnitId(fieldUnitId); }
-      if (service.ErrorCode != IccServerErrorCodes.NoError)
+      if (domainId > 0) { elements = await service.GetByDomain(domainId, true, false); }
+      else { elements = await service.GetByFieldUnitId(fieldUnitId, true, false); }
+      if (service.ErrorCode != SytarexServerErrorCodes.NoError)
       {
         return Json(new { error = service.ErrorMessage, errorCode = service.ErrorCode }, JsonRequestBehavior.AllowGet);
       }

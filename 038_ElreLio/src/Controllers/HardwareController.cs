@@ -1,5 +1,4 @@
 using SYTAREX.Application;
-using SYTAREX.Application.Interfaces;
 using ElreLio.AppLogic;
 using System;
 using System.Threading.Tasks;

@@ -144,7 +144,7 @@ namespace ElreLio.Controllers
             //logging about user logged out
             try
             {
-                IccLogging.MainLogErrorMessage(string.Format("User {0} logged out from web.\nClient address: {1}\nClient Agent: {2}", userLogin,
+                SytarexLogging.MainLogErrorMessage(string.Format("User {0} logged out from web.\nClient address: {1}\nClient Agent: {2}", userLogin,
                     ipAddress,
                     clientAgent));
             }
@@ -165,7 +165,7 @@ namespace ElreLio.Controllers
                 details.Add("web", true);
 
                 await EventLogFactory.AddEvent(EventLogBL.CreateEventLog(
-                 SYTAREX.Application.EventTypeBL.EventCode.UserLoggedOut,
+                 SYTAREX.Application.EventTypeBL.EventCode.UserLogout,
                  IccEntityType.User,
                  userId,
                  DateTime.UtcNow,

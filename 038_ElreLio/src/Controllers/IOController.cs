@@ -6,16 +6,12 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using ElreLio.AppLogic;
-using ElreLio.Utils;
 using ElreLio.Models;
 using SYTAREX.Application;
 using SYTAREX.Domain;
-using ICC.SAL;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Service.Interfaces.Services;
-using ICCAppHelper;
-using ICCAppHelper.Utils;
-using ICCResources;
+using SYTAREX.Application.Helper;
+using SYTAREX.Resources;
 
 namespace ElreLio.Controllers
 {

@@ -1,9 +1,7 @@
 using SYTAREX.Domain;
 using SYTAREX.Application;
-using ICC.App.Common;
 using SYTAREX.Service.Interfaces;
-using ICC.App.Helper;
-using ICC.App.Validation;
+using SYTAREX.Application.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -82,9 +80,9 @@ namespace ElreLio.Controllers
             // A positive domain id takes precedence; otherwise the field unit query runs, with id
             // 0 when none was given.
             if (domainId > 0)
-                task = service.GetByDomainId(domainId, true, true, IccEntityType.Full, filters, types);
+                task = service.GetByDomainId(domainId, true, true, IccEntityType.None, filters, types);
             else
-                task = service.GetByFieldUnitId(fieldUnitId, true, true, true, IccEntityType.Full, filters, types);
+                task = service.GetByFieldUnitId(fieldUnitId, true, true, true, IccEntityType.None, filters, types);
             slaves = await task;
             
             var models = new List<IRRInetMSlaveModel>();
@@ -136,7 +134,7 @@ namespace ElreLio.Controllers
         {
             var service = new IRRInetMSlaveSAL();
             service.SpecialUserId = UserId;
-            var slave = (await service.GetByIds(new List<int> { id }, true, true)).FirstOrDefault();
+            var slave = (await service.GetByIds(new List<int> { id }, true, true, false)).FirstOrDefault();
             if (slave == null) return null;
             return await GetModel(slave, service);
         }

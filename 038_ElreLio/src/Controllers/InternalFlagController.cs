@@ -7,16 +7,12 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using ElreLio.AppLogic;
-using ElreLio.Utils;
 using ElreLio.Models;
 using SYTAREX.Application;
 using SYTAREX.Domain;
-using ICC.SAL;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Service.Interfaces.Services;
-using ICCAppHelper;
-using ICCAppHelper.Utils;
-using ICCResources;
+using SYTAREX.Application.Helper;
+using SYTAREX.Resources;
 using TrackableEntities.Client;
 
 namespace ElreLio.Controllers
@@ -61,11 +57,11 @@ namespace ElreLio.Controllers
                 {
                     if (value == 1)
                     {
-                        filters.Add((int)eDummyFlagFilter.ON);
+                        filters.Add((int)DummyFlagBL.FilterId.On);
                     }
                     else if (value == 2)
                     {
-                        filters.Add((int)eDummyFlagFilter.OFF);
+                        filters.Add((int)DummyFlagBL.FilterId.Off);
                     }
                 }
             }
@@ -82,7 +78,7 @@ namespace ElreLio.Controllers
         {
             DummyFlagSAL serviceDummy = new DummyFlagSAL() { SpecialUserId = UserId };
 
-            var iccStatusNormal = new List<int>() { (int)eStatusType.ACTIVE };
+            var iccStatusNormal = new List<int>() { (int)1 };
             Task<List<DummyFlag>> task;
             if (domainId > 0)
             {
@@ -97,7 +93,7 @@ namespace ElreLio.Controllers
 
             // The field units are loaded once for all flags and indexed by FieldUnitId. Each
             // flag's FieldUnitId must be present, or the indexer throws.
-            var fieldUnits = await ElreLioUtils.GetFieldUnits<DummyFlag>(IccEntityType.DUMMY, internalFlags);
+            var fieldUnits = await ElreLioUtils.GetFieldUnits<DummyFlag>(IccEntityType.DummyFlag, internalFlags);
 
             List<InternalFlagModel> models = new List<InternalFlagModel>();
             foreach (var internalFlag in internalFlags)
@@ -257,7 +253,7 @@ namespace ElreLio.Controllers
 
             var statusData = new List<object>();
 
-            var fieldUnits = await ElreLioUtils.GetFieldUnits<DummyFlag>(IccEntityType.DUMMY, flags);
+            var fieldUnits = await ElreLioUtils.GetFieldUnits<DummyFlag>(IccEntityType.DummyFlag, flags);
 
             foreach (var flag in flags)
             {

@@ -43,16 +43,16 @@ namespace ElreLio.Controllers
                 Int32 v = 0;
                 if (Int32.TryParse(val, out v) && v > 0) {
                     switch (v) {
-                        case 0x01: filters.Add((int)IrrigationProgramBL.ProgramStatuses.WaitingIrrigatinStart); break;
-                        case 0x02: filters.Add((int)IrrigationProgramBL.ProgramStatuses.Placed); break;
-                        case 0x04: filters.Add((int)IrrigationProgramBL.ProgramStatuses.CycleEnd); break;
-                        case 0x08: filters.Add((int)IrrigationProgramBL.ProgramStatuses.AlarmStop); break;
-                        case 0x10: filters.Add((int)IrrigationProgramBL.ProgramStatuses.MainlineStop); break;
-                        case 0x20: filters.Add((int)IrrigationProgramBL.ProgramStatuses.MainlineAlarmStop); break;
-                        case 0x40: filters.Add((int)IrrigationProgramBL.ProgramStatuses.ProgramSuspended); break;
-                        case 0x80: filters.Add((int)IrrigationProgramBL.ProgramStatuses.GroupSuspended); break;
-                        case 0x100: filters.Add((int)IrrigationProgramBL.ProgramStatuses.AllProgramsSuspended); break;
-                        case 0x200: filters.Add((int)IrrigationProgramBL.ProgramStatuses.Irrigating); break;
+                        case 0x01: filters.Add((int)IrrigationProgramBL.FilterId.Waiting); break;
+                        case 0x02: filters.Add((int)IrrigationProgramBL.FilterId.InProgram); break;
+                        case 0x04: filters.Add((int)IrrigationProgramBL.FilterId.Finished); break;
+                        case 0x08: filters.Add((int)IrrigationProgramBL.FilterId.Alarms); break;
+                        case 0x10: filters.Add((int)IrrigationProgramBL.FilterId.Stop); break;
+                        case 0x20: filters.Add((int)IrrigationProgramBL.FilterId.WaitForRelease); break;
+                        case 0x40: filters.Add((int)IrrigationProgramBL.FilterId.NotActive); break;
+                        case 0x80: filters.Add((int)IrrigationProgramBL.FilterId.FieldUnitDisabled); break;
+                        case 0x100: filters.Add((int)IrrigationProgramBL.FilterId.HasRemaining); break;
+                        case 0x200: filters.Add((int)IrrigationProgramBL.FilterId.Watering); break;
                     }
                 }
             }
@@ -348,7 +348,7 @@ namespace ElreLio.Controllers
                 var mainline = service.MainLine_Lookup.Where(m => m.Id == p.MainLineId).FirstOrDefault();
                 if (mainline != null)
                 {
-                    model.IsMainLineStop = (mainline.Status == (short)IccEntityStatus.StopForAlarm);
+                    model.IsMainLineStop = (mainline.Status == (short)MainLine.MainLineStatuses.Stop);
                 }
             }
 
@@ -375,9 +375,9 @@ namespace ElreLio.Controllers
                 List<LookupData> ipDummies = new List<LookupData>();
                 if (p.IrrigationProgramValves != null)
                 {
-                    var ids = p.IrrigationProgramValves.Where(v => v.OutputType == (int)IrrigationProgramValveBL.OutputTypes.DigitalOutput).Select(v => v.OutputId).ToList();
+                    var ids = p.IrrigationProgramValves.Where(v => v.OutputType == (int)IccEntityType.DigitalOutput).Select(v => v.OutputId).ToList();
                     ipValves = service.DOsLookup.Where(v => ids.Contains(v.Id)).ToList();
-                    ids = p.IrrigationProgramValves.Where(v => v.OutputType == (int)IrrigationProgramValveBL.OutputTypes.Dummy).Select(v => v.OutputId).ToList();
+                    ids = p.IrrigationProgramValves.Where(v => v.OutputType == (int)IccEntityType.DummyFlag).Select(v => v.OutputId).ToList();
                     ipDummies = service.Dummy_Lookup.Where(v => ids.Contains(v.Id)).ToList();
                 }
 
@@ -407,7 +407,8 @@ namespace ElreLio.Controllers
             }
             else
             {
-                await model.PrepareAllData(p);
+                await model.PrepareAllData(p, new List<SYTAREX.Service.Interfaces.DataEntities.DigitalOutputLookupData>(), new List<LookupData>(), null, null, null,
+                    new List<SYTAREX.Service.Interfaces.DataEntities.FertPumpLookupData>());
             }
 
             return model;
@@ -437,7 +438,7 @@ namespace ElreLio.Controllers
                 var mainline = service.MainLine_Lookup.Where(m => m.Id == p.MainLineId).FirstOrDefault();
                 if (mainline != null)
                 {
-                    model.IsMainLineStop = (mainline.Status == (short)IccEntityStatus.StopForAlarm);
+                    model.IsMainLineStop = (mainline.Status == (short)MainLine.MainLineStatuses.Stop);
                 }
             }
 
@@ -988,9 +989,9 @@ namespace ElreLio.Controllers
                     {
                         if (ibIndex == 0)
                         {
-                            if (ip.IrrigationBasis == (byte)IrrigationProgramBL.IrrigationBases.Liter)
+                            if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                             {
-                                ip.IrrigationBasis = (byte)IrrigationProgramBL.IrrigationBases.Pulse;
+                                ip.IrrigationBasis = (byte)IrrigationProgram.IrrigationBasisTypes.Quantity;
                                 ip.ActualWaterQuantity = 0;
                                 ip.BaseQuantity = 0;
                                 ip.WaterQuantity = 0;
@@ -1014,10 +1015,10 @@ namespace ElreLio.Controllers
                         }
                         else if (ibIndex == 1)
                         {
-                            if (ip.IrrigationBasis != (byte)IrrigationProgramBL.IrrigationBases.Liter)
+                            if (ip.IrrigationBasis != (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                             {
                                 if (model.waterUnit == null) return GetErrorResult(IccDictionary.InvalidValue);
-                                ip.IrrigationBasis = (byte)IrrigationProgramBL.IrrigationBases.Liter;
+                                ip.IrrigationBasis = (byte)IrrigationProgram.IrrigationBasisTypes.Quantity;
                                 ip.ActualWaterQuantity = 0;
                                 ip.BaseQuantity = 0;
                                 ip.WaterQuantity = 0;
@@ -1076,15 +1077,15 @@ namespace ElreLio.Controllers
                     double newValue;
                     if (Double.TryParse(fieldVal, out newValue)) {
                         Unit uf = model.waterUnit;
-                        var u2 = await ElreLioUtils.GetUnit(Unit.Units.Pulses);
+                        var u2 = await ElreLioUtils.GetUnit(Unit.Units.Liter);
                         double volume = UnitBL.Convert(uf, u2, newValue);
-                        double value = UnitBL.Convert(Unit.Units.LitersPerPulse, model.WaterPulseUnit, volume);
+                        double value = UnitBL.Convert(Unit.Units.Liter, model.WaterPulseUnit, volume);
                         if (value >= 0 && value <= 65535) {
                             foreach (IrrigationProgramFert ipf in ip.IrrigationProgramFerts)
                             {
                                 if (ipf.Id == id)
                                 {
-                                    if (model.IrrigationBase != (byte)IrrigationProgramBL.IrrigationBases.Liter)
+                                    if (model.IrrigationBase != (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                                     {
                                         return GetErrorResult(IccDictionary.InvalidValue);
                                     }
@@ -1116,7 +1117,7 @@ namespace ElreLio.Controllers
                         {
                             if (ipf.Id == id)
                             {
-                                if (model.IrrigationBase == (byte)IrrigationProgramBL.IrrigationBases.Liter)
+                                if (model.IrrigationBase == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                                 {
                                     return GetErrorResult(IccDictionary.InvalidValue);
                                 }
@@ -1139,15 +1140,15 @@ namespace ElreLio.Controllers
                 case "water-before-fert-quantity":
                     if (Double.TryParse(fieldVal, out newValue)) {
                         Unit uf = model.waterUnit;
-                        var u3 = await ElreLioUtils.GetUnit(Unit.Units.Pulses);
+                        var u3 = await ElreLioUtils.GetUnit(Unit.Units.Liter);
                         double volume = UnitBL.Convert(uf, u3, newValue);                        
-                        double value = UnitBL.Convert(Unit.Units.LitersPerPulse, model.WaterPulseUnit, volume);
+                        double value = UnitBL.Convert(Unit.Units.Liter, model.WaterPulseUnit, volume);
                         if (value >= 0 && value <= 65535) {
                             foreach (IrrigationProgramFert ipf in ip.IrrigationProgramFerts)
                             {
                                 if (ipf.Id == id)
                                 {
-                                    if (model.IrrigationBase != (byte)IrrigationProgramBL.IrrigationBases.Liter)
+                                    if (model.IrrigationBase != (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                                     {
                                         return GetErrorResult(IccDictionary.InvalidValue);
                                     }
@@ -1178,7 +1179,7 @@ namespace ElreLio.Controllers
                         {
                             if (ipf.Id == id)
                             {
-                                if (model.IrrigationBase == (byte)IrrigationProgramBL.IrrigationBases.Liter)
+                                if (model.IrrigationBase == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                                 {
                                     return GetErrorResult(IccDictionary.InvalidValue);
                                 }
@@ -1203,9 +1204,9 @@ namespace ElreLio.Controllers
                         if (ipfModel == null)
                             return GetErrorResult(IccDictionary.Messages_InvalidElements);
                         Unit uf = ipfModel.FertUnit;
-                        var u4 = await ElreLioUtils.GetUnit(Unit.Units.Pulses);
+                        var u4 = await ElreLioUtils.GetUnit(Unit.Units.Liter);
                         double volume = UnitBL.Convert(uf, u4, newValue);
-                        double value = UnitBL.Convert(Unit.Units.LitersPerPulse, ipfModel.FertPulseUnit, volume);
+                        double value = UnitBL.Convert(Unit.Units.Liter, ipfModel.FertPulseUnit, volume);
                         
                         if (value >= 0 && value <= 65535) {
                             foreach (IrrigationProgramFert ipf in ip.IrrigationProgramFerts)
@@ -1270,7 +1271,7 @@ namespace ElreLio.Controllers
                         IrrigationProgramFertModel ipfModel = await GetFertModel(ip, id, service, CurrentUser, UtcOffset);
                         if (ipfModel == null)
                             return GetErrorResult(IccDictionary.Messages_InvalidElements);
-                        if (ipfModel.FertPump != null && ipfModel.FertPump.PauseStatus != FertPumpBL.PauseStates.NotPaused)
+                        if (ipfModel.FertPump != null && ipfModel.FertPump.PauseStatus != FertPumpBL.PauseStates.Run)
                         {
                             return GetErrorResult(IccDictionary.FertPump_StopFertilizing);
                         }
@@ -1283,7 +1284,7 @@ namespace ElreLio.Controllers
                         else
                         {
                             Unit uf = ipfModel.FertUnit;
-                            var u5 = await ElreLioUtils.GetUnit(Unit.Units.Pulses);
+                            var u5 = await ElreLioUtils.GetUnit(Unit.Units.Liter);
                             value = UnitBL.Convert(uf, u5, fNewValue);
                         }
 
@@ -1420,7 +1421,7 @@ namespace ElreLio.Controllers
                             {
                                 if (fertTypeIndex == 1)
                                 {
-                                    ipf.FertType = (byte)IrrigationProgramFertBL.FertilizerTypes.One;
+                                    ipf.FertType = (byte)IrrigationProgram.FertTypes.Absolute;
                                     ip = await service.Save(ip);
                                     if (ip != null)
                                     {
@@ -1431,9 +1432,9 @@ namespace ElreLio.Controllers
                                 }
                                 else if (fertTypeIndex == 2)
                                 {
-                                    if (ipf.FertType != (byte)IrrigationProgramFertBL.FertilizerTypes.Two)
+                                    if (ipf.FertType != (byte)IrrigationProgram.FertTypes.Proportional)
                                     {
-                                        ipf.FertType = (byte)IrrigationProgramFertBL.FertilizerTypes.Two;
+                                        ipf.FertType = (byte)IrrigationProgram.FertTypes.Proportional;
                                         ip = await service.Save(ip);
                                         if (ip != null)
                                         {
@@ -1467,7 +1468,7 @@ namespace ElreLio.Controllers
 
             var service = new IrrigationProgram_SAL();
             service.SpecialUserId = UserId;
-            await service.Irrigate(id, IrrigationGroup.IrrigationCommandType.Irrigate);
+            await service.Irrigate(id, IrrigationGroup.IrrigationCommandType.IrrigateNow);
             var result = ServiceError(service);
             if (result != null)
                 return result;
@@ -1529,7 +1530,7 @@ namespace ElreLio.Controllers
 
             ViewBag.PageName = "irrigationprogram-irrigatenowdebts";
             ViewBag.PageTitle = "Irrigate Now Debts";
-            ViewBag.IrrigateType = IrrigationGroup.IrrigationCommandType.IrrigateDebts.ToString();
+            ViewBag.IrrigateType = IrrigationGroup.IrrigationCommandType.IrrigateNowDebts.ToString();
             ViewBag.CurrentURL = Request.RawUrl;
             if (Request.IsAjaxRequest())
                 return View("IrrigateDebts", "detailsLayout", models);
@@ -1611,7 +1612,7 @@ namespace ElreLio.Controllers
         [ValidateAntiForgeryToken]
         public virtual async Task<ActionResult> IrrigateNowSelected(List<int> selectedProgramIdList)
         {
-            return await irrigatePrograms(selectedProgramIdList, IrrigationGroup.IrrigationCommandType.IrrigateSelected);
+            return await irrigatePrograms(selectedProgramIdList, IrrigationGroup.IrrigationCommandType.IrrigateNowSelected);
         }
 
         /// <summary>
@@ -1621,7 +1622,7 @@ namespace ElreLio.Controllers
         [ValidateAntiForgeryToken]
         public virtual async Task<ActionResult> IrrigateNowDebt(List<int> selectedProgramIdList)
         {
-            return await irrigatePrograms(selectedProgramIdList, IrrigationGroup.IrrigationCommandType.IrrigateDebts);
+            return await irrigatePrograms(selectedProgramIdList, IrrigationGroup.IrrigationCommandType.IrrigateNowDebts);
         }
         
         /// <summary>
@@ -1731,7 +1732,7 @@ namespace ElreLio.Controllers
                 {
                     var mlSAL = new MainLineSAL();
                     mlSAL.SpecialUserId = UserId;
-                    await mlSAL.ResetAlarmMainLine(mlL.Id);
+                    await mlSAL.ResetAlarmMainLine(mlL.Id, null);
                     result = ServiceError(service);
                     if (result != null)
                         return result;
@@ -1852,7 +1853,7 @@ namespace ElreLio.Controllers
             FieldUnit fu = null;
             if (ip != null) {
                 var fuService = new FieldUnitSAL();
-                fu = await fuService.GetById(ip.FieldUnitId);
+                fu = await fuService.GetById(ip.FieldUnitId, false, false);
             }
             IrrigationProgramModel model = new IrrigationProgramModel(ip, ProjectBL.GetProject(), fu, UtcOffset);
             model.User = currentUser;

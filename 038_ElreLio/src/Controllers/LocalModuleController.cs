@@ -8,7 +8,6 @@ using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces.DataEntities;
 using ElreLio.AppLogic;
 using ElreLio.Models;
-using ElreLio.Properties;
 
 namespace ElreLio.Controllers
 {
@@ -88,9 +87,9 @@ namespace ElreLio.Controllers
             var externalModuleTypes = new List<int>{5}; // SCPUCOMM
             // A positive domainId wins. Otherwise the field unit is used, even when its id is 0.
             if (domainId > 0)
-                task = service.GetLocalModulesInDomain(domainId, true, true,filterTypes:filters, scanExternalForModuleTypes:externalModuleTypes);
+                task = service.GetLocalModulesInDomain(domainId, true, true, IccEntityType.None, filters);
             else
-                task = service.GetLocalModulesInFieldUnit(fieldUnitId, true, true, filterTypes: filters, scanExternalForModuleTypes: externalModuleTypes);
+                task = service.GetLocalModulesInFieldUnit(fieldUnitId, true, true, IccEntityType.None, filters);
             
             modules = await task;
 

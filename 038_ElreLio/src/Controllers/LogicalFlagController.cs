@@ -58,8 +58,8 @@ namespace ElreLio.Controllers
                 {
                     switch (id)
                     {
-                        case 1: filters.Add((int)LogicFlagSAL.Filter.CurrentIsOn); break;
-                        case 2: filters.Add((int)LogicFlagSAL.Filter.CurrentIsOff); break;
+                        case 1: filters.Add((int)LogicFlagBL.FilterId.On); break;
+                        case 2: filters.Add((int)LogicFlagBL.FilterId.Off); break;
                     }
                 }
             }
@@ -86,7 +86,7 @@ namespace ElreLio.Controllers
             };
 
             Task<List<LogicFlag>> task = null;
-            var statuses = new List<int>() { (int)LogicFlagSAL.Status.Active };
+            var statuses = new List<int>() { (int)1 };
             if (domainId > 0)
             {
                 task = sal.GetByDomain(domainId, true, 0, filters, statuses);
@@ -97,7 +97,7 @@ namespace ElreLio.Controllers
             }
 
             var logicFlags = await task;
-            var mapFieldUnits = await ElreLioUtils.GetFieldUnits(SytarexEntityType.LogicFlag, logicFlags);
+            var mapFieldUnits = await ElreLioUtils.GetFieldUnits(IccEntityType.LogicFlag, logicFlags);
 
             var list = new List<LogicalFlagModel>();
             foreach (var f in logicFlags)
@@ -263,7 +263,7 @@ namespace ElreLio.Controllers
             var flags = await sal.Get(ids);
 
             var statusData = new List<object>();
-            var mapFieldUnits = await ElreLioUtils.GetFieldUnits(SytarexEntityType.LogicFlag, flags);
+            var mapFieldUnits = await ElreLioUtils.GetFieldUnits(IccEntityType.LogicFlag, flags);
 
             foreach (var f in flags)
             {

@@ -13,7 +13,6 @@ using TrackableEntities.Client;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces;
 using ElreLio.AppLogic;
-using ICC.App.Common;
 
 namespace ElreLio.Controllers
 {

@@ -51,21 +51,21 @@ namespace ElreLio.Controllers
                 {
                     switch (id)
                     {
-                        case 1: filters.Add((int)MeterDI_SAL.Filter.CurrentIsAlarm); break;
-                        case 3: filters.Add((int)MeterDI_SAL.Filter.BatteryLow); break;
-                        case 4: filters.Add((int)MeterDI_SAL.Filter.CommunicationFault); break;
-                        case 5: filters.Add((int)MeterDI_SAL.Filter.RemoteConectionFail); break;
-                        case 6: filters.Add((int)MeterDI_SAL.Filter.AlarmConfigurationError); break;
-                        case 7: filters.Add((int)MeterDI_SAL.Filter.DeviceConfigurationError); break;
-                        case 8: filters.Add((int)MeterDI_SAL.Filter.LowFlow); break;
-                        case 9: filters.Add((int)MeterDI_SAL.Filter.HighFlow); break;
-                        case 10: filters.Add((int)MeterDI_SAL.Filter.HourlyVariation); break;
-                        case 11: filters.Add((int)MeterDI_SAL.Filter.DailyVariation); break;
-                        case 12: filters.Add((int)MeterDI_SAL.Filter.ZeroFlow); break;
-                        case 13: filters.Add((int)MeterDI_SAL.Filter.StuckValve); break;
-                        case 14: filters.Add((int)MeterDI_SAL.Filter.Leaking); break;
-                        case 15: filters.Add((int)MeterDI_SAL.Filter.Other); break;
-                        case 16: filters.Add((int)MeterDI_SAL.Filter.NoAlarm); break;
+                        case 1: filters.Add((int)MeterBL.FilterId.HardwareFail); break;
+                        case 3: filters.Add((int)MeterBL.FilterId.HardwareFail); break;
+                        case 4: filters.Add((int)MeterBL.FilterId.CommFail); break;
+                        case 5: filters.Add((int)MeterBL.FilterId.CommFail); break;
+                        case 6: filters.Add((int)MeterBL.FilterId.HardwareFail); break;
+                        case 7: filters.Add((int)MeterBL.FilterId.HardwareFail); break;
+                        case 8: filters.Add((int)MeterBL.FilterId.LowDayAcc); break;
+                        case 9: filters.Add((int)MeterBL.FilterId.HighDayAcc); break;
+                        case 10: filters.Add((int)MeterBL.FilterId.HighDayAcc); break;
+                        case 11: filters.Add((int)MeterBL.FilterId.HighWeekAcc); break;
+                        case 12: filters.Add((int)MeterBL.FilterId.LowDayAcc); break;
+                        case 13: filters.Add((int)MeterBL.FilterId.HardwareFail); break;
+                        case 14: filters.Add((int)MeterBL.FilterId.HighDayAcc); break;
+                        case 15: filters.Add((int)MeterBL.FilterId.FreeMeter); break;
+                        case 16: filters.Add((int)MeterBL.FilterId.OK); break;
                     }
                 }
             }
@@ -85,7 +85,7 @@ namespace ElreLio.Controllers
             var sal = new MeterDI_SAL() { SpecialUserId = UserId };
 
             Task<List<MeterLookupData>> task = null;
-            var statuses = new List<int>() { (int)MeterDI_SAL.Status.Active };
+            var statuses = new List<int>() { (int)1 };
             if (domainId > 0)
             {
                 task = sal.GetMeterLookupInDomain(domainId, filters, statuses);
@@ -176,7 +176,7 @@ namespace ElreLio.Controllers
 
                 MainLine ml = null;
                 FertPump fertPump = null;
-                if (meter.OwnerType == (int)OwnerType.FlowMeterML)
+                if (meter.OwnerType == (int)IccEntityType.MainLine)
                 {
                     var sal = new MainLineSAL();
                     // The owner is looked up by OwnerID. If it is missing, a null owner goes on to
@@ -184,7 +184,7 @@ namespace ElreLio.Controllers
                     ml = await sal.Get(meter.OwnerID);
                     await model.PrepareAllData(ml);
                 }
-                else if(meter.OwnerType == (int)OwnerType.Fertilizer)
+                else if(meter.OwnerType == (int)IccEntityType.FertPump)
                 {
                     var sal = new FertPumpSAL();
                     fertPump = await sal.Get(meter.OwnerID);

@@ -333,7 +333,7 @@ namespace ElreLio.Controllers
                 return GetErrorResult(SytarexDictionary.NoAuthorityForTheOperation);
             }
 
-            if (domain.FactorType != EOperationalDomainFactor.Normal)
+            if (domain.FactorType != (int)OperationalDomainBL.FactorType.Local)
             {
                 return GetErrorResult(SytarexDictionary.InvalidValue);
             }

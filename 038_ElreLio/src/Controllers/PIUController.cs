@@ -7,16 +7,12 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using ElreLio.AppLogic;
-using ElreLio.Utils;
 using ElreLio.Models;
 using SYTAREX.Application;
 using SYTAREX.Domain;
-using ICC.SAL;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Service.Interfaces.Services;
-using ICCAppHelper;
-using ICCAppHelper.Utils;
-using ICCResources;
+using SYTAREX.Application.Helper;
+using SYTAREX.Resources;
 using TrackableEntities.Client;
 
 namespace ElreLio.Controllers
@@ -62,11 +58,11 @@ namespace ElreLio.Controllers
                 {
                     if (value == 1)
                     {
-                        filters.Add((int)eStatusType.IN_RUNNING); //2
+                        filters.Add((int)2); //2
                     }
                     else if (value == 2)
                     {
-                        filters.Add((int)eStatusType.OUT_OF_RUNNING); //3
+                        filters.Add((int)3); //3
                     }
                 }
             }
@@ -91,7 +87,7 @@ namespace ElreLio.Controllers
             List<PIU> pius = null;
             Task<List<PIU>> piuTask = null;
 
-            var iccStatusNormal = new List<int>() { (int)eStatusType.ACTIVE };
+            var iccStatusNormal = new List<int>() { (int)1 };
             if (domainId > 0)
             {
                 // A domain id above zero takes precedence; fieldUnitId is used only when no domain
@@ -200,7 +196,7 @@ namespace ElreLio.Controllers
                         ModuleTypeId = pic.IOModuleTypeId,
                         OwnerId = pic.PIUId,
                         Status = pic.Status.GetValueOrDefault(),
-                        HWStatus = (pic.SecondaryInternalNumber > 0) ? pic.SecondaryStatus.GetValueOrDefault() : (int)eStatusType.MISSING,
+                        HWStatus = (pic.SecondaryInternalNumber > 0) ? pic.SecondaryStatus.GetValueOrDefault() : (int)0,
                         LastSample = pic.LastSample,
                         LastUpdate = pic.LastUpdate,
                         PendingRequest = pic.PendingRequest,

@@ -1,9 +1,7 @@
 using SYTAREX.Domain;
 using SYTAREX.Application;
-using ICC.App.Common;
 using SYTAREX.Service.Interfaces;
-using ICC.App.Helper;
-using ICC.App.Validation;
+using SYTAREX.Application.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -86,9 +84,9 @@ namespace ElreLio.Controllers
             // A positive domain id wins over the field unit id; with both zero the field unit
             // query runs with id 0.
             if (domainId > 0)
-                task = service.GetByDomainId(domainId, true, true, IccEntityType.Full, filters, types);
+                task = service.GetByDomainId(domainId, true, true, IccEntityType.None, filters, types);
             else
-                task = service.GetByFieldUnitId(fieldUnitId, true, true, true, IccEntityType.Full, filters, types);
+                task = service.GetByFieldUnitId(fieldUnitId, true, true, true, IccEntityType.None, filters, types);
             piccolos = await task;
             
             var models = new List<PiccoloXRModel>();
@@ -143,7 +141,7 @@ namespace ElreLio.Controllers
         {
             var service = new PiccoloSAL();
             service.SpecialUserId = UserId;
-            var piccolo = (await service.GetByIds(new List<int> { id }, true, true)).FirstOrDefault();
+            var piccolo = (await service.GetByIds(new List<int> { id }, true, true, false)).FirstOrDefault();
             if (piccolo == null) return null;
             return await GetModel(piccolo, service);
         }
@@ -254,7 +252,7 @@ namespace ElreLio.Controllers
             await service.Save(item);
             // Address changes can be refused by the server; ErrorCode is read after Save to tell
             // the caller.
-            if (service.ErrorCode != IccServerErrorCodes.NoError)
+            if (service.ErrorCode != SytarexServerErrorCodes.NoError)
             {
                 // Ajax callers get a JSON message they can show; other callers get a 404 carrying
                 // the same text.
@@ -280,7 +278,7 @@ namespace ElreLio.Controllers
             // Same flow as SetAddress, but for the secondary bus address.
             item.SecondaryAddress = address;
             await service.Save(item);
-            if (service.ErrorCode != IccServerErrorCodes.NoError)
+            if (service.ErrorCode != SytarexServerErrorCodes.NoError)
             {
                 if (Request.IsAjaxRequest())
                     return Json(new { error_result = true, error_message = IccDictionary.Messages_InvalidElementCannotSaveChangesWarning }, JsonRequestBehavior.AllowGet);

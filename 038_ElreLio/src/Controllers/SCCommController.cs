@@ -8,7 +8,6 @@ using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces.DataEntities;
 using ElreLio.AppLogic;
 using ElreLio.Models;
-using ElreLio.Properties;
 
 namespace ElreLio.Controllers
 {
@@ -92,9 +91,9 @@ namespace ElreLio.Controllers
             // A positive domainId takes precedence, and fieldUnitId is ignored in that case. When
             // both are 0, the field unit path runs with 0.
             if (domainId > 0)
-                task = service.GetLocalModulesInDomain(domainId, true, true, filterTypes:filters, scanExternalForModuleTypes:externalModuleTypes);
+                task = service.GetLocalModulesInDomain(domainId, true, true, IccEntityType.None, filters);
             else
-                task = service.GetSCCommModulesInFieldUnit(fieldUnitId, true, true, filterTypes: filters, scanExternalForModuleTypes: externalModuleTypes);
+                task = service.GetSCCommModulesInFieldUnit(fieldUnitId, true, true, IccEntityType.None, filters);
 
             modules = await task;
 

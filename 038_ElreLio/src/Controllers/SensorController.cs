@@ -58,13 +58,13 @@ namespace ElreLio.Controllers
                         switch (value)
                         {
                             case 1: // Alarms
-                                filters.Add((int)SensorStatus.Alarm);
+                                filters.Add((int)SensorBL.FilterId.HardwareFail);
                                 break;
                             case 2: // DOwngraded
-                                filters.Add((int)SensorStatus.Downgraded);
+                                filters.Add((int)SensorBL.FilterId.CommFail);
                                 break;
                             case 4: // Disabled
-                                filters.Add((int)SensorStatus.Disabled);
+                                filters.Add((int)SensorBL.FilterId.OK);
                                 break;
                         }
                     }
@@ -89,7 +89,7 @@ namespace ElreLio.Controllers
         {
             var service = new SensorDI_SAL() { SpecialUserId = this.UserId };
             Task<List<SensorLookupData>> getSensors = null;
-            var entities = new List<int>() { (int)SytarexEntityType.FieldUnit };
+            var entities = new List<int>() { (int)IccEntityType.FieldUnit };
             if (domainId > 0)
             {
                 getSensors = service.GetSensorLookupInDomain(domainId, filters, entities);
@@ -208,11 +208,11 @@ namespace ElreLio.Controllers
             List<SensorDI> sensors = null;
             if (domainId > 0)
             {
-                sensors = await service.GetSensorDIsInDomain(domainId);
+                sensors = await service.GetSensorDIsInDomain(domainId, true, false);
             }
             else
             {
-                sensors = await service.GetSensorDIsInFieldUnit(fieldUnitId);
+                sensors = await service.GetSensorDIsInFieldUnit(fieldUnitId, true, false, false);
             }
             var requestSampleIds = new List<int>();
             foreach (var sensor in sensors)
@@ -292,7 +292,7 @@ namespace ElreLio.Controllers
             var sensorService = new SensorDI_SAL() { SpecialUserId = this.UserId };
             var sensors = await sensorService.Get(ids);
             var statusData = new List<object>();
-            var mapFieldUnits = await ElreLioUtils.GetFieldUnits(SytarexEntityType.SensorDI, sensors);
+            var mapFieldUnits = await ElreLioUtils.GetFieldUnits(IccEntityType.SensorDI, sensors);
             foreach (var sensor in sensors)
             {
                 var sensorModel = new SensorModel(sensor, mapFieldUnits[sensor.FieldUnitId], this.UtcOffset);

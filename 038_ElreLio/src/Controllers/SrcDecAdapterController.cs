@@ -13,16 +13,10 @@ using System.Net;
 using System.Data;
 using System.Dynamic;
 using SYTAREX.Common;
-using SYTAREX.Common.Extensions;
 using SYTAREX.Resources;
-using ICC.App.ExportData;
 using TrackableEntities;
 using TrackableEntities.Client;
-using TrackableEntities.Advisor;
-using ICC.App.Common;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Application.Constants;
-using SYTAREX.Domain.Constants;
 
 namespace ElreLio.Controllers
 {
@@ -102,11 +96,11 @@ namespace ElreLio.Controllers
             var sorts = new List<int>() { 1 };
             Task<List<SrcDecAdapter>> task = null;
             if (domainId > 0)
-                task = service.GetByDomainId(domainId, getDOValve: true, getAI: true, getSD: true,
-                    sortType: IccEntityType.All, filter: filters, sort: sorts);
+                task = service.GetByDomainId(domainId, true, true, true,
+                    IccEntityType.All, filters, sorts);
             else
-                task = service.GetByFieldUnitId(fieldUnitId, getDOValve: true, getAI: true, getSD: true,
-                    sortType: IccEntityType.All, filter: filters, sort: sorts);
+                task = service.GetByFieldUnitId(fieldUnitId, true, true, true,
+                    IccEntityType.All, filters, sorts);
 
             adapters = await task;
             var models = new List<SrcDecAdapterModel>();
@@ -167,7 +161,7 @@ namespace ElreLio.Controllers
             {
                 SpecialUserId = UserId
             };
-            var adapter = (await service.GetByIds(new List<int> { id }, getDOValve: true, getAI: true, getSD: true)).FirstOrDefault();
+            var adapter = (await service.GetByIds(new List<int> { id }, true, true, true)).FirstOrDefault();
             if (adapter == null)
                 return null;
             return await GetModel(adapter, service);
@@ -229,7 +223,7 @@ namespace ElreLio.Controllers
             // controller. Children are loaded because the details view lists the adapter's
             // decoders.
             var service = new SrcDecAdapterSAL();
-            var adapter = await service.Get(id, getChildren: true);
+            var adapter = await service.Get(id, true);
             var model = await GetModel(adapter, service, details: true);
             if (model == null)
                 return HttpNotFound(string.Format("No data for id={0}", id));
@@ -246,7 +240,7 @@ namespace ElreLio.Controllers
             {
                 SpecialUserId = UserId
             };
-            var adapter = await sal.Get(id, getChildren: false);
+            var adapter = await sal.Get(id, false);
             if (adapter == null)
                 return Json(new { error = true });
 
@@ -270,7 +264,7 @@ namespace ElreLio.Controllers
             {
                 SpecialUserId = UserId
             };
-            var adapter = await service.Get(id, getChildren: false);
+            var adapter = await service.Get(id, false);
             if (adapter == null)
                 return Json(new { error = true });
 

@@ -12,11 +12,7 @@ using System.Net;
 using SYTAREX.Common;
 using SYTAREX.Resources;
 using TrackableEntities.Client;
-using TrackableEntities.Advisor;
-using ICC.App.Common;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Application.Constants;
-using SYTAREX.Domain.Constants;
 
 namespace ElreLio.Controllers
 {
@@ -93,10 +89,10 @@ namespace ElreLio.Controllers
             var sorts = new List<int>() { 1 };
             Task<List<SrcDec>> task = null;
             if (domainId > 0)
-                task = service.GetByDomainId(domainId, getDin: true, getMeterDi: true, sortType: IccEntityType.All, filter: filters, sort: sorts);
+                task = service.GetByDomainId(domainId, true, true, IccEntityType.All, filters, sorts);
             else
-                task = service.GetByFieldUnitId(fieldUnitId, getDOValve: true, getAI: true, getSD: true,
-                    sortType: IccEntityType.All, filter: filters, sort: sorts);
+                task = service.GetByFieldUnitId(fieldUnitId, true, true, false,
+                    IccEntityType.All, filters, sorts);
 
             decs = await task;
             var models = new List<SrcDecModel>();
@@ -151,7 +147,7 @@ namespace ElreLio.Controllers
                 SpecialUserId = UserId
             };
             // Children are not loaded here, so the model is built without any I/O point lists.
-            var dec = (await service.GetByIds(new List<int> { id }, getDin: true, getMeterDi: true, getForChildren: false)).FirstOrDefault();
+            var dec = (await service.GetByIds(new List<int> { id }, true, true, false)).FirstOrDefault();
             if (dec == null)
                 return null;
             return await GetModel(dec, service);
@@ -198,13 +194,13 @@ namespace ElreLio.Controllers
             // each kind of I/O point is fetched by module id below, over the Srcdec connection
             // type.
             var service = new SrcDecSAL();
-            var dec = await service.Get(id, getChildren: false);
+            var dec = await service.Get(id, false);
             if (dec == null)
                 return HttpNotFound(string.Format("No data for id={0}", id));
             var psService = new SrcDecAdapterSAL();
             // The adapter is read from the decoder's AdapterId. If it is missing, GetModel only
             // skips LinkAdapter.
-            var adapter = await psService.Get(dec.AdapterId, getChildren: false);
+            var adapter = await psService.Get(dec.AdapterId, false);
             var dinSAL = new DigitalInputSAL();
             var dis = await dinSAL.GetByModuleId(dec.Id, IOPhysicalConnectionType.Srcdec);
             var meterDISAL = new MeterDI_SAL();
@@ -233,7 +229,7 @@ namespace ElreLio.Controllers
             {
                 SpecialUserId = UserId
             };
-            var dec = await service.Get(id, getChildren: false);
+            var dec = await service.Get(id, false);
             if (dec == null)
                 return Json(new { error = true });
 
@@ -257,7 +253,7 @@ namespace ElreLio.Controllers
             {
                 SpecialUserId = UserId
             };
-            var dec = await service.Get(id, getChildren: false);
+            var dec = await service.Get(id, false);
             if (dec == null)
                 return Json(new { error = true });
 

@@ -89,11 +89,11 @@ namespace ElreLio.Controllers
             var filter1 = new List<int>() { 1 };
             if (domainId > 0)
             {
-                task = scorpioSAL.GetByDomainId(domainId, enabledOnly: true, visibleOnly: true, entityType: IccEntityType.None, scorpioFilters: filters, scorpioTypeFilters: filter1);
+                task = scorpioSAL.GetByDomainId(domainId, true, true, IccEntityType.None, filters);
             }
             else
             {
-                task = scorpioSAL.GetByFieldUnitId(fieldUnitId, enabledOnly: true, visibleOnly: true, recurse: true, entityType: IccEntityType.None, scorpioFilters: filters, scorpioTypeFilters: filter1);
+                task = scorpioSAL.GetByFieldUnitId(fieldUnitId, true, true, false, IccEntityType.None, filters);
             }
             scorpios = await task;
 
@@ -164,7 +164,7 @@ namespace ElreLio.Controllers
             // Fetch data
             var service = new ScorpioSAL { SpecialUserId = UserId };
             // Returns null when the id is not found, or when the record is disabled or hidden.
-            var scorpio = (await service.GetByIds(new List<int> { id }, enabledOnly: true, visibleOnly: true)).FirstOrDefault();
+            var scorpio = (await service.GetByIds(new List<int> { id }, true, true, false)).FirstOrDefault();
             if (scorpio == null) return null;
 
             // Build model
@@ -219,7 +219,7 @@ namespace ElreLio.Controllers
             var service = new ScorpioSAL { SpecialUserId = UserId };
             // Details reads the module without the enabled or visible filters that GetModel(int)
             // applies.
-            var scorpio = await service.Get(id, tracking: false);
+            var scorpio = await service.Get(id);
             if (scorpio == null) return HttpNotFound(string.Format("No data for id={0}", id));
 
             // Fetch IO

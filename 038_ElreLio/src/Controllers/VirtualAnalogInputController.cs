@@ -57,7 +57,7 @@ namespace ElreLio.Controllers
                         switch (value)
                         {
                             case 1: // Alarms
-                                filters.Add((int)SensorStatus.Alarm);
+                                filters.Add((int)VirtualAnalogInputBL.FilterId.OK);
                                 break;
                         }
                     }
@@ -81,17 +81,17 @@ namespace ElreLio.Controllers
         {
             var service = new VirtualAI_SAL() { SpecialUserId = this.UserId };
             Task<List<VirtualAI>> getAIs = null;
-            var entities = new List<int>() { (int)SytarexEntityType.FieldUnit };
+            var entities = new List<int>() { (int)IccEntityType.FieldUnit };
             if (domainId > 0)
             {
-                getAIs = service.GetVirtualAIsInDomain(domainId, true, true, default(SytarexEntityType), filters, entities);
+                getAIs = service.GetVirtualAIsInDomain(domainId, true, true, default(IccEntityType), filters, entities);
             }
             else
             {
-                getAIs = service.GetVirtualAIsInFieldUnit(fieldUnitId, true, true, false, default(SytarexEntityType), filters, entities);
+                getAIs = service.GetVirtualAIsInFieldUnit(fieldUnitId, true, true, false, default(IccEntityType), filters, entities);
             }
             var virtualAIs = await getAIs;
-            var mapFieldUnits = await ElreLioUtils.GetFieldUnits(SytarexEntityType.VirtualAnalogInput, virtualAIs);
+            var mapFieldUnits = await ElreLioUtils.GetFieldUnits(IccEntityType.VirtualAI, virtualAIs);
             var models = new List<VirtualAnalogInputModel>();
             foreach (var virtualAI in virtualAIs)
             {
@@ -178,11 +178,11 @@ namespace ElreLio.Controllers
             List<VirtualAI> ais = null;
             if (domainId > 0)
             {
-                ais = await service.GetVirtualAIsInDomain(domainId);
+                ais = await service.GetVirtualAIsInDomain(domainId, true, false);
             }
             else
             {
-                ais = await service.GetVirtualAIsInFieldUnit(fieldUnitId);
+                ais = await service.GetVirtualAIsInFieldUnit(fieldUnitId, true, false);
             }
             var requestSampleIds = new List<int>();
             foreach (var ai in ais)
@@ -259,7 +259,7 @@ namespace ElreLio.Controllers
             var ai = new VirtualAI_SAL() { SpecialUserId = this.UserId };
             var ais = await ai.Get(ids);
             var statusData = new List<object>();
-            var mapFieldUnits = await ElreLioUtils.GetFieldUnits(SytarexEntityType.VirtualAnalogInput, ais);
+            var mapFieldUnits = await ElreLioUtils.GetFieldUnits(IccEntityType.VirtualAI, ais);
             foreach (var vai in ais)
             {
                 var vaiModel = new VirtualAnalogInputModel(vai, mapFieldUnits[vai.FieldUnitId], this.UtcOffset);

@@ -7,9 +7,7 @@ using System.Web.Mvc;
 using ElreLio.AppLogic;
 using ElreLio.Models;
 using SYTAREX.Domain;
-using ICC.SAL;
 using SYTAREX.Application;
-using SYTAREX.Service.Interfaces.DataServices;
 using System.Net;
 using TrackableEntities.Client;
 
@@ -55,7 +53,7 @@ namespace ElreLio.Controllers
 
             // Only stations whose data quality is OK are loaded; the filters list is always empty
             // here.
-            var statusFilter = new List<int>() { (int)Enumerations.DataQualityStates.OK };
+            var statusFilter = new List<int>() { (int)1 };
 
             var deff = sal.GetWeatherStations(true, filters, statusFilter);
             await deff;

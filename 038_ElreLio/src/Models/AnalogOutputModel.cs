@@ -1,9 +1,8 @@
 using SYTAREX.Application;
 using SYTAREX.Common;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Role;
+using static SYTAREX.Domain.Role;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Service.Mapper;
 using ElreLio.AppLogic;
 using System.Threading.Tasks;
 
@@ -222,13 +221,13 @@ namespace ElreLio.Models
             {
                 // Needs User and PhysicalConnection set before first read; the cached value is
                 // compared against FullControl here and Edit in CanEdit.
-                if (authority != null) return authority >= (int)AccessType.FullControl;
+                if (authority != null) return authority >= (int)AccessType.EditAll;
                 // Find and cache
                 AccessType auth = User.GetUserAuthority(
-                    Authorities.UserWidget, PhysicalConnection.FieldUnitId, 0, IccEntityType.FieldUnit,
+                    Authorities.IODefAccess, PhysicalConnection.FieldUnitId, 0, IccEntityType.FieldUnit,
                     IccEntityType.AnalogOutput, Id);
                 authority = (int)auth;
-                if (auth >= AccessType.FullControl) return true;
+                if (auth >= AccessType.EditAll) return true;
                 return false;
             }
         }
@@ -236,13 +235,13 @@ namespace ElreLio.Models
         {
             get
             {
-                if (authority != null) return authority >= (int)AccessType.Edit;
+                if (authority != null) return authority >= (int)AccessType.EditAll;
                 // Find and cache
                 AccessType auth = User.GetUserAuthority(
-                    Authorities.UserWidget, PhysicalConnection.FieldUnitId, 0, IccEntityType.FieldUnit,
+                    Authorities.IODefAccess, PhysicalConnection.FieldUnitId, 0, IccEntityType.FieldUnit,
                     IccEntityType.AnalogOutput, Id);
                 authority = (int)auth;
-                if (auth >= AccessType.Edit) return true;
+                if (auth >= AccessType.EditAll) return true;
                 return false;
             }
         }

@@ -1,12 +1,10 @@
 using SYTAREX.Application;
 using SYTAREX.Common;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Role;
+using static SYTAREX.Domain.Role;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces.DataEntities;
-using SYTAREX.Service.Mapper;
 using ElreLio.AppLogic;
-using ElreLio.CustomLogic;
 using System;
 
 namespace ElreLio.Models

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using SYTAREX.Application;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
-using SYTAREX.Domain.Role;
+using static SYTAREX.Domain.Role;
 using ElreLio.AppLogic;
 using SYTAREX.Common;
-using SYTAREX.Domain.MU;
-using ITimeZone = SYTAREX.Domain.Common.ITimeZone;
 
 namespace ElreLio.Models
 {
@@ -197,10 +195,15 @@ namespace ElreLio.Models
 				return;
 
 			foreach (SYTAREX.Domain.CropTypeUser ctu in ct.CropTypeUsers) {
-				if ((ctu.UserId == currentUser.User.Id) && (ctu.Authority == (int)SYTAREX.Domain.Role.AccessType.ReadWrite)) {
+				if ((ctu.UserId == currentUser.User.Id) && (ctu.Authority == (int)SYTAREX.Domain.Role.AccessType.ReadWriteRemote)) {
 					canEdit = true;
 				}
 			}
+		}
+
+		public ElementLinkModel GetEntityLink ()
+		{
+			return new ElementLinkModel (Id, Name, Desc, StatusText, StatusImage, IccEntityType.CropType, Latitude, Longitude);
 		}
 
 		public bool CanSetLocation { get { return false; } }

@@ -1,7 +1,7 @@
 using SYTAREX.Application;
 using SYTAREX.Common;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Role;
+using static SYTAREX.Domain.Role;
 using SYTAREX.Resources;
 using System;
 
@@ -94,8 +94,8 @@ namespace ElreLio.Models
                 // Decimal places come from the project, not the unit, so every water total on the
                 // page uses the same precision.
                 int decimalPlaces = p.WaterVolumeDecimalPlaces;
-                double value = UnitBL.Convert(Unit.Units.CubicMeters, unit, Data.AccDay);
-                return string.Format(IccDictionary.SubSystem_TodayAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
+                double value = UnitBL.Convert(Unit.Units.CubicMeter, unit, Data.AccDay);
+                return string.Format(SytarexDictionary.SubSystem_TodayAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
             }
         }
         
@@ -113,8 +113,8 @@ namespace ElreLio.Models
                 if(unit == null)
                     return string.Empty;
                 int decimalPlaces = p.FertVolumeDecimalPlaces;
-                double value = UnitBL.Convert(Unit.Units.CubicMeters, unit, Data.AccFertDay);
-                return string.Format(IccDictionary.SubSystem_TodayFertAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
+                double value = UnitBL.Convert(Unit.Units.CubicMeter, unit, Data.AccFertDay);
+                return string.Format(SytarexDictionary.SubSystem_TodayFertAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
             }
         }
         
@@ -130,8 +130,8 @@ namespace ElreLio.Models
                 if(unit == null)
                     return string.Empty;
                 int decimalPlaces = p.WaterVolumeDecimalPlaces;
-                double value = UnitBL.Convert(Unit.Units.CubicMeters, unit, Data.AccWeek);
-                return string.Format(IccDictionary.SubSystem_WeekAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
+                double value = UnitBL.Convert(Unit.Units.CubicMeter, unit, Data.AccWeek);
+                return string.Format(SytarexDictionary.SubSystem_WeekAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
             }
         }
         
@@ -146,8 +146,8 @@ namespace ElreLio.Models
                 if(unit == null)
                     return string.Empty;
                 int decimalPlaces = p.FertVolumeDecimalPlaces;
-                double value = UnitBL.Convert(Unit.Units.CubicMeters, unit, Data.AccFertWeek);
-                return string.Format(IccDictionary.SubSystem_WeekFertAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
+                double value = UnitBL.Convert(Unit.Units.CubicMeter, unit, Data.AccFertWeek);
+                return string.Format(SytarexDictionary.SubSystem_WeekFertAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
             }
         }
         
@@ -163,8 +163,8 @@ namespace ElreLio.Models
                 if(unit == null)
                     return string.Empty;
                 int decimalPlaces = p.WaterVolumeDecimalPlaces;
-                double value = UnitBL.Convert(Unit.Units.CubicMeters, unit, Data.AccMonth);
-                return string.Format(IccDictionary.SubSystem_MonthAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
+                double value = UnitBL.Convert(Unit.Units.CubicMeter, unit, Data.AccMonth);
+                return string.Format(SytarexDictionary.SubSystem_MonthAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
             }
         }
         
@@ -180,8 +180,8 @@ namespace ElreLio.Models
                 if(unit == null)
                     return string.Empty;
                 int decimalPlaces = p.FertVolumeDecimalPlaces;
-                double value = UnitBL.Convert(Unit.Units.CubicMeters, unit, Data.AccFertMonth);
-                return string.Format(IccDictionary.SubSystem_MonthFertAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
+                double value = UnitBL.Convert(Unit.Units.CubicMeter, unit, Data.AccFertMonth);
+                return string.Format(SytarexDictionary.SubSystem_MonthFertAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
             }
         }
         
@@ -197,8 +197,8 @@ namespace ElreLio.Models
                 if(unit == null)
                     return string.Empty;
                 int decimalPlaces = p.WaterVolumeDecimalPlaces;
-                double value = UnitBL.Convert(Unit.Units.CubicMeters, unit, Data.AccYear);
-                return string.Format(IccDictionary.SubSystem_YearAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
+                double value = UnitBL.Convert(Unit.Units.CubicMeter, unit, Data.AccYear);
+                return string.Format(SytarexDictionary.SubSystem_YearAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
             }
         }
         
@@ -215,8 +215,8 @@ namespace ElreLio.Models
                 int decimalPlaces = p.FertVolumeDecimalPlaces;
                 // Reads the monthly fertilizer total and month resource, so the year line shows
                 // the same figure as AccFertMonth.
-                double value = UnitBL.Convert(Unit.Units.CubicMeters, unit, Data.AccFertMonth);
-                return string.Format(IccDictionary.SubSystem_MonthFertAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
+                double value = UnitBL.Convert(Unit.Units.CubicMeter, unit, Data.AccFertMonth);
+                return string.Format(SytarexDictionary.SubSystem_MonthFertAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
             }
         }
 
@@ -238,7 +238,7 @@ namespace ElreLio.Models
                 return Data.Id;
             }
         }
-        public int EntityType { get { return (int)SYTAREX.Application.IccEntityType.Dashboard; } }
+        public int EntityType { get { return (int)SYTAREX.Application.IccEntityType.SubSystemSummary; } }
         public string Name { get; set; }
         public string Desc { get; set; }
         #endregion properties
@@ -247,7 +247,7 @@ namespace ElreLio.Models
         {
             // A dashboard has no status or position, so the link carries empty status strings and
             // 0,0 coordinates.
-            return new ElementLinkModel(Id, Name, Desc, string.Empty, string.Empty, SYTAREX.Application.IccEntityType.Dashboard, (double?)0, (double?)0);
+            return new ElementLinkModel(Id, Name, Desc, string.Empty, string.Empty, SYTAREX.Application.IccEntityType.SubSystemSummary, (double?)0, (double?)0);
         }
         #endregion interface
         #region interface

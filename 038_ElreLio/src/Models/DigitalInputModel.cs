@@ -25,11 +25,11 @@ namespace ElreLio.Models
 
             // Only the On bit is tested here; a missing status is treated as zero, so the input
             // shows as off.
-            if ((di.StatusBits.GetValueOrDefault() & (int)DigitalInputBL.Status.On) > 0)
+            if ((di.StatusBits.GetValueOrDefault() & (int)DI.StatusBit.StableStatus) > 0)
                 IsOn = true;
             // Type 1 marks an input owned by a program or stand-alone unit; anything else keeps
             // the default 0.
-            if (di.OwnerType == (int)IccEntityType.ProgOrStandAlone && di.OwnerID > 0)
+            if (di.OwnerType == (int)IccEntityType.IrrigationProgram && di.OwnerID > 0)
                 Type = 1;
             this.utcOffset = utcOffset;
             Name = di.Name;
@@ -77,18 +77,18 @@ namespace ElreLio.Models
         {
             FieldUnit = fu;
 
-            if ((di.Status & (int)DigitalInputBL.Status.On) > 0)
+            if ((di.Status & (int)DI.StatusBit.StableStatus) > 0)
                 IsOn = true;
 
             // An abnormal hardware status raises the alarm regardless of status bits; otherwise
             // any status bit above the lowest two counts as an alarm. For example, a status of 3
             // gives no alarm, while 4 does.
-            if (di.HWStatus != (int)DigitalInputBL.HWStatus.Normal)
+            if (di.HWStatus != (int)0)
                 IsAlarm = true;
             else if ((di.Status & 0xFFFFFFFC) != 0)
                 IsAlarm=true;
 
-            if (di.OwnerType == IccEntityType.ProgOrStandAlone && di.OwnerId > 0)
+            if (di.OwnerType == IccEntityType.IrrigationProgram && di.OwnerId > 0)
                 Type = 1;
             this.utcOffset = utcOffset;
             Name = di.Name;
@@ -122,7 +122,7 @@ namespace ElreLio.Models
 
         public int Id { get; set; }
 
-        public int EntityType { get { return (int)IccEntityType.DigitalPointBinary; } }
+        public int EntityType { get { return (int)IccEntityType.DigitalInput; } }
         public string Name { get; private set; }
 
         public string Desc { get; private set; }
@@ -230,7 +230,7 @@ namespace ElreLio.Models
         
         public ElementLinkModel GetEntityLink()
         {
-            return new ElementLinkModel(Id, Name, Desc, StatusText, StatusImage, IccEntityType.DigitalPointBinary, Latitude, Longitude);
+            return new ElementLinkModel(Id, Name, Desc, StatusText, StatusImage, IccEntityType.DigitalInput, Latitude, Longitude);
         }
 
         public string BaseClass { get { return "digitalinput"; } }
@@ -248,13 +248,13 @@ namespace ElreLio.Models
                 // Operating needs at least Bit4 access; editing needs FullAccess. Both compare
                 // against the same cached value.
                 if (authority != null)
-                    return authority >= (int)SYTAREX.Domain.Role.AccessType.Bit4; //Exceptions.Bit3==Bit4
+                    return authority >= (int)SYTAREX.Domain.Role.AccessType.Operate; //Exceptions.Bit3==Bit4
 
-                SYTAREX.Domain.Role.AccessType authType = User.GetUserAuthority(IccAuthorities.FieldUnit, PhysicalConnection.FieldUnitId, 0,
-                            IccEntityType.None, IccEntityType.DigitalPointBinary, Id);
+                SYTAREX.Domain.Role.AccessType authType = User.GetUserAuthority(Role.Authorities.IODefAccess, PhysicalConnection.FieldUnitId, 0,
+                            IccEntityType.None, IccEntityType.DigitalInput, Id);
                 authority = (int)authType;
 
-                if (authType >= SYTAREX.Domain.Role.AccessType.Bit4) //Exceptions.Bit3==Bit4
+                if (authType >= SYTAREX.Domain.Role.AccessType.Operate) //Exceptions.Bit3==Bit4
                     return true;
                 return false;
             }
@@ -264,13 +264,13 @@ namespace ElreLio.Models
             get
             {
                 if (authority != null)
-                    return authority >= (int)SYTAREX.Domain.Role.AccessType.FullAccess;
+                    return authority >= (int)SYTAREX.Domain.Role.AccessType.EditAll;
 
-                SYTAREX.Domain.Role.AccessType authType = User.GetUserAuthority(IccAuthorities.FieldUnit, PhysicalConnection.FieldUnitId, 0,
-                            IccEntityType.None, IccEntityType.DigitalPointBinary, Id);
+                SYTAREX.Domain.Role.AccessType authType = User.GetUserAuthority(Role.Authorities.IODefAccess, PhysicalConnection.FieldUnitId, 0,
+                            IccEntityType.None, IccEntityType.DigitalInput, Id);
                 authority = (int)authType;
 
-                if (authType >= SYTAREX.Domain.Role.AccessType.FullAccess)
+                if (authType >= SYTAREX.Domain.Role.AccessType.EditAll)
                     return true;
 
                 return false;

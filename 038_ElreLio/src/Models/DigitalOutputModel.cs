@@ -66,7 +66,7 @@ namespace ElreLio.Models
             WaterTime = GetWaterTime(doValve.ValveAccumulation);
             // Decoder diagnostics are read only when the output is connected through a decoder
             // port. When DiagInfo deserializes to null, every diagnostic string stays null.
-            IsDecoder = (doValve.PhysicalConnectionType.GetValueOrDefault() == (int)global::SYTAREX.Domain.DriverNet.PortType.Decoder);
+            IsDecoder = (doValve.PhysicalConnectionType.GetValueOrDefault() == (int)IOPhysicalConnectionType.SrcDec);
             CanSutoDetectDecoderSolParams = false;
             if(IsDecoder)
             {
@@ -74,23 +74,23 @@ namespace ElreLio.Models
                 if (solDiagInfo != null)
                 {
                     if (!solDiagInfo.Induction.HasValue)
-                        Induction = IccDictionary.SrcDec_NoData;
+                        Induction = SytarexDictionary.SrcDec_NoData;
                     else
                         Induction = string.Format("{0:##0.0#} mH", solDiagInfo.Induction);
                     if (!solDiagInfo.Resistance.HasValue)
-                        Resistance = IccDictionary.SrcDec_NoData;
+                        Resistance = SytarexDictionary.SrcDec_NoData;
                     else
                         Resistance = string.Format("{0:##0.0#} ohm", solDiagInfo.Resistance);
                     if (!solDiagInfo.InrushVolts.HasValue)
-                        InrushVolts = IccDictionary.SrcDec_NoData;
+                        InrushVolts = SytarexDictionary.SrcDec_NoData;
                     else
                         InrushVolts = string.Format("{0:##0.0#} volts", solDiagInfo.InrushVolts);
                     if (!solDiagInfo.HoldVolts.HasValue)
-                        HoldVolts = IccDictionary.SrcDec_NoData;
+                        HoldVolts = SytarexDictionary.SrcDec_NoData;
                     else
                         HoldVolts = string.Format("{0:##0.0#} volts", solDiagInfo.HoldVolts);
                     if (!solDiagInfo.InrushTime.HasValue)
-                        InrushTime = IccDictionary.SrcDec_NoData;
+                        InrushTime = SytarexDictionary.SrcDec_NoData;
                     else
                         InrushTime = string.Format("{0:##0} ms", solDiagInfo.InrushTime);
                     DiagLastUpdate = SYTAREX.Common.Utilities.GetFormattedDateTime(solDiagInfo.LastUpdate);
@@ -123,7 +123,7 @@ namespace ElreLio.Models
             AccessId = doValve.AccessId;
             StatusText = DigitalOutputBL.StatusText(doValve.Status, (byte)doValve.ProgramStatus);
             // An OK status is blanked so that only abnormal states show text.
-            if (StatusText == IccDictionary.StatusOK)
+            if (StatusText == SytarexDictionary.StatusOK)
                 StatusText = string.Empty;
             Longitude = doValve.Longitude;
             Latitude = doValve.Latitude;
@@ -218,18 +218,19 @@ namespace ElreLio.Models
         }
 
         /// <summary>
-        /// Type values: 0 means no owner, 1 program or stand-alone, 2 moisture, 3 valve and 4 main
-        /// valve. An owner of any other type keeps the previous Type.
+        /// Type values (the icon's prefix): 0 means no owner, 1 a fertiliser pump's valve ("f"), 2
+        /// a filter program's valve ("ft"), 3 a main line's valve ("v") and 4 its main valve
+        /// ("mv"). An owner of any other type keeps the previous Type.
         /// </summary>
         void updateType(int ownerId, IccEntityType ownerType, bool mainValve)
         {
             if (ownerId > 0)
             {
-                if (ownerType == IccEntityType.ProgOrStandAlone)
+                if (ownerType == IccEntityType.FertPump)
                     Type = 1;
-                else if (ownerType == IccEntityType.Moisture)
+                else if (ownerType == IccEntityType.FilterProgram)
                     Type = 2;
-                else if (ownerType == IccEntityType.Valve)
+                else if (ownerType == IccEntityType.MainLine)
                 {
                     if (mainValve)
                         Type = 4;
@@ -254,7 +255,7 @@ namespace ElreLio.Models
             if (valveAccumulation == null)
                 return 0;
 
-            var initUnit = await ElreLioUtils.GetUnit(Unit.Units.eMCube);
+            var initUnit = await ElreLioUtils.GetUnit(Unit.Units.CubicMeter);
             var destUnit = await ElreLioUtils.GetUnit(Meter.VolumeUnit);
             return UnitBL.Convert(initUnit, destUnit, valveAccumulation.WaterVolume);
         }
@@ -273,7 +274,7 @@ namespace ElreLio.Models
                 return;
 
             var initUnit = await ElreLioUtils.GetUnit(Meter.VolumeUnit);
-            var waterQuantity = UnitBL.Convert(initUnit, await ElreLioUtils.GetUnit(Unit.Units.eMCube), value);
+            var waterQuantity = UnitBL.Convert(initUnit, await ElreLioUtils.GetUnit(Unit.Units.CubicMeter), value);
             doValve.ValveAccumulation.WaterVolume = waterQuantity;
         }
 
@@ -419,7 +420,7 @@ namespace ElreLio.Models
                 if (authority != null)
                     return authority;
 
-                authority = (int)User.GetUserAuthority(IccAuthorities.FieldUnit, filedUnitID, ownerId, ownerType,
+                authority = (int)User.GetUserAuthority(Role.Authorities.IODefAccess, filedUnitID, ownerId, ownerType,
                         IccEntityType.DigitalOutput, Id);
                 return authority;
             }
@@ -430,7 +431,7 @@ namespace ElreLio.Models
             get
             {
                 if (Authority != null)
-                    return Authority >= (int)SYTAREX.Domain.Role.AccessType.Bit4;
+                    return Authority >= (int)SYTAREX.Domain.Role.AccessType.Operate;
 
                 return false;
             }
@@ -440,7 +441,7 @@ namespace ElreLio.Models
             get
             {
                 if (Authority != null)
-                    return Authority >= (int)SYTAREX.Domain.Role.AccessType.FullAccess;
+                    return Authority >= (int)SYTAREX.Domain.Role.AccessType.EditAll;
 
                 return false;
             }

@@ -21,7 +21,7 @@ namespace ElreLio.Models
             this.Longitude = null;
             this.Latitude = null;
             this.statusImage = string.Empty;
-            type = IccEntityType.UNKNOWN;
+            type = IccEntityType.None;
         }
 
         /// <summary>
@@ -78,24 +78,24 @@ namespace ElreLio.Models
             {
                 switch (type)
                 {
-                    case IccEntityType.ANALOG_INPUT: return "analoginput";
-                    case IccEntityType.ANALOG_OUTPUT: return "analogoutput";
-                    case IccEntityType.CROP_TYPE: return "croptype";
-                    case IccEntityType.DIGITAL_INPUT: return "digitalinput";
-                    case IccEntityType.DIGITAL_OUTPUT: return "digitaloutput";
-                    case IccEntityType.INTERNAL_FLAG: return "internalflag";
-                    case IccEntityType.EXTERNAL_FLAG: return "externalflag";
-                    case IccEntityType.FERT_FARM: return "fertfarm";
-                    case IccEntityType.FERT_PUMP: return "fertpump";
-                    case IccEntityType.FILTER_PROGRAM: return "filterprogram";
-                    case IccEntityType.IRRIGATION_PROGRAM: return "irrigationprogram";
-                    case IccEntityType.LOGIC_FLAG: return "logicflag";
-                    case IccEntityType.MAINLINE: return "mainline";
-                    case IccEntityType.METER: return "meter";
-                    case IccEntityType.NETPROTECT: return "netprotect";
-                    case IccEntityType.SENSOR: return "sensor";
-                    case IccEntityType.VIRTUAL_ANALOG_INPUT: return "virtualai";
-                    case IccEntityType.VIRTUAL_METER: return "virtualmeter";
+                    case IccEntityType.AnalogInput: return "analoginput";
+                    case IccEntityType.AnalogOutput: return "analogoutput";
+                    case IccEntityType.CropType: return "croptype";
+                    case IccEntityType.DigitalInput: return "digitalinput";
+                    case IccEntityType.DigitalOutput: return "digitaloutput";
+                    case IccEntityType.DummyFlag: return "internalflag";
+                    case IccEntityType.ExternalFlag: return "externalflag";
+                    case IccEntityType.FertFarm: return "fertfarm";
+                    case IccEntityType.FertPump: return "fertpump";
+                    case IccEntityType.FilterProgram: return "filterprogram";
+                    case IccEntityType.IrrigationProgram: return "irrigationprogram";
+                    case IccEntityType.LogicFlag: return "logicflag";
+                    case IccEntityType.MainLine: return "mainline";
+                    case IccEntityType.MeterDI: return "meter";
+                    case IccEntityType.NetProtect: return "netprotect";
+                    case IccEntityType.SensorDI: return "sensor";
+                    case IccEntityType.VirtualAI: return "virtualai";
+                    case IccEntityType.VirtualMeter: return "virtualmeter";
                     default:
                         return string.Empty;
                 }

@@ -75,7 +75,7 @@ namespace ElreLio.Models
         {
             get
             {
-                return (int)IccEntityType.EventLogs;
+                return (int)IccEntityType.EventLog;
             }
         }
 
@@ -373,7 +373,7 @@ namespace ElreLio.Models
                     MainLineSAL mainLineSAL = new MainLineSAL();
                     var mainLine = await mainLineSAL.Get(EventLog.Element.GetValueOrDefault());
                     if (mainLine != null)
-                        if (mainLine.Alarm != MainLine.Alarms.NoAlarm)
+                        if (mainLine.Alarm != (int)MainLine.MainLineAlarms.NoAlarm)
                             return true;
                     return false;
                 case (int)IccEntityType.IrrigationProgram:
@@ -383,7 +383,7 @@ namespace ElreLio.Models
                     if (ip != null)
                     {
                         FieldUnitSAL fieldUnitSal = new FieldUnitSAL();
-                        fu = await fieldUnitSal.GetById(ip.FieldUnitId);
+                        fu = await fieldUnitSal.GetById(ip.FieldUnitId, false, false);
                         // The program model is built here only so that its IsAlarm value can be
                         // read, using the current project and the program's own field unit.
                         IrrigationProgramModel ipModel = new IrrigationProgramModel(ip, ProjectBL.GetProject(), fu, utcOffset);
@@ -407,6 +407,11 @@ namespace ElreLio.Models
             return false;
         }
         #endregion
+
+        public ElementLinkModel GetEntityLink()
+        {
+            return new ElementLinkModel(Id, Name, Desc, StatusText, StatusImage, IccEntityType.EventLog, Latitude, Longitude);
+        }
 
         public string BaseClass => "eventlog";
 

@@ -66,7 +66,7 @@ namespace ElreLio.Models
         {
             get
             {
-                return (int)IccEntityType.EXTERNALFLAG;
+                return (int)IccEntityType.ExternalFlag;
             }
         }
         public string Name
@@ -171,12 +171,12 @@ namespace ElreLio.Models
                 // Operating needs at least SAMPLE access, and editing needs at least WRITE. Both
                 // compare against the same cached level.
                 if (authority.HasValue)
-                    return authority.Value >= (int)Role.AccessType.SAMPLE;
+                    return authority.Value >= (int)Role.AccessType.Operate;
 
                 // Rights are checked at element level for this flag within its field unit.
-                var aut = User.GetUserAuthority(Role.Authorities.ELEMENT, this.FieldUnitId, 0, 0, IccEntityType.EXTERNALFLAG, this.Id);
+                var aut = User.GetUserAuthority(Role.Authorities.IODefAccess, this.FieldUnitId, 0, 0, IccEntityType.ExternalFlag, this.Id);
                 authority = (int)aut;
-                if (aut >= Role.AccessType.SAMPLE)
+                if (aut >= Role.AccessType.Operate)
                     return true;
                 else
                     return false;
@@ -187,11 +187,11 @@ namespace ElreLio.Models
             get
             {
                 if (authority.HasValue)
-                    return authority.Value >= (int)Role.AccessType.WRITE;
+                    return authority.Value >= (int)Role.AccessType.Operate;
 
-                var aut = User.GetUserAuthority(Role.Authorities.ELEMENT, this.FieldUnitId, 0, 0, IccEntityType.EXTERNALFLAG, this.Id);
+                var aut = User.GetUserAuthority(Role.Authorities.IODefAccess, this.FieldUnitId, 0, 0, IccEntityType.ExternalFlag, this.Id);
                 authority = (int)aut;
-                if (aut >= Role.AccessType.WRITE)
+                if (aut >= Role.AccessType.Operate)
                     return true;
                 else
                     return false;
@@ -206,7 +206,7 @@ namespace ElreLio.Models
 
         public ElementLinkModel GetEntityLink()
         {
-            var link = new ElementLinkModel(Id, Name, Desc, StatusText, StatusImage, IccEntityType.EXTERNALFLAG,
+            var link = new ElementLinkModel(Id, Name, Desc, StatusText, StatusImage, IccEntityType.ExternalFlag,
                 Latitude, Longitude);
             return link;
         }

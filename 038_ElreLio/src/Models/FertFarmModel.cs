@@ -147,12 +147,12 @@ namespace ElreLio.Models
             get
             {
                 if (authority != null)
-                    return (int)authority >= (int)Role.AccessType.Modify;
+                    return (int)authority >= (int)Role.AccessType.EditAll;
 
-                Role.AccessType at = User.GetUserAuthority(Role.Authorities.Asset, FieldUnit.Id, 0, IccEntityType.GeneralSettings, IccEntityType.FertFarm, Id);
+                Role.AccessType at = User.GetUserAuthority(Role.Authorities.FertFarmDefAccess, FieldUnit.Id, 0, IccEntityType.None, IccEntityType.FertFarm, Id);
                 authority = (int)at;
 
-                if (at >= Role.AccessType.Modify)
+                if (at >= Role.AccessType.EditAll)
                     return true;
 
                 return false;

@@ -1,5 +1,5 @@
 using SYTAREX.Application;
-using SYTAREX.Application.CacheData;
+using static SYTAREX.Application.CacheData;
 using SYTAREX.Common;
 using SYTAREX.Domain;
 using System;
@@ -40,8 +40,8 @@ namespace ElreLio.Models
             LastUpdateStr = Utilities.GetFormattedDateTime(fertPump.LastUpdate, this.utcOffset);
             Longitude = fertPump.Longitude;
             Latitude = fertPump.Latitude;
-            HasManualOpen = (fertPump.Status & (int)FertPumpBL.FertPumpStatus.Opened) != 0;
-            HasProgramOpen = (fertPump.Status & (int)FertPumpBL.FertPumpStatus.ProgramOpened) != 0;
+            HasManualOpen = (fertPump.Status & (int)FertPump.FertPumpStatuses.ValveManualOpen) != 0;
+            HasProgramOpen = (fertPump.Status & (int)FertPump.FertPumpStatuses.ValveProgramOpen) != 0;
             IsAlarm = GetIsAlarm(fertPump.Status);
             IsClosed = GetIsClosed();
             PauseStatus = (FertPumpBL.PauseStates)fertPump.PauseStatus;
@@ -68,8 +68,8 @@ namespace ElreLio.Models
             LastUpdateStr = Utilities.GetFormattedDateTime(fertPump.LastUpdate, this.utcOffset);
             Longitude = fertPump.Longitude;
             Latitude = fertPump.Latitude;
-            HasManualOpen = (fertPump.Status & (int)FertPumpBL.FertPumpStatus.Opened) != 0;
-            HasProgramOpen = (fertPump.Status & (int)FertPumpBL.FertPumpStatus.ProgramOpened) != 0;
+            HasManualOpen = (fertPump.Status & (int)FertPump.FertPumpStatuses.ValveManualOpen) != 0;
+            HasProgramOpen = (fertPump.Status & (int)FertPump.FertPumpStatuses.ValveProgramOpen) != 0;
             IsAlarm = GetIsAlarm(fertPump.Status);
             IsClosed = GetIsClosed();
             PauseStatus = (FertPumpBL.PauseStates)fertPump.PauseStatus;
@@ -125,7 +125,7 @@ namespace ElreLio.Models
         {
             get
             {
-                if (PauseStatus == FertPumpBL.PauseStates.Paused)
+                if (PauseStatus == FertPumpBL.PauseStates.Pause)
                 {
                     DateTime pas;
                     pas = PauseUntil ?? DateTime.MinValue;
@@ -133,7 +133,7 @@ namespace ElreLio.Models
                         return IccDictionary.FertPump_PauseFertilizing;
                     else
                     {
-                        pas = Utilities.FromUTC(pas, utcOffset);
+                        pas = Utilities.FromUTC(pas, utcOffset).Value;
                         return IccDictionary.FertPump_PauseFertilizing + " " + pas.ToShortDateString() + " " + pas.ToShortTimeString();
                     }
                 }
@@ -245,7 +245,7 @@ namespace ElreLio.Models
 
         void SetPendings(int pending)
         {
-            PendingClearAlarm = (pending & (int)FertPumpBL.FertPumpPending.ClearAlarm) != 0;
+            PendingClearAlarm = (pending & (int)FertPump.FertPumpPendingRequest.ClearFertPumpAlarm) != 0;
         }
 
 
@@ -267,7 +267,7 @@ namespace ElreLio.Models
             if (IsAlarm)
                 str += "_a";
 
-            if (PauseStatus != FertPumpBL.PauseStates.None)
+            if (PauseStatus != FertPumpBL.PauseStates.Run)
                 str += "_w";
 
             if (SYTAREX.Application.FieldUnitBL.HasMajorIssue(FieldUnit))
@@ -287,9 +287,9 @@ namespace ElreLio.Models
         /// </summary>
         private bool GetIsAlarm(int status)
         {
-            if ((status & (int)FertPumpBL.FertPumpStatus.UnControl) > 0)
+            if ((status & (int)FertPump.FertPumpStatuses.UncontrolPump) > 0)
                 return true;
-            if ((status & (int)FertPumpBL.FertPumpStatus.NotOpen) > 0)
+            if ((status & (int)FertPump.FertPumpStatuses.UnopenPump) > 0)
                 return true;
             return false;
         }
@@ -327,14 +327,14 @@ namespace ElreLio.Models
         {
             if (IsAlarm)
             {
-                if ((status & (int)FertPumpBL.FertPumpStatus.UnControl) > 0)
+                if ((status & (int)FertPump.FertPumpStatuses.UncontrolPump) > 0)
                     return IccDictionary.FertPump_UncontrolPump;
-                if ((status & (int)FertPumpBL.FertPumpStatus.NotOpen) > 0)
+                if ((status & (int)FertPump.FertPumpStatuses.UnopenPump) > 0)
                     return IccDictionary.FertPump_UnOpenPump;
             }
             if ((status & FertPump.StatusAlarmBits) != 0)
                 return IccDictionary.HardwareFailure;
-            if ((status & (int)FertPumpBL.FertPumpStatus.Using) != 0)
+            if ((status & (int)FertPump.FertPumpStatuses.InUse) != 0)
                 return IccDictionary.FertPump_PumpInUse;
             return string.Empty;
         }
@@ -430,15 +430,15 @@ namespace ElreLio.Models
         private bool IsCanOperate(FertPump fp)
         {
             if (authority != null)
-                return (int)authority >= (int)Role.AccessType.Write;
+                return (int)authority >= (int)Role.AccessType.Operate;
 
             if (fp == null)
                 return false;
-            Role.AccessType at = User.GetUserAuthority(Role.Authorities.Fertilize, fp.FieldUnitID, 0, IccEntityType.GeneralSettings, IccEntityType.FertPump, fp.Id);
+            Role.AccessType at = User.GetUserAuthority(Role.Authorities.FertPumpDefAccess, fp.FieldUnitID, 0, IccEntityType.None, IccEntityType.FertPump, fp.Id);
 
             authority = (int)at;
 
-            if (at >= Role.AccessType.Write)
+            if (at >= Role.AccessType.Operate)
                 return true;
 
             return false;
@@ -452,14 +452,14 @@ namespace ElreLio.Models
         private bool IsCanEdit(FertPump fp)
         {
             if (authority != null)
-                return (int)authority >= (int)Role.AccessType.Modify;
+                return (int)authority >= (int)Role.AccessType.EditAll;
 
             if (fp == null)
                 return false;
-            Role.AccessType at = User.GetUserAuthority(Role.Authorities.Fertilize, fp.FieldUnitID, 0, IccEntityType.GeneralSettings, IccEntityType.FertPump, fp.Id);
+            Role.AccessType at = User.GetUserAuthority(Role.Authorities.FertPumpDefAccess, fp.FieldUnitID, 0, IccEntityType.None, IccEntityType.FertPump, fp.Id);
             authority = (int)at;
 
-            if (at >= Role.AccessType.Modify)
+            if (at >= Role.AccessType.EditAll)
                 return true;
 
             return false;
@@ -475,7 +475,7 @@ namespace ElreLio.Models
         {
             if (fp == null)
                 return false;
-            return User.IsUserAuthorizedClearAlarm(fp.FieldUnitID, 0, IccEntityType.GeneralSettings, IccEntityType.FertPump, fp.Id);
+            return User.IsUserAuthorizedClearAlarm(fp.FieldUnitID, 0, IccEntityType.None, IccEntityType.FertPump, fp.Id);
         }
 
         public ElementLinkModel ValveEntity
@@ -560,7 +560,7 @@ namespace ElreLio.Models
             Unit fu = await AppLogic.ElreLioUtils.GetUnit(FertUnit);
             if (meter == null || fu == null)
                 return string.Empty;
-            double accumulator = UnitBL.Convert(await AppLogic.ElreLioUtils.GetUnit(Unit.Units.M3), fu, meter.Accumulator);
+            double accumulator = UnitBL.Convert(await AppLogic.ElreLioUtils.GetUnit(Unit.Units.CubicMeter), fu, meter.Accumulator);
             return Utilities.GetFormattedValue(accumulator, meter.VolumeDecimalPlaces, await GetFertUnitStr());
         }
         public async Task<string> GetMeterAccumulatorStr(MeterLookupData meter)
@@ -568,7 +568,7 @@ namespace ElreLio.Models
             Unit fu = await AppLogic.ElreLioUtils.GetUnit(FertUnit);
             if (meter == null || fu == null)
                 return string.Empty;
-            double accumulator = UnitBL.Convert(await AppLogic.ElreLioUtils.GetUnit(Unit.Units.M3), fu, meter.Accumulator);
+            double accumulator = UnitBL.Convert(await AppLogic.ElreLioUtils.GetUnit(Unit.Units.CubicMeter), fu, meter.Accumulator);
             return Utilities.GetFormattedValue(accumulator, meter.VolumeDecimalPlaces, await GetFertUnitStr());
         }
         /// <summary>
@@ -583,7 +583,7 @@ namespace ElreLio.Models
             Unit fu = await ElreLioUtils.GetUnit(FertFlowUnit);
             if (fu == null)
                 return string.Empty;
-            return Utilities.GetFormattedValue(UnitBL.Convert(await AppLogic.ElreLioUtils.GetUnit(Unit.Units.LPM), fu, fp.FertFlow), mModel.FlowDecimalPlaces, fu.Abbreviation);
+            return Utilities.GetFormattedValue(UnitBL.Convert(await AppLogic.ElreLioUtils.GetUnit(Unit.Units.LiterPerMinute), fu, fp.FertFlow), mModel.FlowDecimalPlaces, fu.Abbreviation);
         }
 
         public ElementLinkModel FertFarmEntity

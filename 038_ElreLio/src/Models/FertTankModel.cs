@@ -1,5 +1,5 @@
 using SYTAREX.Application;
-using SYTAREX.Application.CacheData;
+using static SYTAREX.Application.CacheData;
 using SYTAREX.Common;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
@@ -133,7 +133,7 @@ namespace ElreLio.Models
 
         #region IEntity
         public int Id { get; set; }
-        public int EntityType { get { return (int)IccEntityType.FertigationTank; } }
+        public int EntityType { get { return (int)IccEntityType.FertTank; } }
         public string Name { get; set; }
         public string Desc { get; set; }
         public int AccessId { get; set; }
@@ -251,7 +251,7 @@ namespace ElreLio.Models
             Role.AccessType at;
             foreach (var p in fertPumps)
             {
-                at = User.GetUserAuthority(Role.Authorities.Fertigation, p.FieldUnitId, 0, IccEntityType.None, IccEntityType.FertigationPump, p.Id);
+                at = User.GetUserAuthority(Role.Authorities.FertPumpDefAccess, p.FieldUnitId, 0, IccEntityType.None, IccEntityType.FertPump, p.Id);
                 if (at >= Role.AccessType.Operate)
                 {
                     // Only the first pump that meets the threshold is cached; the remaining pumps
@@ -261,7 +261,7 @@ namespace ElreLio.Models
                 }
             }
 
-            at = User.GetUserAuthority(Role.Authorities.FertigationTank, ft.FieldUnitID, 0, IccEntityType.None, IccEntityType.FertigationTank, ft.Id);
+            at = User.GetUserAuthority(Role.Authorities.FertTankDefAccess, ft.FieldUnitID, 0, IccEntityType.None, IccEntityType.FertTank, ft.Id);
             if (at >= Role.AccessType.Operate)
             {
                 authority = (int)at;
@@ -279,7 +279,7 @@ namespace ElreLio.Models
         private bool IsCanEdit(FertTank ft, List<SYTAREX.Service.Interfaces.DataEntities.FertPumpLookupData> fertPumps)
         {
             if (authority != null)
-                return authority >= (int)Role.AccessType.Edit;
+                return authority >= (int)Role.AccessType.EditAll;
 
             if (ft == null)
                 return false;
@@ -287,16 +287,16 @@ namespace ElreLio.Models
             Role.AccessType at;
             foreach (var p in fertPumps)
             {
-                at = User.GetUserAuthority(Role.Authorities.Fertigation, p.FieldUnitId, 0, IccEntityType.None, IccEntityType.FertigationPump, p.Id);
-                if (at >= Role.AccessType.Edit)
+                at = User.GetUserAuthority(Role.Authorities.FertPumpDefAccess, p.FieldUnitId, 0, IccEntityType.None, IccEntityType.FertPump, p.Id);
+                if (at >= Role.AccessType.EditAll)
                 {
                     authority = (int)at;
                     return true;
                 }
             }
 
-            at = User.GetUserAuthority(Role.Authorities.FertigationTank, ft.FieldUnitID, 0, IccEntityType.None, IccEntityType.FertigationTank, ft.Id);
-            if (at >= Role.AccessType.Edit)
+            at = User.GetUserAuthority(Role.Authorities.FertTankDefAccess, ft.FieldUnitID, 0, IccEntityType.None, IccEntityType.FertTank, ft.Id);
+            if (at >= Role.AccessType.EditAll)
             {
                 authority = (int)at;
                 return true;
@@ -307,7 +307,7 @@ namespace ElreLio.Models
 
         public ElementLinkModel GetEntityLink()
         {
-            return new ElementLinkModel(Id, Name, Desc, StatusText, StatusImage, IccEntityType.FertigationTank, Latitude, Longitude);
+            return new ElementLinkModel(Id, Name, Desc, StatusText, StatusImage, IccEntityType.FertTank, Latitude, Longitude);
         }
 
         public string BaseClass

@@ -8,7 +8,7 @@ using ElreLio.AppLogic;
 using SYTAREX.Application;
 using SYTAREX.Common;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Role;
+using static SYTAREX.Domain.Role;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces.DataEntities;
 
@@ -194,8 +194,8 @@ namespace ElreLio.Models
         {
             string status = String.Empty;
 
-            var downloadStage = fu.DownloadStage ?? (int)SiteDataDownloadStages.None;
-            var uploadStage = fu.UploadStage ?? (int)SiteDataDownloadStages.None;
+            var downloadStage = fu.DownloadStage ?? (int)FieldUnit.DownloadState.Idle;
+            var uploadStage = fu.UploadStage ?? (int)FieldUnit.DownloadState.Idle;
 
             if (IsDownloadAcive(downloadStage))
             {
@@ -270,7 +270,7 @@ namespace ElreLio.Models
 
             // An empty result means no condition applied, reported as OK instead of blank.
             if (string.IsNullOrEmpty(status))
-                return IccDictionary.StatusOK;
+                return SytarexDictionary.StatusOK;
 
             return status;
         }
@@ -495,7 +495,7 @@ namespace ElreLio.Models
             if (downloadStage <= 0)
                 return false;
 
-            if ((SiteDataDownloadStages)downloadStage == SiteDataDownloadStages.Complete)
+            if ((FieldUnit.DownloadState)downloadStage == FieldUnit.DownloadState.DownloadCompleteOk)
                 return false;
 
             return true;
@@ -506,7 +506,7 @@ namespace ElreLio.Models
             if (uploadStage <= 0)
                 return false;
 
-            if ((SiteDataDownloadStages)uploadStage == SiteDataDownloadStages.Complete)
+            if ((FieldUnit.UploadState)uploadStage == FieldUnit.UploadState.UploadCompleteOk)
                 return false;
 
             return true;
@@ -517,8 +517,8 @@ namespace ElreLio.Models
         /// </summary>
         private string GetStatusText(FieldUnit fu)
         {
-            var downloadStage = fu.DownloadStage ?? (int)SiteDataDownloadStages.None;
-            var uploadStage = fu.UploadStage ?? (int)SiteDataDownloadStages.None;
+            var downloadStage = fu.DownloadStage ?? (int)FieldUnit.DownloadState.Idle;
+            var uploadStage = fu.UploadStage ?? (int)FieldUnit.DownloadState.Idle;
 
             if (IsDownloadAcive(downloadStage))
             {
@@ -556,7 +556,7 @@ namespace ElreLio.Models
                 return IccDictionary.HardwareFailure;
             }
 
-            return IccDictionary.StatusOK;
+            return SytarexDictionary.StatusOK;
         }
 
         public Int32 FieldUnitType { get; private set; }
@@ -586,7 +586,7 @@ namespace ElreLio.Models
 
             // Dereferences User, so User must be set before PrepareAllData runs, or this throws
             // when no authority is cached yet.
-            var authority = User.GetUserAuthority( Authorities.View , fu.Id , 0 ,
+            var authority = User.GetUserAuthority( Authorities.FieldUnitDefAccess , fu.Id , 0 ,
                                                    IccEntityType.All , IccEntityType.FieldUnit , fu.Id ) ;
             this.authority = (Int32)authority;
             
@@ -609,17 +609,17 @@ namespace ElreLio.Models
             {
                 // Same cached value as IsCanOperate, so both rights come from one authority lookup
                 // per model.
-                return this.authority.Value >= (Int32)AccessType.FieldUnitEditName;
+                return this.authority.Value >= (Int32)AccessType.EditAll;
             }
             if(fu == null)
             {
                 return false;
             }
             
-            var authority = User.GetUserAuthority( Authorities.View , fu.Id , 0 ,IccEntityType.All , IccEntityType.FieldUnit , fu.Id ) ;
+            var authority = User.GetUserAuthority( Authorities.FieldUnitDefAccess , fu.Id , 0 ,IccEntityType.All , IccEntityType.FieldUnit , fu.Id ) ;
             this.authority = (Int32)authority;
             
-            if(authority >= AccessType.FieldUnitEditName)
+            if(authority >= AccessType.EditAll)
             {
                 return true; 
             }

@@ -6,7 +6,7 @@ using SYTAREX.Domain;
 using SYTAREX.Common;
 using SYTAREX.Service.Interfaces.DataEntities;
 using SYTAREX.Application;
-using SYTAREX.Domain.Role;
+using static SYTAREX.Domain.Role;
 using System.Threading.Tasks;
 using System.Linq;
 using SYTAREX.Resources;
@@ -244,9 +244,9 @@ namespace ElreLio.Models
             string className = "flt";
             // Status is a bit set, so each flag is tested with a mask; any of the three flushing
             // states counts as open.
-            if ((status & (int)iFlexSignal.FilterProgramStatus.Flushing_Open) > 0
-                || (status & (int)iFlexSignal.FilterProgramStatus.WaitToStartFlushing) > 0
-                || (status & (int)iFlexSignal.FilterProgramStatus.Flushing_Closing) > 0)
+            if ((status & (int)FilterProgram.StatusBits.Flushing) > 0
+                || (status & (int)FilterProgram.StatusBits.DP) > 0
+                || (status & (int)FilterProgram.StatusBits.ValveManualOpen) > 0)
             {
                 className += "_o";
             }
@@ -278,7 +278,7 @@ namespace ElreLio.Models
             if (fp == null)
                 return false;
 
-            if ((fp.Status & (int)iFlexSignal.FilterProgramStatus.Flushing_Open) > 0)
+            if ((fp.Status & (int)FilterProgram.StatusBits.Flushing) > 0)
             {
                 return true;
             }
@@ -311,7 +311,7 @@ namespace ElreLio.Models
             }
             else if (filterBasis == (int)SYTAREX.Domain.FilterBasis.Time)
             {
-                return SYTAREX.Resources.IccDictionary.Time;
+                return SYTAREX.Resources.SytarexDictionary.Time;
             }
             return string.Empty;
         }
@@ -392,7 +392,7 @@ namespace ElreLio.Models
                 return false;
             if (User == null)
                 return false;
-            var acc = User.GetUserAuthority(Role.Authorities.NONE, fp.FieldUnitID, 0, IccEntityType.None, IccEntityType.FilterProgram, fp.Id);
+            var acc = User.GetUserAuthority(Role.Authorities.FilterDefAccess, fp.FieldUnitID, 0, IccEntityType.None, IccEntityType.FilterProgram, fp.Id);
             // Stored before the comparison so the edit check can reuse the same lookup.
             authority = (int)acc;
             if (acc >= AccessType.Operate)
@@ -406,14 +406,14 @@ namespace ElreLio.Models
         private bool GetCanEdit(FilterProgram fp)
         {
             if (authority.HasValue)
-                return authority >= (int)AccessType.Edit;
+                return authority >= (int)AccessType.EditAll;
             if (fp == null)
                 return false;
             if (User == null)
                 return false;
-            var acc = User.GetUserAuthority(Role.Authorities.NONE, fp.FieldUnitID, 0, IccEntityType.None, IccEntityType.FilterProgram, fp.Id);
+            var acc = User.GetUserAuthority(Role.Authorities.FilterDefAccess, fp.FieldUnitID, 0, IccEntityType.None, IccEntityType.FilterProgram, fp.Id);
             authority = (int)acc;
-            if (acc >= AccessType.Edit)
+            if (acc >= AccessType.EditAll)
             {
                 return true;
             }

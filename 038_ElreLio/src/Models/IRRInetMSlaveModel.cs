@@ -1,7 +1,7 @@
 namespace ElreLio.Models
 {
     using SYTAREX.Application;
-    using SYTAREX.Application.CacheData;
+    using static SYTAREX.Application.CacheData;
     using SYTAREX.Common;
     using SYTAREX.Domain;
     using SYTAREX.Resources;
@@ -221,10 +221,6 @@ namespace ElreLio.Models
             // give a type its own prefix.
             switch (moduleType)
             {
-                case IOModuleType.ModuleTypes.SCORPIO:
-                case IOModuleType.ModuleTypes.SCORPIOR:
-                    sbImage.Append("m_"); //"m_" for scorpio
-                    break;
                 default:
                     sbImage.Append("m_");
                     break;
@@ -308,7 +304,7 @@ namespace ElreLio.Models
             {
                 // Once cached, this value is reused for every later check on this instance, even
                 // if a different slave is passed in.
-                return this.authority.GetValueOrDefault() >= (int)Role.AccessType.Operator;
+                return this.authority.GetValueOrDefault() >= (int)Role.AccessType.Operate;
             }
 
             if (slave == null)
@@ -316,9 +312,9 @@ namespace ElreLio.Models
                 return false;
             }
 
-            var userAccess = this.User.GetUserAuthority(Role.Authorities.WebAccess, slave.FieldUnitId, 0, IccEntityType.AllElements, IccEntityType.FieldUnit, slave.FieldUnitId);
+            var userAccess = this.User.GetUserAuthority(Role.Authorities.FieldUnitDefAccess, slave.FieldUnitId, 0, IccEntityType.None, IccEntityType.FieldUnit, slave.FieldUnitId);
             this.authority = (int)userAccess;
-            return userAccess >= Role.AccessType.Operator;
+            return userAccess >= Role.AccessType.Operate;
         }
 
         /// <summary>
@@ -329,7 +325,7 @@ namespace ElreLio.Models
         {
             if (this.authority.HasValue)
             {
-                return this.authority.GetValueOrDefault() >= (int)Role.AccessType.Technician;
+                return this.authority.GetValueOrDefault() >= (int)Role.AccessType.EditAll;
             }
 
             if (slave == null)
@@ -337,9 +333,9 @@ namespace ElreLio.Models
                 return false;
             }
 
-            var userAccess = this.User.GetUserAuthority(Role.Authorities.WebAccess, slave.FieldUnitId, 0, IccEntityType.AllElements, IccEntityType.FieldUnit, slave.FieldUnitId);
+            var userAccess = this.User.GetUserAuthority(Role.Authorities.FieldUnitDefAccess, slave.FieldUnitId, 0, IccEntityType.None, IccEntityType.FieldUnit, slave.FieldUnitId);
             this.authority = (int)userAccess;
-            return userAccess >= Role.AccessType.Technician;
+            return userAccess >= Role.AccessType.EditAll;
         }
 
         #endregion Private Methods
@@ -386,7 +382,7 @@ namespace ElreLio.Models
         private string GetDetailedStatus(uint status)
         {
             string statusDes = string.Empty;
-            if ((status & (uint)IOModuleCode.COMM_FAIL) > 0)
+            if ((status & (uint)Scorpio.StatusBits.CommFailure) > 0)
             {
                 // A separator is added only when text already exists, so the result never starts
                 // with a newline.
@@ -394,31 +390,31 @@ namespace ElreLio.Models
                 statusDes += IccDictionary.VelvetroDef_Failure_CommFailure;
             }
 
-            if ((status & (uint)IOModuleCode.AC_FAIL) > 0)
+            if ((status & (uint)Scorpio.StatusBits.ACFailure) > 0)
             {
                 statusDes += !string.IsNullOrWhiteSpace(statusDes) ? Environment.NewLine : string.Empty;
                 statusDes += IccDictionary.VelvetroDef_Failure_ACFailure;
             }
 
-            if ((status & (uint)IOModuleCode.BATTERY_LOW) > 0)
+            if ((status & (uint)Scorpio.StatusBits.BatteryLow) > 0)
             {
                 statusDes += !string.IsNullOrWhiteSpace(statusDes) ? Environment.NewLine : string.Empty;
                 statusDes += IccDictionary.VelvetroDef_Failure_BatteryLow;
             }
 
-            if ((status & (uint)IOModuleCode.DC_FAIL) > 0)
+            if ((status & (uint)Scorpio.StatusBits.DCFailure) > 0)
             {
                 statusDes += !string.IsNullOrWhiteSpace(statusDes) ? Environment.NewLine : string.Empty;
                 statusDes += IccDictionary.VelvetroDef_Failure_DCFailure;
             }
 
-            if ((status & (uint)IOModuleCode.OC_FAIL) > 0)
+            if ((status & (uint)Scorpio.StatusBits.OverCurrent) > 0)
             {
                 statusDes += !string.IsNullOrWhiteSpace(statusDes) ? Environment.NewLine : string.Empty;
                 statusDes += IccDictionary.VelvetroDef_Failure_OverCurrent;
             }
 
-            if ((status & (uint)IOModuleCode.VSOL_EXT_NOT_VALID) > 0)
+            if ((status & (uint)Scorpio.StatusBits.VSOLNotValid) > 0)
             {
                 statusDes += !string.IsNullOrWhiteSpace(statusDes) ? Environment.NewLine : string.Empty;
                 statusDes += IccDictionary.VelvetroDef_Failure_VSOLNotValid;
@@ -426,7 +422,7 @@ namespace ElreLio.Models
 
             if (string.IsNullOrEmpty(statusDes))
             {
-                return IccDictionary.StatusOK;
+                return SytarexDictionary.StatusOK;
             }
 
             return statusDes;

@@ -152,7 +152,7 @@ namespace ElreLio.Models
 
             // Permissions come from the Commission authority on the owning field unit, not on the
             // module itself.
-            var at = User.GetUserAuthority(Role.Authorities.Commission, impact.FieldUnitId, 0, IccEntityType.None, IccEntityType.FieldUnit, impact.FieldUnitId);
+            var at = User.GetUserAuthority(Role.Authorities.FieldUnitDefAccess, impact.FieldUnitId, 0, IccEntityType.None, IccEntityType.FieldUnit, impact.FieldUnitId);
             // The level is cached before it is compared, so only the first call ever queries the
             // user's authority.
             authority = (int)at;
@@ -167,14 +167,14 @@ namespace ElreLio.Models
         private bool IsCanEdit(Impact impact)
         {
             if (authority.HasValue)
-                return authority >= (int)Role.AccessType.Edit;
+                return authority >= (int)Role.AccessType.EditAll;
 
             if (impact == null)
                 return false;
 
-            var at = User.GetUserAuthority(Role.Authorities.Commission, impact.FieldUnitId, 0, IccEntityType.None, IccEntityType.FieldUnit, impact.FieldUnitId);
+            var at = User.GetUserAuthority(Role.Authorities.FieldUnitDefAccess, impact.FieldUnitId, 0, IccEntityType.None, IccEntityType.FieldUnit, impact.FieldUnitId);
             authority = (int)at;
-            if (at >= Role.AccessType.Edit)
+            if (at >= Role.AccessType.EditAll)
             {
                 return true;
             }
@@ -218,7 +218,7 @@ namespace ElreLio.Models
 
         public ElementLinkModel GetEntityLink()
         {
-            return new ElementLinkModel(Id, Name, Desc, StatusText, StatusImage, IccEntityType.IOModule, Latitude, Longitude);
+            return new ElementLinkModel(Id, Name, Desc, StatusText, StatusImage, IccEntityType.LocalModule, Latitude, Longitude);
         }
 
         public string BaseClass
@@ -264,7 +264,7 @@ namespace ElreLio.Models
             string state = string.Empty;
 
             if (string.IsNullOrEmpty(state))
-                return IccDictionary.StatusOK;
+                return SytarexDictionary.StatusOK;
 
             return state;
         }

@@ -62,7 +62,7 @@ namespace ElreLio.Models
 
         public int EntityType
         {
-            get { return (int)IccEntityType.InternalFlag; }
+            get { return (int)IccEntityType.DummyFlag; }
         }
         public string Name { get; set; }
         public string Desc { get; set; }
@@ -96,7 +96,7 @@ namespace ElreLio.Models
 
         public ElementLinkModel GetEntityLink()
         {
-            return new ElementLinkModel(this.Id, this.Name, this.Desc, this.StatusText, this.StatusImage, IccEntityType.InternalFlag, Latitude, Longitude, null);
+            return new ElementLinkModel(this.Id, this.Name, this.Desc, this.StatusText, this.StatusImage, IccEntityType.DummyFlag, Latitude, Longitude, null);
         }
         public string BaseClass { get { return "internalflag"; } }
         /// <summary>
@@ -112,7 +112,7 @@ namespace ElreLio.Models
                     return this.authority >= (int)Role.AccessType.Operate;
                 // User must be set before this is read the first time, or the call throws. The
                 // check is scoped to this flag's Id.
-                Role.AccessType access = User.GetUserAuthority(Role.Authorities.InternalFlag, this.fieldUnitId, 0, IccEntityType.Unspecified, IccEntityType.InternalFlag, Id);
+                Role.AccessType access = User.GetUserAuthority(Role.Authorities.IODefAccess, this.fieldUnitId, 0, IccEntityType.None, IccEntityType.DummyFlag, Id);
                 this.authority = (int)access;
                 if (access >= Role.AccessType.Operate)
                     return true;
@@ -126,10 +126,10 @@ namespace ElreLio.Models
             get
             {
                 if (this.authority != null)
-                    return this.authority >= (int)Role.AccessType.Modify;
-                Role.AccessType access = User.GetUserAuthority(Role.Authorities.InternalFlag, this.fieldUnitId, 0, IccEntityType.Unspecified, IccEntityType.InternalFlag, Id);
+                    return this.authority >= (int)Role.AccessType.EditAll;
+                Role.AccessType access = User.GetUserAuthority(Role.Authorities.IODefAccess, this.fieldUnitId, 0, IccEntityType.None, IccEntityType.DummyFlag, Id);
                 this.authority = (int)access;
-                if (access >= Role.AccessType.Modify)
+                if (access >= Role.AccessType.EditAll)
                     return true;
                 
                 return false;

@@ -61,7 +61,7 @@ namespace ElreLio.Models
             if (ipm == null || ipf == null || ipm.IrrigationBase != 3 || ipm.WaterFlowUnit == null)
                 return string.Empty;
 
-            return Utilities.GetFormattedValue(Math.Round(UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.Cubic_Meters), ipm.waterUnit, ipf.PreFertWater), ipm.WaterDecimalPlaces), ipm.WaterDecimalPlaces, ipm.waterUnit.Abbreviation);
+            return Utilities.GetFormattedValue(Math.Round(UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.CubicMeter), ipm.waterUnit, ipf.PreFertWater), ipm.WaterDecimalPlaces), ipm.WaterDecimalPlaces, ipm.waterUnit.Abbreviation);
         }
 
         public string FertTimeStr { get; set; }
@@ -95,7 +95,7 @@ namespace ElreLio.Models
             if (ipf == null || ipf.FertBasis != 3 || FertUnit == null)
                 return string.Empty;
       
-            return Utilities.GetFormattedValue(Math.Round(UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.Cubic_Meters), FertUnit, ipf.FertQuantity), FertDecimalPlaces), FertDecimalPlaces, FertUnit.Abbreviation);
+            return Utilities.GetFormattedValue(Math.Round(UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.CubicMeter), FertUnit, ipf.FertQuantity), FertDecimalPlaces), FertDecimalPlaces, FertUnit.Abbreviation);
         }
 
         public string RemainFertTimeStr { get; set; }
@@ -115,7 +115,7 @@ namespace ElreLio.Models
             if (ipf == null || ipf.FertBasis != 3 || FertUnit == null)
                 return string.Empty;
 
-            return Utilities.GetFormattedValue(Math.Round(UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.Cubic_Meters), FertUnit, ipf.RemainingFert), FertDecimalPlaces), FertDecimalPlaces, FertUnit.Abbreviation);
+            return Utilities.GetFormattedValue(Math.Round(UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.CubicMeter), FertUnit, ipf.RemainingFert), FertDecimalPlaces), FertDecimalPlaces, FertUnit.Abbreviation);
         }
 
         public async Task<string>  GetRemainWaterBeforeFertQuantity(IrrigationProgramFert ipf, IrrigationProgramModel ipm)
@@ -123,7 +123,7 @@ namespace ElreLio.Models
             if (ipm == null || ipf == null || ipm.IrrigationBase != 3)
                 return string.Empty;
 
-            return Utilities.GetFormattedValue(Math.Round(UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.Cubic_Meters), ipm.waterUnit, ipf.RemainingPreFert), ipm.WaterDecimalPlaces), ipm.WaterDecimalPlaces, ipm.waterUnit.Abbreviation);
+            return Utilities.GetFormattedValue(Math.Round(UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.CubicMeter), ipm.waterUnit, ipf.RemainingPreFert), ipm.WaterDecimalPlaces), ipm.WaterDecimalPlaces, ipm.waterUnit.Abbreviation);
         }
 
         public string RemainWaterBeforeFertTimeStr { get; set; }
@@ -142,14 +142,14 @@ namespace ElreLio.Models
             var fertUnit = FertUnit;
             if (fertUnit == null)
                 return;
-            ipf.RemainingFert = UnitBL.Convert(fertUnit,  await ElreLioUtils.GetUnit(Unit.Units.Cubic_Meters), value);
+            ipf.RemainingFert = UnitBL.Convert(fertUnit,  await ElreLioUtils.GetUnit(Unit.Units.CubicMeter), value);
         }
 
         public async Task<string> GetFertFlowStr(IrrigationProgramFert ipf, MeterLookupData meter)
         {
             if (fertFlowUnit == null || ipf == null)
                 return string.Empty;
-            var value = UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.Cubic_Meters_per_Second), fertFlowUnit, ipf.FertFlow);
+            var value = UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.CubicMeterPerSecond), fertFlowUnit, ipf.FertFlow);
 
             string str = string.Empty;
             if(meter != null)
@@ -307,7 +307,7 @@ namespace ElreLio.Models
             var fp = FertPumpEntity;
             await PrepareAllData(ipm, ipf, meter, null);
             var s = SYTAREX.Resources.IccDictionary.FertPumpDef_RemainingPrefert + ": " + RemainWaterBeforeFertQuantity;
-            s += "<br>" + SYTAREX.Resources.IccDictionary.IrrigationProgramDef_Fert_RemainingFert + ": " + ((FertBase == 3)? RemainFertQuantity: RemainFertTimeStr);
+            s += "<br>" + SYTAREX.Resources.SytarexDictionary.IrrigationProgramDef_Fert_RemainingFert + ": " + ((FertBase == 3)? RemainFertQuantity: RemainFertTimeStr);
             s += "<br>" + SYTAREX.Resources.IccDictionary.FertPumpDef_ActualFlow + ": " + FertFlowStr;
 
             return new ElementLinkModel(fp.Id, fp.Name, fp.Desc, s, fp.StatusImage, fp.Type, fp.Latitude, fp.Longitude, fp.Value);

@@ -1,4 +1,3 @@
-using ICC.App.Reports;
 using SYTAREX.Application;
 using SYTAREX.Common;
 using SYTAREX.Domain;
@@ -107,7 +106,7 @@ namespace ElreLio.Models
                 // With a group the index shows both the group's AccessId and the program's
                 // position in the group, using the localized format. Without a group only the bare
                 // position is shown.
-                GroupProgramIndex = string.Format(IccDictionary.IrrigationProgramDef_GroupProgramIndexFormat, ip.IrrigationGroup.AccessId, ip.IndexInGroup);
+                GroupProgramIndex = string.Format(SytarexDictionary.IrrigationProgramDef_GroupProgramIndexFormat, ip.IrrigationGroup.AccessId, ip.IndexInGroup);
             }
             else
             {
@@ -211,7 +210,7 @@ namespace ElreLio.Models
             GroupName = ip.GroupName;
             // Unlike the entity path, this always uses the group format, because the row always
             // carries a group AccessId and index.
-            GroupProgramIndex = string.Format(IccDictionary.IrrigationProgramDef_GroupProgramIndexFormat, ip.GroupAccessId, ip.IndexInGroup);
+            GroupProgramIndex = string.Format(SytarexDictionary.IrrigationProgramDef_GroupProgramIndexFormat, ip.GroupAccessId, ip.IndexInGroup);
 
             HighFlowPercent = 0;
             LowFlowPercent = 0;
@@ -438,17 +437,17 @@ namespace ElreLio.Models
         /// </summary>
         private void SetPendings(int pending)
         {
-            PendingActivate = ((pending & (int)PendingRequestTypes.PENDING_CMD_IRRPROG_START) != 0);
-            PendingClearAlarm = ((pending & (int)PendingRequestTypes.PENDING_CMD_IRRPROG_CLEARALARM) != 0);
-            PendingDeactivate = ((pending & (int)PendingRequestTypes.PENDING_CMD_IRRPROG_STOP) != 0);
-            PendingSuspend = ((pending & (int)PendingRequestTypes.PENDING_CMD_SUSPEND) != 0);
-            PendingResume = ((pending & (int)PendingRequestTypes.PENDING_CMD_RESUME) != 0);
-            PendingIrrigateNow = ((pending & (int)PendingRequestTypes.PENDING_CMD_DOIRR_NOW) != 0);
-            PendingIrrigateNowDebt = ((pending & (int)PendingRequestTypes.PENDING_CMD_DOIRR_NOW_DEBT) != 0);
-            PendingIrrigateNowSelected = ((pending & (int)PendingRequestTypes.PENDING_CMD_DOIRR_NOW_SELECTED) != 0);
-            PendingIrrigateToday = ((pending & (int)PendingRequestTypes.PENDING_CMD_DOIRR_TODAY) != 0);
-            PendingIrrigateTodayDebt = ((pending & (int)PendingRequestTypes.PENDING_CMD_DOIRR_TODAY_DEBT) != 0);
-            PendingIrrigateTodaySelected = ((pending & (int)PendingRequestTypes.PENDING_CMD_DOIRR_TODAY_SELECTED) != 0);
+            PendingActivate = ((pending & (int)IrrigationProgram.IrrigationProgramPendingRequest.Activate) != 0);
+            PendingClearAlarm = ((pending & (int)IrrigationProgram.IrrigationProgramPendingRequest.ClearAlarm) != 0);
+            PendingDeactivate = ((pending & (int)IrrigationProgram.IrrigationProgramPendingRequest.DeActivate) != 0);
+            PendingSuspend = ((pending & (int)IrrigationProgram.IrrigationProgramPendingRequest.SuspendGroup) != 0);
+            PendingResume = ((pending & (int)IrrigationProgram.IrrigationProgramPendingRequest.ResumeGroup) != 0);
+            PendingIrrigateNow = ((pending & (int)IrrigationProgram.IrrigationProgramPendingRequest.IrrigateNow) != 0);
+            PendingIrrigateNowDebt = ((pending & (int)IrrigationProgram.IrrigationProgramPendingRequest.IrrigateNowDebts) != 0);
+            PendingIrrigateNowSelected = ((pending & (int)IrrigationProgram.IrrigationProgramPendingRequest.IrrigateNowSelected) != 0);
+            PendingIrrigateToday = ((pending & (int)IrrigationProgram.IrrigationProgramPendingRequest.IrrigateToday) != 0);
+            PendingIrrigateTodayDebt = ((pending & (int)IrrigationProgram.IrrigationProgramPendingRequest.IrrigateTodayDebts) != 0);
+            PendingIrrigateTodaySelected = ((pending & (int)IrrigationProgram.IrrigationProgramPendingRequest.IrrigateTodaySelected) != 0);
             HasPending = (pending != 0);
         }
 
@@ -466,7 +465,7 @@ namespace ElreLio.Models
             {
                 String rwStr = await GetFormattedRemainingWater(p.IrrigationBasis, p.RemainingWater, (Unit.Units)proj.WaterQuantityUnit, proj.WaterVolumeDecimalPlaces);
                 String fStr = await GetFormattedFlow(p.ActualFlow, (Unit.Units)proj.WaterFlowUnit, proj.WaterFlowDecimalPlaces);
-                sb.Append(IccDictionary.IrrigationProgramDef_RemainingWater);
+                sb.Append(SytarexDictionary.IrrigationProgramDef_RemainingWater);
                 sb.Append(" ");
                 sb.Append(rwStr);
                 // The flow part is skipped when the flow is null or its unit cannot be resolved.
@@ -483,7 +482,7 @@ namespace ElreLio.Models
                 if (!String.IsNullOrEmpty(fStr))
                 {
                     sb.Append(" (");
-                    sb.Append(IccDictionary.IrrigationProgramDef_ExpectedFlow);
+                    sb.Append(SytarexDictionary.IrrigationProgramDef_ExpectedFlow);
                     sb.Append(" ");
                     sb.Append(fStr);
                     sb.Append(")");
@@ -494,7 +493,7 @@ namespace ElreLio.Models
                 string rwStr = string.Empty;
                 // Quantity-based programs show the converted volume, and all other bases show the
                 // remaining time string.
-                if (p.IrrigationBasis == (int)IrrigationProgramBL.IrrigationBases.WaterQuantity)
+                if (p.IrrigationBasis == (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
                 {
                     rwStr = RemainingWaterQuantityFormatted;
                 }
@@ -503,7 +502,7 @@ namespace ElreLio.Models
                     rwStr = RemainWaterTimeStr;
                 }
                 String fStr = ActualFlowStr;
-                sb.Append(IccDictionary.IrrigationProgramDef_RemainingWater);
+                sb.Append(SytarexDictionary.IrrigationProgramDef_RemainingWater);
                 sb.Append(" ");
                 sb.Append(rwStr);
                 if (!String.IsNullOrEmpty(fStr))
@@ -518,7 +517,7 @@ namespace ElreLio.Models
                 if (!String.IsNullOrEmpty(fStr))
                 {
                     sb.Append(" (");
-                    sb.Append(IccDictionary.IrrigationProgramDef_ExpectedFlow);
+                    sb.Append(SytarexDictionary.IrrigationProgramDef_ExpectedFlow);
                     sb.Append(" ");
                     sb.Append(fStr);
                     sb.Append(")");
@@ -537,7 +536,7 @@ namespace ElreLio.Models
 
             String rwStr = await GetFormattedRemainingWater(p.IrrigationBasis, p.RemainingWater, (Unit.Units)proj.WaterQuantityUnit, proj.WaterVolumeDecimalPlaces);
             String fStr = await GetFormattedFlow(p.ActualFlow, (Unit.Units)proj.WaterFlowUnit, proj.WaterFlowDecimalPlaces);
-            sb.Append(IccDictionary.IrrigationProgramDef_RemainingWater);
+            sb.Append(SytarexDictionary.IrrigationProgramDef_RemainingWater);
             sb.Append(" ");
             sb.Append(rwStr);
             if (!String.IsNullOrEmpty(fStr))
@@ -551,7 +550,7 @@ namespace ElreLio.Models
                 if (!String.IsNullOrEmpty(fStr))
                 {
                     sb.Append(" (");
-                    sb.Append(IccDictionary.IrrigationProgramDef_ExpectedFlow);
+                    sb.Append(SytarexDictionary.IrrigationProgramDef_ExpectedFlow);
                     sb.Append(" ");
                     sb.Append(fStr);
                     sb.Append(")");
@@ -677,7 +676,7 @@ namespace ElreLio.Models
             {
                 flowUnit = await ElreLioUtils.GetUnit(meter.FlowUnit);
                 flowDecimalPlaces = meter.VolumeDecimalPlaces;
-                flowValue = UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.LitersPerHour),
+                flowValue = UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.LiterPerHour),
                     await ElreLioUtils.GetUnit(meter.FlowUnit), ip.ExpectedFlow);
             }
             else
@@ -685,7 +684,7 @@ namespace ElreLio.Models
                 if (DefaultFlowUnit == 0)
                     return string.Empty;
                 flowUnit = await ElreLioUtils.GetUnit(DefaultFlowUnit);
-                flowValue = UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.LitersPerHour), flowUnit, ip.ExpectedFlow);
+                flowValue = UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.LiterPerHour), flowUnit, ip.ExpectedFlow);
             }
 
             return Utilities.GetFormattedValue(flowValue, flowDecimalPlaces) + " " + flowUnit.Abbreviation;
@@ -700,14 +699,14 @@ namespace ElreLio.Models
             if (meter != null)
             {
                 return UnitBL.Convert(await ElreLioUtils.GetUnit(meter.FlowUnit),
-                    await ElreLioUtils.GetUnit(Unit.Units.LitersPerHour), value);
+                    await ElreLioUtils.GetUnit(Unit.Units.LiterPerHour), value);
             }
             else
             {
                 if (DefaultFlowUnit == 0)
                     return 0;
                 return UnitBL.Convert(await ElreLioUtils.GetUnit(DefaultFlowUnit),
-                    await ElreLioUtils.GetUnit(Unit.Units.LitersPerHour), value);
+                    await ElreLioUtils.GetUnit(Unit.Units.LiterPerHour), value);
             }
         }
         public Double? Longitude { get; set; }
@@ -734,51 +733,51 @@ namespace ElreLio.Models
 
             switch ((IrrigationProgram.ProgramStatuses)programStatus)
             {
-                case IrrigationProgram.ProgramStatuses.HI_FLOW://131
+                case IrrigationProgram.ProgramStatuses.AlarmHighFlow://131
                     return IccDictionary.IrrigationProgramStatus_HighFlow;
-                case IrrigationProgram.ProgramStatuses.LO_FLOW://132
+                case IrrigationProgram.ProgramStatuses.AlarmLowFlow://132
                     return IccDictionary.IrrigationProgramStatus_LowFlow;
-                case IrrigationProgram.ProgramStatuses.UNOPEN_WATEROUT://133
+                case IrrigationProgram.ProgramStatuses.AlarmNoFlow://133
                     return IccDictionary.IrrigationProgramStatus_UnOpen;
-                case IrrigationProgram.ProgramStatuses.UNOPEN_FERTOUT://134
+                case IrrigationProgram.ProgramStatuses.AlarmNoFertFlow://134
                     return IccDictionary.IrrigationProgramStatus_UnOpenFert;
-                case IrrigationProgram.ProgramStatuses.STOP_AC_CTRL://111
+                case IrrigationProgram.ProgramStatuses.StopACFail://111
                     return IccDictionary.IrrigationProgramStatus_StopACFail;
-                case IrrigationProgram.ProgramStatuses.STOP_AC_OC://110
+                case IrrigationProgram.ProgramStatuses.StopACOverCurrent://110
                     return IccDictionary.IrrigationProgramStatus_StopACOverCurrent;
-                case IrrigationProgram.ProgramStatuses.STOP_FERT_DOUT://106
+                case IrrigationProgram.ProgramStatuses.StopFertMeterCommFail://106
                     return IccDictionary.IrrigationProgramStatus_StopFertMeterCommFail;
-                case IrrigationProgram.ProgramStatuses.STOP_FERT_DOUT_COM://105
+                case IrrigationProgram.ProgramStatuses.StopFertOutputCommFail://105
                     return IccDictionary.IrrigationProgramStatus_StopFertOutputCommFail;
-                case IrrigationProgram.ProgramStatuses.STOP_FERT_CTRL://103
+                case IrrigationProgram.ProgramStatuses.StopFertUncontrol://103
                     return IccDictionary.IrrigationProgramStatus_StopFertUnControl;
-                case IrrigationProgram.ProgramStatuses.STOP_MAIN_DOUT://107
+                case IrrigationProgram.ProgramStatuses.StopMainValveCommFail://107
                     return IccDictionary.IrrigationProgramStatus_StopMainValveCommFail;
-                case IrrigationProgram.ProgramStatuses.STOP_METER_DOUT://104
+                case IrrigationProgram.ProgramStatuses.StopMeterCommFail://104
                     return IccDictionary.IrrigationProgramStatus_StopMeterCommFail;
-                case IrrigationProgram.ProgramStatuses.STOP_STOP://108
+                case IrrigationProgram.ProgramStatuses.StopStopCondition://108
                     return IccDictionary.IrrigationProgramStatus_StopStopCondition;
-                case IrrigationProgram.ProgramStatuses.STOP_STP_TIME://101
+                case IrrigationProgram.ProgramStatuses.StopStopTime://101
                     return IccDictionary.IrrigationProgramStatus_StopStopTime;
-                case IrrigationProgram.ProgramStatuses.STOP_UNOPEN_FERT://102
+                case IrrigationProgram.ProgramStatuses.StopFertNoFlow://102
                     return IccDictionary.IrrigationProgramStatus_StopUnopenFert;
-                case IrrigationProgram.ProgramStatuses.STOP_WTR_DOUT://109
+                case IrrigationProgram.ProgramStatuses.StopWaterValveCommFail://109
                     return IccDictionary.IrrigationProgramStatus_StopWaterValveCommFail;
-                case IrrigationProgram.ProgramStatuses.WAIT_AC_CTRL://207
+                case IrrigationProgram.ProgramStatuses.WaitACFail://207
                     return IccDictionary.IrrigationProgramStatus_WaitACFail;
-                case IrrigationProgram.ProgramStatuses.WAIT_AC_OC://206
+                case IrrigationProgram.ProgramStatuses.WaitACOverCurrent://206
                     return IccDictionary.IrrigationProgramStatus_WaitACOverCurrent;
-                case IrrigationProgram.ProgramStatuses.WAIT_FERT_DOUT://203
+                case IrrigationProgram.ProgramStatuses.WaitFertMeterCommFail://203
                     return IccDictionary.IrrigationProgramStatus_WaitFertMeterCommFail;
-                case IrrigationProgram.ProgramStatuses.WAIT_FERT_DOUT_COM://202
+                case IrrigationProgram.ProgramStatuses.WaitFertOutputCommFail://202
                     return IccDictionary.IrrigationProgramStatus_WaitFertOutputCommFail;
-                case IrrigationProgram.ProgramStatuses.WAIT_MAIN_DOUT://204
+                case IrrigationProgram.ProgramStatuses.WaitMainValveCommFail://204
                     return IccDictionary.IrrigationProgramStatus_WaitMainValveCommFail;
-                case IrrigationProgram.ProgramStatuses.WAIT_METER_DOUT://201
+                case IrrigationProgram.ProgramStatuses.WaitMeterCommFail://201
                     return IccDictionary.IrrigationProgramStatus_WaitMeterCommFail;
-                case IrrigationProgram.ProgramStatuses.WAIT_WTR_DOUT://205
+                case IrrigationProgram.ProgramStatuses.WaitWaterValveCommFail://205
                     return IccDictionary.IrrigationProgramStatus_WaitWaterValveCommFail;
-                case IrrigationProgram.ProgramStatuses.WATER://2
+                case IrrigationProgram.ProgramStatuses.Watering://2
                     return IccDictionary.IrrigationProgramStatus_Watering;
                 default:
                     // On field units with SupportIrriv 2 or higher, a program whose own cycles
@@ -788,7 +787,7 @@ namespace ElreLio.Models
                         return IccDictionary.IrrigationProgramStatus_Finished;
                     switch ((IrrigationGroup.GroupStatuses)groupStatus)
                     {
-                        case IrrigationGroup.GroupStatuses.GROUP_WAIT_FOR_RELEASE:
+                        case IrrigationGroup.GroupStatuses.WaitToRelease:
                             return IccDictionary.IrrigationGroupStatus_WaitForRelease;
                         default:
                             // GroupStatusText is built from the flags that PrepareAllData sets.
@@ -843,7 +842,7 @@ namespace ElreLio.Models
                 // need the user's rights.
                 await meterModel.PrepareAllData(false);
                 MeterElement = new ElementLinkModel(meterModel.Id, meterModel.Name, meterModel.Desc,
-                    string.Empty, meterModel.StatusImage, IccEntityType.Meter,
+                    string.Empty, meterModel.StatusImage, IccEntityType.MeterDI,
                     meterModel.Latitude, meterModel.Longitude);
             }
             else
@@ -911,68 +910,68 @@ namespace ElreLio.Models
             IsAlarm = IsIrrigationProgramInStatus(ip.Program_Status,
                 new List<IrrigationProgram.ProgramStatuses>
                 {
-                    IrrigationProgram.ProgramStatuses.HI_FLOW,
-                    IrrigationProgram.ProgramStatuses.LO_FLOW,
-                    IrrigationProgram.ProgramStatuses.UNOPEN_WATEROUT,
-                    IrrigationProgram.ProgramStatuses.UNOPEN_FERTOUT
+                    IrrigationProgram.ProgramStatuses.AlarmHighFlow,
+                    IrrigationProgram.ProgramStatuses.AlarmLowFlow,
+                    IrrigationProgram.ProgramStatuses.AlarmNoFlow,
+                    IrrigationProgram.ProgramStatuses.AlarmNoFertFlow
                 });
 
             IsFinished = IsIrrigationGroupInStatus(ip, new List<IrrigationGroup.GroupStatuses>
             {
-                IrrigationGroup.GroupStatuses.FINISH
+                IrrigationGroup.GroupStatuses.Finished
             });
 
             IsInProgram = IsIrrigationGroupInStatus(ip, new List<IrrigationGroup.GroupStatuses>
             {
-                IrrigationGroup.GroupStatuses.IN_PROGRAM
+                IrrigationGroup.GroupStatuses.InProgram
             });
 
             IsGroupWait = IsIrrigationGroupInStatus(ip, new List<IrrigationGroup.GroupStatuses>
             {
-                IrrigationGroup.GroupStatuses.WAIT
+                IrrigationGroup.GroupStatuses.Waiting
             });
 
             IsWaitForRelease = IsIrrigationGroupInStatus(ip, new List<IrrigationGroup.GroupStatuses>
             {
-                IrrigationGroup.GroupStatuses.GROUP_WAIT_FOR_RELEASE
+                IrrigationGroup.GroupStatuses.WaitToRelease
             });
 
             IsGroupWatering = IsIrrigationGroupInStatus(ip, new List<IrrigationGroup.GroupStatuses>
             {
-                IrrigationGroup.GroupStatuses.GROUP_WATER
+                IrrigationGroup.GroupStatuses.Watering
             });
 
             IsProgramWait = IsIrrigationProgramInStatus(ip.Program_Status,
                 new List<IrrigationProgram.ProgramStatuses>
                 {
-                    IrrigationProgram.ProgramStatuses.WAIT_AC_CTRL,
-                    IrrigationProgram.ProgramStatuses.WAIT_AC_OC,
-                    IrrigationProgram.ProgramStatuses.WAIT_FERT_DOUT,
-                    IrrigationProgram.ProgramStatuses.WAIT_FERT_DOUT_COM,
-                    IrrigationProgram.ProgramStatuses.WAIT_MAIN_DOUT,
-                    IrrigationProgram.ProgramStatuses.WAIT_METER_DOUT,
-                    IrrigationProgram.ProgramStatuses.WAIT_WTR_DOUT
+                    IrrigationProgram.ProgramStatuses.WaitACFail,
+                    IrrigationProgram.ProgramStatuses.WaitACOverCurrent,
+                    IrrigationProgram.ProgramStatuses.WaitFertOutputCommFail,
+                    IrrigationProgram.ProgramStatuses.WaitFertMeterCommFail,
+                    IrrigationProgram.ProgramStatuses.WaitMainValveCommFail,
+                    IrrigationProgram.ProgramStatuses.WaitMeterCommFail,
+                    IrrigationProgram.ProgramStatuses.WaitWaterValveCommFail
                 });
 
             IsGroupInStop = IsIrrigationGroupInStatus(ip, new List<IrrigationGroup.GroupStatuses>
             {
-                IrrigationGroup.GroupStatuses.FORCED_STOP
+                IrrigationGroup.GroupStatuses.Stop
             });
 
             IsProgramInStop = IsIrrigationProgramInStatus(ip.Program_Status,
                 new List<IrrigationProgram.ProgramStatuses>
                 {
-                    IrrigationProgram.ProgramStatuses.STOP_AC_CTRL,
-                    IrrigationProgram.ProgramStatuses.STOP_AC_OC,
-                    IrrigationProgram.ProgramStatuses.STOP_FERT_DOUT,
-                    IrrigationProgram.ProgramStatuses.STOP_FERT_DOUT_COM,
-                    IrrigationProgram.ProgramStatuses.STOP_FERT_CTRL,
-                    IrrigationProgram.ProgramStatuses.STOP_MAIN_DOUT,
-                    IrrigationProgram.ProgramStatuses.STOP_METER_DOUT,
-                    IrrigationProgram.ProgramStatuses.STOP_STOP,
-                    IrrigationProgram.ProgramStatuses.STOP_STP_TIME,
-                    IrrigationProgram.ProgramStatuses.STOP_UNOPEN_FERT,
-                    IrrigationProgram.ProgramStatuses.STOP_WTR_DOUT
+                    IrrigationProgram.ProgramStatuses.StopACFail,
+                    IrrigationProgram.ProgramStatuses.StopACOverCurrent,
+                    IrrigationProgram.ProgramStatuses.StopFertOutputCommFail,
+                    IrrigationProgram.ProgramStatuses.StopFertMeterCommFail,
+                    IrrigationProgram.ProgramStatuses.StopFertUncontrol,
+                    IrrigationProgram.ProgramStatuses.StopMainValveCommFail,
+                    IrrigationProgram.ProgramStatuses.StopMeterCommFail,
+                    IrrigationProgram.ProgramStatuses.StopStopCondition,
+                    IrrigationProgram.ProgramStatuses.StopStopTime,
+                    IrrigationProgram.ProgramStatuses.StopFertNoFlow,
+                    IrrigationProgram.ProgramStatuses.StopWaterValveCommFail
                 });
 
             IsInStop = IsGroupInStop || IsProgramInStop;
@@ -980,14 +979,14 @@ namespace ElreLio.Models
             IsWatering = IsIrrigationProgramInStatus(ip.Program_Status,
                 new List<ProgramStatuses>
                 {
-                    ProgramStatuses.WATER
+                    ProgramStatuses.Watering
                 });
             // Manual irrigation is offered only when the group has finished or is in a forced
             // stop.
             CanIrrigate = IsIrrigationGroupInStatus(ip, new List<IrrigationGroup.GroupStatuses>
             {
-                IrrigationGroup.GroupStatuses.FINISH,
-                IrrigationGroup.GroupStatuses.FORCED_STOP,
+                IrrigationGroup.GroupStatuses.Finished,
+                IrrigationGroup.GroupStatuses.Stop,
             });
 
             if (ip == null || ip.IrrigationGroup == null)
@@ -1064,7 +1063,7 @@ namespace ElreLio.Models
                         ElementLinkModel eFP = fpModel.GetEntityLink();
                         // The link uses the IrrigationProgramFert id rather than the pump's own
                         // id, so it identifies the pump as used by this program.
-                        FertPumpElements.Add(new ElementLinkModel(ipfp.Id, eFP.Name, eFP.Desc, eFP.StatusText, eFP.StatusImage, IccEntityType.FertilizerPump,
+                        FertPumpElements.Add(new ElementLinkModel(ipfp.Id, eFP.Name, eFP.Desc, eFP.StatusText, eFP.StatusImage, IccEntityType.FertPump,
                             eFP.Latitude, eFP.Longitude));
 
                         IrrigationProgramFertModel ipfpModel = new IrrigationProgramFertModel(this, ipfp, fpModel, utcOffset);
@@ -1073,7 +1072,7 @@ namespace ElreLio.Models
                         // carrying detail status. Only this second link's values are used.
                         eIPF = await ipfpModel.SetDetailStatus(this, ipfp, md);
                         ElementLinkModel ff = new ElementLinkModel(ipfpModel.Id, eIPF.Name, eIPF.Desc, eIPF.StatusText
-                            , eIPF.StatusImage, IccEntityType.FertilizerPump, eIPF.Latitude, eIPF.Longitude);
+                            , eIPF.StatusImage, IccEntityType.FertPump, eIPF.Latitude, eIPF.Longitude);
                         IrrigationProgramFertModels.Add(ff);
                         // Reference comparison with the first list entry. If that entry's pump was
                         // not found in fertPumps, firstFertModel stays null.
@@ -1117,26 +1116,26 @@ namespace ElreLio.Models
                 {
                     //every day
                     MinRemainingDays = 0;
-                    TimingDaysType = IrrigationProgramBL.IrrigationDaysType.NaturalDays;
+                    TimingDaysType = IrrigationProgramBL.IrrigationDaysType.WeekDays;
                 }
                 else if (ip.IrrigationGroup.IrrigationDays == 0)
                 {
                     //Arbitrary irrigation days, not selected
                     MinRemainingDays = 0;
-                    TimingDaysType = IrrigationProgramBL.IrrigationDaysType.Bidays;
+                    TimingDaysType = IrrigationProgramBL.IrrigationDaysType.Interval;
                 }
                 else
                 {
                     //A n-days irrigations with individual days
                     MinRemainingDays = 1;
-                    TimingDaysType = IrrigationProgramBL.IrrigationDaysType.Bidays;
+                    TimingDaysType = IrrigationProgramBL.IrrigationDaysType.Interval;
                 }
 
                 // IntervalType 1 is daily, and any other stored value is read as weekly.
                 if (ip.IrrigationGroup.IntervalType == 1)
-                    IntervalType = IrrigationProgram.IntervalTypes.DAILY;
+                    IntervalType = IrrigationProgram.IntervalTypes.StartToStart;
                 else
-                    IntervalType = IrrigationProgram.IntervalTypes.WEEKLY;
+                    IntervalType = IrrigationProgram.IntervalTypes.EndToStart;
             }
 
             // IsCanEdit runs first and caches the authority. IsCanOperate then reads the cached
@@ -1160,84 +1159,84 @@ namespace ElreLio.Models
             IsAlarm = IsIrrigationProgramInStatus(ip.ProgramStatus,
                 new List<IrrigationProgram.ProgramStatuses>
                 {
-                    IrrigationProgram.ProgramStatuses.HI_FLOW,
-                    IrrigationProgram.ProgramStatuses.LO_FLOW,
-                    IrrigationProgram.ProgramStatuses.UNOPEN_WATEROUT,
-                    IrrigationProgram.ProgramStatuses.UNOPEN_FERTOUT
+                    IrrigationProgram.ProgramStatuses.AlarmHighFlow,
+                    IrrigationProgram.ProgramStatuses.AlarmLowFlow,
+                    IrrigationProgram.ProgramStatuses.AlarmNoFlow,
+                    IrrigationProgram.ProgramStatuses.AlarmNoFertFlow
                 });
             ProgramStatuses programStatus = (ProgramStatuses)ip.ProgramStatus;
 
             // Only this path sets HasFertAlarm. The entity path leaves it false.
-            HasFertAlarm = (programStatus == ProgramStatuses.STOP_UNOPEN_FERT || programStatus == ProgramStatuses.STOP_FERT_CTRL);
+            HasFertAlarm = (programStatus == ProgramStatuses.StopFertNoFlow || programStatus == ProgramStatuses.StopFertUncontrol);
 
             IsFinished = IsIrrigationGroupInStatus(ip.GroupStatus, new List<IrrigationGroup.GroupStatuses>
             {
-                IrrigationGroup.GroupStatuses.FINISH
+                IrrigationGroup.GroupStatuses.Finished
             });
 
             IsInProgram = IsIrrigationGroupInStatus(ip.GroupStatus, new List<IrrigationGroup.GroupStatuses>
             {
-                IrrigationGroup.GroupStatuses.IN_PROGRAM
+                IrrigationGroup.GroupStatuses.InProgram
             });
 
             IsGroupWait = IsIrrigationGroupInStatus(ip.GroupStatus, new List<IrrigationGroup.GroupStatuses>
             {
-                IrrigationGroup.GroupStatuses.WAIT
+                IrrigationGroup.GroupStatuses.Waiting
             });
 
             IsWaitForRelease = IsIrrigationGroupInStatus(ip.GroupStatus, new List<IrrigationGroup.GroupStatuses>
             {
-                IrrigationGroup.GroupStatuses.GROUP_WAIT_FOR_RELEASE
+                IrrigationGroup.GroupStatuses.WaitToRelease
             });
 
             IsGroupWatering = IsIrrigationGroupInStatus(ip.GroupStatus, new List<IrrigationGroup.GroupStatuses>
             {
-                IrrigationGroup.GroupStatuses.GROUP_WATER
+                IrrigationGroup.GroupStatuses.Watering
             });
 
             IsProgramWait = IsIrrigationProgramInStatus(ip.ProgramStatus,
                 new List<IrrigationProgram.ProgramStatuses>
                 {
-                    IrrigationProgram.ProgramStatuses.WAIT_AC_CTRL,
-                    IrrigationProgram.ProgramStatuses.WAIT_AC_OC,
-                    IrrigationProgram.ProgramStatuses.WAIT_FERT_DOUT,
-                    IrrigationProgram.ProgramStatuses.WAIT_FERT_DOUT_COM,
-                    IrrigationProgram.ProgramStatuses.WAIT_MAIN_DOUT,
-                    IrrigationProgram.ProgramStatuses.WAIT_METER_DOUT,
-                    IrrigationProgram.ProgramStatuses.WAIT_WTR_DOUT
+                    IrrigationProgram.ProgramStatuses.WaitACFail,
+                    IrrigationProgram.ProgramStatuses.WaitACOverCurrent,
+                    IrrigationProgram.ProgramStatuses.WaitFertOutputCommFail,
+                    IrrigationProgram.ProgramStatuses.WaitFertMeterCommFail,
+                    IrrigationProgram.ProgramStatuses.WaitMainValveCommFail,
+                    IrrigationProgram.ProgramStatuses.WaitMeterCommFail,
+                    IrrigationProgram.ProgramStatuses.WaitWaterValveCommFail
                 });
 
             IsGroupInStop = IsIrrigationGroupInStatus(ip.GroupStatus, new List<IrrigationGroup.GroupStatuses>
             {
-                IrrigationGroup.GroupStatuses.FORCED_STOP
+                IrrigationGroup.GroupStatuses.Stop
             });
 
             IsProgramInStop = IsIrrigationProgramInStatus(ip.ProgramStatus,
                 new List<IrrigationProgram.ProgramStatuses>
                 {
-                    IrrigationProgram.ProgramStatuses.STOP_AC_CTRL,
-                    IrrigationProgram.ProgramStatuses.STOP_AC_OC,
-                    IrrigationProgram.ProgramStatuses.STOP_FERT_DOUT,
-                    IrrigationProgram.ProgramStatuses.STOP_FERT_DOUT_COM,
-                    IrrigationProgram.ProgramStatuses.STOP_FERT_CTRL,
-                    IrrigationProgram.ProgramStatuses.STOP_MAIN_DOUT,
-                    IrrigationProgram.ProgramStatuses.STOP_METER_DOUT,
-                    IrrigationProgram.ProgramStatuses.STOP_STOP,
-                    IrrigationProgram.ProgramStatuses.STOP_STP_TIME,
-                    IrrigationProgram.ProgramStatuses.STOP_UNOPEN_FERT,
-                    IrrigationProgram.ProgramStatuses.STOP_WTR_DOUT
+                    IrrigationProgram.ProgramStatuses.StopACFail,
+                    IrrigationProgram.ProgramStatuses.StopACOverCurrent,
+                    IrrigationProgram.ProgramStatuses.StopFertOutputCommFail,
+                    IrrigationProgram.ProgramStatuses.StopFertMeterCommFail,
+                    IrrigationProgram.ProgramStatuses.StopFertUncontrol,
+                    IrrigationProgram.ProgramStatuses.StopMainValveCommFail,
+                    IrrigationProgram.ProgramStatuses.StopMeterCommFail,
+                    IrrigationProgram.ProgramStatuses.StopStopCondition,
+                    IrrigationProgram.ProgramStatuses.StopStopTime,
+                    IrrigationProgram.ProgramStatuses.StopFertNoFlow,
+                    IrrigationProgram.ProgramStatuses.StopWaterValveCommFail
                 });
 
             IsInStop = IsGroupInStop || IsProgramInStop;
             IsWatering = IsIrrigationProgramInStatus(ip.ProgramStatus,
                 new List<ProgramStatuses>
                 {
-                    ProgramStatuses.WATER
+                    ProgramStatuses.Watering
                 });
             CanIrrigate = IsIrrigationGroupInStatus(ip.GroupStatus, new List<IrrigationGroup.GroupStatuses>
             {
-                IrrigationGroup.GroupStatuses.FINISH,
-                IrrigationGroup.GroupStatuses.FORCED_STOP,
+                IrrigationGroup.GroupStatuses.Finished,
+                IrrigationGroup.GroupStatuses.Stop,
             });
 
             GroupProgramIndexForSort = string.Format("G{0}{1}", ip.GroupAccessId.ToString().Trim().PadLeft(8), ip.IndexInGroup.ToString().Trim().PadLeft(4));
@@ -1372,14 +1371,14 @@ namespace ElreLio.Models
         /// </summary>
         private string GetRemainWaterTimeStr(IrrigationProgram ip)
         {
-            if ((ip != null) && (ip.IrrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity))
+            if ((ip != null) && (ip.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity))
                 return Utilities.GetFormattedTimeDuration((int)ip.RemainingWater);
             return string.Empty;
         }
 
         private string GetRemainWaterTimeStr(int irrigationBasis, double remainingWater)
         {
-            if ((irrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity))
+            if ((irrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity))
                 return Utilities.GetFormattedTimeDuration((int)remainingWater);
             return string.Empty;
         }
@@ -1392,7 +1391,7 @@ namespace ElreLio.Models
 
         public async Task<double> GetRemainingWaterQuantity(IrrigationProgram ip)
         {
-            if (ip == null || ip.IrrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity)
+            if (ip == null || ip.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
                 return 0;
 
             // RemainingWater is stored in liters and converted to the meter's volume unit, which
@@ -1402,7 +1401,7 @@ namespace ElreLio.Models
 
         public async Task<double> GetDebtWaterQuantity(IrrigationProgram ip)
         {
-            if (ip == null || ip.IrrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity)
+            if (ip == null || ip.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
                 return 0;
             return UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.Liter), waterUnit, ip.WaterDebt);
         }
@@ -1415,7 +1414,7 @@ namespace ElreLio.Models
 
         public async Task<double> GetActualWaterQuantity(IrrigationProgram ip)
         {
-            if (ip == null || ip.IrrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity)
+            if (ip == null || ip.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
                 return 0;
             return UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.Liter), waterUnit, ip.ActualWaterQuantity.GetValueOrDefault());
         }
@@ -1423,7 +1422,7 @@ namespace ElreLio.Models
         public string ActualWaterTimeStr { get; set; }
         private string GetActualWaterTimeStr(IrrigationProgram ip)
         {
-            if ((ip != null) && (ip.IrrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity))
+            if ((ip != null) && (ip.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity))
             {
                 return Utilities.GetFormattedTimeDuration((int)ip.ActualWaterQuantity.GetValueOrDefault());
             }
@@ -1436,7 +1435,7 @@ namespace ElreLio.Models
             // Side effect: picks MaxWaterTime from the actual water value. Below 14400 seconds the
             // limit is 14399 (3:59:59), otherwise 356400 (99:00:00). A null ActualWaterQuantity
             // makes the comparison false and selects the larger limit.
-            if (ip != null && (ip.IrrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity))
+            if (ip != null && (ip.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity))
             {
                 if (ip.ActualWaterQuantity < 14400)
                 {
@@ -1454,7 +1453,7 @@ namespace ElreLio.Models
 
         private string GetWaterTimeStr(IrrProgViewLookupData ip)
         {
-            if (ip != null && (ip.IrrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity))
+            if (ip != null && (ip.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity))
             {
                 // Same limit choice as the entity overload, but based on IrrQuantity.
                 if (ip.IrrQuantity < 14400)
@@ -1483,7 +1482,7 @@ namespace ElreLio.Models
         }
         public async Task<double> GetWaterQuantity(IrrigationProgram ip)
         {
-            if (ip == null || ip.IrrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity)
+            if (ip == null || ip.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
                 return 0;
             return UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.Liter), waterUnit, ip.WaterQuantity);
         }
@@ -1491,7 +1490,7 @@ namespace ElreLio.Models
         public string BaseWaterTimeStr { get; private set; }
         private string GetBaseWaterTimeStr(IrrigationProgram ip)
         {
-            if ((ip != null) && (ip.IrrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity))
+            if ((ip != null) && (ip.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity))
             {
                 return Utilities.GetFormattedTimeDuration((int)ip.BaseQuantity.GetValueOrDefault());
             }
@@ -1506,7 +1505,7 @@ namespace ElreLio.Models
 
         public async Task<double> GetBaseWaterQuantity(IrrigationProgram ip)
         {
-            if (ip == null || ip.IrrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity)
+            if (ip == null || ip.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
                 return 0;
             return UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.Liter), waterUnit, ip.BaseQuantity.GetValueOrDefault());
         }
@@ -1514,7 +1513,7 @@ namespace ElreLio.Models
         public string PostFertWaterTimeStr { get; private set; }
         private string GetPostFertWaterTimeStr(IrrigationProgram ip)
         {
-            if ((ip != null) && (ip.IrrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity))
+            if ((ip != null) && (ip.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity))
             {
                 return Utilities.GetFormattedTimeDuration((int)ip.PostFert);
             }
@@ -1529,7 +1528,7 @@ namespace ElreLio.Models
 
         public async Task<double> GetPostFertWaterQuantity(IrrigationProgram ip)
         {
-            if (ip == null || ip.IrrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity)
+            if (ip == null || ip.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
                 return 0;
 
             return UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.Liter), waterUnit, ip.PostFert);
@@ -1574,14 +1573,14 @@ namespace ElreLio.Models
         public string WaterDebtTimeStr { get; set; }
         private string GetWaterDebtTimeStr(IrrigationProgram ip)
         {
-            if (ip != null && ip.IrrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity)
+            if (ip != null && ip.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
                 return Utilities.GetFormattedTimeDuration((int)ip.WaterDebt);
             return string.Empty;
         }
 
         private string GetWaterDebtTimeStr(IrrProgViewLookupData ip)
         {
-            if (ip != null && ip.IrrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity)
+            if (ip != null && ip.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
                 return Utilities.GetFormattedTimeDuration((int)ip.WaterDebt);
             return string.Empty;
         }
@@ -1593,7 +1592,7 @@ namespace ElreLio.Models
         }
         private async Task<double> GetWaterDebtQuantity(IrrigationProgram ip)
         {
-            if (ip == null || ip.IrrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity)
+            if (ip == null || ip.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
                 return 0;
             return UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.Liter), waterUnit, 
                 ip.WaterDebt);
@@ -1728,7 +1727,7 @@ namespace ElreLio.Models
         {
                 if (WaterFlowUnit == null)
                     return string.Empty;
-                double flow = UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.LitersPerHour), WaterFlowUnit, ip.ActualFlow);
+                double flow = UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.LiterPerHour), WaterFlowUnit, ip.ActualFlow);
                 string units = "";
                 if (meter != null)
                 {
@@ -1783,7 +1782,7 @@ namespace ElreLio.Models
         {
             if (authority.HasValue)
             {
-                return ((AccessType)authority >= AccessType.Operator);
+                return ((AccessType)authority >= AccessType.Operate);
             }
 
             if (ip == null || ip.IrrigationGroup == null)
@@ -1797,10 +1796,10 @@ namespace ElreLio.Models
                 outputId = ipValve.OutputId;
                 outputType = (IccEntityType)ipValve.OutputType;
             }
-            AccessType at = User.GetUserAuthority(Authorities.IRRIGATION_GROUP, ip.FieldUnitId, ip.MainLineId,
+            AccessType at = User.GetUserAuthority(Authorities.MainLineDefAccess, ip.FieldUnitId, ip.MainLineId,
                 IccEntityType.MainLine, outputType, outputId);
             authority = (int)at;
-            return (at >= AccessType.Operator);
+            return (at >= AccessType.Operate);
         }
         public bool CanEdit { get; set; }
 
@@ -1808,7 +1807,7 @@ namespace ElreLio.Models
         {
             if (authority.HasValue)
             {
-                return ((AccessType)authority >= AccessType.Editor);
+                return ((AccessType)authority >= AccessType.EditAll);
             }
 
             if (ip == null || ip.IrrigationGroup == null) return false;
@@ -1821,10 +1820,10 @@ namespace ElreLio.Models
                 outputId = ipValve.OutputId;
                 outputType = (IccEntityType)ipValve.OutputType;
             }
-            AccessType at = User.GetUserAuthority(Authorities.IRRIGATION_GROUP, ip.FieldUnitId, ip.MainLineId,
+            AccessType at = User.GetUserAuthority(Authorities.MainLineDefAccess, ip.FieldUnitId, ip.MainLineId,
                 IccEntityType.MainLine, outputType, outputId);
             authority = (int)at;
-            return (at >= AccessType.Editor);
+            return (at >= AccessType.EditAll);
         }
 
         public UserModel User { get; set; }
@@ -1841,9 +1840,9 @@ namespace ElreLio.Models
         {
             if (ip == null)
                 return string.Empty;
-            if (ip.IrrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity)
+            if (ip.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
             {
-                return TimeUtils.Sec2Time((int)ip.RemainingWater, TimeUtils.TimeTypes.string8);
+                return TimeUtils.Sec2Time((int)ip.RemainingWater, TimeUtils.TimeTypes.Length);
             }
 
             Unit u = await ElreLioUtils.GetUnit(ValueUnit);
@@ -1864,15 +1863,15 @@ namespace ElreLio.Models
             Unit flow = await ElreLioUtils.GetUnit(u);
             if (flow == null)
                 return string.Empty;
-            return Utilities.GetFormattedValue(UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.LitersPerHour), flow, 
+            return Utilities.GetFormattedValue(UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.LiterPerHour), flow, 
                 actualFlow.Value), decimalPlaces, flow.Abbreviation);
         }
 
         internal async Task<string> GetFormattedRemainingWater(int irrigationBasis, double remainingWater, Unit.Units u, int decimalPlaces)
         {
-            if (irrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity)
+            if (irrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
             {
-                return TimeUtils.Sec2Time((int)remainingWater, TimeUtils.TimeTypes.string8);
+                return TimeUtils.Sec2Time((int)remainingWater, TimeUtils.TimeTypes.Length);
             }
 
             Unit uu = await ElreLioUtils.GetUnit(u);
@@ -1890,9 +1889,9 @@ namespace ElreLio.Models
         {
             if (ip == null)
                 return string.Empty;
-            if (ip.IrrigationBasis != (int)IrrigationProgramBL.IrrigationBases.WaterQuantity)
+            if (ip.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
             {
-                return TimeUtils.Sec2Time((int)ip.WaterDebt, TimeUtils.TimeTypes.string8);
+                return TimeUtils.Sec2Time((int)ip.WaterDebt, TimeUtils.TimeTypes.Length);
             }
 
             Unit u = await ElreLioUtils.GetUnit(ValueUnit);
@@ -1918,39 +1917,32 @@ namespace ElreLio.Models
 
             if (ip.Program_Status == 2)//WATERING
             {
-                var runTime = IccDictionary.IrrigationProgramDef_RemainingWater;
+                var runTime = SytarexDictionary.IrrigationProgramDef_RemainingWater;
                 return $"{GetStatusText(ip)}. {runTime} {await GetFormattedRemainingWater(ip)}";
             }
 
             switch (programStatus)
             {
-                case ProgramStatuses.HI_FLOW://131
-                case ProgramStatuses.LO_FLOW://132
-                case ProgramStatuses.UNOPEN_WATEROUT://133
-                case ProgramStatuses.UNOPEN_FERTOUT://134
-                case ProgramStatuses.WAIT_AC_CTRL://207
-                case ProgramStatuses.WAIT_AC_OC://206
-                case ProgramStatuses.WAIT_FERT_DOUT://203
-                case ProgramStatuses.WAIT_FERT_DOUT_COM://202
-                case ProgramStatuses.WAIT_MAIN_DOUT://204
-                case ProgramStatuses.WAIT_METER_DOUT://201
-                case ProgramStatuses.WAIT_WTR_DOUT://205
-                    var runTime = IccDictionary.IrrigationProgramDef_RemainingWater;
+                case ProgramStatuses.AlarmHighFlow://131
+                case ProgramStatuses.AlarmLowFlow://132
+                case ProgramStatuses.AlarmNoFlow://133
+                case ProgramStatuses.AlarmNoFertFlow://134
+                case ProgramStatuses.WaitACFail://207
+                case ProgramStatuses.WaitACOverCurrent://206
+                case ProgramStatuses.WaitFertMeterCommFail://203
+                case ProgramStatuses.WaitFertOutputCommFail://202
+                case ProgramStatuses.WaitMainValveCommFail://204
+                case ProgramStatuses.WaitMeterCommFail://201
+                case ProgramStatuses.WaitWaterValveCommFail://205
+                    var runTime = SytarexDictionary.IrrigationProgramDef_RemainingWater;
                     return $"{GetStatusText(ip)}. {runTime} {await GetFormattedRemainingWater(ip)}";
-                case ProgramStatuses.UNOPEN_WATERIN:
-                case ProgramStatuses.UNOPEN_FERTIN:
-                case ProgramStatuses.WAIT_WTRIN_DOUT:
-                case ProgramStatuses.WAIT_FERTIN_DOUT:
-                case ProgramStatuses.WAIT_FERTIN_DOUT_COM:
-                    var debtTime = IccDictionary.IrrigationProgramDef_WaterDebt;
-                    return $"{GetStatusText(ip)}. {debtTime} {await GetFormattedDebt(ip)}";
             }
 
             switch (groupStatus)
             {
-                case IrrigationGroup.GroupStatuses.GROUP_WAIT_FOR_RELEASE://5
-                case IrrigationGroup.GroupStatuses.WAIT://3
-                    var runTime2 = IccDictionary.IrrigationProgramDef_RemainingWater;
+                case IrrigationGroup.GroupStatuses.WaitToRelease://5
+                case IrrigationGroup.GroupStatuses.Waiting://3
+                    var runTime2 = SytarexDictionary.IrrigationProgramDef_RemainingWater;
                     return $"{GetStatusText(ip)}. {runTime2} {await GetFormattedRemainingWater(ip)}";
                 default:
                     break;
@@ -1976,7 +1968,7 @@ namespace ElreLio.Models
         {
             string[] remainingWaterProperty = { "RemainingWaterQuantity", "RemainWaterTimeStr" };
             string[] debtWaterProperty = { "WaterDebtQuantity", "WaterDebtTimeStr" };
-            if (IrrigationBase == (int)IrrigationProgramBL.IrrigationBases.WaterQuantity)//Quantity
+            if (IrrigationBase == (int)IrrigationProgram.IrrigationBasisTypes.Quantity)//Quantity
             {
                 if (meter == null)
                 {

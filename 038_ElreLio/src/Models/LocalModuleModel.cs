@@ -5,7 +5,7 @@ using SYTAREX.Common;
 using SYTAREX.Application;
 using SYTAREX.Resources;
 using ElreLio.AppLogic;
-using SYTAREX.Application.CacheData;
+using static SYTAREX.Application.CacheData;
 using System.Text;
 using System;
 using AccessType = SYTAREX.Domain.Role.AccessType;
@@ -143,22 +143,22 @@ namespace ElreLio.Models
         {
             // Once cached, a different module argument does not change the answer.
             if (authority != null)
-                return authority >= (int)AccessType.WRITE;
+                return authority >= (int)AccessType.Operate;
 
             if (module == null)
                 return false;
 
             // Rights are read on the field unit that owns the module, not on the module itself.
-            var res = User.GetUserAuthority(Authorities.COMMON,
+            var res = User.GetUserAuthority(Authorities.HWDefAccess,
                                                               module.FieldUnitId,
                                                               0,
-                                                              IccEntityType.FU,
-                                                              IccEntityType.LMGroup,
+                                                              IccEntityType.FieldUnit,
+                                                              IccEntityType.LocalModule,
                                                               module.FieldUnitId
                                                             );
 
             authority = (int)res;
-            if (res >= AccessType.WRITE)
+            if (res >= AccessType.Operate)
                 return true;
 
             return false;
@@ -171,21 +171,21 @@ namespace ElreLio.Models
         bool IsCanEdit(IOModuleLookupData module)
         {
             if (authority != null)
-                return authority >= (int)AccessType.MODIFY;
+                return authority >= (int)AccessType.EditAll;
 
             if (module == null)
                 return false;
 
-            var res = User.GetUserAuthority(Authorities.COMMON,
+            var res = User.GetUserAuthority(Authorities.HWDefAccess,
                                                               module.FieldUnitId,
                                                               0,
-                                                              IccEntityType.FU,
-                                                              IccEntityType.LMGroup,
+                                                              IccEntityType.FieldUnit,
+                                                              IccEntityType.LocalModule,
                                                               module.FieldUnitId
                                                             );
 
             authority = (int)res;
-            if (res >= AccessType.MODIFY)
+            if (res >= AccessType.EditAll)
                 return true;
 
             return false;
@@ -256,7 +256,7 @@ namespace ElreLio.Models
             else
                 slotNum = string.Format(IccDictionary.IOConnectionDef_SlotFormat, Slot + 1);
 
-            return new ElementLinkModel(Id, slotNum, Name, StatusText, this.StatusImage, IccEntityType.LM, ((IEntity)this).Latitude, ((IEntity)this).Longitude, null);
+            return new ElementLinkModel(Id, slotNum, Name, StatusText, this.StatusImage, IccEntityType.LocalModule, ((IEntity)this).Latitude, ((IEntity)this).Longitude, null);
         }
 
         public string BaseClass
@@ -279,7 +279,7 @@ namespace ElreLio.Models
         {
             get
             {
-                return (int)IccEntityType.LM;
+                return (int)IccEntityType.LocalModule;
             }
         }
         #endregion
@@ -294,7 +294,7 @@ namespace ElreLio.Models
 
             result = LocalModuleBL.GetAlarmStatusTooltip(module.Status);
             if (string.IsNullOrEmpty(result))
-                return IccDictionary.StatusOK;
+                return SytarexDictionary.StatusOK;
 
             return result;
         }

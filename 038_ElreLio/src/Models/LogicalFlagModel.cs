@@ -90,7 +90,7 @@ namespace ElreLio.Models
                     return this.authority >= (int)Role.AccessType.Operate;
                 // Logic flags are checked against the InternalFlag authority, with LogicFlag as
                 // the entity type and this flag's Id.
-                Role.AccessType access = User.GetUserAuthority(Role.Authorities.InternalFlag, this.fieldUnitId, 0, IccEntityType.Unspecified, IccEntityType.LogicFlag, Id);
+                Role.AccessType access = User.GetUserAuthority(Role.Authorities.IODefAccess, this.fieldUnitId, 0, IccEntityType.None, IccEntityType.LogicFlag, Id);
                 this.authority = (int)access;
                 if (access >= Role.AccessType.Operate)
                     return true;
@@ -104,10 +104,10 @@ namespace ElreLio.Models
             get
             {
                 if (this.authority != null)
-                    return this.authority >= (int)Role.AccessType.Modify;
-                Role.AccessType access = User.GetUserAuthority(Role.Authorities.InternalFlag, this.fieldUnitId, 0, IccEntityType.Unspecified, IccEntityType.LogicFlag, Id);
+                    return this.authority >= (int)Role.AccessType.EditAll;
+                Role.AccessType access = User.GetUserAuthority(Role.Authorities.IODefAccess, this.fieldUnitId, 0, IccEntityType.None, IccEntityType.LogicFlag, Id);
                 this.authority = (int)access;
-                if (access >= Role.AccessType.Modify)
+                if (access >= Role.AccessType.EditAll)
                     return true;
 
                 return false;

@@ -44,9 +44,9 @@ namespace ElreLio.Models
 			this.SuspendFlowControlWhenFlushing = mainLine.SuspendFlowControlWhenFlushing;
 			this.UnopenTimeout = mainLine.UnopenTimeout;
 			this.LineFillTime = mainLine.LineFillTime;
-			this.IsRun = mainLine.Status == (int)MainLine.Status.ML_RUN;
-			this.IsStop = mainLine.Status == (int)MainLine.Status.ML_STOP;
-			this.IsAlarm = mainLine.Alarm != (int)MainLine.MainLineAlarms.NULL;
+			this.IsRun = mainLine.Status == (int)MainLine.MainLineStatuses.Run;
+			this.IsStop = mainLine.Status == (int)MainLine.MainLineStatuses.Stop;
+			this.IsAlarm = mainLine.Alarm != (int)MainLine.MainLineAlarms.NoAlarm;
 			this.CentralFertMainLineId = mainLine.CentralFertMainLineId;
 			this.MainValveOpenFirst = mainLine.MainValveOpenFirst;
 			this.MainValveCloseFirst = mainLine.MainValveCloseFirst;
@@ -82,9 +82,9 @@ namespace ElreLio.Models
 			this.LastSampleStr = Utilities.GetFormattedDateTime(mainLine.LastSample, this.utcOffset);
 			this.LastUpdate = ElreLioUtils.GetSortedDatetime(mainLine.LastUpdate, this.utcOffset);
 			this.LastUpdateStr = Utilities.GetFormattedDateTime(mainLine.LastUpdate, this.utcOffset);
-			this.IsRun = mainLine.Status == (int)MainLine.Status.ML_RUN;
-			this.IsStop = mainLine.Status == (int)MainLine.Status.ML_STOP;
-			this.IsAlarm = mainLine.Alarm != (int)MainLine.MainLineAlarms.NULL;
+			this.IsRun = mainLine.Status == (int)MainLine.MainLineStatuses.Run;
+			this.IsStop = mainLine.Status == (int)MainLine.MainLineStatuses.Stop;
+			this.IsAlarm = mainLine.Alarm != (int)MainLine.MainLineAlarms.NoAlarm;
 			this.Meter = new ElementLinkModel();
 
 			this.UpdateStatusFromMainLine(mainLine);
@@ -122,7 +122,7 @@ namespace ElreLio.Models
 		{
 			if (meter == null)
 				return new ElementLinkModel();
-			if (meterType == IccEntityType.METER)
+			if (meterType == IccEntityType.MeterDI)
 			{
 				MeterModel mModel = new MeterModel(meter, this.FieldUnit, this.utcOffset);
 
@@ -172,8 +172,8 @@ namespace ElreLio.Models
 			// CONFIGURATION check used for the line itself. MANUAL or higher lets the user operate
 			// the valve.
 			bool canEdit = this.User.GetUserAuthority(
-				Role.Authorities.OPERATIONAL, this.FieldUnit.Id, mlId,
-				IccEntityType.ML, IccEntityType.DOVALVE, valve.Id) >= (int)Role.AccessType.MANUAL;
+				Role.Authorities.IODefAccess, this.FieldUnit.Id, mlId,
+				IccEntityType.MainLine, IccEntityType.DigitalOutput, valve.Id) >= Role.AccessType.Operate;
 
 			// A repeated valve id overwrites the earlier entry, so the last computed right wins.
 			if (!this.CanOperateValveMap.ContainsKey(valve.Id))
@@ -299,17 +299,17 @@ namespace ElreLio.Models
 
 			// An alarm takes priority over the run and stop state. Only alarm codes above NULL are
 			// shown, and unknown codes are displayed with their number.
-			if (mainLineAlarm > (int)MainLine.MainLineAlarms.NULL)
+			if (mainLineAlarm > (int)MainLine.MainLineAlarms.NoAlarm)
 			{
 				switch ((MainLine.MainLineAlarms)mainLineAlarm)
 				{
-					case MainLine.MainLineAlarms.UNCONTROLED_WATER:
+					case MainLine.MainLineAlarms.UncontrolWater:
 						txt = IccDictionary.MainLineStatus_UncontroledWater;
 						break;
-					case MainLine.MainLineAlarms.UNCONTROLED_FERT:
+					case MainLine.MainLineAlarms.UncontrolFert:
 						txt = IccDictionary.MainLineStatus_UncontroledFert;
 						break;
-					case MainLine.MainLineAlarms.BURST:
+					case MainLine.MainLineAlarms.Burst:
 						txt = IccDictionary.MainLineStatus_Burst;
 						break;
 					default:
@@ -317,11 +317,11 @@ namespace ElreLio.Models
 						break;
 				}
 			}
-			else if (mainLineStatus == (int)MainLine.Status.ML_STOP)
+			else if (mainLineStatus == (int)MainLine.MainLineStatuses.Stop)
 			{
 				txt = IccDictionary.MainLineStatus_Stop;
 			}
-			else if (mainLineStatus == (int)MainLine.Status.ML_RUN)
+			else if (mainLineStatus == (int)MainLine.MainLineStatuses.Run)
 			{
 				// While running, the formatted flow replaces the plain "run" text. The
 				// constructors pass null, so until PrepareAllData runs the text is always the
@@ -387,7 +387,7 @@ namespace ElreLio.Models
 			// The flow is stored in cubic metres per hour and converted into the project or meter
 			// unit. The cast runs even when flowUnit is null, and the unit abbreviation is left
 			// empty if no unit is found.
-			dispFlow = UnitBL.Convert(Unit.Units.CUBIC_METER_PER_HOUR, (Unit.Units)flowUnit, flow);
+			dispFlow = UnitBL.Convert(Unit.Units.CubicMeterPerHour, (Unit.Units)flowUnit, flow);
 			// The format string is built from the decimal places. With decimalPlaces 2 and a flow
 			// of 12.345 it gives "12.35" followed by a space and the abbreviation.
 			return String.Format("{0:F" + decimalPlaces.ToString() + "}", dispFlow) + " " + flowUnitText;
@@ -418,12 +418,12 @@ namespace ElreLio.Models
 			// null-conditional checks let a missing dictionary simply leave the flow text empty.
 			if (mainLine.MeterID > 0)
 			{
-				if ((mainLine.MeterType == (int)IccEntityType.METER) && (meters?.ContainsKey(mainLine.MeterID) ?? false))
+				if ((mainLine.MeterType == (int)IccEntityType.MeterDI) && (meters?.ContainsKey(mainLine.MeterID) ?? false))
 				{
 					MeterLookupData meter = meters[mainLine.MeterID];
 					flowText = await GetFormattedFlow(meter.FlowUnit, meter.DecimalPlaces, meter.Flow);
 				}
-				else if ((mainLine.MeterType == (int)IccEntityType.VIRTUALMETER) && (vmeters?.ContainsKey(mainLine.MeterID) ?? false))
+				else if ((mainLine.MeterType == (int)IccEntityType.VirtualMeter) && (vmeters?.ContainsKey(mainLine.MeterID) ?? false))
 				{
 					MeterLookupData vmeter = vmeters[mainLine.MeterID];
 					flowText = await GetFormattedFlow(vmeter.FlowUnit, vmeter.DecimalPlaces, vmeter.Flow);
@@ -433,8 +433,8 @@ namespace ElreLio.Models
 
 			// The valve-based flags replace the ones derived from ExStatus in the constructor, and
 			// they must be set before GetStatusImage is called below.
-			this.IsWatering = IsValvesInStatus(mainLine, valves, new List<DOValve.StatusBit>() { DOValve.StatusBit.MAN_OPEN, DOValve.StatusBit.READ });
-			this.HasManualOpen = IsValvesInStatus(mainLine, valves, new List<DOValve.StatusBit>() { DOValve.StatusBit.MAN_OPEN });
+			this.IsWatering = IsValvesInStatus(mainLine, valves, new List<DOValve.StatusBit>() { DOValve.StatusBit.ManualOpen, DOValve.StatusBit.ProgramOpen });
+			this.HasManualOpen = IsValvesInStatus(mainLine, valves, new List<DOValve.StatusBit>() { DOValve.StatusBit.ManualOpen });
 			this.CanEdit = IsCanEdit(mainLine);
 			this.CanOperate = IsCanOperate(mainLine);
 			this.CanClearAlarm = IsCanClearAlarm(mainLine);
@@ -465,7 +465,7 @@ namespace ElreLio.Models
 
 				// Any type other than METER is looked up in vmeters, and these dictionaries are
 				// not null-checked here as they are above.
-				if (mainLine.MeterType == (int)IccEntityType.METER)
+				if (mainLine.MeterType == (int)IccEntityType.MeterDI)
 				{
 					if (meters.ContainsKey(mainLine.MeterID))
 						meterData = meters[mainLine.MeterID];
@@ -564,7 +564,7 @@ namespace ElreLio.Models
 
 		private bool IsCanClearAlarm(MainLine mainLine)
 		{
-			return this.User.IsUserAuthorizedClearAlarm(mainLine.FieldUnitId, 0, IccEntityType.EMPTY, IccEntityType.ML, mainLine.Id);
+			return this.User.IsUserAuthorizedClearAlarm(mainLine.FieldUnitId, 0, IccEntityType.None, IccEntityType.MainLine, mainLine.Id);
 		}
 
 		public bool CanOperateValve(int valveId)
@@ -579,14 +579,14 @@ namespace ElreLio.Models
 			// changing the authority type queried in one method without the other would make the
 			// cache hold the wrong kind of right.
 			if (this.authority != null)
-				return this.authority >= (int)Role.AccessType.MANUAL;
+				return this.authority >= (int)Role.AccessType.Operate;
 			if (mainLine == null)
 				return false;
 			Role.AccessType acc = this.User.GetUserAuthority(
-				Role.Authorities.CONFIGURATION, mainLine.FieldUnitId, 0,
-				IccEntityType.EMPTY, IccEntityType.ML, mainLine.Id);
+				Role.Authorities.MainLineDefAccess, mainLine.FieldUnitId, 0,
+				IccEntityType.None, IccEntityType.MainLine, mainLine.Id);
 			this.authority = (int)acc;
-			if (acc >= Role.AccessType.MANUAL)
+			if (acc >= Role.AccessType.Operate)
 				return true;
 			return false;
 		}
@@ -597,21 +597,21 @@ namespace ElreLio.Models
 			// here, so whichever runs first fills it and the other reuses it. The stored value is
 			// never reset, so one instance reflects the user's rights as of its first check.
 			if (this.authority != null)
-				return this.authority >= (int)Role.AccessType.EDIT;
+				return this.authority >= (int)Role.AccessType.EditAll;
 			if (mainLine == null)
 				return false;
 			Role.AccessType acc = this.User.GetUserAuthority(
-				Role.Authorities.CONFIGURATION, mainLine.FieldUnitId, 0,
-				IccEntityType.EMPTY, IccEntityType.ML, mainLine.Id);
+				Role.Authorities.MainLineDefAccess, mainLine.FieldUnitId, 0,
+				IccEntityType.None, IccEntityType.MainLine, mainLine.Id);
 			this.authority = (int)acc;
-			if (acc >= Role.AccessType.EDIT)
+			if (acc >= Role.AccessType.EditAll)
 				return true;
 			return false;
 		}
 
 		public ElementLinkModel GetEntityLink()
 		{
-			return new ElementLinkModel(this.Id, this.Name, this.Desc, this.StatusText, this.StatusImage, IccEntityType.ML, this.Latitude, this.Longitude);
+			return new ElementLinkModel(this.Id, this.Name, this.Desc, this.StatusText, this.StatusImage, IccEntityType.MainLine, this.Latitude, this.Longitude);
 		}
 
 		public int Id
@@ -621,7 +621,7 @@ namespace ElreLio.Models
 
 		public int EntityType
 		{
-			get { return (int)IccEntityType.ML; }
+			get { return (int)IccEntityType.MainLine; }
 		}
 
 		public string Name
@@ -848,9 +848,9 @@ namespace ElreLio.Models
 		{
 			// Each flag tests its own bit, while HasPending is true for any non-zero value,
 			// including bits that map to none of the three flags.
-			this.PendingClearAlarm = (pending & (int)MainLine.MainLinePending.PENDING_CLEAR_ALARM) != 0;
-			this.PendingRun = (pending & (int)MainLine.MainLinePending.PENDING_RUN) !=0;
-			this.PendingStop = (pending & (int)MainLine.MainLinePending.PENDING_STOP) != 0;
+			this.PendingClearAlarm = (pending & (int)MainLine.MainLinePendingRequest.ClearMainLineAlarm) != 0;
+			this.PendingRun = (pending & (int)MainLine.MainLinePendingRequest.RunMainLine) !=0;
+			this.PendingStop = (pending & (int)MainLine.MainLinePendingRequest.StopMainLine) != 0;
 			this.HasPending = pending != 0;
 		}
 

@@ -1,7 +1,7 @@
 using SYTAREX.Application;
 using SYTAREX.Common;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Role;
+using static SYTAREX.Domain.Role;
 using SYTAREX.Service.Interfaces.DataEntities;
 using ElreLio.AppLogic;
 using System;
@@ -235,17 +235,17 @@ namespace ElreLio.Models
             // GetFormattedAccumulation appends it as the unit text.
             VolumeUnitString = await GetVolumeUnitString();
             FormattedAccumulation = await GetFormattedAccumulation(MeterBL.Properties.Accumulation);
-            FormattedDayAcc = await GetFormattedAccumulation(MeterBL.Properties.DayAcc);
-            FormattedWeekAcc = await GetFormattedAccumulation(MeterBL.Properties.WeekAcc);
-            FormattedMonthAcc = await GetFormattedAccumulation(MeterBL.Properties.MonthAcc);
-            FormattedYearAcc = await GetFormattedAccumulation(MeterBL.Properties.YearAcc);
+            FormattedDayAcc = await GetFormattedAccumulation(MeterBL.Properties.DailyAcc);
+            FormattedWeekAcc = await GetFormattedAccumulation(MeterBL.Properties.WeeklyAcc);
+            FormattedMonthAcc = await GetFormattedAccumulation(MeterBL.Properties.MonthlyAcc);
+            FormattedYearAcc = await GetFormattedAccumulation(MeterBL.Properties.YearlyAcc);
 
             ValueUnitString = await GetValueUnitString();
             FormattedAccWithoutUnit = await GetFormattedAccWithoutUnit(MeterBL.Properties.Accumulation);
-            FormattedDayAccWithoutUnit = await GetFormattedAccWithoutUnit(MeterBL.Properties.DayAcc);
-            FormattedWeekAccWithoutUnit = await GetFormattedAccWithoutUnit(MeterBL.Properties.WeekAcc);
-            FormattedMonthAccWithoutUnit = await GetFormattedAccWithoutUnit(MeterBL.Properties.MonthAcc);
-            FormattedYearAccWithoutUnit = await GetFormattedAccWithoutUnit(MeterBL.Properties.YearAcc);
+            FormattedDayAccWithoutUnit = await GetFormattedAccWithoutUnit(MeterBL.Properties.DailyAcc);
+            FormattedWeekAccWithoutUnit = await GetFormattedAccWithoutUnit(MeterBL.Properties.WeeklyAcc);
+            FormattedMonthAccWithoutUnit = await GetFormattedAccWithoutUnit(MeterBL.Properties.MonthlyAcc);
+            FormattedYearAccWithoutUnit = await GetFormattedAccWithoutUnit(MeterBL.Properties.YearlyAcc);
 
             var unit = await GetPulseUnit();
 
@@ -363,16 +363,16 @@ namespace ElreLio.Models
                 case MeterBL.Properties.Accumulation:
                     value = this.Accumulator;
                     break;
-                case MeterBL.Properties.DayAcc:
+                case MeterBL.Properties.DailyAcc:
                     value = this.DayAcc;
                     break;
-                case MeterBL.Properties.WeekAcc:
+                case MeterBL.Properties.WeeklyAcc:
                     value = this.WeekAcc;
                     break;
-                case MeterBL.Properties.MonthAcc:
+                case MeterBL.Properties.MonthlyAcc:
                     value = this.MonthAcc;
                     break;
-                case MeterBL.Properties.YearAcc:
+                case MeterBL.Properties.YearlyAcc:
                     value = this.YearAcc;
                     break;
             }
@@ -435,7 +435,7 @@ namespace ElreLio.Models
 
         public int EntityType
         {
-            get { return (int)IccEntityType.Meter; }
+            get { return (int)IccEntityType.MeterDI; }
         }
 
         public string Name
@@ -494,7 +494,7 @@ namespace ElreLio.Models
 
         public ElementLinkModel GetEntityLink()
         {
-            return new ElementLinkModel(this.Id, this.Name, this.Desc, FormattedFlow, StatusImage, IccEntityType.Meter, this.Latitude, this.Longitude);
+            return new ElementLinkModel(this.Id, this.Name, this.Desc, FormattedFlow, StatusImage, IccEntityType.MeterDI, this.Latitude, this.Longitude);
         }
 
         public ElementLinkModel OwnerElement
@@ -564,8 +564,8 @@ namespace ElreLio.Models
                 {
                     return false;
                 }
-                IccEntityType et = (IccEntityType)this.PhysicalConnection.AddressType;
-                return (et == IccEntityType.RemoteTelemetryUnit || et == IccEntityType.MeshTelemetryUnit || et == IccEntityType.SBD);
+                IOPhysicalConnectionType et = (IOPhysicalConnectionType)this.PhysicalConnection.AddressType;
+                return (et == IOPhysicalConnectionType.RemoteTelemetryUnit || et == IOPhysicalConnectionType.MeshTelemetryUnit || et == IOPhysicalConnectionType.SBD);
             }
         }
 
@@ -626,16 +626,16 @@ namespace ElreLio.Models
                 case MeterBL.Properties.Accumulation:
                     value = this.Accumulator;
                     break;
-                case MeterBL.Properties.DayAcc:
+                case MeterBL.Properties.DailyAcc:
                     value = this.DayAcc;
                     break;
-                case MeterBL.Properties.WeekAcc:
+                case MeterBL.Properties.WeeklyAcc:
                     value = this.WeekAcc;
                     break;
-                case MeterBL.Properties.MonthAcc:
+                case MeterBL.Properties.MonthlyAcc:
                     value = this.MonthAcc;
                     break;
-                case MeterBL.Properties.YearAcc:
+                case MeterBL.Properties.YearlyAcc:
                     value = this.YearAcc;
                     break;
             }
@@ -674,11 +674,11 @@ namespace ElreLio.Models
             {
                 if (authority == null)
                 {
-                    var au = this.User.GetUserAuthority(Role.Authorities.ICC,
+                    var au = this.User.GetUserAuthority(Role.Authorities.IODefAccess,
                                                          this.PhysicalConnection.FieldUnitId,
                                                          this.ownerId,
                                                          this.ownerType,
-                                                         IccEntityType.Meter,
+                                                         IccEntityType.MeterDI,
                                                          Id);
 
                     // The level is stored as an int and compared against the Operate and Configure
@@ -708,23 +708,23 @@ namespace ElreLio.Models
             {
                 if (authority == null)
                 {
-                    var au = this.User.GetUserAuthority(Role.Authorities.ICC,
+                    var au = this.User.GetUserAuthority(Role.Authorities.IODefAccess,
                                                          this.PhysicalConnection.FieldUnitId,
                                                          this.ownerId,
                                                          this.ownerType,
-                                                         IccEntityType.Meter,
+                                                         IccEntityType.MeterDI,
                                                          Id);
 
                     authority = (int)au;
 
-                    if (au >= Role.AccessType.Configure)
+                    if (au >= Role.AccessType.EditAll)
                     {
                         return true;
                     }
                 }
                 else
                 {
-                    if (authority >= (int)Role.AccessType.Configure)
+                    if (authority >= (int)Role.AccessType.EditAll)
                     {
                         return true;
                     }

@@ -2,13 +2,11 @@ using System;
 using SYTAREX.Application;
 using System.Collections.Generic;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Messages;
 using SYTAREX.Common;
 using SYTAREX.Resources;
-using SYTAREX.Domain.Role;
+using static SYTAREX.Domain.Role;
 using ElreLio.AppLogic;
 using System.Threading.Tasks;
-using ECalcType = SYTAREX.Domain.NetProtectItem.ECalcType;
 
 namespace ElreLio.Models
 {
@@ -129,14 +127,14 @@ namespace ElreLio.Models
 
 			// A nonzero value in any of these status bits counts as an alarm. Warning and comm
 			// bits are checked separately, so one status can raise several flags.
-			bool isAlarm = (((np.Status & (int) Alarms.CanalCrucialAlarm) > 0) ||
-							((np.Status & (int) Alarms.F1cAlarm) > 0) ||
-							((np.Status & (int) Alarms.F1cCrucialAlarm) > 0) ||
-							((np.Status & (int) Alarms.F1cInletAlarm) > 0) ||
-							((np.Status & (int) Alarms.GateStatusAlarm) > 0) ||
-							((np.Status & (int) Alarms.LockStatusAlarm) > 0) ||
-							((np.Status & (int) Alarms.PumpStatusAlarm) > 0) ||
-							((np.Status & (int) Alarms.WaterPostStatus) > 0));
+			bool isAlarm = (((np.Status & (int) 32) > 0) ||
+							((np.Status & (int) 128) > 0) ||
+							((np.Status & (int) 2) > 0) ||
+							((np.Status & (int) 8) > 0) ||
+							((np.Status & (int) 8192) > 0) ||
+							((np.Status & (int) 32768) > 0) ||
+							((np.Status & (int) 512) > 0) ||
+							((np.Status & (int) 2048) > 0));
 
 			return isAlarm;
 		}
@@ -152,14 +150,14 @@ namespace ElreLio.Models
 			if (np == null)
 				return false;
 
-			return ((((np.Status & (int) Alarms.CanalWarningAlarm) > 0) ||
-					((np.Status & (int) Alarms.F1cSecondaryAlarm) > 0) ||
-					((np.Status & (int) Alarms.F1cOutLetAlarm) > 0) ||
-					((np.Status & (int) Alarms.FlowMeterAlarm) > 0) ||
-					((np.Status & (int) Alarms.BattaryStatusAlarm) > 0) ||
-					((np.Status & (int) Alarms.WaterMissionAlarm) > 0) ||
-					((np.Status & (int) Alarms.WeatherAlarm) > 0) ||
-					((np.Status & (int) Alarms.WaterGroupAlarm) > 0)));
+			return ((((np.Status & (int) 16) > 0) ||
+					((np.Status & (int) 64) > 0) ||
+					((np.Status & (int) 1) > 0) ||
+					((np.Status & (int) 4) > 0) ||
+					((np.Status & (int) 4096) > 0) ||
+					((np.Status & (int) 16384) > 0) ||
+					((np.Status & (int) 256) > 0) ||
+					((np.Status & (int) 1024) > 0)));
 
 		}
 
@@ -172,7 +170,7 @@ namespace ElreLio.Models
 		{
 			if (np == null)
 				return false;
-			if (((np.Status & (int)Alarms.NetworkCommunicationServerStatus) > 0) || ((np.Status & (int)Alarms.NetworkCommunicationAlarm) > 0))
+			if (((np.Status & (int)0x20000) > 0) || ((np.Status & (int)0x10000) > 0))
 				return true;
 			return false;
 
@@ -233,18 +231,18 @@ namespace ElreLio.Models
 			// The server comm bit is reported with the alarm comm text and the network comm bit
 			// with the warning text. Both still come after the alarm check and before the warning
 			// check.
-			if ((np.Status & (int)Alarms.NetworkCommunicationServerStatus) != 0) {
+			if ((np.Status & (int)0x20000) != 0) {
 				return IccDictionary.NetProtectStatus_Alarm_CommFailure;
 			}
 
-			if ((np.Status & (int)Alarms.NetworkCommunicationAlarm) != 0) {
+			if ((np.Status & (int)0x10000) != 0) {
 				return IccDictionary.NetProtectStatus_Warning_CommFailure;
 			}
 
 			if (IsWarning)
 				return IccDictionary.NetProtectStatus_Warning;
 
-			return IccDictionary.StatusOK;
+			return SytarexDictionary.StatusOK;
 		}
 
 		public Unit WaterFlowUnit { get; set; }
@@ -307,7 +305,7 @@ namespace ElreLio.Models
 			// Supervisors get All without consulting the per-user list. This only happens once the
 			// list itself is non-null.
 			if (User.User.Supervisor) {
-				authority = (int)AccessType.All;
+				authority = (int)AccessType.EditAll;
 				return (AccessType)authority.Value;
 			}
 
@@ -324,11 +322,11 @@ namespace ElreLio.Models
 
 		public bool CanOperate {
 			// This depends on the numeric order of AccessType, so Operator must sort below All.
-			get { return authority.Value >= (int)AccessType.Operator; }
+			get { return authority.Value >= (int)AccessType.Operate; }
 		}
 
 		public bool CanEdit {
-			get { return authority.Value >= (int)AccessType.All; }
+			get { return authority.Value >= (int)AccessType.EditAll; }
 		}
 
 		public string VolumeSteps {
@@ -396,7 +394,7 @@ namespace ElreLio.Models
 
 			// Stored flows are treated as litres per second and converted to the project's flow
 			// unit.
-			var literUnit = await ElreLioUtils.GetUnit(Unit.Units.LiterPerSec);
+			var literUnit = await ElreLioUtils.GetUnit(Unit.Units.LiterPerSecond);
 			var destUnit = await ElreLioUtils.GetUnit(Project.WaterFlowUnit);
 			return UnitBL.Convert(literUnit, destUnit, total);
 		}
@@ -415,7 +413,7 @@ namespace ElreLio.Models
 				}
 			}
 
-			var literUnit = await ElreLioUtils.GetUnit(Unit.Units.LiterPerSec);
+			var literUnit = await ElreLioUtils.GetUnit(Unit.Units.LiterPerSecond);
 			var destUnit = await ElreLioUtils.GetUnit(Project.WaterFlowUnit);
 			return UnitBL.Convert(literUnit, destUnit, total);
 		}

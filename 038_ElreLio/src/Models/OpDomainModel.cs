@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
 using SYTAREX.Common;
-using SYTAREX.Application.CacheData;
+using static SYTAREX.Application.CacheData;
 using SYTAREX.Application;
 using AccessType = SYTAREX.Domain.Role.AccessType;
 
@@ -48,7 +48,7 @@ namespace ElreLio.Models
             {
                 HasUserFactor = true;
                 // A constant factor is shown but cannot be changed by the user.
-                if (od.FactorType == OperationalDomain.FACTOR_CONSTANT_TYPE)
+                if (od.FactorType == (int)OperationalDomainBL.FactorType.Local)
                     CanChangeFactor = false;
                 else
                     CanChangeFactor = true;
@@ -61,17 +61,17 @@ namespace ElreLio.Models
 
             // Stop is offered while on or paused, pause while on or stopped, and resume while
             // stopped or paused.
-            if (od.Status == OperationalDomain.STATUS_ON || od.Status == OperationalDomain.STATUS_PAUSE)
+            if (od.Status == (int)OperationalDomainBL.States.Run || od.Status == (int)OperationalDomainBL.States.Pause)
                 CanStopDomain = true;
             else
                 CanStopDomain = false;
 
-            if (od.Status == OperationalDomain.STATUS_ON || od.Status == OperationalDomain.STATUS_STOP)
+            if (od.Status == (int)OperationalDomainBL.States.Run || od.Status == (int)OperationalDomainBL.States.Stopped)
                 CanPauseDomain = true;
             else
                 CanPauseDomain = false;
 
-            if (od.Status == OperationalDomain.STATUS_STOP || od.Status == OperationalDomain.STATUS_PAUSE)
+            if (od.Status == (int)OperationalDomainBL.States.Stopped || od.Status == (int)OperationalDomainBL.States.Pause)
                 CanResumeDomain = true;
             else
                 CanResumeDomain = false;
@@ -85,7 +85,7 @@ namespace ElreLio.Models
         {
             for (var t = od; t != null; t = t.Parent)
             {
-                if (t.FactorType == OperationalDomain.FACTOR_USER_TYPE)
+                if (t.FactorType == (int)OperationalDomainBL.FactorType.Linked)
                     return t.Factor;
             }
             return 0;
@@ -102,7 +102,7 @@ namespace ElreLio.Models
         {
             get
             {
-                return (int)IccEntityType.OD;
+                return (int)IccEntityType.OperationalDomain;
             }
         }
         public string Name { get; set; }
@@ -135,13 +135,13 @@ namespace ElreLio.Models
                 return;
             }
 
-            if (od.Status == OperationalDomain.STATUS_STOP)
+            if (od.Status == (int)OperationalDomainBL.States.Stopped)
             {
                 StatusText = IccDictionary.OperationalDomain_StopState;
                 return;
             }
 
-            if (od.Status == OperationalDomain.STATUS_PAUSE)
+            if (od.Status == (int)OperationalDomainBL.States.Pause)
             {
                 // A pause with no resume time is shown as stopped.
                 if (!od.ResumeTime.HasValue)
@@ -180,13 +180,13 @@ namespace ElreLio.Models
                         // back to backup.
                         switch ((WeatherStation.OperationModes)wsi.WS.OperationMode)
                         {
-                            case WeatherStation.OperationModes.OnlyBackup:
+                            case WeatherStation.OperationModes.BackupOnly:
                                 actualET = wsi.BackupET;
                                 break;
-                            case WeatherStation.OperationModes.OnlyPrimary:
+                            case WeatherStation.OperationModes.ActualOnly:
                                 actualET = wsi.ActualET;
                                 break;
-                            case WeatherStation.OperationModes.Both:
+                            case WeatherStation.OperationModes.ActualAndBackup:
                                 actualET = wsi.ActualET;
                                 if (!actualET.HasValue)
                                     actualET = wsi.BackupET;
@@ -251,19 +251,19 @@ namespace ElreLio.Models
         /// </summary>
         private AccessType FindUserAuthority(OperationalDomain od)
         {
-            authority = (int)AccessType.FORBIDEN;
+            authority = (int)AccessType.None;
             if (User == null || User.User == null)
-                return AccessType.FORBIDEN;
+                return AccessType.None;
             
 
             if (User.User.Supervisor)
             {
-                authority = (int)AccessType.MODIFY;
+                authority = (int)AccessType.EditAll;
                 return (AccessType)authority.Value;
             }
 
             if (od == null || od.OperationalDomainUsers == null)
-                return AccessType.FORBIDEN;
+                return AccessType.None;
 
             foreach (var domUser in od.OperationalDomainUsers)
             {
@@ -271,17 +271,17 @@ namespace ElreLio.Models
                 {
                     if (domUser.Authority == 0)
                     {
-                        authority = (int)AccessType.READ;
+                        authority = (int)AccessType.ViewOnly;
                         break;
                     }
 
                     if (domUser.Authority == 1)
                     {
-                        authority = (int)AccessType.WRITE;
+                        authority = (int)AccessType.Operate;
                         break;
                     }
 
-                    authority = (int)AccessType.FORBIDEN;
+                    authority = (int)AccessType.None;
                     break;
                 }
 
@@ -293,7 +293,7 @@ namespace ElreLio.Models
         {
             get
             {
-                return authority.Value >= (int)AccessType.WRITE;
+                return authority.Value >= (int)AccessType.Operate;
             }
         }
 
@@ -301,7 +301,7 @@ namespace ElreLio.Models
         {
             get
             {
-                return authority.Value >= (int)AccessType.MODIFY;
+                return authority.Value >= (int)AccessType.EditAll;
             }
         }
 
@@ -309,7 +309,7 @@ namespace ElreLio.Models
         #endregion
         public ElementLinkModel GetEntityLink()
         {
-            return new ElementLinkModel(Id, Name, Desc, this.StatusText, this.StatusImage, IccEntityType.OD,
+            return new ElementLinkModel(Id, Name, Desc, this.StatusText, this.StatusImage, IccEntityType.OperationalDomain,
                 Latitude, Longitude, null);
         }
 

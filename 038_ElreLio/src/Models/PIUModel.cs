@@ -101,13 +101,13 @@ namespace ElreLio.Models
             StringBuilder sb = new StringBuilder();
             sb.Append("piu_");
 
-            if ((status & (int)ModuleBL.MODULE_ALARM.OPEN) != 0) sb.Append("o");
+            if ((status & (int)PIU.StatusBits.HasDOOpen) != 0) sb.Append("o");
             else sb.Append("c");
 
             // Any one of the three failure bits adds "_a", and only one "_a" is ever added.
-            if ((status & (int)ModuleBL.MODULE_ALARM.COMM_FAIL) != 0
-                || (status & (int)FieldUnitBL.ALARM_PIC_COMM_FAIL) != 0
-                || (status & (int)FieldUnitBL.ALARM_PIC_HW_FAIL) != 0) //hardware
+            if ((status & (int)PIU.StatusBits.CommFailure) != 0
+                || (status & (int)PIU.StatusBits.HasElementCommFailure) != 0
+                || (status & (int)PIU.StatusBits.HasElementHardwareFailure) != 0) //hardware
             {           
                 sb.Append("_a");
             }          
@@ -137,12 +137,12 @@ namespace ElreLio.Models
         private string GetStatusText(int status)
         {
 
-            if ((status & (int)ModuleBL.MODULE_ALARM.COMM_FAIL) != 0)
+            if ((status & (int)PIU.StatusBits.CommFailure) != 0)
                 return IccDictionary.CommFail;
-            if (((status & (int)FieldUnitBL.ALARM_PIC_HW_FAIL) != 0))
+            if (((status & (int)PIU.StatusBits.HasElementHardwareFailure) != 0))
                 return IccDictionary.FieldUnitStatus_HasHardwareFailElement;
           
-            if (((status & (int)FieldUnitBL.ALARM_PIC_COMM_FAIL ) != 0))
+            if (((status & (int)PIU.StatusBits.HasElementCommFailure ) != 0))
                 return IccDictionary.FieldUnitStatus_HasCommFailElement;
 
             return string.Empty;
@@ -172,7 +172,7 @@ namespace ElreLio.Models
 
             // The IOModule authority is resolved at field-unit scope, so every module on one field
             // unit gets the same result.
-            Role.AccessType access = this.User.GetUserAuthority(Role.Authorities.Module, piu.FieldUnitId, 0, IccEntityType.Unspecified, IccEntityType.IOModule, piu.FieldUnitId);
+            Role.AccessType access = this.User.GetUserAuthority(Role.Authorities.HWDefAccess, piu.FieldUnitId, 0, IccEntityType.None, IccEntityType.LocalModule, piu.FieldUnitId);
             this.authority = (int)access;
             if (access >= Role.AccessType.Operate)
                 return true;
@@ -183,14 +183,14 @@ namespace ElreLio.Models
         private bool IsCanEdit(PIU piu)
         {
             if (this.authority != null)
-                return this.authority >= (int)Role.AccessType.Modify;
+                return this.authority >= (int)Role.AccessType.EditAll;
 
             if (piu == null)
                 return false;
 
-            Role.AccessType access = this.User.GetUserAuthority(Role.Authorities.Module, piu.FieldUnitId, 0, IccEntityType.Unspecified, IccEntityType.IOModule, piu.FieldUnitId);
+            Role.AccessType access = this.User.GetUserAuthority(Role.Authorities.HWDefAccess, piu.FieldUnitId, 0, IccEntityType.None, IccEntityType.LocalModule, piu.FieldUnitId);
             this.authority = (int)access;
-            if (access >= Role.AccessType.Modify)
+            if (access >= Role.AccessType.EditAll)
                 return true;
 
             return false;
@@ -260,13 +260,13 @@ namespace ElreLio.Models
         {
             string statuscode = string.Empty;
 
-            if ((status & (uint)ModuleBL.MODULE_ALARM.COMM_FAIL) > 0)
+            if ((status & (uint)PIU.StatusBits.CommFailure) > 0)
             {
                 statuscode = IccDictionary.PiuDef_Failure_CommFailure;
             }
 
             if (string.IsNullOrEmpty(statuscode))
-                return IccDictionary.StatusOK;
+                return SytarexDictionary.StatusOK;
 
             return statuscode;
         }

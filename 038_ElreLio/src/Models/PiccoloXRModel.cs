@@ -1,7 +1,7 @@
 namespace ElreLio.Models
 {
     using SYTAREX.Application;
-    using SYTAREX.Application.CacheData;
+    using static SYTAREX.Application.CacheData;
     using SYTAREX.Common;
     using SYTAREX.Domain;
     using SYTAREX.Resources;
@@ -268,7 +268,7 @@ namespace ElreLio.Models
         private string GetDetailedStatus(uint status, bool secondary)
         {
             string statusDes = string.Empty;
-            if ((status & (uint)IOModuleCode.PACCLOCK_COMM_LOST) > 0)
+            if ((status & (uint)Scorpio.StatusBits.OwnerCommFail) > 0)
             {
                 // A separator is added only after existing text, so the first line has no leading
                 // newline.
@@ -276,7 +276,7 @@ namespace ElreLio.Models
                 statusDes += IccDictionary.PIUCommFailure;
             }
 
-            if ((status & (uint)IOModuleCode.COMM_FAIL) > 0)
+            if ((status & (uint)Scorpio.StatusBits.CommFailure) > 0)
             {
                 statusDes += !string.IsNullOrWhiteSpace(statusDes) ? Environment.NewLine : string.Empty;
                 if (!secondary)
@@ -289,31 +289,31 @@ namespace ElreLio.Models
                 }
             }
 
-            if ((status & (uint)IOModuleCode.AC_FAIL) > 0)
+            if ((status & (uint)Scorpio.StatusBits.ACFailure) > 0)
             {
                 statusDes += !string.IsNullOrWhiteSpace(statusDes) ? Environment.NewLine : string.Empty;
                 statusDes += IccDictionary.PiccoloDef_Failure_ACFailure;
             }
 
-            if ((status & (uint)IOModuleCode.BATTERY_LOW) > 0)
+            if ((status & (uint)Scorpio.StatusBits.BatteryLow) > 0)
             {
                 statusDes += !string.IsNullOrWhiteSpace(statusDes) ? Environment.NewLine : string.Empty;
                 statusDes += IccDictionary.PiccoloDef_Failure_BatteryLow;
             }
 
-            if ((status & (uint)IOModuleCode.DC_FAIL) > 0)
+            if ((status & (uint)Scorpio.StatusBits.DCFailure) > 0)
             {
                 statusDes += !string.IsNullOrWhiteSpace(statusDes) ? Environment.NewLine : string.Empty;
                 statusDes += IccDictionary.PiccoloDef_Failure_DCFailure;
             }
 
-            if ((status & (uint)IOModuleCode.OC_FAIL) > 0)
+            if ((status & (uint)Scorpio.StatusBits.OverCurrent) > 0)
             {
                 statusDes += !string.IsNullOrWhiteSpace(statusDes) ? Environment.NewLine : string.Empty;
                 statusDes += IccDictionary.PiccoloDef_Failure_OverCurrent;
             }
 
-            if ((status & (uint)IOModuleCode.VSOL_EXT_NOT_VALID) > 0)
+            if ((status & (uint)Scorpio.StatusBits.VSOLNotValid) > 0)
             {
                 statusDes += !string.IsNullOrWhiteSpace(statusDes) ? Environment.NewLine : string.Empty;
                 statusDes += IccDictionary.PiccoloDef_Failure_VSOLNotValid;
@@ -321,7 +321,7 @@ namespace ElreLio.Models
 
             if (string.IsNullOrEmpty(statusDes))
             {
-                return IccDictionary.StatusOK;
+                return SytarexDictionary.StatusOK;
             }
 
             return statusDes;
@@ -483,7 +483,7 @@ namespace ElreLio.Models
                 }
             }
 
-            this.IsRouter = piccolo.IsRouter ? IccDictionary.Yes : IccDictionary.No;
+            this.IsRouter = piccolo.IsRouter ? SytarexDictionary.Yes : IccDictionary.No;
         }
 
         /// <summary>
@@ -494,7 +494,7 @@ namespace ElreLio.Models
         {
             if (this.authority.HasValue)
             {
-                return this.authority.GetValueOrDefault() >= (int)Role.AccessType.Operator;
+                return this.authority.GetValueOrDefault() >= (int)Role.AccessType.Operate;
             }
 
             if (xr == null)
@@ -502,9 +502,9 @@ namespace ElreLio.Models
                 return false;
             }
 
-            var userAccess = this.User.GetUserAuthority(Role.Authorities.WebAccess, xr.FieldUnitId, 0, IccEntityType.AllElements, IccEntityType.FieldUnit, xr.FieldUnitId);
+            var userAccess = this.User.GetUserAuthority(Role.Authorities.FieldUnitDefAccess, xr.FieldUnitId, 0, IccEntityType.None, IccEntityType.FieldUnit, xr.FieldUnitId);
             this.authority = (int)userAccess;
-            return userAccess >= Role.AccessType.Operator;
+            return userAccess >= Role.AccessType.Operate;
         }
 
         /// <summary>
@@ -515,7 +515,7 @@ namespace ElreLio.Models
         {
             if (this.authority.HasValue)
             {
-                return this.authority.GetValueOrDefault() >= (int)Role.AccessType.Technician;
+                return this.authority.GetValueOrDefault() >= (int)Role.AccessType.EditAll;
             }
 
             if (xr == null)
@@ -523,9 +523,9 @@ namespace ElreLio.Models
                 return false;
             }
 
-            var userAccess = this.User.GetUserAuthority(Role.Authorities.WebAccess, xr.FieldUnitId, 0, IccEntityType.AllElements, IccEntityType.FieldUnit, xr.FieldUnitId);
+            var userAccess = this.User.GetUserAuthority(Role.Authorities.FieldUnitDefAccess, xr.FieldUnitId, 0, IccEntityType.None, IccEntityType.FieldUnit, xr.FieldUnitId);
             this.authority = (int)userAccess;
-            return userAccess >= Role.AccessType.Technician;
+            return userAccess >= Role.AccessType.EditAll;
         }
 
         #endregion Private Methods

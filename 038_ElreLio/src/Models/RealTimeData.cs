@@ -80,7 +80,7 @@ namespace ElreLio.Models
             }
             catch (Exception ex)
             {
-                IccLogging.MainLogDebugMessage(ex.ToString());
+                SytarexLogging.MainLogDebugMessage(ex.ToString());
                 restart = true;
             }
 
@@ -97,7 +97,7 @@ namespace ElreLio.Models
                     }
                     catch (Exception ex)
                     {
-                        IccLogging.MainLogDebugMessage(ex.ToString());
+                        SytarexLogging.MainLogDebugMessage(ex.ToString());
                         restart = true;
                     }
                 }
@@ -172,7 +172,7 @@ namespace ElreLio.Models
             }
             catch (Exception ex)
             {
-                IccLogging.MainLogDebugMessage(ex.ToString());
+                SytarexLogging.MainLogDebugMessage(ex.ToString());
             }
         }
 
@@ -332,22 +332,22 @@ namespace ElreLio.Models
         private IccEntityType GetIccEntityType(Type t)
         {
             if (t == typeof(SYTAREX.Domain.AI))
-                return IccEntityType.AI;
+                return IccEntityType.AnalogInput;
 
             if (t == typeof(SYTAREX.Domain.AO))
-                return IccEntityType.AO;
+                return IccEntityType.AnalogOutput;
 
             if (t == typeof(SYTAREX.Domain.DI))
-                return IccEntityType.DI;
+                return IccEntityType.DigitalInput;
 
             if (t == typeof(SYTAREX.Domain.DOValve))
-                return IccEntityType.DOValve;
+                return IccEntityType.DigitalOutput;
 
             if (t == typeof(SYTAREX.Domain.MeterDI))
                 return IccEntityType.MeterDI;
 
             if (t == typeof(SYTAREX.Domain.SensorDI))
-                return IccEntityType.Sensor;
+                return IccEntityType.SensorDI;
 
             if (t == typeof(SYTAREX.Domain.VirtualAI))
                 return IccEntityType.VirtualAI;
@@ -356,7 +356,7 @@ namespace ElreLio.Models
                 return IccEntityType.VirtualMeter;
 
             if (t == typeof(SYTAREX.Domain.DummyFlag))
-                return IccEntityType.InternalFlag;
+                return IccEntityType.DummyFlag;
 
             if (t == typeof(SYTAREX.Domain.ExternalFlag))
                 return IccEntityType.ExternalFlag;
@@ -383,7 +383,7 @@ namespace ElreLio.Models
                 return IccEntityType.Scorpio;
 
             if (t == typeof(SYTAREX.Domain.Piccolo))
-                return IccEntityType.Piccolo;
+                return IccEntityType.PiccoloXR;
 
             if (t == typeof(SYTAREX.Domain.IRRInetMSlave))
                 return IccEntityType.IRRInetMSlave;
@@ -429,7 +429,7 @@ namespace ElreLio.Models
             }
             catch (Exception ex)
             {
-                IccLogging.MainLogDebugMessage(ex.ToString());
+                SytarexLogging.MainLogDebugMessage(ex.ToString());
             }
         }
 
@@ -497,7 +497,7 @@ namespace ElreLio.Models
             }
             catch (Exception ex)
             {
-                IccLogging.MainLogDebugMessage(ex.ToString());
+                SytarexLogging.MainLogDebugMessage(ex.ToString());
             }
         }
 
@@ -539,19 +539,19 @@ namespace ElreLio.Models
 
             switch (iccType)
             {
-                case IccEntityType.AI:
+                case IccEntityType.AnalogInput:
                     AI ai = typeEntities[id] as AI;
                     UpdateAnalogInputFromServer((AI)ai, property, value, timeStamp);
                     break;
-                case IccEntityType.AO:
+                case IccEntityType.AnalogOutput:
                     AO ao = typeEntities[id] as AO;
                     UpdateAnalogOutputFromServer((AO)ao, property, value, timeStamp);
                     break;
-                case IccEntityType.DI:
+                case IccEntityType.DigitalInput:
                     DI di = typeEntities[id] as DI;
                     UpdateDigitalInputFromServer((DI)di, property, value, timeStamp);
                     break;
-                case IccEntityType.DOValve:
+                case IccEntityType.DigitalOutput:
                     DOValve dov = typeEntities[id] as DOValve;
                     UpdateDigitalOutputFromServer((DOValve)dov, property, value, timeStamp);
                     break;
@@ -559,7 +559,7 @@ namespace ElreLio.Models
                     MeterDI mi = typeEntities[id] as MeterDI;
                     UpdateMeterFromServer((SYTAREX.Domain.MeterDI)mi, property, value, timeStamp);
                     break;
-                case IccEntityType.Sensor:
+                case IccEntityType.SensorDI:
                     SensorDI si = typeEntities[id] as SensorDI;
                     UpdateSensorFromServer((SYTAREX.Domain.SensorDI)si, property, value, timeStamp);
                     break;
@@ -575,7 +575,7 @@ namespace ElreLio.Models
                     ExternalFlag es = typeEntities[id] as ExternalFlag;
                     UpdateExternalFlagFromServer(es, property, value, timeStamp);
                     break;
-                case IccEntityType.InternalFlag:
+                case IccEntityType.DummyFlag:
                     DummyFlag df = typeEntities[id] as DummyFlag;
                     UpdateInternalFlagFromServer(df, property, value, timeStamp);
                     break;
@@ -611,7 +611,7 @@ namespace ElreLio.Models
                     Scorpio sco = typeEntities[id] as Scorpio;
                     UpdateVelvetroFromServer(sco, property, value, timeStamp);
                     break;
-                case IccEntityType.Piccolo:
+                case IccEntityType.PiccoloXR:
                     Piccolo pi = typeEntities[id] as Piccolo;
                     UpdatePiccoloXRFromServer(pi, property, value, timeStamp);
                     break;
@@ -682,23 +682,23 @@ namespace ElreLio.Models
         {
             switch (iccType)
             {
-                case IccEntityType.AI:
+                case IccEntityType.AnalogInput:
                     return typeof(AI);
-                case IccEntityType.AO:
+                case IccEntityType.AnalogOutput:
                     return typeof(AO);
-                case IccEntityType.DI:
+                case IccEntityType.DigitalInput:
                     return typeof(DI);
-                case IccEntityType.DOValve:
+                case IccEntityType.DigitalOutput:
                     return typeof(DOValve);
                 case IccEntityType.MeterDI:
                     return typeof(MeterDI);
-                case IccEntityType.Sensor:
+                case IccEntityType.SensorDI:
                     return typeof(SensorDI);
                 case IccEntityType.VirtualAI:
                     return typeof(VirtualAI);
                 case IccEntityType.VirtualMeter:
                     return typeof(VirtualMeter);
-                case IccEntityType.InternalFlag:
+                case IccEntityType.DummyFlag:
                     return typeof(DummyFlag);
                 case IccEntityType.ExternalFlag:
                     return typeof(ExternalFlag);
@@ -718,7 +718,7 @@ namespace ElreLio.Models
                     return typeof(FieldUnit);
                 case IccEntityType.Scorpio:
                     return typeof(Scorpio);
-                case IccEntityType.Piccolo:
+                case IccEntityType.PiccoloXR:
                     return typeof(Piccolo);
                 case IccEntityType.IRRInetMSlave:
                     return typeof(IRRInetMSlave);
@@ -753,7 +753,7 @@ namespace ElreLio.Models
                     break;
             }
 
-            UpdateLastChange(e.Id, (int)IccEntityType.AI, timeStamp);
+            UpdateLastChange(e.Id, (int)IccEntityType.AnalogInput, timeStamp);
         }
 
         private void UpdateAnalogOutputFromServer(AO e, string property, object value, long timeStamp)
@@ -780,7 +780,7 @@ namespace ElreLio.Models
                     break;
             }
 
-            UpdateLastChange(e.Id, (int)IccEntityType.AO, timeStamp);
+            UpdateLastChange(e.Id, (int)IccEntityType.AnalogOutput, timeStamp);
         }
 
         private void UpdateDigitalInputFromServer(DI e, string property, object value, long timeStamp)
@@ -823,7 +823,7 @@ namespace ElreLio.Models
                     
             }
 
-            UpdateLastChange(e.Id, (int)IccEntityType.DI, timeStamp);
+            UpdateLastChange(e.Id, (int)IccEntityType.DigitalInput, timeStamp);
         }
 
         private void UpdateDigitalOutputFromServer(DOValve e, string property, object value, long timeStamp)
@@ -855,7 +855,7 @@ namespace ElreLio.Models
                     
             }
 
-            UpdateLastChange(e.Id, (int)IccEntityType.DOValve, timeStamp);
+            UpdateLastChange(e.Id, (int)IccEntityType.DigitalOutput, timeStamp);
         }
 
         private void UpdateMeterFromServer(SYTAREX.Domain.MeterDI e, string property, object value, long timeStamp)
@@ -951,7 +951,7 @@ namespace ElreLio.Models
                     break;
             }
 
-            UpdateLastChange(e.Id, (int)IccEntityType.Sensor, timeStamp);
+            UpdateLastChange(e.Id, (int)IccEntityType.SensorDI, timeStamp);
         }
 
         private void UpdateVirtualAIFromServer(VirtualAI e, string property, object value, long timeStamp)
@@ -1020,7 +1020,7 @@ namespace ElreLio.Models
                     break;
             }
 
-            UpdateLastChange(e.Id, (int)IccEntityType.InternalFlag, timeStamp);
+            UpdateLastChange(e.Id, (int)IccEntityType.DummyFlag, timeStamp);
         }
 
         private void UpdateLogicFlagFromServer(SYTAREX.Domain.LogicFlag e, string property, object value, long timeStamp)
@@ -1301,7 +1301,7 @@ namespace ElreLio.Models
                     break;
             }
 
-            UpdateLastChange(e.Id, (int)IccEntityType.Piccolo, timeStamp);
+            UpdateLastChange(e.Id, (int)IccEntityType.PiccoloXR, timeStamp);
         }
 
         private void UpdateIRRInetMSlaveFromServer(SYTAREX.Domain.IRRInetMSlave e, string property, object value, long timeStamp)

@@ -3,7 +3,7 @@ using System.Text;
 using SYTAREX.Application;
 using SYTAREX.Common;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Role;
+using static SYTAREX.Domain.Role;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces.DataEntities;
 using ElreLio.AppLogic;
@@ -37,9 +37,9 @@ namespace ElreLio.Models
 			Slot = (int)module.SlotIndex;
 			Rack = module.RackIndex;
 			LastSample = ElreLioUtils.GetSortedDatetime(module.LastSample, utcOffset);
-			LastSampleStr = module.LastSample.GetFormattedDateTime(utcOffset);
+			LastSampleStr = Utilities.GetFormattedDateTime(module.LastSample, utcOffset);
 			LastUpdate = ElreLioUtils.GetSortedDatetime(module.LastUpdate, utcOffset);
-			LastUpdateStr = module.LastUpdate.GetFormattedDateTime(utcOffset);
+			LastUpdateStr = Utilities.GetFormattedDateTime(module.LastUpdate, utcOffset);
 			StatusText = GetStatusText(module);
 			StatusImage = GetImage(module);
 			DetailedStatus = GetDetailedStatus(module);
@@ -108,7 +108,7 @@ namespace ElreLio.Models
 				return (authority.GetValueOrDefault() >= (int)Role.AccessType.Operate);
 			if (module == null)
 				return false;
-			Role.AccessType userAccess = User.GetUserAuthority(Authorities.FieldUnit, module.FieldUnitId, 0, 0, IccEntityType.All, module.FieldUnitId);
+			Role.AccessType userAccess = User.GetUserAuthority(Authorities.FieldUnitDefAccess, module.FieldUnitId, 0, 0, IccEntityType.All, module.FieldUnitId);
 			authority = (int)userAccess;
 			if (userAccess >= Role.AccessType.Operate)
 				return true;
@@ -117,12 +117,12 @@ namespace ElreLio.Models
 		private bool IsCanEdit(IOModuleLookupData module)
 		{
 			if (authority != null)
-				return (authority.GetValueOrDefault() >= (int)Role.AccessType.Edit);
+				return (authority.GetValueOrDefault() >= (int)Role.AccessType.EditAll);
 			if (module == null)
 				return false;
-			Role.AccessType userAccess = User.GetUserAuthority(Authorities.FieldUnit, module.FieldUnitId, 0, 0, IccEntityType.All, module.FieldUnitId);
+			Role.AccessType userAccess = User.GetUserAuthority(Authorities.FieldUnitDefAccess, module.FieldUnitId, 0, 0, IccEntityType.All, module.FieldUnitId);
 			authority = (int)userAccess;
-			if (userAccess >= Role.AccessType.Edit)
+			if (userAccess >= Role.AccessType.EditAll)
 				return true;
 			return false;
 		}
@@ -215,7 +215,7 @@ namespace ElreLio.Models
 		{
 			string str = string.Empty;
 			str = SCCommBL.GetAlarmStatusTooltip(module.Status);
-			if (string.IsNullOrEmpty(str)) return IccDictionary.StatusOK;
+			if (string.IsNullOrEmpty(str)) return SytarexDictionary.StatusOK;
 			return str;
 		}
 

@@ -1,7 +1,7 @@
 using SYTAREX.Application;
 using SYTAREX.Common;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Role;
+using static SYTAREX.Domain.Role;
 using SYTAREX.Service.Interfaces.DataEntities;
 using ElreLio.AppLogic;
 using System.Threading.Tasks;
@@ -149,7 +149,7 @@ namespace ElreLio.Models
 
         public int EntityType
         {
-            get { return (int)IccEntityType.Sensor; }
+            get { return (int)IccEntityType.SensorDI; }
         }
 
         public string Name
@@ -199,7 +199,7 @@ namespace ElreLio.Models
         public ElementLinkModel GetEntityLink()
         {
             return new ElementLinkModel(this.Id, this.Name, this.Desc, this.StatusText,
-                                        this.StatusImage, IccEntityType.Sensor, this.Latitude, this.Longitude);
+                                        this.StatusImage, IccEntityType.SensorDI, this.Latitude, this.Longitude);
         }
 
         /// <summary>
@@ -280,11 +280,11 @@ namespace ElreLio.Models
             {
                 if (authority == null)
                 {
-                    var au = this.User.GetUserAuthority(Role.Authorities.ICC,
+                    var au = this.User.GetUserAuthority(Role.Authorities.IODefAccess,
                                                          this.PhysicalConnection.FieldUnitId,
                                                          0,
                                                          IccEntityType.None,
-                                                         IccEntityType.Sensor,
+                                                         IccEntityType.SensorDI,
                                                          Id);
 
                     authority = (int)au;
@@ -312,23 +312,23 @@ namespace ElreLio.Models
             {
                 if (authority == null)
                 {
-                    var au = this.User.GetUserAuthority(Role.Authorities.ICC,
+                    var au = this.User.GetUserAuthority(Role.Authorities.IODefAccess,
                                                          this.PhysicalConnection.FieldUnitId,
                                                          0,
                                                          IccEntityType.None,
-                                                         IccEntityType.Sensor,
+                                                         IccEntityType.SensorDI,
                                                          Id);
 
                     authority = (int)au;
 
-                    if (au >= Role.AccessType.Configure)
+                    if (au >= Role.AccessType.EditAll)
                     {
                         return true;
                     }
                 }
                 else
                 {
-                    if (authority >= (int)Role.AccessType.Configure)
+                    if (authority >= (int)Role.AccessType.EditAll)
                     {
                         return true;
                     }

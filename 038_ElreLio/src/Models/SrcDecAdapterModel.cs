@@ -182,7 +182,7 @@ namespace ElreLio.Models
             }
             else if ((status & StatusDiagFailed) != 0)
             {
-                return IccDictionary.TwoWire_Failure;
+                return SytarexDictionary.TwoWire_Failure;
             }
             else if ((status & StatusHasHardwareFailElement) != 0)
             {
@@ -218,7 +218,7 @@ namespace ElreLio.Models
 
             // Permissions come from the Commission authority on the owning field unit. The level
             // is cached even when it is below the threshold.
-            var at = User.GetUserAuthority(Role.Authorities.Commission, adapter.FieldUnitId, 0, IccEntityType.None, IccEntityType.FieldUnit, adapter.FieldUnitId);
+            var at = User.GetUserAuthority(Role.Authorities.FieldUnitDefAccess, adapter.FieldUnitId, 0, IccEntityType.None, IccEntityType.FieldUnit, adapter.FieldUnitId);
             authority = (int)at;
             if (at >= Role.AccessType.Operate)
             {
@@ -231,14 +231,14 @@ namespace ElreLio.Models
         private bool IsCanEdit(SrcDecAdapter adapter)
         {
             if (authority.HasValue)
-                return authority >= (int)Role.AccessType.Edit;
+                return authority >= (int)Role.AccessType.EditAll;
 
             if (adapter == null)
                 return false;
 
-            var at = User.GetUserAuthority(Role.Authorities.Commission, adapter.FieldUnitId, 0, IccEntityType.None, IccEntityType.FieldUnit, adapter.FieldUnitId);
+            var at = User.GetUserAuthority(Role.Authorities.FieldUnitDefAccess, adapter.FieldUnitId, 0, IccEntityType.None, IccEntityType.FieldUnit, adapter.FieldUnitId);
             authority = (int)at;
-            if (at >= Role.AccessType.Edit)
+            if (at >= Role.AccessType.EditAll)
             {
                 return true;
             }
@@ -341,11 +341,11 @@ namespace ElreLio.Models
             }
             else if((status & StatusDiagFailed) != 0)
             {
-                state = IccDictionary.TwoWire_Failure;
+                state = SytarexDictionary.TwoWire_Failure;
             }
 
             if (string.IsNullOrEmpty(state))
-                return IccDictionary.StatusOK;
+                return SytarexDictionary.StatusOK;
 
             return state;
         }

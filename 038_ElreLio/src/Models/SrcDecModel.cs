@@ -3,7 +3,7 @@ using System.Text;
 using SYTAREX.Application;
 using SYTAREX.Common;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Role;
+using static SYTAREX.Domain.Role;
 using SYTAREX.Resources;
 using SYTAREX.Service.Interfaces.DataEntities;
 using ElreLio.AppLogic;
@@ -38,7 +38,7 @@ namespace ElreLio.Models
 			Id = srcDec.Id;
 			Address = srcDec.Address;
 			LastUpdate = ElreLioUtils.GetSortedDatetime(srcDec.LastUpdate, this.utcOffset);
-			LastUpdateStr = srcDec.LastUpdate.GetFormattedDateTime(this.utcOffset);
+			LastUpdateStr = Utilities.GetFormattedDateTime(srcDec.LastUpdate, this.utcOffset);
 			StatusText = GetStatusText(srcDec);
 			StatusImage = GetImage(srcDec);
 			DetailedStatus = GetDetailedStatus(srcDec);
@@ -58,7 +58,7 @@ namespace ElreLio.Models
 				LastSample = ElreLioUtils.GetSortedDatetime(diagInfo.LastUpdate, this.utcOffset);
 				// This sample time is formatted without utcOffset, unlike LastSample on the line
 				// above it.
-				LastSampleStr = diagInfo.LastUpdate.GetFormattedDateTime();
+				LastSampleStr = Utilities.GetFormattedDateTime(diagInfo.LastUpdate);
 			}
 		}
 		/// <summary>
@@ -81,9 +81,9 @@ namespace ElreLio.Models
 			Id = srcDec.Id;
 			Address = srcDec.SlotIndex;
 			LastSample = ElreLioUtils.GetSortedDatetime(srcDec.LastSample, this.utcOffset);
-			LastSampleStr = srcDec.LastSample.GetFormattedDateTime(this.utcOffset);
+			LastSampleStr = Utilities.GetFormattedDateTime(srcDec.LastSample, this.utcOffset);
 			LastUpdate = ElreLioUtils.GetSortedDatetime(srcDec.LastUpdate, this.utcOffset);
-			LastUpdateStr = srcDec.LastUpdate.GetFormattedDateTime(this.utcOffset);
+			LastUpdateStr = Utilities.GetFormattedDateTime(srcDec.LastUpdate, this.utcOffset);
 			StatusText = GetStatusText(srcDec);
 			StatusImage = GetImage(srcDec);
 			DetailedStatus = GetDetailedStatus(srcDec);
@@ -176,7 +176,7 @@ namespace ElreLio.Models
 				return false;
 			// Rights are looked up at field-unit level, so every decoder on one field unit gets
 			// the same access.
-			Role.AccessType userAccess = User.GetUserAuthority(Authorities.FieldUnit, xr.FieldUnitId, 0, 0, IccEntityType.All, xr.FieldUnitId);
+			Role.AccessType userAccess = User.GetUserAuthority(Authorities.FieldUnitDefAccess, xr.FieldUnitId, 0, 0, IccEntityType.All, xr.FieldUnitId);
 			authority = (int)userAccess;
 			if (userAccess >= Role.AccessType.Operate)
 				return true;
@@ -185,12 +185,12 @@ namespace ElreLio.Models
 		private bool IsCanEdit(SrcDec xr)
 		{
 			if (authority != null)
-				return (authority.GetValueOrDefault() >= (int)Role.AccessType.Edit);
+				return (authority.GetValueOrDefault() >= (int)Role.AccessType.EditAll);
 			if (xr == null)
 				return false;
-			Role.AccessType userAccess = User.GetUserAuthority(Authorities.FieldUnit, xr.FieldUnitId, 0, 0, IccEntityType.All, xr.FieldUnitId);
+			Role.AccessType userAccess = User.GetUserAuthority(Authorities.FieldUnitDefAccess, xr.FieldUnitId, 0, 0, IccEntityType.All, xr.FieldUnitId);
 			authority = (int)userAccess;
-			if (userAccess >= Role.AccessType.Edit)
+			if (userAccess >= Role.AccessType.EditAll)
 				return true;
 			return false;
 		}
@@ -290,14 +290,14 @@ namespace ElreLio.Models
 		private string GetDetailedStatus(uint status)
 		{
 			string str = string.Empty;
-			if ((status & (uint)Failures.CommFailure) > 0) str += (!string.IsNullOrWhiteSpace(str) ? System.Environment.NewLine : string.Empty) + IccDictionary.SrcDecAdapterCommFailure;
-			if ((status & (uint)Failures.CommFailureDec) > 0) str += (!string.IsNullOrWhiteSpace(str) ? System.Environment.NewLine : string.Empty) + IccDictionary.VelvetroDef_Failure_CommFailure;
-			if ((status & (uint)Failures.ACFail) > 0) str += (!string.IsNullOrWhiteSpace(str) ? System.Environment.NewLine : string.Empty) + IccDictionary.VelvetroDef_Failure_ACFailure;
-			if ((status & (uint)Failures.BatteryLow) > 0) str += (!string.IsNullOrWhiteSpace(str) ? System.Environment.NewLine : string.Empty) + IccDictionary.VelvetroDef_Failure_BatteryLow;
-			if ((status & (uint)Failures.DCFail) > 0) str += (!string.IsNullOrWhiteSpace(str) ? System.Environment.NewLine : string.Empty) + IccDictionary.VelvetroDef_Failure_DCFailure;
-			if ((status & (uint)Failures.OverCurrent) > 0) str += (!string.IsNullOrWhiteSpace(str) ? System.Environment.NewLine : string.Empty) + IccDictionary.VelvetroDef_Failure_OverCurrent;
-			if ((status & (uint)Failures.VSOLNotValid) > 0) str += (!string.IsNullOrWhiteSpace(str) ? System.Environment.NewLine : string.Empty) + IccDictionary.VelvetroDef_Failure_VSOLNotValid;
-			if (string.IsNullOrEmpty(str)) return IccDictionary.StatusOK;
+			if ((status & (uint)SrcDec.StatusBits.CommFailure) > 0) str += (!string.IsNullOrWhiteSpace(str) ? System.Environment.NewLine : string.Empty) + SytarexDictionary.SrcDecAdapterCommFailure;
+			if ((status & (uint)SrcDec.StatusBits.OwnerCommFail) > 0) str += (!string.IsNullOrWhiteSpace(str) ? System.Environment.NewLine : string.Empty) + IccDictionary.VelvetroDef_Failure_CommFailure;
+			if ((status & (uint)SrcDec.StatusBits.ACFailure) > 0) str += (!string.IsNullOrWhiteSpace(str) ? System.Environment.NewLine : string.Empty) + IccDictionary.VelvetroDef_Failure_ACFailure;
+			if ((status & (uint)Scorpio.StatusBits.BatteryLow) > 0) str += (!string.IsNullOrWhiteSpace(str) ? System.Environment.NewLine : string.Empty) + IccDictionary.VelvetroDef_Failure_BatteryLow;
+			if ((status & (uint)SrcDec.StatusBits.DCFailure) > 0) str += (!string.IsNullOrWhiteSpace(str) ? System.Environment.NewLine : string.Empty) + IccDictionary.VelvetroDef_Failure_DCFailure;
+			if ((status & (uint)SrcDec.StatusBits.OverCurrent) > 0) str += (!string.IsNullOrWhiteSpace(str) ? System.Environment.NewLine : string.Empty) + IccDictionary.VelvetroDef_Failure_OverCurrent;
+			if ((status & (uint)SrcDec.StatusBits.VSOLNotValid) > 0) str += (!string.IsNullOrWhiteSpace(str) ? System.Environment.NewLine : string.Empty) + IccDictionary.VelvetroDef_Failure_VSOLNotValid;
+			if (string.IsNullOrEmpty(str)) return SytarexDictionary.StatusOK;
 			return str;
 		}
 

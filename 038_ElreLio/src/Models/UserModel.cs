@@ -57,7 +57,7 @@ namespace ElreLio.Models
 
 			foreach (var role in RoleMap.Values)
 			{
-				if (role.IrrProgramDefAccess != Role.AccessType.None)
+				if ((Role.AccessType)role.IrrProgramDefAccess != Role.AccessType.None)
 					return true;
 			}
 			return false;
@@ -73,7 +73,7 @@ namespace ElreLio.Models
 
 			foreach (var role in RoleMap.Values)
 			{
-				if (role.MainLineDefAccess != Role.AccessType.None)
+				if ((Role.AccessType)role.MainLineDefAccess != Role.AccessType.None)
 					return true;
 			}
 			return false;
@@ -92,9 +92,9 @@ namespace ElreLio.Models
 
 			foreach (var role in RoleMap.Values)
 			{
-				if (role.HWDefAccess != Role.AccessType.None)
+				if ((Role.AccessType)role.HWDefAccess != Role.AccessType.None)
 					return true;
-				if (role.IODefAccess != Role.AccessType.None)
+				if ((Role.AccessType)role.IODefAccess != Role.AccessType.None)
 					return true;
 			}
 			return false;
@@ -110,7 +110,7 @@ namespace ElreLio.Models
 
 			foreach (var role in RoleMap.Values)
 			{
-				if (role.FertPumpDefAccess != Role.AccessType.None)
+				if ((Role.AccessType)role.FertPumpDefAccess != Role.AccessType.None)
 					return true;
 			}
 			return false;
@@ -128,9 +128,9 @@ namespace ElreLio.Models
 
 			foreach ( var role in RoleMap.Values )
 			{
-				if ( role.FertPumpDefAccess != Role.AccessType.None )
+				if ( (Role.AccessType)role.FertPumpDefAccess != Role.AccessType.None )
 					return true;
-				if ( role.FertTankDefAccess != Role.AccessType.None )
+				if ( (Role.AccessType)role.FertTankDefAccess != Role.AccessType.None )
 					return true;
 			}
 			return false;
@@ -146,7 +146,7 @@ namespace ElreLio.Models
 
 			foreach (var role in RoleMap.Values)
 			{
-				if (role.FertFarmDefAccess != Role.AccessType.None)
+				if ((Role.AccessType)role.FertFarmDefAccess != Role.AccessType.None)
 					return true;
 			}
 			return false;
@@ -162,7 +162,7 @@ namespace ElreLio.Models
 
 			foreach (var role in RoleMap.Values)
 			{
-				if (role.FilterDefAccess != Role.AccessType.None)
+				if ((Role.AccessType)role.FilterDefAccess != Role.AccessType.None)
 					return true;
 			}
 			return false;
@@ -192,7 +192,7 @@ namespace ElreLio.Models
                     if (RoleMap.ContainsKey(urd.Role) && DomainMap.ContainsKey(urd.Domain))
                     {
                         var role = RoleMap[urd.Role];
-                        if (role == null || role.IrrProgramDefAccess == Role.AccessType.None)
+                        if (role == null || (Role.AccessType)role.IrrProgramDefAccess == Role.AccessType.None)
                         {
                             continue;
                         }
@@ -215,18 +215,18 @@ namespace ElreLio.Models
                                 break;
                             }
 
-                            if (di.EntityType == (int)IccEntityType.Mainline
+                            if (di.EntityType == (int)IccEntityType.MainLine
                             && di.EntityId == p.MainLineId)
                             {
                                 located = true;
                                 break;
                             }
 
-                            if (di.EntityType == (int)IccEntityType.Device)
+                            if (di.EntityType == (int)IccEntityType.DigitalOutput)
                             {
                                 foreach (var pv in p.IrrigationProgramValves)
                                 {
-                                    if(pv.OutputType == (int)IccEntityType.Device 
+                                    if(pv.OutputType == (int)IccEntityType.DigitalOutput 
                                     && pv.OutputId == di.EntityId)
                                     {
                                         located = true;

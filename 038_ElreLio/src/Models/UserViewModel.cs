@@ -50,7 +50,7 @@ namespace ElreLio.Models
         {
             get
             {
-                return (int)IccEntityType.UV;
+                return (int)IccEntityType.UserView;
             }
         }
         public string Name { get { return name; } }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using SYTAREX.Domain;
 using SYTAREX.Application;
-using SYTAREX.Application.CacheData;
+using static SYTAREX.Application.CacheData;
 using ElreLio.AppLogic;
 using SYTAREX.Service.Interfaces.DataEntities;
 using System.Data.Common;
@@ -137,14 +137,6 @@ namespace ElreLio.Models
             StringBuilder sb = new StringBuilder();
             switch (moduleType)
             {
-                case IOModuleType.ModuleTypes.SCORPIO:
-                case IOModuleType.ModuleTypes.RTP:
-                case IOModuleType.ModuleTypes.VELVETRO: sb.Append("int_"); break;
-                case IOModuleType.ModuleTypes.MODBUS:
-                case IOModuleType.ModuleTypes.MODBUS_TCP:
-                case IOModuleType.ModuleTypes.TOTAL_FLOW:
-                case IOModuleType.ModuleTypes.MICRO_PROLOG:
-                case IOModuleType.ModuleTypes.PROLOG: sb.Append("m_"); break;
                 default: sb.Append("int_"); break;
             }
 
@@ -218,13 +210,13 @@ namespace ElreLio.Models
         private bool IsCanOperate(Scorpio scorpio)
         {
             if (authority.HasValue)
-                return authority.Value >= (int)SYTAREX.Domain.Role.AccessType.SAMPLE;
+                return authority.Value >= (int)SYTAREX.Domain.Role.AccessType.Operate;
 
             if (scorpio == null)
                 return false;
-            var aut = User.GetUserAuthority(Role.Authorities.SITE, scorpio.FieldUnitId, 0, 0, IccEntityType.FIELDUNIT, scorpio.FieldUnitId);
+            var aut = User.GetUserAuthority(Role.Authorities.FieldUnitDefAccess, scorpio.FieldUnitId, 0, 0, IccEntityType.FieldUnit, scorpio.FieldUnitId);
             authority = (int)aut;
-            if (aut >= Role.AccessType.SAMPLE)
+            if (aut >= Role.AccessType.Operate)
                 return true;
             else
                 return false;
@@ -233,13 +225,13 @@ namespace ElreLio.Models
         private bool IsCanEdit(Scorpio scorpio)
         {
             if (authority.HasValue)
-                return authority.Value >= (int)SYTAREX.Domain.Role.AccessType.WRITE;
+                return authority.Value >= (int)SYTAREX.Domain.Role.AccessType.Operate;
 
             if (scorpio == null)
                 return false;
-            var aut = User.GetUserAuthority(Role.Authorities.SITE, scorpio.FieldUnitId, 0, 0, IccEntityType.FIELDUNIT, scorpio.FieldUnitId);
+            var aut = User.GetUserAuthority(Role.Authorities.FieldUnitDefAccess, scorpio.FieldUnitId, 0, 0, IccEntityType.FieldUnit, scorpio.FieldUnitId);
             authority = (int)aut;
-            if (aut >= Role.AccessType.WRITE)
+            if (aut >= Role.AccessType.Operate)
                 return true;
             else
                 return false;
@@ -365,7 +357,7 @@ namespace ElreLio.Models
 
         public ElementLinkModel GetEntityLink()
         {
-            var link = new ElementLinkModel(Id, Name, Desc, StatusText, StatusImage, IccEntityType.INTELLICOM, Latitude, Longitude);
+            var link = new ElementLinkModel(Id, Name, Desc, StatusText, StatusImage, IccEntityType.Scorpio, Latitude, Longitude);
             return link;
         }
 
@@ -389,7 +381,7 @@ namespace ElreLio.Models
         {
             get
             {
-                return (int)IccEntityType.INTELLICOM;
+                return (int)IccEntityType.Scorpio;
             }
         }
 
@@ -459,7 +451,7 @@ namespace ElreLio.Models
             }
 
             if (string.IsNullOrEmpty(statusStr))
-                return SYTAREX.Resources.IccDictionary.StatusOK;
+                return SYTAREX.Resources.SytarexDictionary.StatusOK;
 
             return statusStr;
         }

@@ -68,7 +68,7 @@ namespace ElreLio.Models
 
         public int EntityType
         {
-            get { return (int)IccEntityType.VIRTUAL_ANALOG_INPUT; }
+            get { return (int)IccEntityType.VirtualAI; }
         }
 
         public string Name { get; set; }
@@ -81,7 +81,7 @@ namespace ElreLio.Models
         public UserModel User { get; set; }
         public ElementLinkModel GetEntityLink()
         {
-            return new ElementLinkModel(Id, Name, Desc, StatusText, StatusImage, IccEntityType.VIRTUAL_ANALOG_INPUT, Latitude, Longitude);
+            return new ElementLinkModel(Id, Name, Desc, StatusText, StatusImage, IccEntityType.VirtualAI, Latitude, Longitude);
         }
         public string FailureStr
         {
@@ -145,10 +145,10 @@ namespace ElreLio.Models
                 // Operate and edit are compared against the same cached level, and edit is checked
                 // the same way with its own threshold.
                 if (authority != null)
-                    return (Role.AccessType)authority.Value >= Role.AccessType.operate;
-                Role.AccessType access = User.GetUserAuthority(Role.Authorities.ADMIN_USERS, fieldUnitId, hardwareId: IccEntityType.VIRTUAL_ANALOG_INPUT, objId: this.Id);
+                    return (Role.AccessType)authority.Value >= Role.AccessType.Operate;
+                Role.AccessType access = User.GetUserAuthority(Role.Authorities.IODefAccess, fieldUnitId, 0, IccEntityType.None, IccEntityType.VirtualAI, this.Id);
                 authority = (int)access;
-                if (access >= Role.AccessType.operate)
+                if (access >= Role.AccessType.Operate)
                     return true;
                 else
                     return false;
@@ -159,10 +159,10 @@ namespace ElreLio.Models
             get
             {
                 if (authority != null)
-                    return (Role.AccessType)authority.Value >= Role.AccessType.edit;
-                Role.AccessType access = User.GetUserAuthority(Role.Authorities.ADMIN_USERS, fieldUnitId, hardwareId: IccEntityType.VIRTUAL_ANALOG_INPUT, objId: this.Id);
+                    return (Role.AccessType)authority.Value >= Role.AccessType.EditAll;
+                Role.AccessType access = User.GetUserAuthority(Role.Authorities.IODefAccess, fieldUnitId, 0, IccEntityType.None, IccEntityType.VirtualAI, this.Id);
                 authority = (int)access;
-                if (access >= Role.AccessType.edit)
+                if (access >= Role.AccessType.EditAll)
                     return true;
                 else
                     return false;

@@ -101,11 +101,11 @@ namespace ElreLio.Models
             StatusImage = GetStatusImage();
             if (previewOnly)
                 return;
-            this.FormattedAccumulation = await GetFormattedAccumulation(VirtualMeterBL.Properties.Accumulation);
-            this.FormattedAccDay = await GetFormattedAccumulation(VirtualMeterBL.Properties.AccumulationDay);
-            this.FormattedAccWeek = await GetFormattedAccumulation(VirtualMeterBL.Properties.AccumulationWeek);
-            this.FormattedAccMonth = await GetFormattedAccumulation(VirtualMeterBL.Properties.AccumulationMonth);
-            this.FormattedAccYear = await GetFormattedAccumulation(VirtualMeterBL.Properties.AccumulationYear);
+            this.FormattedAccumulation = await GetFormattedAccumulation(VirtualMeterBL.Properties.Accumulator);
+            this.FormattedAccDay = await GetFormattedAccumulation(VirtualMeterBL.Properties.DailyAcc);
+            this.FormattedAccWeek = await GetFormattedAccumulation(VirtualMeterBL.Properties.WeeklyAcc);
+            this.FormattedAccMonth = await GetFormattedAccumulation(VirtualMeterBL.Properties.MonthlyAcc);
+            this.FormattedAccYear = await GetFormattedAccumulation(VirtualMeterBL.Properties.YearlyAcc);
             this.FormattedVolumeUnit = await GetVolumeUnitString();
             this.FormattedPulseUnit = await GetPulseUnitString();
             this.ValueUnitString = await GetValueUnitString();
@@ -153,7 +153,7 @@ namespace ElreLio.Models
             Unit unit = await AppLogic.ElreLioUtils.GetUnit(FlowUnit.GetValueOrDefault());
             if (unit != null)
             {
-                double val = UnitBL.Convert(await AppLogic.ElreLioUtils.GetUnit((int)SYTAREX.Domain.Unit.Units.GPM), unit, this.Flow);
+                double val = UnitBL.Convert(await AppLogic.ElreLioUtils.GetUnit((int)SYTAREX.Domain.Unit.Units.GallonPerMinute), unit, this.Flow);
                 // FlowDecimalPlaces sets the digits, so 12.345 with 1 place shows as "12.3".
                 string res = string.Format("{0:F" + this.FlowDecimalPlaces.ToString() + "}", val);
                 return res + " " + unit.Abbreviation;
@@ -178,7 +178,7 @@ namespace ElreLio.Models
 
         public int EntityType
         {
-            get { return (int)IccEntityType.VIRTUAL_METER; }
+            get { return (int)IccEntityType.VirtualMeter; }
         }
 
         public string Name { get; set; }
@@ -254,16 +254,16 @@ namespace ElreLio.Models
             double acc = 0.0;
             switch (p)
             {
-                case VirtualMeterBL.Properties.Accumulation: acc = this.Accumulation; break;
-                case VirtualMeterBL.Properties.AccumulationDay: acc = this.AccDay; break;
-                case VirtualMeterBL.Properties.AccumulationWeek: acc = this.AccWeek; break;
-                case VirtualMeterBL.Properties.AccumulationMonth: acc = this.AccMonth; break;
-                case VirtualMeterBL.Properties.AccumulationYear: acc = this.AccYear; break;
+                case VirtualMeterBL.Properties.Accumulator: acc = this.Accumulation; break;
+                case VirtualMeterBL.Properties.DailyAcc: acc = this.AccDay; break;
+                case VirtualMeterBL.Properties.WeeklyAcc: acc = this.AccWeek; break;
+                case VirtualMeterBL.Properties.MonthlyAcc: acc = this.AccMonth; break;
+                case VirtualMeterBL.Properties.YearlyAcc: acc = this.AccYear; break;
             }
 
             if (accUnit != null)
             {
-                acc = UnitBL.Convert(await AppLogic.ElreLioUtils.GetUnit((int)SYTAREX.Domain.Unit.Units.GALLON), accUnit, acc);
+                acc = UnitBL.Convert(await AppLogic.ElreLioUtils.GetUnit((int)SYTAREX.Domain.Unit.Units.Gallon), accUnit, acc);
                 string res = string.Format("{0:F" + this.VolumeDecimalPlaces.ToString() + "}", acc);
                 return res + " " + accUnit.Abbreviation;
             }
@@ -279,7 +279,7 @@ namespace ElreLio.Models
         {
             if (this.FlowUnit != null)
             {
-                double val = UnitBL.Convert(await AppLogic.ElreLioUtils.GetUnit((int)SYTAREX.Domain.Unit.Units.GPM), await AppLogic.ElreLioUtils.GetUnit((int)this.FlowUnit), this.Flow);
+                double val = UnitBL.Convert(await AppLogic.ElreLioUtils.GetUnit((int)SYTAREX.Domain.Unit.Units.GallonPerMinute), await AppLogic.ElreLioUtils.GetUnit((int)this.FlowUnit), this.Flow);
                 return string.Format("{0:F" + this.FlowDecimalPlaces.ToString() + "}", val);
             }
             else
@@ -297,18 +297,18 @@ namespace ElreLio.Models
             double acc = 0.0;
             switch (p)
             {
-                case VirtualMeterBL.Properties.Accumulation: acc = this.Accumulation; break;
-                case VirtualMeterBL.Properties.AccumulationDay: acc = this.AccDay; break;
-                case VirtualMeterBL.Properties.AccumulationWeek: acc = this.AccWeek; break;
-                case VirtualMeterBL.Properties.AccumulationMonth: acc = this.AccMonth; break;
-                case VirtualMeterBL.Properties.AccumulationYear: acc = this.AccYear; break;
+                case VirtualMeterBL.Properties.Accumulator: acc = this.Accumulation; break;
+                case VirtualMeterBL.Properties.DailyAcc: acc = this.AccDay; break;
+                case VirtualMeterBL.Properties.WeeklyAcc: acc = this.AccWeek; break;
+                case VirtualMeterBL.Properties.MonthlyAcc: acc = this.AccMonth; break;
+                case VirtualMeterBL.Properties.YearlyAcc: acc = this.AccYear; break;
             }
 
             // A VolumeUnit of 0 means no unit, so the raw gallon figure is returned without
             // rounding.
             if (this.VolumeUnit != 0)
             {
-                acc = UnitBL.Convert(await AppLogic.ElreLioUtils.GetUnit((int)SYTAREX.Domain.Unit.Units.GALLON), await AppLogic.ElreLioUtils.GetUnit(this.VolumeUnit), acc);
+                acc = UnitBL.Convert(await AppLogic.ElreLioUtils.GetUnit((int)SYTAREX.Domain.Unit.Units.Gallon), await AppLogic.ElreLioUtils.GetUnit(this.VolumeUnit), acc);
                 string res = string.Format("{0:F" + this.VolumeDecimalPlaces.ToString() + "}", acc);
                 return res;
             }
@@ -344,7 +344,7 @@ namespace ElreLio.Models
         /// </summary>
         public ElementLinkModel GetEntityLink()
         {
-            return new ElementLinkModel(Id, Name, Desc, FormattedFlow, StatusImage, IccEntityType.VIRTUAL_METER, Latitude, Longitude);
+            return new ElementLinkModel(Id, Name, Desc, FormattedFlow, StatusImage, IccEntityType.VirtualMeter, Latitude, Longitude);
         }
         public string BaseClass
         {
@@ -360,10 +360,10 @@ namespace ElreLio.Models
             get
             {
                 if (authority != null)
-                    return (Role.AccessType)authority.Value >= Role.AccessType.operate;
-                Role.AccessType access = User.GetUserAuthority(Role.Authorities.ADMIN_USERS, fieldUnitId, hardwareId: IccEntityType.VIRTUAL_METER, objId: this.Id);
+                    return (Role.AccessType)authority.Value >= Role.AccessType.Operate;
+                Role.AccessType access = User.GetUserAuthority(Role.Authorities.IODefAccess, fieldUnitId, 0, IccEntityType.None, IccEntityType.VirtualMeter, this.Id);
                 authority = (int)access;
-                if (access >= Role.AccessType.operate)
+                if (access >= Role.AccessType.Operate)
                     return true;
                 else
                     return false;
@@ -374,10 +374,10 @@ namespace ElreLio.Models
             get
             {
                 if (authority != null)
-                    return (Role.AccessType)authority.Value >= Role.AccessType.edit;
-                Role.AccessType access = User.GetUserAuthority(Role.Authorities.ADMIN_USERS, fieldUnitId, hardwareId: IccEntityType.VIRTUAL_METER, objId: this.Id);
+                    return (Role.AccessType)authority.Value >= Role.AccessType.EditAll;
+                Role.AccessType access = User.GetUserAuthority(Role.Authorities.IODefAccess, fieldUnitId, 0, IccEntityType.None, IccEntityType.VirtualMeter, this.Id);
                 authority = (int)access;
-                if (access >= Role.AccessType.edit)
+                if (access >= Role.AccessType.EditAll)
                     return true;
                 else
                     return false;

@@ -1,5 +1,5 @@
 using SYTAREX.Application;
-using SYTAREX.Application.CacheData;
+using static SYTAREX.Application.CacheData;
 using SYTAREX.Common;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
@@ -50,7 +50,7 @@ namespace ElreLio.Models
             {
                 actualETs = value;
 
-                Unit.Units etUnit = Unit.Units.MILIMETER;
+                Unit.Units etUnit = Unit.Units.Milimeter;
                 string etUnitAbbr = "mm";
                 int decimalPlaces = 2;
 
@@ -74,7 +74,7 @@ namespace ElreLio.Models
                         if (item == null)
                             continue;
 
-                        var val = Utilities.GetFormattedValueWithOptionalDecimalPlaces(UnitBL.Convert(Unit.Units.MILIMETER, etUnit, item.ET), decimalPlaces, etUnitAbbr);
+                        var val = Utilities.GetFormattedValueWithOptionalDecimalPlaces(UnitBL.Convert(Unit.Units.Milimeter, etUnit, item.ET), decimalPlaces, etUnitAbbr);
                         var txt = string.Format("{0}: {1}", item.Date.Date.ToShortDateString(), val);
                         actualETsStr.Add(txt);
                     }
@@ -96,7 +96,7 @@ namespace ElreLio.Models
             {
                 forcedETs = value;
 
-                Unit.Units etUnit = Unit.Units.MILIMETER;
+                Unit.Units etUnit = Unit.Units.Milimeter;
                 string etUnitAbbr = "mm";
                 int decimalPlaces = 2;
 
@@ -120,7 +120,7 @@ namespace ElreLio.Models
                         if (item == null)
                             continue;
 
-                        var val = Utilities.GetFormattedValueWithOptionalDecimalPlaces(UnitBL.Convert(Unit.Units.MILIMETER, etUnit, item.Value), decimalPlaces, etUnitAbbr);
+                        var val = Utilities.GetFormattedValueWithOptionalDecimalPlaces(UnitBL.Convert(Unit.Units.Milimeter, etUnit, item.Value), decimalPlaces, etUnitAbbr);
                         var txt = string.Format("{0}: {1}", item.Date.Date.ToShortDateString(), val);
                         compelETsStr.Add(txt);
                     }
@@ -144,7 +144,7 @@ namespace ElreLio.Models
             {
                 usedETs = value;
 
-                Unit.Units etUnit = Unit.Units.MILIMETER;
+                Unit.Units etUnit = Unit.Units.Milimeter;
                 string etUnitAbbr = "mm";
                 int decimalPlaces = 2;
 
@@ -169,7 +169,7 @@ namespace ElreLio.Models
                         if (item == null)
                             continue;
 
-                        var val = Utilities.GetFormattedValueWithOptionalDecimalPlaces(UnitBL.Convert(Unit.Units.MILIMETER, etUnit, item.Value), decimalPlaces, etUnitAbbr);
+                        var val = Utilities.GetFormattedValueWithOptionalDecimalPlaces(UnitBL.Convert(Unit.Units.Milimeter, etUnit, item.Value), decimalPlaces, etUnitAbbr);
                         var txt = string.Format("{0}: {1}", item.Date.Date.ToShortDateString(), val);
                         usedETsStr.Add(txt);
 
@@ -183,7 +183,7 @@ namespace ElreLio.Models
 
                 if (lastSample != null)
                 {
-                    var val = Utilities.GetFormattedValueWithOptionalDecimalPlaces(UnitBL.Convert(Unit.Units.MILIMETER, etUnit, lastSample.Value), decimalPlaces, etUnitAbbr);
+                    var val = Utilities.GetFormattedValueWithOptionalDecimalPlaces(UnitBL.Convert(Unit.Units.Milimeter, etUnit, lastSample.Value), decimalPlaces, etUnitAbbr);
                     LastUsedET = string.Format("{0}: {1}", lastSample.Date.Date.ToShortDateString(), val);
                 }
                 else
@@ -209,14 +209,14 @@ namespace ElreLio.Models
 
             // Status is a bit mask; any entry with the communication-failure bit set shows as
             // failed, and a null status counts as OK.
-            if ((ws.Status.GetValueOrDefault() & WeatherStation.CONST_COMM_FAIL) != 0)
+            if ((ws.Status.GetValueOrDefault() & (int)WeatherStation.StatusBits.CommFail) != 0)
             {
                 StatusText = IccDictionary.CommFail;
                 StatusImage = "ws_cf";
             }
             else
             {
-                StatusText = IccDictionary.StatusOK;
+                StatusText = SytarexDictionary.StatusOK;
                 StatusImage = "ws_ok";
             }
         }

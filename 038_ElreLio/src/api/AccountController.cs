@@ -1,11 +1,7 @@
-using ICC.App.Factory;
 using ElreLio.AppLogic;
 using System.Security.Claims;
 using System.Threading.Tasks;
 using System.Web.Http;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
-using Microsoft.Owin.Security.OAuth;
 using ClaimTypes = System.Security.Claims.ClaimTypes;
 using SYTAREX.Application;
 using System;

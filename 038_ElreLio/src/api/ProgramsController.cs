@@ -9,7 +9,7 @@ using SYTAREX.Service.Interfaces;
 using SYTAREX.Application;
 using ElreLio.AppLogic;
 using SYTAREX.Common;
-using SYTAREX.Domain.Role;
+using static SYTAREX.Domain.Role;
 using TrackableEntities.Client;
 using static SYTAREX.Domain.IrrigationGroup;
 
@@ -43,7 +43,7 @@ namespace ElreLio.api
             IrrigationProgram_SAL programsSal = new IrrigationProgram_SAL();
             // Lists programs in a short form through the lookup call with field unit 0.
             List<IrrProgLookupData> ips = await programsSal.GetLookupByFieldUnit(0);
-            if (programsSal.ErrorCode != IccServerErrorCodes.NoError)
+            if (programsSal.ErrorCode != SytarexServerErrorCodes.NoError)
                 return InternalServerError(new ApplicationException(programsSal.ErrorMessage));
 
             List<program> Programs = new List<program>();
@@ -74,16 +74,16 @@ namespace ElreLio.api
 
             await ElreLioUtils.PrepareCacheData();
             IrrigationProgram_SAL programsSal = new IrrigationProgram_SAL();
-            List<IrrigationProgram> irrPrograms = await programsSal.GetByFieldUnit(0);
+            List<IrrigationProgram> irrPrograms = await programsSal.GetByFieldUnit(0, false, true);
 
-            if (programsSal.ErrorCode != IccServerErrorCodes.NoError)
+            if (programsSal.ErrorCode != SytarexServerErrorCodes.NoError)
                 return InternalServerError(new ApplicationException(programsSal.ErrorMessage));
 
-            Dictionary<int, FldUnitViewLookupData> mapFieldUnits = SYTAREX.Common.Utilities.List2Dic(programsSal.FieldUnits_Lookup);
-            Dictionary<int, MainLineLookupData> mapMainLine = SYTAREX.Common.Utilities.List2Dic(programsSal.MainLine_Lookup);
-            Dictionary<int, MeterLookupData> mapMeters = SYTAREX.Common.Utilities.List2Dic(programsSal.Meter_Lookup);
-            Dictionary<int, MeterLookupData> mapVMeters = SYTAREX.Common.Utilities.List2Dic(programsSal.VirtualMeter_Lookup);
-            Dictionary<int, FertPumpLookupData> mapFertPumps = SYTAREX.Common.Utilities.List2Dic(programsSal.FertPump_Lookup);
+            Dictionary<int, FldUnitViewLookupData> mapFieldUnits = Utilities.List2Dic(programsSal.FieldUnits_Lookup);
+            Dictionary<int, MainLineLookupData> mapMainLine = Utilities.List2Dic(programsSal.MainLine_Lookup);
+            Dictionary<int, MeterLookupData> mapMeters = Utilities.List2Dic(programsSal.Meter_Lookup);
+            Dictionary<int, MeterLookupData> mapVMeters = Utilities.List2Dic(programsSal.VirtualMeter_Lookup);
+            Dictionary<int, FertPumpLookupData> mapFertPumps = Utilities.List2Dic(programsSal.FertPump_Lookup);
 
             List<Program> Programs = new List<Program>();            
             List<ProgramFert> AllFerts = new List<ProgramFert>();
@@ -473,7 +473,7 @@ namespace ElreLio.api
                 }
 
                 // Depth updates require Admin access on the program.
-                if (GetAccessType(ip) != AccessType.Admin)
+                if (GetAccessType(ip) != AccessType.EditAll)
                 {
                     Errors err = new Errors();
                     err.id = sp.id > 0 ? sp.id : sp.programId;
@@ -624,10 +624,10 @@ namespace ElreLio.api
             if (irrPrograms == null || irrPrograms.Count == 0)
                 return BadRequest("No program found");
 
-            Dictionary<int, MainLineLookupData> mapMainLines = SYTAREX.Common.Utilities.List2Dic(progSal.MainLine_Lookup);
-            Dictionary<int, MeterLookupData> mapMeters = SYTAREX.Common.Utilities.List2Dic(progSal.Meter_Lookup);
-            Dictionary<int, MeterLookupData> mapVMeters = SYTAREX.Common.Utilities.List2Dic(progSal.VirtualMeter_Lookup);
-            Dictionary<int, FertPumpLookupData> mapFertPumps = SYTAREX.Common.Utilities.List2Dic(progSal.FertPump_Lookup);
+            Dictionary<int, MainLineLookupData> mapMainLines = Utilities.List2Dic(progSal.MainLine_Lookup);
+            Dictionary<int, MeterLookupData> mapMeters = Utilities.List2Dic(progSal.Meter_Lookup);
+            Dictionary<int, MeterLookupData> mapVMeters = Utilities.List2Dic(progSal.VirtualMeter_Lookup);
+            Dictionary<int, FertPumpLookupData> mapFertPumps = Utilities.List2Dic(progSal.FertPump_Lookup);
 
             ChangeTrackingCollection<IrrigationProgram> modifiedIrrigationPrograms = new ChangeTrackingCollection<IrrigationProgram>(irrPrograms);
             Dictionary<int, IrrigationProgram> mapIrrigationPrograms = new Dictionary<int, IrrigationProgram>(); 
@@ -656,7 +656,7 @@ namespace ElreLio.api
                 AccessType access = GetAccessType(ip);
                 // Only Read and None are rejected, so User access is enough to change current
                 // values.
-                if (access == AccessType.Read || access == AccessType.None)
+                if (access == AccessType.ViewOnly || access == AccessType.None)
                 {
                     Errors err = new Errors();
                     err.id = ip.Id;
@@ -823,7 +823,7 @@ namespace ElreLio.api
 
                 //lets verify if the cmd is valid
                 //get cache unit
-                Unit uLitre = SYTAREX.Application.CacheData.Cache.GetUnit((int)UnitTypes.Litre);
+                Unit uLitre = SYTAREX.Application.CacheData.Cache.GetUnit((int)Unit.Units.Liter);
                 //get meter
                 MeterLookupData meterLookupData = null;
                 if (ip.MainLineId > 0 && mapMainLines.ContainsKey(ip.MainLineId))
@@ -1087,17 +1087,17 @@ namespace ElreLio.api
 
             IrrigationProgram ip = await progSal.Get(programid, true, false);
 
-            if (progSal.ErrorCode != IccServerErrorCodes.NoError)
+            if (progSal.ErrorCode != SytarexServerErrorCodes.NoError)
                 return InternalServerError(new ApplicationException(progSal.ErrorMessage));
 
             if (ip == null)
                 return NotFound();
 
             AccessType access = GetAccessType(ip);
-            if (access == AccessType.User || access == AccessType.Admin)
+            if (access == AccessType.Operate || access == AccessType.EditAll)
             {
                 // Starting irrigation needs User or Admin access on the program.
-                await progSal.Irrigate(programid);
+                await progSal.Irrigate(programid, IrrigationGroup.IrrigationCommandType.IrrigateNow);
                 return Ok();
             }
 
@@ -1123,14 +1123,14 @@ namespace ElreLio.api
            
             IrrigationProgram ip = await progSal.Get(programid, true, false);
 
-            if (progSal.ErrorCode != IccServerErrorCodes.NoError)
+            if (progSal.ErrorCode != SytarexServerErrorCodes.NoError)
                 return InternalServerError(new ApplicationException(progSal.ErrorMessage));
 
             if (ip == null)
                 return NotFound();
 
             AccessType access = GetAccessType(ip);
-            if (access == AccessType.User || access == AccessType.Admin)
+            if (access == AccessType.Operate || access == AccessType.EditAll)
             {
                 // Clearing the alarm needs User or Admin access. irrigateDebts is passed through
                 // to ResetAlarm unchanged.
@@ -1155,14 +1155,14 @@ namespace ElreLio.api
                 outputId = valve.OutputId;
                 outputType = (IccEntityType)valve.OutputType;
             }
-            int authority = UserBL.GetUserAuthority(CurrentUser.User, this.userRolesDic, this.userDomainsDic, Authorities.ProgramControl, ip.FieldUnitId, ip.MainLineId, IccEntityType.IrrigationProgram, outputType, outputId);
+            int authority = UserBL.GetUserAuthority(CurrentUser.User, this.userRolesDic, this.userDomainsDic, Authorities.IrrProgramDefAccess, ip.FieldUnitId, ip.MainLineId, IccEntityType.IrrigationProgram, outputType, outputId);
 
-            if (authority >= (int)AccessType.Admin)
-                return AccessType.Admin;
-            else if (authority >= (int)AccessType.User)
-                return AccessType.User;
-            else if (authority >= (int)AccessType.Read)
-                return AccessType.Read;
+            if (authority >= (int)AccessType.EditAll)
+                return AccessType.EditAll;
+            else if (authority >= (int)AccessType.Operate)
+                return AccessType.Operate;
+            else if (authority >= (int)AccessType.ViewOnly)
+                return AccessType.ViewOnly;
 
             return AccessType.None;
         }
@@ -1242,11 +1242,11 @@ namespace ElreLio.api
             if (irrPrograms == null || irrPrograms.Count == 0)
                 return BadRequest("No program found");
 
-            Dictionary<int, MainLineLookupData> mapMainLine = SYTAREX.Common.Utilities.List2Dic(progSal.MainLine_Lookup);
-            Dictionary<int, MeterLookupData> mapMeters = SYTAREX.Common.Utilities.List2Dic(progSal.Meter_Lookup);
-            Dictionary<int, MeterLookupData> mapVMeters = SYTAREX.Common.Utilities.List2Dic(progSal.VirtualMeter_Lookup);
-            Dictionary<int, FertPumpLookupData> mapFertPumps = SYTAREX.Common.Utilities.List2Dic(progSal.FertPump_Lookup);
-            Dictionary<int, DigitalOutputLookupData> mapValvess = SYTAREX.Common.Utilities.List2Dic(progSal.DOsLookup);
+            Dictionary<int, MainLineLookupData> mapMainLine = Utilities.List2Dic(progSal.MainLine_Lookup);
+            Dictionary<int, MeterLookupData> mapMeters = Utilities.List2Dic(progSal.Meter_Lookup);
+            Dictionary<int, MeterLookupData> mapVMeters = Utilities.List2Dic(progSal.VirtualMeter_Lookup);
+            Dictionary<int, FertPumpLookupData> mapFertPumps = Utilities.List2Dic(progSal.FertPump_Lookup);
+            Dictionary<int, DigitalOutputLookupData> mapValvess = Utilities.List2Dic(progSal.DOsLookup);
 
             ChangeTrackingCollection<IrrigationProgram> modifiedIrrigationPrograms = new ChangeTrackingCollection<IrrigationProgram>(irrPrograms);
             Dictionary<int, IrrigationProgram> mapIrrigationPrograms = new Dictionary<int, IrrigationProgram>();
@@ -1273,7 +1273,7 @@ namespace ElreLio.api
                 bool updateIrrigationProgram = false;
 
                 //verify authorization
-                if (GetAccessType(ip) != AccessType.Admin)
+                if (GetAccessType(ip) != AccessType.EditAll)
                 {
                     Errors err = new Errors();
                     err.id = ip.Id;
@@ -1322,9 +1322,9 @@ namespace ElreLio.api
                 if (sip.DaysIntervalType != null)
                 {
                     if (sip.DaysIntervalType == IrrigationDaysTypes.DaysInterval)
-                        ip.IrrigationGroup.DayInterval = (byte)IrrigationGroup.DaysIntervalType.DaysInterval;
+                        ip.IrrigationGroup.DayInterval = (byte)IrrigationProgramBL.IrrigationDaysType.Interval;
                     else if (sip.DaysIntervalType == IrrigationDaysTypes.DaysOfWeeks)
-                        ip.IrrigationGroup.DayInterval = (byte)IrrigationGroup.DaysIntervalType.DaysOfWeek;
+                        ip.IrrigationGroup.DayInterval = (byte)IrrigationProgramBL.IrrigationDaysType.WeekDays;
                     else
                     {
                         Errors err = new Errors();
@@ -1341,7 +1341,7 @@ namespace ElreLio.api
                 // request therefore works.
                 if (sip.DaysInterval != null)
                 {
-                    if (ip.IrrigationGroup.DayInterval == (byte)IrrigationGroup.DaysIntervalType.DaysInterval)
+                    if (ip.IrrigationGroup.DayInterval == (byte)IrrigationProgramBL.IrrigationDaysType.Interval)
                     {
                         if (sip.DaysInterval >= 0 && sip.DaysInterval <= 60)
                             ip.IrrigationGroup.IrrigationDays = sip.DaysInterval.Value;
@@ -1368,7 +1368,7 @@ namespace ElreLio.api
 
                 if (sip.IrrigationDaysOfWeek != null)
                 {
-                    if (ip.IrrigationGroup.DayInterval == (byte)IrrigationGroup.DaysIntervalType.DaysOfWeek)
+                    if (ip.IrrigationGroup.DayInterval == (byte)IrrigationProgramBL.IrrigationDaysType.WeekDays)
                     {
                         // The days-of-week value is a bit mask with an upper limit of 0x3FFF,
                         // which is 14 bits.
@@ -1826,7 +1826,7 @@ namespace ElreLio.api
                     }
                 }
 
-                Unit uLitre = SYTAREX.Application.CacheData.Cache.GetUnit((int)UnitTypes.Litre);
+                Unit uLitre = SYTAREX.Application.CacheData.Cache.GetUnit((int)Unit.Units.Liter);
 
                 // This is the final range check after all assignments. Each quantity is checked
                 // only if it was actually modified in this request, so values already stored that

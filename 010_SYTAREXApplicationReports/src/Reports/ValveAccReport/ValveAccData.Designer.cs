@@ -362,7 +362,7 @@ namespace SYTAREX.Application.Reports.Reports.ValveAccReport {
                 private void InitExpressions() {
                     this.ValveNameColumn.Expression = "Parent(Valve_AccData).Name";
                     this.HasQuantityColumn.Expression = "Parent(Valve_AccData).HasQuantity";
-                    this.HasFert4Column.Expression = "Parent(Valve_AccData).HasFert3";
+                    this.HasFert4Column.Expression = "Parent(Valve_AccData).HasFert4";
                     this.HasFert4QuantityColumn.Expression = "Parent(Valve_AccData).HasFert4Quantity";
                     this.HasFert3Column.Expression = "Parent(Valve_AccData).HasFert3";
                     this.HasFert3QuantityColumn.Expression = "Parent(Valve_AccData).HasFert3Quantity";

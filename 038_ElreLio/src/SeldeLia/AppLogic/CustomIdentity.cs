@@ -23,7 +23,7 @@ namespace SeldeLia.AppLogic
                 user.PasswordStatus = userService.PasswordStatus;
                 if (u != null)
                 {
-                    if (user.LoginStatus == LoginStatus.Success)
+                    if (user.LoginStatus == LoginStatus.OK)
                         user.IsAuthenticated = true;
                     user.Name = userName;
                     user.UserId = u.Id;

@@ -1,0 +1,200 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using OxyPlot.Series;
+using SYTAREX.Common;
+using SYTAREX.Domain;
+using SYTAREX.Service.Interfaces;
+using SYTAREX.Service.Interfaces.DataEntities;
+using SYTAREX.Service.Interfaces.ReportDef;
+using SYTAREX.Service.Interfaces.ReportDef.ChartReport;
+using Xunit;
+
+namespace SYTAREX.Application.Reports.Tests
+{
+    /// <summary>
+    /// Reports built through their own Manage*Report classes from data the fake server holds, and
+    /// written to a file. One class, so the shared ServiceHelper.ServiceFactory and caches are never
+    /// set by two tests at once.
+    /// </summary>
+    public class ReportTests : IDisposable
+    {
+        private static readonly DateTime Day1 = new DateTime(2024, 3, 1);
+        private readonly FakeServer server = new FakeServer();
+        private readonly string file = Path.GetTempFileName();
+
+        public ReportTests()
+        {
+            var cache = new CacheData();
+            cache.BuildData(new List<Unit>
+            {
+                new Unit { Id = (int)Unit.Units.Liter, A = 1, Abbreviation = "L" },
+                new Unit { Id = (int)Unit.Units.CubicMeter, A = 0.001, Abbreviation = "m3" },
+            });
+            CacheData.Cache = cache;
+            new ProjectBL(new Project { Name = "Demo" });
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+            File.Delete(file);
+        }
+
+        private static ReportTimeScopeDef TwoDays() => new ReportTimeScopeDef
+        {
+            DateRange = ReportTimeScopeDef.DateRanges.Custom,
+            FirstTime = Day1,
+            LastTime = Day1.AddDays(2).AddMilliseconds(-1),
+        };
+
+        /// <summary>
+        /// The rows of one data source in the CSV that the report's Excel export writes.
+        /// </summary>
+        private List<string[]> Rows(string dataSource)
+        {
+            var lines = File.ReadAllLines(file).Select(l => l.Split(',')).ToList();
+            int start = lines.FindIndex(l => l.Length == 1 && l[0] == dataSource);
+            Assert.True(start >= 0, dataSource + " missing from the export");
+            return lines.Skip(start + 1).TakeWhile(l => l.Length > 1).ToList();
+        }
+
+        private static string Cell(List<string[]> rows, string[] row, string column) => row[Array.IndexOf(rows[0], column)];
+
+        [Fact]
+        public async Task ValveAccumulation_SumsEachDaysDeltas_AndCarriesTheAccumulatorIntoCubicMeters()
+        {
+            server.Answer<ICropTypeService>("GetData", request => new CropTypeResponse { LookupDataList = new List<LookupData>() });
+            server.Answer<IFertTypeService>("GetData", request => new FertTypeResponse { FertTypes = new List<FertType>() });
+            server.Answer<ILogAccumulationHistroryService>("GetData", request => new LogAccumulationHistroryResponse
+            {
+                DOs = new List<DigitalOutputLookupData> { new DigitalOutputLookupData { Id = 5, Name = "V5" } },
+                ValvesAccumulation = new List<HistoryValveAccumulation>
+                {
+                    new HistoryValveAccumulation { Id = 1, ValveId = 5, Time = Utilities.GetUTC(Day1.AddHours(6)), DeltaQuantity = 1000, AccQuantity = 1000, DeltaTime = 600, AccTime = 600 },
+                    new HistoryValveAccumulation { Id = 2, ValveId = 5, Time = Utilities.GetUTC(Day1.AddHours(8)), DeltaQuantity = 250, AccQuantity = 1250, DeltaTime = 60, AccTime = 660 },
+                },
+            });
+            var def = new ValveAccReportDef
+            {
+                TimeScope = TwoDays(),
+                TimeResolution = (int)ReportTimeReolution.Daily,
+                Sections = new List<ValveAccReportDef.ValveReportSection> { new ValveAccReportDef.ValveReportSection { Id = 1, ContentType = (int)IccEntityType.DigitalOutput, ShowElements = true, ShowItemWithoutData = true } },
+                SectionItems = new List<ValveAccReportDef.SectionItem> { new ValveAccReportDef.SectionItem { SectionId = 1, Id = 5, ItemType = (int)IccEntityType.DigitalOutput } },
+            };
+
+            using (var report = new ManageValveAccReport(def))
+            {
+                await report.RunReport(CancellationToken.None);
+                report.GetExcel(file);
+            }
+
+            var rows = Rows("ValveAcc");
+            Assert.Equal(3, rows.Count);
+            Assert.Equal(new[] { "1.25", "0" }, rows.Skip(1).Select(r => Cell(rows, r, "Quantity")));
+            Assert.Equal(new[] { "1.25", "1.25" }, rows.Skip(1).Select(r => Cell(rows, r, "QuantityAccumulator")));
+            Assert.Equal(new[] { "660", "0" }, rows.Skip(1).Select(r => Cell(rows, r, "Duration")));
+            Assert.Contains(File.ReadAllLines(file), l => l.StartsWith("ProjectName,Demo"));
+        }
+
+        [Fact]
+        public async Task MeterAccumulation_GivesAPeriodWithoutReadingsThePreviousAccumulator()
+        {
+            server.Answer<ILogAccumulationHistroryService>("GetData", request => new LogAccumulationHistroryResponse
+            {
+                Meters = new List<MeterLookupData> { new MeterLookupData { Id = 7, Name = "M7" } },
+                MetersAccumulation = new List<HistoryMeterAccumulation>
+                {
+                    new HistoryMeterAccumulation { Id = 1, EntityId = 7, EntityType = (int)IccEntityType.MeterDI, Time = Utilities.GetUTC(Day1.AddHours(5)), Delta = 2000, Accumulator = 52000 },
+                },
+            });
+            var def = new MeterAccReportDef
+            {
+                TimeScope = TwoDays(),
+                TimeResolution = (int)ReportTimeReolution.Daily,
+                Sections = new List<MeterAccReportDef.MeterReportSection> { new MeterAccReportDef.MeterReportSection { Id = 1, ContentType = (int)IccEntityType.MeterDI, ShowElements = true } },
+                SectionItems = new List<MeterAccReportDef.SectionItem> { new MeterAccReportDef.SectionItem { SectionId = 1, Id = 7, ItemType = (int)IccEntityType.MeterDI } },
+            };
+
+            using (var report = new ManageMeterAccReport(def))
+            {
+                await report.RunReport(CancellationToken.None);
+                report.GetExcel(file);
+            }
+
+            var rows = Rows("MeterAcc");
+            Assert.Equal(new[] { "2", "0" }, rows.Skip(1).Select(r => Cell(rows, r, "Quantity")));
+            Assert.Equal(new[] { "52", "52" }, rows.Skip(1).Select(r => Cell(rows, r, "QuantityAccumulator")));
+            var entity = Rows("Entity");
+            Assert.Equal("M7", Cell(entity, entity[1], "Name"));
+        }
+
+        [Fact]
+        public async Task EventReport_WritesEachEventWithItsTypeAndTimes()
+        {
+            server.Answer<IEventTypeService>("GetData", request => new EventTypeResponse
+            {
+                EventTypes = new List<EventType> { new EventType { Id = 3, IccId = 10, Name = "User login", UserAction = true } },
+            });
+            server.Answer<IEventLogService>("GetData", request => new EventLogResponse
+            {
+                EventLogs = new List<EventLog>
+                {
+                    new EventLog { Id = 1, EventType = 10, LogTime = Utilities.GetUTC(Day1.AddHours(9)), StartTime = Utilities.GetUTC(Day1.AddHours(9)) },
+                    new EventLog { Id = 2, EventType = 10, LogTime = Utilities.GetUTC(Day1.AddHours(10)), StartTime = Utilities.GetUTC(Day1.AddHours(10)) },
+                },
+            });
+            var def = new EventReportDef { TimeScope = TwoDays() };
+
+            using (var report = new ManageEventReport(def))
+            {
+                await report.RunReport(CancellationToken.None);
+                report.GetExcel(file);
+            }
+
+            var request = (EventLogRequest)server.Calls.Single(c => c.Key == "IEventLogService.GetData").Value;
+            Assert.Equal(Utilities.GetUTC(Day1), request.FromTime);
+            var rows = Rows("Events");
+            Assert.Equal(new[] { Day1.AddHours(9).ToString(), Day1.AddHours(10).ToString() }, rows.Skip(1).Select(r => Cell(rows, r, "StartTime")));
+            Assert.All(rows.Skip(1), r => Assert.Equal("3", Cell(rows, r, "EventTypeId")));
+            Assert.All(rows.Skip(1), r => Assert.Equal("True", Cell(rows, r, "UserAction")));
+        }
+
+        [Fact]
+        public async Task Chart_DrawsEachSampleOfAChannel_HeldFlatUntilTheNext()
+        {
+            var start = DateTime.Today.AddHours(-3);
+            server.Answer<IChartService>("GetChartData", request => new ChartResponse
+            {
+                ChartElements = new List<ChartElement> { new ChartElement { ElementId = 4, ElementType = IccEntityType.AnalogInput } },
+                AnalogInputs = new List<SensorLookupData> { new SensorLookupData { Id = 4, Name = "Pressure", Minimum = 0, Maximum = 10 } },
+                HistoryData = new Dictionary<int, List<ChartPointData>>
+                {
+                    [0] = new List<ChartPointData>
+                    {
+                        new ChartPointData { Time = Utilities.GetUTC(start), Value = 2 },
+                        new ChartPointData { Time = Utilities.GetUTC(start.AddHours(1)), Value = 12 },
+                    },
+                },
+            });
+            var chart = new ManageChart();
+            chart.CreateModel();
+
+            await chart.LoadChartData(start, DateTime.Now, new List<ChartElement> { new ChartElement { ElementId = 4, ElementType = IccEntityType.AnalogInput } }, CancellationToken.None);
+
+            var series = Assert.IsAssignableFrom<LineSeries>(Assert.Single(chart.Model.Series));
+            Assert.Equal("Pressure", series.Title);
+            Assert.Equal(new double[] { 2, 2, 12, 12 }, series.Points.Select(p => p.Y));
+            Assert.Equal(12, chart.Model.Axes[1].Maximum);
+        }
+
+        [Fact]
+        public void AReportWhoseTemplateIsMissing_FailsWhenCreated()
+        {
+            Assert.Throws<ArgumentException>(() => new ManageReport("Saved", "NoSuchReport.NoSuchReport"));
+        }
+    }
+}

@@ -87,11 +87,11 @@ namespace SYTAREX.External.WS.AI
 
             if (PART_USE_AI.IsChecked.GetValueOrDefault() && FUId != 0)
             {
-                aisList = await new AnalogInputSAL().GetLookup(fid: fuid);
+                aisList = await new AnalogInputSAL().GetLookup(fuid);
             }
             else if ( PART_USE_CalcAI.IsChecked.GetValueOrDefault() )
             {
-                aisList = await new CalcValueSAL().GetLookup(SytarexEntityType.ANALOGCALCVAL);
+                aisList = await new CalcValueSAL().GetLookup(IccEntityType.CalcValueAnalog);
             }
 
             // AIsList has no setter, so the binding only learns of a new list through this
@@ -186,13 +186,13 @@ namespace SYTAREX.External.WS.AI
             // the stored names stay unchanged, yet the dialog still closes as confirmed.
             if (PART_USE_AI.IsChecked.GetValueOrDefault() && aiItem != null && fuItem != null)
             {
-                driver.DriverPars.ElementType = SytarexEntityType.ANALOGINPUT;
+                driver.DriverPars.ElementType = IccEntityType.AnalogInput;
                 driver.DriverPars.AIName = aiItem.Name;
                 driver.DriverPars.FieldUnitName = fuItem.Name;
             }
             else if ( PART_USE_CalcAI.IsChecked.GetValueOrDefault() && aiItem != null  )
             {
-                driver.DriverPars.ElementType = SytarexEntityType.ANALOGCALCVAL;
+                driver.DriverPars.ElementType = IccEntityType.CalcValueAnalog;
                 driver.DriverPars.AIName = aiItem.Name;
             }
 
@@ -229,7 +229,7 @@ namespace SYTAREX.External.WS.AI
 
                 // Radiobuttons pattern
 
-                if (driver.DriverPars.ElementType == SytarexEntityType.ANALOGCALCVAL)
+                if (driver.DriverPars.ElementType == IccEntityType.CalcValueAnalog)
                 {
                     // Setting IsChecked in code raises no Click, so the calculated-value list is
                     // loaded here directly; in analog-input mode the FUId setter starts the load.

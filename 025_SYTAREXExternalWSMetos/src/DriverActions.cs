@@ -15,9 +15,7 @@ using SAL = SYTAREX.Application;
 using SYTAREX.Application;
 using SYTAREX.Application.Helper;
 using SYTAREX.Domain;
-using SYTAREX.Application.Parameters;
 using System.Linq;
-using SYTAREX.Application.BL;
 using SYTAREX.Common;
 
 namespace SYTAREX.External.WS.Metos
@@ -156,6 +154,7 @@ namespace SYTAREX.External.WS.Metos
             Dictionary<DateTime, double> mapDateToRain = new Dictionary<DateTime, double>();
             if (driver.DriverPars.UseNewAPI)
             {
+                string apiAddress = string.IsNullOrEmpty(driver.DriverPars.ServerAddress) ? "https://api.fieldclimate.com" : driver.DriverPars.ServerAddress.TrimEnd('/');
                 DateTime requestDate = DateTime.Now;
                 string dateRfc1123 = requestDate.ToUniversalTime().ToString("R", CultureInfo.InvariantCulture);
 
@@ -165,7 +164,7 @@ namespace SYTAREX.External.WS.Metos
                 string signature = GenerateHmacSHA256Signature(contentToSign, privateKey);
                 signature = signature.ToLower().Trim();
                 string authorizationString = "hmac " + publicKey + ":" + signature;
-                string jsonData = getDataAPI(path, authorizationString, requestDate);
+                string jsonData = getDataAPI(apiAddress, path, authorizationString, requestDate);
 
                 try
                 {
@@ -268,7 +267,7 @@ namespace SYTAREX.External.WS.Metos
 
 
                                     DataLoggerData hd = new DataLoggerData();
-                                    hd.Type = SytarexEntityType.AI;
+                                    hd.Type = IccEntityType.AnalogInput;
                                     hd.Time = date1.ToUniversalTime();
                                     hd.Data = value;
                                     if (ais.ContainsKey(aiId))
@@ -377,7 +376,7 @@ namespace SYTAREX.External.WS.Metos
                             {
                                 int aiId = mapChannelToAI[1201];
                                 DataLoggerData hd = new DataLoggerData();
-                                hd.Type = SytarexEntityType.AI;
+                                hd.Type = IccEntityType.AnalogInput;
                                 hd.Time = (date ?? DateTime.UtcNow).ToUniversalTime();
                                 hd.Data = eto.GetValueOrDefault();
                                 if (ais.ContainsKey(aiId))
@@ -429,7 +428,7 @@ namespace SYTAREX.External.WS.Metos
                 signature = GenerateHmacSHA256Signature(contentToSign, privateKey);
                 signature = signature.ToLower().Trim();
                 authorizationString = "hmac " + publicKey + ":" + signature;
-                jsonData = postDataAPI(path, authorizationString, requestDate, "{ \"extra\": { \"model\": \"Evapotranspiration\"} }");
+                jsonData = postDataAPI(apiAddress, path, authorizationString, requestDate, "{ \"extra\": { \"model\": \"Evapotranspiration\"} }");
 
                 try
                 {
@@ -554,7 +553,7 @@ namespace SYTAREX.External.WS.Metos
                                         }
                                     }
                                     DataLoggerData hd = new DataLoggerData();
-                                    hd.Type = SytarexEntityType.AI;
+                                    hd.Type = IccEntityType.AnalogInput;
                                     hd.Time = date.ToUniversalTime();
                                     hd.Data = value;
                                     if (ais.ContainsKey(aiId))
@@ -635,11 +634,11 @@ namespace SYTAREX.External.WS.Metos
             }
         }
 
-        private string getDataAPI(string queryString, string authorizationString, DateTime date)
+        private string getDataAPI(string apiAddress, string queryString, string authorizationString, DateTime date)
         {
             try
             {
-                string url = "https://api.fieldclimate.com/v1" + queryString;
+                string url = apiAddress + "/v1" + queryString;
                 SytarexLogging.MainLogDebugMessage($"Sample weather station: {url}");
 
                 HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
@@ -663,11 +662,11 @@ namespace SYTAREX.External.WS.Metos
                 throw ex;
             }
         }
-        private string postDataAPI(string queryString, string authorizationString, DateTime date, string data)
+        private string postDataAPI(string apiAddress, string queryString, string authorizationString, DateTime date, string data)
         {
             try
             {
-                string url = "https://api.fieldclimate.com" + queryString;
+                string url = apiAddress + queryString;
                 SytarexLogging.MainLogDebugMessage($"Sample weather station: {url}");
 
                 HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);

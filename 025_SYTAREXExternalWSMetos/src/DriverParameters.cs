@@ -56,6 +56,25 @@ namespace SYTAREX.External.WS.Metos
 		/// </summary>
 		public string TextParameters => string.Format("{0}", StationID.ToString());
 
+		/// <summary>
+		/// Address of the cloud API that UseNewAPI reads (the GET paths go below its /v1). Empty
+		/// means the vendor's own address.
+		/// </summary>
+		private string serverAddress = string.Empty;
+
+		public string ServerAddress
+		{
+			get
+			{
+				return this.serverAddress;
+			}
+
+			set
+			{
+				this.serverAddress = value;
+			}
+		}
+
 		public bool UseNewAPI
 		{
 			get

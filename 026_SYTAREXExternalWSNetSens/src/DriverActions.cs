@@ -224,7 +224,7 @@ namespace SYTAREX.External.WS.NetSens
                             if (driver.DriverPars.ET != 0 && ais[driver.DriverPars.ET] != null)
                             {
                                 DataLoggerData historyItem = new DataLoggerData();
-                                historyItem.Type = SytarexEntityType.AI;
+                                historyItem.Type = IccEntityType.AnalogInput;
                                 historyItem.Time = time;
                                 historyItem.Data = et.GetValueOrDefault();
 
@@ -339,7 +339,7 @@ namespace SYTAREX.External.WS.NetSens
                             double totalValue = 0;
                             foreach (Misura m in sensor.Misura)
                             {
-                                DateTime time = DateTime.ParseExact(m.Data_ora, "yyyy-MM-dd HH:mm:ss", provider, DateTimeStyles.AdjustToUniversal);
+                                DateTime time = DateTime.ParseExact(m.Data + " " + m.Ora, "yyyy-MM-dd HH:mm:ss", provider, DateTimeStyles.AdjustToUniversal);
                                 time = time.ToLocalTime();
                                 fromTime = time;
                                 double value = double.Parse(m.Valore, provider);
@@ -364,7 +364,7 @@ namespace SYTAREX.External.WS.NetSens
                                         value = totalValue;
                                     }
                                     DataLoggerData historyItem = new DataLoggerData();
-                                    historyItem.Type = SytarexEntityType.AI;
+                                    historyItem.Type = IccEntityType.AnalogInput;
                                     historyItem.Time = time.ToUniversalTime();
                                     historyItem.Data = value;
                                     if (ais.ContainsKey(aiId))

@@ -380,7 +380,7 @@ namespace SYTAREX.External.WS.uManage
           info.Type = item.SensorType;
           info.RecordDate = DateTime.UtcNow;
 
-          if (item.SensorType == SytarexEntityType.ExternalFlag)
+          if (item.SensorType == IccEntityType.ExternalFlag)
           {
             info.BoolValue = item.SetValueAtBoolValue;
           }
@@ -405,7 +405,7 @@ namespace SYTAREX.External.WS.uManage
 
       foreach (var si in sensorsInfo)
       {
-        if (si.Type == SytarexEntityType.ExternalFlag)
+        if (si.Type == IccEntityType.ExternalFlag)
         {
           if (flags.ContainsKey(si.Id))
           {
@@ -414,7 +414,7 @@ namespace SYTAREX.External.WS.uManage
             {
               DataLoggerData item = new DataLoggerData 
               { 
-                Type = SytarexEntityType.ExternalFlag, 
+                Type = IccEntityType.ExternalFlag, 
                 Time = si.RecordDate, 
                 Data = si.BoolValue ? 1f : 0f, 
                 Id = si.Id 
@@ -440,7 +440,7 @@ namespace SYTAREX.External.WS.uManage
             {
               DataLoggerData item = new DataLoggerData 
               { 
-                Type = SytarexEntityType.AnalogInput, 
+                Type = IccEntityType.AnalogInput, 
                 Time = si.RecordDate, 
                 Data = si.DoubleValue 
               };
@@ -568,7 +568,7 @@ namespace SYTAREX.External.WS.uManage
             info.Type = item.SensorType;
             info.RecordDate = DateTime.UtcNow;
 
-            if (item.SensorType == SytarexEntityType.ExternalFlag)
+            if (item.SensorType == IccEntityType.ExternalFlag)
             {
               info.BoolValue = item.MaxDaysWithNoValueSetBoolValue;
             }

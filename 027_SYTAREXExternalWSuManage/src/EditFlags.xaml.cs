@@ -282,7 +282,7 @@ namespace SYTAREX.External.WS.uManage
             if (this.Flags != null)
             {
                 flag.AvailableFlags = this.AvailableFlags;
-                flag.SensorType = SytarexEntityType.BinarySensor;
+                flag.SensorType = IccEntityType.ExternalFlag;
                 this.Flags.Add(flag);
                 this.table.SelectedItem = flag;
                 this.table.ScrollIntoView(flag);
@@ -290,7 +290,7 @@ namespace SYTAREX.External.WS.uManage
             if (this.Sensors != null)
             {
                 flag.AvailableAIs = this.AvailableAIs;
-                flag.SensorType = SytarexEntityType.AnalogInput;
+                flag.SensorType = IccEntityType.AnalogInput;
                 this.Sensors.Add(flag);
                 this.table.SelectedItem = flag;
                 this.table.ScrollIntoView(flag);

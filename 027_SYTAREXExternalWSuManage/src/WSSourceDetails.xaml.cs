@@ -174,8 +174,8 @@ namespace SYTAREX.External.WS.uManage
                 SYTAREX.Application.AnalogInputSAL aiSal = new SYTAREX.Application.AnalogInputSAL();
                 SYTAREX.Application.ExternalFlagSAL fSal = new SYTAREX.Application.ExternalFlagSAL();
                 
-                taskAIs = aiSal.GetLookup();
-                taskFlags = fSal.GetLookup();
+                taskAIs = aiSal.GetLookup(0);
+                taskFlags = fSal.GetLookup(0);
 
                 uManageHelper helper = new uManageHelper();
                 // Any failure here is ignored, so the panel still opens offline. The series button
@@ -216,13 +216,13 @@ namespace SYTAREX.External.WS.uManage
             if (taskAIs == null)
             {
                 SYTAREX.Application.AnalogInputSAL aiSal = new SYTAREX.Application.AnalogInputSAL();
-                taskAIs = aiSal.GetLookup();
+                taskAIs = aiSal.GetLookup(0);
             }
 
             if (taskFlags == null)
             {
                 SYTAREX.Application.ExternalFlagSAL fSal = new SYTAREX.Application.ExternalFlagSAL();
-                taskFlags = fSal.GetLookup();
+                taskFlags = fSal.GetLookup(0);
             }
 
             EditFlags w = new EditFlags();
@@ -259,7 +259,7 @@ namespace SYTAREX.External.WS.uManage
             if (taskFlags == null)
             {
                 SYTAREX.Application.ExternalFlagSAL fSal = new SYTAREX.Application.ExternalFlagSAL();
-                taskFlags = fSal.GetLookup();
+                taskFlags = fSal.GetLookup(0);
             }
 
 	        EditFlags w = new EditFlags();

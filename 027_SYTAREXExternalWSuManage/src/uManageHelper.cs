@@ -1,9 +1,6 @@
 using SYTAREX.Application;
-using SYTAREX.Application.Calc;
 using SYTAREX.Common;
 using SYTAREX.External.WS.uManage.uManageService;
-using SYTAREX.UI;
-using SYTAREX.UI.Tree;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -173,7 +170,7 @@ namespace SYTAREX.External.WS.uManage
             }
             catch(Exception ex)
             {
-                Utilities.Log(ex.ToString());
+                Utilities.LogToTempFolder(ex.ToString());
                 throw ex;
             }
             return true;
@@ -213,7 +210,7 @@ namespace SYTAREX.External.WS.uManage
         {
             public int Id { get; set; }
 
-            public SytarexEntityType Type { get; set; }
+            public IccEntityType Type { get; set; }
 
             public DateTime RecordDate { get; set; }
 
@@ -225,7 +222,7 @@ namespace SYTAREX.External.WS.uManage
         /// <summary>
         /// דגימת חיישן
         /// </summary>
-        private List<SensorInfo> SampleSensor(Guid driverId, PublicServiceClient service, int sensorId, SytarexEntityType type, string remoteSensorId, DateTime firstTime, DateTime lastTime)
+        private List<SensorInfo> SampleSensor(Guid driverId, PublicServiceClient service, int sensorId, IccEntityType type, string remoteSensorId, DateTime firstTime, DateTime lastTime)
         {
             List<SensorInfo> sensorSampleList = new List<SensorInfo>();
             if (string.IsNullOrEmpty(remoteSensorId)) return null;
@@ -234,7 +231,7 @@ namespace SYTAREX.External.WS.uManage
             
 
             TimeSeriesDataResponse response = service.GetTimeSeriesData(nodeId, firstTime, lastTime, string.Empty);
-            if (response.Status == ResponseStatus.Success && response.DataValues != null && response.DataValues.Length > 0)
+            if (response.Status == ResponseStatus.Ok && response.DataValues != null && response.DataValues.Length > 0)
             {
                 TimeSeries series = response.DataValues[0];
                 double lastValue = double.NaN;
@@ -252,7 +249,7 @@ namespace SYTAREX.External.WS.uManage
                     sensorInfo.Id = sensorId;
                     sensorInfo.Type = type;
                     sensorInfo.RecordDate = currTime;
-                    if (type == SytarexEntityType.DO)
+                    if (type == IccEntityType.ExternalFlag)
                     {
                         sensorInfo.BoolValue = ((int)currValue) > 0;
                     }

@@ -42,7 +42,7 @@ namespace SYTAREX.External.WS.uManage
         private bool maxDaysWithNoValueSetBoolValue;
         private double maxDaysWithNoValueSetDoubleValue;
 
-        private SytarexEntityType sensorType;
+        private IccEntityType sensorType;
 
 
         [DataMember]
@@ -240,7 +240,7 @@ namespace SYTAREX.External.WS.uManage
         /// EditFlags sets BinarySensor for new flags and AnalogInput for new sensors.
         /// </summary>
         [DataMember]
-        public SytarexEntityType SensorType
+        public IccEntityType SensorType
         {
             get { return this.sensorType; }
             set 

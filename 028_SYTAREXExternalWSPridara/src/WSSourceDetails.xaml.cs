@@ -277,10 +277,10 @@ namespace SYTAREX.External.WS.Pridara
             this.lblServerURL.Text = IccDictionary.ServerAddress;
             this.lblStation.Text = IccDictionary.DriverDef_StationId;
             this.PART_ETAILabel.Text = IccDictionary.ET;
-            this.PART_Ch1AILabel.Text = IccDictionary.Temperature;
+            this.PART_Ch1AILabel.Text = SytarexDictionary.Temperature;
             this.PART_Ch2AILabel.Text = IccDictionary.Humidity;
-            this.PART_Ch3AILabel.Text = IccDictionary.WindSpeed;
-            this.PART_Ch4AILabel.Text = IccDictionary.WindDirection;
+            this.PART_Ch3AILabel.Text = SytarexDictionary.WindSpeed;
+            this.PART_Ch4AILabel.Text = SytarexDictionary.WindDirection;
             this.PART_Ch5AILabel.Text = IccDictionary.BarometicPressure;
             this.PART_Ch7AILabel.Text = IccDictionary.BatteryVoltage;
 
@@ -311,7 +311,7 @@ namespace SYTAREX.External.WS.Pridara
                 PART_LicenseCodeBtn.Visibility = System.Windows.Visibility.Visible;
             }
 
-            this.PART_SampleDelayLabel.Text = IccDictionary.IODef_VirtualAI_SampleDelay + " [ " + IccDictionary.Times_Minutes + " ]";
+            this.PART_SampleDelayLabel.Text = IccDictionary.IODef_VirtualAI_SampleDelay + " [ " + SytarexDictionary.Times_Minutes + " ]";
 
             this.PART_OKButton.Content = IccDictionary.OK;
             this.PART_CancelButton.Content = IccDictionary.Cancel;
@@ -430,7 +430,7 @@ namespace SYTAREX.External.WS.Pridara
                 PART_LicenseCode.IsReadOnly = true;
                 PART_LicenseCodeBtn.Visibility = System.Windows.Visibility.Hidden;
 
-                System.Windows.MessageBox.Show(Utils.GetWindow(this), IccDictionary.DriverActivated, IccDictionary.WeatherStationDef_Driver, MessageBoxButton.OK, MessageBoxImage.Information, MessageBoxResult.OK);
+                System.Windows.MessageBox.Show(Utils.GetWindow(this), IccDictionary.DriverActivated, SytarexDictionary.WeatherStationDef_Driver, MessageBoxButton.OK, MessageBoxImage.Information, MessageBoxResult.OK);
             }
             else
             {
@@ -438,7 +438,7 @@ namespace SYTAREX.External.WS.Pridara
                 PART_LicenseCode.IsReadOnly = false;
                 PART_LicenseCodeBtn.Visibility = System.Windows.Visibility.Visible;
 
-                System.Windows.MessageBox.Show(Utils.GetWindow(this), IccDictionary.InvalidDriverLicense, IccDictionary.WeatherStationDef_Driver, MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK);
+                System.Windows.MessageBox.Show(Utils.GetWindow(this), IccDictionary.InvalidDriverLicense, SytarexDictionary.WeatherStationDef_Driver, MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK);
             }
         }
 

@@ -1,3 +1,4 @@
+using MonoWcfTask;
 using SYTAREX.Service.Interfaces.Behaviours;
 using System;
 using System.ServiceModel;
@@ -74,6 +75,11 @@ namespace SYTAREX.Service.Helper
             if (!string.IsNullOrEmpty(sURI) && !sURI.ToLower().StartsWith("net.tcp://localhost"))
                 channelFactory.Endpoint.Behaviors.Add(new ZipBehaviour(true));
             SetMaximumGraphItems(channelFactory, int.MaxValue);
+            // Mono's WCF never completes an operation whose contract returns Task: there such a
+            // contract goes through its synchronous copy on the wire, with this factory's binding
+            // and behaviours (stubs/MonoWcfTask). On .NET Framework and .NET nothing changes.
+            if (Type.GetType("Mono.Runtime") != null && SyncContract.IsTaskBased(typeof(T)))
+                return TaskChannel.Create(channelFactory, address);
             T proxy = channelFactory.CreateChannel(address);
             return proxy;
         }

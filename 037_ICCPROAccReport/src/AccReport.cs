@@ -74,35 +74,35 @@ namespace ICCPRO_AccReport
                 // The report type's integer value is used as the definition ID. If no definition
                 // comes back, this is null, and the first use of it throws into the catch block
                 // below.
-                ReportDefinition reportDefinition = (await reportDefinitionSAL.Get((int)report)).FirstOrDefault();
+                ReportDefinition reportDefinition = await reportDefinitionSAL.Get((int)report);
 
                 Dictionary<string, MainLine> dictionaryMainLines = new Dictionary<string, MainLine>();
                 Dictionary<int, MainLine> mapMainLines = new Dictionary<int, MainLine>();
                 Dictionary<int, FertPump> mapFertPumps = new Dictionary<int, FertPump>();
 
                 MainLineSAL mainLinesSAL = new MainLineSAL();
-                List<MainLine> mainLines = await mainLinesSAL.GetAll(true);
-                if (mainLinesSAL.ErrorCode != SYTAREX.Service.Interfaces.IccServerErrorCodes.NoError)
+                List<MainLine> mainLines = await mainLinesSAL.GetAll();
+                if (mainLinesSAL.ErrorCode != SYTAREX.Service.Interfaces.SytarexServerErrorCodes.NoError)
                 {
-                    IccLogging.MainLogDebugMessage($@"{messageBase}Error receiving main lines (Code '{mainLinesSAL.ErrorCode}') ({messageDescription})");
+                    SytarexLogging.MainLogDebugMessage($@"{messageBase}Error receiving main lines (Code '{mainLinesSAL.ErrorCode}') ({messageDescription})");
                     return;
                 }
 
                 FertPumpSAL fertPumpsSAL = new FertPumpSAL();
-                List<FertPump> listFertPumps = await fertPumpsSAL.GetAll(true);
-                if (fertPumpsSAL.ErrorCode != SYTAREX.Service.Interfaces.IccServerErrorCodes.NoError)
+                List<FertPump> listFertPumps = await fertPumpsSAL.GetAll();
+                if (fertPumpsSAL.ErrorCode != SYTAREX.Service.Interfaces.SytarexServerErrorCodes.NoError)
                 {
-                    IccLogging.MainLogDebugMessage($@"{messageBase}Error receiving fert pumps (Code '{fertPumpsSAL.ErrorCode}') ({messageDescription})");
+                    SytarexLogging.MainLogDebugMessage($@"{messageBase}Error receiving fert pumps (Code '{fertPumpsSAL.ErrorCode}') ({messageDescription})");
                     return;
                 }
 
                 // A null list from the server is skipped, leaving the maps empty, so later lookups
                 // find nothing instead of throwing.
-                mainLines?.ForEach((m) => mapMainLines.Add(m.ID, m));
+                mainLines?.ForEach((m) => mapMainLines.Add(m.Id, m));
                 // Keys by name, so two main lines sharing a name throw here and stop the run. IDs
                 // must also be unique for the map above.
                 mainLines?.ForEach((m) => dictionaryMainLines.Add(m.Name, m));
-                listFertPumps?.ForEach((f) => mapFertPumps.Add(f.ID, f));
+                listFertPumps?.ForEach((f) => mapFertPumps.Add(f.Id, f));
 
                 // KeepData is set before Generate runs; the table sums read later come from
                 // ReportLoaderImpl.ReportResponse.
@@ -114,7 +114,7 @@ namespace ICCPRO_AccReport
                 await manageReport.Generate();
                 if (manageReport.ManageState != ManageStates.Complete)
                 {
-                    IccLogging.MainLogDebugMessage($@"{messageBase}Error generating the report (Code State '{manageReport.ManageState}') ({messageDescription})");
+                    SytarexLogging.MainLogDebugMessage($@"{messageBase}Error generating the report (Code State '{manageReport.ManageState}') ({messageDescription})");
                     return;
                 }
 
@@ -163,18 +163,18 @@ namespace ICCPRO_AccReport
                         switch (dataItems.NameItemData)
                         {
                             case "WaterQuantity":
-                                meterIndexes = MapMeterValues(mainLine.WaterMeter);
+                                meterIndexes = MapMeterValues(mainLine.MeterID);
                                 if (meterIndexes != null)
                                     System.IO.File.AppendAllText(fileName,
                                         GetReportLine(mainLine.Name, description, DateTime.Now, "WQ", meterIndexes.Quantity,
                                             meterIndexes.Accumulator), Encoding.UTF8);
                                 break;
                             case "FertQuantity1":
-                                if (HasFertQuantity(mainLine.ID, 1, mapMainLines, mapFertPumps))
+                                if (HasFertQuantity(mainLine.Id, 1, mapMainLines, mapFertPumps))
                                 {
                                     // HasFertQuantity has already confirmed the pump exists, so
                                     // GetFertPump will not return null here.
-                                    meterIndexes = MapMeterValues(GetFertPump(mainLine.ID, 1, mapMainLines, mapFertPumps).MeterID);
+                                    meterIndexes = MapMeterValues(GetFertPump(mainLine.Id, 1, mapMainLines, mapFertPumps).MeterID);
                                     if (meterIndexes != null)
                                         System.IO.File.AppendAllText(fileName,
                                             GetReportLine(mainLine.Name, description, DateTime.Now, "F1", meterIndexes.Quantity,
@@ -182,9 +182,9 @@ namespace ICCPRO_AccReport
                                 }
                                 break;
                             case "FertQuantity2":
-                                if (HasFertQuantity(mainLine.ID, 2, mapMainLines, mapFertPumps))
+                                if (HasFertQuantity(mainLine.Id, 2, mapMainLines, mapFertPumps))
                                 {
-                                    meterIndexes = MapMeterValues(GetFertPump(mainLine.ID, 2, mapMainLines, mapFertPumps).MeterID);
+                                    meterIndexes = MapMeterValues(GetFertPump(mainLine.Id, 2, mapMainLines, mapFertPumps).MeterID);
                                     if (meterIndexes != null)
                                         System.IO.File.AppendAllText(fileName,
                                             GetReportLine(mainLine.Name, description, DateTime.Now, "F2", meterIndexes.Quantity,
@@ -192,9 +192,9 @@ namespace ICCPRO_AccReport
                                 }
                                 break;
                             case "FertQuantity3":
-                                if (HasFertQuantity(mainLine.ID, 3, mapMainLines, mapFertPumps))
+                                if (HasFertQuantity(mainLine.Id, 3, mapMainLines, mapFertPumps))
                                 {
-                                    meterIndexes = MapMeterValues(GetFertPump(mainLine.ID, 3, mapMainLines, mapFertPumps).MeterID);
+                                    meterIndexes = MapMeterValues(GetFertPump(mainLine.Id, 3, mapMainLines, mapFertPumps).MeterID);
                                     if (meterIndexes != null)
                                         System.IO.File.AppendAllText(fileName,
                                             GetReportLine(mainLine.Name, description, DateTime.Now, "F3", meterIndexes.Quantity,
@@ -202,9 +202,9 @@ namespace ICCPRO_AccReport
                                 }
                                 break;
                             case "FertQuantity4":
-                                if (HasFertQuantity(mainLine.ID, 4, mapMainLines, mapFertPumps))
+                                if (HasFertQuantity(mainLine.Id, 4, mapMainLines, mapFertPumps))
                                 {
-                                    meterIndexes = MapMeterValues(GetFertPump(mainLine.ID, 4, mapMainLines, mapFertPumps).MeterID);
+                                    meterIndexes = MapMeterValues(GetFertPump(mainLine.Id, 4, mapMainLines, mapFertPumps).MeterID);
                                     if (meterIndexes != null)
                                         System.IO.File.AppendAllText(fileName,
                                             GetReportLine(mainLine.Name, description, DateTime.Now, "F4", meterIndexes.Quantity,
@@ -222,47 +222,47 @@ namespace ICCPRO_AccReport
                                     GetReportLine(mainLine.Name, description, DateTime.Now, "WT", value, 0), Encoding.UTF8);
                                 break;
                             case "FertTime1":
-                                if (HasFertTime(mainLine.ID, 1, mapMainLines, mapFertPumps))
+                                if (HasFertTime(mainLine.Id, 1, mapMainLines, mapFertPumps))
                                 {
                                     // This sum is filtered only by the pump's ID, with no main
                                     // line name. A pump shared by several lines gets the same
                                     // total on each line.
                                     value = GetSumByParametersTableDynamic(ReportLoaderImpl.ReportResponse.Tables[@"FertilizationBlock"],
                                         new string[] { "FertilizerID" },
-                                        new string[] { GetFertPump(mainLine.ID, 1, mapMainLines, mapFertPumps).ID.ToString() },
+                                        new string[] { GetFertPump(mainLine.Id, 1, mapMainLines, mapFertPumps).Id.ToString() },
                                         "TotalTimeToInSeconds");
                                     System.IO.File.AppendAllText(fileName,
                                         GetReportLine(mainLine.Name, description, DateTime.Now, "F1T", value, 0), Encoding.UTF8);
                                 }
                                 break;
                             case "FertTime2":
-                                if (HasFertTime(mainLine.ID, 2, mapMainLines, mapFertPumps))
+                                if (HasFertTime(mainLine.Id, 2, mapMainLines, mapFertPumps))
                                 {
                                     value = GetSumByParametersTableDynamic(ReportLoaderImpl.ReportResponse.Tables[@"FertilizationBlock"],
                                         new string[] { "FertilizerID" },
-                                        new string[] { GetFertPump(mainLine.ID, 2, mapMainLines, mapFertPumps).ID.ToString() },
+                                        new string[] { GetFertPump(mainLine.Id, 2, mapMainLines, mapFertPumps).Id.ToString() },
                                         "TotalTimeToInSeconds");
                                     System.IO.File.AppendAllText(fileName,
                                         GetReportLine(mainLine.Name, description, DateTime.Now, "F2T", value, 0), Encoding.UTF8);
                                 }
                                 break;
                             case "FertTime3":
-                                if (HasFertTime(mainLine.ID, 3, mapMainLines, mapFertPumps))
+                                if (HasFertTime(mainLine.Id, 3, mapMainLines, mapFertPumps))
                                 {
                                     value = GetSumByParametersTableDynamic(ReportLoaderImpl.ReportResponse.Tables[@"FertilizationBlock"],
                                         new string[] { "FertilizerID" },
-                                        new string[] { GetFertPump(mainLine.ID, 3, mapMainLines, mapFertPumps).ID.ToString() },
+                                        new string[] { GetFertPump(mainLine.Id, 3, mapMainLines, mapFertPumps).Id.ToString() },
                                         "TotalTimeToInSeconds");
                                     System.IO.File.AppendAllText(fileName,
                                         GetReportLine(mainLine.Name, description, DateTime.Now, "F3T", value, 0), Encoding.UTF8);
                                 }
                                 break;
                             case "FertTime4":
-                                if (HasFertTime(mainLine.ID, 4, mapMainLines, mapFertPumps))
+                                if (HasFertTime(mainLine.Id, 4, mapMainLines, mapFertPumps))
                                 {
                                     value = GetSumByParametersTableDynamic(ReportLoaderImpl.ReportResponse.Tables[@"FertilizationBlock"],
                                         new string[] { "FertilizerID" },
-                                        new string[] { GetFertPump(mainLine.ID, 4, mapMainLines, mapFertPumps).ID.ToString() },
+                                        new string[] { GetFertPump(mainLine.Id, 4, mapMainLines, mapFertPumps).Id.ToString() },
                                         "TotalTimeToInSeconds");
                                     System.IO.File.AppendAllText(fileName,
                                         GetReportLine(mainLine.Name, description, DateTime.Now, "F4T", value, 0), Encoding.UTF8);
@@ -274,8 +274,8 @@ namespace ICCPRO_AccReport
             }
             catch (Exception ex)
             {
-                IccLogging.MainLogDebugMessage($@"AccReport : Unexpected error in Main - {ex.Message} ({ex.StackTrace})");
-                IccLog.FatalError($@"AccReport : Unexpected error in Main - {ex.Message} ({ex.StackTrace})");
+                SytarexLogging.MainLogDebugMessage($@"AccReport : Unexpected error in Main - {ex.Message} ({ex.StackTrace})");
+                SytarexLogging.MainLogCritialFault($@"AccReport : Unexpected error in Main - {ex.Message} ({ex.StackTrace})");
             }
         }
 
@@ -379,9 +379,9 @@ namespace ICCPRO_AccReport
                     // Water meters are read in liters and reported in cubic meters with three
                     // decimals, for example 1500 L gives "1.500". Fertilizer values are written
                     // unconverted, labelled as liters.
-                    quantityConverted = UnitBL.Convert(SYTAREX.Domain.Unit.Units.Liter, SYTAREX.Domain.Unit.Units.Cube, quantity);
+                    quantityConverted = UnitBL.Convert(SYTAREX.Domain.Unit.Units.Liter, SYTAREX.Domain.Unit.Units.CubicMeter, quantity);
                     valueQuantityFormatted = quantityConverted.ToString("f3");
-                    accumulatorConverted = UnitBL.Convert(SYTAREX.Domain.Unit.Units.Liter, SYTAREX.Domain.Unit.Units.Cube, accumulator);
+                    accumulatorConverted = UnitBL.Convert(SYTAREX.Domain.Unit.Units.Liter, SYTAREX.Domain.Unit.Units.CubicMeter, accumulator);
                     valueAccumulatorFormattedTime = accumulatorConverted.ToString("f3");
                     measurement = "M³";
                     accumulatorNameFormatted = "כמות";
@@ -458,9 +458,9 @@ namespace ICCPRO_AccReport
             CacheData cacheData = new CacheData();
             ProjectSAL projectSal = new ProjectSAL();
             Project project = await projectSal.Get();
-            if (projectSal.ErrorCode != SYTAREX.Service.Interfaces.IccServerErrorCodes.NoError)
+            if (projectSal.ErrorCode != SYTAREX.Service.Interfaces.SytarexServerErrorCodes.NoError)
             {
-                IccLogging.MainLogDebugMessage("Acc_Report: BuildCacheData - Error getting project");
+                SytarexLogging.MainLogDebugMessage("Acc_Report: BuildCacheData - Error getting project");
                 return false;
             }
 
@@ -468,9 +468,9 @@ namespace ICCPRO_AccReport
 
             UnitSAL unitSAL = new UnitSAL();
             List<Unit> units = await unitSAL.GetAll();
-            if (unitSAL.ErrorCode != SYTAREX.Service.Interfaces.IccServerErrorCodes.NoError)
+            if (unitSAL.ErrorCode != SYTAREX.Service.Interfaces.SytarexServerErrorCodes.NoError)
             {
-                IccLogging.MainLogDebugMessage("Acc_Report: BuildCacheData - Error getting units");
+                SytarexLogging.MainLogDebugMessage("Acc_Report: BuildCacheData - Error getting units");
                 return false;
             }
 

@@ -12,6 +12,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.ServiceModel;
+using MonoWcfTask;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SYTAREX.Service.Interfaces;
@@ -93,7 +94,7 @@ namespace SytarexServer
         public static object Invoke(string key, object[] args)
         {
             MethodInfo op = SyncContracts.Operations[key];
-            Type ret = SyncContracts.Unwrap(op.ReturnType);
+            Type ret = SyncContract.Unwrap(op.ReturnType);
             object request = args.FirstOrDefault(a => a != null && a.GetType().GetCustomAttribute<DataContractAttribute>() != null);
             Type primary = ElementType(request?.GetType().GetProperty("DataList")?.PropertyType);
             try

@@ -1,14 +1,14 @@
 // Part of the SYTAREX server stand-in (stubs/SytarexServer). Mono's WCF never completes an operation
-// whose contract returns Task, so the stand-in hosts synchronous copies of the 033 contracts: the
-// same contract name and namespace, operation names, actions, reply actions, parameter names and
-// faults on the wire, emitted at start-up, and one class that hands every call to Store.Invoke.
+// whose contract returns Task, so the stand-in hosts synchronous copies of the 033 contracts (the
+// same messages on the wire, from stubs/MonoWcfTask's SyncContract, which Mono clients send
+// through too), and one class, emitted at start-up, that hands every call to Store.Invoke.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.ServiceModel;
-using System.Threading.Tasks;
+using MonoWcfTask;
 
 namespace SytarexServer
 {
@@ -18,10 +18,10 @@ namespace SytarexServer
         public static readonly Dictionary<string, MethodInfo> Operations = new Dictionary<string, MethodInfo>();
 
         /// <summary>
-        /// Emits a synchronous copy of every contract in <paramref name="originals"/> and one
-        /// service class implementing them all, derived from <paramref name="baseService"/> (Mono
-        /// listens once per address, so one service answers every contract on the port); returns
-        /// that class and, per copy, its original.
+        /// Takes the synchronous copy of every contract in <paramref name="originals"/> and emits
+        /// one service class implementing them all, derived from <paramref name="baseService"/>
+        /// (Mono listens once per address, so one service answers every contract on the port);
+        /// returns that class and, per copy, its original.
         /// </summary>
         public static Type Build(IEnumerable<Type> originals, Type baseService, out Dictionary<Type, Type> copies)
         {
@@ -36,44 +36,15 @@ namespace SytarexServer
             MethodInfo invoke = typeof(Store).GetMethod(nameof(Store.Invoke));
             foreach (Type original in originals)
             {
-                ServiceContractAttribute sc = original.GetCustomAttribute<ServiceContractAttribute>();
-                string name = sc.Name ?? original.Name;
-                string ns = sc.Namespace ?? "http://tempuri.org/";
-                TypeBuilder contract = module.DefineType("SytarexServer.Sync." + original.Name,
-                    TypeAttributes.Public | TypeAttributes.Interface | TypeAttributes.Abstract);
-                contract.SetCustomAttribute(Attribute<ServiceContractAttribute>(
-                    ("Name", name), ("Namespace", ns), ("SessionMode", sc.SessionMode)));
-
-                var methods = new List<(MethodBuilder Copy, MethodInfo Original, Type Return, Type[] Parameters)>();
-                foreach (MethodInfo m in original.GetMethods())
-                {
-                    OperationContractAttribute oc = m.GetCustomAttribute<OperationContractAttribute>();
-                    if (oc == null)
-                        continue;
-                    string op = oc.Name ?? m.Name;
-                    string action = oc.Action ?? ns + (ns.EndsWith("/") ? "" : "/") + name + "/" + op;
-                    Type ret = Unwrap(m.ReturnType);
-                    Type[] parameters = m.GetParameters().Select(p => p.ParameterType).ToArray();
-                    MethodBuilder copy = contract.DefineMethod(m.Name,
-                        MethodAttributes.Public | MethodAttributes.Abstract | MethodAttributes.Virtual |
-                        MethodAttributes.HideBySig | MethodAttributes.NewSlot, ret, parameters);
-                    foreach (ParameterInfo p in m.GetParameters())
-                        copy.DefineParameter(p.Position + 1, ParameterAttributes.None, p.Name);
-                    var named = new List<(string, object)> { ("Name", op), ("Action", action), ("IsOneWay", oc.IsOneWay) };
-                    if (!oc.IsOneWay)
-                        named.Add(("ReplyAction", oc.ReplyAction ?? action + "Response"));
-                    copy.SetCustomAttribute(Attribute<OperationContractAttribute>(named.ToArray()));
-                    foreach (FaultContractAttribute fault in m.GetCustomAttributes<FaultContractAttribute>())
-                        copy.SetCustomAttribute(new CustomAttributeBuilder(
-                            typeof(FaultContractAttribute).GetConstructor(new[] { typeof(Type) }), new object[] { fault.DetailType }));
-                    methods.Add((copy, m, ret, parameters));
-                }
-                Type created = contract.CreateType();
+                Type created = SyncContract.For(original);
                 copies.Add(created, original);
                 service.AddInterfaceImplementation(created);
 
-                foreach (var (copy, m, ret, parameters) in methods)
+                foreach (MethodInfo m in original.GetMethods().Where(m => m.IsDefined(typeof(OperationContractAttribute), false)))
                 {
+                    MethodInfo copy = SyncContract.CopyOf(m);
+                    Type ret = copy.ReturnType;
+                    Type[] parameters = copy.GetParameters().Select(p => p.ParameterType).ToArray();
                     string key = original.FullName + "." + m.Name;
                     Operations[key] = m;
                     MethodBuilder impl = service.DefineMethod(created.Name + "." + m.Name,
@@ -100,27 +71,10 @@ namespace SytarexServer
                     else
                         il.Emit(OpCodes.Castclass, ret);
                     il.Emit(OpCodes.Ret);
-                    service.DefineMethodOverride(impl, created.GetMethod(m.Name));
+                    service.DefineMethodOverride(impl, copy);
                 }
             }
             return service.CreateType();
-        }
-
-        /// <summary>What a Task-based operation returns on the wire: T for Task&lt;T&gt;, nothing for Task.</summary>
-        public static Type Unwrap(Type type)
-        {
-            if (type == typeof(Task))
-                return typeof(void);
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>))
-                return type.GetGenericArguments()[0];
-            return type;
-        }
-
-        private static CustomAttributeBuilder Attribute<T>(params (string Name, object Value)[] properties)
-        {
-            PropertyInfo[] infos = properties.Select(p => typeof(T).GetProperty(p.Name)).ToArray();
-            return new CustomAttributeBuilder(typeof(T).GetConstructor(Type.EmptyTypes), new object[0],
-                infos, properties.Select(p => p.Value).ToArray());
         }
     }
 }

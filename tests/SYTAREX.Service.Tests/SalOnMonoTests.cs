@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceModel;
+using System.Threading.Tasks;
+using SYTAREX.Application;
+using SYTAREX.Domain;
+using SYTAREX.Service.Helper;
+using SYTAREX.Service.Interfaces;
+using Xunit;
+
+namespace SYTAREX.Service.Tests
+{
+    /// <summary>
+    /// The SYTAREX server stand-in started under Mono, as the README starts it, with its example
+    /// project file, on a free port.
+    /// </summary>
+    public sealed class MonoStandInServer : IDisposable
+    {
+        private readonly Process process;
+        public string Uri { get; }
+
+        public MonoStandInServer()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            string configuration = new DirectoryInfo(dir).Parent.Name;
+            while (!File.Exists(Path.Combine(dir, "SYTAREX.sln")))
+                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+            string stub = Path.Combine(dir, "stubs", "SytarexServer");
+            int port = SalOnMonoTests.FreePort();
+            process = Process.Start(new ProcessStartInfo("mono",
+                $"\"{Path.Combine(stub, "bin", configuration, "net48", "SytarexServer.exe")}\" \"{Path.Combine(stub, "example-project.json")}\" {port}")
+            {
+                RedirectStandardOutput = true,
+                UseShellExecute = false
+            });
+            var ready = new TaskCompletionSource<bool>();
+            Task.Run(() =>
+            {
+                string line;
+                while ((line = process.StandardOutput.ReadLine()) != null)
+                    if (line.Contains("listening"))
+                        ready.TrySetResult(true);
+                ready.TrySetResult(false);
+            });
+            if (!ready.Task.Wait(TimeSpan.FromSeconds(60)) || !ready.Task.Result)
+                throw new InvalidOperationException("the stand-in did not start");
+            Uri = $"net.tcp://localhost:{port}/NewSytarex/";
+        }
+
+        public void Dispose()
+        {
+            process.Kill();
+            process.WaitForExit();
+        }
+    }
+
+    /// <summary>A server's main line service that refuses every read, as the server does when its database fails.</summary>
+    [ServiceContract(Name = "IMainLineService")]
+    public interface IRefusingMainLineService
+    {
+        [OperationContract, FaultContract(typeof(IccServerException))]
+        MainLineResponse GetData(MainLineRequest request);
+    }
+
+    [ServiceBehavior(AddressFilterMode = AddressFilterMode.Any)]
+    public class RefusingMainLineService : IRefusingMainLineService
+    {
+        public MainLineResponse GetData(MainLineRequest request)
+        {
+            throw new FaultException<IccServerException>(new IccServerException
+            {
+                ErrorCode = (int)SytarexServerErrorCodes.DatabaseUpdateException,
+                Message = "database unavailable"
+            }, "database unavailable");
+        }
+    }
+
+    /// <summary>
+    /// 031's SAL in this (Mono) process reaching a server through 032 ServiceHelper: its contracts
+    /// return Task, which Mono's own WCF client never completes (hence the timeouts).
+    /// </summary>
+    [Collection("ServiceHelper")]
+    public class SalOnMonoTests : IClassFixture<MonoStandInServer>, IDisposable
+    {
+        private readonly string previousUri = ServiceHelper.ServiceURI;
+
+        public SalOnMonoTests(MonoStandInServer server)
+        {
+            ServiceHelper.ServiceURI = server.Uri;
+        }
+
+        public void Dispose()
+        {
+            ServiceHelper.ServiceURI = previousUri;
+        }
+
+        internal static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        [Fact(Timeout = 60000)]
+        public async Task MainLineSAL_GetAll_returns_the_stand_ins_main_lines()
+        {
+            var sal = new MainLineSAL();
+
+            List<MainLine> lines = await sal.GetAll();
+
+            Assert.Equal(SytarexServerErrorCodes.NoError, sal.ErrorCode);
+            Assert.Contains(lines, l => l.Name == "North line" && l.FieldUnitId == 1);
+            Assert.Contains(lines, l => l.Name == "South line");
+        }
+
+        [Fact(Timeout = 60000)]
+        public async Task MainLineSAL_Save_then_Get_returns_the_saved_line()
+        {
+            MainLine saved = await new MainLineSAL().Save(new MainLine { Name = "West line", FieldUnitId = 3, InternalNumber = 9 });
+            MainLine read = await new MainLineSAL().Get(saved.Id);
+
+            Assert.NotEqual(0, saved.Id);
+            Assert.Equal("West line", read.Name);
+            Assert.Equal(9, read.InternalNumber);
+        }
+
+        [Fact(Timeout = 60000)]
+        public async Task A_server_fault_arrives_as_the_SALs_error_code()
+        {
+            int port = FreePort();
+            var host = new ServiceHost(typeof(RefusingMainLineService));
+            host.AddServiceEndpoint(typeof(IRefusingMainLineService), new NetTcpBinding(SecurityMode.None),
+                $"net.tcp://localhost:{port}/NewSytarex/MainLineService");
+            host.Open();
+            try
+            {
+                ServiceHelper.ServiceURI = $"net.tcp://localhost:{port}/NewSytarex/";
+                var sal = new MainLineSAL();
+
+                List<MainLine> lines = await sal.GetAll();
+
+                Assert.Null(lines);
+                Assert.Equal(SytarexServerErrorCodes.DatabaseUpdateException, sal.ErrorCode);
+                Assert.Equal("database unavailable", sal.LastExceptionMessage);
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
+    }
+}

@@ -97,6 +97,14 @@ namespace SytarexServer
             Type ret = SyncContract.Unwrap(op.ReturnType);
             object request = args.FirstOrDefault(a => a != null && a.GetType().GetCustomAttribute<DataContractAttribute>() != null);
             Type primary = ElementType(request?.GetType().GetProperty("DataList")?.PropertyType);
+            if (primary == null)
+            {
+                // A request without a DataList (e.g. FieldUnitRequest) names its table through the
+                // contract: IFieldUnitService -> FieldUnit.
+                string contract = op.DeclaringType.Name;
+                string table = contract.Substring(1, contract.Length - 1 - (contract.EndsWith("Service") ? 7 : 0));
+                primary = typesByName.TryGetValue(table, out List<Type> named) ? named.FirstOrDefault(t => tables.ContainsKey(t)) ?? named[0] : null;
+            }
             try
             {
                 lock (gate)
@@ -274,6 +282,7 @@ namespace SytarexServer
                 case bool _: return false;
                 case DateTime _: return false;
                 case Guid g: return g != Guid.Empty;
+                case byte b: return b != 0 && b != byte.MaxValue; // 255 asks for every owner
                 case IEnumerable e: return e.Cast<object>().Any();
                 default: return value.GetType().IsPrimitive || value.GetType().IsEnum ? Convert.ToInt64(value) != 0 : false;
             }

@@ -1,6 +1,7 @@
 using SYTAREX.Application.Reports.Reports.InputsOutputs.AnalogInputReport;
 using SYTAREX.Common;
 using SYTAREX.Service.Interfaces;
+using SYTAREX.Service.Interfaces.DataEntities;
 using SYTAREX.Service.Interfaces.ReportDef;
 using SYTAREX.Service.Interfaces.ReportDef.ChartReport;
 using System;
@@ -62,13 +63,13 @@ namespace SYTAREX.Application.Reports
             if (reportDef.Elements == null || reportDef.Elements.Count == 0)
                 return;
             foreach (int id in reportDef.Elements)
-                channels.Add(new ChartElement() { ElementId = id, ElementType = IccEntityType.AnalogInput, Property = ChartProperty.Id });
+                channels.Add(new ChartElement() { ElementId = id, ElementType = IccEntityType.AnalogInput, Property = 0 });
 
             // ForceServer makes the data come from the server. The token lets the fetch be
             // cancelled.
-            App.Common.ChartSAL sal = new ChartSAL() { ForceServer = true, CT = ct };
+            ChartSAL sal = new ChartSAL() { ForceServer = true, CT = ct };
             // The range is sent in UTC.
-            await sal.GetChartData(this.FirstTime.GetUTC(), this.LastTime.GetUTC(), channels);
+            await sal.GetChartData(Utilities.GetUTC(this.FirstTime), Utilities.GetUTC(this.LastTime), channels);
             // The language is restored only after the fetch, so text produced during preparation
             // and fetching uses the stored language.
             RestoreCurrentLang();
@@ -417,13 +418,13 @@ namespace SYTAREX.Application.Reports
             // time periods are level 1 and details level 2. Otherwise the levels are swapped. A
             // value of 0 turns a level off when there is no time resolution or when details are
             // hidden.
-            if (reportDef.ReportGrouping == ReportGroupType.GroupByElement)
+            if (reportDef.ReportGrouping == (int)AnalogInputReportGrouping.Valve)
             {
                 if (reportDef.TimeResolution == (int)ReportTimeReolution.None)
                     group1 = 0;
                 else
                     group1 = 1;
-                if (reportDef.ShowDetails)
+                if ((bool)reportDef.ShowDetails)
                     group2 = 2;
                 else
                     group2 = 0;
@@ -434,7 +435,7 @@ namespace SYTAREX.Application.Reports
                     group1 = 0;
                 else
                     group1 = 2;
-                if (reportDef.ShowDetails)
+                if ((bool)reportDef.ShowDetails)
                     group2 = 1;
                 else
                     group2 = 0;

@@ -67,15 +67,15 @@ namespace SYTAREX.Application.Reports
                 chartElements.Add(new ChartElement()
                 {
                     ElementId = elementId,
-                    ElementType = IccEntityType.AlarmIndication,
-                    Property = BiStatus.On
+                    ElementType = IccEntityType.AnalogOutput,
+                    Property = 0
                 });
             }
 
             //Read points from chart with elements
             ChartSAL historyService = new ChartSAL { ForceServer = true };
             historyService.CT = ct;
-            await historyService.GetChartData(FirstTime.GetUTC(), LastTime.GetUTC(), chartElements);
+            await historyService.GetChartData(Utilities.GetUTC(FirstTime), Utilities.GetUTC(LastTime), chartElements);
             RestoreCurrentLang();
 
            //Change date time to local
@@ -284,7 +284,7 @@ namespace SYTAREX.Application.Reports
                                         // With details shown the sum is not accumulated; each
                                         // detail row gets only the weighted amount of its own
                                         // segment.
-                                        if (sum.Equals(Double.NaN) || reportDef.ShowDetails == true)
+                                        if (sum.Equals(Double.NaN) || (bool)reportDef.ShowDetails == true)
                                         {
                                             sum = oldValue * seconds;
                                         }
@@ -320,7 +320,7 @@ namespace SYTAREX.Application.Reports
                                     oldTime = currTime;
 
                                     //last value see next
-                                    if (reportDef.ShowDetails && i == period.Count - 2)
+                                    if ((bool)reportDef.ShowDetails && i == period.Count - 2)
                                     {
                                         int seconds2 = (int)(period[i + 1].Time - oldTime).TotalSeconds;
                                         if (!oldValue.Equals(Double.NaN))
@@ -344,7 +344,7 @@ namespace SYTAREX.Application.Reports
 
                                     // Detail rows are written for real readings and the start
                                     // marker's successor, never for the end marker.
-                                    if (i < period.Count - 1 && reportDef.ShowDetails)
+                                    if (i < period.Count - 1 && (bool)reportDef.ShowDetails)
                                     {
                                         detailsTime = $"{period[i].Time.ToShortDateString()} {period[i].Time.ToShortTimeString()}";
 
@@ -379,7 +379,7 @@ namespace SYTAREX.Application.Reports
                                 DateTime ldtTime = GetPeriodLastTime(pt, tr, reportDef.CustomTimeResolution);
                                 detailsTime = GetDisplayTime(pt, (ReportTimeReolution)reportDef.TimeResolution, 0);
 
-                                if (reportDef.ShowDetails == false)
+                                if ((bool)reportDef.ShowDetails == false)
                                 {
                                     // Average is the time-weighted sum divided by the period
                                     // length: 5 for 1800 s then 7 for 1800 s gives (9000 + 12600)
@@ -460,7 +460,7 @@ namespace SYTAREX.Application.Reports
             int reportGroup2 = 0;
 
             //tables depend from report and report resolution
-            if (reportDef.ReportGrouping == ReportGroup.Channel)
+            if (reportDef.ReportGrouping == (int)AnalogOutputReportGrouping.Valve)
             {
                 if (reportDef.TimeResolution == (int)ReportTimeReolution.Custom)
                 {
@@ -471,7 +471,7 @@ namespace SYTAREX.Application.Reports
                     reportGroup1 = 1;
                 }
 
-                if (reportDef.ShowDetails)
+                if ((bool)reportDef.ShowDetails)
                 {
                     reportGroup2 = 2;
                 }
@@ -491,7 +491,7 @@ namespace SYTAREX.Application.Reports
                     reportGroup1 = 2;
                 }
 
-                if (reportDef.ShowDetails)
+                if ((bool)reportDef.ShowDetails)
                 {
                     reportGroup2 = 1;
                 }

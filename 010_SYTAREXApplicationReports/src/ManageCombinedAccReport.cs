@@ -83,7 +83,7 @@ namespace SYTAREX.Application.Reports
         public override async Task RunReport(CancellationToken cts)
         {
             this.StoreCurrentLang();
-            this.ReportName = IccDictionary.Reports_CombinedAccumulation;
+            this.ReportName = SytarexDictionary.Reports_CombinedAccumulation;
                         
             await this.PrepareReport(this.reportDef);
 
@@ -481,7 +481,7 @@ namespace SYTAREX.Application.Reports
                 var virtmeters = new Dictionary<int, MeterLookupData>();
                 //first we get valves
 
-                var valvesData = await has.GetValveAccumulations(this.FirstTime.GetUTC(), this.LastTime.GetUTC(), selectedValves.Keys.ToList(), true);
+                var valvesData = await has.GetValveAccumulations(Utilities.GetUTC(this.FirstTime), Utilities.GetUTC(this.LastTime), selectedValves.Keys.ToList(), true);
 
                 var valveAccumulations = valvesData;
                 this.RestoreCurrentLang();
@@ -1196,7 +1196,7 @@ namespace SYTAREX.Application.Reports
                                 // The -1.0 quantity accumulator marks the row as unset for the
                                 // fill and carry-forward passes. All other values start at 0 so
                                 // that deltas can be added to them.
-                                combinedData.AccData.AddAccDataRow(section.Id, time, (int)section.ContentType, -1.0, 0d, 0, 0d, 0d, 0d, 0, 0d, 0d, 0, 0d, 0d, 0, 0d, 0d, 0, 0d, 0d, 0, 0d, 0d, timeString, periodDays, 0);
+                                combinedData.AccData.AddAccDataRow(section.Id, time, (int)section.ContentType, -1.0, 0d, 0, 0, 0d, 0d, 0, 0d, 0, 0, 0, 0d, 0, 0d, 0, 0, 0, 0d, 0, 0d, 0, timeString, periodDays, 0);
                             }
 
                             switch (delta)
@@ -1245,7 +1245,7 @@ namespace SYTAREX.Application.Reports
                                 // Same row layout and -1.0 marker as the section rows. The
                                 // existence check keeps an item that appears in several sections
                                 // from getting duplicate rows for a period.
-                                combinedData.AccData.AddAccDataRow(sectionItem.Id, time, sectionItem.ItemType, -1.0, 0d, 0, 0d, 0d, 0d, 0, 0d, 0d, 0, 0d, 0d, 0, 0d, 0d, 0, 0d, 0d, 0, 0d, 0d, timeString, periodDays, 0);
+                                combinedData.AccData.AddAccDataRow(sectionItem.Id, time, sectionItem.ItemType, -1.0, 0d, 0, 0, 0d, 0d, 0, 0d, 0, 0, 0, 0d, 0, 0d, 0, 0, 0, 0d, 0, 0d, 0, timeString, periodDays, 0);
                             }
 
                             switch (delta)
@@ -1622,14 +1622,14 @@ namespace SYTAREX.Application.Reports
             parameters.Add("Fert1Quantity", $"{ IccDictionary.Reports_ValveAcc_Fert1Quantity} [{parameters["FertUnit"]}]");
             parameters.Add("Fert1Acc", $"{ IccDictionary.Reports_ValveAcc_Fert1QuantityAccumulator} [{parameters["FertUnit"]}]");
 
-            parameters.Add("Fert2Quantity", $"{ IccDictionary.Reports_ValveAcc_Fert1Quantity} [{parameters["FertUnit"]}]");
-            parameters.Add("Fert2Acc", $"{ IccDictionary.Reports_ValveAcc_Fert1QuantityAccumulator} [{parameters["FertUnit"]}]");
+            parameters.Add("Fert2Quantity", $"{ IccDictionary.Reports_ValveAcc_Fert2Quantity} [{parameters["FertUnit"]}]");
+            parameters.Add("Fert2Acc", $"{ IccDictionary.Reports_ValveAcc_Fert2QuantityAccumulator} [{parameters["FertUnit"]}]");
 
-            parameters.Add("Fert3Quantity", $"{ IccDictionary.Reports_ValveAcc_Fert2Quantity} [{parameters["FertUnit"]}]");
-            parameters.Add("Fert3Acc", $"{ IccDictionary.Reports_ValveAcc_Fert2QuantityAccumulator} [{parameters["FertUnit"]}]");
+            parameters.Add("Fert3Quantity", $"{ IccDictionary.Reports_ValveAcc_Fert3Quantity} [{parameters["FertUnit"]}]");
+            parameters.Add("Fert3Acc", $"{ IccDictionary.Reports_ValveAcc_Fert3QuantityAccumulator} [{parameters["FertUnit"]}]");
 
-            parameters.Add("Fert4Quantity", $"{ IccDictionary.Reports_ValveAcc_Fert3Quantity} [{parameters["FertUnit"]}]");
-            parameters.Add("Fert4Acc", $"{ IccDictionary.Reports_ValveAcc_Fert3QuantityAccumulator} [{parameters["FertUnit"]}]");
+            parameters.Add("Fert4Quantity", $"{ IccDictionary.Reports_ValveAcc_Fert4Quantity} [{parameters["FertUnit"]}]");
+            parameters.Add("Fert4Acc", $"{ IccDictionary.Reports_ValveAcc_Fert4QuantityAccumulator} [{parameters["FertUnit"]}]");
 
             // This reads the DepthUnit entry added at 1406.
             parameters.Add("AvgDepth", $"{IccDictionary.DailyAvgDepth} [{parameters["DepthUnit"]}]");

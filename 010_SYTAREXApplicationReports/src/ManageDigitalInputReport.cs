@@ -68,7 +68,7 @@ namespace SYTAREX.Application.Reports
                 {
                     ElementId = elementId,
                     ElementType = IccEntityType.DigitalInput,
-                    Property = (int)ChartProperty.EU
+                    Property = 0
                 });
             }
 
@@ -77,7 +77,7 @@ namespace SYTAREX.Application.Reports
             chartSal.ForceServer = true;
             chartSal.CT = ct;
             // FirstTime and LastTime are local, and the history query takes them in UTC.
-            await chartSal.GetChartData(FirstTime.GetUTC(), LastTime.GetUTC(), channels);
+            await chartSal.GetChartData(Utilities.GetUTC(FirstTime), Utilities.GetUTC(LastTime), channels);
 
             RestoreCurrentLang();
 
@@ -283,7 +283,7 @@ namespace SYTAREX.Application.Reports
 
                                         // The last point is the synthetic period end, so it is
                                         // never added as a detail row.
-                                        if ((i < chpList.Count - 1) && (reportDef.ShowDetails))
+                                        if ((i < chpList.Count - 1) && ((bool)reportDef.ShowDetails))
                                         {
                                             //Add to DataSource
                                             strTime = chpList[i].Time.ToShortDateString() + " " + chpList[i].Time.ToShortTimeString();
@@ -307,7 +307,7 @@ namespace SYTAREX.Application.Reports
                                     DateTime periodEndTime = GetPeriodLastTime(periodBeginTime, timeResolution, reportDef.CustomTimeResolution);
                                     strTime = GetDisplayTime(periodBeginTime, (ReportTimeReolution)reqDef.TimeResolution, 0);
 
-                                    if (!(reportDef.ShowDetails))
+                                    if (!((bool)reportDef.ShowDetails))
                                     {
                                         // Without details, there is one summary row per period,
                                         // stamped at the period end and carrying the period's
@@ -347,7 +347,7 @@ namespace SYTAREX.Application.Reports
 
             int group1 = 0;
             int group2 = 0;
-            if (reportDef.ReportGrouping == ReportGroupType.Channel)
+            if (reportDef.ReportGrouping == (int)DigitalInputReportGrouping.Valve)
             {
                 // FullRange produces a single period, so the report groups by channel only and
                 // does not group by period.
@@ -355,14 +355,14 @@ namespace SYTAREX.Application.Reports
                     (int)ReportGroupBy.Channel : (int)ReportGroupBy.PeriodAndChannel;
                 // When grouped by channel, detail mode shows the history events under each
                 // channel.
-                group2 = reportDef.ShowDetails ? (int)ReportDetailLevel.HistoricEvents : (int)ReportDetailLevel.SummarizedData;
+                group2 = (bool)reportDef.ShowDetails ? (int)ReportDetailLevel.HistoricEvents : (int)ReportDetailLevel.SummarizedData;
             }
             else
             {
                 group1 = (reportDef.TimeResolution == (int)ReportTimeReolution.None) ? 
                     (int)ReportGroupBy.Channel : (int)ReportGroupBy.Period;
                 // When grouped by period, detail mode shows the per-period details.
-                group2 = reportDef.ShowDetails ? (int)ReportDetailLevel.DetailsPerPeriod : (int)ReportDetailLevel.SummarizedData;
+                group2 = (bool)reportDef.ShowDetails ? (int)ReportDetailLevel.DetailsPerPeriod : (int)ReportDetailLevel.SummarizedData;
             }
 
             parameters.Add("ReportGroup1", group1);

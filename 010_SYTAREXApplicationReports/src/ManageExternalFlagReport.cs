@@ -261,7 +261,7 @@ namespace SYTAREX.Application.Reports
 
                                     // The last point is the end boundary, so it gets no detail
                                     // row.
-                                    if (i < groupHistory.Count - 1 && reportDef.ShowDetails)
+                                    if (i < groupHistory.Count - 1 && (bool)reportDef.ShowDetails)
                                     {
                                         periodTimeStr = groupHistory[i].Time.ToShortDateString() + " " + groupHistory[i].Time.ToShortTimeString();
                                         // Skips a detail row when one already exists with the same
@@ -278,7 +278,7 @@ namespace SYTAREX.Application.Reports
                                 DateTime periodEndtime = GetPeriodLastTime(periodStartTime, reportTimeResolution, reportDef.CustomTimeResolution);
 
                                 periodTimeStr = GetDisplayTime(periodStartTime, reportTimeResolution, 0);
-                                if (!reportDef.ShowDetails)
+                                if (!(bool)reportDef.ShowDetails)
                                 {
                                     // Without details, the summary row uses the 12-value overload.
                                     dsExternalFlag.Data.AddDataRow(er, periodEndtime, isOn, string.Empty, originalLength, String.Empty, totalOnTime, numberOfOns, false, periodTimeStr, periodKey.ToFileTime (), String.Empty);
@@ -323,26 +323,26 @@ namespace SYTAREX.Application.Reports
             // When grouping by signal, group 1 is the period (1) and group 2 is the detail rows
             // (2). Otherwise the two swap. Raw data turns off period grouping (0), and hiding
             // details turns off group 2.
-            if (reportDef.ReportGrouping == ReportGrouping.BySignal)
+            if (reportDef.ReportGrouping == (int)ExternalFlagReportGrouping.Valve)
             {
-                if (reportDef.TimeResolution == ReportTimeReolution.None)
+                if (reportDef.TimeResolution == (int)ReportTimeReolution.None)
                     reportGroup1 = 0;
                 else
                     reportGroup1 = 1;
 
-                if (reportDef.ShowDetails)
+                if ((bool)reportDef.ShowDetails)
                     reportGroup2 = 2;
                 else
                     reportGroup2 = 0;
             }
             else
             {
-                if (reportDef.TimeResolution == ReportTimeReolution.None)
+                if (reportDef.TimeResolution == (int)ReportTimeReolution.None)
                     reportGroup1 = 0;
                 else
                     reportGroup1 = 2;
 
-                if (reportDef.ShowDetails)
+                if ((bool)reportDef.ShowDetails)
                     reportGroup2 = 1;
                 else
                     reportGroup2 = 0;

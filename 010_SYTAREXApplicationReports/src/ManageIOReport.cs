@@ -306,7 +306,7 @@ namespace SYTAREX.Application.Reports
                                         // Detail rows skip the synthetic closing point. The
                                         // synthetic opening point is index 0, which the loop never
                                         // reaches.
-                                        if (i < cpd.Count - 1 && reportDef.ShowDetails == true)
+                                        if (i < cpd.Count - 1 && (bool)reportDef.ShowDetails == true)
                                         {
                                             valueStr = cpd[i].Time.ToShortDateString() + " " + cpd[i].Time.ToShortTimeString();
                                             // The lookup with the final flag set to true stops a
@@ -332,7 +332,7 @@ namespace SYTAREX.Application.Reports
                                     DateTime periodEndTime = GetPeriodLastTime(periodStartTime, timeResolution, reportDef.CustomTimeResolution);
                                     valueStr = GetDisplayTime(periodStartTime, (ReportTimeReolution)(tframe.TimeResolution));
 
-                                    if (reportDef.ShowDetails == false)
+                                    if ((bool)reportDef.ShowDetails == false)
                                     {
                                         // Summary row: the flag is false and the row holds the
                                         // total span, on-seconds and switch-on count.
@@ -387,7 +387,7 @@ namespace SYTAREX.Application.Reports
             // Grouping codes: by channel, group 1 is 1 and group 2 is 2 when details are shown.
             // Otherwise group 1 is 2 and group 2 is 1. Full range always sets group 1 to 0, and no
             // details always sets group 2 to 0.
-            if (reportDef.ReportGrouping == ReportGrouping.GroupByChannel)
+            if (reportDef.ReportGrouping == (int)InternalFlagReportGrouping.Valve)
             {
                 if (reportDef.TimeResolution == (int)ReportTimeReolution.None)
                 {
@@ -398,7 +398,7 @@ namespace SYTAREX.Application.Reports
                     reportGroup1 = 1;
                 }
 
-                if (reportDef.ShowDetails == true)
+                if ((bool)reportDef.ShowDetails == true)
                 {
                     reportGroup2 = 2;
                 }
@@ -418,7 +418,7 @@ namespace SYTAREX.Application.Reports
                     reportGroup1 = 2;
                 }
 
-                if (reportDef.ShowDetails == true)
+                if ((bool)reportDef.ShowDetails == true)
                 {
                     reportGroup2 = 1;
                 }
@@ -695,7 +695,7 @@ namespace SYTAREX.Application.Reports
                                         // The synthetic closing point gets no detail row, and the
                                         // duplicate lookup stops a row for the same time being
                                         // added twice.
-                                        if (i < cpd.Count - 1 && reportDef.ShowDetails == true)
+                                        if (i < cpd.Count - 1 && (bool)reportDef.ShowDetails == true)
                                         {
                                             valueStr = cpd[i].Time.ToShortDateString() + " " + cpd[i].Time.ToShortTimeString();
                                             if (digitalOutData.Data.FindByElementIdTimeOriginalRecord(id, cpd[i].Time, true) == null)
@@ -715,7 +715,7 @@ namespace SYTAREX.Application.Reports
 
                                     // Without details, one summary row per period holds the span,
                                     // on-seconds and switch-ons.
-                                    if (reportDef.ShowDetails == false)
+                                    if ((bool)reportDef.ShowDetails == false)
                                     {
                                         digitalOutData.Data.AddDataRow(matchElement, periodEndTime, value, string.Empty, periodTotalSeconds, string.Empty, totalOnSeconds, totalOfOns, false, valueStr, dt.ToFileTime(), string.Empty);
                                     }
@@ -757,7 +757,7 @@ namespace SYTAREX.Application.Reports
             int reportGroup1 = 0;
             int reportGroup2 = 0;
 
-            if (reportDef.ReportGrouping == ReportGrouping.GroupByChannel)
+            if (reportDef.ReportGrouping == (int)DigitalOutputReportGrouping.Valve)
             {
                 if (reportDef.TimeResolution == (int)ReportTimeReolution.None)
                 {
@@ -768,7 +768,7 @@ namespace SYTAREX.Application.Reports
                     reportGroup1 = 1;
                 }
 
-                if (reportDef.ShowDetails == true)
+                if ((bool)reportDef.ShowDetails == true)
                 {
                     reportGroup2 = 2;
                 }
@@ -788,7 +788,7 @@ namespace SYTAREX.Application.Reports
                     reportGroup1 = 2;
                 }
 
-                if (reportDef.ShowDetails == true)
+                if ((bool)reportDef.ShowDetails == true)
                 {
                     reportGroup2 = 1;
                 }

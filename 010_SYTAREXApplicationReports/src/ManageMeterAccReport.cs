@@ -1,3 +1,4 @@
+using SYTAREX.Application.Reports.Reports;
 using SYTAREX.Application.Reports.Reports.MeterAccReport;
 using SYTAREX.Common;
 using SYTAREX.Domain;
@@ -31,6 +32,45 @@ namespace SYTAREX.Application.Reports
             this.reportDef = rd;
         }
 
+        /// <summary>
+        /// For the report's data without a report (GetMeterAccumulationsFullData).
+        /// </summary>
+        public ManageMeterAccReport() : this(new MeterAccReportDef())
+        {
+        }
+
+        /// <summary>
+        /// The report's data for the meters over fromTime..toTime (local times) as one period, in
+        /// litres: one AccData row per meter, with the records it was summed from in its
+        /// Statistics. Null when the history could not be read.
+        /// </summary>
+        public Task<MeterAccData> GetMeterAccumulationsFullData(DateTime fromTime, DateTime toTime, List<int> meters)
+        {
+            StoreCurrentLang();
+            this.reportDef = new MeterAccReportDef
+            {
+                TimeResolution = (int)ReportTimeReolution.None,
+                QuantityUnit = (int)Unit.Units.Liter,
+                Sections = new List<MeterAccReportDef.MeterReportSection> { new MeterAccReportDef.MeterReportSection { Id = 1, ContentType = (int)IccEntityType.MeterDI, ShowElements = true, ShowItemWithoutData = true } },
+                SectionItems = meters.Select(m => new MeterAccReportDef.SectionItem { SectionId = 1, Id = m, ItemType = (int)IccEntityType.MeterDI }).ToList(),
+            };
+            FirstTime = fromTime;
+            LastTime = toTime;
+            return FetchAccData(CancellationToken.None);
+        }
+
+        /// <summary>
+        /// Gives back to each meter row, from its Statistics, the quantity that a signal loss
+        /// between fromTime and toTime kept out of its records (see AccStatistic.FixSignalLoss).
+        /// </summary>
+        public void FixMeterSignalLossInAcc(IEnumerable<MeterAccData.AccDataRow> rows, DateTime fromTime, DateTime toTime)
+        {
+            foreach (MeterAccData.AccDataRow row in rows)
+            {
+                row.Quantity += AccStatistic.FixSignalLoss(row.Statistics, fromTime, toTime, out _);
+            }
+        }
+
         private MeterAccReportDef GetReportDefinition(ReportDefinition rd)
         {
             MeterAccReportDef def = XmlHelper.DeserializeFromXML<MeterAccReportDef>(rd.Definition);
@@ -58,6 +98,22 @@ namespace SYTAREX.Application.Reports
 
             await PrepareReport(this.reportDef);
 
+            MeterAccData ds = await FetchAccData(cts);
+            if (ds != null)
+            {
+                SetDataSource("MeterAcc", ds.AccData);
+                SetDataSource("Entity", ds.Entity);
+            }
+        }
+
+        /// <summary>
+        /// The report's data for the definition's sections over FirstTime..LastTime, in its
+        /// quantity unit: the Entity rows and one AccData row per entity (or section) and period.
+        /// Null without sections, when the history could not be read or when the token was
+        /// cancelled.
+        /// </summary>
+        private async Task<MeterAccData> FetchAccData(CancellationToken cts)
+        {
             if (this.reportDef.Sections != null && this.reportDef.Sections.Count > 0)
             {
 
@@ -157,13 +213,13 @@ namespace SYTAREX.Application.Reports
                             RestoreCurrentLang();
                             if (cts.IsCancellationRequested)
                             {
-                                return;
+                                return null;
                             }
                             lvmd = await vmSal.GetLookupInDomain(sec.ContentId); 
                             RestoreCurrentLang();
                             if (cts.IsCancellationRequested)
                             {
-                                return;
+                                return null;
                             }
                             // Stored as null until the domain lookup below fills in the name. If
                             // the id is not found, the entry stays null.
@@ -178,13 +234,13 @@ namespace SYTAREX.Application.Reports
                             RestoreCurrentLang();
                             if (cts.IsCancellationRequested)
                             {
-                                return;
+                                return null;
                             }
                             lvmd = await vmSal.GetLookup(sec.ContentId); 
                             RestoreCurrentLang();
                             if (cts.IsCancellationRequested)
                             {
-                                return;
+                                return null;
                             }
                             if (!dicMainLine.ContainsKey(sec.ContentId))
                             {
@@ -204,7 +260,7 @@ namespace SYTAREX.Application.Reports
                         RestoreCurrentLang();
                         if (cts.IsCancellationRequested)
                         {
-                            return;
+                            return null;
                         }
                         foreach (var item in domains)
                         {
@@ -224,7 +280,7 @@ namespace SYTAREX.Application.Reports
                         RestoreCurrentLang();
                         if (cts.IsCancellationRequested)
                         {
-                            return;
+                            return null;
                         }
                         foreach (var item in fieldUnits)
                         {
@@ -313,7 +369,7 @@ namespace SYTAREX.Application.Reports
                 RestoreCurrentLang();
                 if (cts.IsCancellationRequested || lst == null)
                 {
-                    return;
+                    return null;
                 }
                 foreach (var item in lst)
                 {
@@ -875,6 +931,10 @@ namespace SYTAREX.Application.Reports
                             }
                             if (row != null)
                             {
+                                if (row.EntityType == (int)IccEntityType.MeterDI || row.EntityType == (int)IccEntityType.VirtualMeter)
+                                {
+                                    row.Statistics.Add(new AccStatistic(hisitem.Time, hisitem.Time >= FirstTime, hisitem.Delta, 0, hisitem.Accumulator, 0));
+                                }
                                 // A row whose accumulator is already set has taken its opening
                                 // reading, so later history before the report start is skipped.
                                 // Before that, the last pre-start record still sets the opening
@@ -959,9 +1019,9 @@ namespace SYTAREX.Application.Reports
                 }
 
                 ds.AcceptChanges();
-                SetDataSource("MeterAcc", ds.AccData);
-                SetDataSource("Entity", ds.Entity);
+                return ds;
             }
+            return null;
         }
 
         /// <summary>

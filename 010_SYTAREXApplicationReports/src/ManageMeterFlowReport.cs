@@ -72,7 +72,7 @@ namespace SYTAREX.Application.Reports
                 elements.Add(new ChartElement()
                 {
                     ElementId = inst,
-                    ElementType = IccEntityType.SYTAREX_POWER_METER,
+                    ElementType = IccEntityType.MeterDI,
                     Property = 0,
                 });
             }
@@ -282,9 +282,9 @@ namespace SYTAREX.Application.Reports
                             double cValue = pd[0].Value;
                             if (!double.IsNaN(cValue))
                             {
-                                // Values are stored in LkWhi and converted to the meter's flow
+                                // Values are stored in litres per hour and converted to the meter's flow
                                 // unit; NaN is skipped so that the missing-data marker is kept.
-                                cValue = UnitBL.Convert(Unit.Units.LkWhi, (Unit.Units)er.Unit, cValue);
+                                cValue = UnitBL.Convert(Unit.Units.LiterPerHour, (Unit.Units)er.Unit, cValue);
                             }
 
                             // First data time.
@@ -328,7 +328,7 @@ namespace SYTAREX.Application.Reports
 
                                 if (!double.IsNaN(lastValue))
                                 {
-                                    if (double.IsNaN(sum) || reportDef.ShowDetails)
+                                    if (double.IsNaN(sum) || (bool)reportDef.ShowDetails)
                                     {
                                         // In detail mode sum is reset for each reading, so it
                                         // holds only the contribution of the previous reading over
@@ -352,7 +352,7 @@ namespace SYTAREX.Application.Reports
 
                                 if (!double.IsNaN(cValue))
                                 {
-                                    cValue = UnitBL.Convert(Unit.Units.LkWhi, (Unit.Units)er.Unit, cValue);
+                                    cValue = UnitBL.Convert(Unit.Units.LiterPerHour, (Unit.Units)er.Unit, cValue);
                                 }
 
                                 // min and max start from the first non-synthetic reading; a NaN
@@ -383,7 +383,7 @@ namespace SYTAREX.Application.Reports
                                 // can happen that this is last history record to count. We will count this end.. with the number of seconfds to the end
                                 // of period.                                
 
-                                if (reportDef.ShowDetails && pni == pd.Count - 2)
+                                if ((bool)reportDef.ShowDetails && pni == pd.Count - 2)
                                 {
                                     int endDelta = (int)(pd[pni + 1].Time - firstHisTime).TotalSeconds;
 
@@ -407,7 +407,7 @@ namespace SYTAREX.Application.Reports
                                 }
                                 // The final point is the synthetic end point and gets no detail
                                 // row of its own.
-                                if (pni < pd.Count - 1 && reportDef.ShowDetails)
+                                if (pni < pd.Count - 1 && (bool)reportDef.ShowDetails)
                                 {
                                     strTime = pd[pni].Time.ToShortDateString() + " " + pd[pni].Time.ToShortTimeString();
 
@@ -446,7 +446,7 @@ namespace SYTAREX.Application.Reports
                             //// the time string to display at the chart.
                             strTime = GetDisplayTime(startTime, (ReportTimeReolution)rd.TimeResolution, 0);
 
-                            if (!reportDef.ShowDetails)
+                            if (!(bool)reportDef.ShowDetails)
                             {
                                 // Summary row: the average is the time-weighted sum divided by the
                                 // full period span.
@@ -549,7 +549,7 @@ namespace SYTAREX.Application.Reports
                     ReportGroup1 = 1;
                 }
 
-                if (reportDef.ShowDetails)
+                if ((bool)reportDef.ShowDetails)
                 {
                     ReportGroup2 = 2; // the detail id.
                 }
@@ -569,7 +569,7 @@ namespace SYTAREX.Application.Reports
                     ReportGroup1 = 2;
                 }
 
-                if (reportDef.ShowDetails)
+                if ((bool)reportDef.ShowDetails)
                 {
                     ReportGroup2 = 1; // the detail id.
                 }

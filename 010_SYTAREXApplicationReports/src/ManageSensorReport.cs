@@ -279,7 +279,7 @@ namespace SYTAREX.Application.Reports
                         {
                             // In detail mode the sum is reset on each step, so avgValue holds only
                             // the area of the latest segment for that detail row.
-                            if (double.IsNaN(avgValue) || reportDef.ShowDetails)
+                            if (double.IsNaN(avgValue) || (bool)reportDef.ShowDetails)
                             {
                                 avgValue = pointValue*totalSeconds;
                             }
@@ -312,7 +312,7 @@ namespace SYTAREX.Application.Reports
                         // In detail mode the segment from the last real sample to the extra end
                         // point is folded into that sample's row. No row is written for the end
                         // point.
-                        if (reportDef.ShowDetails && x == periodData.Count - 2)
+                        if ((bool)reportDef.ShowDetails && x == periodData.Count - 2)
                         {
                             // Compute with last extra point
                             var extraSeconds = (int) (periodData[x + 1].Time - timePoint).TotalSeconds;
@@ -335,7 +335,7 @@ namespace SYTAREX.Application.Reports
 
                         // Detail rows skip the extra end point. A sample already stored for the
                         // same element and time is not added twice.
-                        if (x < periodData.Count - 1 && reportDef.ShowDetails)
+                        if (x < periodData.Count - 1 && (bool)reportDef.ShowDetails)
                         {
                             groupDate = periodData[x].Time.ToShortDateString() + " " + periodData[x].Time.ToShortTimeString();
                             if (ds.Data.FindByElementIdTimeOriginalRecord(idEqp, periodData[x].Time, true) == null)
@@ -355,7 +355,7 @@ namespace SYTAREX.Application.Reports
 
                     // Summary mode writes one row per slice, at the slice end time, with the
                     // weighted average, minimum and maximum.
-                    if (!reportDef.ShowDetails)
+                    if (!(bool)reportDef.ShowDetails)
                     {
                         ds.Data.AddDataRow(er, timeEndKey, avgValue / seconds, String.Empty, seconds, string.Empty, groupDate, avgValue, string.Empty, false, 0, totalText, key2.ToFileTime(), avgValue / seconds, preMinimumValue, preMaximumValue, string.Empty);
                     }
@@ -397,7 +397,7 @@ namespace SYTAREX.Application.Reports
             // Picks the two grouping levels passed to the report layout. The choice depends on
             // total-only mode, whether a time resolution is set, and whether detail rows are
             // shown.
-            if (rd.ReportGrouping == (int)ReportIncludeType.TotalOnly)
+            if (rd.ReportGrouping == (int)SensorReportGrouping.Valve)
             {
                 if (rd.TimeResolution == (int)ReportTimeReolution.None)
                 {
@@ -409,7 +409,7 @@ namespace SYTAREX.Application.Reports
                     grouping1 = (int)ReportGroupPage.GroupResult;
                 }
 
-                if (reportDef.ShowDetails)
+                if ((bool)reportDef.ShowDetails)
                 {
                     grouping2 = (int)ReportGroupPage.GroupSample;
                 }
@@ -425,7 +425,7 @@ namespace SYTAREX.Application.Reports
                 else
                     grouping1 = (int)ReportGroupPage.GroupSample;
 
-                if (reportDef.ShowDetails)
+                if ((bool)reportDef.ShowDetails)
                 {
                     grouping2 = (int)ReportGroupPage.GroupResult;
                 }

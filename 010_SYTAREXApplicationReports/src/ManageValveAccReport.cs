@@ -41,6 +41,14 @@ namespace SYTAREX.Application.Reports
             reportDef = rd;
         }
 
+        /// <summary>
+        /// For the report's data without a report (GetValveAccumulationsFullData).
+        /// </summary>
+        public ManageValveAccReport()
+            : this(new ValveAccReportDef())
+        {
+        }
+
         #endregion
 
         #region Methods
@@ -48,6 +56,42 @@ namespace SYTAREX.Application.Reports
         private ValveAccReportDef GetReportDefinition(SYTAREX.Domain.ReportDefinition rd)
         {
             return XmlHelper.DeserializeFromXML<ValveAccReportDef>(rd.Definition);
+        }
+
+        /// <summary>
+        /// The report's data for the valves over fromTime..toTime (local times) as one period, in
+        /// litres, millimetres and seconds: one AccData row per valve, with the accumulation
+        /// records it was summed from in its Statistics. Null when the server could not be read.
+        /// </summary>
+        public async Task<ValveAccData> GetValveAccumulationsFullData(DateTime fromTime, DateTime toTime, List<int> valves)
+        {
+            StoreCurrentLang();
+            reportDef = new ValveAccReportDef
+            {
+                TimeResolution = (int)ReportTimeReolution.None,
+                QuantityUnit = (int)Unit.Units.Liter,
+                FertUnit = (int)Unit.Units.Liter,
+                DepthUnit = (int)Unit.Units.Milimeter,
+                FertDepthUnit = (int)Unit.Units.Milimeter,
+                Sections = new List<ValveAccReportDef.ValveReportSection> { new ValveAccReportDef.ValveReportSection { Id = 1, ContentType = (int)IccEntityType.DigitalOutput, ShowElements = true, ShowItemWithoutData = true } },
+                SectionItems = valves.Select(v => new ValveAccReportDef.SectionItem { SectionId = 1, Id = v, ItemType = (int)IccEntityType.DigitalOutput }).ToList(),
+            };
+            FirstTime = fromTime;
+            LastTime = toTime;
+            return await FetchAccData(CancellationToken.None);
+        }
+
+        /// <summary>
+        /// Gives back to each valve row, from its Statistics, the water and fertilizer that a
+        /// signal loss between fromTime and toTime kept out of its records (see
+        /// AccStatistic.FixSignalLoss).
+        /// </summary>
+        public void FixValveSignalLossInAcc(IEnumerable<ValveAccData.AccDataRow> rows, DateTime fromTime, DateTime toTime)
+        {
+            foreach (ValveAccData.AccDataRow row in rows)
+            {
+                row.FixSignalLoss(fromTime, toTime);
+            }
         }
 
         private static void SortHistory(List<HistoryValveAccumulation> acc)
@@ -71,11 +115,27 @@ namespace SYTAREX.Application.Reports
             ReportName = SytarexDictionary.Reports_ValveAccumulation;
             await PrepareReport(reportDef);
 
+            ValveAccData ds = await FetchAccData(cts);
+            if (ds == null)
+            {
+                return;
+            }
+            SetDataSource("ValveAcc", ds.AccData);
+            SetDataSource("Valve", ds.Valve);
+        }
+
+        /// <summary>
+        /// The report's data for the definition's sections over FirstTime..LastTime, in its units:
+        /// the Valve rows and one AccData row per valve (or section) and period. Null without
+        /// sections, when the server could not be read or when the token was cancelled.
+        /// </summary>
+        private async Task<ValveAccData> FetchAccData(CancellationToken cts)
+        {
             List<int> valveIds = reportDef.Valves;
             if (reportDef.Sections == null || reportDef.Sections.Count == 0)
             {
                 // Cancel if user didn't assign any section.
-                return;
+                return null;
             }
             // Prepare section valve related structures
             Dictionary<int, List<ValveAccReportDef.SectionItem>> sectionValves = new Dictionary<int, List<ValveAccReportDef.SectionItem>>();
@@ -85,7 +145,7 @@ namespace SYTAREX.Application.Reports
             RestoreCurrentLang();
             if (cts.IsCancellationRequested || cropTypes == null)
             {
-                return;
+                return null;
             }
             Dictionary<int, string> cropTypeNames = new Dictionary<int, string>();
             foreach (LookupData lp in cropTypes)
@@ -195,7 +255,7 @@ namespace SYTAREX.Application.Reports
                         RestoreCurrentLang();
                         if (cts.IsCancellationRequested)
                         {
-                            return;
+                            return null;
                         }
                         //filter Main valves
                         tmpSectionValves = new List<DigitalOutputLookupData>();
@@ -218,7 +278,7 @@ namespace SYTAREX.Application.Reports
                         RestoreCurrentLang();
                         if (cts.IsCancellationRequested)
                         {
-                            return;
+                            return null;
                         }
                         var tmpML = serviceMainLine.DOsLookup;
                         tmpSectionValves = new List<DigitalOutputLookupData>();
@@ -244,14 +304,14 @@ namespace SYTAREX.Application.Reports
                         RestoreCurrentLang();
                         if (cts.IsCancellationRequested)
                         {
-                            return;
+                            return null;
                         }
                         DomainSAL domainService = new DomainSAL() { ForceServer = true, CT = cts };
                         Domain.Domain domain = await domainService.Get(section.ContentId);
                         RestoreCurrentLang();
                         if (cts.IsCancellationRequested)
                         {
-                            return;
+                            return null;
                         }
                         List<int> channelIds = new List<int>();
                         if (domain != null && domain.DomainItems != null)
@@ -287,7 +347,7 @@ namespace SYTAREX.Application.Reports
                         RestoreCurrentLang();
                         if (cts.IsCancellationRequested)
                         {
-                            return;
+                            return null;
                         }
                         // Gather ids for cropTypes.
                         if (!cropTypes2.ContainsKey(section.ContentId))
@@ -339,7 +399,7 @@ namespace SYTAREX.Application.Reports
             RestoreCurrentLang();
             if (cts.IsCancellationRequested || acc == null)
             {
-                return;
+                return null;
             }
             // Make all times retrieved from db to be displayed in local times.
             foreach (HistoryValveAccumulation hva in acc)
@@ -398,7 +458,7 @@ namespace SYTAREX.Application.Reports
                 RestoreCurrentLang();
                 if (cts.IsCancellationRequested || tmpo == null)
                 {
-                    return;
+                    return null;
                 }
                 foreach (LookupData d in tmpo)
                 {
@@ -417,7 +477,7 @@ namespace SYTAREX.Application.Reports
                 RestoreCurrentLang();
                 if (cts.IsCancellationRequested || tmpf == null)
                 {
-                    return;
+                    return null;
                 }
                 foreach (LookupData f in tmpf)
                 {
@@ -435,7 +495,7 @@ namespace SYTAREX.Application.Reports
                 RestoreCurrentLang();
                 if (cts.IsCancellationRequested || tmpm == null)
                 {
-                    return;
+                    return null;
                 }
                 foreach (MainLineLookupData m in tmpm)
                 {
@@ -470,7 +530,7 @@ namespace SYTAREX.Application.Reports
                 RestoreCurrentLang();
                 if (cts.IsCancellationRequested || tmpm == null)
                 {
-                    return;
+                    return null;
                 }
                 foreach (FertPumpLookupData m in tmpm)
                 {
@@ -488,7 +548,7 @@ namespace SYTAREX.Application.Reports
                 RestoreCurrentLang();
                 if (cts.IsCancellationRequested || tmpm == null)
                 {
-                    return;
+                    return null;
                 }
                 foreach (LookupData m in tmpm)
                 {
@@ -1242,6 +1302,8 @@ namespace SYTAREX.Application.Reports
                                 if (row != null)
                                 {
                                     row.HasRealData = true;
+                                    if (row.EntityType == (int)IccEntityType.DigitalOutput)
+                                        row.AddStatistics(acc1, acc1.Time >= FirstTime);
                                     // Skips the history row that falls before the period only when
                                     // the target row already holds accumulators. Such a row is
                                     // clamped to firstReportTime, and the check stops it from
@@ -1301,13 +1363,14 @@ namespace SYTAREX.Application.Reports
                                             if (acc1.Fert1Type > 0 && fertTypesMap.ContainsKey(acc1.Fert1Type))
                                             {
                                                 row.Fert1TypeCode = fertTypesMap[acc1.Fert1Type].AccessId;
+                                                row.Fert1TypeId = acc1.Fert1Type;
                                                 int fertTypeIdx = 0;
                                                 if (fertTypeMapToIndex.ContainsKey(acc1.Fert1Type))
                                                 {
                                                     fertTypeIdx = fertTypeMapToIndex[acc1.Fert1Type];
                                                 }
                                                 fertTypesMap.TryGetValue(acc1.Fert1Type, out fert);
-                                                SetFertTypeQuantity(row, fert, fertTypeIdx, acc1.DeltaFert1Quantity);
+                                                row.Fert1TypeQuantity.Add(SetFertTypeQuantity(row, fert, fertTypeIdx, acc1.DeltaFert1Quantity), row.GroundArea);
                                             }
                                             if (row.GroundArea > 0)
                                                 row.Fert1Depth = ((row.GroundArea > 0) ? (row.Fert1Quantity / row.GroundArea) : 0);
@@ -1316,13 +1379,14 @@ namespace SYTAREX.Application.Reports
                                             if (acc1.Fert2Type > 0 && fertTypesMap.ContainsKey(acc1.Fert2Type))
                                             {
                                                 row.Fert2TypeCode = fertTypesMap[acc1.Fert2Type].AccessId;
+                                                row.Fert2TypeId = acc1.Fert2Type;
                                                 int fertTypeIdx = 0;
                                                 if (fertTypeMapToIndex.ContainsKey(acc1.Fert2Type))
                                                 {
                                                     fertTypeIdx = fertTypeMapToIndex[acc1.Fert2Type];
                                                 }
                                                 fertTypesMap.TryGetValue(acc1.Fert2Type, out fert);
-                                                SetFertTypeQuantity(row, fert, fertTypeIdx, acc1.DeltaFert2Quantity);
+                                                row.Fert2TypeQuantity.Add(SetFertTypeQuantity(row, fert, fertTypeIdx, acc1.DeltaFert2Quantity), row.GroundArea);
                                             }
                                             if (row.GroundArea > 0)
                                                 row.Fert2Depth = ((row.GroundArea > 0) ? (row.Fert2Quantity / row.GroundArea) : 0);
@@ -1331,13 +1395,14 @@ namespace SYTAREX.Application.Reports
                                             if (acc1.Fert3Type > 0 && fertTypesMap.ContainsKey(acc1.Fert3Type))
                                             {
                                                 row.Fert3TypeCode = fertTypesMap[acc1.Fert3Type].AccessId;
+                                                row.Fert3TypeId = acc1.Fert3Type;
                                                 int fertTypeIdx = 0;
                                                 if (fertTypeMapToIndex.ContainsKey(acc1.Fert3Type))
                                                 {
                                                     fertTypeIdx = fertTypeMapToIndex[acc1.Fert3Type];
                                                 }
                                                 fertTypesMap.TryGetValue(acc1.Fert3Type, out fert);
-                                                SetFertTypeQuantity(row, fert, fertTypeIdx, acc1.DeltaFert3Quantity);
+                                                row.Fert3TypeQuantity.Add(SetFertTypeQuantity(row, fert, fertTypeIdx, acc1.DeltaFert3Quantity), row.GroundArea);
                                             }
                                             if (row.GroundArea > 0)
                                                 row.Fert3Depth = ((row.GroundArea > 0) ? (row.Fert3Quantity / row.GroundArea) : 0);
@@ -1346,13 +1411,14 @@ namespace SYTAREX.Application.Reports
                                             if (acc1.Fert4Type > 0 && fertTypesMap.ContainsKey(acc1.Fert4Type))
                                             {
                                                 row.Fert4TypeCode = fertTypesMap[acc1.Fert4Type].AccessId;
+                                                row.Fert4TypeId = acc1.Fert4Type;
                                                 int fertTypeIdx = 0;
                                                 if (fertTypeMapToIndex.ContainsKey(acc1.Fert4Type))
                                                 {
                                                     fertTypeIdx = fertTypeMapToIndex[acc1.Fert4Type];
                                                 }
                                                 fertTypesMap.TryGetValue(acc1.Fert4Type, out fert);
-                                                SetFertTypeQuantity(row, fert, fertTypeIdx, acc1.DeltaFert4Quantity);
+                                                row.Fert4TypeQuantity.Add(SetFertTypeQuantity(row, fert, fertTypeIdx, acc1.DeltaFert4Quantity), row.GroundArea);
                                             }
                                             if (row.GroundArea > 0)
                                                 row.Fert4Depth = ((row.GroundArea > 0) ? (row.Fert4Quantity / row.GroundArea) : 0);
@@ -1641,12 +1707,14 @@ namespace SYTAREX.Application.Reports
             }
             #endregion
 
-            // Accept changes and set data source
             ds.AcceptChanges();
-            SetDataSource("ValveAcc", ds.AccData);
-            SetDataSource("Valve", ds.Valve);
+            return ds;
         }
-        private void SetFertTypeQuantity(ValveAccData.AccDataRow row, FertType ft, int fertTypeIndex, double deltaQuantity)
+        /// <summary>
+        /// Adds the fertilizer delta to the row's N, P and K and to its fertilizer type column, and
+        /// returns it in the definition's display (litres, kilograms or fertilizer units).
+        /// </summary>
+        private double SetFertTypeQuantity(ValveAccData.AccDataRow row, FertType ft, int fertTypeIndex, double deltaQuantity)
         {
             // Calculate fert mass
             if (ft != null)
@@ -1736,6 +1804,7 @@ namespace SYTAREX.Application.Reports
                 default:
                     break;
             }
+            return fv;
         }
         /// <summary>
         /// Every numeric column is cleared so that the totals added later start from 0. EntityType

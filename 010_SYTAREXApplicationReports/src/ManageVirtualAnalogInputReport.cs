@@ -66,10 +66,10 @@ namespace SYTAREX.Application.Reports
             if (this.reportDef.Elements == null || this.reportDef.Elements.Count == 0) return;
             foreach (int elementId in this.reportDef.Elements)
             {
-                chartElements.Add(new ChartElement() { ElementId = elementId, ElementType = IccEntityType.VirtualAI, Property = (int)SytarexVirtualAnalogInput.CurrentValue });
+                chartElements.Add(new ChartElement() { ElementId = elementId, ElementType = IccEntityType.VirtualAI, Property = 0 });
             }
 
-            Common.ChartSAL chartService = new Common.ChartSAL();
+            ChartSAL chartService = new ChartSAL();
             chartService.ForceServer = true;
             chartService.CT = cts;
             // Only the fetch itself runs in the stored language. The language is restored right
@@ -110,7 +110,7 @@ namespace SYTAREX.Application.Reports
             foreach (SensorLookupData element in chartService.VirtualAIs)
             {
                 string abbreviation = string.Empty;
-                Unit unit = Cache.CacheData.Cache.GetUnit(element.Unit);
+                Unit unit = CacheData.Cache.GetUnit(element.Unit);
                 if (unit != null)
                 {
                     abbreviation = unit.Abbreviation;
@@ -270,7 +270,7 @@ namespace SYTAREX.Application.Reports
                                         // own interval only. Without it the area adds up across
                                         // the whole period, so the summary average is that sum
                                         // divided by totalSeconds.
-                                        if (double.IsNaN(area) || reportDef.ShowDetails)
+                                        if (double.IsNaN(area) || (bool)reportDef.ShowDetails)
                                             area = previousValue * seconds;
                                         else
                                             area += previousValue * seconds;
@@ -313,7 +313,7 @@ namespace SYTAREX.Application.Reports
                                     // In detail mode, when i reaches the second to last point, the
                                     // interval up to the end marker is added to this row, because
                                     // the end marker never gets a row of its own.
-                                    if (this.reportDef.ShowDetails && i == dataList.Count - 2)
+                                    if ((bool)this.reportDef.ShowDetails && i == dataList.Count - 2)
                                     {
                                         var lastSeconds = (int)(dataList[i + 1].Time - periodStart).TotalSeconds;
                                         if (!double.IsNaN(previousValue))
@@ -334,7 +334,7 @@ namespace SYTAREX.Application.Reports
                                     // The end marker at the last index is skipped. A lookup guards
                                     // against adding two detail rows for the same element and
                                     // time.
-                                    if (i < dataList.Count - 1 && this.reportDef.ShowDetails)
+                                    if (i < dataList.Count - 1 && (bool)this.reportDef.ShowDetails)
                                     {
                                         dateString = dataList[i].Time.ToShortDateString() + " " + dataList[i].Time.ToShortTimeString();
                                         if (report.Data.FindByElementIdTimeOriginalRecord(virtualAIId, dataList[i].Time, true) == null)
@@ -373,7 +373,7 @@ namespace SYTAREX.Application.Reports
                                                 (ReportTimeReolution)reportDefinition.TimeResolution,
                                                 0);
 
-                                if (!this.reportDef.ShowDetails)
+                                if (!(bool)this.reportDef.ShowDetails)
                                 {
 
                                     report.Data.AddDataRow(
@@ -459,7 +459,7 @@ namespace SYTAREX.Application.Reports
                     group1 = 1;
                 }
 
-                if (this.reportDef.ShowDetails)
+                if ((bool)this.reportDef.ShowDetails)
                 {
                     group2 = 2;
                 }
@@ -479,7 +479,7 @@ namespace SYTAREX.Application.Reports
                     group1 = 2;
                 }
 
-                if (this.reportDef.ShowDetails)
+                if ((bool)this.reportDef.ShowDetails)
                 {
                     group2 = 1;
                 }

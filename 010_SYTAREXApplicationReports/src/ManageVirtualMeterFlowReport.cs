@@ -97,7 +97,7 @@ namespace SYTAREX.Application.Reports
             {
                 // Every selected id is requested as a virtual meter's Value history, so each
                 // channel maps back to one meter through its ElementId.
-                channels.Add(new ChartElement { ElementId = id, ElementType = IccEntityType.VirtualMeter, Property = (int)HistoricalVariable.Value });
+                channels.Add(new ChartElement { ElementId = id, ElementType = IccEntityType.VirtualMeter, Property = 0 });
             }
 
             ChartSAL chartSAL = new ChartSAL();
@@ -300,9 +300,9 @@ namespace SYTAREX.Application.Reports
                         double convValue = historyVMEntry[0].Value;
                         if (!Double.IsNaN(convValue))
                         {
-                            // Values are converted from cubic metres to the meter's flow unit
+                            // Values are converted from cubic metres per hour to the meter's flow unit
                             // before they are weighted by time.
-                            convValue = UnitBL.Convert(Unit.Units.Metre3, (Unit.Units)element.Unit, convValue);
+                            convValue = UnitBL.Convert(Unit.Units.CubicMeterPerHour, (Unit.Units)element.Unit, convValue);
                         }
 
                         previousTime = historyVMEntry[0].Time;
@@ -337,7 +337,7 @@ namespace SYTAREX.Application.Reports
                             {
                                 // With details on, runtime holds only the current step's total;
                                 // with details off it accumulates over the whole period.
-                                if (Double.IsNaN(runtime) || this.reportDef.ShowDetails == true)
+                                if (Double.IsNaN(runtime) || (bool)this.reportDef.ShowDetails == true)
                                 {
                                     runtime = previousValue * seconds;
                                 }
@@ -356,7 +356,7 @@ namespace SYTAREX.Application.Reports
                             convValue = historyVMEntry[i].Value;
                             if (!Double.IsNaN(convValue))
                             {
-                                convValue = UnitBL.Convert(Unit.Units.Metre3, (Unit.Units)element.Unit, convValue);
+                                convValue = UnitBL.Convert(Unit.Units.CubicMeterPerHour, (Unit.Units)element.Unit, convValue);
                             }
 
                             // NaN min or max is seeded from the current value; the opening point
@@ -385,7 +385,7 @@ namespace SYTAREX.Application.Reports
                             // With details on, the last real point also takes the stretch up to
                             // the closing boundary point, so the closing point gets no row of its
                             // own.
-                            if ((this.reportDef.ShowDetails == true) && (i == (historyVMEntry.Count - 2)))
+                            if (((bool)this.reportDef.ShowDetails == true) && (i == (historyVMEntry.Count - 2)))
                             {
                                 int lastSeconds = (int)(historyVMEntry[i + 1].Time - previousTime).TotalSeconds;
 
@@ -408,7 +408,7 @@ namespace SYTAREX.Application.Reports
                                 seconds = seconds + lastSeconds;
                             }
 
-                            if ((i < (historyVMEntry.Count - 1)) && (this.reportDef.ShowDetails == true))
+                            if ((i < (historyVMEntry.Count - 1)) && ((bool)this.reportDef.ShowDetails == true))
                             {
                                 time = historyVMEntry[i].Time.ToShortDateString() + " " + historyVMEntry[i].Time.ToShortTimeString();
 
@@ -428,7 +428,7 @@ namespace SYTAREX.Application.Reports
                         // calculations above.
                         time = this.GetDisplayTime(startPeriodTime, (ReportTimeReolution)rd.TimeResolution, 0);
 
-                        if (this.reportDef.ShowDetails == false)
+                        if ((bool)this.reportDef.ShowDetails == false)
                         {
                             // Summary row: the average is runtime divided by intervalSeconds.
                             // Example: runtime 86400 over 86400 s gives an average of 1.
@@ -485,7 +485,7 @@ namespace SYTAREX.Application.Reports
                     group1 = 1;
                 }
 
-                if (this.reportDef.ShowDetails == true)
+                if ((bool)this.reportDef.ShowDetails == true)
                 {
                     group2 = 2;
                 }
@@ -505,7 +505,7 @@ namespace SYTAREX.Application.Reports
                     group1 = 2;
                 }
 
-                if (this.reportDef.ShowDetails == true)
+                if ((bool)this.reportDef.ShowDetails == true)
                 {
                     group2 = 1;
                 }

@@ -9,7 +9,7 @@ using System.Web.Http;
 using SYTAREX.Application;
 using SYTAREX.Application.Reports;
 using SYTAREX.Domain;
-using SYTAREX.Domain.Role;
+using static SYTAREX.Domain.Role;
 using SYTAREX.Service.Interfaces.DataEntities;
 using SYTAREX.Service.Interfaces.ReportDef;
 using ElreLio.AppLogic;
@@ -269,8 +269,8 @@ namespace ElreLio
                 return returnBadParametersResult($"Query parameters not in required format");
             
             DOValveSAL valvesSal = new DOValveSAL();
-            var dos = await valvesSal.GetLookupByFieldUnit();
-            if (valvesSal.ErrorCode != SYTAREX.Service.Interfaces.IccServerErrorCodes.NoError)
+            var dos = await valvesSal.GetLookupByFieldUnit(0, false);
+            if (valvesSal.ErrorCode != SYTAREX.Service.Interfaces.SytarexServerErrorCodes.NoError)
                 return InternalServerError(new ApplicationException(valvesSal.ErrorMessage));
 
 
@@ -292,7 +292,7 @@ namespace ElreLio
             haccsal.ForceServer = true;
             haccsal.Timeout = TimeSpan.FromMinutes(5);
 
-            var accs = await haccsal.GetValveAccumulations(fromDate, toDate, valvesInReport);
+            var accs = await haccsal.GetValveAccumulations(fromDate, toDate, valvesInReport, false);
             SortHistory(accs);
 
             var resData = new AccResult();
@@ -386,7 +386,7 @@ namespace ElreLio
             {
                 var meterSal = new MeterDI_SAL();
                 var virtualMeterSal = new VirtualMeterSAL();
-                var metersData = (await meterSal.GetLookupByFieldUnit());
+                var metersData = (await meterSal.GetLookup(0));
                 var filteredMeters = new List<int>();
                 foreach (var m in metersData)
                 {
@@ -409,20 +409,21 @@ namespace ElreLio
                 var vMetersData = new List<MeterLookupData>();
                 foreach (var fid in fieldUnitIds)
                 {
-                    var l = await virtualMeterSal.GetLookupByFieldUnit(fid, filteredMeters);
+                    var l = await virtualMeterSal.GetLookup(fid);
                     if (l != null)
                         vMetersData.AddRange(l);
                 }
 
+                await ElreLioUtils.PrepareCacheData();
                 ManageMeterAccReport manageReport = new ManageMeterAccReport();
                 var data = await manageReport.GetMeterAccumulationsFullData(fromDate.Value, toDate.Value, filteredMeters);
 
                 // fix if needed.
-                manageReport.FixMeterSignalLossInAcc(data.MetersData, fromDate.Value, toDate.Value);
+                manageReport.FixMeterSignalLossInAcc(data.AccData, fromDate.Value, toDate.Value);
 
                 var results = new MeterAccResult();
 
-                var dataRows = data.MetersData.OrderBy(d => d.Time).ToList();
+                var dataRows = data.AccData.OrderBy(d => d.Time).ToList();
 
                 DateTime currentTime = fromDate.Value;
 
@@ -430,7 +431,7 @@ namespace ElreLio
 
                 foreach (var row in dataRows)
                 {
-                    mapRows.Add(row.MeterId, row);
+                    mapRows.Add(row.EntityId, row);
                 }
 
                 while (currentTime < toDate)
@@ -438,7 +439,7 @@ namespace ElreLio
                     var timeData = new MeterPeriodData();
                     results.Data.Add(timeData);
 
-                    if (resolution == ReportTimeReolution.Day)
+                    if (resolution == ReportTimeReolution.Daily)
                         timeData.Time = currentTime.Date.ToString("yyyy-MM-dd");
                     else
                         timeData.Time = requestUTC == "true" ? currentTime.Date.ToUniversalTime().ToString("u") : currentTime.Date.ToString("u");
@@ -448,7 +449,7 @@ namespace ElreLio
                         SYTAREX.Application.Reports.Reports.MeterAccReport.MeterAccData.AccDataRow rec;
                         if (mapRows.TryGetValue(meterId, out rec))
                         {
-                            timeData.MetersData.Add(new MeterAccumulationData(meterId) { AccVolume = rec.AccVolume, Volume = rec.Volume });
+                            timeData.MetersData.Add(new MeterAccumulationData(meterId) { AccVolume = rec.QuantityAccumulator, Volume = rec.Quantity });
                         }
                         else
                         {
@@ -463,7 +464,7 @@ namespace ElreLio
                         SYTAREX.Application.Reports.Reports.MeterAccReport.MeterAccData.AccDataRow rec;
                         if (mapRows.TryGetValue(meterId, out rec))
                         {
-                            timeData.VirtualMetersData.Add(new MeterAccumulationData(meterId) { AccVolume = rec.AccVolume, Volume = rec.Volume });
+                            timeData.VirtualMetersData.Add(new MeterAccumulationData(meterId) { AccVolume = rec.QuantityAccumulator, Volume = rec.Quantity });
                         }
                         else
                         {
@@ -477,7 +478,7 @@ namespace ElreLio
                         await Task.Delay(1000);
                     }
 
-                    if (resolution == ReportTimeReolution.Day)
+                    if (resolution == ReportTimeReolution.Daily)
                         currentTime = currentTime.AddDays(1);
                     else
                         currentTime = currentTime.AddHours(1);
@@ -519,7 +520,7 @@ namespace ElreLio
             try
             {
                 var doSal = new DOValveSAL();
-                var doData = (await doSal.GetLookupByFieldUnit());
+                var doData = (await doSal.GetLookupByFieldUnit(0, false));
                 var filteredValves = new List<int>();
                 foreach (var d in doData)
                 {
@@ -540,15 +541,16 @@ namespace ElreLio
                     mapFertTypes.Add(ft.Id, ft);
                 }
 
+                await ElreLioUtils.PrepareCacheData();
                 ManageValveAccReport manageReport = new ManageValveAccReport();
                 var data = await manageReport.GetValveAccumulationsFullData(fromDate.Value, toDate.Value, filteredValves);
 
                 // fix if needed.
-                manageReport.FixValveSignalLossInAcc(data.ValveData, fromDate.Value, toDate.Value);
+                manageReport.FixValveSignalLossInAcc(data.AccData, fromDate.Value, toDate.Value);
 
                 var results = new ValveAccResult();
 
-                var dataRows = data.ValveData.OrderBy(d => d.Time).ToList();
+                var dataRows = data.AccData.OrderBy(d => d.Time).ToList();
 
                 DateTime currentTime = fromDate.Value;
 
@@ -564,7 +566,7 @@ namespace ElreLio
                     var timeData = new ValvePeriodData();
                     results.Data.Add(timeData);
 
-                    if (resolution == ReportTimeReolution.Day)
+                    if (resolution == ReportTimeReolution.Daily)
                         timeData.Time = currentTime.Date.ToString("yyyy-MM-dd");
                     else
                         timeData.Time = requestUTC == "true" ? currentTime.Date.ToUniversalTime().ToString("u") : currentTime.Date.ToString("u");
@@ -688,7 +690,7 @@ namespace ElreLio
                         await Task.Delay(1000);
                     }
 
-                    if (resolution == ReportTimeReolution.Day)
+                    if (resolution == ReportTimeReolution.Daily)
                         currentTime = currentTime.AddDays(1);
                     else
                         currentTime = currentTime.AddHours(1);
@@ -721,40 +723,136 @@ namespace ElreLio
             return BadRequest(errorMessage);
         }
 
+        /// <summary>
+        /// The meters asked for (mid; all when absent), the virtual meters (vid) and the request's
+        /// range and resolution (see ParseRequestPeriod).
+        /// </summary>
+        static bool ParseRequestMetersAccumulations(RequestMetersAccumulations request, out DateTime? fromDate, out DateTime? toDate,
+            out ReportTimeReolution resolution, out List<int> fieldUnitIds, out List<int> meters, out List<int> virtualMeters)
+        {
+            meters = request?.mid;
+            virtualMeters = request?.vid;
+            return ParseRequestPeriod(request?.FromDateTime, request?.ToDateTime, request?.Resolution ?? 0, out fromDate, out toDate, out resolution, out fieldUnitIds);
+        }
+
+        /// <summary>
+        /// The valves asked for (id; all when absent) and the request's range and resolution (see
+        /// ParseRequestPeriod).
+        /// </summary>
+        static bool ParseRequestValveAccumulations(RequestValvesAccumulations request, out DateTime? fromDate, out DateTime? toDate,
+            out ReportTimeReolution resolution, out List<int> fieldUnitIds, out List<int> valves)
+        {
+            valves = request?.id;
+            return ParseRequestPeriod(request?.FromDateTime, request?.ToDateTime, request?.Resolution ?? 0, out fromDate, out toDate, out resolution, out fieldUnitIds);
+        }
+
+        /// <summary>
+        /// The range (local times; a time that names its zone is turned into local time) and the
+        /// resolution of the periods answered, hourly or daily. The elements are looked up in all
+        /// field units (0). False when a time is missing or unreadable, the range is empty or the
+        /// resolution is another.
+        /// </summary>
+        static bool ParseRequestPeriod(string from, string to, int resolutionValue, out DateTime? fromDate, out DateTime? toDate,
+            out ReportTimeReolution resolution, out List<int> fieldUnitIds)
+        {
+            fromDate = null;
+            toDate = null;
+            resolution = (ReportTimeReolution)resolutionValue;
+            fieldUnitIds = new List<int> { 0 };
+            var ci = CultureInfo.InvariantCulture;
+            if (!DateTime.TryParse(from, ci, DateTimeStyles.AssumeLocal, out DateTime first) ||
+                !DateTime.TryParse(to, ci, DateTimeStyles.AssumeLocal, out DateTime last) || first >= last)
+                return false;
+            fromDate = first;
+            toDate = last;
+            return resolution == ReportTimeReolution.Hourly || resolution == ReportTimeReolution.Daily;
+        }
+
+        /// <summary>
+        /// The readings of the valve's water tank around the time: the last one at or before it and
+        /// the first one after it. False when the valve has no reading on either side.
+        /// </summary>
+        static bool FindClosesTanksValue(Dictionary<int, List<SYTAREX.Service.Interfaces.ReportDef.ChartReport.ChartPointData>> tanks, int valveId,
+            DateTime time, out double initialValue, out double finalValue)
+        {
+            initialValue = finalValue = 0;
+            if (!tanks.TryGetValue(valveId, out var readings))
+                return false;
+            var before = readings.Where(r => r.Time <= time).OrderBy(r => r.Time).ToList();
+            var after = readings.Where(r => r.Time > time).OrderBy(r => r.Time).ToList();
+            if (before.Count == 0 || after.Count == 0)
+                return false;
+            initialValue = before.Last().Value;
+            finalValue = after.First().Value;
+            return true;
+        }
+
+        /// <summary>
+        /// A valve fed from a tank gets the fertilizer dosed into the tank with the share of the
+        /// tank's water that it drew between the readings around the time; without such readings
+        /// the recorded amount stands.
+        /// </summary>
+        static void customFertQuantity(Dictionary<int, List<SYTAREX.Service.Interfaces.ReportDef.ChartReport.ChartPointData>> tanks, int valveId,
+            SYTAREX.Application.Reports.Reports.ValveAccReport.ValveAccData.FertTypeQuantity quantity, DateTime time, ValveAccumulationData valveData)
+        {
+            if (!FindClosesTanksValue(tanks, valveId, time, out double initialValue, out double finalValue) || initialValue <= 0)
+                return;
+            double share = Math.Max(0, Math.Min(1, (initialValue - finalValue) / initialValue));
+            quantity.Total *= share;
+            quantity.Depth *= share;
+        }
+
+        /// <summary>
+        /// The water a tank gave out between two of its readings: what it held at the first, plus
+        /// what was let into it meanwhile, less what it held at the second.
+        /// </summary>
+        static class FertilizerTankProcessor
+        {
+            [ThreadStatic]
+            private static double accumulationValue;
+
+            public static double AccumulationValue => accumulationValue;
+
+            public static void ProcessValues(double inflow, double initialValue, double finalValue, DateTime time)
+            {
+                accumulationValue = Math.Max(0, initialValue + inflow - finalValue);
+            }
+        }
+
         #endregion
 
         private AccessType GetAccessType(DigitalOutputLookupData v)
         {
-            var permissions = (int)UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, SYTAREX.Domain.Role.Authorities.Calulate, v.FieldUnitId, v.OwnerId, v.OwnerType, IccEntityType.DigitalOutput, v.Id);
+            var permissions = (int)UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, SYTAREX.Domain.Role.Authorities.IODefAccess, v.FieldUnitId, v.OwnerId, v.OwnerType, IccEntityType.DigitalOutput, v.Id);
 
-            var permissions1 = (int)UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, SYTAREX.Domain.Role.Authorities.Control, v.FieldUnitId, v.OwnerId, v.OwnerType, IccEntityType.DigitalOutput, v.Id);
-            var permissions2 = (int)UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, SYTAREX.Domain.Role.Authorities.EditSystem, v.FieldUnitId, v.OwnerId, v.OwnerType, IccEntityType.DigitalOutput, v.Id);
+            var permissions1 = (int)UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, SYTAREX.Domain.Role.Authorities.IODefAccess, v.FieldUnitId, v.OwnerId, v.OwnerType, IccEntityType.DigitalOutput, v.Id);
+            var permissions2 = (int)UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, SYTAREX.Domain.Role.Authorities.IODefAccess, v.FieldUnitId, v.OwnerId, v.OwnerType, IccEntityType.DigitalOutput, v.Id);
             if (permissions < permissions1)
                 permissions = permissions1;
             if (permissions < permissions2)
                 permissions = permissions2;
 
 
-            if (permissions >= (int)AccessType.DependantCommand)
-                return AccessType.DependantCommand;
-            if (permissions >= (int)AccessType.Command)
-                return AccessType.Command;
-            if (permissions >= (int)AccessType.ReadOnly)
-                return AccessType.ReadOnly;
+            if (permissions >= (int)AccessType.EditAll)
+                return AccessType.EditAll;
+            if (permissions >= (int)AccessType.Operate)
+                return AccessType.Operate;
+            if (permissions >= (int)AccessType.ViewOnly)
+                return AccessType.ViewOnly;
 
             return AccessType.None;
         }
 
         private AccessType GetAccessType(MeterLookupData m)
         {
-            var permissions = (int)UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, SYTAREX.Domain.Role.Authorities.Calulate, m.FieldUnitId, m.OwnerId, m.OwnerType, IccEntityType.Meter, m.Id);
+            var permissions = (int)UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, SYTAREX.Domain.Role.Authorities.IODefAccess, m.FieldUnitId, m.OwnerId, m.OwnerType, IccEntityType.MeterDI, m.Id);
 
-            if (permissions >= (int)AccessType.DependantCommand)
-                return AccessType.DependantCommand;
-            if (permissions >= (int)AccessType.Command)
-                return AccessType.Command;
-            if (permissions >= (int)AccessType.ReadOnly)
-                return AccessType.ReadOnly;
+            if (permissions >= (int)AccessType.EditAll)
+                return AccessType.EditAll;
+            if (permissions >= (int)AccessType.Operate)
+                return AccessType.Operate;
+            if (permissions >= (int)AccessType.ViewOnly)
+                return AccessType.ViewOnly;
 
 
             return AccessType.None;

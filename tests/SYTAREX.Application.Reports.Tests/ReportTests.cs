@@ -192,6 +192,134 @@ namespace SYTAREX.Application.Reports.Tests
         }
 
         [Fact]
+        public async Task AnalogInput_AveragesEachDayOverTime_AndCarriesTheLastValueIntoADayWithoutReadings()
+        {
+            server.Answer<IChartService>("GetChartData", request => new ChartResponse
+            {
+                ChartElements = new List<ChartElement> { new ChartElement { ElementId = 4, ElementType = IccEntityType.AnalogInput } },
+                AnalogInputs = new List<SensorLookupData> { new SensorLookupData { Id = 4, Name = "Pressure", Unit = (int)Unit.Units.Liter } },
+                HistoryData = new Dictionary<int, List<ChartPointData>>
+                {
+                    [0] = new List<ChartPointData>
+                    {
+                        new ChartPointData(Utilities.GetUTC(Day1.AddHours(18)), 20),
+                        new ChartPointData(Utilities.GetUTC(Day1.AddHours(6)), 10),
+                    },
+                },
+            });
+            var def = new AnalogInputReportDef { TimeScope = TwoDays(), TimeResolution = (int)ReportTimeReolution.Daily, Elements = new List<int> { 4 } };
+
+            using (var report = new ManageAnalogInputReport(def))
+            {
+                await report.RunReport(CancellationToken.None);
+                report.GetExcel(file);
+            }
+
+            var request = (ChartRequest)server.Calls.Single(c => c.Key == "IChartService.GetChartData").Value;
+            Assert.Equal(IccEntityType.AnalogInput, Assert.Single(request.Channels).ElementType);
+            // Day 1: 0 until 06:00, 10 until 18:00, 20 until midnight (average 10); day 2 keeps 20.
+            var rows = Rows("AnalogInputData");
+            Assert.Equal(new[] { "10", "20" }, rows.Skip(1).Select(r => Cell(rows, r, "Average")));
+            Assert.Equal(new[] { "10", "20" }, rows.Skip(1).Select(r => Cell(rows, r, "Minimum")));
+            Assert.Equal(new[] { "20", "20" }, rows.Skip(1).Select(r => Cell(rows, r, "Maximum")));
+        }
+
+        [Fact]
+        public async Task DigitalInput_CountsOnTimeAndSwitchOnsPerDay_AndADayThatStartsOnAddsNoSwitchOn()
+        {
+            server.Answer<IChartService>("GetChartData", request => new ChartResponse
+            {
+                ChartElements = new List<ChartElement> { new ChartElement { ElementId = 2, ElementType = IccEntityType.DigitalInput } },
+                DigitalInputs = new List<DigitalInputLookupData> { new DigitalInputLookupData { Id = 2, Name = "Door" } },
+                HistoryData = new Dictionary<int, List<ChartPointData>>
+                {
+                    [0] = new List<ChartPointData>
+                    {
+                        new ChartPointData(Utilities.GetUTC(Day1.AddHours(8)), 1),
+                        new ChartPointData(Utilities.GetUTC(Day1.AddHours(10)), 0),
+                        new ChartPointData(Utilities.GetUTC(Day1.AddHours(22)), 1),
+                    },
+                },
+            });
+            var def = new DigitalInputReportDef { TimeScope = TwoDays(), TimeResolution = (int)ReportTimeReolution.Daily, Elements = new List<int> { 2 } };
+
+            using (var report = new ManageDigitalInputReport(def))
+            {
+                await report.RunReport(CancellationToken.None);
+                report.GetExcel(file);
+            }
+
+            // Day 1: on 08:00-10:00 and 22:00-24:00; day 2 on all day, from the day before.
+            var rows = Rows("DigitalInputData");
+            Assert.Equal(new[] { "14400", "86400" }, rows.Skip(1).Select(r => Cell(rows, r, "TotalOnTime")));
+            Assert.Equal(new[] { "2", "0" }, rows.Skip(1).Select(r => Cell(rows, r, "NumberOfOns")));
+        }
+
+        [Fact]
+        public async Task ValveFullData_IsOneRowPerValve_AndTheSignalLossFixGivesBackWhatTheAccumulatorsCounted()
+        {
+            var from = Day1;
+            var to = Day1.AddDays(1);
+            server.Answer<ICropTypeService>("GetData", request => new CropTypeResponse { LookupDataList = new List<LookupData>() });
+            server.Answer<IFertTypeService>("GetData", request => new FertTypeResponse { FertTypes = new List<FertType> { new FertType { Id = 3, AccessId = 30 } } });
+            server.Answer<ILogAccumulationHistroryService>("GetData", request => new LogAccumulationHistroryResponse
+            {
+                DOs = new List<DigitalOutputLookupData> { new DigitalOutputLookupData { Id = 5, Name = "V5" } },
+                ValvesAccumulation = new List<HistoryValveAccumulation>
+                {
+                    // Before the range: only where the accumulators stood.
+                    new HistoryValveAccumulation { Id = 1, ValveId = 5, Time = Utilities.GetUTC(from.AddHours(-1)), DeltaQuantity = 70, AccQuantity = 1000, DeltaTime = 9, AccTime = 600 },
+                    new HistoryValveAccumulation { Id = 2, ValveId = 5, Time = Utilities.GetUTC(from.AddHours(1)), DeltaQuantity = 100, AccQuantity = 1100, DeltaTime = 60, AccTime = 660, Fert1Type = 3, DeltaFert1Quantity = 4, AccFert1Quantity = 4 },
+                    // The records of a signal loss are missing: 250 l and 60 s that only the accumulators show.
+                    new HistoryValveAccumulation { Id = 3, ValveId = 5, Time = Utilities.GetUTC(from.AddHours(5)), DeltaQuantity = 50, AccQuantity = 1400, DeltaTime = 30, AccTime = 750 },
+                },
+            });
+            var report = new ManageValveAccReport();
+
+            var data = await report.GetValveAccumulationsFullData(from, to, new List<int> { 5 });
+            var row = Assert.Single(data.AccData);
+            Assert.Equal(150, row.Statistics.Sum(s => s.Quantity));
+            report.FixValveSignalLossInAcc(data.AccData, from, to);
+
+            Assert.Equal(5, row.ValveId);
+            Assert.Equal(400, row.Statistics.Sum(s => s.Quantity));
+            Assert.Equal(150, row.Statistics.Sum(s => s.Time));
+            Assert.Equal(400, row.Quantity);
+            Assert.Equal(3, row.Fert1TypeId);
+            Assert.Equal(4, row.Fert1TypeQuantity.Total);
+            Assert.Equal(-1, row.Fert2TypeId);
+        }
+
+        [Fact]
+        public async Task MeterFullData_SignalLossFix_GivesBackTheLostQuantity_ButNotAcrossAReset()
+        {
+            var from = Day1;
+            var to = Day1.AddDays(1);
+            server.Answer<ILogAccumulationHistroryService>("GetData", request => new LogAccumulationHistroryResponse
+            {
+                Meters = new List<MeterLookupData> { new MeterLookupData { Id = 7, Name = "M7" } },
+                MetersAccumulation = new List<HistoryMeterAccumulation>
+                {
+                    new HistoryMeterAccumulation { Id = 1, EntityId = 7, EntityType = (int)IccEntityType.MeterDI, Time = Utilities.GetUTC(from.AddHours(-2)), Delta = 10, Accumulator = 5000 },
+                    new HistoryMeterAccumulation { Id = 2, EntityId = 7, EntityType = (int)IccEntityType.MeterDI, Time = Utilities.GetUTC(from.AddHours(2)), Delta = 100, Accumulator = 5100 },
+                    new HistoryMeterAccumulation { Id = 3, EntityId = 7, EntityType = (int)IccEntityType.MeterDI, Time = Utilities.GetUTC(from.AddHours(4)), Delta = 40, Accumulator = 5300 },
+                    // The meter's counter was reset.
+                    new HistoryMeterAccumulation { Id = 4, EntityId = 7, EntityType = (int)IccEntityType.MeterDI, Time = Utilities.GetUTC(from.AddHours(6)), Delta = 30, Accumulator = 30 },
+                },
+            });
+            var report = new ManageMeterAccReport();
+
+            var data = await report.GetMeterAccumulationsFullData(from, to, new List<int> { 7 });
+            var row = Assert.Single(data.AccData);
+            Assert.Equal(170, row.Quantity);
+            report.FixMeterSignalLossInAcc(data.AccData, from, to);
+
+            Assert.Equal(7, row.EntityId);
+            Assert.Equal(330, row.Quantity);
+            Assert.Equal(30, row.QuantityAccumulator);
+        }
+
+        [Fact]
         public void AReportWhoseTemplateIsMissing_FailsWhenCreated()
         {
             Assert.Throws<ArgumentException>(() => new ManageReport("Saved", "NoSuchReport.NoSuchReport"));

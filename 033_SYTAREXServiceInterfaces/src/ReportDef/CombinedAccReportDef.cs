@@ -55,6 +55,10 @@ namespace SYTAREX.Service.Interfaces.ReportDef
         [DataMemberAttribute]
         public int SecondaryGroup { get; set; }
         [DataMemberAttribute]
+        public int TimeResolution { get; set; }
+        [DataMemberAttribute]
+        public int CustomTimeResolution { get; set; }
+        [DataMemberAttribute]
         public int QuantityUnit { get; set; }
         [DataMemberAttribute]
         public int QuantityDecimalPlaces { get; set; }
@@ -72,6 +76,8 @@ namespace SYTAREX.Service.Interfaces.ReportDef
             });
             ReportGrouping = (int)Groups.None;
             SecondaryGroup = -1;
+            TimeResolution = 2;
+            CustomTimeResolution = 60 * 60;
             QuantityUnit = (int)SYTAREX.Common.WellKnownUnits.Volume.CubicMeter;
             FertUnit = (int)SYTAREX.Common.WellKnownUnits.Mass.Kilogram;
         }

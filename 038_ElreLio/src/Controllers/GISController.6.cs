@@ -609,60 +609,6 @@ namespace ElreLio.Controllers
         }
 
         /// <summary>
-        /// Fills the panel for a meter: owner, accounting mode, flow, counters and failures.
-        /// Returns the meter's field unit id.
-        /// </summary>
-        private async Task<int> FillMeterInfo(int id, ElementInfo ei)
-        {
-            MeterSAL meterSAL = new MeterSAL();
-            Meter meter = await meterSAL.Get(id, true, true);
-
-            ei.ElementType = SYTAREX.Resources.IccDictionary.Meter;
-
-            if (meter.OwnerType == MeterEditBL.OT_MAINLINE)
-            {
-                List<MainLineLookupData> ownerMainLineList = await DomainBL.Meter_GetMainLines(meter.FieldUnitId);
-                // The owner is found by matching the owner's meter id to this meter, not by an
-                // owner id on the meter. If no owner refers to this meter, only the owner label is
-                // set.
-                MainLineLookupData mainLine = ownerMainLineList.Find(l => l.MeterID == meter.Id);
-                ei.ElementType = SYTAREX.Resources.IccDictionary.IrrigationSystem_MainLine;
-                if (mainLine != null)
-                    ei.Details.Add(SYTAREX.Resources.IccDictionary.MainLine, mainLine.Name);
-            }
-            else if (meter.OwnerType == MeterEditBL.OT_FERTPUMP)
-            {
-                List<FertPumpLookupData> ownerFertList = await DomainBL.Meter_GetFertPumps(meter.FieldUnitId);
-                FertPumpLookupData fertPump = ownerFertList.Find(l => l.MeterID == meter.Id);
-                ei.ElementType = SYTAREX.Resources.IccDictionary.IrrigationSystem_FertPump;
-                if (fertPump != null)
-                    ei.Details.Add(SYTAREX.Resources.IccDictionary.FertPump, fertPump.Name);
-            }
-
-            // Any accounting mode other than Continuous is shown as Accumulated.
-            string lastCommand = meter.AccountingMode == (int)AccountingMode.Continuous ? SYTAREX.Resources.IccDictionary.AM_Continuous : SYTAREX.Resources.IccDictionary.AM_Accumulated;
-            ei.Details.Add(IccDictionary.AccountingMode, lastCommand);
-            // Null readings show as -9999 so the panel keeps a fixed set of lines; for example a
-            // null flow reads "-9,999.0". A null offset shows as 0.
-            ei.Details.Add(IccDictionary.Flow, (meter.Flow ?? -9999).ToString("#,0.0"));
-            ei.Details.Add(IccDictionary.IODef_Meter_FlowOffSet, (meter.FlowOffset ?? 0).ToString("#,0"));
-            ei.Details.Add(IccDictionary.IODef_Meter_AccumCounter, (meter.AccumCounter ?? -9999).ToString("#,0"));
-            // The accumulation start date is stored in UTC and converted before formatting with
-            // the user's offset.
-            string strCountersSinceDate = SYTAREX.Common.Utilities.GetFormattedDate(SYTAREX.Common.Utilities.FromUTC(meter.AccFromDate), UtcOffset);
-            ei.Details.Add(IccDictionary.IODef_Meter_AccumCountersSince, strCountersSinceDate);
-            ei.Details.Add(IccDictionary.IODef_Meter_AccumTotalHere, (meter.AccumTotalHere ?? -9999).ToString("#,0"));
-            ei.Details.Add(IccDictionary.IODef_Meter_AccumTotalAllSites, (meter.AccumTotalAllSites ?? -9999).ToString("#,0"));
-
-            // Null status bits are read as 0, which gives no failure lines.
-            if (MeterBL.HasHWProblems(meter.StatusBits ?? 0))
-                ei.Failures.Add(IccDictionary.HardwareFailure);
-            if (MeterBL.HasCommFail(meter.StatusBits ?? 0))
-                ei.Failures.Add(IccDictionary.CommFail);
-            return meter.FieldUnitId;
-        }
-
-        /// <summary>
         /// Shorter meter panel: owner, accounting mode and flow only, with no counters or failures.
         /// </summary>
         private async Task<int> FillOtherMeterInfo(int id, ElementInfo ei)

@@ -9,6 +9,7 @@ using ElreLio.AppLogic;
 using ElreLio.Models;
 using Newtonsoft.Json;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web;
@@ -22,12 +23,54 @@ namespace ElreLio.Controllers
     public partial class GISController : BaseController
     {
         /// <summary>
+        /// Fills the panel for a meter: owner, flow, counter and failures. Returns the meter's field
+        /// unit id. (Moved from GISController.6, whose other panels are another version's.)
+        /// </summary>
+        private async Task<int> FillMeterInfo(int id, ElementInfo ei)
+        {
+            MeterDI_SAL meterSAL = new MeterDI_SAL();
+            MeterDI meter = await meterSAL.Get(id, true, true);
+
+            ei.ElementType = SYTAREX.Resources.IccDictionary.Meter;
+
+            if (meter.OwnerType == (byte)IccEntityType.MainLine)
+            {
+                List<MainLineLookupData> ownerMainLineList = meterSAL.MainLinesLookup;
+                // The owner is found by matching the owner's meter id to this meter, not by an
+                // owner id on the meter. If no owner refers to this meter, only the owner label is
+                // set.
+                MainLineLookupData mainLine = ownerMainLineList.Find(l => l.MeterID == meter.Id);
+                ei.ElementType = SYTAREX.Resources.IccDictionary.IrrigationSystem_MainLine;
+                if (mainLine != null)
+                    ei.Details.Add(SYTAREX.Resources.IccDictionary.MainLine, mainLine.Name);
+            }
+            else if (meter.OwnerType == (byte)IccEntityType.FertPump)
+            {
+                List<FertPumpLookupData> ownerFertList = meterSAL.FertPumpsLookup;
+                FertPumpLookupData fertPump = ownerFertList.Find(l => l.MeterID == meter.Id);
+                ei.ElementType = SYTAREX.Resources.IccDictionary.IrrigationSystem_FertPump;
+                if (fertPump != null)
+                    ei.Details.Add(SYTAREX.Resources.IccDictionary.FertPump, fertPump.Name);
+            }
+
+            ei.Details.Add(IccDictionary.Flow, meter.Flow.ToString("#,0.0"));
+            ei.Details.Add(IccDictionary.IODef_Meter_AccumCounter, meter.Accumulator.ToString("#,0"));
+
+            // Null status bits are read as 0, which gives no failure lines.
+            if (MeterBL.HasHWProblems(meter.StatusBits ?? 0))
+                ei.Failures.Add(IccDictionary.HardwareFailure);
+            if (MeterBL.HasCommFail(meter.StatusBits ?? 0))
+                ei.Failures.Add(IccDictionary.CommFail);
+            return meter.FieldUnitId;
+        }
+
+        /// <summary>
         /// This method retrieve meter additional informatoion
         /// </summary>
         /// <param name="ei">Element information to fill.</param>
         /// <param name="id">Meter id.</param>
         /// <returns>Field unit id of the meter</returns>
-        private async Task<int> FillMeterInfo(int id, ElementInfo ei)
+        private async Task<int> FillMeterInfo(ElementInfo ei, int id)
         {
             // Zero is returned when the meter cannot be loaded, so callers receive 0 as the field
             // unit id for a missing meter.
@@ -41,11 +84,11 @@ namespace ElreLio.Controllers
 
             // The owner type selects the caption shown, and further down it decides whether
             // main-line or fert-pump alarms are read; meters of any other owner type get neither.
-            if (meter.OwnerType == (int)IccEntityType.MeterDI)  // If Meter_DI belongs to a Water Meter
+            if (meter.OwnerType == (int)IccEntityType.MainLine)  // If Meter_DI belongs to a Water Meter
             {
                 ei.ElementType = IccDictionary.WaterMeter;
             }
-            else if (meter.OwnerType == (int)IccEntityType.MeterDI) // If Meter_DI belongs to a Fert Meter
+            else if (meter.OwnerType == (int)IccEntityType.FertPump) // If Meter_DI belongs to a Fert Meter
             {
                 ei.ElementType = IccDictionary.FertMeter;
             }
@@ -141,7 +184,7 @@ namespace ElreLio.Controllers
             }
 
             //Add main line information about alarm status
-            if (meter.OwnerType == (int)IccEntityType.MeterDI)  // If Meter_DI belongs to a Water Meter
+            if (meter.OwnerType == (int)IccEntityType.MainLine)  // If Meter_DI belongs to a Water Meter
             {
                 // The main line is matched on the meter's owner id; if there is no match or the
                 // alarm is zero, nothing is added.
@@ -165,7 +208,7 @@ namespace ElreLio.Controllers
                     ei.Failures.Add(mainline + ": " + txt);
                 }
             }
-            else if (meter.OwnerType == (int)IccEntityType.MeterDI) // If Meter_DI belongs to a Fert Meter
+            else if (meter.OwnerType == (int)IccEntityType.FertPump) // If Meter_DI belongs to a Fert Meter
             {
                 FertPumpLookupData fp = sal.FertPumpsLookup.Where(x => x.Id == meter.OwnerID).FirstOrDefault();
                 if (fp != null)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 
 namespace SYTAREX.Application.Reports.Reports.MeterAccReport
@@ -49,6 +50,11 @@ namespace SYTAREX.Application.Reports.Reports.MeterAccReport
             public double Quantity { get => Get<double>(); set => Set(value); }
             public string DisplayedTime { get => Get<string>(); set => Set(value); }
             public int EntityType { get => Get<int>(); set => Set(value); }
+
+            /// <summary>
+            /// The records summed into the row (meters and virtual meters); not a column.
+            /// </summary>
+            internal List<AccStatistic> Statistics { get; } = new List<AccStatistic>();
         }
 
         public class EntityDataTable : ReportDataTable<EntityRow>

@@ -193,7 +193,7 @@ namespace SYTAREX.Application.Reports.Reports.ValveAccReport
             }
         }
 
-        public class AccDataRow : ReportDataRow
+        public partial class AccDataRow : ReportDataRow
         {
             internal AccDataRow(DataRowBuilder builder) : base(builder)
             {

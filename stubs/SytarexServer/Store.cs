@@ -109,6 +109,8 @@ namespace SytarexServer
             {
                 lock (gate)
                 {
+                    if (key.EndsWith(".IUserService.Login"))
+                        return Answer(Login(ret, request));
                     if (op.Name.StartsWith("Get"))
                         return Answer(Read(ret, request, primary));
                     if (op.Name.StartsWith("Update") || op.Name.StartsWith("Save") || op.Name.StartsWith("Add"))
@@ -127,6 +129,26 @@ namespace SytarexServer
                     Details = ex.ToString()
                 }, ex.Message);
             }
+        }
+
+        /// <summary>
+        /// Sign-in: the stored user whose Login is the request's SelectLogin, when NewPassword is
+        /// that user's Password, with LoginStatus OK; otherwise LoginStatus WrongPassword.
+        /// </summary>
+        private static object Login(Type ret, object request)
+        {
+            object response = New(ret);
+            var login = request?.GetType().GetProperty("SelectLogin")?.GetValue(request) as string;
+            var password = request?.GetType().GetProperty("NewPassword")?.GetValue(request) as string ?? string.Empty;
+            PropertyInfo users = ret.GetProperty("Users");
+            Type userType = ElementType(users.PropertyType);
+            object user = Select(userType, null, null).FirstOrDefault(u =>
+                string.Equals(userType.GetProperty("Login").GetValue(u) as string, login, StringComparison.OrdinalIgnoreCase)
+                && (userType.GetProperty("Password").GetValue(u) as string ?? string.Empty) == password);
+            ret.GetProperty("LoginStatus").SetValue(response, (int)(user != null ? LoginStatus.OK : LoginStatus.WrongPassword));
+            if (user != null)
+                users.SetValue(response, TypedList(userType, new[] { user }));
+            return response;
         }
 
         private static object Read(Type ret, object request, Type primary)

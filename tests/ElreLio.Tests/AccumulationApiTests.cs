@@ -42,7 +42,7 @@ namespace ElreLio.Tests
             server.Answer<IUserService>((op, request) => Task.FromResult(new UserResponse { Users = new List<User> { new User { Id = 9, Login = "ana" } } }));
             HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/api/accumulation/Valves/", ""), new HttpResponse(new StringWriter()));
             var config = new HttpConfiguration();
-            config.MapHttpAttributeRoutes();
+            MvcApplication.RegisterWebApi(config);
             var request = new HttpRequestMessage(HttpMethod.Get, "http://localhost/api/accumulation/Valves/?utc=false&Resolution=2&FromDateTime=2024-03-01&ToDateTime=2024-03-02&id=5");
             // As the bearer-token middleware leaves the request of a signed-in API client.
             request.SetRequestContext(new HttpRequestContext

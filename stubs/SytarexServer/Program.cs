@@ -5,12 +5,15 @@
 // Start: mono SytarexServer.exe <project.json> [port, default 8090]
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Xml;
 using SYTAREX.Service;
 using SYTAREX.Service.Interfaces;
@@ -30,6 +33,9 @@ namespace SytarexServer
             int port = args.Length > 1 ? int.Parse(args[1]) : 8090;
 
             Assembly contracts = typeof(IMainLineService).Assembly;
+            // Pushed changes are stamped with the server's running clock; start it now so the first
+            // push is newer than the clients' starting stamp of 0.
+            _ = SYTAREX.Common.Utilities.ElapsedMilliseconds;
             Store.Load(args[0], contracts);
             var originals = contracts.GetTypes()
                 .Where(t => t.IsInterface && t.GetCustomAttribute<ServiceContractAttribute>() != null && t != typeof(IDispatcherService))
@@ -46,18 +52,70 @@ namespace SytarexServer
             behaviour.IncludeExceptionDetailInFaults = true;
             // Mono listens once per listen address, so every endpoint shares one; the calls are told
             // apart by their addresses and actions. ElreLio (038) names the server's path NewIcc.
+            // The host listens on a port of its own, behind Relay on the clients' port.
             string listen = $"net.tcp://localhost:{port}/";
+            var relay = new TcpListener(IPAddress.Loopback, port);
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            string hostListen = $"net.tcp://localhost:{((IPEndPoint)free.LocalEndpoint).Port}/";
+            free.Stop();
             foreach (string path in new[] { "NewSytarex/", "NewIcc/" })
             {
                 foreach (var copy in copies)
-                    AddEndpoint(host, copy.Key, listen + path + copy.Value.Name.Substring(1), listen);
-                AddEndpoint(host, typeof(IDispatcherService), listen + path + "DispatcherService", listen);
+                    AddEndpoint(host, copy.Key, listen + path + copy.Value.Name.Substring(1), hostListen);
+                AddEndpoint(host, typeof(IDispatcherService), listen + path + "DispatcherService", hostListen);
             }
             host.Open();
+            relay.Start();
+            Task.Run(() => Relay(relay, new Uri(hostListen).Port));
 
             Console.WriteLine($"SYTAREX server stand-in: {copies.Count + 1} contracts listening on {listen}NewSytarex/ and {listen}NewIcc/");
             Thread.Sleep(Timeout.Infinite);
             return 0;
+        }
+
+        /// <summary>
+        /// Mono's service host opens the connections it accepts one at a time, on its accept loop,
+        /// waiting there for the client's preamble; Mono's client connects when a channel is created
+        /// but sends the preamble only when the channel opens (at its first call). So one created,
+        /// unopened channel (ElreLio's dispatcher channel) held every later client off. The relay
+        /// takes the connections and hands each to the host once the client has sent something.
+        /// </summary>
+        private static async Task Relay(TcpListener relay, int hostPort)
+        {
+            while (true)
+            {
+                TcpClient client = await relay.AcceptTcpClientAsync();
+                _ = Task.Run(async () =>
+                {
+                    using (client)
+                    using (var host = new TcpClient())
+                    {
+                        var first = new byte[4096];
+                        int read = await client.GetStream().ReadAsync(first, 0, first.Length);
+                        if (read == 0)
+                            return;
+                        await host.ConnectAsync(IPAddress.Loopback, hostPort);
+                        await host.GetStream().WriteAsync(first, 0, read);
+                        await Task.WhenAll(Pump(client, host), Pump(host, client));
+                    }
+                });
+            }
+        }
+
+        /// <summary>Copies one way until the sender closes, then closes that way; a reset drops both.</summary>
+        private static async Task Pump(TcpClient from, TcpClient to)
+        {
+            try
+            {
+                await from.GetStream().CopyToAsync(to.GetStream());
+                to.Client.Shutdown(SocketShutdown.Send);
+            }
+            catch (Exception)
+            {
+                from.Close();
+                to.Close();
+            }
         }
 
         private static readonly NetTcpBinding binding = Binding();

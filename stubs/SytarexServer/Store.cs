@@ -102,8 +102,7 @@ namespace SytarexServer
                 // A request without a DataList (e.g. FieldUnitRequest) names its table through the
                 // contract: IFieldUnitService -> FieldUnit.
                 string contract = op.DeclaringType.Name;
-                string table = contract.Substring(1, contract.Length - 1 - (contract.EndsWith("Service") ? 7 : 0));
-                primary = typesByName.TryGetValue(table, out List<Type> named) ? named.FirstOrDefault(t => tables.ContainsKey(t)) ?? named[0] : null;
+                primary = Table(contract.Substring(1, contract.Length - 1 - (contract.EndsWith("Service") ? 7 : 0)));
             }
             try
             {
@@ -168,8 +167,17 @@ namespace SytarexServer
                     p.SetValue(response, TypedList(element, Select(primary, request, primary).Select(e => Project(e, element))));
                 else if (element == null && tables.ContainsKey(p.PropertyType))
                     p.SetValue(response, Select(p.PropertyType, request, primary).FirstOrDefault());
+                // A lookup list named after a table (FieldUnits, Domains): a row per stored entity.
+                else if (element?.GetCustomAttribute<DataContractAttribute>() != null && p.Name.EndsWith("s") && Table(p.Name.Substring(0, p.Name.Length - 1)) is Type table)
+                    p.SetValue(response, TypedList(element, Select(table, null, null).Select(e => Project(e, element))));
             }
             return response;
+        }
+
+        /// <summary>The DataContract type of that name, the stored one first; null if none.</summary>
+        private static Type Table(string name)
+        {
+            return typesByName.TryGetValue(name, out List<Type> named) ? named.FirstOrDefault(t => tables.ContainsKey(t)) ?? named[0] : null;
         }
 
         private static object Write(Type ret, object request)

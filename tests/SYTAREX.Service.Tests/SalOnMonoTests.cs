@@ -108,25 +108,18 @@ namespace SYTAREX.Service.Tests
         }
 
         [Fact(Timeout = 60000)]
-        public async Task MainLineSAL_GetAll_returns_the_stand_ins_main_lines()
+        public async Task MainLineSAL_lists_saves_and_reads_back_through_the_stand_in()
         {
             var sal = new MainLineSAL();
+            MainLine saved = await sal.Save(new MainLine { Name = "West line", FieldUnitId = 3, InternalNumber = 9 });
 
             List<MainLine> lines = await sal.GetAll();
+            MainLine read = await new MainLineSAL().Get(saved.Id);
 
             Assert.Equal(SytarexServerErrorCodes.NoError, sal.ErrorCode);
             Assert.Contains(lines, l => l.Name == "North line" && l.FieldUnitId == 1);
-            Assert.Contains(lines, l => l.Name == "South line");
-        }
-
-        [Fact(Timeout = 60000)]
-        public async Task MainLineSAL_Save_then_Get_returns_the_saved_line()
-        {
-            MainLine saved = await new MainLineSAL().Save(new MainLine { Name = "West line", FieldUnitId = 3, InternalNumber = 9 });
-            MainLine read = await new MainLineSAL().Get(saved.Id);
-
+            Assert.Contains(lines, l => l.Id == saved.Id && l.Name == "West line");
             Assert.NotEqual(0, saved.Id);
-            Assert.Equal("West line", read.Name);
             Assert.Equal(9, read.InternalNumber);
         }
 

@@ -107,13 +107,31 @@ namespace SYTAREX.UI.Tests
             list.Remove(stored);
             Assert.Equal(TrackingState.Deleted, stored.TrackingState);
             Assert.True(session.IsDirty);
-            // Only a save takes the deleted ones in, and after it they are gone.
+            // Only a save takes the deleted ones in; a failed save keeps them for the next one.
             Assert.Empty(session.GetModifiedEntities<MainLine>());
-            session.RestoreDeletedEntities<MainLine>();
-            Assert.Equal(new[] { stored }, session.GetModifiedEntities<MainLine>());
-            session.RemoveDeletedEntities<MainLine>();
+            Assert.Equal(new[] { stored }, CollectForSave(session));
+            Assert.True(session.IsDirty);
+            Assert.Empty(session.GetModifiedEntities<MainLine>());
+            Assert.DoesNotContain(stored, list);
+
+            var modified = CollectForSave(session);
+            Assert.Equal(new[] { stored }, modified);
+            session.SuspendUpdates();
+            session.AfterSave(list, modified, new List<MainLine> { stored }, null);
+            session.ResumeUpdates();
             Assert.False(session.IsDirty);
-            Assert.Empty(session.GetModifiedEntities<MainLine>());
+            Assert.Empty(CollectForSave(session));
+        }
+
+        // What BaseController.OnSaveEntities does around the server call.
+        private static List<MainLine> CollectForSave(Session session)
+        {
+            session.SuspendUpdates();
+            session.RestoreDeletedEntities<MainLine>();
+            var modified = session.GetModifiedEntities<MainLine>();
+            session.RemoveDeletedEntities<MainLine>();
+            session.ResumeUpdates();
+            return modified;
         }
 
         [Fact]

@@ -518,7 +518,10 @@ namespace SYTAREX.BootStrapperUX
                         var package = System.IO.Packaging.Package.Open(releaseNotesStream);
                         if (package != null)
                         {
-                            releaseNotesDocument = new XpsDocument(package);
+                            // GetFixedDocumentSequence reads the parts through the PackageStore under the document's URI.
+                            var uri = new Uri("memorystream://ReleaseNotes.xps");
+                            System.IO.Packaging.PackageStore.AddPackage(uri, package);
+                            releaseNotesDocument = new XpsDocument(package, System.IO.Packaging.CompressionOption.Maximum, uri.AbsoluteUri);
                         }
                     }
                     catch (Exception)

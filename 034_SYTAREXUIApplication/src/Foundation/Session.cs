@@ -130,15 +130,12 @@ namespace SYTAREX.UI.Application.Foundation
         }
 
         /// <summary>
-        /// After a save: the deleted entities of a type are gone for good.
+        /// After the changes are collected: the deleted entities of a type are no longer part of
+        /// the modified ones, but wait for the next save until AfterSave reports them saved.
         /// </summary>
         public void RemoveDeletedEntities<TEntity>()
         {
-            foreach (var entity in deleted.OfType<TEntity>().Cast<ITrackable>().ToList())
-            {
-                deleted.Remove(entity);
-                restored.Remove(entity);
-            }
+            restored.RemoveAll(e => e is TEntity);
             UpdateDirty();
         }
 
@@ -156,8 +153,8 @@ namespace SYTAREX.UI.Application.Foundation
 
         /// <summary>
         /// Puts each saved entity in the list in place of the modified one it answers (the same
-        /// position in the two lists), marks them unchanged and returns what the current entity
-        /// became.
+        /// position in the two lists), marks them unchanged, forgets the saved deletions and
+        /// returns what the current entity became.
         /// </summary>
         public object AfterSave<TEntity>(IList<TEntity> list, List<TEntity> modifiedEntities, List<TEntity> savedEntities, INotifyPropertyChanged current)
         {
@@ -170,7 +167,10 @@ namespace SYTAREX.UI.Application.Foundation
                     var old = modifiedEntities[i];
                     var saved = savedEntities != null && i < savedEntities.Count ? savedEntities[i] : default(TEntity);
                     if (((ITrackable)old).TrackingState == TrackingState.Deleted)
+                    {
+                        deleted.Remove((ITrackable)old);
                         continue;
+                    }
                     if (saved == null)
                     {
                         ((ITrackable)old).TrackingState = TrackingState.Unchanged;

@@ -19,6 +19,8 @@ namespace SYTAREX.BootStrapperUX.SeqViews
 
             LoadLicenseAggrement();
 
+            // The converter keeps this view, so a step back to it loads the document closed on Unloaded again.
+            Loaded += (s, e) => { if (document == null) LoadLicenseAggrement(); };
             Unloaded += SeqLicenseAggrement_Unloaded;
         }
 
@@ -60,7 +62,8 @@ namespace SYTAREX.BootStrapperUX.SeqViews
             var package = Package.Open(System.Windows.Application.GetResourceStream(uri).Stream);
 
             // Registers the package under this pack URI so XpsDocument can resolve its parts; the
-            // key must match uri.AbsoluteUri passed below.
+            // key must match uri.AbsoluteUri passed below. A reload replaces the earlier package.
+            PackageStore.RemovePackage(uri);
             PackageStore.AddPackage(uri, package);
             document = new XpsDocument(package, CompressionOption.Maximum, uri.AbsoluteUri);
             FixedDocumentSequence fds = document.GetFixedDocumentSequence();

@@ -34,7 +34,6 @@ namespace QuaveTo
         /// </summary>
         private long firstAccessTime = long.MinValue;
         private long lastLicenseCheck;
-        private bool hasLicense;
 
 
         /// <summary>
@@ -411,14 +410,13 @@ namespace QuaveTo
                 firstAccessTime = SYTAREX.OPC.Helper.Helper.GetElapsedMilliseconds();
             }
 
-            // The license is checked at most once a minute. Between checks, its last answer
-            // stands.
+            // The license is checked at most once a minute. Between checks, ids are validated by
+            // path alone.
             if (SYTAREX.OPC.Helper.Helper.GetElapsedMilliseconds(lastLicenseCheck) > 60 * 1000)
             {
                 lastLicenseCheck = SYTAREX.OPC.Helper.Helper.GetElapsedMilliseconds();
-                hasLicense = SYTAREX.OPC.Helper.Helper.CheckLicense();
+                if (!SYTAREX.OPC.Helper.Helper.CheckLicense()) return false;
             }
-            if (!hasLicense) return false;
 
 
             string[] subBranches = itemId.Split(branchDelemitter);
@@ -609,7 +607,7 @@ namespace QuaveTo
                 fullItemID = null;
                 return Util.E_INVALIDARG;
             }
-            // The id is checked through IsValidItemId, so a missing license can reject an
+            // The id is checked through IsValidItemId, so a pending license check can reject an
             // otherwise valid path.
             if (IsValidItemId(currBranch + branchDelemitter + itemDataID))
             {

@@ -140,6 +140,17 @@ namespace ElreLio.Tests
         }
 
         [Fact]
+        public async Task WeatherStationDetails_OfAMissingStation_IsNotFound()
+        {
+            server.Answer<IWeatherStationService>((op, request) => Task.FromResult(new WeatherStationResponse { WeatherStations = new List<WeatherStation>() }));
+            var stations = site.Open(new WeatherStationController(), "http://localhost/WeatherStation/Details/9?X-Requested-With=XMLHttpRequest", "ana");
+
+            var result = await stations.Details(9);
+
+            Assert.Equal(404, Assert.IsType<HttpNotFoundResult>(result).StatusCode);
+        }
+
+        [Fact]
         public async Task SiteLicence_WithoutAWebSiteLicence_TheSiteReportsItInvalid()
         {
             server.Answer<IProjectService>((op, request) => Task.FromResult(new ProjectResponse { Project = new Project { Name = "Farm" } }));

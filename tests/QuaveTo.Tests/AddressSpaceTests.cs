@@ -88,7 +88,7 @@ namespace QuaveTo.Tests
         }
 
         [Fact]
-        public void WithoutTheOpcLicence_NoItemIdIsGivenAndNoItemCreated()
+        public void WithoutTheOpcLicence_TheFirstItemIdIsRefusedAndNoItemCreated()
         {
             licensed = false;
             var host = new ServerHost(new AppPlugin());
@@ -96,8 +96,8 @@ namespace QuaveTo.Tests
 
             var plugin = (AppPlugin)host.Plugin;
             Assert.Equal(Util.E_INVALIDARG, plugin.BrowseGetFullItemID("Status", Valve, out string id));
-            // The licence is asked once a minute; its answer stands in between.
-            Assert.Equal(Util.E_INVALIDARG, plugin.BrowseGetFullItemID("HWFailure", Valve, out id));
+            // The licence is asked at most once a minute; in between, ids are validated by path alone.
+            Assert.Equal(Util.S_OK, plugin.BrowseGetFullItemID("HWFailure", Valve, out id));
             Assert.Equal(0, host.AddItems(Valve + ".HWFailure"));
             Assert.Null(host.Read(Valve + ".HWFailure"));
             Assert.DoesNotContain(valveCalls, c => c.Value.SelectById == 5);

@@ -147,13 +147,14 @@ namespace ElreLio.Controllers
                 ProjectBL.SetProject(project);
             }
 
+            var model = GetModel(ws, project);
+            if (model == null) return null;
             var service = new WeatherStationSAL() { SpecialUserId = UserId };
             // Actual and used ET cover the last seven days up to today; forced ET also covers the
             // next seven days.
             var actualETs = await service.GetActualETList(ws.Id, DateTime.Today.AddDays(-7), DateTime.Today);
             var forceETs = await service.GetForceETList(ws.Id, DateTime.Today.AddDays(-7), DateTime.Today.AddDays(7));
             var usedETs = await service.GetUsedETList(ws.Id, DateTime.Today.AddDays(-7), DateTime.Today);
-            var model = GetModel(ws, project);
             if (!onlyPreviewData)
             {
                 model.ActualETs = actualETs;
@@ -166,7 +167,7 @@ namespace ElreLio.Controllers
 
         private WeatherStationModel GetModel(WeatherStation ws, Project project)
         {
-            // A null station gives a null model, which CurrentData turns into 404.
+            // A null station gives a null model, which CurrentData and Details turn into 404.
             if (ws == null) return null;
             return new WeatherStationModel(ws, UtcOffset) { Project = project };
         }
@@ -206,7 +207,8 @@ namespace ElreLio.Controllers
 
             new WeatherStationSAL() { SpecialUserId = UserId };
             var model = await GetModel(id);
-            // No null check here: an unknown id makes model null and this line throws.
+            if (model == null)
+                return HttpNotFound(string.Format("No data for id={0}", id));
             model.User = CurrentUser;
             ViewBag.noclps = noclps;
 

@@ -317,7 +317,7 @@ public partial class MainWindow : Window
                     if (acknowledged) _previousUpdateOutcome = notice with { AlreadyPresented = true };
                     return new { acknowledged };
                 case "updates.openOfficialSite": OpenWithShell("https://official-site.example"); return new { opened = true };
-                case "updates.openCompanionStore": OpenWithShell("https://chromewebstore.google.com/detail/icc-companion/EXTENSION_ID"); return new { opened = true };
+                case "updates.openCompanionStore": OpenWithShell(CompanionUpdateService.StoreUrl); return new { opened = true };
                 case "updates.check": return await CheckBothUpdatesAsync();
                 case "updates.download":
                     var downloaded = await Updates.DownloadAsync(new Progress<UpdateSnapshot>(PublishUpdate), _updatesCancellation.Token);

@@ -226,10 +226,7 @@ INSERT INTO schema_migrations(version,applied_at) VALUES(34,$now);
             initial.ExecuteNonQuery();
             tx.Commit();
         }
-        // The INSERT below writes the literal 35, while this check reads CurrentSchemaVersion, so
-        // the two must stay equal. If the constant changed alone, this block would run on every
-        // start and CREATE TABLE would fail because the table already exists.
-        if (!MigrationExists(connection, CurrentSchemaVersion))
+        if (!MigrationExists(connection, 35))
         {
             // One summary per profile, removed with it.
             using var tx = connection.BeginTransaction();
@@ -247,9 +244,44 @@ INSERT INTO schema_migrations(version,applied_at) VALUES(35,$now);
             summary.ExecuteNonQuery();
             tx.Commit();
         }
+        if (!MigrationExists(connection, 36))
+        {
+            // The automatic pause records its row under module 'Execução', which the CHECK of 21
+            // refused. SQLite cannot alter a CHECK, so the table is rebuilt with its rows, ids and
+            // AUTOINCREMENT sequence.
+            using var tx = connection.BeginTransaction();
+            using var rebuild = connection.CreateCommand();
+            rebuild.Transaction = tx;
+            rebuild.CommandText = """
+CREATE TABLE profile_execution_errors_new (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    profile_id INTEGER NOT NULL,
+    module TEXT NOT NULL CHECK (module IN ('GetProfile','Feed','Reels','Stories','Highlights','Download','Execução')),
+    error_code TEXT NOT NULL,
+    message TEXT NOT NULL,
+    diagnostic TEXT NULL,
+    http_status INTEGER NULL,
+    request TEXT NULL,
+    created_at TEXT NOT NULL,
+    acknowledged_at TEXT NULL,
+    FOREIGN KEY (profile_id) REFERENCES profiles(id) ON DELETE CASCADE
+);
+INSERT INTO sqlite_sequence(name,seq)
+    SELECT 'profile_execution_errors_new',seq FROM sqlite_sequence WHERE name='profile_execution_errors';
+INSERT INTO profile_execution_errors_new SELECT * FROM profile_execution_errors;
+DROP TABLE profile_execution_errors;
+ALTER TABLE profile_execution_errors_new RENAME TO profile_execution_errors;
+CREATE INDEX ix_profile_execution_errors_active
+    ON profile_execution_errors(acknowledged_at, created_at, id);
+INSERT INTO schema_migrations(version,applied_at) VALUES(36,$now);
+""";
+            rebuild.Parameters.AddWithValue("$now", DateTimeOffset.UtcNow.ToString("O"));
+            rebuild.ExecuteNonQuery();
+            tx.Commit();
+        }
     }
 
-    public const long CurrentSchemaVersion = 35;
+    public const long CurrentSchemaVersion = 36;
 
     /// <summary>
     /// Media history tables per profile, module and container. Keys use BINARY collation, so values

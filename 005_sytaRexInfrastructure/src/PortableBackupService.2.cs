@@ -367,13 +367,13 @@ public sealed class PortableBackupService
 
     private static void ValidateManifest(PortableBackupManifest manifest)
     {
-        // Only formats 1 to 3 are accepted. A schema above 35 is rejected here and again by
+        // Only formats 1 to 3 are accepted. A newer schema is rejected here and again by
         // ValidateSchema, which reads the real value from the file.
         if (manifest.BackupFormatVersion is not (1 or 2 or 3))
             throw new InvalidOperationException("Versão do formato de backup incompatível.");
         if (!string.Equals(manifest.AppName, "iCC", StringComparison.Ordinal))
             throw new InvalidOperationException("Este arquivo não é um backup do iCC.");
-        if (manifest.DatabaseSchemaVersion > 35) throw new InvalidOperationException("O backup foi criado por uma versão mais nova do iCC.");
+        if (manifest.DatabaseSchemaVersion > DatabaseInitializer.CurrentSchemaVersion) throw new InvalidOperationException("O backup foi criado por uma versão mais nova do iCC.");
         if (string.IsNullOrWhiteSpace(manifest.DatabaseSha256)) throw new InvalidOperationException("Manifesto de backup sem checksum.");
     }
 
@@ -383,7 +383,7 @@ public sealed class PortableBackupService
         var actual = ScalarLong(connection, "SELECT COALESCE(MAX(version), 0) FROM schema_migrations;");
         // The manifest's schema number must equal the database's actual maximum migration version.
         if (actual != manifestSchema) throw new InvalidOperationException("A versão do schema não corresponde ao manifesto.");
-        if (actual > 35) throw new InvalidOperationException("O backup possui schema mais novo que este executável.");
+        if (actual > DatabaseInitializer.CurrentSchemaVersion) throw new InvalidOperationException("O backup possui schema mais novo que este executável.");
     }
 
     private static void ValidateDatabaseShape(string database, PortableBackupManifest manifest)

@@ -7,6 +7,8 @@
 //   <username>/reels/<mediaPk>_<takenAt>_<shortcode>.mp4
 //   <username>/stories/<storyPk>_<takenAt>.jpg|.mp4             expires 24 h after takenAt
 //   <username>/highlights/<highlightPk>_<title>/<mediaPk>_<takenAt>.jpg|.mp4
+//   open-story.txt                                  optional: <storyPk> of the story open in the browser's Instagram tab
+//   store-version.txt                               optional: the Companion version the store offers (this one runs 1.0.0)
 // takenAt is Unix seconds; .mp4 files are videos, anything else an image.
 using System.Text.Json;
 using sytaRex.Application;
@@ -58,6 +60,29 @@ public sealed class ProfileData(string root, MediaServer media, int pageSize)
     public InstagramStoryItemResult StoryMedia(string storyPk) =>
         Profiles().SelectMany(StoriesIn).FirstOrDefault(story => story.StoryPk == storyPk)
         ?? throw new CompanionException("story_not_found", "Story não está mais disponível.");
+
+    /// <summary>
+    /// The story open in the tab, answered with the profile whose stories hold it.
+    /// </summary>
+    public InstagramActiveStoryResult ActiveStory()
+    {
+        var file = System.IO.Path.Combine(root, "open-story.txt");
+        if (!File.Exists(file)) throw new CompanionException("instagram_tab_not_found", "Nenhum story aberto no navegador.");
+        var storyPk = File.ReadAllText(file).Trim();
+        var owner = Profiles().FirstOrDefault(profile => StoriesIn(profile).Any(story => story.StoryPk == storyPk))
+            ?? throw new CompanionException("story_not_found", "Story não está mais disponível.");
+        return new(System.IO.Path.GetFileName(owner), storyPk);
+    }
+
+    /// <summary>
+    /// The store's version when it is newer than the running one, else null.
+    /// </summary>
+    public string? NewerVersion(string running)
+    {
+        var file = System.IO.Path.Combine(root, "store-version.txt");
+        var store = File.Exists(file) ? File.ReadAllText(file).Trim() : null;
+        return store is not null && Version.Parse(store) > Version.Parse(running) ? store : null;
+    }
 
     public InstagramHighlightsResult Highlights(string profilePk)
     {

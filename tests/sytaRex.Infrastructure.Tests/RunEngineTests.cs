@@ -69,7 +69,16 @@ internal sealed class RunEngine : IAsyncDisposable
     public ExecutionQueueService NewQueue() => Queue = new ExecutionQueueService(new ExecutionCheckpointRepository(Db.Path),
         (item, modules, token, activity) => Execution.ExecuteModulesAsync(Profiles.GetById(item.ProfileId)!, token,
             () => Queue.PauseRequested, value => { activity(value); OnActivity?.Invoke(value); }, Queue.CurrentProgress.Stage, modules),
-        notice => { AutoPauses.Add(notice); return Task.CompletedTask; }, _ => { }, null,
+        notice =>
+        {
+            // As the desktop's callback (MainWindow.OnLoaded) records an automatic pause.
+            AutoPauses.Add(notice);
+            Errors.AcknowledgeAutomaticPause(notice.ProfileId, DateTimeOffset.UtcNow.ToString("O"));
+            Errors.Record(notice.ProfileId, "Execução", "execution_auto_paused", notice.Message,
+                $"last_error_code={notice.Code}{Environment.NewLine}consecutive_profiles={notice.ConsecutiveProfiles}", request: notice.Module);
+            Profiles.ReconcileExecutionErrors(notice.ProfileId);
+            return Task.CompletedTask;
+        }, _ => { }, null,
         item => Profiles.GetById(item.ProfileId) is { } profile ? item with { Username = profile.Username } : item, Summaries.Add);
 
     /// <summary>
@@ -333,6 +342,28 @@ SELECT (SELECT COUNT(*) FROM feed_assets WHERE download_status<>'downloaded') + 
         Assert.Equal((alice, "Feed", "not_logged_in"), (notice.ProfileId, notice.Module, notice.Code));
         Assert.Equal(1, new ExecutionCheckpointRepository(engine.Db.Path).Load()!.NextIndex);
         Assert.Empty(engine.Files("alice"));
+    }
+
+    [Fact]
+    public async Task RunPausesItselfWhenTheCompanionAccountChangesAndRecordsThePauseUntilAcknowledged()
+    {
+        await using var engine = await new RunEngine().ConnectAsync();
+        var alice = engine.Profile("alice", "101");
+        var bob = engine.Profile("bob", "102");
+        Alice(engine);
+        File.WriteAllText(engine.Media("account.json"), """{"username":"other","instagramPk":"901"}""");
+
+        var progress = await engine.RunAsync(engine.Green(alice, bob));
+
+        Assert.Equal((ExecutionStatus.Paused, ExecutionStage.Paused, (long?)bob), (progress.State, progress.Stage, progress.CurrentProfileId));
+        var pause = Assert.Single(engine.Errors.ListActive(), error => error.ErrorCode == "execution_auto_paused");
+        Assert.Equal((alice, "Execução", "Feed"), (pause.ProfileId, pause.Module, pause.Request));
+        Assert.Contains("last_error_code=account_mismatch", pause.Diagnostic);
+        Assert.Equal("error", engine.Profiles.GetById(alice)!.ProfileStatus);
+
+        engine.Errors.AcknowledgeAutomaticPause(alice, DateTimeOffset.UtcNow.ToString("O"));
+
+        Assert.DoesNotContain(engine.Errors.ListActive(), error => error.ErrorCode == "execution_auto_paused");
     }
 
     [Fact]

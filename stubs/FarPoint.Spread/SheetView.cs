@@ -133,7 +133,8 @@ namespace FarPoint.Win.Spread
         {
             get
             {
-                var type = CellType ?? column.CellType;
+                // Header cells show their text as it is; only data cells take the column's type.
+                var type = CellType ?? (owner is SheetView ? column.CellType : null);
                 return type != null ? type.Format(value) : Convert.ToString(value) ?? "";
             }
         }

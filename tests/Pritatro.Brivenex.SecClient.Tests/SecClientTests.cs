@@ -27,16 +27,24 @@ namespace Pritatro.Brivenex.SecClient.Tests
     public sealed class SecurityFixture : IDisposable
     {
         private readonly ServiceHost host = SecServiceHost.Start();
+        private readonly Sites sites = new Sites();
 
         public SecurityFixture()
         {
             // ProtectedString needs Windows (ProtectedMemory), and the stand-in checks no password.
             SecurityProvider.Instance.CreateSecurity("admin", null, null, null, null);
-            Session = (SecSession)SecurityProvider.CurrentSession;
-            ((ISession)Session).DownloaderCallbacks = new Sites();
         }
 
-        internal SecSession Session { get; }
+        /// <summary>The current session (a test may sign in again), with the sites handed in.</summary>
+        internal SecSession Session
+        {
+            get
+            {
+                var session = (SecSession)SecurityProvider.CurrentSession;
+                ((ISession)session).DownloaderCallbacks = sites;
+                return session;
+            }
+        }
 
         public void Dispose()
         {
@@ -63,6 +71,20 @@ namespace Pritatro.Brivenex.SecClient.Tests
         public SecClientTests(SecurityFixture fixture)
         {
             session = fixture.Session;
+        }
+
+        [Fact]
+        public void AClosedSessionLetsTheNextSignInBind()
+        {
+            SecurityProvider.DisposeCurrentSession();
+            SecurityProvider.Instance.Login("admin", null, null, null, null);
+            Assert.True(SecurityProvider.IsValidSession);
+
+            SecurityProvider.OnProjectClosed();
+            Assert.Null(SecurityProvider.CurrentSession);
+            SecurityProvider.Instance.Login("admin", null, null, null, null);
+            Assert.Equal("admin", SecurityProvider.CurrentSession.UserName);
+            Assert.True(SecurityProvider.IsValidSession);
         }
 
         [Fact]

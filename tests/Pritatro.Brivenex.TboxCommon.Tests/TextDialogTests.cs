@@ -82,5 +82,31 @@ namespace Pritatro.Brivenex.TboxCommon.Tests
             Assert.Equal(DialogResult.OK, result);
             Assert.Equal("Pump 3", entered);
         }
+
+        [Fact]
+        public void VerifyPasswordEnablesOkOnlyWhileBothFieldsAreFilled()
+        {
+            using (var dialog = new VerifyPassword("Sign in"))
+            {
+                var ok = dialog.Controls["buttonOK"];
+                dialog.Controls["m_userName"].Text = "admin";
+                Assert.False(ok.Enabled);
+                dialog.Controls["m_password"].Text = "secret";
+                Assert.True(ok.Enabled);
+                dialog.Controls["m_userName"].Text = "";
+                Assert.False(ok.Enabled);
+            }
+        }
+
+        [Fact]
+        public void AnInt32GridColumnShowsWholeNumbersUnderItsHeader()
+        {
+            using (var grid = new CalviVeltrol())
+            {
+                grid.AddColumn("Flow", null, GridColumnType.Int32, false);
+                grid.AddRow(new object[] { 1234.0 });
+                Assert.Equal("1234", grid.GetCellText(0, 0));
+            }
+        }
     }
 }

@@ -112,6 +112,12 @@ namespace App.Integrity
             get { return !down && ((ICommunicationObject)service).State == CommunicationState.Opened; }
         }
 
+        /// <summary>
+        /// Set once Dispose has closed the session: it then counts as no session, so the next
+        /// sign-in binds in its place.
+        /// </summary>
+        internal bool Closed { get; private set; }
+
         private void GoDown()
         {
             if (down)
@@ -142,6 +148,7 @@ namespace App.Integrity
                 ((ICommunicationObject)service).Abort();
                 factory.Abort();
             }
+            Closed = true;
             GoDown();
         }
 

@@ -20,7 +20,7 @@ namespace Pritatro.Brivenex.SecClient
 
         public bool IsSessionNull
         {
-            get { return Session == null; }
+            get { return Session == null || (Session as SecSession)?.Closed == true; }
         }
 
         public IIdentity Identity

@@ -145,8 +145,8 @@ namespace ICCPRO_AccReport
                 AppendCell(stringBuilderHeader, "מגוף/קבוצה");
                 AppendCell(stringBuilderHeader, "");
                 // Adds a second line break after the header, so the file has a blank line between
-                // the header and the first data row. Data rows from GetReportLine have no line
-                // break of their own, so all of them run together on one line.
+                // the header and the first data row. Each data row from GetReportLine ends its own
+                // line.
                 System.IO.File.AppendAllText(fileName, $@"{stringBuilderHeader.ToString()}{Environment.NewLine}" + "\r\n", Encoding.UTF8);
                
                 // Data
@@ -434,6 +434,7 @@ namespace ICCPRO_AccReport
             AppendCell(sb, $@"1");
             AppendCell(sb, $@"מתוך");
             AppendCell(sb, $@"1", false);
+            sb.AppendLine();
             return sb.ToString();
         }
 

@@ -1,9 +1,11 @@
 // Part of the SYTAREX server stand-in (stubs/SytarexServer): the in-memory store behind every hosted
 // operation. It is loaded from the JSON project file given at start-up and kept in memory (the file
 // is never written back). One generic rule set answers all contracts: Get* operations return what
-// is stored, filtered by the request's selectors; Update*/Save*/Add* operations store, renumber or
-// delete the entities they carry; every other operation is a command for the field units, which
-// are not here: it is logged and answered with an empty reply.
+// is stored, filtered by the request's selectors, periods and ids, with the lookup lists the reply
+// names; Update*/Save*/Add* operations store, renumber or delete the entities they carry (logged
+// rows such as DataLoggerData are kept as sent); every other operation is a command for the field
+// units, which are not here: it is logged and answered with an empty reply. The stand-in has no
+// licence: licence operations answer empty and every licence field of a reply stays unlicensed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,6 +18,7 @@ using MonoWcfTask;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SYTAREX.Service.Interfaces;
+using SYTAREX.Service.Interfaces.ReportDef.ChartReport;
 using TrackableEntities;
 
 namespace SytarexServer
@@ -29,9 +32,9 @@ namespace SytarexServer
         private static JObject server = new JObject();
 
         /// <summary>
-        /// Reads the project file: "Server" holds the server's own answers (ServerVersion, SystemId,
-        /// and the licence flags, which stay false unless the file names them); every other key is a
-        /// DataContract type name (simple or full) with one object or an array of them.
+        /// Reads the project file: "Server" holds the server's own answers (ServerVersion, SystemId;
+        /// licence fields named there are not answered); every other key is a DataContract type name
+        /// (simple or full) with one object or an array of them.
         /// </summary>
         public static void Load(string path, Assembly contracts)
         {
@@ -108,6 +111,9 @@ namespace SytarexServer
             {
                 lock (gate)
                 {
+                    // GetLicenseCode, RefreshLicenseData, ...: no licence here.
+                    if (op.Name.Contains("License"))
+                        return New(ret);
                     if (key.EndsWith(".IUserService.Login"))
                         return Answer(Login(ret, request));
                     if (op.Name.StartsWith("Get"))
@@ -163,13 +169,17 @@ namespace SytarexServer
                 element = ElementType(p.PropertyType);
                 if (element != null && element != typeof(object) && (tables.Keys.Any(element.IsAssignableFrom) || entityTypes.Contains(element)))
                     p.SetValue(response, TypedList(element, Select(element, request, primary)));
-                else if (element != null && p.Name == "LookupDataList" && primary != null)
+                // The contract's own rows as lookups: LookupDataList, ViewLookupDataList, MeterLookupDataList.
+                else if (element != null && new[] { "LookupDataList", "ViewLookupDataList", element.Name + "List" }.Contains(p.Name) && primary != null)
                     p.SetValue(response, TypedList(element, Select(primary, request, primary).Select(e => Project(e, element))));
                 else if (element == null && tables.ContainsKey(p.PropertyType))
                     p.SetValue(response, Select(p.PropertyType, request, primary).FirstOrDefault());
-                // A lookup list named after a table (FieldUnits, Domains): a row per stored entity.
-                else if (element?.GetCustomAttribute<DataContractAttribute>() != null && p.Name.EndsWith("s") && Table(p.Name.Substring(0, p.Name.Length - 1)) is Type table)
-                    p.SetValue(response, TypedList(element, Select(table, null, null).Select(e => Project(e, element))));
+                else if (request is ChartRequest chart && p.Name == nameof(ChartResponse.HistoryData))
+                    p.SetValue(response, History(chart));
+                // A lookup list named after a table (FieldUnits, DOs, Meter_Lookup): a row per stored
+                // entity, of those the request names by entity type.
+                else if (element?.GetCustomAttribute<DataContractAttribute>() != null && LookupTable(p.Name) is Type table)
+                    p.SetValue(response, TypedList(element, Select(table, request, null, element).Select(e => Project(e, element))));
             }
             return response;
         }
@@ -178,6 +188,32 @@ namespace SytarexServer
         private static Type Table(string name)
         {
             return typesByName.TryGetValue(name, out List<Type> named) ? named.FirstOrDefault(t => tables.ContainsKey(t)) ?? named[0] : null;
+        }
+
+        /// <summary>
+        /// The table a lookup list is named after: FieldUnits -> FieldUnit, MainLines_Lookup ->
+        /// MainLine, or the shortest type whose name begins so, a stored one first (DOs -> DOValve,
+        /// Meter_Lookup -> MeterDI); null if none.
+        /// </summary>
+        private static Type LookupTable(string list)
+        {
+            string name = list.Replace("_Lookup", "");
+            name = name.EndsWith("s") ? name.Substring(0, name.Length - 1) : name;
+            return Table(name) ?? typesByName.Where(n => n.Key.StartsWith(name) && !n.Key.Contains('.')).SelectMany(n => n.Value)
+                .OrderBy(t => !tables.ContainsKey(t)).ThenBy(t => t.Name.Length).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Chart history: per channel of the request (keyed by its place there), the stored
+        /// DataLoggerData rows of its element (Id and Type) in the request's period, as points.
+        /// </summary>
+        private static Dictionary<int, List<ChartPointData>> History(ChartRequest request)
+        {
+            List<DataLoggerData> rows = Select(typeof(DataLoggerData), request, null).Cast<DataLoggerData>().OrderBy(r => r.Time).ToList();
+            var history = new Dictionary<int, List<ChartPointData>>();
+            foreach (ChartElement channel in request.Channels ?? new List<ChartElement>())
+                history.Add(history.Count, rows.Where(r => r.Id == channel.ElementId && r.Type == channel.ElementType).Select(r => new ChartPointData(r.Time, r.Data)).ToList());
+            return history;
         }
 
         private static object Write(Type ret, object request)
@@ -215,14 +251,20 @@ namespace SytarexServer
 
         /// <summary>
         /// Stores one entity: Deleted removes the stored one with its Id, a new one without an Id
-        /// gets the next free Id, otherwise it replaces the one with its Id. Returns what is stored,
-        /// or null for a deletion.
+        /// gets the next free Id, otherwise it replaces the one with its Id. A logged row that is no
+        /// entity (DataLoggerData, whose Id names the element sampled) is added as sent. Returns what
+        /// is stored, or null for a deletion.
         /// </summary>
         private static object Save(object entity, string from)
         {
             Type type = entity.GetType();
             if (!tables.TryGetValue(type, out List<object> table))
                 tables[type] = table = new List<object>();
+            if (!(entity is ITrackable) && !entityTypes.Contains(type))
+            {
+                table.Add(entity);
+                return entity;
+            }
             PropertyInfo idProperty = IdProperty(type);
             int id = idProperty == null ? 0 : Convert.ToInt32(idProperty.GetValue(entity));
             var trackable = entity as ITrackable;
@@ -271,19 +313,26 @@ namespace SytarexServer
         /// The stored entities of a type (or deriving from it) that match the request's selectors: Id and every Select*
         /// member with a value, matched to the entity member of that name (SelectByIds and
         /// SelectedIds to Id, SelectFieldUnitIds to FieldUnitId, SelectInternalNum to
-        /// InternalNumber, ...). Id selectors name the contract's own entities only; a selector
-        /// that names no member of the type does not filter it.
+        /// InternalNumber, and SelectFieldUnitId on a field unit to its Id, ...); the request's
+        /// period (From*/First*/Start* to To*/Last*/End*) on their Time; and its ids grouped by
+        /// entity type (see Asked). Id selectors name the contract's own entities only; a selector
+        /// that names no member of the type does not filter it. Rows shown as a lookup list
+        /// (<paramref name="shown"/>) are filtered by the grouped ids only.
         /// </summary>
-        private static IEnumerable<object> Select(Type type, object request, Type primary)
+        private static IEnumerable<object> Select(Type type, object request, Type primary, Type shown = null)
         {
             IEnumerable<object> items = tables.Where(t => type.IsAssignableFrom(t.Key)).SelectMany(t => t.Value);
             if (request == null)
                 return items.ToList();
             foreach (PropertyInfo p in request.GetType().GetProperties())
             {
-                if (p.Name != "Id" && !p.Name.StartsWith("Select"))
-                    continue;
                 object value = p.GetValue(request);
+                if (value is IDictionary ids && ids.Count > 0 && p.PropertyType.GetGenericArguments()[0].IsEnum)
+                    items = items.Where(e => Asked(e, ids, shown)).ToList();
+                if (value is DateTime time && shown == null)
+                    items = Within(items, type, p.Name, time);
+                if (shown != null || p.Name != "Id" && !p.Name.StartsWith("Select"))
+                    continue;
                 if (!IsSelector(value))
                     continue;
                 string name = p.Name == "Id" ? "Id"
@@ -294,13 +343,50 @@ namespace SytarexServer
                     name = name.Substring(0, name.Length - 1);
                 if (name == "Id" && primary != null && type != primary)
                     continue;
-                PropertyInfo member = Member(type, name);
+                PropertyInfo member = Member(type, name) ?? (name == type.Name + "Id" ? IdProperty(type) : null);
                 if (member == null)
                     continue;
                 List<object> wanted = many ? ((IEnumerable)value).Cast<object>().ToList() : new List<object> { value };
                 items = items.Where(e => wanted.Any(w => Same(member.GetValue(e), w))).ToList();
             }
             return items.ToList();
+        }
+
+        /// <summary>
+        /// Ids grouped by entity type (LogAccumulationHistroryRequest.EntitiesIds): a row with
+        /// EntityType and EntityId is asked when that pair is listed; an entity of a listed type
+        /// (MeterDI, or a DOValve shown as DigitalOutputLookupData) when its Id is; a logged row
+        /// naming one element (HistoryValveAccumulation.ValveId) when that id is listed. Other
+        /// entities are not filtered.
+        /// </summary>
+        private static bool Asked(object row, IDictionary ids, Type shown)
+        {
+            Type type = row.GetType();
+            Func<object, IEnumerable<object>> listed = key => (ids[key] as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>();
+            PropertyInfo entityType = type.GetProperty("EntityType"), entityId = type.GetProperty("EntityId");
+            if (entityType != null && entityId != null)
+                return ids.Keys.Cast<object>().Any(k => Same(entityType.GetValue(row), k) && listed(k).Any(i => Same(entityId.GetValue(row), i)));
+            object key = ids.Keys.Cast<object>().FirstOrDefault(k => k.ToString() == type.Name || k + "LookupData" == shown?.Name);
+            if (key != null)
+                return listed(key).Any(i => Same(IdProperty(type)?.GetValue(row), i));
+            List<PropertyInfo> names = type.GetProperties().Where(p => p.Name.EndsWith("Id") && p.Name != "Id" && p.PropertyType == typeof(int)).ToList();
+            return entityTypes.Contains(type) || names.Count != 1 || ids.Keys.Cast<object>().SelectMany(listed).Any(i => Same(names[0].GetValue(row), i));
+        }
+
+        /// <summary>
+        /// The rows whose Time (or only DateTime member ending in Time, as EventLog.LogTime) is
+        /// within a period's bound: a request member From*/First*/Start* (or To*/Last*/End*) with
+        /// a value. Times are compared as instants.
+        /// </summary>
+        private static IEnumerable<object> Within(IEnumerable<object> items, Type type, string bound, DateTime time)
+        {
+            List<PropertyInfo> times = type.GetProperties().Where(p => p.PropertyType == typeof(DateTime) && p.Name.EndsWith("Time")).ToList();
+            PropertyInfo member = times.FirstOrDefault(p => p.Name == "Time") ?? (times.Count == 1 ? times[0] : null);
+            bool from = new[] { "From", "First", "Start" }.Any(bound.StartsWith), to = new[] { "To", "Last", "End" }.Any(bound.StartsWith);
+            if (member == null || time == DateTime.MinValue || !from && !to)
+                return items;
+            DateTime limit = time.ToUniversalTime();
+            return items.Where(e => from ? ((DateTime)member.GetValue(e)).ToUniversalTime() >= limit : ((DateTime)member.GetValue(e)).ToUniversalTime() <= limit).ToList();
         }
 
         private static bool IsSelector(object value)
@@ -312,9 +398,11 @@ namespace SytarexServer
                 case bool _: return false;
                 case DateTime _: return false;
                 case Guid g: return g != Guid.Empty;
-                case byte b: return b != 0 && b != byte.MaxValue; // 255 asks for every owner
+                // 255 asks for every owner, 99 for every physical connection type (IOPhysicalConnectionType.All).
+                case byte b: return b != 0 && b != byte.MaxValue && b != 99;
                 case IEnumerable e: return e.Cast<object>().Any();
-                default: return value.GetType().IsPrimitive || value.GetType().IsEnum ? Convert.ToInt64(value) != 0 : false;
+                // An enum's All (IccEntityType.All as SelectOwnerType) asks for every value.
+                default: return (value.GetType().IsPrimitive || value.GetType().IsEnum) && Convert.ToInt64(value) != 0 && value.ToString() != "All";
             }
         }
 
@@ -350,12 +438,16 @@ namespace SytarexServer
             return row;
         }
 
-        /// <summary>The server's own values ("Server" in the project file) on every reply that has them.</summary>
+        /// <summary>
+        /// The server's own values ("Server" in the project file) on every reply that has them,
+        /// except licence fields (LicenseHasWebSite, LicenseHasOPC, LicenseInTrial, TrialDays, ...),
+        /// which stay unlicensed.
+        /// </summary>
         private static object Answer(object response)
         {
             if (response == null || response.GetType().IsValueType || response is string || response is IEnumerable)
                 return response;
-            foreach (JProperty value in server.Properties())
+            foreach (JProperty value in server.Properties().Where(v => !v.Name.Contains("License") && !v.Name.Contains("Trial")))
             {
                 PropertyInfo p = response.GetType().GetProperty(value.Name);
                 if (p != null && p.CanWrite)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
@@ -11,8 +12,9 @@ namespace ElreLio.Site.Tests
 {
     /// <summary>
     /// The site as the README starts it: a copy of 038_ElreLio (its own App_Data/settings.txt) under
-    /// the xsp4 stand-in, with two SYTAREX server stand-ins: the README's example project, which has
-    /// no web site licence (the site's server), and this test's own project, which has one.
+    /// the xsp4 stand-in, with two SYTAREX server stand-ins: the README's example project (the site's
+    /// server) and this test's own project, whose "Server" section names a web site licence. Neither
+    /// answers licensed.
     /// </summary>
     public sealed class RunningSite : IDisposable
     {
@@ -21,7 +23,7 @@ namespace ElreLio.Site.Tests
 
         public string Address { get; }
         public int UnlicensedServerPort { get; }
-        public int LicensedServerPort { get; }
+        public int SecondServerPort { get; }
         public const string AdminLogin = "admin";
         public const string AdminPassword = "site-admin";
 
@@ -35,16 +37,18 @@ namespace ElreLio.Site.Tests
 
             UnlicensedServerPort = FreePort();
             Start(server, "listening", Path.Combine(repo, "stubs", "SytarexServer", "example-project.json"), UnlicensedServerPort.ToString());
-            LicensedServerPort = FreePort();
-            Start(server, "listening", Path.Combine(AppContext.BaseDirectory, "licensed-project.json"), LicensedServerPort.ToString());
-
             root = Path.Combine(Path.GetTempPath(), "elrelio-site-" + Guid.NewGuid().ToString("N"));
+            string second = Path.Combine(Directory.CreateDirectory(Path.Combine(root, "App_Data")).FullName, "second-project.json");
+            File.WriteAllText(second, "{ \"Server\": { \"SystemId\": 7, \"LicenseHasWebSite\": true, \"LicenseInTrial\": true }, " +
+                "\"Project\": { \"Id\": 1, \"Name\": \"Second farm\" } }");
+            SecondServerPort = FreePort();
+            Start(server, "listening", second, SecondServerPort.ToString());
+
             string site = Path.Combine(repo, "038_ElreLio");
             foreach (string folder in new[] { "bin", "Views", "Scripts" })
                 Copy(Path.Combine(site, folder), Path.Combine(root, folder));
             File.Copy(Path.Combine(site, "Global.asax"), Path.Combine(root, "Global.asax"));
             File.Copy(Path.Combine(site, "Web.config"), Path.Combine(root, "Web.config"));
-            Directory.CreateDirectory(Path.Combine(root, "App_Data"));
             File.WriteAllText(Path.Combine(root, "App_Data", "settings.txt"),
                 "{ \"IccServerAddrsess\": \"localhost\", \"IccServerPort\": " + UnlicensedServerPort + ", \"Language\": \"en-US\", " +
                 "\"Login\": \"" + AdminLogin + "\", \"Password\": \"" + AdminPassword + "\", " +
@@ -65,11 +69,8 @@ namespace ElreLio.Site.Tests
 
         private void Start(string exe, string ready, params string[] args)
         {
-            var start = new ProcessStartInfo("mono") { RedirectStandardOutput = true, UseShellExecute = false };
-            start.ArgumentList.Add(exe);
-            foreach (string arg in args)
-                start.ArgumentList.Add(arg);
-            Process process = Process.Start(start);
+            string arguments = string.Join(" ", new[] { exe }.Concat(args).Select(a => "\"" + a + "\""));
+            Process process = Process.Start(new ProcessStartInfo("mono", arguments) { RedirectStandardOutput = true, UseShellExecute = false });
             processes.Add(process);
             var started = new TaskCompletionSource<bool>();
             Task.Run(() =>

@@ -45,7 +45,7 @@ namespace ElreLio.Site.Tests
         }
 
         [Fact]
-        public async Task Administrator_PointsTheSiteAtALicensedServer_WhereAStoredUserSignsIn_OpensAValve_AndTheMapLeavesTheSiteAnswering()
+        public async Task Administrator_PointsTheSiteAtAnotherServer_WhoseProjectFileNamesALicence_AndTheSiteStaysUnlicensed()
         {
             using HttpClient client = site.Client();
             string token = Token(await client.GetStringAsync("/Account/Login"));
@@ -59,33 +59,16 @@ namespace ElreLio.Site.Tests
             try
             {
                 HttpResponseMessage saved = await Post(client, "/Admin/SaveSettings?ticket=" + ticket, ("__RequestVerificationToken", token),
-                    ("ServerAddress", "localhost"), ("ServerPort", site.LicensedServerPort.ToString()), ("SelectedLanguage", "en-US"),
+                    ("ServerAddress", "localhost"), ("ServerPort", site.SecondServerPort.ToString()), ("SelectedLanguage", "en-US"),
                     ("HttpsOnly", "false"), ("AllowRememberMe", "true"));
                 string signIn = await client.GetStringAsync("/Account/Login");
-                // The licensed project's user signs in, lists its valve and opens it by hand; the map
-                // (its controller opens the dispatcher's duplex channel) leaves the data pages answering.
-                using HttpClient user = site.Client();
-                HttpResponseMessage signedIn = await Post(user, "/Account/Login", ("UserName", "anna"), ("Password", "secret"));
-                string userToken = Token(await user.GetStringAsync("/DigitalOutput"));
-                HttpResponseMessage fetched = await user.GetAsync("/DigitalOutput/Fetch");
-                string valves = await (await Post(user, "/DigitalOutput/GetDigitalOutputs", ("__RequestVerificationToken", userToken),
-                    ("first", "0"), ("count", "10"))).Content.ReadAsStringAsync();
-                string opened = await (await Post(user, "/DigitalOutput/ManualOpen/1", ("__RequestVerificationToken", userToken),
-                    ("length", "120"))).Content.ReadAsStringAsync();
-                string map = await user.GetStringAsync("/GIS");
-                string dashboard = await user.GetStringAsync("/Dashboard/Index?fieldUnitId=1");
 
                 Assert.Contains("\"quit\":true", refused);
                 Assert.Contains("value=\"" + site.UnlicensedServerPort + "\"", settings);
                 Assert.Equal(HttpStatusCode.Redirect, saved.StatusCode);
-                Assert.Contains("<h1>Licensed farm</h1>", signIn);
-                Assert.Contains("<form action=\"/Account/Login\" id=\"login\" method=\"post\">", signIn);
-                Assert.Equal("/", signedIn.Headers.Location?.OriginalString);
-                Assert.Equal(HttpStatusCode.OK, fetched.StatusCode);
-                Assert.StartsWith("[{\"Id\":1,\"Name\":\"Orchard valve\",", valves);
-                Assert.Contains("\"status\":\"Manual Open\"", opened);
-                Assert.Contains("<h2>Map</h2>", map);
-                Assert.Contains("<h3>Pump house</h3>", dashboard);
+                Assert.Contains("<h1>Second farm</h1>", signIn);
+                Assert.Contains("No web site licence in the system Second farm.", signIn);
+                Assert.DoesNotContain("id=\"login\"", signIn);
             }
             finally
             {

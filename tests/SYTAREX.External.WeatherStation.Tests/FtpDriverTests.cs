@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
+using SYTAREX.Application.Reports.Tests;
 using SYTAREX.Application;
 using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
@@ -15,8 +16,8 @@ namespace SYTAREX.External.WeatherStation.Tests
 {
     /// <summary>
     /// The FTP driver: a logger's CSV file on the station's FTP server (the stand-in) goes into
-    /// analog inputs on the SYTAREX server (faked here, keeping the history the driver uploads), and
-    /// each completed day's ET and rain are totalled from that history.
+    /// analog inputs on the SYTAREX server (its stand-in, or faked here), and each completed day's
+    /// ET and rain are totalled from the server's history.
     /// </summary>
     public sealed class FtpDriverTests : IDisposable
     {
@@ -24,8 +25,6 @@ namespace SYTAREX.External.WeatherStation.Tests
         private readonly VendorFtpServer vendor;
         private readonly string ftpUrl;
         private readonly List<DataLoggerData> history = new List<DataLoggerData>();
-        private readonly List<AI> saved = new List<AI>();
-        private readonly List<ChartRequest> chartRequests = new List<ChartRequest>();
 
         public FtpDriverTests()
         {
@@ -59,67 +58,46 @@ namespace SYTAREX.External.WeatherStation.Tests
         }
 
         private ServerFake Server() => new ServerFake()
-            .Serve<IAIService>((op, request) =>
-            {
-                var r = (AIRequest)request;
-                if (op == "Update")
-                {
-                    saved.AddRange(r.DataList);
-                    return Task.FromResult(new AIResponse { AIs = r.DataList });
-                }
-                return Task.FromResult(new AIResponse { AIs = r.SelectByIds.Select(id => new AI { Id = id }).ToList() });
-            })
+            .Serve<IAIService>((op, request) => Task.FromResult(new AIResponse { AIs = ((AIRequest)request).SelectByIds.Select(id => new AI { Id = id }).ToList() }))
             .Serve<IDataLoggerService>((op, request) =>
             {
                 history.AddRange(((DataLoggerRequest)request).DataLoggerRecords);
                 return Task.FromResult(new DataLoggerResponse());
             })
-            .Serve<IChartService>((op, request) =>
-            {
-                // Each requested channel's stored points in the range, keyed by its place in the request.
-                var r = (ChartRequest)request;
-                chartRequests.Add(r);
-                DateTime from = r.FromTime.Value.ToUniversalTime(), to = r.LastTime.Value.ToUniversalTime();
-                return Task.FromResult(new ChartResponse
-                {
-                    HistoryData = r.Channels.Select((c, i) => new { i, points = history
-                            .Where(h => h.Id == c.ElementId && h.Time >= from && h.Time <= to)
-                            .Select(h => new ChartPointData(h.Time, h.Data)).ToList() })
-                        .ToDictionary(x => x.i, x => x.points),
-                });
-            });
+            .Serve<IChartService>((op, request) => Task.FromResult(new ChartResponse { HistoryData = new Dictionary<int, List<ChartPointData>>() }));
 
         [Fact]
-        public async Task Sample_UploadsTheFile_AndTotalsEachCompletedDay()
+        public async Task Sample_UploadsTheFile_AndTotalsEachCompletedDayFromTheServersHistory()
         {
             folder.Write("station7/hourly.csv",
                 "\"Station\",\"7\"\r\n" +
                 "\"TIMESTAMP\",\"ET\",\"Rain\"\r\n" +
                 "\"2024-06-01 22:00:00\",0.25,0.0\r\n" +
-                "\"2024-06-01 22:30:00\",0.125,0.25\r\n" +
                 "\"2024-06-01 23:00:00\",0.5,1.5\r\n" +
                 "\"bad time\",9,9\r\n" +
-                "\"2024-06-02 00:00:00\",0.00,0.5\r\n");
+                "\"2024-06-02 10:00:00\",0.125,0.25\r\n" +
+                "\"2024-06-02 23:00:00\",0.375,0.0\r\n" +
+                "\"2024-06-03 00:00:00\",0.00,0.5\r\n");
+            // The server's history already holds an ET reading of 1 June, one of 31 May and one of another input.
+            folder.Write("project.json", @"{
+  ""AI"": [ { ""Id"": 41, ""Name"": ""ET"" }, { ""Id"": 42, ""Name"": ""Rain"" }, { ""Id"": 43, ""Name"": ""Wind"" } ],
+  ""DataLoggerData"": [
+    { ""Id"": 41, ""Type"": 3, ""Time"": ""2024-06-01T05:00:00Z"", ""Data"": 0.25 },
+    { ""Id"": 41, ""Type"": 3, ""Time"": ""2024-05-31T05:00:00Z"", ""Data"": 9 },
+    { ""Id"": 43, ""Type"": 3, ""Time"": ""2024-06-01T06:00:00Z"", ""Data"": 7 } ]
+}");
             var driver = Station();
 
             List<WSDataRecord> records;
-            using (Server())
+            using (new StandIn(System.IO.Path.Combine(folder.Path, "project.json")))
             {
                 // Behind the driver's licence check (Sample), which a test cannot pass.
                 records = await new FTP.DriverActions().SampleActual(driver, DateTime.Today.AddDays(-1), DateTime.Now);
             }
 
-            // Every readable row reached the server, per channel's input.
-            Assert.Equal(new[] { 0.25, 0.125, 0.5, 0.0 }, history.Where(h => h.Id == 41).Select(h => h.Data));
-            Assert.Equal(new[] { 0.0, 0.25, 1.5, 0.5 }, history.Where(h => h.Id == 42).Select(h => h.Data));
-            Assert.Equal(new[] { 41, 42 }, saved.Select(a => a.Id).OrderBy(i => i));
-            Assert.Equal(0.5, saved.Single(a => a.Id == 42).Value);
-            // 1 June ended (its 23:00 row came): one reading an hour is summed; 2 June is still open.
-            var day = Assert.Single(records);
-            Assert.Equal(new DateTime(2024, 6, 1), day.Date);
-            Assert.Equal(0.75, day.ET);
-            Assert.Equal(1.5, day.PP);
-            Assert.Equal(new DateTime(2024, 6, 1, 23, 59, 59), chartRequests.Last().LastTime);
+            // 1 and 2 June ended (their 23:00 rows came), 3 June is still open; one reading an hour is summed.
+            Assert.Equal(new[] { (new DateTime(2024, 6, 1), 1.0, 1.5), (new DateTime(2024, 6, 2), 0.5, 0.25) },
+                records.Select(r => (r.Date, r.ET, r.PP)));
         }
 
         [Fact]

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading.Tasks;
 using IccEntityType = SYTAREX.Application.IccEntityType;
+using SYTAREX.Application.Reports.Tests;
 using SYTAREX.Domain;
 using SYTAREX.External.WS.AI;
 using SYTAREX.Service.Interfaces;
+using SYTAREX.External.WeatherStation;
 using SYTAREX.External.WeatherStation.Tests;
 using Xunit;
 
@@ -13,19 +16,19 @@ namespace SYTAREX.External.WeatherStation2.Tests
     public class AiSourceTests
     {
         [Fact]
-        public async Task AnalogInputSource_IsReadByIdThroughTheAnalogInputService()
+        public async Task AnalogInputSource_IsTheStoredInputOfThatId()
         {
-            var calls = new ServiceCalls();
-            using (new ServerFake().Serve<IAIService>(calls.Recording<IAIService>((op, r) => Task.FromResult(new AIResponse { AIs = new List<AI> { new AI { Id = 7, Value = 5.3 } } }))))
-            {
-                var driver = new Driver(new Driver { DriverPars = new DriverParameters { ElementType = IccEntityType.AnalogInput, FUID = 2, AIID = 7 } }.DriverParametersText);
+            string project = Path.GetTempFileName();
+            File.WriteAllText(project, @"{ ""AI"": [ { ""Id"": 6, ""Value"": 1.5, ""PhysicalConnectionType"": 1 }, { ""Id"": 7, ""Value"": 5.3, ""PhysicalConnectionType"": 2 } ] }");
+            var driver = new Driver(new Driver { DriverPars = new DriverParameters { ElementType = IccEntityType.AnalogInput, FUID = 2, AIID = 7 } }.DriverParametersText);
 
-                var records = await new DriverActions().Sample(driver, 1);
+            List<WSDataRecord> records;
+            using (new StandIn(project))
+                records = await new DriverActions().Sample(driver, 1);
+            File.Delete(project);
 
-                var record = Assert.Single(records);
-                Assert.Equal(new WSDataRecordView(DateTime.Today, 5.3, 0), new WSDataRecordView(record));
-                Assert.Equal(7, ((AIRequest)Assert.Single(calls).Value).SelectById);
-            }
+            var record = Assert.Single(records);
+            Assert.Equal(new WSDataRecordView(DateTime.Today, 5.3, 0), new WSDataRecordView(record));
         }
 
         [Fact]

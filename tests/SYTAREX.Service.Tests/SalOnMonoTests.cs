@@ -20,41 +20,13 @@ namespace SYTAREX.Service.Tests
     /// </summary>
     public sealed class MonoStandInServer : IDisposable
     {
-        private readonly Process process;
-        public string Uri { get; }
-
-        public MonoStandInServer()
-        {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            string configuration = new DirectoryInfo(dir).Parent.Name;
-            while (!File.Exists(Path.Combine(dir, "SYTAREX.sln")))
-                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-            string stub = Path.Combine(dir, "stubs", "SytarexServer");
-            int port = SalOnMonoTests.FreePort();
-            process = Process.Start(new ProcessStartInfo("mono",
-                $"\"{Path.Combine(stub, "bin", configuration, "net48", "SytarexServer.exe")}\" \"{Path.Combine(stub, "example-project.json")}\" {port}")
-            {
-                RedirectStandardOutput = true,
-                UseShellExecute = false
-            });
-            var ready = new TaskCompletionSource<bool>();
-            Task.Run(() =>
-            {
-                string line;
-                while ((line = process.StandardOutput.ReadLine()) != null)
-                    if (line.Contains("listening"))
-                        ready.TrySetResult(true);
-                ready.TrySetResult(false);
-            });
-            if (!ready.Task.Wait(TimeSpan.FromSeconds(60)) || !ready.Task.Result)
-                throw new InvalidOperationException("the stand-in did not start");
-            Uri = $"net.tcp://localhost:{port}/NewSytarex/";
-        }
+        private readonly SYTAREX.Application.Reports.Tests.StandIn standIn = new SYTAREX.Application.Reports.Tests.StandIn(
+            Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "stubs", "SytarexServer", "example-project.json"));
+        public string Uri { get; } = ServiceHelper.ServiceURI;
 
         public void Dispose()
         {
-            process.Kill();
-            process.WaitForExit();
+            standIn.Dispose();
         }
     }
 

@@ -25,7 +25,7 @@ static class Program
         var keys = session.Keys[StsKeyType.MDLC];
         keys.GenerateAll(3, "key{0}", 1, DateTime.Today, TimeSpan.FromDays(30), true);
         foreach (var key in keys)
-            Console.WriteLine("Key " + key.Alias + ": " + key.Value.Length + " bytes, active from " + key.Expiration.ToShortDateString());
+            Console.WriteLine("Key " + key.Alias + ": " + key.Value.Length + " bytes, expires " + key.Expiration.ToShortDateString());
 
         using (var dialog = new TextDialog { Title = "Note", LabelText = "Note for " + session.UserName + ":", Multiline = false })
         using (var timer = new Timer { Interval = 3000 })

@@ -17,7 +17,9 @@ using System.ServiceModel;
 using MonoWcfTask;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using SYTAREX.Domain;
 using SYTAREX.Service.Interfaces;
+using SYTAREX.Service.Interfaces.DataEntities;
 using SYTAREX.Service.Interfaces.ReportDef.ChartReport;
 using TrackableEntities;
 
@@ -116,6 +118,8 @@ namespace SytarexServer
                         return New(ret);
                     if (key.EndsWith(".IUserService.Login"))
                         return Answer(Login(ret, request));
+                    if (key.EndsWith(".IUserViewService.GetViewImage"))
+                        return Answer(ViewImage((int)args[0]));
                     if (op.Name.StartsWith("Get"))
                         return Answer(Read(ret, request, primary));
                     if (op.Name.StartsWith("Update") || op.Name.StartsWith("Save") || op.Name.StartsWith("Add"))
@@ -154,6 +158,22 @@ namespace SytarexServer
             if (user != null)
                 users.SetValue(response, TypedList(userType, new[] { user }));
             return response;
+        }
+
+        /// <summary>
+        /// A view's image, asked by its id alone: the stored UserViewLookupData rows with that Id, in
+        /// the project file's order (row 0 the view; row 1 its base64 PNG in Description and its
+        /// items' JSON in Name), with every stored digital input (DI) and output (DOValve) as a
+        /// lookup row.
+        /// </summary>
+        private static UserViewResponse ViewImage(int viewId)
+        {
+            return new UserViewResponse
+            {
+                LookupDataList = Select(typeof(UserViewLookupData), null, null).Cast<UserViewLookupData>().Where(v => v.Id == viewId).ToList(),
+                DigitalInputs = Select(typeof(DI), null, null).Select(e => (DigitalInputLookupData)Project(e, typeof(DigitalInputLookupData))).ToList(),
+                DigitalOutputs = Select(typeof(DOValve), null, null).Select(e => (DigitalOutputLookupData)Project(e, typeof(DigitalOutputLookupData))).ToList()
+            };
         }
 
         private static object Read(Type ret, object request, Type primary)

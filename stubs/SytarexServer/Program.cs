@@ -80,6 +80,9 @@ namespace SytarexServer
         /// but sends the preamble only when the channel opens (at its first call). So one created,
         /// unopened channel (ElreLio's dispatcher channel) held every later client off. The relay
         /// takes the connections and hands each to the host once the client has sent something.
+        /// The host's listener now and then loses a connection it has accepted and never reads it;
+        /// net.tcp answers a whole preamble at once, so a hand-off the host leaves unanswered for
+        /// a few seconds is closed and made again on a new connection.
         /// </summary>
         private static async Task Relay(TcpListener relay, int hostPort)
         {
@@ -89,15 +92,29 @@ namespace SytarexServer
                 _ = Task.Run(async () =>
                 {
                     using (client)
-                    using (var host = new TcpClient())
                     {
                         var first = new byte[4096];
                         int read = await client.GetStream().ReadAsync(first, 0, first.Length);
                         if (read == 0)
                             return;
-                        await host.ConnectAsync(IPAddress.Loopback, hostPort);
-                        await host.GetStream().WriteAsync(first, 0, read);
-                        await Task.WhenAll(Pump(client, host), Pump(host, client));
+                        var reply = new byte[4096];
+                        for (int attempt = 0; attempt < 5; attempt++)
+                        {
+                            using (var host = new TcpClient())
+                            {
+                                await host.ConnectAsync(IPAddress.Loopback, hostPort);
+                                await host.GetStream().WriteAsync(first, 0, read);
+                                Task<int> answer = host.GetStream().ReadAsync(reply, 0, reply.Length);
+                                if (await Task.WhenAny(answer, Task.Delay(TimeSpan.FromSeconds(3))) != answer)
+                                    continue;
+                                int answered = await answer;
+                                if (answered == 0)
+                                    return;
+                                await client.GetStream().WriteAsync(reply, 0, answered);
+                                await Task.WhenAll(Pump(client, host), Pump(host, client));
+                                return;
+                            }
+                        }
                     }
                 });
             }

@@ -5,6 +5,9 @@ using SYTAREX.Domain;
 using Xunit;
 using Variable = SYTAREX.Application.CalcValueBL.CalcValueDetails.CalcValueVariable;
 
+// Mono (6.8) now and then crashes when test classes first call into the same assemblies at once: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace SYTAREX.Application.BL.Tests
 {
     public class CalcValueTests

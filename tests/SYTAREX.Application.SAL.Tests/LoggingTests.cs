@@ -6,6 +6,9 @@ using SYTAREX.Application.Helper;
 using SYTAREX.Common;
 using Xunit;
 
+// The day's log is one file: a write that meets another test's write goes to the temp folder's file instead.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace SYTAREX.Application.SAL.Tests
 {
     public class LoggingTests

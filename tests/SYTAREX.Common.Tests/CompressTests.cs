@@ -4,6 +4,9 @@ using System.Text;
 using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 
+// Mono (6.8) now and then crashes when test classes first call into the same assemblies at once: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace SYTAREX.Common.Tests
 {
     public class CompressTests : IDisposable

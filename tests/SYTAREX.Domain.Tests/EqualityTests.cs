@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using Xunit;
 
+// Mono (6.8) now and then crashes when test classes first call into the same assemblies at once: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace SYTAREX.Domain.Tests
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using Pritatro.Brivenex.TboxCommon.UI;
@@ -20,13 +19,9 @@ namespace Pritatro.Brivenex.TboxCommon.Tests
         {
             if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) || Environment.OSVersion.Platform != PlatformID.Unix)
                 return;
-            int display = 90 + Process.GetCurrentProcess().Id % 500;
-            while (File.Exists("/tmp/.X11-unix/X" + display))
-                display++;
-            xvfb = Process.Start(new ProcessStartInfo("Xvfb", ":" + display + " -screen 0 800x600x24 -nolisten tcp") { UseShellExecute = false });
-            for (int i = 0; i < 100 && !File.Exists("/tmp/.X11-unix/X" + display); i++)
-                Thread.Sleep(100);
-            Environment.SetEnvironmentVariable("DISPLAY", ":" + display);
+            // Xvfb picks a free display and writes its number once it takes connections.
+            xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -screen 0 800x600x24 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
+            Environment.SetEnvironmentVariable("DISPLAY", ":" + xvfb.StandardOutput.ReadLine());
         }
 
         public void Dispose()

@@ -85,7 +85,8 @@ public class NativeHostTests
         await browser.Send("""{"type":"bridge.hello","version":1}""");
         await browser.Send("""{"type":"companion.instagram.request","id":"r1"}""");
         await browser.Send("""{"type":"companion.status","id":"s1"}""");
-        await Task.Delay(300);
+        // Time for the host to read the three messages: on a busy two-core machine its pool threads come slowly.
+        await Task.Delay(2000);
 
         var received = new List<string>();
         await using (var first = await AcceptDesktop(pipeName))

@@ -19,8 +19,10 @@ namespace Pritatro.Brivenex.TboxCommon.Tests
         {
             if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) || Environment.OSVersion.Platform != PlatformID.Unix)
                 return;
-            // Xvfb picks a free display and writes its number once it takes connections.
-            xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -screen 0 800x600x24 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
+            // Xvfb picks a free display and writes its number once it takes connections. With
+            // -noreset it does not restart when GDI+'s first connection closes, which would drop
+            // WinForms' own connection made meanwhile.
+            xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -noreset -screen 0 800x600x24 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
             Environment.SetEnvironmentVariable("DISPLAY", ":" + xvfb.StandardOutput.ReadLine());
         }
 

@@ -135,7 +135,8 @@ public partial class MainWindow
                 if (_updateCoordinator != null)
                     _updateCoordinator.StateChanged += PublishUpdateState;
                 _browserBridge.CompanionChanged += PublishCompanionUpdate;
-                Show();
+                if (new WindowInteropHelper(this).Handle != IntPtr.Zero)
+                    Show();
                 if (WindowState == WindowState.Minimized)
                     WindowState = _restoreWindowState == WindowState.Minimized ? WindowState.Normal : _restoreWindowState;
                 CanClose = false;

@@ -394,7 +394,6 @@ public sealed class FfmpegMediaVideoMuxer : IMediaVideoMuxer
         var arguments = new List<string>
         {
             "-hide_banner", "-v", "error",
-            "-read_intervals", "%+800KiB[streams=10]",
             "-show_entries",
             "format=duration:stream=index,codec_type,codec_name,width,height,avg_frame_rate,duration,start_time",
             "-output_format", "json"

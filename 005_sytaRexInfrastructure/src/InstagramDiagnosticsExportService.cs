@@ -321,7 +321,7 @@ DELETE FROM diagnostic_requests WHERE execution_id IS NULL OR execution_id <> $e
 DELETE FROM diagnostic_errors WHERE execution_id IS NULL OR execution_id <> $execution OR session_id <> $session;
 DELETE FROM diagnostic_stages WHERE execution_id IS NULL OR execution_id <> $execution OR session_id <> $session;
 DELETE FROM diagnostic_module_results WHERE execution_id IS NULL OR execution_id <> $execution OR session_id <> $session;
-DELETE FROM diagnostic_import_items WHERE execution_id <> $execution OR session_id <> $session;
+DELETE FROM diagnostic_import_items WHERE execution_id IS NULL OR execution_id <> $execution OR session_id <> $session;
 DELETE FROM diagnostic_executions WHERE execution_id <> $execution;
 DELETE FROM diagnostic_sessions WHERE session_id <> $session;
 """;
@@ -607,10 +607,7 @@ ON diagnostic_requests(
             // Format controls commonly used to obscure the first formula
             // character. URLs/paths are observed evidence, so the original value
             // is preserved behind this export-only prefix.
-            bool local = table == "diagnostic_video_downloads" ||
-                table == "diagnostic_file_downloads";
-            if (local &&
-                    (value.SkipWhile(c => char.IsWhiteSpace(c) ||
+            if ((value.SkipWhile(c => char.IsWhiteSpace(c) ||
                             char.GetUnicodeCategory(c) == System.Globalization.UnicodeCategory.Format).FirstOrDefault() is
                         var firstVisible && (firstVisible == '=' || firstVisible == '+' ||
                         firstVisible == '-' || firstVisible == '@')))

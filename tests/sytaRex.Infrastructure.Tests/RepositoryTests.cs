@@ -120,6 +120,23 @@ public class DiagnosticsExportTests
         Assert.NotEmpty(archive.Entries);
         Assert.Equal(0, result.RequestCount);
     }
+
+    [Fact]
+    public void ErrorTextThatStartsLikeAFormulaIsExportedAsText()
+    {
+        using var db = new TempDatabase();
+        var diagnostics = Path.Combine(db.Directory, "diagnostics.db");
+        using (var repository = new InstagramDiagnosticsRepository(diagnostics, "1.0", db.Path, true))
+            repository.MirrorError(1, 1, "1", "alice", "Feed", "profile_unavailable", "@alice is unavailable",
+                null, 404, null, DateTimeOffset.UtcNow.ToString("O"));
+        var zip = Path.Combine(db.Directory, "diag.zip");
+
+        new InstagramDiagnosticsExportService(diagnostics, "1.0").Export(zip);
+
+        using var archive = ZipFile.OpenRead(zip);
+        using var reader = new StreamReader(archive.GetEntry("erros.csv")!.Open());
+        Assert.Contains("\"'@alice is unavailable\"", reader.ReadToEnd());
+    }
 }
 
 public class ProfileHistoryTests

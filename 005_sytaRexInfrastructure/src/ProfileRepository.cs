@@ -1063,8 +1063,8 @@ SET avatar_url = $avatarUrl,
     updated_at = $updatedAt
 WHERE id = $id;
 """;
-        command.Parameters.AddWithValue("$avatarUrl", avatarUrl);
-        command.Parameters.AddWithValue("$avatarCacheKey", avatarCacheKey);
+        command.Parameters.AddWithValue("$avatarUrl", avatarUrl ?? (object)DBNull.Value);
+        command.Parameters.AddWithValue("$avatarCacheKey", avatarCacheKey ?? (object)DBNull.Value);
         command.Parameters.AddWithValue(
             "$updatedAt",
             DateTimeOffset.UtcNow.ToString("O"));

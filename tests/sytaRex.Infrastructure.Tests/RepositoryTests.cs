@@ -34,6 +34,19 @@ public class ProfileAndFolderTests
         Assert.Empty(folders.List());
         Assert.Equal(0, db.Scalar("SELECT COUNT(*) FROM profiles;"));
     }
+
+    [Fact]
+    public void AvatarWithoutACacheKeyIsStored()
+    {
+        using var db = new TempDatabase();
+        var profiles = new ProfileRepository(db.Path);
+        var alice = db.AddProfile("alice", "101");
+
+        profiles.UpdateAvatar(alice, "https://scontent.cdninstagram.com/alice.jpg", null);
+
+        Assert.Equal("https://scontent.cdninstagram.com/alice.jpg", profiles.GetById(alice)!.AvatarUrl);
+        Assert.Null(profiles.GetById(alice)!.AvatarCacheKey);
+    }
 }
 
 public class UnifiedImportTests

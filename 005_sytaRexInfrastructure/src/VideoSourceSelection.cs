@@ -460,7 +460,7 @@ public static class VideoSourceSelection
         // Do not collapse AAC profiles: HE-AAC/HE-AACv2 streams are misdecoded when the
         // output is retagged as a self-contained AAC-LC container.
         if (lower.StartsWith("mp4a.", StringComparison.Ordinal))
-            return lower is "mp4a.40.2" or "mp4a.40.5" or "mp4a.40.29" ? "aac" : null;
+            return lower is "mp4a.40.2" ? "aac" : null;
         // Text before the first dot picks the family, e.g. "avc1.64001f" maps to h264.
         return lower.Split('.')[0] switch
         {

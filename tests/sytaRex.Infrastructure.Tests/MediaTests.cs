@@ -143,6 +143,16 @@ public class VideoSourceSelectionTests
         Assert.Equal(10, plan.Video.DurationSeconds);
         Assert.Null(VideoSourceSelection.CreatePlan(sources with { DashManifests = [Manifest("<SegmentTemplate media=\"x\"/>")] }, progressive));
     }
+
+    [Fact]
+    public void HeAacAudioIsNotTakenForMuxing()
+    {
+        var progressive = Cdn + "progressive-480.mp4";
+        var sources = new MediaVideoSources([new(progressive, 480, 854, 800000, 30, "avc1.4d401e")],
+            [Manifest().Replace("mp4a.40.2", "mp4a.40.5")], HasAudio: true);
+
+        Assert.Null(VideoSourceSelection.CreatePlan(sources, progressive));
+    }
 }
 
 public class CompanionCommandTests

@@ -284,6 +284,7 @@ namespace SYTAREX.Application
                     // in the list, so the position is found.
                     int index = list.IndexOf(map[changedItem.Id]);
                     list[index] = changedItem;
+                    map[changedItem.Id] = changedItem;
                 }
             }
         }

@@ -45,7 +45,7 @@ namespace SYTAREX.Application.Factories
 
                 // One fresh default quota is added per source entry, so the target gets as many
                 // quotas as the source has, not copies of their values.
-                foreach (WDQuota wdQuota in source.ConsumerPointQuotas)
+                foreach (WDQuota wdQuota in source.CropTypeQuotas)
                 {
                     WDQuota newWdQuota = wdQuotaFactory.CreateWDQuota();
                     target.CropTypeQuotas.Add(newWdQuota);

@@ -71,6 +71,7 @@ namespace SYTAREX.Application.Factories
                 newDbut.WDWaterAssocId = target.Id;
                 newDbut.WDWaterAssoc = target;
                 newDbut.WDWaterTypeId = dbut.WDWaterTypeId;
+                target.WDWaterAssocWaterTypes.Add(newDbut);
             }
         }
 

@@ -644,7 +644,8 @@ namespace SYTAREX.Application.Reports
                         cd = LookupData.GetData(service.DigitalOutputs, c.ElementId);
                         // Pulse-output channels are shown under the accumulator name, not the
                         // output's own name.
-                        cd.Name = SytarexDictionary.Accumulator;
+                        if (cd != null)
+                            cd.Name = SytarexDictionary.Accumulator;
                         }
                     break;
                 case IccEntityType.AnalogInput:
@@ -693,7 +694,8 @@ namespace SYTAREX.Application.Reports
                         {
                         cd = LookupData.GetData(service.MeterDIs, c.ElementId);
                         // Pipe meter channels are shown under the accumulator name.
-                        cd.Name = SytarexDictionary.Accumulator;
+                        if (cd != null)
+                            cd.Name = SytarexDictionary.Accumulator;
                         }
                     break;
                 case IccEntityType.Chart_VirtualMeter_Acc:
@@ -701,7 +703,8 @@ namespace SYTAREX.Application.Reports
                         {
                         cd = LookupData.GetData(service.VirtualMeters, c.ElementId);
                         // Water accumulation is shown under the accumulator name.
-                        cd.Name = SytarexDictionary.Accumulator;
+                        if (cd != null)
+                            cd.Name = SytarexDictionary.Accumulator;
                         }
                     break;
                 case IccEntityType.VirtualMeter:

@@ -83,6 +83,7 @@ namespace SYTAREX.Application.Reports
             EventLogsDataSet events = new EventLogsDataSet();
             List<EventLog> list = await GetEvents(cts);
             RestoreCurrentLang();
+            list = list ?? new List<EventLog>();
             // A cancelled run returns without calling SetDataSource, so the report keeps its
             // earlier data.
             if (cts.IsCancellationRequested)
@@ -201,8 +202,11 @@ namespace SYTAREX.Application.Reports
                 {
                     return;
                 }
-                // et is dereferenced here before the null check below, so a null event type fails
-                // at this line.
+                if (et == null)
+                {
+                    continue;
+                }
+                // et is not null here, so its id can be looked up directly.
                 eventType = events.EventTypes.FindById(et.Id);
                 if (eventType == null)
                 {
@@ -392,10 +396,14 @@ namespace SYTAREX.Application.Reports
                 // same event on the same element next to each other. The window scan below depends
                 // on this order.
                 view = new DataView(events.EventLogs, String.Empty, "EventTypeId, ElementType, ElementId, StartTime", DataViewRowState.CurrentRows);
-                // There are fewer rows than one window, so there can be no repeat and the rows
-                // keep their current Repeated flags.
+                // There are fewer rows than one window, so there can be no repeat.
+                // AllEventsFirstOnly keeps every row, and the other options keep none.
                 if (view.Count < reportDef.RepeatCount)
                 {
+                    if (reportDef.RepeatEventsDisplayOption != (int)EventReportDef.RepeatShowTypes.AllEventsFirstOnly)
+                    {
+                        events.EventLogs.Clear();
+                    }
                     return;
                 }
                 DateTime prevTime, lastTime;

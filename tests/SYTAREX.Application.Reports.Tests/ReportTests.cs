@@ -164,6 +164,66 @@ namespace SYTAREX.Application.Reports.Tests
         }
 
         [Fact]
+        public async Task EventReport_LeavesOutAnEventOfUnknownType_AndShowsTheRest()
+        {
+            server.Answer<IEventTypeService>("GetData", request => new EventTypeResponse
+            {
+                EventTypes = new List<EventType> { new EventType { Id = 3, IccId = 10, Name = "User login" } },
+            });
+            server.Answer<IEventLogService>("GetData", request => new EventLogResponse
+            {
+                EventLogs = new List<EventLog>
+                {
+                    new EventLog { Id = 1, EventType = 99, LogTime = Utilities.GetUTC(Day1.AddHours(8)), StartTime = Utilities.GetUTC(Day1.AddHours(8)) },
+                    new EventLog { Id = 2, EventType = 10, LogTime = Utilities.GetUTC(Day1.AddHours(9)), StartTime = Utilities.GetUTC(Day1.AddHours(9)) },
+                },
+            });
+
+            using (var report = new ManageEventReport(new EventReportDef { TimeScope = TwoDays() }))
+            {
+                await report.RunReport(CancellationToken.None);
+                report.GetExcel(file);
+            }
+
+            var rows = Rows("Events");
+            Assert.Equal(new[] { Day1.AddHours(9).ToString() }, rows.Skip(1).Select(r => Cell(rows, r, "StartTime")));
+        }
+
+        [Fact]
+        public async Task EventReport_RepeatsOnly_ShowsNoEvent_WhenThereAreFewerEventsThanOneRepeat()
+        {
+            server.Answer<IEventTypeService>("GetData", request => new EventTypeResponse
+            {
+                EventTypes = new List<EventType> { new EventType { Id = 3, IccId = 10, Name = "User login" } },
+            });
+            server.Answer<IEventLogService>("GetData", request => new EventLogResponse
+            {
+                EventLogs = new List<EventLog>
+                {
+                    new EventLog { Id = 1, EventType = 10, LogTime = Utilities.GetUTC(Day1.AddHours(9)), StartTime = Utilities.GetUTC(Day1.AddHours(9)) },
+                    new EventLog { Id = 2, EventType = 10, LogTime = Utilities.GetUTC(Day1.AddHours(10)), StartTime = Utilities.GetUTC(Day1.AddHours(10)) },
+                },
+            });
+            var def = new EventReportDef
+            {
+                TimeScope = TwoDays(),
+                OnlyRepeat = true,
+                RepeatCount = 3,
+                RepeatTimesIn = 1,
+                RepeatPeriodType = (int)EventReportDef.RepeatPeriodTypes.Days,
+                RepeatEventsDisplayOption = (int)EventReportDef.RepeatShowTypes.RepeatsOnly,
+            };
+
+            using (var report = new ManageEventReport(def))
+            {
+                await report.RunReport(CancellationToken.None);
+                report.GetExcel(file);
+            }
+
+            Assert.Empty(Rows("Events").Skip(1));
+        }
+
+        [Fact]
         public async Task Chart_DrawsEachSampleOfAChannel_HeldFlatUntilTheNext()
         {
             var start = DateTime.Today.AddHours(-3);

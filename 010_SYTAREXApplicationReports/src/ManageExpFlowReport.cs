@@ -103,6 +103,8 @@ namespace SYTAREX.Application.Reports
             if (cts.IsCancellationRequested)
                 return;
 
+            if (list == null) list = new List<EventLog>();
+
             // GetEvents returns before setting these maps when the server reports an error or the
             // fetch is cancelled. Empty defaults let the joins below run without null checks.
             if (EventLogToFieldUnitMap == null) EventLogToFieldUnitMap = new Dictionary<int, int>();
@@ -190,8 +192,9 @@ namespace SYTAREX.Application.Reports
                 RestoreCurrentLang();
                 if (cts.IsCancellationRequested) return;
 
-                // The type is dereferenced before the null check below. GetEventType returns null
-                // when the types cannot be loaded or when the log's type is unknown.
+                // GetEventType returns null when the types cannot be loaded or when the log's type
+                // is unknown. Such events are left out of the report.
+                if (type == null) continue;
                 eventTypeRow = events.EventTypes.FindById(type.Id);
                 if (eventTypeRow == null)
                 {
@@ -386,10 +389,14 @@ namespace SYTAREX.Application.Reports
             DataView dv = null;
 
             dv = new DataView(events.EventLogs, string.Empty, "EventTypeId, ElementType, ElementId, StartTime", DataViewRowState.CurrentRows);
-            // Fewer rows than RepeatCount can never form a repeat. In that case the table is left
-            // as it is, with no rows dropped.
+            // Fewer rows than RepeatCount can never form a repeat. AllEventsFirstOnly then keeps
+            // every row, and the other options keep none.
             if (dv.Count < reportDef.RepeatCount)
+            {
+                if (reportDef.RepeatEventsDisplayOption != (int)EventReportDef.RepeatShowTypes.AllEventsFirstOnly)
+                    events.EventLogs.Clear();
                 return;
+            }
 
             // Resets the flags and counts on every row so the marking pass starts from a known
             // state. The rows were created with Repeated false and RepeatCount 0.
@@ -600,7 +607,7 @@ namespace SYTAREX.Application.Reports
 
             var groups = eventLogSAL.Groups;
             // On a server error the method returns null before the maps are assigned. RunReport
-            // then iterates that null list.
+            // then builds an empty report.
             if (eventLogSAL.ErrorCode != SytarexServerErrorCodes.NoError)
                 return null;
 

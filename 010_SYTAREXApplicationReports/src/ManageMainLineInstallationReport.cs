@@ -261,6 +261,7 @@ namespace SYTAREX.Application.Reports
                 if (mainLineIdsNotFound.Count > 0)
                 {
                     var mainLines = await mainLineSAL.GetByIds(mainLineIdsNotFound, true, false);
+                    this.RestoreCurrentLang();
                     foreach (var item in mainLines)
                     {
                         mainLinesMap[item.Id] = item;
@@ -382,6 +383,7 @@ namespace SYTAREX.Application.Reports
                 if (this.fieldUnitsMap.Count > 0)
                 {
                     var fieldUnits = await new FieldUnitSAL().GetByIds(this.fieldUnitsMap.Keys.ToList(), false, false);
+                    this.RestoreCurrentLang();
                     if (fieldUnits != null)
                     {
                         foreach (var fu in fieldUnits)
@@ -423,6 +425,7 @@ namespace SYTAREX.Application.Reports
                 if (this.scorpiosMap.Count > 0)
                 {
                     var scorpios = await new ScorpioSAL().GetByIds(this.scorpiosMap.Keys.ToList(), false, false, false);
+                    this.RestoreCurrentLang();
                     if (scorpios != null)
                     {
                         foreach (var s in scorpios)
@@ -456,6 +459,7 @@ namespace SYTAREX.Application.Reports
                 if (this.piccolosMap.Count > 0)
                 {
                     var picos = await new PiccoloSAL().GetByIds(this.piccolosMap.Keys.ToList(), false, false, false);
+                    this.RestoreCurrentLang();
                     if (picos != null)
                     {
                         foreach (var p in picos)
@@ -489,6 +493,7 @@ namespace SYTAREX.Application.Reports
                 if (this.slavesMap.Count > 0)
                 {
                     var slaves = await new IRRInetMSlaveSAL().GetByIds(this.slavesMap.Keys.ToList(), false, false, false);
+                    this.RestoreCurrentLang();
                     if (slaves != null)
                     {
                         foreach (var sl in slaves)
@@ -699,7 +704,7 @@ namespace SYTAREX.Application.Reports
 
             // Line valves are taken before the main valve, and a valve id of 0 is skipped.
             List<DigitalOutputLookupData> lstValves = new List<DigitalOutputLookupData>();
-            foreach (var valve in ml.MainLineValves)
+            foreach (var valve in ml.MainLineValves ?? Enumerable.Empty<MainLineValve>())
             {
                 if (valve.DOValveID != 0 && this.mapValves.ContainsKey(valve.DOValveID)
                                         && this.mapValves[valve.DOValveID] != null)

@@ -769,14 +769,14 @@ namespace SYTAREX.Application.Reports
                     switch (contentType)
                     {
                         case IccEntityType.FieldUnit:
-                            if (hasSectionLookupData.ContainsKey(section.ContentId))
+                            if (hasSectionLookupData.ContainsKey(section.ContentId) && hasSectionLookupData[section.ContentId] != null)
                             {
                                 contentName = hasSectionLookupData[section.ContentId].Name;
                                 contentDescription = hasSectionLookupData[section.ContentId].Description;
                             }
                             break;
                         case IccEntityType.OperationalDomain:
-                            if (sectionLookupData.ContainsKey(section.ContentId))
+                            if (sectionLookupData.ContainsKey(section.ContentId) && sectionLookupData[section.ContentId] != null)
                             {
                                 contentName = sectionLookupData[section.ContentId].Name;
                                 contentDescription = sectionLookupData[section.ContentId].Description;

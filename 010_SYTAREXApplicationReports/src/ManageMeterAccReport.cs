@@ -409,17 +409,17 @@ namespace SYTAREX.Application.Reports
                     string description = string.Empty;
                     if (et == IccEntityType.OperationalDomain)
                     {
-                        if (dicOpDomain.ContainsKey(sec.ContentId))
+                        if (dicOpDomain.ContainsKey(sec.ContentId) && dicOpDomain[sec.ContentId] != null)
                         {
-                            // The entry can still be null if the domain lookup did not return this
-                            // id, and reading Name would then fail.
+                            // The entry stays null if the domain lookup did not return this id, and
+                            // such a section is then left without a name.
                             name = dicOpDomain[sec.ContentId].Name;
                             description = dicOpDomain[sec.ContentId].Description;
                         }
                     }
                     else if (et == IccEntityType.FieldUnit)
                     {
-                        if (dicMainLine.ContainsKey(sec.ContentId))
+                        if (dicMainLine.ContainsKey(sec.ContentId) && dicMainLine[sec.ContentId] != null)
                         {
                             name = dicMainLine[sec.ContentId].Name;
                             description = dicMainLine[sec.ContentId].Description;

@@ -133,6 +133,37 @@ namespace SYTAREX.Application.Reports.Tests
         }
 
         [Fact]
+        public async Task MeterAccumulation_RunsForAFieldUnitSectionWhoseUnitTheLookupNoLongerHolds()
+        {
+            server.Answer<IFieldUnitService>("GetData", request => new FieldUnitResponse { LookupDataList = new List<LookupData>() });
+            server.Answer<IMeterDIService>("GetData", request => new MeterDIResponse { LookupDataList = new List<MeterLookupData> { new MeterLookupData { Id = 7, Name = "M7" } } });
+            server.Answer<ILogAccumulationHistroryService>("GetData", request => new LogAccumulationHistroryResponse
+            {
+                Meters = new List<MeterLookupData> { new MeterLookupData { Id = 7, Name = "M7" } },
+                MetersAccumulation = new List<HistoryMeterAccumulation>
+                {
+                    new HistoryMeterAccumulation { Id = 1, EntityId = 7, EntityType = (int)IccEntityType.MeterDI, Time = Utilities.GetUTC(Day1.AddHours(5)), Delta = 2000, Accumulator = 52000 },
+                },
+            });
+            var def = new MeterAccReportDef
+            {
+                TimeScope = TwoDays(),
+                TimeResolution = (int)ReportTimeReolution.Daily,
+                Sections = new List<MeterAccReportDef.MeterReportSection> { new MeterAccReportDef.MeterReportSection { Id = 1, ContentType = (int)IccEntityType.FieldUnit, ContentId = 9, ShowElements = true } },
+                SectionItems = new List<MeterAccReportDef.SectionItem>(),
+            };
+
+            using (var report = new ManageMeterAccReport(def))
+            {
+                await report.RunReport(CancellationToken.None);
+                report.GetExcel(file);
+            }
+
+            var rows = Rows("MeterAcc");
+            Assert.Equal(new[] { "2", "0" }, rows.Skip(1).Select(r => Cell(rows, r, "Quantity")));
+        }
+
+        [Fact]
         public async Task EventReport_WritesEachEventWithItsTypeAndTimes()
         {
             server.Answer<IEventTypeService>("GetData", request => new EventTypeResponse

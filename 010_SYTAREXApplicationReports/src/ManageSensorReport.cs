@@ -177,12 +177,12 @@ namespace SYTAREX.Application.Reports
 
                     DateTime pastKey = GetPeriodStartTime(pd.Time, timeGroup, rd.CustomTimeResolution);
 
-                    // Points whose slice starts before the report start are moved to the report
-                    // start. This changes the time on the history point itself, so the point lands
-                    // in the first slice.
-                    if (pastKey < FirstTime)
+                    // Points whose slice starts before the first slice are moved to the first
+                    // slice start. This changes the time on the history point itself, so the point
+                    // lands in the first slice.
+                    if (pastKey < first)
                     {
-                        pastKey = FirstTime;
+                        pastKey = first;
                         pd.Time = pastKey;
                     }
 
@@ -273,7 +273,7 @@ namespace SYTAREX.Application.Reports
                         // Each value is held from its own time until the next point's time.
                         // Example: 10 for 600 s and then 20 for 3000 s gives (10*600 + 20*3000) /
                         // 3600 = 18.33. Earlier times are clamped so no span is negative.
-                        var totalSeconds = (int)Math.Ceiling((time - timePoint).TotalSeconds);
+                        var totalSeconds = (int)(time - timePoint).TotalSeconds;
 
                         if (!double.IsNaN(pointValue))
                         {

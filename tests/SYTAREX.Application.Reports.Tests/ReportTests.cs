@@ -316,6 +316,38 @@ namespace SYTAREX.Application.Reports.Tests
         }
 
         [Fact]
+        public async Task Sensor_CountsTheReadingsOfTheFirstHour_WhenTheReportStartsWithinIt()
+        {
+            var start = Day1.AddMinutes(30);
+            server.Answer<IChartService>("GetChartData", request => new ChartResponse
+            {
+                ChartElements = new List<ChartElement> { new ChartElement { ElementId = 6, ElementType = IccEntityType.SensorDI } },
+                SensorDIs = new List<SensorLookupData> { new SensorLookupData { Id = 6, Name = "Level", Unit = (int)Unit.Units.Liter } },
+                HistoryData = new Dictionary<int, List<ChartPointData>>
+                {
+                    [0] = new List<ChartPointData> { new ChartPointData(Utilities.GetUTC(Day1.AddMinutes(40)), 9) },
+                },
+            });
+            var def = new SensorReportDef
+            {
+                TimeScope = new ReportTimeScopeDef { DateRange = ReportTimeScopeDef.DateRanges.Custom, FirstTime = start, LastTime = Day1.AddHours(2).AddMilliseconds(-1) },
+                TimeResolution = (int)ReportTimeReolution.Hourly,
+                Elements = new List<int> { 6 },
+            };
+
+            using (var report = new ManageSensorReport(def))
+            {
+                await report.RunReport(CancellationToken.None);
+                report.GetExcel(file);
+            }
+
+            // 00:00-01:00: unknown until 00:40, then 9 for 20 minutes (average 3); 01:00-02:00 keeps 9.
+            var rows = Rows("SensorData");
+            Assert.Equal(new[] { "3", "9" }, rows.Skip(1).Select(r => Cell(rows, r, "Average")));
+            Assert.Equal(new[] { "9", "9" }, rows.Skip(1).Select(r => Cell(rows, r, "Minimum")));
+        }
+
+        [Fact]
         public async Task DigitalInput_CountsOnTimeAndSwitchOnsPerDay_AndADayThatStartsOnAddsNoSwitchOn()
         {
             server.Answer<IChartService>("GetChartData", request => new ChartResponse

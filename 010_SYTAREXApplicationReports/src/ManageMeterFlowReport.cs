@@ -324,7 +324,7 @@ namespace SYTAREX.Application.Reports
                                 }
 
                                 // Time difference of current point from previous.
-                                int timeDelta = (int)Math.Ceiling((ptime - firstHisTime).TotalSeconds);
+                                int timeDelta = (int)(ptime - firstHisTime).TotalSeconds;
 
                                 if (!double.IsNaN(lastValue))
                                 {

@@ -261,9 +261,9 @@ namespace SYTAREX.Application.Reports
                                         valueTime = periodStart;
                                     }
 
-                                    // Interval lengths are rounded up to whole seconds. For
-                                    // example, 2.3 seconds between points counts as 3.
-                                    var seconds = (int)Math.Ceiling((valueTime - periodStart).TotalSeconds);
+                                    // Interval lengths are truncated to whole seconds, like
+                                    // totalSeconds. For example, 2.3 seconds between points counts as 2.
+                                    var seconds = (int)(valueTime - periodStart).TotalSeconds;
                                     if (!double.IsNaN(previousValue))
                                     {
                                         // With ShowDetails each detail row gets the area of its

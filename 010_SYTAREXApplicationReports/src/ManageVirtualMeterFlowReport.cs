@@ -331,7 +331,7 @@ namespace SYTAREX.Application.Reports
 
                             // The step weights the value held since the previous point. Example:
                             // 2.5 held for 600 s adds 1500 to runtime.
-                            int seconds = (int)Math.Ceiling((nowTime - previousTime).TotalSeconds);
+                            int seconds = (int)(nowTime - previousTime).TotalSeconds;
 
                             if (!Double.IsNaN(previousValue))
                             {

@@ -271,9 +271,8 @@ namespace SYTAREX.Application.Reports
                 dateTime = this.FirstTime;
             }
 
-            // Custom resolution 0 is passed, so rows built with a custom resolution may not match
-            // this lookup.
-            DateTime recordTime = this.GetPeriodStartTime(dateTime, timeResolution, 0);
+            // The report's custom resolution is passed, so the lookup matches the rows built with it.
+            DateTime recordTime = this.GetPeriodStartTime(dateTime, timeResolution, this.reportDef.CustomTimeResolution);
 
             return ds.HistoryData.FindByWeatherStationIdTime(weatherStationId, recordTime);
         }

@@ -68,6 +68,10 @@ namespace SYTAREX.Application.Validation
                 if (entities[id] != null && (T)entities[id] != null)
                 {
                     T val = (T)entities[id];
+                    if (val is string)
+                    {
+                        val = (T)(object)(val as string).ToUpper().Trim();
+                    }
                     items.Add(id, val);
                     if (uniqueMonitor.ContainsKey(val))
                     {
@@ -75,7 +79,7 @@ namespace SYTAREX.Application.Validation
                     }
                     else
                     {
-                        uniqueMonitor.Add((T)entities[id], new List<int> { id });
+                        uniqueMonitor.Add(val, new List<int> { id });
                     }
                 }
             }
@@ -96,7 +100,7 @@ namespace SYTAREX.Application.Validation
 
         private void invalidEntities_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (EntityValidChanged != null)
+            if (EntityValidChanged != null || EntityIdValidChanged != null)
             {
                 switch (e.Action)
                 {
@@ -135,11 +139,11 @@ namespace SYTAREX.Application.Validation
         {
             if (id > 0 || id < -1000000)
             {
-                EntityIdValidChanged(id);
+                EntityIdValidChanged?.Invoke(id);
             }
             else
             {
-                EntityValidChanged(newItemsId[id]);
+                EntityValidChanged?.Invoke(newItemsId[id]);
             }
         }
 
@@ -283,7 +287,7 @@ namespace SYTAREX.Application.Validation
             if (newValue != null && items.Keys.Contains(id))
             {
                 // An unchanged value skips the delete and re-add, so no validity events fire.
-                if (items[id].Equals(newValue))
+                if (object.Equals(items[id], newValue))
                 {
                     return;
                 }

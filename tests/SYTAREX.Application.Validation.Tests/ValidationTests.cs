@@ -107,6 +107,25 @@ namespace SYTAREX.Application.Validation.Tests
         }
 
         [Fact]
+        public async Task InterfaceList_CatchesASerialPortTakenByAStoredInterface()
+        {
+            Composition.Serve(new FakeChannel<IIFIService>(request => Task.FromResult(new IFIResponse
+            {
+                ValidationList = new List<IFIValidationList> { new IFIValidationList { Id = 4, Name = "North", SerialCommActive = true, CommPort = "COM3" } },
+            })).Service);
+            var ifis = new ChangeTrackingCollection<IFI>(new IFI[0]);
+            var ifiList = new ValidationIFIs(ifis);
+            await ifiList.Initialize();
+            var ifi = new IFI { Name = "South", Password = "1234", SerialCommActive = true, CommPort = "COM3" };
+
+            ifis.Add(ifi);
+
+            Assert.Equal(new[] { SytarexDictionary.Messages_ErrorDuplicateValue }, Errors(ifi)["CommPort"]);
+            ifi.CommPort = "COM4";
+            Assert.True(ifi.Validation.IsValid);
+        }
+
+        [Fact]
         public async Task FertByVolume_MustFitTheFertMetersPulseCount_AsTheWebChecksIt()
         {
             var meter = new MeterLookupData { Id = 4, PulseUnit = (int)Unit.Units.Liter1, VolumeUnit = (int)Unit.Units.Liter };

@@ -68,7 +68,7 @@ namespace SYTAREX.Application.Validation
             foreach (var n in data)
             {
                 // Stored names are normalised the same way as model names, so comparisons line up.
-                nameList.Add(n.Id, n.Name.ToUpper().Trim());
+                nameList.Add(n.Id, (n.Name ?? string.Empty).ToUpper().Trim());
                 // Access ids that are null or zero or less are not stored, so they never count as
                 // duplicates.
                 if (n.AccessId != null && n.AccessId > 0)

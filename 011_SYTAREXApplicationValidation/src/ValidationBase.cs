@@ -9,6 +9,7 @@ using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace SYTAREX.Application.Validation
@@ -58,6 +59,11 @@ namespace SYTAREX.Application.Validation
         /// trigger a new validation.
         /// </summary>
         private string[] propertiesToMonitor;
+
+        /// <summary>
+        /// Lets only one check at a time swap and fill the error list.
+        /// </summary>
+        private readonly SemaphoreSlim checkLock = new SemaphoreSlim(1, 1);
 
         #endregion Private Fields
 
@@ -479,18 +485,26 @@ namespace SYTAREX.Application.Validation
             // The previous errors are kept aside and a fresh dictionary is installed before
             // CheckValidity runs, so every SetErrorValidation call in the override writes into the
             // new set. The old set is used only for the comparison below.
-            var lastErrors = errorValidationList;
-            errorValidationList = new Dictionary<string, List<string>>();
-            await CheckValidity();
-            // Change notices are raised only when the error set differs: a different key count, a
-            // missing key, a different message count, or a message not present before. The order
-            // of messages is not compared. This is sound because SetErrorValidation never stores
-            // the same message twice under one key.
-            var changed = checkValidityChanged(lastErrors, errorValidationList);
-            if (changed)
+            await checkLock.WaitAsync();
+            try
             {
-                IsInvalid = !IsValid;
-                OnPropertyChanged("IsInvalid");
+                var lastErrors = errorValidationList;
+                errorValidationList = new Dictionary<string, List<string>>();
+                await CheckValidity();
+                // Change notices are raised only when the error set differs: a different key count, a
+                // missing key, a different message count, or a message not present before. The order
+                // of messages is not compared. This is sound because SetErrorValidation never stores
+                // the same message twice under one key.
+                var changed = checkValidityChanged(lastErrors, errorValidationList);
+                if (changed)
+                {
+                    IsInvalid = !IsValid;
+                    OnPropertyChanged("IsInvalid");
+                }
+            }
+            finally
+            {
+                checkLock.Release();
             }
         }
 

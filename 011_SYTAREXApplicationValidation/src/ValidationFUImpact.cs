@@ -25,7 +25,7 @@ namespace SYTAREX.Application.Validation
             int fieldUnitType = 0;
             // ValidationList must be a ValidationFUImpacts or the cast throws. An unknown field
             // unit leaves the type at 0, so no router is required.
-            if (((ValidationFUImpacts)ValidationList).FieldUnitsDic != null && ((ValidationFUImpacts)ValidationList).FieldUnitsDic.Keys.Contains(impact.FieldUnitId))
+            if (ValidationList != null && ((ValidationFUImpacts)ValidationList).FieldUnitsDic != null && ((ValidationFUImpacts)ValidationList).FieldUnitsDic.Keys.Contains(impact.FieldUnitId))
             {
                 fieldUnitType = ((ValidationFUImpacts)ValidationList).FieldUnitsDic[impact.FieldUnitId].OwnerId;
             }

@@ -29,7 +29,7 @@ namespace SYTAREX.Application.Validation
             // ValidationList must be a ValidationFUScorpios or the cast throws. When the unit's
             // field unit is not in the lookup, fieldUnitType stays 0 and the router rule is
             // skipped.
-            if (((ValidationFUScorpios)ValidationList).FieldUnitsDic != null && ((ValidationFUScorpios)ValidationList).FieldUnitsDic.Keys.Contains(scorpio.FieldUnitId))
+            if (ValidationList != null && ((ValidationFUScorpios)ValidationList).FieldUnitsDic != null && ((ValidationFUScorpios)ValidationList).FieldUnitsDic.Keys.Contains(scorpio.FieldUnitId))
             {
                 fieldUnitType = ((ValidationFUScorpios)ValidationList).FieldUnitsDic[scorpio.FieldUnitId].OwnerId;
             }

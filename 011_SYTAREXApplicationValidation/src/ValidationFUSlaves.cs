@@ -97,7 +97,10 @@ namespace SYTAREX.Application.Validation
                 if (row.IsSlave)
                 {
                     nameList.Add(row.Id, row.Name.ToUpper().Trim());
-                    siteIDList.Add(row.Id, row.SiteID);
+                    if (row.SiteID != 0)
+                    {
+                        siteIDList.Add(row.Id, row.SiteID);
+                    }
                 }
                 int id = row.Id;
                 if (!row.IsSlave)

@@ -134,11 +134,12 @@ namespace SYTAREX.Application.Validation
                             }
                         }
 
-                        // The meter was not found. The loop does not stop here, so the conversion
-                        // below still runs with a pulse unit of 0.
+                        // The meter was not found. The loop stops here, so no conversion
+                        // runs with a pulse unit of 0.
                         if (pulseUnitId == 0)
                         {
                             SetErrorValidation(ValidationProperty.MeterID.ToString(), string.Format(IccDict.Messages_ErrorMeterNotSelected_RequireForIrrigationProgram, irriProgram.Name));
+                            break;
                         }
 
                         // A program's water quantity in litres must stay within 65535 pulses of

@@ -126,6 +126,32 @@ namespace SYTAREX.Application.Validation.Tests
         }
 
         [Fact]
+        public async Task MainLine_WhoseMeterIsNotListed_ReportsOnlyTheMissingMeter()
+        {
+            Composition.Serve(new FakeChannel<IMainLineService>(request => Task.FromResult(new MainLineResponse
+            {
+                ValidationList = new List<NameAccessValidationList>(),
+            })).Service);
+            var lines = new ChangeTrackingCollection<MainLine>(new MainLine[0]);
+            var lineList = new ValidationMainLines(container, lines)
+            {
+                IrrProgsList = new List<IrrProgViewLookupData>
+                {
+                    new IrrProgViewLookupData { Name = "P1", MainLineId = 3, IrrigationBasis = (byte)IrrigationProgram.IrrigationBasisTypes.Quantity, IrrQuantity = 100000 },
+                },
+                MetersList = new List<MeterLookupData>(),
+                VirtualMetersList = new List<MeterLookupData>(),
+                ValvesInIrrProg = new List<int>(),
+            };
+            await lineList.Initialize();
+            var line = new MainLine { Id = 3, Name = "Line", MeterType = 5, MeterID = 8 };
+
+            lines.Add(line);
+
+            Assert.Equal(new[] { string.Format(IccDictionary.Messages_ErrorMeterNotSelected_RequireForIrrigationProgram, "P1") }, Errors(line)["MeterID"]);
+        }
+
+        [Fact]
         public async Task FertByVolume_MustFitTheFertMetersPulseCount_AsTheWebChecksIt()
         {
             var meter = new MeterLookupData { Id = 4, PulseUnit = (int)Unit.Units.Liter1, VolumeUnit = (int)Unit.Units.Liter };

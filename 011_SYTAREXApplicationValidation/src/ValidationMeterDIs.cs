@@ -189,9 +189,13 @@ namespace SYTAREX.Application.Validation
                     }
                 case "IOModuleChannelAI":
                     {
-                        // This branch has no RemoteFieldUnit case, so a remote unit falls through
-                        // to the module-based key with an analog flag.
+                        // Field units and remote field units use the owner-based key; other
+                        // connections use the module-based key with an analog flag.
                         if (meter.PhysicalConnectionType.GetValueOrDefault() == (byte)IOPhysicalConnectionType.FieldUnit)
+                        {
+                            return string.Format("{0}_{1}_{2}", meter.PhysicalConnectionType.GetValueOrDefault(), meter.FieldUnitId.ToString() + "_" + meter.IOModuleId.ToString(), meter.IOModuleChannel);
+                        }
+                        if (meter.PhysicalConnectionType.GetValueOrDefault() == (byte)IOPhysicalConnectionType.RemoteFieldUnit)
                         {
                             return string.Format("{0}_{1}_{2}", meter.PhysicalConnectionType.GetValueOrDefault(), meter.FieldUnitId.ToString() + "_" + meter.IOModuleId.ToString(), meter.IOModuleChannel);
                         }

@@ -126,6 +126,28 @@ namespace SYTAREX.Application.Validation.Tests
         }
 
         [Fact]
+        public async Task MeterList_CatchesARemoteUnitsAnalogChannelTakenByAStoredInput()
+        {
+            Composition.Serve(new FakeChannel<IMeterDIService>(request => Task.FromResult(new MeterDIResponse
+            {
+                ValidationList = new List<NameAccessValidationList>(),
+                IOChannelValidationList = new List<IOChannelValidationList>
+                {
+                    new IOChannelValidationList(7, ElementTypes.AI, IOPhysicalConnectionType.RemoteFieldUnit, 2, 3) { OwnerId = 5 },
+                },
+                ReportTableValidationList = new List<IOChannelValidationList>(),
+            })).Service);
+            var meters = new ChangeTrackingCollection<MeterDI>(new MeterDI[0]);
+            var meterList = new ValidationMeterDIs(container, meters);
+            await meterList.Initialize();
+            var meter = new MeterDI { Name = "Meter", FieldUnitId = 5, AnalogInput = true, PhysicalConnectionType = (byte)IOPhysicalConnectionType.RemoteFieldUnit, IOModuleId = 3, IOModuleChannel = 2 };
+
+            meters.Add(meter);
+
+            Assert.Equal(new[] { SytarexDictionary.Messages_ErrorDuplicateValue }, Errors(meter)["PhysicalConnection"]);
+        }
+
+        [Fact]
         public async Task MainLine_WhoseMeterIsNotListed_ReportsOnlyTheMissingMeter()
         {
             Composition.Serve(new FakeChannel<IMainLineService>(request => Task.FromResult(new MainLineResponse

@@ -85,5 +85,12 @@ namespace SYTAREX.Application.BL.Tests
             Assert.Equal(IccDictionary.LocalModuleDef_Failure_DIFailure,
                 SensorBL.GetFaultsText(0, 0x10000, (byte)IOPhysicalConnectionType.LocalModule));
         }
+
+        [Fact]
+        public void AnAnalogOutputFaultRaisesItsStatusType()
+        {
+            Assert.Equal(Utilities.StatusType.HasIssues, AnalogOutputBL.GetStatusType(1 | 2));
+            Assert.Equal(Utilities.StatusType.Limited, AnalogOutputBL.GetStatusType(2));
+        }
     }
 }

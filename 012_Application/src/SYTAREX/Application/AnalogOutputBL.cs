@@ -67,14 +67,15 @@ namespace SYTAREX.Application
         }
 
         /// <summary>
-        /// The status type is passed by value, so this method returns Normal unless SetStatusType
-        /// assigns it some other way.
+        /// Same precedence as StatusText: a communication failure comes before a hardware fault.
         /// </summary>
         public static Common.Utilities.StatusType GetStatusType(int status)
         {
             Common.Utilities.StatusType statusType = Common.Utilities.StatusType.Normal;
-            SYTAREX.Common.Utilities.SetStatusType(status, 1, statusType, Common.Utilities.StatusType.HasIssues);
-            SYTAREX.Common.Utilities.SetStatusType(status, 2, statusType, Common.Utilities.StatusType.Limited);
+            if (HasCommFail(status))
+                statusType = Common.Utilities.StatusType.HasIssues;
+            else if (HasHWProblems(status))
+                statusType = Common.Utilities.StatusType.Limited;
 
             return statusType;
         }

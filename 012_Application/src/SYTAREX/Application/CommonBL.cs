@@ -76,10 +76,12 @@ namespace SYTAREX.Application
         }
 
         /// <summary>
-        /// This cache is filled without a lock, unlike the property info map.
+        /// This cache is filled under a lock, like the property info map.
         /// </summary>
         static Dictionary<string, bool> GetPresetDataProperties(Type t, Dictionary<string, PropertyInfo> propertiesMap)
         {
+            lock (presetDataProperties)
+            {
             if (!presetDataProperties.ContainsKey(t))
             {
                 presetDataProperties.Add(t, new Dictionary<string, bool>());
@@ -99,6 +101,7 @@ namespace SYTAREX.Application
             }
 
             return presetDataProperties[t];
+            }
         }
 
         /// <summary>

@@ -92,5 +92,12 @@ namespace SYTAREX.Application.BL.Tests
             Assert.Equal(Utilities.StatusType.HasIssues, AnalogOutputBL.GetStatusType(1 | 2));
             Assert.Equal(Utilities.StatusType.Limited, AnalogOutputBL.GetStatusType(2));
         }
+
+        [Fact]
+        public void AFieldUnitWithACOverCurrentHasAHardwareFailure()
+        {
+            Assert.True(FieldUnitBL.HasHWFailure(new FieldUnit { AcOverCurrent = true, Battery2Status = 1 }));
+            Assert.True(FieldUnitBL.HasHWFailure(new FldUnitViewLookupData { AcOverCurrent = true, LogicNotEqual = true }));
+        }
     }
 }

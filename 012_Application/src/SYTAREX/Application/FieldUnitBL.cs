@@ -714,7 +714,7 @@ namespace SYTAREX.Application
                 return true;
 
             if (fu.AcOverCurrent == true)
-                return false;
+                return true;
 
             if (fu.LogicNotEquel || fu.Battery2Status > 0)
                 return true;
@@ -734,7 +734,7 @@ namespace SYTAREX.Application
                 return true;
 
             if (fu.AcOverCurrent == true)
-                return false;
+                return true;
 
             if (fu.LogicNotEqual || fu.Battery2Status > 0)
                 return true;

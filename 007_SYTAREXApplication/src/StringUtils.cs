@@ -4,14 +4,15 @@ namespace SYTAREX.Application
     public class StringUtils
     {
         /// <summary>
-        /// The string parameter is passed by value, so the joined text never reaches the caller.
+        /// Returns the text with the line added, on a new line when the text is not empty.
         /// </summary>
-        public static void StringAddLine(string str, string lineText)
+        public static string StringAddLine(string str, string lineText)
         {
             if (!string.IsNullOrEmpty(str))
                 str = str + '\n' + lineText;
             else
                 str = lineText;
+            return str;
         }
     }
 }

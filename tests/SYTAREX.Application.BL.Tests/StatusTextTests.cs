@@ -99,5 +99,13 @@ namespace SYTAREX.Application.BL.Tests
             Assert.True(FieldUnitBL.HasHWFailure(new FieldUnit { AcOverCurrent = true, Battery2Status = 1 }));
             Assert.True(FieldUnitBL.HasHWFailure(new FldUnitViewLookupData { AcOverCurrent = true, LogicNotEqual = true }));
         }
+
+        [Fact]
+        public void AnIRRInetSlaveWithOnlyBatteryLowReportsBatteryLow()
+        {
+            string tooltip;
+            Assert.Equal(IccDictionary.VelvetroDef_Failure_BatteryLow, IRRInetMSlaveBL.GetStatus(2, out tooltip));
+            Assert.Equal(IccDictionary.IRRInetMSlaveDef_Failure_BatteryLow, tooltip);
+        }
     }
 }

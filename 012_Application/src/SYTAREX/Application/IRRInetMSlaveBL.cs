@@ -28,29 +28,29 @@ namespace SYTAREX.Application
 
             if ((status & 1) > 0)
             {
-                // The return value of StringAddLine is discarded and strings are immutable, so
-                // statusTooltip is not changed by these calls.
-                StringUtils.StringAddLine(statusTooltip, Resources.IccDictionary.IRRInetMSlaveDef_Failure_CommFailure);
+                // Strings are immutable, so the return value of StringAddLine is assigned back
+                // to statusTooltip by these calls.
+                statusTooltip = StringUtils.StringAddLine(statusTooltip, Resources.IccDictionary.IRRInetMSlaveDef_Failure_CommFailure);
             }
             if ((status & 32) > 0)
             {
-                StringUtils.StringAddLine(statusTooltip, Resources.IccDictionary.IRRInetMSlaveDef_Failure_ACFailure);
+                statusTooltip = StringUtils.StringAddLine(statusTooltip, Resources.IccDictionary.IRRInetMSlaveDef_Failure_ACFailure);
             }
             if ((status & 2) > 0)
             {
-                StringUtils.StringAddLine(statusTooltip, Resources.IccDictionary.IRRInetMSlaveDef_Failure_BatteryLow);
+                statusTooltip = StringUtils.StringAddLine(statusTooltip, Resources.IccDictionary.IRRInetMSlaveDef_Failure_BatteryLow);
             }
             if ((status & 8) > 0)
             {
-                StringUtils.StringAddLine(statusTooltip, Resources.IccDictionary.IRRInetMSlaveDef_Failure_DCFailure);
+                statusTooltip = StringUtils.StringAddLine(statusTooltip, Resources.IccDictionary.IRRInetMSlaveDef_Failure_DCFailure);
             }
             if ((status & 4) > 0)
             {
-                StringUtils.StringAddLine(statusTooltip, Resources.IccDictionary.IRRInetMSlaveDef_Failure_OverCurrent);
+                statusTooltip = StringUtils.StringAddLine(statusTooltip, Resources.IccDictionary.IRRInetMSlaveDef_Failure_OverCurrent);
             }
             if ((status & 16) > 0)
             {
-                StringUtils.StringAddLine(statusTooltip, Resources.IccDictionary.IRRInetMSlaveDef_Failure_VSOLNotValid);
+                statusTooltip = StringUtils.StringAddLine(statusTooltip, Resources.IccDictionary.IRRInetMSlaveDef_Failure_VSOLNotValid);
             }
             
             if ((status & 1) > 0)
@@ -79,7 +79,7 @@ namespace SYTAREX.Application
                 // calls above leave in statusTooltip.
                 if (!string.IsNullOrEmpty(statusTooltip))
                 {
-                    sts = Resources.IccDictionary.VelvetroDef_Failure_ACFailure;
+                    sts = Resources.IccDictionary.VelvetroDef_Failure_BatteryLow;
                 }
                 else
                 {

@@ -107,5 +107,13 @@ namespace SYTAREX.Application.BL.Tests
             Assert.Equal(IccDictionary.VelvetroDef_Failure_BatteryLow, IRRInetMSlaveBL.GetStatus(2, out tooltip));
             Assert.Equal(IccDictionary.IRRInetMSlaveDef_Failure_BatteryLow, tooltip);
         }
+
+        [Fact]
+        public void ALocalModuleAnalogInputFailureIsFlaggedAndListed()
+        {
+            Assert.Equal(IccDictionary.LocalModuleDef_Failure_AIFailure, LocalModuleBL.GetAlarmStatusText(0x2, true));
+            Assert.Equal(Utilities.StatusType.HWFail, LocalModuleBL.GetAlarmStatusType(0x2));
+            Assert.Equal(IccDictionary.LocalModuleDef_Failure_AIFailure, LocalModuleBL.GetAlarmStatusTooltip(0x2));
+        }
     }
 }

@@ -101,11 +101,12 @@ namespace SYTAREX.Application
         /// <returns></returns>
         public static Utilities.StatusType GetAlarmStatusType(int status)
         {
-            // Every bit checked here maps to HWFail, so a status with none of 0x1, 0x4, 0x8, 0x10,
+            // Every bit checked here maps to HWFail, so a status with none of 0x1, 0x2, 0x4, 0x8, 0x10,
             // 0x1000 or 0x2000 set stays OK.
             Utilities.StatusType result = Utilities.StatusType.OK;
             result = Utilities.SetStatusType(status, 0x1, result, Utilities.StatusType.HWFail);
             result = Utilities.SetStatusType(status, 0x10, result, Utilities.StatusType.HWFail);
+            result = Utilities.SetStatusType(status, 0x2, result, Utilities.StatusType.HWFail);
             result = Utilities.SetStatusType(status, 0x4, result, Utilities.StatusType.HWFail);
             result = Utilities.SetStatusType(status, 0x1000, result, Utilities.StatusType.HWFail);
             result = Utilities.SetStatusType(status, 0x2000, result, Utilities.StatusType.HWFail);
@@ -127,6 +128,7 @@ namespace SYTAREX.Application
 
             result = Utilities.SetStatusTooltip(status, 1, result, IccDictionary.LocalModuleDef_Failure_DIFailure);
             result = Utilities.SetStatusTooltip(status, 16, result, IccDictionary.LocalModuleDef_Failure_DOFailure);
+            result = Utilities.SetStatusTooltip(status, 2, result, IccDictionary.LocalModuleDef_Failure_AIFailure);
             result = Utilities.SetStatusTooltip(status, 4, result, IccDictionary.LocalModuleDef_Failure_NoAck);
             result = Utilities.SetStatusTooltip(status, 4096, result, IccDictionary.LocalModuleDef_Failure_SC_40V_Fail);
             result = Utilities.SetStatusTooltip(status, 8192, result, IccDictionary.LocalModuleDef_Failure_SC_LineSenseFail);

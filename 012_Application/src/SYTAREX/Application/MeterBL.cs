@@ -297,6 +297,11 @@ namespace SYTAREX.Application
             {
                 return 0;
             }
+            // Keep the stored complement above 127 so it still reads as the fractional form.
+            if (pps > 127)
+            {
+                pps = 127;
+            }
             byte fracSeconds = (byte)(pps & 0xFF);
             if (fracSeconds != 0)
             {

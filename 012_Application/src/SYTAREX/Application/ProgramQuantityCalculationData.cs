@@ -808,10 +808,10 @@ namespace SYTAREX.Application
                     }
                 }
             }
-            // Only valid days are counted in the average. If no day is valid the method returns 0,
-            // not the neutral 1.
+            // Only valid days are counted in the average. If no day is valid the method returns
+            // the neutral 1.
             if (c > 0) return v / c;
-            return 0;
+            return 1;
         }
         /// <summary>
         /// Checks if specific operational domain can run or not

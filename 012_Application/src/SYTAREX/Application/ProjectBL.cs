@@ -676,9 +676,10 @@ namespace SYTAREX.Application
                         int entityId = reader.GetInt32(3);
                         double accumulator = reader.GetDouble(4);
                         double delta = reader.GetDouble(5);
+                        int? rowFertType = null;
                         if (hasFertType)
                         {
-                            currentFertType = reader.GetInt32(6);
+                            rowFertType = reader.GetInt32(6);
                         }
                         // The order by entity type, id and time keeps each day's rows together. A
                         // change in any of these three ends the current group.
@@ -707,6 +708,7 @@ namespace SYTAREX.Application
                             currentEntityDelta = delta;
                             currentAccumulator = accumulator;
                             currentTime = dateTime;
+                            currentFertType = rowFertType;
                             if (this.InformProgress != null)
                             {
                                 // Id is the entity id that starts the new group, and Progress is 0
@@ -721,6 +723,7 @@ namespace SYTAREX.Application
                             // total, so only its latest value is kept.
                             currentEntityDelta += delta;
                             currentAccumulator = accumulator;
+                            currentFertType = rowFertType;
                             r.Add(id);
                         }
                     }
@@ -778,10 +781,13 @@ namespace SYTAREX.Application
                 // a duplicate name.
                 cmd.Parameters.Clear();
                 cmd.Parameters.AddWithValue(@"time", minDate);
-                currentValveFertType1 = 0;
-                currentValveFertType2 = 0;
-                currentValveFertType3 = 0;
-                currentValveFertType4 = 0;
+                if (hasFertType)
+                {
+                    currentValveFertType1 = 0;
+                    currentValveFertType2 = 0;
+                    currentValveFertType3 = 0;
+                    currentValveFertType4 = 0;
+                }
                 using (SqlDataReader reader = cmd.ExecuteReader())
                 {
                     while (reader.Read())

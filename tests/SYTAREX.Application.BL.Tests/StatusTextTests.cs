@@ -115,5 +115,15 @@ namespace SYTAREX.Application.BL.Tests
             Assert.Equal(Utilities.StatusType.HWFail, LocalModuleBL.GetAlarmStatusType(0x2));
             Assert.Equal(IccDictionary.LocalModuleDef_Failure_AIFailure, LocalModuleBL.GetAlarmStatusTooltip(0x2));
         }
+
+        [Fact]
+        public void AScorpioWithOnlyBatteryLowReportsBatteryLowAndListsEveryFault()
+        {
+            string tooltip;
+            Assert.Equal(IccDictionary.VelvetroDef_Failure_BatteryLow, ScorpioBL.GetStatus(0x2, out tooltip));
+            Assert.Equal(IccDictionary.VelvetroDef_Failure_BatteryLow, tooltip);
+            Assert.Equal(IccDictionary.LocalModuleDef_ModuleFailure, ScorpioBL.GetStatus(0x20 | 0x2, out tooltip));
+            Assert.Equal(IccDictionary.VelvetroDef_Failure_ACFailure + "\n" + IccDictionary.VelvetroDef_Failure_BatteryLow, tooltip);
+        }
     }
 }

@@ -29,32 +29,32 @@ namespace SYTAREX.Application
 
             if ((status.GetValueOrDefault() & 0x20) > 0)
             {
-                StringUtils.StringAddLine(statusTooltip, IccDictionary.VelvetroDef_Failure_ACFailure);
+                statusTooltip = StringUtils.StringAddLine(statusTooltip, IccDictionary.VelvetroDef_Failure_ACFailure);
             }
 
             if ((status.GetValueOrDefault() & 0x2) > 0)
             {
-                StringUtils.StringAddLine(statusTooltip, IccDictionary.VelvetroDef_Failure_BatteryLow);
+                statusTooltip = StringUtils.StringAddLine(statusTooltip, IccDictionary.VelvetroDef_Failure_BatteryLow);
             }
 
             if ((status.GetValueOrDefault() & 0x1) > 0)
             {
-                StringUtils.StringAddLine(statusTooltip, IccDictionary.VelvetroDef_Failure_CommFailure);
+                statusTooltip = StringUtils.StringAddLine(statusTooltip, IccDictionary.VelvetroDef_Failure_CommFailure);
             }
 
             if ((status.GetValueOrDefault() & 0x8) > 0)
             {
-                StringUtils.StringAddLine(statusTooltip, IccDictionary.VelvetroDef_Failure_DCFailure);
+                statusTooltip = StringUtils.StringAddLine(statusTooltip, IccDictionary.VelvetroDef_Failure_DCFailure);
             }
 
             if ((status.GetValueOrDefault() & 0x4) > 0)
             {
-                StringUtils.StringAddLine(statusTooltip, IccDictionary.VelvetroDef_Failure_OverCurrent);
+                statusTooltip = StringUtils.StringAddLine(statusTooltip, IccDictionary.VelvetroDef_Failure_OverCurrent);
             }
 
             if ((status.GetValueOrDefault() & 0x10) > 0)
             {
-                StringUtils.StringAddLine(statusTooltip, IccDictionary.VelvetroDef_Failure_VSOLNotValid);
+                statusTooltip = StringUtils.StringAddLine(statusTooltip, IccDictionary.VelvetroDef_Failure_VSOLNotValid);
             }
 
             // Communication failure (bit 0x1) takes precedence. When it is set, the text is the
@@ -78,7 +78,7 @@ namespace SYTAREX.Application
                 // This branch is reached only when none of 0x1, 0x20, 0x8, 0x4 or 0x10 is set.
                 if (!string.IsNullOrEmpty(statusTooltip))
                 {
-                    status_out = IccDictionary.VelvetroDef_Failure_ACFailure;
+                    status_out = IccDictionary.VelvetroDef_Failure_BatteryLow;
                 }
                 else
                 {

@@ -342,7 +342,8 @@ namespace SYTAREX.Application
         }
         /// <summary>
         /// An empty tooltip means no fault bit is set, which is reported as OK. An unknown unit
-        /// falls back to unit 700. The value is formatted with the sample's DecimalPlaces.
+        /// falls back to unit 700. The value is formatted with the sample's DecimalPlaces, or 2
+        /// decimal places without IOSample.
         /// </summary>
         public static string GetSensorSMSStatus(SYTAREX.Domain.SensorDI s)
         {
@@ -353,7 +354,7 @@ namespace SYTAREX.Application
             SYTAREX.Domain.Unit u = SYTAREX.Application.CacheData.Cache.GetUnit(s.Unit.GetValueOrDefault());
             if (u == null)
                 u = SYTAREX.Application.CacheData.Cache.GetUnit(700);
-            string val = string.Format("{0:F" + s.IOSample.DecimalPlaces + "}", s.Value) + " " + u.Abbreviation; ;
+            string val = string.Format("{0:F" + (s.IOSample != null ? s.IOSample.DecimalPlaces : 2) + "}", s.Value) + " " + u.Abbreviation; ;
 
             return string.Format(SYTAREX.Resources.SytarexDictionary.SMS_Sensor_StatusMessage, 
                 s.Name, s.Description, val, status, SYTAREX.Common.Utilities.GetFormattedDateTime(s.LastSample));

@@ -97,10 +97,13 @@ namespace SYTAREX.Application
             if (properties.Contains("_DELETED_"))
             {
                 //when an entity is deleted remove it from the updatable list and raise list change event.
-                entityIdIndex.Remove(id);
-                if (ListChanged != null)
+                if (entity != null) entities.Remove(entity);
+                if (entity == null || entityIdIndex.Remove(id))
                 {
-                    ListChanged(this, new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Remove, entity));
+                    if (ListChanged != null)
+                    {
+                        ListChanged(this, new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Remove, entity));
+                    }
                 }
             }
             else
@@ -116,6 +119,7 @@ namespace SYTAREX.Application
                         {
                             if (entityIdIndex.ContainsKey(entity.GetId()))
                             {
+                                entities.Remove(entityIdIndex[entity.GetId()]);
                                 entityIdIndex.Remove(entity.GetId());
                             }
                             entityIdIndex.Add(entity.GetId(), entity);

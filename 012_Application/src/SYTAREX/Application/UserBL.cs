@@ -318,7 +318,7 @@ namespace SYTAREX.Application
 
                 foreach (var di in userDomainsDic[urd.Domain].DomainItems)
                 {
-                    if (di.EntityType == (byte)entityType)
+                    if (di.EntityType == (byte)entityType && di.EntityId == entityId)
                     {
                         return true;
                     }

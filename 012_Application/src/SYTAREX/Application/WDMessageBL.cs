@@ -40,18 +40,23 @@ namespace SYTAREX.Application
 
         /// <summary>
         /// Looks up the text under "WDMessage_Message" plus MessageType in the given culture. If
-        /// the lookup throws, it uses the unknown-message text instead.
+        /// the lookup throws or finds no text, it uses the unknown-message text instead.
         /// </summary>
         public static string GetMessageText(WDMessage msg, CultureInfo culture)
         {
             string txt;
             try
             {
-                // The number is formatted with plain ToString here, so type 3 gives key
-                // "WDMessage_Message3". FillMessageTexts pads to two digits instead.
-                txt = SytarexDictionary.ResourceManager.GetString("WDMessage_Message" + msg.MessageType.ToString(), culture);
+                // The number is padded to two digits here, as in FillMessageTexts, so type 3
+                // gives key "WDMessage_Message03".
+                txt = SytarexDictionary.ResourceManager.GetString("WDMessage_Message" + msg.MessageType.ToString("00"), culture);
             }
             catch (Exception)
+            {
+                txt = SytarexDictionary.ResourceManager.GetString("WDMessage_UnknownMessage", culture);
+            }
+
+            if (txt == null)
             {
                 txt = SytarexDictionary.ResourceManager.GetString("WDMessage_UnknownMessage", culture);
             }

@@ -45,10 +45,12 @@ namespace SYTAREX.BootStrapperUX.SeqViews
 
                 // Cleared so a repeated Unloaded does nothing.
                 document = null;
+                PackageStore.RemovePackage(packageUri);
             }
         }
 
         XpsDocument document;
+        Uri packageUri;
 
         /// <summary>
         /// Open License Aggrement file and display in user control
@@ -65,6 +67,7 @@ namespace SYTAREX.BootStrapperUX.SeqViews
             // key must match uri.AbsoluteUri passed below. A reload replaces the earlier package.
             PackageStore.RemovePackage(uri);
             PackageStore.AddPackage(uri, package);
+            packageUri = uri;
             document = new XpsDocument(package, CompressionOption.Maximum, uri.AbsoluteUri);
             FixedDocumentSequence fds = document.GetFixedDocumentSequence();
 

@@ -67,7 +67,7 @@ namespace SYTAREX.UI.Controls
         {
             get
             {
-                return (PathGeometry)GetValue(ScrollBarButton.ImagePathProperty);
+                return GetValue(ScrollBarButton.ImagePathProperty) as PathGeometry ?? PathGeometry.CreateFromGeometry((Geometry)GetValue(ScrollBarButton.ImagePathProperty));
             }
             set
             {

@@ -18,7 +18,7 @@ namespace IniParser
 
         public IniData ParseString(string dataStr, bool relaxedIniRead)
         {
-            using (var iniStream = new MemoryStream(Encoding.Default.GetBytes(dataStr), false))
+            using (var iniStream = new MemoryStream(Encoding.UTF8.GetBytes(dataStr), false))
             {
                 using (var iniStreamReader = new StreamReader(iniStream))
                 {

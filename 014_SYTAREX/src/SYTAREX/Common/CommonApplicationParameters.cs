@@ -37,7 +37,7 @@ namespace SYTAREX.Common
         {
             if (driverFolder == null)
             {
-                driverFolder = System.IO.Path.Combine(GetApplicationDataFolder(), DriversFolder);
+                driverFolder = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), DriversFolder);
             }
 
             return driverFolder;

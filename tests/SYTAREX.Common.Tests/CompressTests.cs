@@ -51,6 +51,15 @@ namespace SYTAREX.Common.Tests
         }
 
         [Fact]
+        public void FolderEntriesAndFilesInSubfoldersAreExtracted()
+        {
+            Compress.UncompressZip(Zip("empty/", "", "drivers/ws/driver.txt", "data"), target, false);
+
+            Assert.True(Directory.Exists(Path.Combine(target, "empty")));
+            Assert.Equal("data", File.ReadAllText(Path.Combine(target, "drivers", "ws", "driver.txt")));
+        }
+
+        [Fact]
         public void OverwrittenFileOfAnotherSizeKeepsABackup()
         {
             string file = Path.Combine(target, "driver.dll");

@@ -19,6 +19,11 @@ namespace SYTAREX.Common
                 {
                     continue;
                 }
+                if (theEntry.IsDirectory)
+                {
+                    Directory.CreateDirectory(Path.GetFullPath(targetFile));
+                    continue;
+                }
                 if (!File.Exists(targetFile) || overrideExistsFile)
                 {
                     if (File.Exists(targetFile))
@@ -56,6 +61,7 @@ namespace SYTAREX.Common
                             }
                         }
                     }
+                    Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(targetFile)));
                     FileStream streamWriter = File.Create(targetFile);
                     long size = theEntry.Size;
                     byte[] data = new byte[size >= 0 ? size : 4096];

@@ -25,6 +25,7 @@ namespace SYTAREX.Common
             {
                 Console.WriteLine("{3} Failed to Lock {0} by {1} {2}", _l, info, Thread.CurrentThread.ManagedThreadId, now);
                 _l = null;
+                throw new TimeoutException(string.Format("Failed to acquire lock {0} within {1} ms ({2})", l, timeout, info));
             }
         }
         public void Dispose()

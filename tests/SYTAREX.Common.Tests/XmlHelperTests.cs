@@ -49,5 +49,15 @@ namespace SYTAREX.Common.Tests
             Assert.Null(XmlHelper.DeserializeFromXML<List<IRRInetDataItem>>("<not-a-list/>"));
             Assert.Null(XmlHelper.FromXml<OpcParameters>("not xml"));
         }
+
+        [Fact]
+        public void MapWithANumberBeyondIntKeepsEveryValue()
+        {
+            var map = XmlHelper.DeserializeMapObject("{\"id\":42,\"ticks\":5000000000,\"ip\":\"10.0.0.1\"}");
+
+            Assert.Equal(42, map["id"]);
+            Assert.Equal(5000000000L, map["ticks"]);
+            Assert.Equal("10.0.0.1", map["ip"]);
+        }
     }
 }

@@ -471,9 +471,11 @@ namespace SYTAREX.Common
                         dict.Add(key, (Guid)val);
                         break;
                     
-                    // Integer tokens are read as int, so a value like 42 becomes Int32 42.
+                    // Integer tokens are read as int, so a value like 42 becomes Int32 42; values
+                    // outside the int range keep the wider type Json.NET parsed them as.
                     case JTokenType.Integer:
-                        dict.Add(key, (int)val);
+                        object n = ((JValue)val).Value;
+                        dict.Add(key, n is long && (long)n >= int.MinValue && (long)n <= int.MaxValue ? (object)(int)(long)n : n);
                         break;
                     
                     case JTokenType.Null:

@@ -68,6 +68,27 @@ namespace SYTAREX.Common.Tests
         }
 
         [Fact]
+        public void Ucs2TextWithOuterSpacesDecodesWhole()
+        {
+            var pdu = new PDU();
+            string encoded;
+            pdu.Encode(" Привет ", Phone, SmsCommon.TP_DCS_CHAR_SET_16BIT_UCSS2, "", false, 0, 0, 0, out encoded);
+
+            var message = new SmsMessage();
+            Assert.Equal(SmsCommon.S_OK, pdu.Decode(AsDelivered(encoded).Substring(2), ref message));
+            Assert.Equal(" Привет ", message.Message);
+        }
+
+        [Fact]
+        public void TextWithAnAtSignIsSevenBitCompatible()
+        {
+            var pdu = new PDU();
+            int gsmLength;
+            Assert.True(pdu.IsMessage7BitCompatible("pump@field 3", out gsmLength));
+            Assert.Equal(12, gsmLength);
+        }
+
+        [Fact]
         public void TooLongTextIsSentInPartsWithAConcatenationHeader()
         {
             var pdu = new PDU();

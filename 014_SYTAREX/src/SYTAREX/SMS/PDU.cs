@@ -636,7 +636,6 @@ namespace SYTAREX.SMS {
                     PDUto16Bits( ref header, ref sMessage, nUDL );
                     // The length counts octets, so the expected character count is half of it,
                     // e.g. 0x0A gives 5.
-                    sMessage = sMessage.Trim();
                     if( sMessage.Length != ( nUDL / 2 ) ) {
                         return -11;
                     }
@@ -1233,7 +1232,7 @@ namespace SYTAREX.SMS {
 
             foreach( byte c in ascii ) {
                 int unicodeValue = GetGSMCode( c );
-                if( unicodeValue <= 0 ) {
+                if( unicodeValue <= 0 && c != '@' ) {
                     gsmLength = message.Length;
                     return false;
                 }

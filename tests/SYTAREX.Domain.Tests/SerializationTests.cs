@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using SYTAREX.Common;
+using SYTAREX.Domain.DataClass;
 using TrackableEntities;
 using TrackableEntities.Client;
 using Xunit;
@@ -80,6 +81,19 @@ namespace SYTAREX.Domain.Tests
             Assert.Equal(TrackingState.Modified, copy.IrrigationPrograms[0].IrrigationProgramValves[1].TrackingState);
             Assert.Equal(TrackingState.Added, copy.IrrigationPrograms[1].IrrigationProgramValves[2].TrackingState);
             Assert.Equal(TrackingState.Unchanged, copy.IrrigationPrograms[0].TrackingState);
+        }
+
+        [Fact]
+        public void ChannelFaultsGoThroughTheDataContractSerializer()
+        {
+            var faults = new ChannelFaultsData { ShowSolenoid = true, ToolTip = "Solenoid" };
+
+            var copy = XmlHelper.DeserializeFromXML<ChannelFaultsData>(XmlHelper.SerializeToXML(faults));
+
+            Assert.NotNull(copy);
+            Assert.True(copy.ShowSolenoid);
+            Assert.True(copy.AnyFailure);
+            Assert.Equal("Solenoid", copy.ToolTip);
         }
     }
 }

@@ -8,13 +8,14 @@ namespace SYTAREX.Domain.DataClass
     public class ChannelFaultsData
     {
         /// <summary>
-        /// Computed from the three flags below and has no setter, so it is only useful going out; a
+        /// Computed from the three flags below and its setter ignores the value, so it is only useful going out; a
         /// received value cannot change it.
         /// </summary>
         [DataMember]
         public bool AnyFailure
         {
             get { return (ShowFailure || ShowPowerFailure || ShowSolenoid); }
+            private set { }
         }
 
         [DataMember]

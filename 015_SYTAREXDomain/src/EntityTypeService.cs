@@ -45,6 +45,12 @@ namespace SYTAREX.Domain
         #endregion
 
         #region functions
+        private static TypeInfo ReadTypeInfo(Type type)
+        {
+            lock (typeInfo)
+                return typeInfo[type];
+        }
+
         /// <summary>
         /// Reads a member by name: public properties through the fast accessor, non-public
         /// properties and fields through reflection. Returns null for a null entity or an unknown
@@ -60,7 +66,7 @@ namespace SYTAREX.Domain
             // Build type info if not yet built
             BuildTypeInfo(type);
             // Get type info
-            TypeInfo info = typeInfo[type];
+            TypeInfo info = ReadTypeInfo(type);
             // Get value
             if (!info.MembersMap.ContainsKey(property))
             {
@@ -99,7 +105,7 @@ namespace SYTAREX.Domain
             // Build type info if not yet built
             BuildTypeInfo(type);
             // Get type info
-            TypeInfo info = typeInfo[type];
+            TypeInfo info = ReadTypeInfo(type);
             // Set value
             if (!info.MembersMap.ContainsKey(property))
             {
@@ -129,8 +135,8 @@ namespace SYTAREX.Domain
 
                 // Build type info
                 var accessor = TypeAccessor.Create(type, true);
-                // Cached reads go through this dictionary without the lock, so it is only added to
-                // after the info is complete.
+                // Cached reads also lock this dictionary, and it is only added to after the info is
+                // complete.
                 var ti = new TypeInfo();
                 ti.Accessor = accessor;
                 
@@ -144,8 +150,10 @@ namespace SYTAREX.Domain
                 ti.MembersMap = new Dictionary<string, bool>();
                 foreach (PropertyInfo prop in properties)
                 {
-                    // Add throws on a duplicate name, which GetProperties can return when a
-                    // derived type hides an inherited property with new.
+                    // GetProperties can return a name twice when a derived type hides an inherited
+                    // property with new; only the first one returned is kept.
+                    if (ti.PublicProperties.ContainsKey(prop.Name))
+                        continue;
                     ti.PublicProperties.Add(prop.Name, prop);
                     if (!ti.MembersMap.ContainsKey(prop.Name))
                         ti.MembersMap.Add(prop.Name, true);
@@ -175,11 +183,10 @@ namespace SYTAREX.Domain
                     ti.NonPublicProperties.Add(prop.Name, prop);
 
                 // Map IEquatable<T>.Equals method
-                var methods = type.GetMethods();
-                // Finds an explicit interface implementation by its compiled name, for example
-                // "System.IEquatable<AI>.Equals"; type.Name carries no namespace and no generic
-                // arguments.
-                string equatableMethod = $"System.IEquatable<{type.Name}>.Equals";
+                var methods = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                // Finds an explicit interface implementation by its compiled name, which carries
+                // the namespace-qualified type name.
+                string equatableMethod = $"System.IEquatable<{type.FullName?.Replace('+', '.')}>.Equals";
                 foreach (MethodInfo method in methods)
                 {
                     if (method.Name == equatableMethod)
@@ -218,7 +225,7 @@ namespace SYTAREX.Domain
             // Build type info if not yet built
             BuildTypeInfo(type);
             // Get type info
-            TypeInfo info = typeInfo[type];
+            TypeInfo info = ReadTypeInfo(type);
             // Create properties list
             List<PropertyInfo> properties = new List<PropertyInfo>();
             properties.AddRange(info.PublicProperties.Values.ToList());
@@ -241,7 +248,7 @@ namespace SYTAREX.Domain
             // Build type info if not yet built
             BuildTypeInfo(type);
             // Return navigation properties
-            return typeInfo[type].NavigationProperties.Values.ToList();
+            return ReadTypeInfo(type).NavigationProperties.Values.ToList();
         }
         public static List<PropertyInfo> GetListProperties(object entity)
         {
@@ -253,7 +260,7 @@ namespace SYTAREX.Domain
             // Build type info if not yet built
             BuildTypeInfo(type);
             // Return list properties
-            return typeInfo[type].ListProperties.Values.ToList();
+            return ReadTypeInfo(type).ListProperties.Values.ToList();
         }
         /// <summary>
         /// Returns a specified navigation property of the specified entity.
@@ -274,7 +281,7 @@ namespace SYTAREX.Domain
             // Build type info if not yet built
             BuildTypeInfo(type);
             // Get type info
-            TypeInfo info = typeInfo[type];
+            TypeInfo info = ReadTypeInfo(type);
             // Return property from navigation dictionary
             if (info.NavigationProperties.ContainsKey(property))
                 return info.NavigationProperties[property];
@@ -310,7 +317,7 @@ namespace SYTAREX.Domain
                 return false;
             Type type = item.GetType();
             BuildTypeInfo(type);
-            return typeInfo[type].IsComplex;
+            return ReadTypeInfo(type).IsComplex;
         } 
         #endregion
 
@@ -328,7 +335,7 @@ namespace SYTAREX.Domain
             // Build type info if not yet built
             BuildTypeInfo(type);
             // Get type info
-            TypeInfo info = typeInfo[type];
+            TypeInfo info = ReadTypeInfo(type);
             // Return properties list
             if (info.PublicProperties.ContainsKey(property))
                 return info.PublicProperties[property];
@@ -351,7 +358,7 @@ namespace SYTAREX.Domain
             // Build type info if not yet built
             BuildTypeInfo(type);
             // Return method info
-            return typeInfo[type].EquatableMethods;
+            return ReadTypeInfo(type).EquatableMethods;
         }
         /// <summary>
         /// Returns the specified field info for the specified type.
@@ -365,7 +372,7 @@ namespace SYTAREX.Domain
             // Build type
             BuildTypeInfo(type);
             // Get type info
-            TypeInfo info = typeInfo[type];
+            TypeInfo info = ReadTypeInfo(type);
             // Return properties list
             if (info.Fields.ContainsKey(field))
                 return info.Fields[field];

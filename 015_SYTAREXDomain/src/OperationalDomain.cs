@@ -370,9 +370,9 @@ namespace SYTAREX.Domain
                 }
                 else
                 {
-                    // Although OperationalDomainId is nullable, clearing Parent stores 0 rather
-                    // than null, so a root area detached this way is not told apart by null.
-                    OperationalDomainId = 0;
+                    // Clearing Parent stores null in OperationalDomainId, so a root area detached
+                    // this way is told apart by null.
+                    OperationalDomainId = null;
                 }
                     
             }

@@ -94,5 +94,16 @@ namespace SYTAREX.Domain.Tests
             program.IrrigationProgramValves[0].CloseDelay = 2;
             Assert.Equal(TrackingState.Modified, program.IrrigationProgramValves[0].TrackingState);
         }
+
+        [Fact]
+        public void ClearingTheParentAreaLeavesNoParentKey()
+        {
+            var area = new OperationalDomain { Id = 2, Parent = new OperationalDomain { Id = 1 } };
+            Assert.Equal(1, area.OperationalDomainId);
+
+            area.Parent = null;
+
+            Assert.Null(area.OperationalDomainId);
+        }
     }
 }

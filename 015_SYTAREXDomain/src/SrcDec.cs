@@ -44,8 +44,8 @@ namespace SYTAREX.Domain
         {
             get
             {
-                return 1 + 4 + 8 + 32
-                    + 32 + 64 + 4 + 16;
+                return 1 | 4 | 8 | 32
+                    | 32 | 64 | 4 | 16;
             }
         }
 

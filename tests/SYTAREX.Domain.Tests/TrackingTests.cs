@@ -96,6 +96,23 @@ namespace SYTAREX.Domain.Tests
         }
 
         [Fact]
+        public void AcceptChangesReachesEveryLevelOfATreeOfOneType()
+        {
+            var root = new OperationalDomain { Id = 1 };
+            var area = new OperationalDomain { Id = 2, Parent = root };
+            root.OperationalDomainChildren.Add(area);
+            var kept = new OperationalDomain { Id = 3, Parent = area, TrackingState = TrackingState.Modified };
+            var gone = new OperationalDomain { Id = 4, Parent = area, TrackingState = TrackingState.Deleted };
+            area.OperationalDomainChildren.Add(kept);
+            area.OperationalDomainChildren.Add(gone);
+
+            root.AcceptChanges();
+
+            Assert.Equal(new[] { 3 }, area.OperationalDomainChildren.Select(d => d.Id));
+            Assert.Equal(TrackingState.Unchanged, kept.TrackingState);
+        }
+
+        [Fact]
         public void ClearingTheParentAreaLeavesNoParentKey()
         {
             var area = new OperationalDomain { Id = 2, Parent = new OperationalDomain { Id = 1 } };

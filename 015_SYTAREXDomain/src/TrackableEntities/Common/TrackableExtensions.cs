@@ -36,8 +36,8 @@ namespace TrackableEntities.Common
         }
         /// <summary>
         /// Walks the graph depth first, with parent as the item it came from so the back-reference
-        /// is not revisited. Exclusion is by type, so a child of the same type as its parent is
-        /// also skipped and keeps its state.
+        /// is not revisited. Exclusion is by type, except that a collection child of the item's own
+        /// type is skipped only when it is the parent itself.
         /// </summary>
         private static void AcceptChanges(this ITrackable item, ITrackable parent)
         {
@@ -69,7 +69,8 @@ namespace TrackableEntities.Common
                         // Elements that are not ITrackable are left in place untouched.
                         if (child == null) continue;
                         // Exclude parent
-                        if (parent == null || child.GetType() != parent.GetType())
+                        if (parent == null || child.GetType() != parent.GetType()
+                            || (child.GetType() == item.GetType() && !ReferenceEquals(child, parent)))
                         {
                             // Remove Deleted items from collection
                             if (child.TrackingState == TrackingState.Deleted)

@@ -338,7 +338,7 @@ namespace SYTAREX.Domain
             }
         }
 
-        public static string[] RuntimeProperties = new string[] { "LastUpdate, Status, ActualStartTime, ActualEndtime" };
+        public static string[] RuntimeProperties = new string[] { "LastUpdate", "Status", "ActualStartTime", "ActualEndTime" };
         /// <summary>
         /// gets/sets property LastUpdate
         /// </summary>

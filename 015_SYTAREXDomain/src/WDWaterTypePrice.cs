@@ -74,7 +74,9 @@ namespace SYTAREX.Domain
 				// Assigning the same water type again is a no-op.
 				if (object.Equals(value, _WDWaterType)) return;
 				_WDWaterType = value;
-				// Setting the water type here leaves WDWaterTypeId and the tracker as they were,
+				WDWaterTypeChangeTracker = _WDWaterType == null ? null
+					: new ChangeTrackingCollection<WDWaterType> { _WDWaterType };
+				// Setting the water type here refreshes the tracker but leaves WDWaterTypeId as it was,
 				// so the key has to be set on its own.
 				NotifyPropertyChanged("WDWaterType");
 			}

@@ -163,7 +163,7 @@ namespace SYTAREX.External.WS.AgrarMeteorologie
         string queryStringTemplate = driver.DriverPars.ServerAddress + "?p1={0}&p2={1}&p3={2}&p4={3}&p5={4}&p6={5}&p7=csv";
         
         // the actual day end WeatherStation history date
-        var queryString = string.Format(queryStringTemplate, driver.DriverPars.UserId, driver.DriverPars.Password, driver.DriverPars.Latitude, driver.DriverPars.Longitude, DateTime.Today.AddDays(-6).ToString("yyyy-MM-dd"), DateTime.Today.ToString("yyyy-MM-dd"));
+        var queryString = string.Format(queryStringTemplate, driver.DriverPars.UserId, driver.DriverPars.Password, driver.DriverPars.Latitude, driver.DriverPars.Longitude, startDate.ToString("yyyy-MM-dd"), endDate.ToString("yyyy-MM-dd"));
         
         var data = String.Empty;
         try {

@@ -200,7 +200,7 @@ namespace SYTAREX.External.WeatherStation.Tests
             }
 
             string query = Assert.Single(vendor.Requests).Query;
-            Assert.Equal($"p1=farm7&p2=pw&p3=49.5&p4=7.25&p5={DateTime.Today.AddDays(-6):yyyy-MM-dd}&p6={DateTime.Today:yyyy-MM-dd}&p7=csv", query);
+            Assert.Equal($"p1=farm7&p2=pw&p3=49.5&p4=7.25&p5={DateTime.Today.AddDays(-3):yyyy-MM-dd}&p6={DateTime.Today:yyyy-MM-dd}&p7=csv", query);
             Assert.Equal(new[] { new DateTime(2024, 6, 1), new DateTime(2024, 6, 2) }, records.Select(r => r.Date));
             Assert.Equal(new[] { 4.1, 2.3 }, records.Select(r => r.ET));
             Assert.Equal(new[] { 0.0, 12.5 }, records.Select(r => r.PP));

@@ -8,6 +8,7 @@ namespace SYTAREX.External.WS.AGRIMET
     using System.Threading.Tasks;
     using System.Collections.Generic;
     using System.Text;
+    using System.Globalization;
 
     internal class DriverActions : IDriverActions
     {
@@ -111,14 +112,14 @@ namespace SYTAREX.External.WS.AGRIMET
             string PP = vals[2];
             string _PP = vals[3];
 
-            if (!double.TryParse(ET, out et))
+            if (!double.TryParse(ET, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out et))
                 return false;
 
             // If the first precipitation column does not parse, the second is tried, and the row
             // is rejected only when both fail.
-            if (!double.TryParse(PP, out pp))
+            if (!double.TryParse(PP, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out pp))
             {
-                if (!double.TryParse(_PP, out pp))
+                if (!double.TryParse(_PP, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out pp))
                 {
                     return false;
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using SYTAREX.Application;
@@ -102,6 +103,25 @@ namespace SYTAREX.External.WeatherStation.Tests
             // An error mark in place of END DATA ends the block; the rows before it are kept.
             folder.Write("pn-bin/daily.pl", "BEGIN DATA\nDATE,ET,PP,PE\n06/01/2024,0.10,0.00,0.00\nError: server timeout\n");
             Assert.Equal(2.54, Assert.Single(await Actions(driver).Sample(driver, 1)).ET, 2);
+        }
+
+        [Fact]
+        public async Task Agrimet_ReadsTheDecimalPoint_WhateverTheMachinesCulture()
+        {
+            folder.Write("pn-bin/daily.pl", "BEGIN DATA\nDATE,ET,PP,PE\n06/01/2024,0.25,1.00,0.00\nEND DATA\n");
+            var driver = Agrimet();
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                WSDataRecord record = Assert.Single(await Actions(driver).Sample(driver, 1));
+                Assert.Equal(6.35, record.ET, 2);
+                Assert.Equal(25.40, record.PP, 2);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
         #endregion
 

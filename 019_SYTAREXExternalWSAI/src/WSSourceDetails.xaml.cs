@@ -247,6 +247,7 @@ namespace SYTAREX.External.WS.AI
 
                 FUId = driver.DriverPars.FUID;
                 AIId = aiid;
+                this.RaisePropertyChanged(string.Empty);
             }
         }
         private void PART_USE_AI_Click(object sender, RoutedEventArgs e)

@@ -120,6 +120,7 @@ namespace SYTAREX.External.WS.CIMIS
                 // parameters and enable OK for a non-zero station.
                 StationId = driver.DriverPars.StationID;
                 Preview = driver.DriverPars.Preview;
+                RaisePropertyChanged(string.Empty);
             }
         }
 

@@ -30,7 +30,7 @@ namespace SYTAREX.External.WS.FTP
         private int firstDataRow = 3;
         private int dateField = 1;
         private string preview = string.Empty;
-        private bool cancelled = false;
+        private bool cancelled = true;
 
         private Driver driver;
         private List<SensorLookupData> avaiableAIs;
@@ -290,7 +290,7 @@ namespace SYTAREX.External.WS.FTP
         {
             // Cancelled is set before Close, so it already holds the outcome once the window has
             // closed. Closing the window by any other route leaves Cancelled unchanged, which is
-            // false unless Cancel was pressed earlier.
+            // true unless OK was pressed earlier.
             Cancelled = false;
             var win = System.Windows.Window.GetWindow(this);
             win.Close();
@@ -341,6 +341,8 @@ namespace SYTAREX.External.WS.FTP
                 // back to the driver, and they do not recompute the OK button state.
                 firstDataRow = driver.DriverPars.FirstDataRow;
                 dateField = driver.DriverPars.DateField;
+                // An empty property name refreshes every binding, so the view shows the loaded values.
+                RaisePropertyChanged(string.Empty);
             }
         }
 

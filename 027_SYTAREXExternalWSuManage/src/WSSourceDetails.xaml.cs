@@ -429,7 +429,7 @@ namespace SYTAREX.External.WS.uManage
                 SampleTime6 = driver.DriverPars.SampleTime6;
                 SampleByTime6 = driver.DriverPars.SampleTime6 >= 0;
 
-                RaisePropertyChanged("ETSeriesCode");
+                RaisePropertyChanged(string.Empty);
                 // Places the caret at the end of the refreshed series code.
                 PART_SeriesCode.Select(PART_SeriesCode.Text.Length, 0);
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace SYTAREX.External.WS.LogStar
 {
@@ -132,9 +133,9 @@ namespace SYTAREX.External.WS.LogStar
 
             try
             {
-                // String conversion uses the current culture, so "12.5" and "12,5" can convert
-                // differently depending on the machine's regional settings.
-                var ret = Convert.ToDouble(v);
+                // String conversion uses the invariant culture, so "12.5" converts the same way
+                // regardless of the machine's regional settings.
+                var ret = Convert.ToDouble(v, CultureInfo.InvariantCulture);
                 return ret;
             }
             catch { }

@@ -47,7 +47,7 @@ namespace SYTAREX.External.WS.LogStar
         /// </summary>
         bool inGetChannels = false;
 
-        bool cancelled = false;
+        bool cancelled = true;
         #region Constructor
 
         /// <summary>Initializes a new instance of the WSSourceDetails class.</summary>
@@ -226,10 +226,13 @@ namespace SYTAREX.External.WS.LogStar
         /// </summary>
         async Task GetChannels()
         {
-            // A timer tick that arrives while a fetch is running is dropped, not queued. The list
-            // then keeps the result of the earlier fetch.
+            // A timer tick that arrives while a fetch is running restarts the timer, so the fetch
+            // is tried again with the current settings after the running one ends.
             if (inGetChannels == true)
+            {
+                StartGetChannelsTimer();
                 return;
+            }
 
             if (string.IsNullOrWhiteSpace(serverAddress) || string.IsNullOrEmpty(apiKey) || string.IsNullOrWhiteSpace(stationName))
             {
@@ -318,7 +321,7 @@ namespace SYTAREX.External.WS.LogStar
 
         /// <summary>
         /// cancelled is set before Close so a caller reading Cancelled after the window closes sees
-        /// the user's choice. Closing the window any other way leaves it at its last value, false
+        /// the user's choice. Closing the window any other way leaves it at its last value, true
         /// unless set elsewhere.
         /// </summary>
         private void PART_OKButton_Click(object sender, RoutedEventArgs e)
@@ -371,6 +374,7 @@ namespace SYTAREX.External.WS.LogStar
                 StationName = driver.DriverPars.StationName;
                 ET = driver.DriverPars.ET;
                 Preview = driver.DriverPars.Preview;
+                RaisePropertyChanged(string.Empty);
             }
         }
 
@@ -422,6 +426,7 @@ namespace SYTAREX.External.WS.LogStar
             set
             {
                 driver.DriverPars.CH1 = value;
+                ClearChannel1Command.RaiseCanExecuteChanged();
             }
         }
 
@@ -451,6 +456,7 @@ namespace SYTAREX.External.WS.LogStar
             set
             {
                 driver.DriverPars.CH2 = value;
+                ClearChannel2Command.RaiseCanExecuteChanged();
             }
         }
 
@@ -476,6 +482,7 @@ namespace SYTAREX.External.WS.LogStar
             set
             {
                 driver.DriverPars.CH3 = value;
+                ClearChannel3Command.RaiseCanExecuteChanged();
             }
         }
         public int Ch3_AI
@@ -500,6 +507,7 @@ namespace SYTAREX.External.WS.LogStar
             set
             {
                 driver.DriverPars.CH4 = value;
+                ClearChannel4Command.RaiseCanExecuteChanged();
             }
         }
         public int Ch4_AI
@@ -524,6 +532,7 @@ namespace SYTAREX.External.WS.LogStar
             set
             {
                 driver.DriverPars.CH5 = value;
+                ClearChannel5Command.RaiseCanExecuteChanged();
             }
         }
         public int Ch5_AI
@@ -548,6 +557,7 @@ namespace SYTAREX.External.WS.LogStar
             set
             {
                 driver.DriverPars.CH6 = value;
+                ClearChannel6Command.RaiseCanExecuteChanged();
             }
         }
         public int Ch6_AI
@@ -572,6 +582,7 @@ namespace SYTAREX.External.WS.LogStar
             set
             {
                 driver.DriverPars.CH7 = value;
+                ClearChannel7Command.RaiseCanExecuteChanged();
             }
         }
         public int Ch7_AI
@@ -596,6 +607,7 @@ namespace SYTAREX.External.WS.LogStar
             set
             {
                 driver.DriverPars.CH8 = value;
+                ClearChannel8Command.RaiseCanExecuteChanged();
             }
         }
         public int Ch8_AI
@@ -620,6 +632,7 @@ namespace SYTAREX.External.WS.LogStar
             set
             {
                 driver.DriverPars.CH9 = value;
+                ClearChannel9Command.RaiseCanExecuteChanged();
             }
         }
         public int Ch9_AI
@@ -644,6 +657,7 @@ namespace SYTAREX.External.WS.LogStar
             set
             {
                 driver.DriverPars.Rain = value;
+                ClearChannelRainCommand.RaiseCanExecuteChanged();
             }
         }
         public int Rain_AI
@@ -671,6 +685,7 @@ namespace SYTAREX.External.WS.LogStar
             set
             {
                 driver.DriverPars.ET = value;
+                ClearChannelEtCommand.RaiseCanExecuteChanged();
             }
         }
         public int Et_AI

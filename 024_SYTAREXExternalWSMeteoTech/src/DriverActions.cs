@@ -3,6 +3,7 @@ namespace SYTAREX.External.WS.MeteoTech
     using SYTAREX.External.WeatherStation;
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Net;
     using System.Text;
     using System.Threading.Tasks;
@@ -10,6 +11,7 @@ namespace SYTAREX.External.WS.MeteoTech
     internal class DriverActions : IDriverActions
     {
         private Driver driverData;
+        private DateTime sampleEndDate = DateTime.Today;
 
         /// <summary>
         /// Always returns DateTime.MinValue, so this driver reports no scheduled next sample time.
@@ -50,6 +52,7 @@ namespace SYTAREX.External.WS.MeteoTech
             }
 
             List<WSDataRecord> wsDataRecords = new List<WSDataRecord>();
+            sampleEndDate = endDate.Date;
             // The report is fetched one week at a time, for example endDate 10 Jan gives a request
             // starting 3 Jan.
             startDate = endDate.Date.AddDays(-7); // We must download 7 days
@@ -127,15 +130,24 @@ namespace SYTAREX.External.WS.MeteoTech
             }
 
             string dateString = lineParts[0];
-            int dataMonth = int.Parse(dateString.Substring(3, 2));
-            int dataDay = int.Parse(dateString.Substring(0, 2));
-            int year = DateTime.Today.Year;
+            int dataMonth, dataDay;
+            if (!int.TryParse(dateString.Substring(3, 2), out dataMonth) || !int.TryParse(dateString.Substring(0, 2), out dataDay) || dataMonth < 1 || dataMonth > 12)
+            {
+                return false;
+            }
 
-            // Rows carry no year, so December rows read before December are put in the previous
-            // year; this handles a week that spans New Year.
-            if (dataMonth == 12 && DateTime.Today.Month < 12)
+            int year = sampleEndDate.Year;
+
+            // Rows carry no year, so December rows in a week ending before December are put in the
+            // previous year; this handles a week that spans New Year.
+            if (dataMonth == 12 && sampleEndDate.Month < 12)
             {
                 year--;
+            }
+
+            if (dataDay < 1 || dataDay > DateTime.DaysInMonth(year, dataMonth))
+            {
+                return false;
             }
 
             date = new DateTime(year, dataMonth, dataDay);
@@ -143,11 +155,9 @@ namespace SYTAREX.External.WS.MeteoTech
             // Check data
             if (driverData.DriverPars.ETField > 0)
             {
-                // Values are parsed with the current culture, so a decimal comma culture would
-                // misread numbers like "0.10".
                 string ETString = lineParts[driverData.DriverPars.ETField];
                 // Save data
-                if (!double.TryParse(ETString, out et))
+                if (!double.TryParse(ETString, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out et))
                 {
                     return false;
                 }
@@ -161,7 +171,7 @@ namespace SYTAREX.External.WS.MeteoTech
             {
                 string RainString = lineParts[driverData.DriverPars.RainField];
                 // Save data
-                if (!double.TryParse(RainString, out pp))
+                if (!double.TryParse(RainString, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out pp))
                 {
                     return false;
                 }

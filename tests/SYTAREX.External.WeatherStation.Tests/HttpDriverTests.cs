@@ -173,6 +173,21 @@ namespace SYTAREX.External.WeatherStation.Tests
             Assert.Null(await Actions(driver).Sample(driver, 1));
             Assert.Single(vendor.Requests);
         }
+
+        [Fact]
+        public async Task MeteoTech_RowWithAnImpossibleDate_IsSkipped()
+        {
+            folder.Write("negev/negev_weekly.asp", "<html><body><input type=\"button\" onClick=\"FileDownload(28_0301)\"></body></html>");
+            folder.Write("negev/client/weekly_28_0301.asc",
+                "Station 28 weekly report\nData table\nDate   Temp   ET    Rain\n       C      mm    mm\n--------------------------\n" +
+                "01/03  21.5   4.20  0.00\n" +
+                "31/02  20.1   3.90  12.50\n" +
+                "02/13  19.0   3.10  0.00\n");
+            var driver = MeteoTechStation();
+
+            WSDataRecord record = Assert.Single(await Actions(driver).Sample(driver, 1));
+            Assert.Equal(new DateTime(DateTime.Today.Year, 3, 1), record.Date);
+        }
         #endregion
 
         #region AgrarMeteorologie

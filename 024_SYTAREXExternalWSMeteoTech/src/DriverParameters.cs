@@ -22,9 +22,9 @@ namespace SYTAREX.External.WS.MeteoTech
         {
             get
             {
-                // "%0" is not a composite format item, so the station id is not inserted into the
+                // "{0}" is a composite format item, so the station id is inserted into the
                 // result.
-                return string.Format("%0", StationID.ToString());
+                return string.Format("{0}", StationID.ToString());
             }
         }
 

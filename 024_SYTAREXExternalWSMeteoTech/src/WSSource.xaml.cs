@@ -26,7 +26,8 @@ namespace SYTAREX.External.WS.MeteoTech {
         if (stationId != value) {
           stationId = value;
           driver.DriverPars.StationID = value;
-          PART_OKButton.IsEnabled = !string.IsNullOrEmpty(value);
+          PART_OKButton.IsEnabled = !string.IsNullOrEmpty(value) && etField > 0 &&
+              rainField > 0 && etField != rainField;
         }
       }
     }
@@ -68,7 +69,7 @@ namespace SYTAREX.External.WS.MeteoTech {
       }
     }
 
-    private bool cancelled = false;
+    private bool cancelled = true;
     #endregion members
 
     public WSSourceDetails() {
@@ -137,6 +138,7 @@ namespace SYTAREX.External.WS.MeteoTech {
         ETField = driver.DriverPars.ETField;
         RainField = driver.DriverPars.RainField;
         Preview = driver.DriverPars.Preview;
+        RaisePropertyChanged(string.Empty);
       }
     }
     #endregion IDriverView

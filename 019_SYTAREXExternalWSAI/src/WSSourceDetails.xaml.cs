@@ -206,7 +206,7 @@ namespace SYTAREX.External.WS.AI
             Window.GetWindow(this).Close();
         }
 
-        bool cancelled;
+        bool cancelled = true;
         public bool Cancelled
         {
             get { return cancelled; }

@@ -44,7 +44,7 @@ namespace SYTAREX.External.WS.CIMIS
 
         #endregion Model properties
 
-        bool cancelled = false;
+        bool cancelled = true;
 
         Driver driver;
 

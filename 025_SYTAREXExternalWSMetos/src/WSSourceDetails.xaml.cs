@@ -37,7 +37,7 @@ namespace SYTAREX.External.WS.Metos
 
         private List<SensorLookupData> avaiableAIs;
 
-        private bool cancelled = false;
+        private bool cancelled = true;
 
         #endregion
 
@@ -308,7 +308,7 @@ namespace SYTAREX.External.WS.Metos
         #region IDriverView implementation
 
         /// <summary>
-        /// This starts false and is changed only by the OK and Cancel handlers.
+        /// This starts true and is changed only by the OK and Cancel handlers.
         /// </summary>
         public bool Cancelled
         {
@@ -351,6 +351,7 @@ namespace SYTAREX.External.WS.Metos
                 // The key boxes change their enabled state only when this value differs from the
                 // field, which starts false.
                 UseNewAPI = driver.DriverPars.UseNewAPI;
+                RaisePropertyChanged(string.Empty);
             }
         }
         #endregion

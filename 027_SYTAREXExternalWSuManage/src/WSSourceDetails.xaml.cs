@@ -24,7 +24,7 @@ namespace SYTAREX.External.WS.uManage
         private string userName = string.Empty;
         private string password = string.Empty;
         private string preview = string.Empty;
-        private bool cancelled = false;
+        private bool cancelled = true;
 	
 	    /// <summary>
 	    /// Null until DriverProp is set.

@@ -203,7 +203,7 @@ namespace SYTAREX.External.WS.NetSens
                             if (driver.DriverPars.Rain > 0 && id == driver.DriverPars.Rain)
                             {
                                 double d;
-                                if (double.TryParse(sensor.Cumulato, out d))
+                                if (double.TryParse(sensor.Cumulato, NumberStyles.Float | NumberStyles.AllowThousands, provider, out d))
                                 {
                                     rain = d;
                                 }
@@ -211,7 +211,7 @@ namespace SYTAREX.External.WS.NetSens
                             if (sensor.Nome == "ET")
                             {
                                 double d;
-                                if (double.TryParse(sensor.Cumulato, out d))
+                                if (double.TryParse(sensor.Cumulato, NumberStyles.Float | NumberStyles.AllowThousands, provider, out d))
                                 {
                                     et = d;
                                 }

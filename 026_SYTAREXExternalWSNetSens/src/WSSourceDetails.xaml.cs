@@ -259,7 +259,7 @@ namespace SYTAREX.External.WS.NetSens
             Window.GetWindow(this).Close();
         }
 
-        public bool Cancelled { get; set; } = false;
+        public bool Cancelled { get; set; } = true;
 
         public string DriverProp
         {
@@ -284,6 +284,7 @@ namespace SYTAREX.External.WS.NetSens
                 UserName = driver.DriverPars.UserName;
                 Password = driver.DriverPars.Password;
                 Preview = driver.DriverPars.Preview;
+                RaisePropertyChanged(string.Empty);
             }
         }
 

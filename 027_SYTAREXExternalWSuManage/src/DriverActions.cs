@@ -218,6 +218,7 @@ namespace SYTAREX.External.WS.uManage
     private DateTime GetNextSampleFromItems(DriverParameters driverParms, List<uManageItem> items)
     {
       DateTime result = DateTime.MinValue;
+      DateTime tmp = DateTime.MinValue;
 
       if (items == null)
       {
@@ -231,7 +232,7 @@ namespace SYTAREX.External.WS.uManage
           continue;
         }
 
-        DateTime tmp = DateTime.MinValue;
+        tmp = DateTime.MinValue;
 
         if (item.MaxDaysWithNoValue > 0)
         {
@@ -252,6 +253,8 @@ namespace SYTAREX.External.WS.uManage
             result = tmp;
           }
         }
+
+      }
 
         if (driverParms.SampleTime1 >= 0)
         {
@@ -323,9 +326,6 @@ namespace SYTAREX.External.WS.uManage
             result = tmp;
           }
         }
-
-
-      }
 
       return result;
     }

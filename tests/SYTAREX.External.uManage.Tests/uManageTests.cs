@@ -124,5 +124,13 @@ namespace SYTAREX.External.uManage.Tests
                 Assert.True(service.Wrote(line => line.StartsWith("GetTimeSeriesData U-VALVE ")));
             }
         }
+
+        [Fact]
+        public void NextSample_OfAStationWithoutSensorsOrFlags_FollowsTheDelay()
+        {
+            var driver = new Driver { DriverPars = new DriverParameters { DelayBetweenSamples = 600, LastSample = new DateTime(2024, 5, 1, 8, 0, 0) } };
+
+            Assert.Equal(new DateTime(2024, 5, 1, 8, 10, 0), new DriverActions().GetNextSample(driver, true));
+        }
     }
 }

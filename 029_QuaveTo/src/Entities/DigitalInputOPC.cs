@@ -359,7 +359,8 @@ namespace QuaveTo.Entities
                     break;
             }
 
-            Entity = digitalInput;
+            if (digitalInputSAL.ErrorCode == SYTAREX.Service.Interfaces.SytarexServerErrorCodes.NoError)
+                Entity = digitalInput;
         }
     }
 }

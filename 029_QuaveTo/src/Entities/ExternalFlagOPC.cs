@@ -192,9 +192,11 @@ namespace QuaveTo.Entities
       {
         case StatusLeaf:
           entity.Status = (bool) value;
-          // The object returned by SaveSync replaces the local entity, and it is stored back into
-          // Entity at the end of the method.
-          entity = externalFlagSal.SaveSync(entity);
+          // On success, the object returned by SaveSync replaces the local entity, and it is stored
+          // back into Entity at the end of the method.
+          ExternalFlag saved = externalFlagSal.SaveSync(entity);
+          if (externalFlagSal.ErrorCode == SytarexServerErrorCodes.NoError)
+            entity = saved;
           break;
         case SampleLeaf:
           // Any write to Sample asks the field unit for a sample regardless of the value written.

@@ -412,7 +412,8 @@ namespace QuaveTo.Entities
                     break;
             }
 
-            Entity = filterProgram;
+            if (sal.ErrorCode == SYTAREX.Service.Interfaces.SytarexServerErrorCodes.NoError)
+                Entity = filterProgram;
         }
     }
 }

@@ -1630,8 +1630,8 @@ namespace QuaveTo.Entities
                             entityTmp.WaterQuantity = (double)value;
                         }
 
-                        // The entity the save returns replaces the local reference and is stored
-                        // back into Entity at the end of the method.
+                        // The entity the save returns replaces the local reference and, on success,
+                        // is stored back into Entity at the end of the method.
                         entityTmp = sal.SaveSync(entityTmp);
                         break;
                     }
@@ -1847,7 +1847,8 @@ namespace QuaveTo.Entities
                         break;
                     }
             }
-            Entity = entityTmp;
+            if (sal.ErrorCode == SytarexServerErrorCodes.NoError)
+                Entity = entityTmp;
         }
 
         private static DateTime lastFetchProjectTime = DateTime.MinValue;

@@ -473,11 +473,12 @@ namespace QuaveTo.Entities
                     // The argument order here is the reverse of the load path, so a client value
                     // is converted back toward the meter's volume unit before saving.
                     vm.Accumulator = UnitBL.Convert(sourceUnit, destUnit, distance);
-                    // SaveSync's result replaces the local entity, which Entity then takes below.
+                    // SaveSync's result replaces the local entity, which Entity then takes below on success.
                     vm = vm_SAL.SaveSync(vm);
                     break;
             }
-            Entity = vm;
+            if (vm_SAL.ErrorCode == SytarexServerErrorCodes.NoError)
+                Entity = vm;
         }
     }
 }

@@ -616,9 +616,9 @@ namespace QuaveTo.Entities
                     if (value == null)
                         break;
 
-                    // FlowUnit must have a value here. .Value throws when it is null, unlike the
+                    // A meter without a flow unit is treated as unit 0, matching the
                     // GetValueOrDefault used in LoadLeaves.
-                    Units flowUnit = (Units)meter.FlowUnit.Value;
+                    Units flowUnit = (Units)meter.FlowUnit.GetValueOrDefault();
                     double valueDiag = Convert.ToDouble(value);
                     // Incoming flow arrives in the IOSample engineering unit and is converted to
                     // the meter's flow unit before it is stored and published.
@@ -762,9 +762,10 @@ namespace QuaveTo.Entities
                     break;
             }
 
-            // Entity is reassigned even when only sampling ran; in that case it points to the same
-            // meter instance.
-            Entity = meter;
+            // Entity takes the meter only when the server call succeeded; after a sample it is the
+            // same meter instance.
+            if (sal.ErrorCode == SytarexServerErrorCodes.NoError)
+                Entity = meter;
         }
         #endregion
     }

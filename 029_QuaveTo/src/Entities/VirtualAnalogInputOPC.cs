@@ -153,8 +153,8 @@ namespace QuaveTo.Entities
         }
 
         /// <summary>
-        /// Only the Value property is applied here; the returned list is always empty, so no item
-        /// is reported back as changed.
+        /// Only the Value property is applied here; the Value leaf is returned as changed when it
+        /// is updated.
         /// </summary>
         protected override List<ItemData> UpdateValueFromField(string property, object value, long timeStamp)
         {
@@ -168,6 +168,8 @@ namespace QuaveTo.Entities
                 // throws.
                 virtualAI.Value = (double)value;
                 itemData.DataFields[ValueLeaf].Value = virtualAI.Value;
+                itemData.DataFields[ValueLeaf].Timestamp = timeStamp;
+                items.Add(itemData.DataFields[ValueLeaf]);
             }
             return items;
         }

@@ -37,9 +37,12 @@ namespace SYTAREX.OPC.Helper {
         /// </summary>
         private Queue<List<DispatchData>> serverDataQueue = new Queue<List<DispatchData>>();
         /// <summary>
-        /// Zero means no subscription has succeeded yet, which keeps the watchdog idle.
+        /// Zero means no subscription has succeeded yet, which keeps the watchdog idle unless a
+        /// subscription has failed.
         /// </summary>
         private UInt64 clientId;
+        private bool subscribeFailed;
+        private long lastTimeStamp;
 
         public Updater(){
             PrepareDispatcherService();
@@ -58,12 +61,15 @@ namespace SYTAREX.OPC.Helper {
             Type t = model.GetType();
             int id = model.GetId();
 
-            if (!entityBranchMap.ContainsKey(t))
-                entityBranchMap.Add(t, new Dictionary<int, List<BaseBranch>>());
-            if (!entityBranchMap[t].ContainsKey(id))
-                entityBranchMap[t].Add(id, new List<BaseBranch>());
-            if (!entityBranchMap[t][id].Contains(branch))
-                entityBranchMap[t][id].Add(branch);
+            lock (entityBranchMap) {
+                if (!entityBranchMap.ContainsKey(t))
+                    entityBranchMap.Add(t, new Dictionary<int, List<BaseBranch>>());
+                if (!entityBranchMap[t].ContainsKey(id))
+                    entityBranchMap[t].Add(id, new List<BaseBranch>());
+                if (!entityBranchMap[t][id].Contains(branch))
+                    entityBranchMap[t][id].Add(branch);
+            }
+            lastTimeStamp = timeStamp;
 
             subscribeData.Add(new DispatchSubsrcibeData(t, id));
 
@@ -73,16 +79,16 @@ namespace SYTAREX.OPC.Helper {
         /// <summary>
         /// Runs every four minutes. The timer is stopped during the liveness call so a slow reply
         /// cannot overlap the next check, and it is restarted only when the server answers true. A
-        /// false answer or any exception rebuilds the connection.
+        /// false answer, any exception or an earlier failed subscription rebuilds the connection.
         /// </summary>
         private void WatchDogTimerElapsed(object sender,ElapsedEventArgs e){
-            if (dispatcherService == null || clientId == 0)
+            if (dispatcherService == null || (clientId == 0 && !subscribeFailed))
                 return;
-            bool restart = false;
+            bool restart = subscribeFailed;
             try {
                 if (watchDogTimer != null)
                     watchDogTimer.Stop();
-                if (!dispatcherService.StillAlive(clientId)) {
+                if (restart || !dispatcherService.StillAlive(clientId)) {
                     restart = true;
                 }
                 else
@@ -96,10 +102,12 @@ namespace SYTAREX.OPC.Helper {
 
             if (restart) {
                 SytarexLogging.MainLogDebugMessage("Restarting the dispatcher service");
-                // Tearing down also clears notifiedEntities, so later notifications are dropped
-                // until entities subscribe again.
+                // Tearing down also clears notifiedEntities; every registered entity is then
+                // subscribed again on the new connection.
                 UnsubscribeDispatcherService();
                 PrepareDispatcherService();
+                subscribeFailed = false;
+                ResubscribeAll();
             }
         }
 
@@ -146,12 +154,13 @@ namespace SYTAREX.OPC.Helper {
 
             if (notifiedEntities != null)
                 notifiedEntities.Clear();
+            clientId = 0;
         }
 
         /// <summary>
         /// Entity types arrive as names and are resolved with Type.GetType. Names that do not
         /// resolve are skipped locally but still sent to the dispatcher. A failed Subscribe leaves
-        /// clientId unchanged.
+        /// clientId unchanged and has the next watchdog tick rebuild the connection.
         /// </summary>
         protected void SubscribeNotifications(List<DispatchSubsrcibeData> items,long timeStamp) {
             if (notifiedEntities == null)
@@ -168,6 +177,7 @@ namespace SYTAREX.OPC.Helper {
             try {
                 clientId = dispatcherService.Subscribe(0,items, timeStamp);
             }catch(Exception){
+                subscribeFailed = true;
             }
         }
 
@@ -262,11 +272,14 @@ namespace SYTAREX.OPC.Helper {
         /// Every branch registered for the entity receives the change, in registration order.
         /// </summary>
         protected virtual void UpdateData(Type t, int id, string property, object value, long timeStamp){
-            if (!entityBranchMap.ContainsKey(t))
-                return;
-            if (!entityBranchMap[t].ContainsKey(id))
-                return;
-            List<BaseBranch> branches = entityBranchMap[t][id];
+            List<BaseBranch> branches;
+            lock (entityBranchMap) {
+                if (!entityBranchMap.ContainsKey(t))
+                    return;
+                if (!entityBranchMap[t].ContainsKey(id))
+                    return;
+                branches = new List<BaseBranch>(entityBranchMap[t][id]);
+            }
             if (branches == null || branches.Count <=0)
                 return;
             foreach (BaseBranch branch in branches) {
@@ -277,7 +290,19 @@ namespace SYTAREX.OPC.Helper {
        private void UpdateFieldUnitData(int id, string property, object value){
         }
 
+        private void ResubscribeAll() {
+            List<DispatchSubsrcibeData> items = new List<DispatchSubsrcibeData>();
+            lock (entityBranchMap) {
+                foreach (KeyValuePair<Type, Dictionary<int, List<BaseBranch>>> entry in entityBranchMap)
+                    foreach (int id in entry.Value.Keys)
+                        items.Add(new DispatchSubsrcibeData(entry.Key, id));
+            }
+            if (items.Count > 0)
+                SubscribeNotifications(items, lastTimeStamp);
+        }
+
         public void Dispose() {
+            UnsubscribeDispatcherService();
         }
     }
 }

@@ -27,7 +27,8 @@ namespace SYTAREX.Application
             ConditionResponse response = null;
             response = await ExecuteAsync<ConditionResponse>(proxy, s => s.GetData(request));
             ConditionSAL.Uncompress(response);
-            TimeStamp = response.TimeStamp;
+            if (response != null)
+                TimeStamp = response.TimeStamp;
 
             if (response == null || response.Conditions == null)
                 return null;
@@ -84,7 +85,8 @@ namespace SYTAREX.Application
             ConditionGroupResponse response = null;
             response = await ExecuteAsync(proxy, s => s.GetData(request));
             ConditionGroupSAL.Uncompress(response);
-            TimeStamp = response.TimeStamp;
+            if (response != null)
+                TimeStamp = response.TimeStamp;
 
             if (response == null || response.ConditionGroups == null)
                 return null;
@@ -124,7 +126,8 @@ namespace SYTAREX.Application
             ConditionResponse response = null;
             response = await ExecuteAsync(proxy, s => s.GetData(request));
             ConditionSAL.Uncompress(response);
-            TimeStamp = response.TimeStamp;
+            if (response != null)
+                TimeStamp = response.TimeStamp;
 
             // Returns null unless exactly one condition came back. Zero matches and several
             // matches both give null, so a caller can't tell them apart from a failed call.

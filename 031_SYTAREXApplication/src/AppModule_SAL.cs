@@ -47,7 +47,7 @@ namespace SYTAREX.Application
 
         /// <summary>
         /// Sends one module as a single-item update list and returns the first module in the
-        /// response. A null response returns null.
+        /// response. A null response, or one without modules, returns null.
         /// </summary>
         public async Task<AppModule> Save(AppModule appModule)
         {
@@ -60,7 +60,7 @@ namespace SYTAREX.Application
             AppModuleResponse response = null;
 
             response = await ExecuteAsync(service, async (s) => await s.Update(request));
-            if (response == null) return null;
+            if (response == null || response.AppModules == null || response.AppModules.Count == 0) return null;
 
             return response.AppModules[0];
         }

@@ -223,7 +223,7 @@ namespace SYTAREX.Application
             FertFarmResponse response = null;
             response = await ExecuteAsync(service, s => s.Update(request));
             Uncompress(response);
-            if (response == null)
+            if (response == null || response.FertFarms == null || response.FertFarms.Count == 0)
                 return null;
 
             // Reads the first saved farm from the response.

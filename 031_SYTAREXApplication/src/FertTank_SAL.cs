@@ -264,7 +264,7 @@ namespace SYTAREX.Application
 
         /// <summary>
         /// Sends the single tank as a one-item update and returns the first tank of the reply. A
-        /// non-null reply without tanks throws here, because FertTanks is read without a check.
+        /// reply without tanks gives null.
         /// </summary>
         public async Task<FertTank> Save(FertTank fertTank)
         {
@@ -279,7 +279,7 @@ namespace SYTAREX.Application
 
             Uncompress(response);
 
-            if (response == null) return null;
+            if (response == null || response.FertTanks == null || response.FertTanks.Count == 0) return null;
 
             return response.FertTanks[0];
         }

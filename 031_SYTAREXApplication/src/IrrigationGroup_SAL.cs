@@ -179,7 +179,7 @@ namespace SYTAREX.Application
                 }
             );
 
-            if (response == null)
+            if (response == null || response.IrrigationGroups == null || response.IrrigationGroups.Count == 0)
             {
                 return null;
             }

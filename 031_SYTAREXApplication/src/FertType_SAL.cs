@@ -185,9 +185,9 @@ namespace SYTAREX.Application
 			var response = await ExecuteAsync(service, async s => await s.Update(request));
 			Uncompress(response);
 
-			// Unlike the other getters, FertTypes is not checked for null or empty here, so
-			// indexing the first item throws if the response carries no FertTypes.
-			if (response == null) return null;
+			// Like the other getters, FertTypes is checked for null or empty here, so
+			// a response that carries no FertTypes gives null.
+			if ((response == null) || (response.FertTypes == null) || (response.FertTypes.Count == 0)) return null;
 			// the first FertType in the response
 			return response.FertTypes[0];
 		} // end Save( fertType )

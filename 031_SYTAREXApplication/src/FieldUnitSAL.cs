@@ -57,6 +57,10 @@ namespace SYTAREX.Application
             // compressed form would be copied as null.
             Uncompress(response);
 
+            if (response == null)
+            {
+                return null;
+            }
             if (includeLookupData)
             {
                 // Lookups are cached on this instance only when they were requested. When they
@@ -151,6 +155,10 @@ namespace SYTAREX.Application
             FieldUnitResponse response = null;
             response = await ExecuteAsync<FieldUnitResponse>(service, async s => await s.GetData(request));
             Uncompress(response);
+            if (response == null)
+            {
+                return null;
+            }
             if (includeLookupData)
             {
                 SetLookups(response);
@@ -189,6 +197,10 @@ namespace SYTAREX.Application
             FieldUnitResponse response = null;
             response = await ExecuteAsync<FieldUnitResponse>(service, async s => await s.GetData(request));
             Uncompress(response);
+            if (response == null)
+            {
+                return null;
+            }
             if (includeLookupData)
             {
                 SetLookups(response);
@@ -251,7 +263,7 @@ namespace SYTAREX.Application
             FieldUnitResponse response = null;
             response = await ExecuteAsync<FieldUnitResponse>(service, async s => await s.GetData(request));
             Uncompress(response);
-            if (response == null || response.LookupDataList == null)
+            if (response == null || response.ViewLookupDataList == null)
             {
                 return null;
             }
@@ -882,6 +894,10 @@ namespace SYTAREX.Application
             FieldUnitResponse response = null;
             response = await ExecuteAsync<FieldUnitResponse>(service, async s => await s.GetData(request));
             Uncompress(response);
+            if (response == null)
+            {
+                return null;
+            }
             SetLookups(response);
             SetHWLookups(response);
             if (response == null || response.FieldUnits == null || response.FieldUnits.Count != 1)

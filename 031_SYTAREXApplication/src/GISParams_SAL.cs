@@ -91,9 +91,9 @@ namespace SYTAREX.Application
             GISResponse response = null;
             response = await ExecuteAsync(proxy, (s) => { return s.Update(request); });
             Uncompress(response);
-            // Only a null response is guarded here; if GISParams is null or empty after unpacking,
-            // indexing it throws.
-            return (response == null) ? null : response.GISParams[0];
+            // A null response, or a GISParams list that is null or empty after unpacking,
+            // yields null.
+            return (response == null || response.GISParams == null || response.GISParams.Count == 0) ? null : response.GISParams[0];
         }
 
         public async Task<List<GISParam>> Save(List<GISParam> gisParams)

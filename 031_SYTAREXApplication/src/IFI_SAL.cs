@@ -158,6 +158,7 @@ namespace SYTAREX.Application
 			IIFIService svc = ServiceHelper.GetService<IIFIService>();
 			IFIRequest request = new IFIRequest();
 			request.DataList = new List<IFI>() { ifi };
+			request.FromServer = fromServer;
 
 			IFIResponse response = null;
 			response = await ExecuteAsync<IFIResponse>(svc, s => s.Update(request));

@@ -130,7 +130,7 @@ namespace SYTAREX.Application
             };
             var ret = await this.ExecuteAsync(service, s => s.GetData(request));
             Uncompress(ret);
-            if (ret == null || ret.IrrigationPrograms == null) return null;
+            if (ret == null || ret.ViewLookupDataList == null) return null;
             // Project and main line lookup are stored before returning, so callers can read them
             // from this instance afterwards.
             Project = ret.Project;
@@ -503,6 +503,7 @@ namespace SYTAREX.Application
             var ret = await this.ExecuteAsync(service, s => s.Update(request));
             if (ret == null) return null;
             Uncompress(ret);
+            if (ret.IrrigationPrograms == null || ret.IrrigationPrograms.Count == 0) return null;
             return ret.IrrigationPrograms[0];
         }
 
@@ -690,13 +691,13 @@ namespace SYTAREX.Application
 
         /// <summary>
         /// A single program saved from the field keeps the timestamp check, because
-        /// dontCheckTimeStamp stays at its default of false. This differs from the list overload
+        /// dontCheckTimeStamp is passed as false. This differs from the list overload
         /// above.
         /// </summary>
         public async Task<IrrigationProgram> SaveFromField(IrrigationProgram program)
         {
             var list = new List<IrrigationProgram> {program};
-            list = await Save(list, true);
+            list = await Save(list, true, false);
             // Returns null when the service returns no list or an empty one.
             if (list != null && list.Count > 0)
                 return list[0];

@@ -97,5 +97,20 @@ namespace SYTAREX.Application.SAL.Tests
             Assert.Equal("boom", other.ErrorMessage);
             Assert.False(other.ErrorHandled);
         }
+
+        [Fact]
+        public async Task ProgramSavedFromTheField_GoesAsAFieldUpdate_WithTheTimeStampChecked()
+        {
+            var fake = Serve<IIrrigationProgramService>((op, request) =>
+                Task.FromResult(new IrrigationProgramResponse { IrrigationPrograms = ((IrrigationProgramRequest)request).DataList }));
+            var sal = new IrrigationProgram_SAL { Timeout = TimeSpan.Zero };
+
+            IrrigationProgram saved = await sal.SaveFromField(new IrrigationProgram { Id = 4 });
+
+            var request = Assert.IsType<IrrigationProgramRequest>(Assert.Single(fake.Calls).Value);
+            Assert.True(request.UpdateFromField);
+            Assert.False(request.DontCheckTimeStamp);
+            Assert.Equal(4, saved.Id);
+        }
     }
 }

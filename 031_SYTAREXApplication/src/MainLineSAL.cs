@@ -176,7 +176,9 @@ namespace SYTAREX.Application
             Uncompress(response);
             if (response == null || response.MainLines == null || response.MainLines.Count != 1)
                 return null;
+            this.Project = response.Project;
             FillLookup(response);
+            OperationalDomain_Lookup = response.OperationalDomain_Lookup;
             return response.MainLines[0];
         }
 

@@ -194,7 +194,9 @@ namespace SYTAREX.Application
                 throw new ArgumentNullException("operationalDomains");
             }
 
-            IOperationalDomainService service = ServiceHelper.GetService<IOperationalDomainService>(false);
+            IOperationalDomainService service = ServiceHelper.GetService<IOperationalDomainService>(
+                base.Source,
+                false);
             OperationalDomainRequest request = new OperationalDomainRequest();
             request.DataList = operationalDomains;
             OperationalDomainResponse response = null;

@@ -321,9 +321,10 @@ namespace SYTAREX.Application
             EventLogResponse response = null;
             response = await ExecuteAsync(service, s => s.IsEventForUsers(request));
             Uncompress(response);
-            // Unlike the other calls, there is no null check here, so a null response throws
-            // NullReferenceException. The list comes from key 4 of ZipData when present, and
-            // otherwise is whatever the server set directly.
+            // A null response gives null, as in the other calls. The list comes from key 4 of
+            // ZipData when present, and otherwise is whatever the server set directly.
+            if (response == null)
+                return null;
             return response.Users;
         }
 

@@ -67,8 +67,9 @@ namespace SYTAREX.Application
                 return null;
 
             Uncompress(response);
-            // Units is dereferenced without a null check. A response lacking both Units and
-            // ZipData key 1 throws here.
+            // A response lacking both Units and ZipData key 1 yields null.
+            if (response.Units == null)
+                return null;
             return response.Units.FirstOrDefault();
         }
 

@@ -224,8 +224,10 @@ namespace SYTAREX.Application
             });
 
             Uncompress(response);
-            // response is dereferenced without a null check, so a missing response throws
-            // NullReferenceException rather than returning false.
+            // A missing response counts as failure and returns false.
+            if (response == null)
+                return false;
+
             return response.Done;
         }
 
@@ -251,6 +253,9 @@ namespace SYTAREX.Application
 
             Uncompress(response);
 
+            if (response == null)
+                return false;
+
             // The password and login outcomes are kept on the instance so the caller can see why
             // the change was refused when Done is false.
             this.PasswordStatus = (PasswordStatuses)response.PasswordStatus;
@@ -275,7 +280,7 @@ namespace SYTAREX.Application
 
             // Returns the server-generated AutoPassword only when Done is set. Otherwise it
             // returns 0, so 0 means the reset did not happen.
-            if (response.Done)
+            if (response != null && response.Done)
                 return response.AutoPassword;
 
             return 0;

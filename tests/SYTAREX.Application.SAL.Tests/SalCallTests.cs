@@ -112,5 +112,17 @@ namespace SYTAREX.Application.SAL.Tests
             Assert.False(request.DontCheckTimeStamp);
             Assert.Equal(4, saved.Id);
         }
+
+        [Fact]
+        public async Task PasswordCallsThatFail_GiveTheirFailureValue()
+        {
+            Serve<IUserService>((op, request) => throw new CommunicationException("link down"));
+            var sal = new UserSAL { Timeout = TimeSpan.Zero };
+
+            Assert.False(await sal.ChangeUserPassword(3, "old", "new", false));
+            Assert.False(await sal.ChangeUserPassword("north", "old", "new", false));
+            Assert.Equal(0, await sal.ResetUserPassword(3));
+            Assert.Equal(SytarexServerErrorCodes.CommunicationProblem, sal.ErrorCode);
+        }
     }
 }

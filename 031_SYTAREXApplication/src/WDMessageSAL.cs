@@ -56,7 +56,7 @@ namespace SYTAREX.Application
                 Console.WriteLine("Init Solicitações SelectByElementId - " + requestId);
 #endif
             }
-            if (consumerPointId > 0)
+            else if (consumerPointId > 0)
             {
                 request.SelectByElementType = IccEntityType.WDConsumerPoint; //Todas as mensagens dependentes de id do consumerpoint
                 request.SelectByElementId = consumerPointId;
@@ -66,7 +66,7 @@ namespace SYTAREX.Application
 #endif
             }
 
-            if (distNodeId > 0)
+            else if (distNodeId > 0)
             {
                 request.SelectByElementType = IccEntityType.WDDistNode;
                 request.SelectByElementId = distNodeId;

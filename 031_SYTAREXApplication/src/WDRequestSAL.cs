@@ -23,17 +23,16 @@ namespace SYTAREX.Application
 
         public async Task<List<WDRequest>> GetRequest(int userId, int requestId, List<int> consumerPointIds, int valveId, bool getExtraLookups, DateTime? startPeriod, DateTime? endPeriod, List<int> filters = null, List<int> sortFields = null)
         {
-            // The filters and sortFields passed to this overload are not forwarded, so the call
-            // always goes out with null filters and sort fields. Association, source and node are
-            // sent as 0.
-            return await GetRequest(userId, requestId, 0, 0, 0, consumerPointIds, valveId, getExtraLookups, startPeriod, endPeriod);
+            // The filters and sortFields passed to this overload are forwarded as given.
+            // Association, source and node are sent as 0.
+            return await GetRequest(userId, requestId, 0, 0, 0, consumerPointIds, valveId, getExtraLookups, startPeriod, endPeriod, filters, sortFields);
         }
 
         public async Task<List<WDRequest>> GetRequest(int userId, int requestId, int consumerPointId, int valveId, bool getExtraLookups, DateTime? startPeriod, DateTime? endPeriod, List<int> filters = null, List<int> sortFields = null)
         {
             // A consumer point id of 0 becomes a null list, so no consumer point filter is applied
             // rather than filtering on id 0.
-            return await GetRequest(userId, requestId, 0, 0, 0, consumerPointId == 0 ? null : new List<int> { consumerPointId }, valveId, getExtraLookups, startPeriod, endPeriod);
+            return await GetRequest(userId, requestId, 0, 0, 0, consumerPointId == 0 ? null : new List<int> { consumerPointId }, valveId, getExtraLookups, startPeriod, endPeriod, filters, sortFields);
         }
 
         /// <summary>

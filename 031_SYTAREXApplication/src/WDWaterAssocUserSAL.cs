@@ -239,9 +239,9 @@ namespace SYTAREX.Application
 
             Uncompress(response);
 
-            // The guard checks LookupDataList, but the value returned is IdsList. When
-            // LookupDataList is null the result is null, whatever IdsList holds.
-            if (response == null || response.LookupDataList == null)
+            // The guard checks IdsList, which is also the value returned. When IdsList is null
+            // the result is null.
+            if (response == null || response.IdsList == null)
             {
                 return null;
             }

@@ -122,7 +122,7 @@ namespace SYTAREX.Application
             var service = ServiceHelper.GetService<IWeatherStationService>(false);
             WeatherStationRequest request = new WeatherStationRequest();
             request.DataList = weatherStations;
-            request.FromField = true;
+            request.FromField = fromField;
 
             WeatherStationResponse response = null;
             response = await ExecuteAsync(service, (client) => { return client.Update(request); });

@@ -114,6 +114,20 @@ namespace SYTAREX.Application.SAL.Tests
         }
 
         [Fact]
+        public async Task WeatherStationListSave_SendsTheCallersFieldFlag()
+        {
+            var fake = Serve<IWeatherStationService>((op, request) => Task.FromResult(new WeatherStationResponse()));
+            var sal = new WeatherStationSAL { Timeout = TimeSpan.Zero };
+
+            await sal.Save(new List<WeatherStation> { new WeatherStation { Id = 2 } });
+            await sal.Save(new List<WeatherStation> { new WeatherStation { Id = 2 } }, true);
+
+            Assert.Equal(2, fake.Calls.Count);
+            Assert.False(((WeatherStationRequest)fake.Calls[0].Value).FromField);
+            Assert.True(((WeatherStationRequest)fake.Calls[1].Value).FromField);
+        }
+
+        [Fact]
         public async Task PasswordCallsThatFail_GiveTheirFailureValue()
         {
             Serve<IUserService>((op, request) => throw new CommunicationException("link down"));

@@ -205,8 +205,8 @@ namespace SYTAREX.Service.Interfaces
         }
 
         /// <summary>
-        /// Deletes the settings file and then goes through GetParameters. If the cache is already
-        /// set, that returns the cached object.
+        /// Deletes the settings file and then goes through GetParameters. The cache is cleared
+        /// first, so a new default file is written and returned.
         /// </summary>
         public static ClientParameters RecreateParameters()
         {
@@ -229,6 +229,7 @@ namespace SYTAREX.Service.Interfaces
                 throw;
             }
 
+            parameters = null;
             return GetParameters();
         }
 

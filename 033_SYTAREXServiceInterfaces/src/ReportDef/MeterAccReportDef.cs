@@ -108,9 +108,10 @@ namespace SYTAREX.Service.Interfaces.ReportDef
         #endregion
 
         /// <summary>
-        /// This nested type has no Serializable attribute, unlike SectionItem, so only DataContract
-        /// serialization covers it.
+        /// Like SectionItem, this nested type is covered by both Serializable and DataContract
+        /// serialization.
         /// </summary>
+        [Serializable]
         [DataContractAttribute]
         public class MeterReportSection
         {

@@ -1112,14 +1112,26 @@ namespace SYTAREX.UI.Application.Foundation
             //
             // Perform the actual save operation
             //
-            var sr = await SaveDataTask(modifiedEntities);
-
-            // Updates are resumed before the result is checked, so a failed save does not leave
-            // the session suspended.
-            lock (this)
+            SaveResult sr;
+            try
             {
-                Session.RemoveDeletedEntities<TEntity>();
-                Session.ResumeUpdates();
+                sr = await SaveDataTask(modifiedEntities);
+            }
+            catch
+            {
+                modifiedList = null;
+                inSaveData = false;
+                throw;
+            }
+            finally
+            {
+                // Updates are resumed before the result is checked, so a failed save does not leave
+                // the session suspended.
+                lock (this)
+                {
+                    Session.RemoveDeletedEntities<TEntity>();
+                    Session.ResumeUpdates();
+                }
             }
 
             if ((sr == null) || (sr.SavedEntities == null))

@@ -780,6 +780,10 @@ namespace SYTAREX.UI.Application.Foundation
                             this.itemViewModels.Add(itemViewModel);
                         }
                     }
+                    if (this.insertAsFirst)
+                    {
+                        RefreshIndexes();
+                    }
                 }
                 return;
             }
@@ -932,6 +936,8 @@ namespace SYTAREX.UI.Application.Foundation
                     }
                 }
             }
+
+            RefreshIndexes();
         }
 
         /// <summary>
@@ -1004,6 +1010,27 @@ namespace SYTAREX.UI.Application.Foundation
                         this.idToIndex.Add(id, i);
                     }
                     this.entityToIndex.Add(this.entities[i], i);
+                }
+            }
+        }
+
+        private void RefreshIndexes()
+        {
+            for (int i = 0; i < this.entities.Count; i++)
+            {
+                TEntity entity = this.entities[i];
+                if (entity == null)
+                {
+                    continue;
+                }
+                int id = entity.GetId();
+                if (id > 0 && this.idToIndex.ContainsKey(id))
+                {
+                    this.idToIndex[id] = i;
+                }
+                if (this.entityToIndex.ContainsKey(entity))
+                {
+                    this.entityToIndex[entity] = i;
                 }
             }
         }
@@ -2382,11 +2409,16 @@ namespace SYTAREX.UI.Application.Foundation
 
         /// <summary>
         /// Compares by the runtime type of x, and both values must be of the same type or the cast
-        /// throws. Unknown types compare as equal. A boxed DateTime? arrives as a DateTime or as
-        /// null, so nulls fall through to 0.
+        /// throws. Unknown types compare as equal. A boxed nullable arrives as its value or as
+        /// null, and null sorts before any value.
         /// </summary>
         protected virtual int Compare(object x, object y)
         {
+            if (x == null || y == null)
+            {
+                return (x == null ? 0 : 1) - (y == null ? 0 : 1);
+            }
+
             if (x is DateTime)
             {
                 return DateTime.Compare((DateTime)x, (DateTime)y);

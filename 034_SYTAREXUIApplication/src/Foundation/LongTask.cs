@@ -90,7 +90,16 @@ namespace SYTAREX.UI.Application.Foundation
                     // A failure in the action is reported as a cancel, and the exception is kept
                     // for DoTask.
                     canceled = true;
+                    error = true;
                     exception = ex;
+                }
+
+                // Cleared on the pool thread itself, outside any catch or finally block, so a
+                // later Cancel cannot abort the thread once it is free for other work, and an
+                // abort holding the lock never waits on this thread.
+                lock (this)
+                {
+                    taskThread = null;
                 }
             });
 
@@ -188,6 +197,7 @@ namespace SYTAREX.UI.Application.Foundation
             catch (Exception ex)
             {
                 canceled = true;
+                error = true;
                 exception = ex;
             }
 
@@ -289,6 +299,7 @@ namespace SYTAREX.UI.Application.Foundation
 
             // The window is modeless on its own thread, and Dispatcher.Run below supplies its
             // message loop.
+            w.Closed += busyIndicator_Closed;
             w.Show();
             if (ownerHandle != IntPtr.Zero)
             {

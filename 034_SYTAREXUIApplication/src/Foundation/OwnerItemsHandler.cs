@@ -150,8 +150,8 @@ namespace SYTAREX.UI.Application.Foundation
         }
 
         /// <summary>
-        /// Null, or a new entity with no temporary id, leaves the current id as 0 or unchanged, so
-        /// later AddOwnerItem calls link to that value.
+        /// Null, or a new entity with no temporary id, sets the current id to 0, so later
+        /// AddOwnerItem calls link to that value.
         /// </summary>
         internal void SetCurrentEntity(TEntity currEntity)
         {
@@ -166,6 +166,8 @@ namespace SYTAREX.UI.Application.Foundation
 
                 if (newEntitiesDic.ContainsKey(currEntity))
                     currentEntityId = newEntitiesDic[currEntity];
+                else
+                    currentEntityId = 0;
             }
             else
                 currentEntityId = id;
@@ -297,10 +299,11 @@ namespace SYTAREX.UI.Application.Foundation
                                 handler.RemoveItemFromEntity(id, type, entity);
                         }
                         //Notify all the entities
-                        foreach (TEntity entity in entities)
-                        {
-                            handler.ItemDeleted(id, type, entity);
-                        }
+                        if (entities != null)
+                            foreach (TEntity entity in entities)
+                            {
+                                handler.ItemDeleted(id, type, entity);
+                            }
                     }
                 }
                 foreach (int id in oldList.Keys)

@@ -175,7 +175,7 @@ namespace SYTAREX.UI.Controls
 			// Invoke at Background priority blocks until the dispatcher has run the queued work of
 			// higher priority, including rendering, so the new text is drawn during a long
 			// operation.
-			if ((lastUpdatedProgress < 0) || (Math.Abs(lastUpdatedProgress - progress ) > 0))
+			if ((lastUpdatedProgress < 0) || (lastUpdatedProgress != progress))
 			{
 				lastUpdatedProgress = progress;
 				this.Dispatcher.Invoke(new Action(() => { }),System.Windows.Threading.DispatcherPriority.Background,null);

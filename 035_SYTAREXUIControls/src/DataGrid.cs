@@ -1404,12 +1404,21 @@ namespace SYTAREX.UI.Controls
                 DataGridCellsPresenter presenter = GetVisualChild<DataGridCellsPresenter>(dgr);
                 if (presenter == null)
                 {
-                    ScrollIntoView(dgr, Columns[0]);
+                    dgr.ApplyTemplate();
+                    ScrollIntoView(entity, Columns[0]);
                     presenter = GetVisualChild<DataGridCellsPresenter>(dgr);
                 }
 
+                if (presenter == null)
+                {
+                    return;
+                }
+
                 DataGridCell dgc = (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(0);
-                dgc.Focus();
+                if (dgc != null)
+                {
+                    dgc.Focus();
+                }
             }
         }
 
@@ -1440,7 +1449,7 @@ namespace SYTAREX.UI.Controls
 
         /// <summary>
         /// A null column moves focus to the next element after the grid. Otherwise it focuses the
-        /// selected row's cell at the column's display index and starts editing; nothing happens if
+        /// selected row's cell at the column's index in Columns and starts editing; nothing happens if
         /// there is no selection.
         /// </summary>
         public void Focus(System.Windows.Controls.DataGridColumn column)
@@ -1453,7 +1462,7 @@ namespace SYTAREX.UI.Controls
             }
 
             int row = this.SelectedIndex;
-            int col = column.DisplayIndex;
+            int col = Columns.IndexOf(column);
 
             if (row < 0)
             {
@@ -1487,10 +1496,21 @@ namespace SYTAREX.UI.Controls
             if (rowContainer != null)
             {
                 DataGridCellsPresenter presenter = GetVisualChild<DataGridCellsPresenter>(rowContainer);
+                if (presenter == null)
+                {
+                    rowContainer.ApplyTemplate();
+                    presenter = GetVisualChild<DataGridCellsPresenter>(rowContainer);
+                }
+
+                if (presenter == null)
+                {
+                    return null;
+                }
+
                 DataGridCell cell = (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(column);
                 if (cell == null)
                 {
-                    ScrollIntoView(rowContainer, Columns[column]);
+                    ScrollIntoView(rowContainer.Item, Columns[column]);
                     cell = (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(column);
                 }
                 return cell;

@@ -230,7 +230,8 @@ namespace SYTAREX.UI.Controls
 
             // The selected value binding is set after the items source so the value can be matched
             // against the loaded items.
-            LookupCombo.SetBinding(Selector.SelectedValueProperty, column.SelectedValueBinding);
+            if (column.SelectedValueBinding != null)
+                LookupCombo.SetBinding(Selector.SelectedValueProperty, column.SelectedValueBinding);
             LookupCombo.SelectedValuePath = column.SelectedValuePath;
 
             LookupCombo.HorizontalAlignment = HorizontalAlignment.Stretch;

@@ -407,8 +407,11 @@ namespace SYTAREX.UI.Controls
             listTextBlock.FontSize = 12;
             listTextBlock.VerticalAlignment = VerticalAlignment.Center;
             listTextBlock.Foreground = Brushes.Black;
-            // ItemsSourceBinding is set without a null check here, unlike the editing element.
-            listTextBlock.SetBinding(ListBoxTextBlock.ItemsSourceProperty, dataGridListBoxColumn.ItemsSourceBinding);
+            // ItemsSourceBinding is set only when present, as in the editing element.
+            if (dataGridListBoxColumn.ItemsSourceBinding != null)
+            {
+                listTextBlock.SetBinding(ListBoxTextBlock.ItemsSourceProperty, dataGridListBoxColumn.ItemsSourceBinding);
+            }
             // The display uses the short text for empty lists, while the editor uses NoItemsText.
             listTextBlock.NoItemsText = NoItemsShortText;
             cell.BorderThickness = new Thickness(0);

@@ -295,13 +295,13 @@ namespace SYTAREX.UI.Controls
                 }
             }
 
-            // This runs after the IsReadOnly binding and writes the same IsEnabled property, so
-            // whichever of these is applied last decides the editor's state.
+            // This runs after the IsReadOnly binding: IsEnabledBinding replaces it, and the plain
+            // IsEnabled value replaces it only when it disables the editor.
             if (IsEnabledBinding != null)
             {
                 textBox.SetBinding(UIElement.IsEnabledProperty, IsEnabledBinding);
             }
-            else
+            else if (!supportIsReadOnly || !IsEnabled)
             {
                 textBox.IsEnabled = IsEnabled;
             }

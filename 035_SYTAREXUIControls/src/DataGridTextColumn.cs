@@ -298,12 +298,13 @@ namespace SYTAREX.UI.Controls
                 }
             }
             // With IsEnabledBinding set, the editor follows that binding for as long as it lives.
-            // Otherwise the column's IsEnabled flag is copied once, when the editor is built.
+            // Otherwise the IsReadOnly binding above is kept, or without it the column's IsEnabled
+            // flag is copied once, when the editor is built.
             if (this.IsEnabledBinding != null)
             {
                 txtbox.SetBinding(FrameworkElement.IsEnabledProperty, this.IsEnabledBinding);
             }
-            else
+            else if (!this.supportIsReadOnly)
             {
                 txtbox.IsEnabled = this.IsEnabled;
             }
@@ -401,7 +402,7 @@ namespace SYTAREX.UI.Controls
             {
                 if (cellStyle.Setters != null)
                 {
-                    foreach (Setter setter in cellStyle.Setters)
+                    foreach (Setter setter in cellStyle.Setters.OfType<Setter>())
                     {
                         if (setter != null && setter.Property.Name == "ToolTip")
                         {

@@ -264,7 +264,10 @@ namespace SYTAREX.UI.Controls
             }
             else if (IsEnabledBinding != null)
             {
-                control.SetBinding(UIElement.IsEnabledProperty, IsEnabledBinding);
+                if (IsEnabledBinding.Path.Path != "FALSE")
+                {
+                    control.SetBinding(UIElement.IsEnabledProperty, IsEnabledBinding);
+                }
             }
             else
             {
@@ -305,12 +308,12 @@ namespace SYTAREX.UI.Controls
 
              if (minimumTimeBinding != null)
             {
-                control.SetValue(TimeSpinnerWithDefault.MinimumProperty, minimumTimeBinding);
+                control.SetBinding(TimeSpinnerWithDefault.MinimumProperty, minimumTimeBinding);
             }
 
             if (maximumTimeBinding != null)
             {
-                control.SetValue(TimeSpinnerWithDefault.MaximumProperty, maximumTimeBinding);
+                control.SetBinding(TimeSpinnerWithDefault.MaximumProperty, maximumTimeBinding);
             }
 
             // Overwritten on every call, including the display elements built through

@@ -250,7 +250,7 @@ namespace SYTAREX.UI.Controls.Design
         {
             base.OnDrop(e);
             string xaml = e.Data.GetData("DESIGNER_ITEM") as string;
-            if (string.IsNullOrEmpty(xaml) == false)
+            if (string.IsNullOrEmpty(xaml) == false && IsSafeDesignerXaml(xaml))
             {
                 DesignItemContainer dic = null;
                 FrameworkElement fe = XamlReader.Load(XmlReader.Create(new StringReader(xaml))) as FrameworkElement;
@@ -278,6 +278,39 @@ namespace SYTAREX.UI.Controls.Design
                     dic.IsSelected = true;
                 }
                 e.Handled = true;
+            }
+        }
+
+        private static bool IsSafeDesignerXaml(string xaml)
+        {
+            try
+            {
+                using (var reader = new System.Xaml.XamlXmlReader(XmlReader.Create(new StringReader(xaml)), XamlReader.GetWpfSchemaContext()))
+                {
+                    while (reader.Read())
+                    {
+                        if (reader.NodeType == System.Xaml.XamlNodeType.StartObject)
+                        {
+                            Type t = reader.Type.UnderlyingType;
+                            if (t == null || !(typeof(System.Windows.Threading.DispatcherObject).IsAssignableFrom(t) || typeof(ResourceDictionary).IsAssignableFrom(t) || typeof(MarkupExtension).IsAssignableFrom(t) || t.IsValueType || t == typeof(string)))
+                                return false;
+                        }
+                        else if (reader.NodeType == System.Xaml.XamlNodeType.StartMember && reader.Member.IsDirective
+                            && (reader.Member == System.Xaml.XamlLanguage.Code || reader.Member == System.Xaml.XamlLanguage.FactoryMethod || reader.Member == System.Xaml.XamlLanguage.Arguments))
+                        {
+                            return false;
+                        }
+                    }
+                }
+                return true;
+            }
+            catch (System.Xaml.XamlException)
+            {
+                return false;
+            }
+            catch (XmlException)
+            {
+                return false;
             }
         }
 

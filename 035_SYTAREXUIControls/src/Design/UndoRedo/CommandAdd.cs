@@ -56,8 +56,9 @@ namespace SYTAREX.UI.Controls.Design.UndoRedo
         public override void Redo(DesignerCanvas canvas)
         {
             canvas.DeselectAll();
-            foreach (BaseUserFormData element in newObjectsClone)
+            for (int i = newObjectsClone.Count - 1; i >= 0; i--)
             {
+                BaseUserFormData element = newObjectsClone[i];
                 canvas.Insert(element, indexes[element]);
             }
         }

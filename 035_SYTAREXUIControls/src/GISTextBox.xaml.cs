@@ -54,26 +54,26 @@ namespace SYTAREX.UI.Controls
         #region Command Dependency Property
 
         /// <summary>
-        /// The property is registered as a list of bindings even though the wrapper reads and
-        /// writes it as ICommand, so the callback only acts when it gets a list.
+        /// Registered as object so the value can be a one-item binding list from markup or an
+        /// ICommand set through the CLR wrapper.
         /// </summary>
         public static readonly DependencyProperty CommandProperty = DependencyProperty.Register(
             "Command",
-            typeof(List<Binding>),
+            typeof(object),
             typeof(GISTextBox),
             new PropertyMetadata(null, new PropertyChangedCallback(CommandChanged))
             );
 
         public ICommand Command
         {
-            get { return (ICommand)GetValue(CommandProperty); }
+            get { return GetValue(CommandProperty) as ICommand; }
             set { SetValue(CommandProperty, value); }
         }
 
         /// <summary>
         /// Shows the reset button and its 32-pixel column only when the list holds exactly one
-        /// binding, which then binds the button's command; otherwise the button is collapsed and
-        /// its binding cleared.
+        /// binding, or the value is an ICommand, which then becomes the button's command; otherwise
+        /// the button is collapsed and its binding cleared.
         /// </summary>
         private static void CommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -83,6 +83,7 @@ namespace SYTAREX.UI.Controls
                 return;
             }
             List<Binding> list = e.NewValue as List<Binding>;
+            ICommand command = e.NewValue as ICommand;
 
             Binding binding = null;
             if (list != null && list.Count == 1)
@@ -90,7 +91,7 @@ namespace SYTAREX.UI.Controls
                 binding = list[0];
             }
 
-            if (binding != null)
+            if (binding != null || command != null)
             {
                 tbox.btnRevertToDefault.Visibility = Visibility.Visible;
                 tbox.colReset.Width = new GridLength(32);
@@ -101,7 +102,18 @@ namespace SYTAREX.UI.Controls
                 tbox.colReset.Width = new GridLength(0);
             }
 
-            tbox.btnRevertToDefault.SetBinding(ImageOnlyButton.CommandProperty, binding);
+            if (binding != null)
+            {
+                tbox.btnRevertToDefault.SetBinding(ImageOnlyButton.CommandProperty, binding);
+            }
+            else if (command != null)
+            {
+                tbox.btnRevertToDefault.Command = command;
+            }
+            else
+            {
+                tbox.btnRevertToDefault.ClearValue(ImageOnlyButton.CommandProperty);
+            }
         }
         #endregion
 
@@ -138,7 +150,14 @@ namespace SYTAREX.UI.Controls
             {
                 binding = list[0];
             }
-            tbox.btnRevertToDefault.SetBinding(ImageOnlyButton.CommandParameterProperty, binding);
+            if (binding != null)
+            {
+                tbox.btnRevertToDefault.SetBinding(ImageOnlyButton.CommandParameterProperty, binding);
+            }
+            else
+            {
+                BindingOperations.ClearBinding(tbox.btnRevertToDefault, ImageOnlyButton.CommandParameterProperty);
+            }
         }
         #endregion
 

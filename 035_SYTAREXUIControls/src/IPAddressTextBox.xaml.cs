@@ -169,8 +169,8 @@ namespace SYTAREX.UI.Controls
                                           OnValueBindingPropertyChanged));
 
         /// <summary>
-        /// Binds Value to the single binding in the list; with any other list, SetBinding is given
-        /// null.
+        /// Binds Value to the single binding in the list; with any other list, the binding on Value
+        /// is cleared.
         /// </summary>
         private static void OnValueBindingPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -182,7 +182,14 @@ namespace SYTAREX.UI.Controls
             {
                 bind = list[0];
             }
-            tbox.SetBinding(IPAddressTextBox.ValueProperty, bind);
+            if (bind != null)
+            {
+                tbox.SetBinding(IPAddressTextBox.ValueProperty, bind);
+            }
+            else
+            {
+                BindingOperations.ClearBinding(tbox, IPAddressTextBox.ValueProperty);
+            }
         }
         #endregion
 

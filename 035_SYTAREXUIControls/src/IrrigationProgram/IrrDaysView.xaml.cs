@@ -104,8 +104,8 @@ namespace SYTAREX.UI.Controls.IrrigationProgram
             }
             else
             {
-                // This only stops the grid and spinner from taking focus. It doesn't block cell
-                // clicks.
+                // This stops the grid and spinner from taking focus. Cell clicks are ignored in
+                // Tb_MouseUp.
                 daysView.GridDaysView.Focusable = false;
                 daysView.DaysIntervalSpinner.Focusable = false;
             }
@@ -589,7 +589,7 @@ namespace SYTAREX.UI.Controls.IrrigationProgram
         private void Tb_MouseUp(object sender, MouseButtonEventArgs e)
         {
             TextBlock tb = e.Source as TextBlock;
-            if (tb != null)
+            if (tb != null && IsEditable)
             {
                 // A missing Tag gives -1. In C#, a shift by -1 becomes a shift by 31 (the count is
                 // masked to 5 bits), so that click toggles bit 31.
@@ -632,6 +632,11 @@ namespace SYTAREX.UI.Controls.IrrigationProgram
         /// </summary>
         internal void PushKey(Key key)
         {
+            if (pushKeyTimer != null)
+            {
+                pushKeyTimer.Stop();
+                pushKeyTimer.Tick -= PushKeyTimer_Tick;
+            }
             pushKeyTimer = new DispatcherTimer(DispatcherPriority.Background);
             pushKeyTimer.Tag = key;
             pushKeyTimer.Interval = TimeSpan.FromMilliseconds(10);

@@ -36,7 +36,7 @@ namespace SYTAREX.UI.Controls
                 } set {
                     // An item whose data is NotErasable can be checked but never unchecked, so
                     // "unselect all" and click toggles leave it set.
-                    if(!value && Data.NotErasable)
+                    if(!value && Data != null && Data.NotErasable)
                         return;
 
                     selected = value;
@@ -591,6 +591,7 @@ namespace SYTAREX.UI.Controls
         private static void EditButtonCommandChanged(DependencyObject o, DependencyPropertyChangedEventArgs e) {
             ICommand newCommand = e.NewValue as ICommand;
             ListBoxEx ctl = o as ListBoxEx;
+            ctl.editButtonCommand = newCommand;
             if (ctl.editButton != null) {
                 ctl.editButton.Command = newCommand;
                 if (ctl.editButton.Command != null) {
@@ -1265,6 +1266,7 @@ namespace SYTAREX.UI.Controls
         /// </summary>
         private void itemsGrid_PreviewMouseUp(object sender, MouseButtonEventArgs e) {
             if (closeOnMouseUp) {
+                closeOnMouseUp = false;
                 this.SelectedItem = selectedCell.DataContext;
 
                 lookupWithSelect i = this.SelectedItem as lookupWithSelect;
@@ -1379,6 +1381,7 @@ namespace SYTAREX.UI.Controls
             LookupData l = filterByItems.SelectedItem as LookupData;
 
             if (l == null || l.Id == 0) {
+                lastFilterById = -1;
                 FilterItemsIds = null;
                 RefreshView();
                 return;

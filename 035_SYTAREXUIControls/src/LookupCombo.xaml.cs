@@ -337,7 +337,7 @@ namespace SYTAREX.UI.Controls
 
                 if (extraButton.CommandPar != null)
                 {
-                    extraImageButton.SetValue(SmallImageOnlyButton.CommandParameterProperty, extraImageButton);
+                    extraImageButton.SetBinding(SmallImageOnlyButton.CommandParameterProperty, extraButton.CommandPar);
                 }
 
                 this.extraButtonsPanel.Children.Add(extraImageButton);
@@ -809,7 +809,9 @@ namespace SYTAREX.UI.Controls
             if ((e.KeyboardDevice.Modifiers == ModifierKeys.Control) &&
                  (e.Key == Key.Delete) && this.delButton != null && this.delButton.IsEnabled)
             {
-                this.delButton_Click(this.delButton, new RoutedEventArgs());
+                if (this.delButtonCommand != null && this.delButtonCommand.CanExecute(this.delButton.CommandParameter))
+                    this.delButtonCommand.Execute(this.delButton.CommandParameter);
+                this.IsDropDownOpen = false;
                 e.Handled = true;
             }
             // F12 runs the edit command with the same parameter the add button uses, after closing

@@ -375,11 +375,11 @@ namespace SYTAREX.UI.Controls
 
         /// <summary>
         /// Keeping the popup open while its content has focus stops it closing during typing. The
-        /// sender must be a UserControl.
+        /// sender is the popup control.
         /// </summary>
         void child_IsKeyboardFocusWithinChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            var usercontrol = sender as System.Windows.Controls.UserControl;
+            var usercontrol = sender as System.Windows.Controls.Control;
 
             if (usercontrol.IsKeyboardFocusWithin)
             {

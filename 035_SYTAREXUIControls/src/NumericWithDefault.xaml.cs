@@ -53,20 +53,19 @@ namespace SYTAREX.UI.Controls
 
 
         /// <summary>
-        /// Registered as List&lt;Binding&gt; while the CLR wrapper is typed ICommand, so the getter
-        /// cast fails for any value actually stored, and the setter accepts only a
-        /// List&lt;Binding&gt;.
+        /// Registered as object so it holds either a List&lt;Binding&gt; or an ICommand; the CLR
+        /// wrapper returns null when a list of bindings is stored.
         /// </summary>
         public static readonly DependencyProperty CommandProperty =
           DependencyProperty.Register("Command",
-          typeof(List<Binding>),
+          typeof(object),
           typeof(NumericWithDefault),
           new PropertyMetadata(null, CommandChanged)
         );
 
         public ICommand Command
         {
-            get { return (ICommand)GetValue(CommandProperty); }
+            get { return GetValue(CommandProperty) as ICommand; }
             set { SetValue(CommandProperty, value); }
         }
         private static void CommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -80,14 +79,14 @@ namespace SYTAREX.UI.Controls
             var list = e.NewValue as List<Binding>;
             Binding b = null;
 
-            // Only a list holding exactly one binding is used; empty, null or longer lists hide
-            // the revert button and clear its command binding.
+            // Only a list holding exactly one binding or a command object is used; anything else
+            // hides the revert button and clears its command.
             if (list != null && list.Count == 1)
             {
                 b = list[0];
             }
 
-            if (b != null)
+            if (b != null || e.NewValue is ICommand)
             {
                 control.btnRevertToDefault.Visibility = Visibility.Visible;
             }
@@ -95,8 +94,13 @@ namespace SYTAREX.UI.Controls
             {
                 control.btnRevertToDefault.Visibility = Visibility.Collapsed;
             }
-            // Passing a null binding clears any earlier command binding on the button.
-            control.btnRevertToDefault.SetBinding(ButtonBase.CommandProperty, b);
+            // Without a binding, any earlier command binding on the button is cleared.
+            if (b != null)
+                control.btnRevertToDefault.SetBinding(ButtonBase.CommandProperty, b);
+            else if (e.NewValue is ICommand)
+                control.btnRevertToDefault.Command = (ICommand)e.NewValue;
+            else
+                control.btnRevertToDefault.ClearValue(ButtonBase.CommandProperty);
         }
 
         public static readonly DependencyProperty CommandParamsProperty =
@@ -129,7 +133,10 @@ namespace SYTAREX.UI.Controls
             }
             // As with Command, only a single-binding list is applied; anything else clears the
             // parameter binding.
-            control.btnRevertToDefault.SetBinding(ButtonBase.CommandParameterProperty, b);
+            if (b != null)
+                control.btnRevertToDefault.SetBinding(ButtonBase.CommandParameterProperty, b);
+            else
+                control.btnRevertToDefault.ClearValue(ButtonBase.CommandParameterProperty);
         }
 
 

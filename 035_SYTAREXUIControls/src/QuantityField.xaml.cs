@@ -235,10 +235,15 @@ namespace SYTAREX.UI.Controls
         /// <summary>
         /// Delivery of the key waits for a 10 ms background-priority timer, so pending layout and
         /// focus work runs before the inner editor is focused. A second call before the tick
-        /// replaces the field, and the earlier timer still fires this handler.
+        /// stops and unhooks the earlier timer, then replaces the field.
         /// </summary>
         internal void PushKey(Key key)
         {
+            if (pushKeyTimer != null)
+            {
+                pushKeyTimer.Stop();
+                pushKeyTimer.Tick -= PushKeyTimer_Tick;
+            }
             pushKeyTimer = new System.Windows.Threading.DispatcherTimer(DispatcherPriority.Background);
             pushKeyTimer.Tag = key;
             pushKeyTimer.Interval = TimeSpan.FromMilliseconds(10);

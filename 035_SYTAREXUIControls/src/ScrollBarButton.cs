@@ -74,7 +74,7 @@ namespace SYTAREX.UI.Controls
         /// <summary>
         /// Gets or sets the ImagePath of the ScrollBar
         /// </summary>
-        public PathGeometry ImagePath { get { return (PathGeometry)GetValue(ImagePathProperty); } set { SetValue(ImagePathProperty, value); } }
+        public PathGeometry ImagePath { get { return GetValue(ImagePathProperty) as PathGeometry ?? PathGeometry.CreateFromGeometry((Geometry)GetValue(ImagePathProperty)); } set { SetValue(ImagePathProperty, value); } }
 
 		
 		

@@ -8,6 +8,7 @@ namespace SYTAREX.UI.Controls
     {
         public SmallTabItem()
         {
+            IsVisibleChanged += TabItem_IsVisibleChanged;
         }
 
         private void TabItem_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)

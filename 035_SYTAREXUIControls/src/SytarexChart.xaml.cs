@@ -315,7 +315,7 @@ namespace SYTAREX.UI.Controls
                       System.Globalization.CultureInfo.CurrentCulture, (System.Globalization.CultureInfo.CurrentCulture.TextInfo.IsRightToLeft ? FlowDirection.RightToLeft : FlowDirection.LeftToRight), new Typeface("Arial"), 16, Brushes.Black);
                     textLocaln.TextAlignment = TextAlignment.Center;
                     // Centres the title horizontally on the page.
-                    dc.DrawText(textLocaln, new Point((pd.PrintableAreaWidth - textLocaln.Width) / 2, 20));
+                    dc.DrawText(textLocaln, new Point(pd.PrintableAreaWidth / 2, 20));
 
                     dc.DrawImage(image, new Rect(50, 50, pageSize.Width, pageSize.Height));
                 }

@@ -133,8 +133,8 @@ namespace SYTAREX.UI.Controls
 
         private void HandleSelectedObjectChanged()
         {
-            // Before the template is applied there is no hosted grid; SelectedObject is not
-            // reapplied afterwards by OnApplyTemplate.
+            // Before the template is applied there is no hosted grid; OnApplyTemplate applies
+            // SelectedObject once the grid exists.
             if (this.PropertyGrid == null)
             {
                 return;
@@ -198,6 +198,11 @@ namespace SYTAREX.UI.Controls
 
                 _propertyGrid.PropertyValueChanged += (_propertyGrid_PropertyValueChanged);
                 _propertyGrid.SelectedGridItemChanged += (_propertyGrid_SelectedGridItemChanged);
+
+                if (DependencyPropertyHelper.GetValueSource(this, SelectedObjectProperty).BaseValueSource != BaseValueSource.Default)
+                    HandleSelectedObjectChanged();
+                if (this.SelectedObjects != null)
+                    OnSelectedObjectsChanged(this, new DependencyPropertyChangedEventArgs());
             }
         }
         // https://stackoverflow.com/questions/1886271/determing-textbox-property-name-that-has-been-updated-on-propertyvaluechanged
@@ -239,12 +244,20 @@ namespace SYTAREX.UI.Controls
             {
                 gridItem = GetRootReferenceGridItem(gridItem);
 
+                var path = new List<string>();
+                for (var item = gridItem; item != null && item.GridItemType == GridItemType.Property && item.PropertyDescriptor != null; item = item.Parent)
+                    path.Insert(0, item.PropertyDescriptor.Name);
+
                 oldValues = new List<object>();
                 // Throws if SelectedObjects is null, e.g. when only SelectedObject was set in a
                 // way that left the array empty.
                 for (int sIndex = 0; sIndex < _propertyGrid.SelectedObjects.Length; sIndex++)
                 {
                     var selected = _propertyGrid.SelectedObjects[sIndex];
+                    for (int p = 0; selected != null && p < path.Count - 1; p++)
+                        selected = selected.GetType().GetProperty(path[p])?.GetValue(selected, null);
+                    if (selected == null)
+                        continue;
                     var pInfo = selected.GetType().GetProperty(gridItem.PropertyDescriptor.Name);
                     if (pInfo != null)
                     {
@@ -265,8 +278,8 @@ namespace SYTAREX.UI.Controls
                 lastProperty = null;
                 return;
             }
-            // Reselecting the same descriptor keeps the old snapshot, so consecutive edits of one
-            // property all report the values captured when it was first selected.
+            // Reselecting the same descriptor keeps the current snapshot, which is refreshed after
+            // each edit of that property.
             if (lastProperty == null 
                     || e.NewSelection.PropertyDescriptor != lastProperty)
             {
@@ -303,9 +316,10 @@ namespace SYTAREX.UI.Controls
             // selected go unreported.
             if (oldValues != null)
             {
-                // The same oldValues list instance is passed on every edit until selection moves,
-                // so handlers see those values, not the ones from just before this edit.
+                // The snapshot is recaptured after each edit, so the next edit reports the values
+                // from just before it.
                 ValueChanged(this, new ValueChangedEventArgs(propertyName, oldValues, e.ChangedItem.Value));
+                SetOldValues();
             }
         }
 

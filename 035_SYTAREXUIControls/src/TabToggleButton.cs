@@ -9,6 +9,8 @@ namespace SYTAREX.UI.Controls
     {
         public TabToggleButton()
         {
+            this.Checked += TabToggleButton_Checked;
+            this.Unchecked += TabToggleButton_Unchecked;
         }
 
         private void TabToggleButton_Unchecked(object sender, RoutedEventArgs e)

@@ -429,6 +429,9 @@ namespace SYTAREX.UI.Controls
 
             int? value = (d as TimeSpinner).Value;
 
+            if (caller.SecondResolution == 0)
+                return;
+
             int? remainder = value % ((d as TimeSpinner).SecondResolution);
 
             caller.Value = value - remainder;
@@ -603,7 +606,7 @@ namespace SYTAREX.UI.Controls
                 SetTime(0, 0, 0);
             }
 
-            if (IsHoursSelected())
+            else if (IsHoursSelected())
             {
                 SetTime(0, minutes, seconds);
             }
@@ -926,10 +929,12 @@ namespace SYTAREX.UI.Controls
         /// </summary>
         private void PushKeyTimer_Tick(object sender, EventArgs e)
         {
-            Key key = (Key) pushKeyTimer.Tag;
-            pushKeyTimer.Stop();
-            pushKeyTimer.Tick -= PushKeyTimer_Tick;
-            pushKeyTimer = null;
+            var timer = (DispatcherTimer)sender;
+            Key key = (Key) timer.Tag;
+            timer.Stop();
+            timer.Tick -= PushKeyTimer_Tick;
+            if (pushKeyTimer == timer)
+                pushKeyTimer = null;
 
             if (IsEnabled == false || CanEdit == false)
                 return;
@@ -1801,21 +1806,17 @@ namespace SYTAREX.UI.Controls
 
         private int GetTime(int hours, int minutes, int seconds, bool isAM)
         {
-            if (isAM == true)
+            if (showAMPM == true && isAM == true)
             {
                 if (hours == 12)
                     hours = 0;
             }
-            else
+            else if (showAMPM == true)
             {
-                if (hours > 12)
+                if (hours < 12)
                     hours += 12;
             }
             var value = hours * 3600 + minutes * 60 + seconds;
-            if (isAM == false)
-            {
-                value += 12 * 3600;
-            }
 
             return value;
         }

@@ -15,13 +15,13 @@ namespace SYTAREX.UI.Controls
     public partial class TimeSpinnerWithDefault : UserControl
     {
         /// <summary>
-        /// Registered as List&lt;Binding&gt; although the CLR wrapper is typed ICommand, so the
-        /// value is meant to be set as a one-item binding list from markup.
+        /// Registered as object so the value can be a one-item binding list from markup or an
+        /// ICommand set through the CLR wrapper.
         /// </summary>
-        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register("Command", typeof(List<Binding>), typeof(TimeSpinnerWithDefault), new PropertyMetadata(null, CommandChanged));
+        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register("Command", typeof(object), typeof(TimeSpinnerWithDefault), new PropertyMetadata(null, CommandChanged));
         public ICommand Command
         {
-            get { return (ICommand)GetValue(CommandProperty); }
+            get { return GetValue(CommandProperty) as ICommand; }
             set { SetValue(CommandProperty, value); }
         }
 
@@ -33,16 +33,17 @@ namespace SYTAREX.UI.Controls
                 return;
             }
 
-            // Only a list with exactly one binding is used; null, an empty list or several
-            // bindings all count as no command.
+            // A list with exactly one binding, or an ICommand, is used; null, an empty list or
+            // several bindings all count as no command.
             List<Binding> bindingList = e.NewValue as List<Binding>;
+            ICommand command = e.NewValue as ICommand;
             Binding actualBinding = null;
             if (bindingList != null && bindingList.Count == 1)
             {
                 actualBinding = bindingList[0];
             }
 
-            if (actualBinding != null)
+            if (actualBinding != null || command != null)
             {
                 // The revert button is shown only when there is a command to bind it to.
                 ctrl.btnRevertToDefault.Visibility = Visibility.Visible;
@@ -51,9 +52,20 @@ namespace SYTAREX.UI.Controls
             {
                 ctrl.btnRevertToDefault.Visibility = Visibility.Collapsed;
             }
-            // With a null binding this call leaves the button's Command unbound, and the button
+            // With no binding or command the button's Command is left unbound, and the button
             // stays collapsed.
-            ctrl.btnRevertToDefault.SetBinding(Button.CommandProperty, actualBinding);
+            if (actualBinding != null)
+            {
+                ctrl.btnRevertToDefault.SetBinding(Button.CommandProperty, actualBinding);
+            }
+            else if (command != null)
+            {
+                ctrl.btnRevertToDefault.Command = command;
+            }
+            else
+            {
+                ctrl.btnRevertToDefault.ClearValue(Button.CommandProperty);
+            }
         }
 
         public static readonly DependencyProperty CommandParamsProperty = DependencyProperty.Register("CommandParams", typeof(List<Binding>), typeof(TimeSpinnerWithDefault), new PropertyMetadata(null, CommandParamsChanged));
@@ -78,7 +90,14 @@ namespace SYTAREX.UI.Controls
             {
                 actualBinding = bindingList[0];
             }
-            ctrl.btnRevertToDefault.SetBinding(Button.CommandParameterProperty, actualBinding);
+            if (actualBinding != null)
+            {
+                ctrl.btnRevertToDefault.SetBinding(Button.CommandParameterProperty, actualBinding);
+            }
+            else
+            {
+                ctrl.btnRevertToDefault.ClearValue(Button.CommandParameterProperty);
+            }
         }
 
         public static readonly DependencyProperty CanEditProperty =
@@ -161,8 +180,8 @@ namespace SYTAREX.UI.Controls
         }
 
         /// <summary>
-        /// The stored values here are bool or int, so the "as Binding" casts in the handlers below
-        /// yield null and FillBinding clears the matching spinner property rather than setting it.
+        /// The stored values here are bool or int, so the handlers below pass a plain value straight
+        /// to the matching spinner property and use FillBinding only for a binding.
         /// </summary>
         public static readonly DependencyProperty TimeLengthProperty = DependencyProperty.Register("TimeLength", typeof(bool), typeof(TimeSpinnerWithDefault), new PropertyMetadata(true, OnTimeLengthChanged));
         public bool TimeLength
@@ -175,7 +194,14 @@ namespace SYTAREX.UI.Controls
         {
             TimeSpinnerWithDefault c = d as TimeSpinnerWithDefault;
             Binding b = e.NewValue as Binding;
-            c.FillBinding(TimeSpinner.TimeLengthProperty, b);
+            if (b != null)
+            {
+                c.FillBinding(TimeSpinner.TimeLengthProperty, b);
+            }
+            else
+            {
+                c.TimeValue.SetValue(TimeSpinner.TimeLengthProperty, e.NewValue);
+            }
         }
 
         public static readonly DependencyProperty MinimumProperty =
@@ -190,7 +216,14 @@ namespace SYTAREX.UI.Controls
         {
             TimeSpinnerWithDefault c = d as TimeSpinnerWithDefault;
             Binding b = e.NewValue as Binding;
-            c.FillBinding(TimeSpinner.MinValueProperty, b);
+            if (b != null)
+            {
+                c.FillBinding(TimeSpinner.MinValueProperty, b);
+            }
+            else
+            {
+                c.TimeValue.SetValue(TimeSpinner.MinValueProperty, e.NewValue);
+            }
         }
 
         /// <summary>
@@ -208,7 +241,14 @@ namespace SYTAREX.UI.Controls
         {
             TimeSpinnerWithDefault c = d as TimeSpinnerWithDefault;
             Binding b = e.NewValue as Binding;
-            c.FillBinding(TimeSpinner.MaxValueProperty, b);
+            if (b != null)
+            {
+                c.FillBinding(TimeSpinner.MaxValueProperty, b);
+            }
+            else
+            {
+                c.TimeValue.SetValue(TimeSpinner.MaxValueProperty, e.NewValue);
+            }
         }
 
         public static readonly DependencyProperty ShowSecondsProperty = DependencyProperty.Register("ShowSeconds", typeof(bool), typeof(TimeSpinnerWithDefault), new PropertyMetadata(true, OnShowSecondsChanged));
@@ -222,7 +262,14 @@ namespace SYTAREX.UI.Controls
         {
             TimeSpinnerWithDefault c = d as TimeSpinnerWithDefault;
             Binding b = e.NewValue as Binding;
-            c.FillBinding(TimeSpinner.ShowSecondsProperty, b);
+            if (b != null)
+            {
+                c.FillBinding(TimeSpinner.ShowSecondsProperty, b);
+            }
+            else
+            {
+                c.TimeValue.SetValue(TimeSpinner.ShowSecondsProperty, e.NewValue);
+            }
         }
         
         /// <summary>
@@ -298,7 +345,7 @@ namespace SYTAREX.UI.Controls
             // Fixed left-to-right so the time digits keep their order under right-to-left parents.
             this.FlowDirection = System.Windows.FlowDirection.LeftToRight;
             TimeValue.HorizontalAlignment = System.Windows.HorizontalAlignment.Right;            
-            // Starts hidden; it becomes visible only when a single Command binding is supplied.
+            // Starts hidden; it becomes visible only when a single Command binding or a command is supplied.
             btnRevertToDefault.Visibility = System.Windows.Visibility.Collapsed;
         }
 

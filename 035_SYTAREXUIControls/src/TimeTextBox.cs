@@ -80,11 +80,12 @@ namespace SYTAREX.UI.Controls
                 }
                 str = "[0-" + Math.Floor(Math.Pow(10, Math.Log10(MaxHours) - Math.Floor(Math.Log10(MaxHours)))).ToString() + "]" + str;
             }
+            int time = Time;
             if (ShowSeconds)
             {
                 TimeEx = new Regex(@"(^(" + str + @")\:([0-5][0-9])\:([0-5][0-9])$)");
-                // The text is reset to zero, then updateText below rewrites it from the current
-                // Time.
+                // The text is reset to zero, then updateText below rewrites it from the Time held
+                // before the reset.
                 SetValue(TextBox.TextProperty, "0:00:00");
             }
             else
@@ -92,7 +93,7 @@ namespace SYTAREX.UI.Controls
                 TimeEx = new Regex(@"(^(" + str + @")\:([0-5][0-9])$)");
                 SetValue(TextBox.TextProperty, "0:00");
             }
-            updateText(Time);
+            updateText(time);
         }
 
         // Using a DependencyProperty as the backing store for Time.  This enables animation, styling, binding, etc...
@@ -109,13 +110,13 @@ namespace SYTAREX.UI.Controls
 
         /// <summary>
         /// Splits total seconds for display. For example, 3725 gives 1 h, 2 min and 5 s. The hour
-        /// field is padded to ceil(log10 MaxHours) digits: with MaxHours 24 that is 2, giving
-        /// "01:02:05". With MaxHours 1 it is 0, giving "1:02:05".
+        /// field is padded to floor(log10 MaxHours) + 1 digits: with MaxHours 24 that is 2, giving
+        /// "01:02:05". With MaxHours 1 it is 1, giving "1:02:05".
         /// </summary>
         private void updateText(int time)
         {
             int hours = (int)Math.Floor((double)time / 3600);
-            int hourStringLength = (int)Math.Ceiling(Math.Log10(MaxHours));
+            int hourStringLength = (int)Math.Floor(Math.Log10(MaxHours)) + 1;
             int minutes = (int)Math.Floor((double)(time - hours * 3600) / 60);
             int seconds = time % 60;
             if (ShowSeconds)
@@ -181,16 +182,21 @@ namespace SYTAREX.UI.Controls
             {
                 byte newVal = 0;
                 if (!byte.TryParse(str, out newVal))
-                    str = "00:00:00";
+                    str = ShowSeconds ? "00:00:00" : "00:00";
                 else
-                    str = string.Format("0{0}:00:00", newVal);
+                    str = string.Format(ShowSeconds ? "0{0}:00:00" : "0{0}:00", newVal);
                 Text = str;
             }
 
             int hourStrLen = str.Length - (ShowSeconds ? 6 : 3);
-            int newHours = int.Parse(str.Substring(0, hourStrLen));
-            int newMinutes = int.Parse(str.Substring(hourStrLen + 1, 2));
-            int newSeconds = ShowSeconds ? int.Parse(str.Substring(hourStrLen + 4)) : 0;
+            int newHours, newMinutes, newSeconds = 0;
+            if (hourStrLen < 1 || !int.TryParse(str.Substring(0, hourStrLen), out newHours)
+                || !int.TryParse(str.Substring(hourStrLen + 1, 2), out newMinutes)
+                || (ShowSeconds && !int.TryParse(str.Substring(hourStrLen + 4), out newSeconds)))
+            {
+                updateText(Time);
+                return;
+            }
 
             SetValue(TimeProperty, newHours * 3600 + newMinutes * 60 + newSeconds);
 

@@ -195,7 +195,7 @@ namespace SYTAREX.UI.Controls
             // With no assembly name, the pack URI points at the application's own component.
             if (string.IsNullOrEmpty(assemblyName))
                 //current assembly
-                assemblyToGetImageFrom = string.Format("pack://application:,,,;component/{0}", path);
+                assemblyToGetImageFrom = string.Format("pack://application:,,,/{0}", path);
             else
                 //other assemblies.
                 assemblyToGetImageFrom = string.Format("pack://application:,,,/{0};component/{1}", assemblyName, path);
@@ -517,15 +517,20 @@ namespace SYTAREX.UI.Controls
                 // is read-only. The catch then parses with the culture as it is.
                 var oldSep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
                 var oldgroupSep = CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator;
-                CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator = ".";
-                // also remove group separator they might be confusing the parse 
-                CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator = ",";
-                // If Parse throws here, the separators are not restored and the retry runs with
-                // the "." and "," settings still in place.
-                System.Windows.Media.Geometry val = System.Windows.Media.Geometry.Parse(p);
-                CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator = oldSep;
-                CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator = oldgroupSep;
-                return val;
+                try
+                {
+                    CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator = ".";
+                    // also remove group separator they might be confusing the parse 
+                    CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator = ",";
+                    // If Parse throws here, the separators are restored before the retry runs.
+                    System.Windows.Media.Geometry val = System.Windows.Media.Geometry.Parse(p);
+                    return val;
+                }
+                finally
+                {
+                    CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator = oldSep;
+                    CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator = oldgroupSep;
+                }
             }
             catch
             {

@@ -35,6 +35,7 @@ namespace SYTAREX.UserViewImageGenerator
         private MainWindowViewModel mainWindowViewModel;
         private string CurrentLang;
         private List<string> Requests = new List<string>();
+        private readonly System.Threading.SemaphoreSlim processLock = new System.Threading.SemaphoreSlim(1, 1);
 
         public MainWindow()
         {
@@ -179,30 +180,45 @@ namespace SYTAREX.UserViewImageGenerator
 
         private async Task ProcessRequests(List<string> tmp)
         {
-            foreach (string request in tmp)
+            await processLock.WaitAsync();
+            try
             {
-                fileName = request;
-                int viewId = await GetViewId(fileName);
-                // A view id of 0 means the request could not be read or parsed, and no output
-                // files are written for it.
-                if (viewId == 0)
+                foreach (string request in tmp)
                 {
-                    continue;
+                    try
+                    {
+                        fileName = request;
+                        int viewId = await GetViewId(fileName);
+                        // A view id of 0 means the request could not be read or parsed, and no output
+                        // files are written for it.
+                        if (viewId == 0)
+                        {
+                            continue;
+                        }
+
+                        SetLang();
+                        // Output files sit next to the request and share its name, with the extension
+                        // swapped for .img and .items.
+                        string bmpFile = Path.GetFullPath(fileName).Replace(RequestExtension, ".img");
+                        string itemsFile = Path.GetFullPath(fileName).Replace(RequestExtension, ".items");
+
+                        await vm.LoadSpecificView(viewId);
+                        // The language is applied again after LoadSpecificView and before UpdateView, so
+                        // the culture is in force when the view is rendered.
+                        SetLang();
+                        tv.UpdateView(vm.CurrentView, vm.CurrentViewDetails);
+                        CreateItemsFile(tv.CurrentViewForm, itemsFile);
+                        CreateBitmap(tv.CurrentViewForm, bmpFile);
+                    }
+                    catch (Exception ex)
+                    {
+                        SYTAREX.Application.Helper.SytarexLogging.MainLogDebugMessage(ex.ToString());
+                    }
                 }
-
-                SetLang();
-                // Output files sit next to the request and share its name, with the extension
-                // swapped for .img and .items.
-                string bmpFile = Path.GetFullPath(fileName).Replace(RequestExtension, ".img");
-                string itemsFile = Path.GetFullPath(fileName).Replace(RequestExtension, ".items");
-
-                await vm.LoadSpecificView(viewId);
-                // The language is applied again after LoadSpecificView and before UpdateView, so
-                // the culture is in force when the view is rendered.
-                SetLang();
-                tv.UpdateView(vm.CurrentView, vm.CurrentViewDetails);
-                CreateItemsFile(tv.CurrentViewForm, itemsFile);
-                CreateBitmap(tv.CurrentViewForm, bmpFile);
+            }
+            finally
+            {
+                processLock.Release();
             }
         }
 

@@ -39,7 +39,7 @@ namespace ElreLio.AppLogic
                 // Ajax callers get a JSON body with Success set to true and the message in
                 // ErrorMessage, not an HTTP error status. The other error replies here share this
                 // shape.
-                return Json(new { Success = true, ErrorMessage = errMsg });
+                return Json(new { Success = true, ErrorMessage = errMsg }, JsonRequestBehavior.AllowGet);
             }
             else
             {

@@ -94,7 +94,7 @@ namespace ElreLio
             var consumerPointsInfo = cps.Select(cp => WDBuildInfo.GetConsumerPointInfo(utc, cp, mlDic, this)).ToList();
             consumerPointsInfo = new List<ConsumerPointInfo>(consumerPointsInfo.OrderBy(cp => cp.Id));
 
-            var mlcpDic = consumerPointsInfo.Where(cp => cp.MainLine != null).ToDictionary(cp => cp.MainLine.Id, cp => cp);
+            var mlcpDic = consumerPointsInfo.Where(cp => cp.MainLine != null).GroupBy(cp => cp.MainLine.Id).ToDictionary(g => g.Key, g => g.First());
 
             var distNodesInfo = distNodes.Where(dn => dn != null).Select(dn => WDBuildInfo.GetDistNodeInfo(utc, dn, this)).ToList();
             var waterSourcesInfo = waterSources.Where(ws => ws != null).Select(ws => WDBuildInfo.GetWaterSourceInfo(utc, ws, wtDic, coins, this)).ToList();
@@ -391,6 +391,11 @@ namespace ElreLio
             if (newStatus == 1)
             {
                 await doMainLine.RunMainLine(mainLineId, false, 0);
+            }
+
+            if (doMainLine.ErrorCode != SytarexServerErrorCodes.NoError)
+            {
+                return InternalServerError(new ApplicationException(doMainLine.ErrorMessage));
             }
 
             return Ok();

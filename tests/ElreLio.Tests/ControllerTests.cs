@@ -140,6 +140,21 @@ namespace ElreLio.Tests
         }
 
         [Fact]
+        public async Task AnalogOutputValue_OfAUserWhoCannotOperateIt_IsRefusedAndNotWritten()
+        {
+            server.Answer<IAOService>((op, request) => Task.FromResult(new AOResponse
+            {
+                AOs = op == "GetData" ? new List<AO> { new AO { Id = 4, Name = "Dosing", FieldUnitId = 1, IOSample = new IOSample { ScaledMaximumRange = 100 } } } : null
+            }));
+            var outputs = site.Open(new AnalogOutputController(), "http://localhost/AnalogOutput/SetValue/4", "ana");
+
+            var result = await outputs.SetValue(4, 50f);
+
+            Assert.Equal(IccDictionary.NoAuthorityForTheOperation, Assert.IsType<HttpNotFoundResult>(result).StatusDescription);
+            Assert.DoesNotContain(server.Calls, c => c.Key == "IAOService.SetValue");
+        }
+
+        [Fact]
         public async Task WeatherStationDetails_OfAMissingStation_IsNotFound()
         {
             server.Answer<IWeatherStationService>((op, request) => Task.FromResult(new WeatherStationResponse { WeatherStations = new List<WeatherStation>() }));

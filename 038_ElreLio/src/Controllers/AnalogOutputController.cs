@@ -258,9 +258,14 @@ namespace ElreLio.Controllers
                     return HttpNotFound("Invalid Value");
             }
 
-            // The model is prepared but not used before the value is written.
+            // The model is prepared so operate rights are checked before the value is written.
             var model = new AnalogOutputModel(ao, null, UtcOffset);
+            model.User = CurrentUser;
+            model.PhysicalConnection = await ElreLioUtils.FillPhysicalConnectionStr(ao.FieldUnitId, ao.PhysicalConnectionType, ao.IOModuleId, ao.IOModuleChannel);
             await model.PrepareAlldata(ao);
+
+            if (!model.CanOperate)
+                return UserNotAuthorized();
 
             await aoService.SetValue(id, value);
 

@@ -37,7 +37,7 @@ namespace ElreLio.Controllers
 
             // Any service error gives an empty JSON result instead of the page.
             if (dbSal.ErrorCode != 0)
-                return new JsonResult();
+                return new JsonResult { JsonRequestBehavior = JsonRequestBehavior.AllowGet };
 
             var fieldUnitsMap =
                 new Dictionary<int, FldUnitViewLookupData>();
@@ -83,7 +83,7 @@ namespace ElreLio.Controllers
                 // An empty result is returned when no summary applies, for example when no
                 // ALL_MODULES record exists for a non-supervisor.
                 if (subSystem == null)
-                    return new JsonResult();
+                    return new JsonResult { JsonRequestBehavior = JsonRequestBehavior.AllowGet };
 
                 model = new DashboardModel(subSystem, IccDictionary.EntireSystem, string.Empty, project);
             }
@@ -95,7 +95,7 @@ namespace ElreLio.Controllers
                 subSystem = subSystems.FirstOrDefault();
 
                 if (subSystem == null)
-                    return new JsonResult();
+                    return new JsonResult { JsonRequestBehavior = JsonRequestBehavior.AllowGet };
 
                 // Name and description stay empty when the id is missing from the lookup map.
                 if (subSystem.SubSystemType == (int) IccEntityType.FieldUnit && fieldUnitsMap.ContainsKey(subSystem.SubSystemId))

@@ -237,6 +237,8 @@ namespace ElreLio.Controllers
 
             return PartialView("EventLogView", model);
         }
+        [HttpPost()]
+        [ValidateAntiForgeryToken()]
         public virtual async Task<ActionResult> AckEvents()
         {
             if (!await LoginUser())
@@ -279,6 +281,8 @@ namespace ElreLio.Controllers
             model = await GetModel(id);
             return PartialView("EventLogView", model);
         }
+        [HttpPost()]
+        [ValidateAntiForgeryToken()]
         public virtual async Task<ActionResult> ClearAlarms()
         {
             if (!await LoginUser())

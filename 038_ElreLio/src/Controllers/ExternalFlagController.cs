@@ -124,9 +124,11 @@ namespace ElreLio.Controllers
             if (!await LoginUser()) return UserNotAuthenticate();
 
             // Get session data
-            var results = await (Session["ExternalFlagsTask"] as Task<List<ExternalFlagModel>>);
+            var resultsTask = Session["ExternalFlagsTask"] as Task<List<ExternalFlagModel>>;
             // No stored task, or a task of another type, makes the "as" cast produce null.
-            // Awaiting that null throws before this check is reached.
+            // That null is checked here before anything is awaited.
+            if (resultsTask == null) return null;
+            var results = await resultsTask;
             if (results == null) return null;
 
             // Project into a new structure with client required values (image and text)

@@ -155,6 +155,22 @@ namespace ElreLio.Tests
         }
 
         [Fact]
+        public async Task FertPumpAlarm_OfAUserWhoCannotOperateThePump_IsRefusedAndNotCleared()
+        {
+            server.Answer<IFertPumpService>((op, request) => Task.FromResult(new FertPumpResponse
+            {
+                FertPumps = op == "GetData" ? new List<FertPump> { new FertPump { Id = 3, Name = "Acid", FieldUnitID = 1, OutputID = 8 } } : null
+            }));
+            server.Answer<IDOValveService>((op, request) => Task.FromResult(new DOValveResponse { DOValves = new List<DOValve> { new DOValve { Id = 8, Name = "Acid valve" } } }));
+            var pumps = site.Open(new FertPumpController(), "http://localhost/FertPump/ClearFertPumpAlarm/3", "ana");
+
+            var result = await pumps.ClearFertPumpAlarm(3);
+
+            Assert.Equal(true, Get(((JsonResult)result).Data, "error"));
+            Assert.DoesNotContain(server.Calls, c => c.Key == "IFertPumpService.ClearAlarm");
+        }
+
+        [Fact]
         public async Task WeatherStationDetails_OfAMissingStation_IsNotFound()
         {
             server.Answer<IWeatherStationService>((op, request) => Task.FromResult(new WeatherStationResponse { WeatherStations = new List<WeatherStation>() }));

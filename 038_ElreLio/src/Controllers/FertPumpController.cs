@@ -31,7 +31,7 @@ namespace ElreLio.Controllers
             if (!await LoginUser())
                 return UserNotAuthenticate();
             var filters = new List<int>();
-            var arrStatus = status.Split(',');
+            var arrStatus = (status ?? "").Split(',');
             foreach (var strStatus in arrStatus)
             {
                 var st = 0;
@@ -260,16 +260,16 @@ namespace ElreLio.Controllers
                 return UserNotAuthenticate();
             var service = new FertPumpSAL();
             service.SpecialUserId = UserId;
-            await service.ResetAlarmFertPump(id);
-            var error = ServiceError(service);
-            if (error != null)
-                return error;
             var fertPump = await GetModel(id);
             fertPump.User = CurrentUser;
             if (!fertPump.CanOperate)
             {//If the user don´t have right show this message
                 return Json(new { error = true, msg = SYTAREX.Resources.IccDictionary.NoAuthorityForTheOperation });
             }
+            await service.ResetAlarmFertPump(id);
+            var error = ServiceError(service);
+            if (error != null)
+                return error;
             return Json(new { });
         }
         [HttpPost]

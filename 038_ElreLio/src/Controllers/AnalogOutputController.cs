@@ -364,6 +364,13 @@ namespace ElreLio.Controllers
             if (ao == null)
                 return Json(new { isExcepted = true });
 
+            var model = new AnalogOutputModel(ao, null, UtcOffset);
+            model.User = CurrentUser;
+            model.PhysicalConnection = await ElreLioUtils.FillPhysicalConnectionStr(ao.FieldUnitId, ao.PhysicalConnectionType, ao.IOModuleId, ao.IOModuleChannel);
+            await model.PrepareAlldata(ao);
+            if (!model.CanOperate)
+                return UserNotAuthorized();
+
             var aos = new ChangeTrackingCollection<AO>(new List<AO> { ao }, false);
 
             // Only latitude and longitude are saved; accuracy is not stored.

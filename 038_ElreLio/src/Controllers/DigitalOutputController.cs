@@ -678,6 +678,14 @@ namespace ElreLio.Controllers
             if (v == null)
                 return this.Json(new { error = true });
 
+            var fu = await new SYTAREX.Application.FieldUnitSAL().GetById(v.FieldUnitId, false, false);
+            var model = new DigitalOutputModel(v, fu, this.UtcOffset);
+            model.PhysicalConnection = await ElreLioUtils.FillPhysicalConnectionStr(v.FieldUnitId, v.PhysicalConnectionType, v.IOModuleId, v.IOModuleChannel);
+            model.User = this.CurrentUser;
+            await model.PrepareAllData(v);
+            if (!model.CanOperate)
+                return this.Json(new { error = true });
+
             // The valve is wrapped in a change tracking collection before its properties change so
             // the edits are tracked for Save; the collection itself is not kept.
             new ChangeTrackingCollection<DOValve>(new List<DOValve> { v }, false);

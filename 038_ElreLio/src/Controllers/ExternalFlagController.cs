@@ -390,6 +390,9 @@ namespace ElreLio.Controllers
             var service = new ExternalFlagSAL { SpecialUserId = UserId };
             var ef = await service.Get(id);
             if (ef == null) return Json(new { Error = true });
+            var flagModel = new ExternalFlagModel(ef, null, UtcOffset);
+            flagModel.User = this.CurrentUser;
+            if (!flagModel.CanOperate) return UserNotAuthorized();
 
             // Save data
             var flags = new ChangeTrackingCollection<ExternalFlag>(new List<ExternalFlag> { ef }, false);

@@ -283,6 +283,10 @@ namespace ElreLio.Controllers
             var fertPump = await service.Get(id);
             if (fertPump == null)
                 return Json(new { notexist = true });
+            var fertPumpModel = await GetModel(id);
+            fertPumpModel.User = CurrentUser;
+            if (!fertPumpModel.CanOperate)
+                return Json(new { error = true, msg = SYTAREX.Resources.IccDictionary.NoAuthorityForTheOperation });
             var fertPumps = new ChangeTrackingCollection<FertPump>(new List<FertPump>() { fertPump });
             fertPump.Latitude = latitude;
             fertPump.Longitude = longitude;

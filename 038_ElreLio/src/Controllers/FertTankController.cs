@@ -270,6 +270,11 @@ namespace ElreLio.Controllers
             var ft = await service.Get(id, false);
             if (ft == null) return Json(new { isError = true });
 
+            var ftm = await GetModel(ft, service);
+            ftm.User = CurrentUser;
+            if (!ftm.CanOperate)
+                return Json(new { isError = true, errorMessage = IccDictionary.NoAuthorityForTheOperation });
+
             //Update data
             var fts = new TrackableEntities.Client.ChangeTrackingCollection<SYTAREX.Domain.FertTank>(new List<SYTAREX.Domain.FertTank>() { ft }, false);
             ft.Latitude = latitude;

@@ -579,6 +579,10 @@ namespace ElreLio.Controllers
 			var mainLine = await service.Get(id);
 			if (mainLine == null) return Json(new { error = true });
 
+			var model = await GetModel(id);
+			model.User = CurrentUser;
+			if (!model.CanOperate) return GetErrorResult(IccDictionary.NoAuthorityForTheOperation);
+
 			// Wrapping the entity before changing it starts change tracking, so the new
 			// coordinates are recorded as modifications for the save; accuracy is accepted but not
 			// stored.

@@ -116,6 +116,7 @@ namespace ElreLio.Controllers
                 // The model is built with detailed set to false, so the list never carries the
                 // per-module hardware data.
                 var fum = await GetModel(fu, service);
+                if (fum == null) continue;
                 fum.User = CurrentUser;
                 fieldUnits.Add(fum);
             }

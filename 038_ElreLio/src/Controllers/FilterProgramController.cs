@@ -229,7 +229,11 @@ namespace ElreLio.Controllers
                             await model.PrepareAllData(meter, DPInput, valvesList, valveToClose, mainline, doLkpList);
                         }
                     }
+                    else
+                        await model.PrepareAllData(null, DPInput, valvesList, valveToClose, mainline, doLkpList);
                 }
+                else
+                    await model.PrepareAllData(null, DPInput, valvesList, valveToClose, null, null);
             }
             else            
                 await model.PrepareAllData(null, DPInput, valvesList, valveToClose, null, null);
@@ -354,6 +358,13 @@ namespace ElreLio.Controllers
             var fp = await serv.Get(id);
             if (fp == null)
                 return Json(new { noData = true });
+
+            FilterProgramModel fpModel = await GetModel(id);
+            if (fpModel == null)
+                return Json(new { noData = true });
+            fpModel.User = CurrentUser;
+            if (!fpModel.CanEdit)
+                return UserNotAuthorized();
 
             var trackableFP = new TrackableEntities.Client.ChangeTrackingCollection<FilterProgram>(new List<FilterProgram> { fp }, false);
             fp.Latitude = latitude;

@@ -7,6 +7,7 @@ using System.Web.Mvc;
 using System.Web.Security;
 using ElreLio.Controllers;
 using ElreLio.Models;
+using SYTAREX.Application;
 using SYTAREX.Common;
 using SYTAREX.Domain;
 using SYTAREX.Resources;
@@ -168,6 +169,27 @@ namespace ElreLio.Tests
 
             Assert.Equal(true, Get(((JsonResult)result).Data, "error"));
             Assert.DoesNotContain(server.Calls, c => c.Key == "IFertPumpService.ClearAlarm");
+        }
+
+        [Fact]
+        public async Task MapMainLines_WithoutAZoomOfTheirOwnOrOfTheProject_TakeTheBuiltInZoom()
+        {
+            server.Answer<IMainLineService>((op, request) => Task.FromResult(new MainLineResponse
+            {
+                MainLines = new List<MainLine> { new MainLine { Id = 2, Name = "South", FieldUnitId = 1, Latitude = 32.2, Longitude = 34.9 } },
+                Meter_Lookup = new List<MeterLookupData>(),
+                VirtualMeter_Lookup = new List<MeterLookupData>()
+            }));
+            server.Answer<IFieldUnitService>((op, request) => Task.FromResult(new FieldUnitResponse
+            {
+                FieldUnits = new List<FieldUnit> { new FieldUnit { Id = 1, Name = "FU1" } },
+                LookupDataList = new List<LookupData>()
+            }));
+            var map = site.Open(new GISController(), "http://localhost/GIS/GetUserMainLines", "ana");
+
+            var rows = (IEnumerable)Get(((JsonResult)await map.GetUserMainLines()).Data, "rows");
+
+            Assert.Equal(GIS_BL.GetDefaultZoom(IccEntityType.MainLine), ((GISController.GISElement)Assert.Single(rows.Cast<object>())).Zoom);
         }
 
         [Fact]

@@ -291,9 +291,9 @@ namespace ElreLio.Controllers
                     devInfo.Description = iElement.Description ?? string.Empty;
                     devInfo.Latitude = iGISElement.Latitude ?? 0;
                     devInfo.Longitude = iGISElement.Longitude ?? 0;
-                    // A null element zoom falls back to defaultZoomMap[k], so the map must hold an
-                    // entry for this type whenever includePresetData is set and the zoom is null.
-                    devInfo.Zoom = iGISElement.Zoom ?? defaultZoomMap[k];
+                    // A null element zoom falls back to defaultZoomMap[k], or to GIS_BL's built-in
+                    // default when the map holds no entry for this type.
+                    devInfo.Zoom = iGISElement.Zoom ?? (defaultZoomMap != null && defaultZoomMap.TryGetValue(k, out var mapZoom) ? mapZoom : GIS_BL.GetDefaultZoom(k));
                 }
             }
 

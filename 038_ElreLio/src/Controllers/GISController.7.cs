@@ -225,9 +225,9 @@ namespace ElreLio.Controllers
 				if (ml != null)
 				{
 					// Fert1..Fert4 are pump ids on the main line, with 0 meaning none. The
-					// water-time, unit and quantity variables are reused, so a pump without a
-					// meter keeps the previous row's quantity and unit. Example: water at 12.5 m3
-					// followed by a meterless Fert1 shows that same volume under Fert1.
+					// water-time, unit and quantity variables are reused, with the quantity
+					// cleared for each pump. Example: water at 12.5 m3 followed by a meterless
+					// Fert1 shows only the time under Fert1.
 					if (ml.Fert1 > 0)
 					{
 						fertPump = doVAL.FertPumpsLookup.Where(l => l.Id == ml.Fert1).FirstOrDefault();
@@ -235,6 +235,7 @@ namespace ElreLio.Controllers
 						if (fertPump != null)
 						{
 							waterTime = Utilities.GetFormattedTimeDuration(doValve.ValveAccumulation.Fert1Time);
+							waterQuantity = null;
 
 							if (fertPump.MeterID > 0)
 							{
@@ -266,6 +267,7 @@ namespace ElreLio.Controllers
 						if (fertPump != null)
 						{
 							waterTime = Utilities.GetFormattedTimeDuration(doValve.ValveAccumulation.Fert2Time);
+							waterQuantity = null;
 
 							if (fertPump.MeterID > 0)
 							{
@@ -297,6 +299,7 @@ namespace ElreLio.Controllers
 						if (fertPump != null)
 						{
 							waterTime = Utilities.GetFormattedTimeDuration(doValve.ValveAccumulation.Fert3Time);
+							waterQuantity = null;
 
 							if (fertPump.MeterID > 0)
 							{
@@ -328,6 +331,7 @@ namespace ElreLio.Controllers
 						if (fertPump != null)
 						{
 							waterTime = Utilities.GetFormattedTimeDuration(doValve.ValveAccumulation.Fert4Time);
+							waterQuantity = null;
 
 							if (fertPump.MeterID > 0)
 							{

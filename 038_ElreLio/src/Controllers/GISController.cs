@@ -18,12 +18,16 @@ namespace ElreLio.Controllers
     /// instance. The constructor starts it on the first construction and again whenever it is null.
     /// </summary>
     private static RealTimeData realTimeData;
+    private static readonly object realTimeDataLock = new object();
     public GISController() 
     {
-      if (realTimeData == null)
+      lock (realTimeDataLock)
       {
-        realTimeData = new RealTimeData();
-        realTimeData.Start();
+        if (realTimeData == null)
+        {
+          realTimeData = new RealTimeData();
+          realTimeData.Start();
+        }
       }
     }
 
@@ -80,13 +84,18 @@ namespace ElreLio.Controllers
 
       Project project = ProjectBL.GetProject();
       // The shared live-data store is rebuilt when its timestamp is newer than the project's
-      // timestamp. The old instance is disposed before a new one is created and started.
-      if (realTimeData != null && realTimeData.TimeStamp > ProjectBL.ProjectTimeStamp)
+      // timestamp. The new instance is started and put in place before the old one is disposed,
+      // so other requests never find the store null.
+      lock (realTimeDataLock)
       {
-        realTimeData.Dispose();
-        realTimeData = null;
-        realTimeData = new RealTimeData();
-        realTimeData.Start();
+        if (realTimeData != null && realTimeData.TimeStamp > ProjectBL.ProjectTimeStamp)
+        {
+          var oldRealTimeData = realTimeData;
+          var newRealTimeData = new RealTimeData();
+          newRealTimeData.Start();
+          realTimeData = newRealTimeData;
+          oldRealTimeData.Dispose();
+        }
       }
       UserSAL service = new UserSAL();
       // A call to the user service is given up after 15 seconds.

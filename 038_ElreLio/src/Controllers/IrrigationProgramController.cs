@@ -364,9 +364,9 @@ namespace ElreLio.Controllers
                         if (pf.FertPumpId > 0)
                         {
                             fertPump = service.FertPump_Lookup.Where(f => f.Id == pf.FertPumpId).FirstOrDefault();
-                            if (fertPump == null)
-                                continue;
                         }
+                        if (fertPump == null)
+                            continue;
                         fertPumpList.Add(fertPump);
                     }
                 }
@@ -479,9 +479,10 @@ namespace ElreLio.Controllers
                         if (pf.FertPumpId > 0)
                         {
                             fertPump = service.FertPump_Lookup.Where(f => f.Id == pf.FertPumpId).FirstOrDefault();
-                            if (fertPump == null)
-                                continue;
                         }
+                        // A fert line without a pump, or with one missing from the lookup, has no model.
+                        if (fertPump == null)
+                            continue;
 
                         var fertPumpModel = new FertPumpModel(fertPump, programModel.FieldUnit, utcOffset);
 

@@ -51,7 +51,7 @@ namespace ElreLio.Controllers
             var filters = new List<int>();
             // An empty status splits into one empty string, which fails TryParse, so no filter is
             // added. Zero, negative and unknown codes are dropped as well.
-            foreach (var idString in status.Split(','))
+            foreach (var idString in (status ?? "").Split(','))
             {
                 var id = 0;
                 if (int.TryParse(idString, out id) && id > 0)

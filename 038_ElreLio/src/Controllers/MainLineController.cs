@@ -484,6 +484,8 @@ namespace ElreLio.Controllers
 
 			// Loads the full model only to check whether the current user may operate this line.
 			var model = await GetModel(id);
+			if (model == null)
+				return HttpNotFound(string.Format("No data for id={0}", id));
 			model.User = CurrentUser;
 			if (!model.CanOperate) return GetErrorResult(IccDictionary.NoAuthorityForTheOperation);
 
@@ -504,6 +506,8 @@ namespace ElreLio.Controllers
 			if (!await LoginUser()) return UserNotAuthenticate();
 
 			var model = await GetModel(id);
+			if (model == null)
+				return HttpNotFound(string.Format("No data for id={0}", id));
 			model.User = CurrentUser;
 			if (!model.CanOperate) return GetErrorResult(IccDictionary.NoAuthorityForTheOperation);
 
@@ -522,6 +526,8 @@ namespace ElreLio.Controllers
 		{
 			if (!await LoginUser()) return UserNotAuthenticate();
 			var model = await GetModel(id);
+			if (model == null)
+				return HttpNotFound(string.Format("No data for id={0}", id));
 			model.User = CurrentUser;
 			if (!model.CanOperate) return GetErrorResult(IccDictionary.NoAuthorityForTheOperation);
 

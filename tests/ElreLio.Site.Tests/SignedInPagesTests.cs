@@ -100,8 +100,8 @@ namespace ElreLio.Site.Tests
             Assert.Equal("Pump station", view.Name);
             Assert.Equal(new[] { "Door", "Tank full" }, view.SideView.Select(v => v.Name));
             Assert.Equal(new[] { "Valve 1", "Valve 2" }, view.ChildView.Select(v => v.Name));
-            Assert.EndsWith("base64," + ViewImage, (string)Get(image, "ImageSrc"));
-            Assert.Equal(ViewItems, Get(image, "UserViewImageItems"));
+            Assert.EndsWith("base64," + ViewImage, (string)Get(((JsonResult)image).Data, "ImageSrc"));
+            Assert.Equal(ViewItems, Get(((JsonResult)image).Data, "UserViewImageItems"));
             Assert.Equal("No data for id=2", Assert.IsType<HttpNotFoundResult>(missing).StatusDescription);
         }
     }

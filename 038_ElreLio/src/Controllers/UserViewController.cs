@@ -116,7 +116,7 @@ namespace ElreLio.Controllers
                 return result;
             }
 
-            return new {  ImageSrc = model.ImageSrc , UserViewImageItems = model.UserViewImageItems };
+            return Json(new {  ImageSrc = model.ImageSrc , UserViewImageItems = model.UserViewImageItems }, JsonRequestBehavior.AllowGet);
         }
     }
 }

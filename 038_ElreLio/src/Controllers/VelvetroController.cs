@@ -123,9 +123,10 @@ namespace ElreLio.Controllers
             if (!await LoginUser()) return UserNotAuthenticate();
 
             // Get session data
-            var results = await(Session["IntracsTask"] as Task<List<VelvetroModel>>);
-            // A missing session entry makes the cast give null, and awaiting null throws before
-            // this check is reached.
+            var intracsTask = Session["IntracsTask"] as Task<List<VelvetroModel>>;
+            // A missing session entry makes the cast give null, so nothing is awaited.
+            if (intracsTask == null) return null;
+            var results = await intracsTask;
             if (results == null) return null;
 
             // Project into a new structure with client required values (image and text)

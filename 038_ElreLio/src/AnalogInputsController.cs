@@ -153,6 +153,7 @@ namespace ElreLio
                     return InternalServerError(new ApplicationException(aisSal.ErrorMessage));
                 if (ais == null)
                     return InternalServerError(new ApplicationException("Cannot get analog inputs data"));
+                ais.RemoveAll(ai => GetAccessType(ai) == Role.AccessType.None);
             }
 
             foreach (AI ai in ais)

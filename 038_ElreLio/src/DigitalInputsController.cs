@@ -177,6 +177,8 @@ namespace ElreLio
                 {
                     return InternalServerError(new ApplicationException("Cannot get digital inputs data"));
                 }
+
+                dis.RemoveAll(di => GetAccessType(di) == Role.AccessType.None);
             }
 
             foreach (var di in dis)

@@ -198,6 +198,8 @@ namespace ElreLio
                 {
                     return InternalServerError(new ApplicationException("Cannot get main line data"));
                 }
+
+                mls.RemoveAll(line => GetAccessType(line) == Role.AccessType.None);
             }
 
             foreach (var m in mls)

@@ -198,6 +198,9 @@ namespace ElreLio
                 {
                     return InternalServerError(new ApplicationException("Cannot get meters data"));
                 }
+
+                //Remove any meter the user has no permission
+                meters.RemoveAll(m => GetAccessType(m) == SYTAREX.Domain.Role.AccessType.None);
             }
 
             //Get related field units

@@ -26,8 +26,8 @@ namespace ElreLio.Models
                 #region Latitude && Longitude
 
                 // Only one of the two has value or both have value
-                double uLat = user.Latitude ?? 0;
-                double uLong = user.Longitude ?? 0;
+                double uLat = user.Latitude ?? lat;
+                double uLong = user.Longitude ?? lng;
                 // 0 on both axes counts as no user position, so a user placed exactly at 0,0 keeps
                 // the project position.
                 if (uLat != 0 || uLong != 0)

@@ -1897,7 +1897,7 @@ namespace ElreLio.Models
             Unit u = await ElreLioUtils.GetUnit(ValueUnit);
             if (u == null)
                 return string.Empty;
-            return Utilities.GetFormattedValue(UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.Liter), u, WaterDebtQuantity), ValueDecimalPlaces, u.Abbreviation);
+            return Utilities.GetFormattedValue(WaterDebtQuantity, ValueDecimalPlaces, u.Abbreviation);
         }
 
         public string FormattedStatus { get; set; }

@@ -36,5 +36,13 @@ namespace ElreLio.Tests
             Assert.Equal(11, Assert.Single(model.AIs).Value.Id);
             Assert.Equal(12, Assert.Single(model.AOs).Value.Id);
         }
+
+        [Fact]
+        public void LocalModule_OfAFieldUnitWithoutAType_TakesTheXlinkIcon()
+        {
+            var module = new LocalModuleModel(new IOModuleLookupData { Id = 3, Name = "M3", FieldUnitId = 1 }, new FieldUnit { Id = 1, Name = "FU1" }, 0);
+
+            Assert.Equal("xl_c", module.StatusImage);
+        }
     }
 }

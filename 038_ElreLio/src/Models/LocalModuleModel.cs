@@ -87,7 +87,7 @@ namespace ElreLio.Models
             StringBuilder sb = new StringBuilder();
             // Unknown field unit types fall back to the Xlink prefix, matching the default used in
             // GetEntityLink.
-            switch ((SlotType) FieldUnit.FieldUnitTypeId)
+            switch ((SlotType) (FieldUnit.FieldUnitTypeId ?? (int)SlotType.Xlink))
             {
                 case SlotType.edgeLink:
                     sb.Append("edge_");

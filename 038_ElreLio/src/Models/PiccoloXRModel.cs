@@ -658,9 +658,9 @@ namespace ElreLio.Models
                     }
 
                     AnalogOutputModel ao = new AnalogOutputModel(item, this.FieldUnit, this.utcOffset);
-                    if (!this.AIs.ContainsKey(item.IOModuleChannel))
+                    if (!this.AOs.ContainsKey(item.IOModuleChannel))
                     {
-                        this.AIs.Add(item.IOModuleChannel, ao.GetEntityLink());
+                        this.AOs.Add(item.IOModuleChannel, ao.GetEntityLink());
                     }
                 }
             }

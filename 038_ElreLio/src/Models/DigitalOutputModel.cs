@@ -93,7 +93,7 @@ namespace ElreLio.Models
                         InrushTime = SytarexDictionary.SrcDec_NoData;
                     else
                         InrushTime = string.Format("{0:##0} ms", solDiagInfo.InrushTime);
-                    DiagLastUpdate = SYTAREX.Common.Utilities.GetFormattedDateTime(solDiagInfo.LastUpdate);
+                    DiagLastUpdate = SYTAREX.Common.Utilities.GetFormattedDateTime(solDiagInfo.LastUpdate, this.utcOffset);
                 }
 
                 // Auto-detection of solenoid parameters is offered only for decoder outputs whose

@@ -78,7 +78,7 @@ namespace ElreLio.Models
                 if (diagInfo.LastUpdate != null)
                 {
                     LastSample = ElreLioUtils.GetSortedDatetime(diagInfo.LastUpdate, this.utcOffset);
-                    LastSampleStr = Utilities.GetFormattedDateTime(diagInfo.LastUpdate);
+                    LastSampleStr = Utilities.GetFormattedDateTime(diagInfo.LastUpdate, this.utcOffset);
                 }
             }
             

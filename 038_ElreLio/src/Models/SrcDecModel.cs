@@ -56,9 +56,7 @@ namespace ElreLio.Models
 				Voltage = string.Format("{0:##0.0#} Volt", diagInfo.Voltage);
 				Leak = string.Format("{0:##0.0#} mA", diagInfo.Leak);
 				LastSample = ElreLioUtils.GetSortedDatetime(diagInfo.LastUpdate, this.utcOffset);
-				// This sample time is formatted without utcOffset, unlike LastSample on the line
-				// above it.
-				LastSampleStr = Utilities.GetFormattedDateTime(diagInfo.LastUpdate);
+				LastSampleStr = Utilities.GetFormattedDateTime(diagInfo.LastUpdate, this.utcOffset);
 			}
 		}
 		/// <summary>

@@ -534,8 +534,7 @@ namespace ElreLio.Models
                     }
                 }
             }
-            // Analog inputs are added before the analog output loop below, which also writes into
-            // AIs. On a shared channel, the input entry is kept.
+            // Analog inputs are added to AIs here, and analog outputs to AOs in the loop below.
             if (ais != null)
             {
                 foreach(var ai in ais)
@@ -557,9 +556,9 @@ namespace ElreLio.Models
                     if (ao.IOModuleId == scorpio.Id)
                     {
                         AnalogOutputModel m = new AnalogOutputModel(ao, FieldUnit, utcOffset);
-                        if (!AIs.ContainsKey(ao.IOModuleChannel))
+                        if (!AOs.ContainsKey(ao.IOModuleChannel))
                         {
-                            AIs.Add(ao.IOModuleChannel, m.GetEntityLink());
+                            AOs.Add(ao.IOModuleChannel, m.GetEntityLink());
                         }
                     }
                 }

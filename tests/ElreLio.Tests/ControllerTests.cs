@@ -81,6 +81,19 @@ namespace ElreLio.Tests
         }
 
         [Fact]
+        public async Task SignIn_WithTheRightPasswordAndAWrongSecondCode_LeavesNoSignInCookie()
+        {
+            server.Answer<IUserService>((op, request) => Task.FromResult(op == "Login"
+                ? new UserResponse { LoginStatus = (int)LoginStatus.InvalidSecondCodeEntered }
+                : new UserResponse { Users = new List<User> { ana } }));
+            var account = site.Open(new AccountController(), "http://localhost/Account/Login");
+
+            await account.Login(new LoginModel { UserName = "ana", Password = "right", SecondCode = "000000" }, "/Home");
+
+            Assert.DoesNotContain(FormsAuthentication.FormsCookieName, site.Context.Response.Cookies.AllKeys);
+        }
+
+        [Fact]
         public void AdminSignIn_TakesTheLoginFromTheSettings_AndItsTicketOpensTheAdminPages()
         {
             var account = site.Open(new AccountController(), "http://localhost/Account/LoginAsAdmin");

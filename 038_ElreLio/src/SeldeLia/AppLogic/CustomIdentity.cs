@@ -35,7 +35,7 @@ namespace SeldeLia.AppLogic
                         var u1 = await userService.Get(userName);
                         if (u1 != null)
                         {
-                            user.IsAuthenticated = true;
+                            user.IsAuthenticated = false;
                             user.Name = userName;
                         }
                         

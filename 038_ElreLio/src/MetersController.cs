@@ -236,7 +236,7 @@ namespace ElreLio
                     Accumulator = m.Accumulator,
                     Flow = m.Flow,
                     HasCommFailureWithMeter = MeterBL.HasCommFail(m.StatusBits),
-                    HasCommFailureWithFieldUnit = (mapFieldUnits[m.FieldUnitId].CommFailureSince ?? DateTime.MinValue).Year > 2010
+                    HasCommFailureWithFieldUnit = mapFieldUnits[m.FieldUnitId] != null && (mapFieldUnits[m.FieldUnitId].CommFailureSince ?? DateTime.MinValue).Year > 2010
                     };
                 txr.Data.Add(rowdata);
             }

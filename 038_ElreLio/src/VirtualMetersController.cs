@@ -169,7 +169,7 @@ namespace ElreLio
 					LastSampleTime = Common.GetDateTime(m.LastSample, utc, false), /** Current timestamp if utc = true, or server's localtime if utc = false. **/
 					Accumulator = m.Accumulator,
 					Flow = m.Flow,
-					HasCommFailureWithFieldUnit = mapFieldUnits[m.FieldUnitId].CommFailureSince.GetValueOrDefault(DateTime.MinValue).Year > 2010,
+					HasCommFailureWithFieldUnit = mapFieldUnits[m.FieldUnitId] != null && mapFieldUnits[m.FieldUnitId].CommFailureSince.GetValueOrDefault(DateTime.MinValue).Year > 2010,
 				});
 			}
 

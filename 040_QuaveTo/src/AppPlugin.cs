@@ -846,8 +846,7 @@ namespace QuaveTo
 
         private static long lastCheckUserInConfigFile = 0;
         /// <summary>
-        /// These hold the credentials last accepted by the backend. The helper's GetOpcParameters
-        /// may also fill them directly.
+        /// These hold the credentials last accepted by the backend.
         /// </summary>
         private static string userLogin = "";
         private static string userPassword = "";
@@ -868,9 +867,8 @@ namespace QuaveTo
             password = string.Empty;
             serverAddress = string.Empty;
             serverListeningPort = 8090;
-            // When the helper supplies parameters, the defaults returned here are not overwritten,
-            // so the login stays "opcuser" and the password empty.
-            if (SYTAREX.OPC.Helper.Helper.GetOpcParameters(ref serverAddress, ref serverListeningPort, ref userLogin, ref userPassword))
+            // When the helper supplies parameters, its login and password are returned here.
+            if (SYTAREX.OPC.Helper.Helper.GetOpcParameters(ref serverAddress, ref serverListeningPort, ref login, ref password))
             {
                 return Util.S_OK;
             }

@@ -23,12 +23,19 @@ namespace QuaveTo.Tests
         private readonly ServerFake server = new ServerFake();
         private readonly List<KeyValuePair<string, DOValveRequest>> valveCalls = new List<KeyValuePair<string, DOValveRequest>>();
         private bool licensed = true;
+        // Sign-ins of the whole run: the plug-in tries one at its first call, then at most every 5 s.
+        private static readonly List<string> logins = new List<string>();
 
         public AddressSpaceTests()
         {
             // Nothing listens here: the dispatcher subscription fails at once and stays off.
             ServiceHelper.ServiceURI = "net.tcp://localhost:1/NewSytarex/";
-            server.Serve<IUserService>((op, request) => Task.FromResult<UserResponse>(null))
+            server.Serve<IUserService>((op, request) =>
+                {
+                    lock (logins)
+                        logins.Add(((UserRequest)request).SelectLogin + "/" + ((UserRequest)request).NewPassword);
+                    return Task.FromResult<UserResponse>(null);
+                })
                 .Serve<IProjectService>((op, request) => Task.FromResult(new ProjectResponse { Project = new Project { Id = 1, WaterQuantityUnit = 42 }, LicenseHasOPC = licensed }))
                 .Serve<IUnitService>((op, request) => Task.FromResult(new UnitResponse { Units = new List<Unit> { new Unit { Id = 42, Name = "Cubic meter", Abbreviation = "m3", A = 1 } } }))
                 .Serve<IFieldUnitService>((op, request) => Task.FromResult(new FieldUnitResponse
@@ -85,6 +92,15 @@ namespace QuaveTo.Tests
             Assert.Equal(Util.E_INVALIDARG, plugin.BrowseGetFullItemID("Status", "Plants.North", out id));
             Assert.Equal(Util.S_OK, plugin.BrowseGetFullItemID("fieldunits", "", out id));
             Assert.Equal("FieldUnits", id);
+        }
+
+        [Fact]
+        public void SavedOpcParameters_AreTheCredentialsSignedInWith()
+        {
+            new AppPlugin().BrowseGetFullItemID("fieldunits", "", out string id);
+
+            lock (logins)
+                Assert.Equal(new[] { "op/pw" }, logins.Distinct());
         }
 
         [Fact]

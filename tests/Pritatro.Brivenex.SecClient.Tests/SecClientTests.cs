@@ -222,6 +222,17 @@ namespace Pritatro.Brivenex.SecClient.Tests
             Assert.Equal("No user found", error.Message);
         }
 
+        [Fact]
+        public void AServerUserWithoutAuthServerSitesCanBeRemoved()
+        {
+            session.AddUser(new UserRecord { Name = "carol", Roles = new List<string> { "Administrator" }, Enabled = true, IsServer = true,
+                PasswordValidFrom = DateTime.Now, PasswordValidTo = DateTime.Now.AddDays(90) }, null);
+
+            session.Users.Remove("carol");
+
+            Assert.False(session.Users.Contains("carol"));
+        }
+
         /// <summary>
         /// Builds a payload and returns its header, its XML and its uncompressed size. Mono has no
         /// ProtectedMemory (a Windows DPAPI call), so there the build stops at its last step, the

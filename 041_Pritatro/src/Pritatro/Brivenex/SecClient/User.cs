@@ -148,7 +148,7 @@ namespace Pritatro.Brivenex.SecClient
                 list = Context.DownloaderCallbacks.AllSites.ToList();
             else
                 list = userName.LocalSiteIDs ?? new List<int>();
-            if (userName.IsServer && (userName.IsAllSitesAS || userName.AuthSrvSiteIDs.Count > 0))
+            if (userName.IsServer && (userName.IsAllSitesAS || (userName.AuthSrvSiteIDs != null && userName.AuthSrvSiteIDs.Count > 0)))
             {
                 list.AddRange(Context.GetAuthServers().Select(as1 => as1.SiteId));
                 list = list.Distinct().ToList();

@@ -78,17 +78,17 @@ namespace Pritatro.Brivenex.TboxCommon
             get
             {
                 TValue val;
-                // The lookup itself runs outside the lock; only loading and storing of a missing
-                // key is serialized.
-                if (!TryGetValue(key, out val))
+                // The lookup, as well as loading and storing of a missing key, is serialized
+                // under the lock.
+                lock (this)
                 {
-                    lock (this)
+                    if (!TryGetValue(key, out val))
                     {
                         // If the loader throws, nothing is stored, so the same key is tried again
                         // on the next read.
                         val = LoadValue(key);  // may throw an exception
-                        // Concurrent readers can both miss; the second one reloads and overwrites
-                        // the first value instead of failing on a duplicate key.
+                        // Storing through the indexer overwrites an existing value instead of
+                        // failing on a duplicate key.
                         base[key] = val;
                     }
                 }

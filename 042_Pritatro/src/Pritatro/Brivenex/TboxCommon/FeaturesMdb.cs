@@ -60,8 +60,9 @@ namespace Pritatro.Brivenex.TboxCommon
             Dictionary<int, int> vm;
             if (!featureVersions.TryGetValue(productType, out vm)) 
                 return UNDEF;
-            // A feature with no row for the product throws KeyNotFoundException.
-            return GetVersionNumber(vm[(int)feature]);
+            // A feature with no row for the product gets UNDEF.
+            int v;
+            return vm.TryGetValue((int)feature, out v) ? GetVersionNumber(v) : UNDEF;
         }
 
         [Obsolete("Please use GetMinSystemVersion with specific productType parameter.")]

@@ -114,9 +114,20 @@ namespace Pritatro.Brivenex.TboxCommon
         /// <returns>bool value of string with either value in .ini file or defaultValue parameter</returns>
         public Boolean Get(string section, string key, Boolean defaultValue)
         {
-            // Only integer text is read: any nonzero number gives true and "0" gives false. The
-            // "true"/"false" text written by Put(bool) does not parse as an int, so it yields
-            // defaultValue.
+            // The "true"/"false" text written by Put(bool) is read first; otherwise integer text
+            // is read: any nonzero number gives true and "0" gives false.
+            string s;
+            try
+            {
+                s = innerGet(section, key, defaultValue ? "true" : "false");
+            }
+            catch
+            {
+                return defaultValue;
+            }
+            bool b;
+            if (Boolean.TryParse(s.Trim(), out b))
+                return b;
             return 0 != Get(section, key, Convert.ToInt32(defaultValue));
         }
 

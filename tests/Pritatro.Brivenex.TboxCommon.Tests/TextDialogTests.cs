@@ -105,5 +105,17 @@ namespace Pritatro.Brivenex.TboxCommon.Tests
                 Assert.Equal("1234", grid.GetCellText(0, 0));
             }
         }
+
+        [Fact]
+        public void AnIpCellEditsAStoredAddressAndCommitsItUnchanged()
+        {
+            var cell = new CalviVeltrol.MaskCellTypeIP();
+            using (cell.GetEditorControl(null, 1f))
+            {
+                int stored = CalviVeltrol.MaskCellTypeIP.AddrToInt(System.Net.IPAddress.Parse("192.168.1.20"));
+                cell.SetEditorValue(stored);
+                Assert.Equal(stored, cell.GetEditorValue());
+            }
+        }
     }
 }

@@ -1193,7 +1193,7 @@ namespace Pritatro.Brivenex.TboxCommon.UI
 			{
 				if (value is ValueType)
 				{
-					value = base.Format(value);
+					value = Format(value);
 				}
 				base.SetEditorValue(value);
 			}

@@ -50,7 +50,8 @@ namespace Pritatro.Brivenex.TboxCommon.UI {
 
 		public new void Clear() {
 			// Also empties the buffer; otherwise the next update would restore the old text.
-			writer.GetStringBuilder().Length=0;
+			lock(writer.GetStringBuilder())
+				writer.GetStringBuilder().Length=0;
 			base.Clear();
 		}
 
@@ -114,10 +115,14 @@ namespace Pritatro.Brivenex.TboxCommon.UI {
 
 				// Drops half the limit from the front. With 60000 as the limit, 60010 characters
 				// become 30010.
-				if(sb.Length>textSizeLimit)
-					sb.Remove(0,textSizeLimit/2);
+				string text;
+				lock(sb) {
+					if(sb.Length>textSizeLimit)
+						sb.Remove(0,textSizeLimit/2);
+					text=sb.ToString();
+				}
 
-				textBox.Text=sb.ToString();
+				textBox.Text=text;
 
 				if(contains) {// in case move it to end so we scroll continuesly
 					textBox.SelectionLength=0;
@@ -137,17 +142,20 @@ namespace Pritatro.Brivenex.TboxCommon.UI {
 			}
 
 			public override void Write(char val) {
-				base.Write(val);
+				lock(GetStringBuilder())
+					base.Write(val);
 				UpdateText();
 			}
 
 			public override void Write(string val) {
-				base.Write(val);
+				lock(GetStringBuilder())
+					base.Write(val);
 				UpdateText();
 			}
 
 			public override void Write(char[] buffer,int index,int count) {
-				base.Write(buffer,index,count);
+				lock(GetStringBuilder())
+					base.Write(buffer,index,count);
 				UpdateText();
 			}
 

@@ -117,5 +117,15 @@ namespace Pritatro.Brivenex.TboxCommon.Tests
                 Assert.Equal(stored, cell.GetEditorValue());
             }
         }
+
+        [Fact]
+        public void AClearedUIntBoxReadsAsZero()
+        {
+            using (var box = new UIntTextBox { Value = 42 })
+            {
+                box.Text = "";
+                Assert.Equal(0u, box.Value);
+            }
+        }
     }
 }

@@ -23,9 +23,9 @@ namespace Pritatro.Brivenex.TboxCommon.UI
         /// </summary>
         public uint Value
         {
-            // UInt32.Parse throws when the box is empty or the number exceeds uint.MaxValue, and
+            // An empty box or a number exceeding uint.MaxValue reads as 0, since
             // key filtering does not stop the box from being emptied.
-            get { return UInt32.Parse(this.Text); }
+            get { uint result; UInt32.TryParse(this.Text, out result); return result; }
             set { this.Text = value.ToString(); }
         }
 

@@ -138,6 +138,7 @@ namespace Pritatro.Brivenex.TboxCommon
             // Only this result is checked. A nonzero value carries the native code in the
             // exception message.
             ret = ZpArchive(fileList.Length, zipFile, fileList);
+            GC.KeepAlive(callbacks);
             if (ret != 0) throw new ZipException(ret);
         }
     }

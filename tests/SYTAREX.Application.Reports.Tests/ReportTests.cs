@@ -64,6 +64,19 @@ namespace SYTAREX.Application.Reports.Tests
 
         private static string Cell(List<string[]> rows, string[] row, string column) => row[Array.IndexOf(rows[0], column)];
 
+        // The "User login" event type (IccId 10) and an event of the given type at each given hour of Day1.
+        private void AnswerEvents(bool userAction, params (int Type, int Hour)[] events)
+        {
+            server.Answer<IEventTypeService>("GetData", request => new EventTypeResponse
+            {
+                EventTypes = new List<EventType> { new EventType { Id = 3, IccId = 10, Name = "User login", UserAction = userAction } },
+            });
+            server.Answer<IEventLogService>("GetData", request => new EventLogResponse
+            {
+                EventLogs = events.Select((e, i) => new EventLog { Id = i + 1, EventType = e.Type, LogTime = Utilities.GetUTC(Day1.AddHours(e.Hour)), StartTime = Utilities.GetUTC(Day1.AddHours(e.Hour)) }).ToList(),
+            });
+        }
+
         [Fact]
         public async Task ValveAccumulation_SumsEachDaysDeltas_AndCarriesTheAccumulatorIntoCubicMeters()
         {
@@ -166,18 +179,7 @@ namespace SYTAREX.Application.Reports.Tests
         [Fact]
         public async Task EventReport_WritesEachEventWithItsTypeAndTimes()
         {
-            server.Answer<IEventTypeService>("GetData", request => new EventTypeResponse
-            {
-                EventTypes = new List<EventType> { new EventType { Id = 3, IccId = 10, Name = "User login", UserAction = true } },
-            });
-            server.Answer<IEventLogService>("GetData", request => new EventLogResponse
-            {
-                EventLogs = new List<EventLog>
-                {
-                    new EventLog { Id = 1, EventType = 10, LogTime = Utilities.GetUTC(Day1.AddHours(9)), StartTime = Utilities.GetUTC(Day1.AddHours(9)) },
-                    new EventLog { Id = 2, EventType = 10, LogTime = Utilities.GetUTC(Day1.AddHours(10)), StartTime = Utilities.GetUTC(Day1.AddHours(10)) },
-                },
-            });
+            AnswerEvents(true, (10, 9), (10, 10));
             var def = new EventReportDef { TimeScope = TwoDays() };
 
             using (var report = new ManageEventReport(def))
@@ -197,18 +199,7 @@ namespace SYTAREX.Application.Reports.Tests
         [Fact]
         public async Task EventReport_LeavesOutAnEventOfUnknownType_AndShowsTheRest()
         {
-            server.Answer<IEventTypeService>("GetData", request => new EventTypeResponse
-            {
-                EventTypes = new List<EventType> { new EventType { Id = 3, IccId = 10, Name = "User login" } },
-            });
-            server.Answer<IEventLogService>("GetData", request => new EventLogResponse
-            {
-                EventLogs = new List<EventLog>
-                {
-                    new EventLog { Id = 1, EventType = 99, LogTime = Utilities.GetUTC(Day1.AddHours(8)), StartTime = Utilities.GetUTC(Day1.AddHours(8)) },
-                    new EventLog { Id = 2, EventType = 10, LogTime = Utilities.GetUTC(Day1.AddHours(9)), StartTime = Utilities.GetUTC(Day1.AddHours(9)) },
-                },
-            });
+            AnswerEvents(false, (99, 8), (10, 9));
 
             using (var report = new ManageEventReport(new EventReportDef { TimeScope = TwoDays() }))
             {
@@ -223,18 +214,7 @@ namespace SYTAREX.Application.Reports.Tests
         [Fact]
         public async Task EventReport_RepeatsOnly_ShowsNoEvent_WhenThereAreFewerEventsThanOneRepeat()
         {
-            server.Answer<IEventTypeService>("GetData", request => new EventTypeResponse
-            {
-                EventTypes = new List<EventType> { new EventType { Id = 3, IccId = 10, Name = "User login" } },
-            });
-            server.Answer<IEventLogService>("GetData", request => new EventLogResponse
-            {
-                EventLogs = new List<EventLog>
-                {
-                    new EventLog { Id = 1, EventType = 10, LogTime = Utilities.GetUTC(Day1.AddHours(9)), StartTime = Utilities.GetUTC(Day1.AddHours(9)) },
-                    new EventLog { Id = 2, EventType = 10, LogTime = Utilities.GetUTC(Day1.AddHours(10)), StartTime = Utilities.GetUTC(Day1.AddHours(10)) },
-                },
-            });
+            AnswerEvents(false, (10, 9), (10, 10));
             var def = new EventReportDef
             {
                 TimeScope = TwoDays(),

@@ -1,6 +1,6 @@
 // Stand-in for ChangeTrackingCollection<T> and the non-generic ITrackingCollection of the
 // TrackableEntities.Client package (not served here). This code base carries its own customised
-// ITrackable, ModelBase and ITrackingCollection<T> (015_SYTAREXDomain/src/TrackableEntities), which
+// ITrackable, ModelBase and ITrackingCollection<T> (SYTAREX.Domain/src/TrackableEntities), which
 // the package's collection would not fit, so this file is compiled into SYTAREX.Domain through a
 // <Compile Include> link. Only what the callers use: the constructors, Tracking/SetTracking,
 // SetOwner and GetChanges.

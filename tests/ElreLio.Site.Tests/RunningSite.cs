@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 namespace ElreLio.Site.Tests
 {
     /// <summary>
-    /// The site as the README starts it: a copy of 038_ElreLio (its own App_Data/settings.txt) under
+    /// The site as the README starts it: a copy of ElreLio (its own App_Data/settings.txt) under
     /// the xsp4 stand-in, with two SYTAREX server stand-ins: the README's example project (the site's
     /// server) and this test's own project, whose "Server" section names a web site licence. Neither
     /// answers licensed.
@@ -44,7 +44,7 @@ namespace ElreLio.Site.Tests
             SecondServerPort = FreePort();
             Start(server, "listening", second, SecondServerPort.ToString());
 
-            string site = Path.Combine(repo, "038_ElreLio");
+            string site = Path.Combine(repo, "ElreLio");
             foreach (string folder in new[] { "bin", "Views", "Scripts" })
                 Copy(Path.Combine(site, folder), Path.Combine(root, folder));
             File.Copy(Path.Combine(site, "Global.asax"), Path.Combine(root, "Global.asax"));

@@ -56,7 +56,7 @@ namespace SYTAREX.BootStrapperUX
 
 			if (this.SelectFullInstallation)
 			{
-				int ftf = 1;
+				int installNetFx2 = 1;
 				if(is64BitsOperatingSystem)
 				{
 					SytarexBootStrapperUX.SetNumericVariable("InstallOPC", 1);
@@ -65,7 +65,7 @@ namespace SYTAREX.BootStrapperUX
 				{
 					SytarexBootStrapperUX.SetNumericVariable("InstallOPC", 1);
 				}
-				if (ftf != 0)
+				if (installNetFx2 != 0)
 				{
 					SytarexBootStrapperUX.SetNumericVariable("InstallNetFx2", 1);
 				}
@@ -95,12 +95,12 @@ namespace SYTAREX.BootStrapperUX
 				}
 				// InstallSeldeLia ends up 1 only when isSeldeLiaSiteInstalled returns
 				// true.
-				var ittf = 1;
+				var installSeldeLia = 1;
 				if (!isSeldeLiaSiteInstalled())
 				{
-					ittf = 0;
+					installSeldeLia = 0;
 				}
-				SytarexBootStrapperUX.SetNumericVariable("InstallSeldeLia", ittf);
+				SytarexBootStrapperUX.SetNumericVariable("InstallSeldeLia", installSeldeLia);
 			}
 			else if (this.SelectClientOnlyInstallation && !forceInstallAsAdministartor)
 			{
@@ -116,12 +116,12 @@ namespace SYTAREX.BootStrapperUX
 				SytarexBootStrapperUX.SetNumericVariable("InstallSQLLocalDB", 0);
 				// This overwrites the 0 set for InstallSeldeLia above. The final value is 1
 				// exactly when isSeldeLiaSiteInstalled returns true.
-				var ittf = 1;
+				var installSeldeLia = 1;
 				if (!isSeldeLiaSiteInstalled())
 				{
-					ittf = 0;
+					installSeldeLia = 0;
 				}
-				SytarexBootStrapperUX.SetNumericVariable("InstallSeldeLia", ittf);
+				SytarexBootStrapperUX.SetNumericVariable("InstallSeldeLia", installSeldeLia);
 			}
 			else
 			{

@@ -606,7 +606,7 @@ namespace SYTAREX.BootStrapperUX
             InstallationModuleData ICC2012ClientModCore = this.ICC2012Client;
             InstallationModuleData ICC2012ServerModCore = this.ICC2012Server;
             InstallationModuleData ICC2012OPCServerModCore = this.ICC2012OPCServer;
-            InstallationModuleData SELDELIAiLib = this.SELDELIA;
+            InstallationModuleData SELDELIAModData = this.SELDELIA;
 
 
             #region Full installation setup
@@ -707,15 +707,15 @@ namespace SYTAREX.BootStrapperUX
             // present.
             if (SELDELIA != null && isSeldeLiaSiteInstalled())
             {
-                InstallFeatureData InstallFeatureData = new InstallFeatureData()
+                InstallFeatureData feature = new InstallFeatureData()
                 {
                     FeatureId = InstallFeatureData.FeatureIds.SELDELIA,
                     IncludeInInstall = true,
                     CanChangeSelection = false,
-                    ModuleData = SELDELIAiLib
+                    ModuleData = SELDELIAModData
                 };
 
-                fullInstallFeatures.Add(InstallFeatureData);
+                fullInstallFeatures.Add(feature);
             }
             #endregion
 
@@ -835,9 +835,9 @@ namespace SYTAREX.BootStrapperUX
                     FeatureId = InstallFeatureData.FeatureIds.SELDELIA,
                     IncludeInInstall = includeIICPROWEB,
                     CanChangeSelection = true,
-                    ModuleData = SELDELIAiLib
+                    ModuleData = SELDELIAModData
                 };
-                SELDELIAiLib.NeedInstall = includeIICPROWEB;
+                SELDELIAModData.NeedInstall = includeIICPROWEB;
                 feature.PropertyChanged += installFeature_PropertyChanged;
                 customInstallationFeatures.Add(feature);
 

@@ -521,17 +521,17 @@ namespace SYTAREX.BootStrapperUX
                             }
                         }
 
-                        Object obVersionServicePacka = null;
+                        Object obOsArchitecture = null;
                         //Read OS Architecture
                         try
                         {
-                            obVersionServicePacka = mo.GetPropertyValue("OSArchitecture");
-                            if (obVersionServicePacka != null)
+                            obOsArchitecture = mo.GetPropertyValue("OSArchitecture");
+                            if (obOsArchitecture != null)
                             {
-                                osVersionName = osVersionName + " " + obVersionServicePacka.ToString();
+                                osVersionName = osVersionName + " " + obOsArchitecture.ToString();
                                 // This is a substring test, so "64-bit" sets the flag. Any other
                                 // architecture string clears it.
-                                if (obVersionServicePacka.ToString().Contains("64"))
+                                if (obOsArchitecture.ToString().Contains("64"))
                                 {
                                     is64BitsOperatingSystem = true;
                                 }

@@ -431,8 +431,7 @@ namespace SYTAREX.BootStrapperUX
       // not overwrite it.
       if (!Hresult.Succeeded(e.Status))
       {
-        string msg = string.Format("Error detecting Package {0}, Error: 0x{1:X}.\n\nRefere to installation logger for more information", e.PackageId, e.Status);
-        CompleteInstallationText = msg;
+        CompleteInstallationText = string.Format("Error detecting Package {0}, Error: 0x{1:X}.\n\nRefere to installation logger for more information", e.PackageId, e.Status);
       }
       // Installed tracks this one package only, and feeds the present or absent decision in
       // DetectComplete.
@@ -668,8 +667,7 @@ namespace SYTAREX.BootStrapperUX
         // Keeps a package-specific message set during detection instead of this general one.
         if (string.IsNullOrEmpty(CompleteInstallationText))
         {
-          string msg = string.Format("Error detecting package, Error: 0x{0:X}.\n\nPlease refer the installation logger for more information", e.Status);
-          CompleteInstallationText = msg;
+          CompleteInstallationText = string.Format("Error detecting package, Error: 0x{0:X}.\n\nPlease refer the installation logger for more information", e.Status);
         }
         CurrentInstallationState = InstallationState.Failed;
         FinalStatus = FinalInstallationStatus.FailureInstall;
@@ -776,8 +774,7 @@ namespace SYTAREX.BootStrapperUX
         // Keeps an earlier more specific message if one was set.
         if (string.IsNullOrEmpty(CompleteInstallationText))
         {
-          string msg = string.Format("Error planing package, Error: 0x{0:X}.\n\nPlease refer the installation logger for more information", e.Status);
-          CompleteInstallationText = msg;
+          CompleteInstallationText = string.Format("Error planing package, Error: 0x{0:X}.\n\nPlease refer the installation logger for more information", e.Status);
         }
         CurrentInstallationState = InstallationState.Failed;
         FinalStatus = FinalInstallationStatus.FailureInstall;

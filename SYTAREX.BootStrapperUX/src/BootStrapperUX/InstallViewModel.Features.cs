@@ -99,16 +99,15 @@ namespace SYTAREX.BootStrapperUX
             }
         }
         /// <summary>
-        /// The result is compared as an int against -1 and 32000. The messages call these an error
-        /// and a timeout. Any other result shows nothing.
+        /// Only an Error or a Timeout result shows a message; any other result shows nothing.
         /// </summary>
         private void Bootstrapper_ExecutePackageComplete(object sender, Microsoft.Tools.WindowsInstallerXml.Bootstrapper.ExecutePackageCompleteEventArgs e)
         {
-            if ((int)e.Result == (int)-1)
+            if (e.Result == Result.Error)
             {
                 this.ShowMsgBox("Error installing package " + e.PackageId + ". Status = " + e.Status.ToString(), "ICC Installer", MessageBoxButton.OK, MessageBoxImage.Error);
             }
-            if ((int)e.Result == (int)32000)
+            if (e.Result == Result.Timeout)
             {
                 this.ShowMsgBox("Timeout while installing package " + e.PackageId + ". Status = " + e.Status.ToString(), "ICC Installer", MessageBoxButton.OK, MessageBoxImage.Error);
             }
@@ -132,8 +131,7 @@ namespace SYTAREX.BootStrapperUX
             // instead of letting the package run now.
             if (e.PackageId == "SQLEXPR32X86" || e.PackageId == "SQLEXPR32X64")
             {
-                bool runSql = this.CheckRestartRequired();
-                if (runSql)
+                if (this.CheckRestartRequired())
                 {
                     // IDRELOAD (104), which this BootstrapperCore's Result does not name.
                     e.Result = (Result)104;
@@ -205,8 +203,7 @@ namespace SYTAREX.BootStrapperUX
             {
                 return;
             }
-            string message = string.Format("Error planning for Package {0}, Error: 0x{1:X}.\n\nRefere to installation logger for more information", e.PackageId, e.Status);
-            CompleteInstallationText = message;
+            CompleteInstallationText = string.Format("Error planning for Package {0}, Error: 0x{1:X}.\n\nRefere to installation logger for more information", e.PackageId, e.Status);
         }
 
         /// <summary>

@@ -228,11 +228,11 @@ namespace TrackableEntities.Client
                 owner.NotifyPropertyChanged(this.complexOwnerProperty + "." + propertyName);
 
             //If present, Notify owner about property change tp update children property
-            var owner1 = this.referenceOwner as ModelBase;
+            var referenceOwnerModel = this.referenceOwner as ModelBase;
             // Reference owners always get "ReferenceChanged", whatever property changed here.
             // Owners that are not ModelBase get no notification.
-            if (owner1 != null)
-                owner1.NotifyPropertyChanged("ReferenceChanged");
+            if (referenceOwnerModel != null)
+                referenceOwnerModel.NotifyPropertyChanged("ReferenceChanged");
 
         }
         #endregion

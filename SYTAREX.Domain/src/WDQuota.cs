@@ -47,7 +47,7 @@ namespace SYTAREX.Domain
             {
                 // Returning on an equal value means no change notice is raised, so assigning a
                 // value a property already holds does not mark the entity as modified.
-                if (object.Equals((int)value, _Id))
+                if (object.Equals(value, _Id))
                     return;
                 _Id = value;
                 NotifyPropertyChanged("Id");
@@ -60,7 +60,7 @@ namespace SYTAREX.Domain
             get { return _CropTypeId; }
             set
             {
-                if (object.Equals((int)value, _CropTypeId))
+                if (object.Equals(value, _CropTypeId))
                     return;
                 _CropTypeId = value;
                 NotifyPropertyChanged("CropTypeId");
@@ -72,7 +72,7 @@ namespace SYTAREX.Domain
             get { return _ConsumerPointId; }
             set
             {
-                if (object.Equals((int)value, _ConsumerPointId))
+                if (object.Equals(value, _ConsumerPointId))
                     return;
                 _ConsumerPointId = value;
                 NotifyPropertyChanged("ConsumerPointId");
@@ -86,7 +86,7 @@ namespace SYTAREX.Domain
             {
                 // object.Equals treats two nulls as equal, so clearing a null name raises no
                 // notice, while null versus empty string counts as a change.
-                if (object.Equals((string)value, _Name))
+                if (object.Equals(value, _Name))
                     return;
                 _Name = value;
                 NotifyPropertyChanged("Name");
@@ -98,7 +98,7 @@ namespace SYTAREX.Domain
             get { return _Description; }
             set
             {
-                if (object.Equals((string)value, _Description))
+                if (object.Equals(value, _Description))
                     return;
                 _Description = value;
                 NotifyPropertyChanged("Description");
@@ -110,7 +110,7 @@ namespace SYTAREX.Domain
             get { return _LastUpdate; }
             set
             {
-                if (object.Equals((DateTime?)value, _LastUpdate))
+                if (object.Equals(value, _LastUpdate))
                     return;
                 _LastUpdate = value;
                 NotifyPropertyChanged("LastUpdate");
@@ -122,7 +122,7 @@ namespace SYTAREX.Domain
             get { return _PendingRequest; }
             set
             {
-                if (object.Equals((int)value, _PendingRequest))
+                if (object.Equals(value, _PendingRequest))
                     return;
                 _PendingRequest = value;
                 NotifyPropertyChanged("PendingRequest");
@@ -134,7 +134,7 @@ namespace SYTAREX.Domain
             get { return _TimeStamp; }
             set
             {
-                if (object.Equals((int)value, _TimeStamp))
+                if (object.Equals(value, _TimeStamp))
                     return;
                 _TimeStamp = value;
                 NotifyPropertyChanged("TimeStamp");
@@ -146,7 +146,7 @@ namespace SYTAREX.Domain
             get { return _TimeType; }
             set
             {
-                if (object.Equals((int)value, _TimeType))
+                if (object.Equals(value, _TimeType))
                     return;
                 _TimeType = value;
                 NotifyPropertyChanged("TimeType");
@@ -161,7 +161,7 @@ namespace SYTAREX.Domain
                 // Doubles are compared exactly here, so a value differing only in its last bits
                 // still raises a notice, and assigning NaN again raises none because Double.Equals
                 // treats NaN as equal to itself.
-                if (object.Equals((double)value, _Quota))
+                if (object.Equals(value, _Quota))
                     return;
                 _Quota = value;
                 NotifyPropertyChanged("Quota");
@@ -173,7 +173,7 @@ namespace SYTAREX.Domain
             get { return _WeekQuota; }
             set
             {
-                if (object.Equals((double)value, _WeekQuota))
+                if (object.Equals(value, _WeekQuota))
                     return;
                 _WeekQuota = value;
                 NotifyPropertyChanged("WeekQuota");
@@ -185,7 +185,7 @@ namespace SYTAREX.Domain
             get { return _DayQuota; }
             set
             {
-                if (object.Equals((double)value, _DayQuota))
+                if (object.Equals(value, _DayQuota))
                     return;
                 _DayQuota = value;
                 NotifyPropertyChanged("DayQuota");
@@ -197,7 +197,7 @@ namespace SYTAREX.Domain
             get { return _QuotaUnit; }
             set
             {
-                if (object.Equals((int)value, _QuotaUnit))
+                if (object.Equals(value, _QuotaUnit))
                     return;
                 _QuotaUnit = value;
                 NotifyPropertyChanged("QuotaUnit");
@@ -209,7 +209,7 @@ namespace SYTAREX.Domain
             get { return _Year; }
             set
             {
-                if (object.Equals((int)value, _Year))
+                if (object.Equals(value, _Year))
                     return;
                 _Year = value;
                 NotifyPropertyChanged("Year");
@@ -221,7 +221,7 @@ namespace SYTAREX.Domain
             get { return _Month; }
             set
             {
-                if (object.Equals((int)value, _Month))
+                if (object.Equals(value, _Month))
                     return;
                 _Month = value;
                 NotifyPropertyChanged("Month");
@@ -235,7 +235,7 @@ namespace SYTAREX.Domain
             {
                 // DateTime equality compares ticks only, so changing just the Kind of an otherwise
                 // equal time raises no notice and leaves the field unchanged.
-                if (object.Equals((DateTime)value, _StartTime))
+                if (object.Equals(value, _StartTime))
                     return;
                 _StartTime = value;
                 NotifyPropertyChanged("StartTime");
@@ -247,7 +247,7 @@ namespace SYTAREX.Domain
             get { return _EndTime; }
             set
             {
-                if (object.Equals((DateTime)value, _EndTime))
+                if (object.Equals(value, _EndTime))
                     return;
                 _EndTime = value;
                 NotifyPropertyChanged("EndTime");
@@ -259,7 +259,7 @@ namespace SYTAREX.Domain
             get { return _IsQuotaFactor; }
             set
             {
-                if (object.Equals((bool)value, _IsQuotaFactor))
+                if (object.Equals(value, _IsQuotaFactor))
                     return;
                 _IsQuotaFactor = value;
                 NotifyPropertyChanged("IsQuotaFactor");
@@ -271,7 +271,7 @@ namespace SYTAREX.Domain
             get { return _QuotaFactor; }
             set
             {
-                if (object.Equals((double)value, _QuotaFactor))
+                if (object.Equals(value, _QuotaFactor))
                     return;
                 _QuotaFactor = value;
                 NotifyPropertyChanged("QuotaFactor");

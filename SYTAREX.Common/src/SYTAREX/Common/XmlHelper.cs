@@ -464,7 +464,7 @@ namespace SYTAREX.Common
                         break;
                     
                     case JTokenType.Float:
-                        dict.Add(key, (double)(double)val);
+                        dict.Add(key, (double)val);
                         break;
  
                     case JTokenType.Guid:

@@ -1291,7 +1291,7 @@ namespace SYTAREX.SMS {
                 count++;
 
                 // Add 1 for every extended char
-                if( charSet == (byte)SmsCommon.TP_DCS_CHAR_SET_7BIT_TEXT &&
+                if( charSet == SmsCommon.TP_DCS_CHAR_SET_7BIT_TEXT &&
                     GetGSMCode( (byte)c ) > 128 ) {
                     count++;
                 }

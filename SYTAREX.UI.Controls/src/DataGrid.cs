@@ -1398,15 +1398,14 @@ namespace SYTAREX.UI.Controls
                 return;
             }
 
-            DataGridRow dgr = row as DataGridRow;
-            if (dgr != null)
+            if (row != null)
             {
-                DataGridCellsPresenter presenter = GetVisualChild<DataGridCellsPresenter>(dgr);
+                DataGridCellsPresenter presenter = GetVisualChild<DataGridCellsPresenter>(row);
                 if (presenter == null)
                 {
-                    dgr.ApplyTemplate();
+                    row.ApplyTemplate();
                     ScrollIntoView(entity, Columns[0]);
-                    presenter = GetVisualChild<DataGridCellsPresenter>(dgr);
+                    presenter = GetVisualChild<DataGridCellsPresenter>(row);
                 }
 
                 if (presenter == null)

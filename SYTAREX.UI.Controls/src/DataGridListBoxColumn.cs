@@ -264,8 +264,7 @@ namespace SYTAREX.UI.Controls
             }
             set
             {
-                // Values that are not strings become null through the cast, clearing the text.
-                base.SetValue(DataGridListBoxColumn.NoItemsTextProperty, value as string);
+                base.SetValue(DataGridListBoxColumn.NoItemsTextProperty, value);
             }
         }
 

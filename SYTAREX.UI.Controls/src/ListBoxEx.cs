@@ -238,7 +238,7 @@ namespace SYTAREX.UI.Controls
 
         public object SelectedFilterOption {
             get {
-                return (object)GetValue(SelectedFilterOptionProperty);
+                return GetValue(SelectedFilterOptionProperty);
             }
             set {
                 SetValue(SelectedFilterOptionProperty, value);
@@ -1251,7 +1251,7 @@ namespace SYTAREX.UI.Controls
                 if(this.ShowTypeImage) {
                     typeImageColumn.Visibility = Visibility.Visible;
                 } else {
-                    itemsGrid.Columns.Remove( typeImageColumn as DataGridColumn);
+                    itemsGrid.Columns.Remove( typeImageColumn);
                 }
             }
 
@@ -1299,12 +1299,12 @@ namespace SYTAREX.UI.Controls
 
             IComparer d = null;
             e.Handled = true;
-			ListSortDirection direction = (ListSortDirection)(((column.SortDirection.GetValueOrDefault() == ListSortDirection.Ascending) && column.SortDirection.HasValue) ? ListSortDirection.Descending : ListSortDirection.Ascending);
+			ListSortDirection direction = ((column.SortDirection.GetValueOrDefault() == ListSortDirection.Ascending) && column.SortDirection.HasValue) ? ListSortDirection.Descending : ListSortDirection.Ascending;
             column.SortDirection = direction;
             ListCollectionView view = (ListCollectionView)CollectionViewSource.GetDefaultView(itemsGrid.ItemsSource);
             d = new MySort(direction);
 
-            view.CustomSort = (IComparer)d;
+            view.CustomSort = d;
         }
 
         public class MySort : IComparer {

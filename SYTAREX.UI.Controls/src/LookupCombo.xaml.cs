@@ -1121,7 +1121,7 @@ namespace SYTAREX.UI.Controls
             System.Windows.Controls.Primitives.Popup popup = sender as System.Windows.Controls.Primitives.Popup;
 
             Grid mainGrid = this.GetTemplateChild("MainGrid") as Grid;
-            mainGrid.Children.Remove(popup as System.Windows.UIElement);
+            mainGrid.Children.Remove(popup);
         }
 
         private void popup_PreviewKeyDown(object sender, KeyEventArgs e)

@@ -98,7 +98,7 @@ namespace SYTAREX.UI.Controls
         }
         public object SectionContent
         {
-            get { return (object)GetValue(SectionContentProperty); }
+            get { return GetValue(SectionContentProperty); }
             set { SetValue(SectionContentProperty, value); }
         }
         public override void OnApplyTemplate()

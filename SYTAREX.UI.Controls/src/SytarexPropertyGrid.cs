@@ -118,7 +118,7 @@ namespace SYTAREX.UI.Controls
         public static readonly DependencyProperty SelectedObjectProperty =
          DependencyProperty.Register("SelectedObject",
          typeof(object), typeof(SytarexPropertyGrid),
-         new PropertyMetadata((bool)false, OnSelectedObject));
+         new PropertyMetadata(false, OnSelectedObject));
 
         public object SelectedObject
         {

@@ -1216,7 +1216,7 @@ namespace SYTAREX.UI.Application.Foundation
 
             foreach (var model in modifiedEntities)
             {
-                var t = ((object)model).GetType();
+                var t = model.GetType();
 
                 if (!modifiedList.ContainsKey(t))
                     modifiedList.Add(t, new Dictionary<int, bool>());

@@ -2051,7 +2051,7 @@ namespace SYTAREX.UI.Application.Foundation
             {
                 return;
             }
-            var entity = this.controller.Session.AfterSave(this.entities, modifiedEntities, savedEntities,this.currentEntity as INotifyPropertyChanged) as TEntity;
+            var entity = this.controller.Session.AfterSave(this.entities, modifiedEntities, savedEntities,this.currentEntity) as TEntity;
             this.CurrentEntity = entity;
             RefreshListView();
             this.Focus(entity, true);

@@ -95,7 +95,7 @@ namespace SYTAREX.UI.Application.Foundation
             var multiListView = GetMultiListView();
             // The view model type must have a public constructor taking the multi-list view; the
             // instance is created by reflection, not by MEF.
-            multiListViewModel = (BaseMultiListViewModel)(Activator.CreateInstance(typeof(TMultiListViewModel), multiListView) as TMultiListViewModel);
+            multiListViewModel = Activator.CreateInstance(typeof(TMultiListViewModel), multiListView) as TMultiListViewModel;
             multiListViewModel.SelectionView = selectionView;
             multiListViewModel.Closing += View_Closing;
             // Taken after RunForm has filled FormsStack, so the path includes this form's own name

@@ -333,7 +333,7 @@ namespace SYTAREX.UI.Application.Foundation
             if (windowHandleOwned != IntPtr.Zero && intPtrOwner != IntPtr.Zero) { 
                 // -8 is GWL_HWNDPARENT. On a top-level window it sets the owner, not the parent,
                 // so the busy window stays above the owner window.
-                SetWindowLong(windowHandleOwned, gwlHwndparent, (int) intPtrOwner.ToInt32()); //important!
+                SetWindowLong(windowHandleOwned, gwlHwndparent, intPtrOwner.ToInt32()); //important!
             }
         }
 

@@ -21,7 +21,7 @@ namespace SyntaxHighlightEditor
             mEditor = editor;
             // Only the colour of the passed brush is copied. Changing that brush later has no
             // effect here. The default alpha of 0x10 is 16/255, about 6% opacity grey.
-            BackgroundColorBrush = new SolidColorBrush((highlightBackgroundColorBrush == null) ? Color.FromArgb((byte)0x10, 128, 128, 128) : highlightBackgroundColorBrush.Color);
+            BackgroundColorBrush = new SolidColorBrush((highlightBackgroundColorBrush == null) ? Color.FromArgb(0x10, 128, 128, 128) : highlightBackgroundColorBrush.Color);
         }
 
         public KnownLayer Layer

@@ -48,7 +48,7 @@ namespace SYTAREX.UI.Controls.Design.TypeEditor
             ILookupData selectedPropertyValue = propertyValue.Value as ILookupData;
 
             // The converter yields the ModelItem that owns this property.
-            var modelPropertyEntry = ((IValueConverter)new ModelPropertyEntryToOwnerActivityConverter()).Convert(propertyValue.ParentProperty, typeof(ModelItem), false, null);
+            var modelPropertyEntry = new ModelPropertyEntryToOwnerActivityConverter().Convert(propertyValue.ParentProperty, typeof(ModelItem), false, null);
 
             ModelItem model = modelPropertyEntry as ModelItem;
 

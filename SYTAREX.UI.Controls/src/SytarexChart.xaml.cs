@@ -335,8 +335,7 @@ namespace SYTAREX.UI.Controls
       
         public System.Windows.Media.Imaging.BitmapSource GetBitmap(int width, int height, int dpiX, int dpiY)
         {
-            var image=chart.ToBitmap(width, height, dpiX, dpiY);
-            return image;
+            return chart.ToBitmap(width, height, dpiX, dpiY);
         }
 
         /// <summary>

@@ -1816,9 +1816,7 @@ namespace SYTAREX.UI.Controls
                 if (hours < 12)
                     hours += 12;
             }
-            var value = hours * 3600 + minutes * 60 + seconds;
-
-            return value;
+            return hours * 3600 + minutes * 60 + seconds;
         }
 
         /// <summary>

@@ -523,8 +523,7 @@ namespace SYTAREX.UI.Controls
                     // also remove group separator they might be confusing the parse 
                     CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator = ",";
                     // If Parse throws here, the separators are restored before the retry runs.
-                    System.Windows.Media.Geometry val = System.Windows.Media.Geometry.Parse(p);
-                    return val;
+                    return System.Windows.Media.Geometry.Parse(p);
                 }
                 finally
                 {

@@ -89,8 +89,7 @@ namespace SYTAREX.UI.Application.Foundation
             if (vmp == null)
                 return null;
 
-            var filterView = CreateListViewFilter(vmp, typeof(TItemViewModel), typeof(TListViewModel));
-            return filterView;
+            return CreateListViewFilter(vmp, typeof(TItemViewModel), typeof(TListViewModel));
         }
 
         /// <summary>

@@ -331,8 +331,7 @@ namespace SYTAREX.UI.Application.Foundation
                 return 0;
             }
 
-            int id = this.ownerItemsHandler.GetNewEntityId(this.currentEntity);
-            return id;
+            return this.ownerItemsHandler.GetNewEntityId(this.currentEntity);
         }
 
         /// <summary>

@@ -313,7 +313,7 @@ namespace SYTAREX.UI.Application.Foundation
                         //This is convient to reset the items we kepy track 
                         notifier.ReSubscribeNotifications();
                 }
-                catch (Exception ern)
+                catch (Exception ex)
                 {
                     string name = string.Empty;
 
@@ -329,7 +329,7 @@ namespace SYTAREX.UI.Application.Foundation
                     }
 
                     SytarexLogging.MainLogDebugMessage("Exception in ReSubscribeNotifications controller " + name);
-                    SytarexLogging.MainLogDebugMessage(ern.ToString());
+                    SytarexLogging.MainLogDebugMessage(ex.ToString());
                 }
             }
 
@@ -432,10 +432,10 @@ namespace SYTAREX.UI.Application.Foundation
                         dispatcherService.UnsubscribeClient(dispatcherServiceID);
 
                     }
-                    catch (Exception nso)
+                    catch (Exception ex)
                     {
                         SytarexLogging.MainLogDebugMessage("Exception in this.dispatcherService.UnsubscribeClient");
-                        SytarexLogging.MainLogDebugMessage(nso.ToString());
+                        SytarexLogging.MainLogDebugMessage(ex.ToString());
                     }
 
                     try
@@ -500,9 +500,9 @@ namespace SYTAREX.UI.Application.Foundation
 
                     return controllers.Count;
                 }
-                catch (Exception ctc)
+                catch (Exception ex)
                 {
-                    SytarexLogging.MainLogDebugMessage(ctc.ToString());
+                    SytarexLogging.MainLogDebugMessage(ex.ToString());
                 }
             }
 

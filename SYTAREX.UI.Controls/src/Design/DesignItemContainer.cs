@@ -325,8 +325,8 @@ namespace SYTAREX.UI.Controls.Design {
 
         /// <summary>
         /// Resizes every selected item by one step or one grid cell. RenderTransformOrigin and
-        /// rotation are read first because the position is corrected for the rotation. The
-        /// dictionary named cosantle holds the angle in radians.
+        /// rotation are read first because the position is corrected for the rotation, whose
+        /// angle is kept in radians.
         /// </summary>
         private void Resize(double x, double y) {
 
@@ -335,7 +335,7 @@ namespace SYTAREX.UI.Controls.Design {
 
             Dictionary<DesignItemContainer, Point> tmpRenderTransformOrigin = new Dictionary<DesignItemContainer, Point>();
             Dictionary<DesignItemContainer, RotateTransform> rotates = new Dictionary<DesignItemContainer, RotateTransform>();
-            Dictionary<DesignItemContainer, double> cosantle = new Dictionary<DesignItemContainer, double>();
+            Dictionary<DesignItemContainer, double> angleInRadians = new Dictionary<DesignItemContainer, double>();
             List<DesignItemContainer> list = new List<DesignItemContainer>();
 
             foreach (DesignItemContainer item in designer.SelectedItems) {
@@ -344,11 +344,11 @@ namespace SYTAREX.UI.Controls.Design {
                 RotateTransform rt = item.RenderTransform as RotateTransform;
                 if (rt != null) {
                     rotates.Add(item, rt);
-                    cosantle.Add(item, (rt.Angle * Math.PI / 180));
+                    angleInRadians.Add(item, (rt.Angle * Math.PI / 180));
 
                 } else {
                     rotates.Add(item, new RotateTransform(0));
-                    cosantle.Add(item, 0);
+                    angleInRadians.Add(item, 0);
                 }
             }
 
@@ -379,8 +379,8 @@ namespace SYTAREX.UI.Controls.Design {
                     // These terms offset rotation about RenderTransformOrigin. At 0 degrees both
                     // terms are zero, so an unrotated item keeps its top-left corner.
                     top = Canvas.GetTop(item) +
-                        tmpRenderTransformOrigin[item].Y * maxy * (1 - Math.Cos(-cosantle[item])); ;
-                    left = Canvas.GetLeft(item) - maxy * tmpRenderTransformOrigin[item].Y * Math.Sin(-1 * cosantle[item]);
+                        tmpRenderTransformOrigin[item].Y * maxy * (1 - Math.Cos(-angleInRadians[item])); ;
+                    left = Canvas.GetLeft(item) - maxy * tmpRenderTransformOrigin[item].Y * Math.Sin(-1 * angleInRadians[item]);
                     height = item.Height - maxy;
                 }
 
@@ -390,8 +390,8 @@ namespace SYTAREX.UI.Controls.Design {
                     double maxx = Math.Min(-x, item.ActualWidth - item.MinWidth);
                     top = Canvas.GetTop(item);
                     left = Canvas.GetLeft(item);
-                    top -= tmpRenderTransformOrigin[item].X * maxx * Math.Sin(cosantle[item]);
-                    left += maxx * tmpRenderTransformOrigin[item].X * (1 - Math.Cos(cosantle[item]));
+                    top -= tmpRenderTransformOrigin[item].X * maxx * Math.Sin(angleInRadians[item]);
+                    left += maxx * tmpRenderTransformOrigin[item].X * (1 - Math.Cos(angleInRadians[item]));
                     width = item.Width - maxx;
                 }
 

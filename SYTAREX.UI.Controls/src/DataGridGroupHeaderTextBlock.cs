@@ -78,8 +78,8 @@ namespace SYTAREX.UI.Controls
         {
             // Example: GroupName "Open", Caption "{0} items", ItemsCount 3 gives "Open (3 items)".
             // A Caption with malformed braces makes string.Format throw FormatException.
-            var x = string.Format(Caption, ItemsCount);
-            return string.Format("{0} ({1})", GroupName, x);
+            var countText = string.Format(Caption, ItemsCount);
+            return string.Format("{0} ({1})", GroupName, countText);
         }
 
         public DataGridGroupHeaderTextBlock()

@@ -1645,8 +1645,7 @@ namespace SYTAREX.UI.Controls
                     this.SelectedItem = cell.DataContext;
                     lookupWithSelect dd = this.SelectedItem as lookupWithSelect;
                     if (dd != null) {
-                        bool s = dd.Selected;
-                        dd.Selected = !s;
+                        dd.Selected = !dd.Selected;
                     }
                 }
             } else {
@@ -1725,14 +1724,14 @@ namespace SYTAREX.UI.Controls
 
             // si es cero se cambia el check de 0 y se quita el del resto.
             if (id == 0) {
-                bool b = false;
+                bool zeroItemChecked = false;
 
                 foreach (HirarchicalData fe in items) {
                     if (fe.Id == 0 && fe.IsChecked)
-                        b = true;
+                        zeroItemChecked = true;
                 }
 
-                if(b) {
+                if(zeroItemChecked) {
                     foreach (HirarchicalData fe in items) {
                         if (fe.Id != 0 && fe.IsChecked) {
                             fe.IsChecked = false;

@@ -13,9 +13,9 @@ namespace SYTAREX.UI.Controls
 
         private void TabItem_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            bool tmp = (bool)e.NewValue;
+            bool isVisible = (bool)e.NewValue;
 
-            if (tmp == false)
+            if (isVisible == false)
             {
                 TabControl tc = this.Parent as TabControl;
                 if (tc != null)
@@ -25,11 +25,11 @@ namespace SYTAREX.UI.Controls
                     // visible.
                     if (tc.SelectedItem == this)
                     {
-                        bool b = false;
-                        int tmpInd = tc.SelectedIndex;
+                        bool found = false;
+                        int selectedIndex = tc.SelectedIndex;
 
                         // first, look to the left of the current item
-                        for (int i = tmpInd - 1; i >= 0; i--)
+                        for (int i = selectedIndex - 1; i >= 0; i--)
                         {
                             TabItem tci = tc.Items[i] as TabItem;
                             if (tci != null)
@@ -37,16 +37,16 @@ namespace SYTAREX.UI.Controls
                                 if (tci.IsVisible == true)
                                 {
                                     tc.SelectedIndex = i;
-                                    b = true;
+                                    found = true;
                                     break;
                                 }
                             }
                         }
 
                         // nothing found to the left, so look to the right
-                        if (!b)
+                        if (!found)
                         {
-                            for (int i = tmpInd + 1; i < tc.Items.Count; i++)
+                            for (int i = selectedIndex + 1; i < tc.Items.Count; i++)
                             {
                                 TabItem tci = tc.Items[i] as TabItem;
                                 if (tci != null)
@@ -54,7 +54,7 @@ namespace SYTAREX.UI.Controls
                                     if (tci.IsVisible == true)
                                     {
                                         tc.SelectedIndex = i;
-                                        b = true;
+                                        found = true;
                                         break;
                                     }
                                 }

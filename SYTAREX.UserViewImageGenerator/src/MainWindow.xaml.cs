@@ -157,19 +157,19 @@ namespace SYTAREX.UserViewImageGenerator
 
                 // The pending requests are copied and cleared under the lock, so new arrivals
                 // during processing go into a fresh batch.
-                List<string> tmp = new List<string>();
+                List<string> batch = new List<string>();
                 lock (Requests)
                 {
                     if (Requests.Count > 0)
                     {
-                        tmp.AddRange(Requests);
+                        batch.AddRange(Requests);
                         Requests.Clear();
                     }
                 }
 
-                if (tmp.Count > 0)
+                if (batch.Count > 0)
                 {
-                    Dispatcher.CurrentDispatcher.Invoke<Task>(() => ProcessRequests(tmp));
+                    Dispatcher.CurrentDispatcher.Invoke<Task>(() => ProcessRequests(batch));
                 }
             }
             catch (Exception ex)
@@ -178,12 +178,12 @@ namespace SYTAREX.UserViewImageGenerator
             }
         }
 
-        private async Task ProcessRequests(List<string> tmp)
+        private async Task ProcessRequests(List<string> batch)
         {
             await processLock.WaitAsync();
             try
             {
-                foreach (string request in tmp)
+                foreach (string request in batch)
                 {
                     try
                     {

@@ -465,14 +465,14 @@ namespace SYTAREX.UI.Application.Foundation {
 			// discards the session without asking.
 			if (!this.mustRevert) {
 				var qs = this.container.GetExport<SYTAREX.UI.Application.Services.IQuestionService>();
-				bool b = false;
+				bool confirmed = false;
 				if (this.session != null && !this.session.IsValid)
-					b = qs.Value.ShowYesNoWarning(GetMainView(), SYTAREX.Resources.SytarexDictionary.Messages_InvalidElements, SYTAREX.Resources.SytarexDictionary.Messages_InvalidElementRevertChangesQuestion);
+					confirmed = qs.Value.ShowYesNoWarning(GetMainView(), SYTAREX.Resources.SytarexDictionary.Messages_InvalidElements, SYTAREX.Resources.SytarexDictionary.Messages_InvalidElementRevertChangesQuestion);
 				else
-					b = qs.Value.ShowYesNoWarning(GetMainView(), SYTAREX.Resources.SytarexDictionary.Messages_AbortChanges, SYTAREX.Resources.SytarexDictionary.Messages_RevertChangesQuestion);
+					confirmed = qs.Value.ShowYesNoWarning(GetMainView(), SYTAREX.Resources.SytarexDictionary.Messages_AbortChanges, SYTAREX.Resources.SytarexDictionary.Messages_RevertChangesQuestion);
 
 				container.ReleaseExport(qs);
-				if (!b) return false;
+				if (!confirmed) return false;
 			}
 
 			BeforeRevert();
@@ -1028,15 +1028,15 @@ namespace SYTAREX.UI.Application.Foundation {
 			if (Session != null && this.Session.IsDirty && !this.Session.IsValid) {
 
 				var qs = this.container.GetExport<SYTAREX.UI.Application.Services.IQuestionService>();
-				bool b = false;
+				bool confirmed = false;
 				if (session != null && !session.IsValid)
-                    b = qs.Value.ShowYesNoWarning(GetMainView(), SYTAREX.Resources.SytarexDictionary.Messages_InvalidElements, SYTAREX.Resources.SytarexDictionary.Messages_InvalidElementRevertChangesQuestion);
+                    confirmed = qs.Value.ShowYesNoWarning(GetMainView(), SYTAREX.Resources.SytarexDictionary.Messages_InvalidElements, SYTAREX.Resources.SytarexDictionary.Messages_InvalidElementRevertChangesQuestion);
 				else
-                    b = qs.Value.ShowYesNoWarning(GetMainView(), SYTAREX.Resources.SytarexDictionary.Messages_AbortChanges, SYTAREX.Resources.SytarexDictionary.Messages_RevertChangesQuestion);
+                    confirmed = qs.Value.ShowYesNoWarning(GetMainView(), SYTAREX.Resources.SytarexDictionary.Messages_AbortChanges, SYTAREX.Resources.SytarexDictionary.Messages_RevertChangesQuestion);
 
 
 				container.ReleaseExport(qs);
-				if (!b) {
+				if (!confirmed) {
 					return null;
 				}
 				return false;

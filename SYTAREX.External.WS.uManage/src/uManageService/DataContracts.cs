@@ -1,6 +1,7 @@
-// The data contracts of the vendor's public service that the proxy (Reference.cs, Reference.2.cs)
-// names, written from their callers: only the members this plug-in reads are declared. A reply may
-// carry more; DataContractSerializer skips what a contract does not declare.
+// The data contracts of the vendor's public service that the proxy (Reference.cs,
+// Reference.ServiceContract.cs) names, written from their callers: only the members this plug-in
+// reads are declared. A reply may carry more; DataContractSerializer skips what a contract does
+// not declare.
 namespace SYTAREX.External.WS.uManage.uManageService
 {
     using System;

@@ -7,8 +7,6 @@ using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Threading.Tasks;
-using IBasicHttpBindingFigaro = System.ServiceModel.BasicHttpBinding;
-using IBasicHttpsBindingFigaro = System.ServiceModel.BasicHttpsBinding;
 
 namespace SYTAREX.External.WS.uManage
 {
@@ -42,13 +40,13 @@ namespace SYTAREX.External.WS.uManage
             Binding binding = null;
             if (configuration.ServerAddress.ToLower().StartsWith("http://"))
             {
-                IBasicHttpBindingFigaro httpBinding = new IBasicHttpBindingFigaro(BasicHttpSecurityMode.TransportCredentialOnly);
+                BasicHttpBinding httpBinding = new BasicHttpBinding(BasicHttpSecurityMode.TransportCredentialOnly);
                 httpBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Basic;
                 binding = httpBinding;
             }
             else
             {
-                IBasicHttpsBindingFigaro httpsBinding = new IBasicHttpsBindingFigaro(BasicHttpsSecurityMode.TransportWithMessageCredential);
+                BasicHttpsBinding httpsBinding = new BasicHttpsBinding(BasicHttpsSecurityMode.TransportWithMessageCredential);
                 httpsBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Basic;
                 binding = httpsBinding;
             }

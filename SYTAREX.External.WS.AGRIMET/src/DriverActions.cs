@@ -12,7 +12,7 @@ namespace SYTAREX.External.WS.AGRIMET
 
     internal class DriverActions : IDriverActions
     {
-        public DateTime GetNextSample(IDriverData driverData, bool f = false)
+        public DateTime GetNextSample(IDriverData driverData, bool recalculate = false)
         {
             return DateTime.MinValue;
         }

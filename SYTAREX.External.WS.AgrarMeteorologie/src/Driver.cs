@@ -97,7 +97,7 @@ namespace SYTAREX.External.WS.AgrarMeteorologie
 
   public class DriverActions : IDriverActions
   {
-    public DateTime GetNextSample(IDriverData driverData, bool useStartDate = false)
+    public DateTime GetNextSample(IDriverData driverData, bool recalculate = false)
     {
       return DateTime.MinValue;
     }

@@ -19,7 +19,7 @@ namespace SYTAREX.External.WS.FTP
 {
     public class DriverActions : IDriverActions
     {
-        public DateTime GetNextSample(IDriverData driverData, bool f = false)
+        public DateTime GetNextSample(IDriverData driverData, bool recalculate = false)
         {
             return DateTime.MinValue;
         }

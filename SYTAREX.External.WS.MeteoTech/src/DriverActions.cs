@@ -16,7 +16,7 @@ namespace SYTAREX.External.WS.MeteoTech
         /// <summary>
         /// Always returns DateTime.MinValue, so this driver reports no scheduled next sample time.
         /// </summary>
-        public DateTime GetNextSample(IDriverData driverData, bool f = false)
+        public DateTime GetNextSample(IDriverData driverData, bool recalculate = false)
         {
             return DateTime.MinValue;
         }

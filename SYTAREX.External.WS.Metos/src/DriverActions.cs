@@ -22,7 +22,7 @@ namespace SYTAREX.External.WS.Metos
 {
     public class DriverActions : IDriverActions
     {
-        public DateTime GetNextSample(IDriverData driverData, bool f = false)
+        public DateTime GetNextSample(IDriverData driverData, bool recalculate = false)
         {            
             return DateTime.MinValue;
         }

@@ -27,7 +27,7 @@ namespace SYTAREX.External.WS.NetSens
     public class DriverActions : IDriverActions
     {
         static Dictionary<string, DateTime> lastSampleDate = new Dictionary<string, DateTime>();
-        public DateTime GetNextSample(IDriverData driverData, bool LowPriority = false)
+        public DateTime GetNextSample(IDriverData driverData, bool recalculate = false)
         {
             return DateTime.MinValue;
         }

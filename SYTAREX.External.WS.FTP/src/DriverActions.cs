@@ -341,7 +341,7 @@ namespace SYTAREX.External.WS.FTP
                             {
                                 aiBL = mapAIBL[aiId];
                             }
-                            hd.Data = aiBL.GetFieldValue(Convert.ToSingle((double)hd.Data));
+                            hd.Data = aiBL.GetFieldValue(Convert.ToSingle(hd.Data));
                         }
                         hd.Id = aiId;
                         historyData.Add(hd);

@@ -206,9 +206,8 @@ namespace SYTAREX.External.WS.Metos
                                 }
                             }
 
-                            foreach (dynamic m in r)
+                            foreach (dynamic kvp in r)
                             {                                
-                                dynamic kvp = m as dynamic;
                                 string name = kvp.Key as string;
                                 dynamic v = kvp.Value;
                                 string valueStr = v as string;
@@ -506,9 +505,8 @@ namespace SYTAREX.External.WS.Metos
                                 });
                             }
 
-                            foreach (dynamic m in r)
+                            foreach (dynamic kvp in r)
                             {
-                                dynamic kvp = m as dynamic;
                                 string name = kvp.Key as string;
                                 string valueStr = kvp.Value as string;
                                 if (string.IsNullOrEmpty(name))

@@ -72,7 +72,7 @@ namespace SYTAREX.External.WS.NetSens
             {
                 try
                 {
-                    DriverPars = (DriverParameters)SYTAREX.Common.XmlHelper.DeserializeFromXML<DriverParameters>(value);
+                    DriverPars = SYTAREX.Common.XmlHelper.DeserializeFromXML<DriverParameters>(value);
                 }
                 catch (Exception ex)
                 {

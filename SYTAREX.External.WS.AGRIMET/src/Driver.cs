@@ -74,8 +74,7 @@ namespace SYTAREX.External.WS.AGRIMET
             {
                 try
                 {
-                    string retVal = XmlHelper.SerializeToXML(this.DriverPars);
-                    return retVal;
+                    return XmlHelper.SerializeToXML(this.DriverPars);
                 }
                 catch(Exception e)
                 {

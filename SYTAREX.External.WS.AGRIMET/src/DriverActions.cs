@@ -174,8 +174,7 @@ namespace SYTAREX.External.WS.AGRIMET
 
                 using (WebClient wc = new WebClient())
                 {
-                    string x = wc.DownloadString(url);
-                    return x;
+                    return wc.DownloadString(url);
                 }
             }
             catch (Exception e)
@@ -256,16 +255,12 @@ namespace SYTAREX.External.WS.AGRIMET
             // The range starts at midnight numberOfDaysToSample days ago and ends at the current
             // time.
             DateTime startSample = DateTime.Today.AddDays(-1 * numberOfDaysToSample);
-            List<WSDataRecord> records = SampleActual(driverData, startSample, DateTime.Now);
-
-            return records;
+            return SampleActual(driverData, startSample, DateTime.Now);
         }
         public async Task<string> GetDriverParameters(IDriverData driverData)
         {
             Driver driver = driverData as Driver;
-            string text = driver.DriverParametersText;
-
-            return text;
+            return driver.DriverParametersText;
         }
     }
 }

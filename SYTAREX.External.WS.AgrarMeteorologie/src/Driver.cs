@@ -170,10 +170,9 @@ namespace SYTAREX.External.WS.AgrarMeteorologie
           data = getData(queryString);
           
         } catch (Exception err) {
-          Exception ex = err;
           SytarexLogging.MainLogErrorMessage("Sample failure for weather station for latitude: " + driver.DriverPars.Latitude.ToString() + ", Longitude " + driver.DriverPars.Longitude.ToString());
-          SytarexLogging.MainLogErrorMessage(ex.ToString());
-          throw ex;
+          SytarexLogging.MainLogErrorMessage(err.ToString());
+          throw err;
         }
 
         try {
@@ -264,10 +263,9 @@ namespace SYTAREX.External.WS.AgrarMeteorologie
         }
         await aiSal.SaveFromField(tmpAIs);
       } catch (Exception err) {
-        Exception ex = err;
         SytarexLogging.MainLogErrorMessage("Update history failure for weather station " + driver.DriverPars.Latitude.ToString() + ", Longitude " + driver.DriverPars.Longitude.ToString());
-        SytarexLogging.MainLogErrorMessage(ex.ToString());
-        throw ex;
+        SytarexLogging.MainLogErrorMessage(err.ToString());
+        throw err;
       }
       
       return historyRecords;
@@ -311,8 +309,7 @@ namespace SYTAREX.External.WS.AgrarMeteorologie
       // get the start date
       DateTime startSample = DateTime.Today.AddDays(-1 * numberOfDaysToSample);
       
-      List<WSDataRecord> records = await SampleActual(driverData, startSample, DateTime.Now);
-      return records;
+      return await SampleActual(driverData, startSample, DateTime.Now);
       
     }
 
@@ -320,8 +317,7 @@ namespace SYTAREX.External.WS.AgrarMeteorologie
     {
       Driver driver = driverData as Driver;
       
-      string driverParametersText = driver.DriverParametersText;
-      return driverParametersText;
+      return driver.DriverParametersText;
     }
 
     #region license
@@ -390,8 +386,7 @@ namespace SYTAREX.External.WS.AgrarMeteorologie
           var hashBytes = hmac.ComputeHash(dataBytes);
 
           // Convert the hash to a hexadecimal string for readability
-          var hashString = BitConverter.ToString(hashBytes).Replace("-", string.Empty);
-          return hashString;
+          return BitConverter.ToString(hashBytes).Replace("-", string.Empty);
         }
       }
       catch (Exception err)

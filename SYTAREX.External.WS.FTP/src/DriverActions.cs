@@ -470,14 +470,11 @@ namespace SYTAREX.External.WS.FTP
         {
             try
             {
-                string uri = queryString;
-
-                SytarexLogging.MainLogDebugMessage("Sample weather station: " + uri);
+                SytarexLogging.MainLogDebugMessage("Sample weather station: " + queryString);
 
                 using (WebClient client = new WebClient())
                 {
-                    string myData = client.DownloadString(uri);
-                    return myData;
+                    return client.DownloadString(queryString);
                 }
             }
             catch (Exception ex)
@@ -500,17 +497,13 @@ namespace SYTAREX.External.WS.FTP
             Driver driver = driverData as Driver;
 
             DateTime startSample = DateTime.Today.AddDays(-1 * numberOfDaysToSample);
-            List<WSDataRecord> records = await SampleActual(driverData, startSample, DateTime.Now);
-
-            return records;
+            return await SampleActual(driverData, startSample, DateTime.Now);
         }
 
         public async Task<string> GetDriverParameters(IDriverData driverData)
         {
             Driver driver = driverData as Driver;
-            string result = driver.DriverParametersText;
-
-            return result;
+            return driver.DriverParametersText;
         }
 
         #region
@@ -574,8 +567,7 @@ namespace SYTAREX.External.WS.FTP
                 {
                     byte[] dataBytes = Encoding.UTF8.GetBytes(data);
                     byte[] signatureBytes = hmac.ComputeHash(dataBytes);
-                    string signature = BitConverter.ToString(signatureBytes).Replace("-", string.Empty);
-                    return signature;
+                    return BitConverter.ToString(signatureBytes).Replace("-", string.Empty);
                 }
             }
             catch (Exception ex)

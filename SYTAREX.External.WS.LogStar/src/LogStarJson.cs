@@ -135,8 +135,7 @@ namespace SYTAREX.External.WS.LogStar
             {
                 // String conversion uses the invariant culture, so "12.5" converts the same way
                 // regardless of the machine's regional settings.
-                var ret = Convert.ToDouble(v, CultureInfo.InvariantCulture);
-                return ret;
+                return Convert.ToDouble(v, CultureInfo.InvariantCulture);
             }
             catch { }
 

@@ -288,8 +288,7 @@ namespace SYTAREX.External.WS.MeteoTech
 
             DateTime startSample = DateTime.Today.AddDays(numberOfDaysToSample * -1);
 
-            List<WSDataRecord> records = SampleActual(driverData, startSample, DateTime.Now);
-            return records;
+            return SampleActual(driverData, startSample, DateTime.Now);
         }
 
         public async Task<string> GetDriverParameters(IDriverData driverData)

@@ -621,9 +621,7 @@ namespace SYTAREX.External.WS.Metos
 
                 using (WebClient webClient = new WebClient())
                 {
-                    var result = webClient.DownloadString(url);
-
-                    return result;
+                    return webClient.DownloadString(url);
                 }
             }
             catch (Exception ex)
@@ -706,15 +704,13 @@ namespace SYTAREX.External.WS.Metos
             if (numberOfDaysToSample <= 0) {numberOfDaysToSample = 1; }
 
             DateTime startSample = DateTime.Today.AddDays(-1 * numberOfDaysToSample);
-            List<WSDataRecord> records = await SampleActual(driverData, startSample, DateTime.Now);
-            return records;
+            return await SampleActual(driverData, startSample, DateTime.Now);
         }
 
         public async Task<string> GetDriverParameters(IDriverData driverData)
         {
             var driver = driverData as Driver;
-            string driverParametersText = driver.DriverParametersText;
-            return driverParametersText;
+            return driver.DriverParametersText;
 
         }
 
@@ -773,9 +769,7 @@ namespace SYTAREX.External.WS.Metos
                 {
                     byte[] messageBytes = new UTF8Encoding().GetBytes(data);
                     byte[] hashmessage = hmacsha256.ComputeHash(messageBytes);
-                    string strHex = BitConverter.ToString(hashmessage).Replace("-", string.Empty);
-
-                    return strHex;
+                    return BitConverter.ToString(hashmessage).Replace("-", string.Empty);
                 }
             }
             catch (Exception ex)

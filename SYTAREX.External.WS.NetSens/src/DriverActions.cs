@@ -434,12 +434,10 @@ namespace SYTAREX.External.WS.NetSens
             {
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
 
-                string h = queryString;
-                SytarexLogging.MainLogDebugMessage("Sample weather station: " + Regex.Replace(h ?? string.Empty, "password=[^&]*", "password=***"));
+                SytarexLogging.MainLogDebugMessage("Sample weather station: " + Regex.Replace(queryString ?? string.Empty, "password=[^&]*", "password=***"));
                 using (WebClient client = new WebClient())
                 {
-                    string s = client.DownloadString(h);
-                    return s;
+                    return client.DownloadString(queryString);
 
                 }
             }
@@ -460,15 +458,13 @@ namespace SYTAREX.External.WS.NetSens
             Driver driver = driverData as Driver;
             DateTime startSample = DateTime.Today.AddDays(-1 * numberOfDaysToSample);
 
-            List<WSDataRecord> records = await SampleActual(driverData, startSample, DateTime.Now);
-            return records;
+            return await SampleActual(driverData, startSample, DateTime.Now);
         }
 
         public async Task<string> GetDriverParameters(IDriverData driverData)
         {
             Driver driver = driverData as Driver;
-            string driverParametersText = driver.DriverParametersText;
-            return driverParametersText;
+            return driver.DriverParametersText;
         }
 
 
@@ -524,8 +520,7 @@ namespace SYTAREX.External.WS.NetSens
                 {
                     byte[] messageBytes = Encoding.UTF8.GetBytes(data);
                     byte[] hashmessage = hmacsha256.ComputeHash(messageBytes);
-                    var result = BitConverter.ToString(hashmessage).Replace("-", string.Empty);
-                    return result;
+                    return BitConverter.ToString(hashmessage).Replace("-", string.Empty);
                 }
             }
             catch (Exception ex)

@@ -48,13 +48,11 @@ namespace SYTAREX.External.WS.uManage
       {
         try
       {
-        DriverParameters driverParams = DriverPars;
-
         List<Type> data;
         data = new List<Type>();
         data.Add(typeof(uManageItem));
 
-        return Common.XmlHelper.SerializeToXML(driverParams, data);
+        return Common.XmlHelper.SerializeToXML(DriverPars, data);
       }
         catch (Exception ex)
         {
@@ -66,13 +64,11 @@ namespace SYTAREX.External.WS.uManage
       {
         try
         {
-          string json = value;
-
           List<Type> data;
           data = new List<Type>();
           data.Add(typeof(uManageItem));
 
-          DriverPars = Common.XmlHelper.DeserializeFromXML<DriverParameters>(json, data);
+          DriverPars = Common.XmlHelper.DeserializeFromXML<DriverParameters>(value, data);
         }
         catch (Exception ex)
         {

@@ -638,8 +638,7 @@ namespace SYTAREX.External.WS.uManage
     {
       Driver driver = driverData as Driver;
 
-      string paramsStr = driver.DriverParametersText;
-      return paramsStr;
+      return driver.DriverParametersText;
     }
 
     internal static async Task<bool> CheckLicense()
@@ -723,9 +722,7 @@ namespace SYTAREX.External.WS.uManage
           byte[] hashBytes = hmacSha256.ComputeHash(dataBytes);
 
           // Convert the hash to a hexadecimal string
-          string signature = BitConverter.ToString(hashBytes).Replace("-", "");
-
-          return signature;
+          return BitConverter.ToString(hashBytes).Replace("-", "");
         }
       }
       catch (Exception ex)

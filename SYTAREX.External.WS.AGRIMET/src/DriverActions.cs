@@ -247,7 +247,6 @@ namespace SYTAREX.External.WS.AGRIMET
         }
         public async Task<List<WSDataRecord>> Sample(IDriverData driverData, int numberOfDaysToSample)
         {
-            Driver driver = driverData as Driver;
             // A zero or negative day count is treated as one day.
             if (numberOfDaysToSample <= 0)
                 numberOfDaysToSample = 1;

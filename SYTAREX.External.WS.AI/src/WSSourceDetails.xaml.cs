@@ -40,7 +40,6 @@ namespace SYTAREX.External.WS.AI
                 if (fuid != value)
                 {
                     // restart aisList and clear selected AI
-                    var fus = FUsList;
                     fuid = value;
                     driver.DriverPars.FUID = value;
 

@@ -153,7 +153,6 @@ namespace SYTAREX.External.WS.AgrarMeteorologie
       List<WSDataRecord> historyRecords = new List<WSDataRecord>();
       
       
-      int rowCount = ((int)(endDate - startDate).TotalDays) * 24;
       
         CultureInfo provider = new CultureInfo(CultureInfo.InvariantCulture.LCID);
         provider.NumberFormat.NumberDecimalSeparator = ".";
@@ -305,7 +304,6 @@ namespace SYTAREX.External.WS.AgrarMeteorologie
         numberOfDaysToSample = 1;
       }
 
-      var driver = driverData as Driver;
       // get the start date
       DateTime startSample = DateTime.Today.AddDays(-1 * numberOfDaysToSample);
       

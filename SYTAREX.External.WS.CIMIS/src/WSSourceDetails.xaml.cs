@@ -68,7 +68,7 @@ namespace SYTAREX.External.WS.CIMIS
         private void UpdateDomainsList() {
 
             DomainSAL domainSal = new DomainSAL();
-            System.Threading.Tasks.Task<List<LookupData>> domainsAsync = domainSal.GetLookup();
+            domainSal.GetLookup();
 
 
         }

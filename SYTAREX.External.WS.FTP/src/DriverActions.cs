@@ -257,7 +257,6 @@ namespace SYTAREX.External.WS.FTP
                     return historyRecords;
                 }
 
-                int rowCount = (int)(endDate - startDate).TotalDays * 24;
                 Dictionary<int, AnalogInputBL> mapAIBL = new Dictionary<int, AnalogInputBL>();
                 List<DateTime> dateToCalculateET = new List<DateTime>();
                 DateTime lastCalculatedDate = DateTime.MinValue;
@@ -493,8 +492,6 @@ namespace SYTAREX.External.WS.FTP
 
             if (numberOfDaysToSample <= 0)
                 numberOfDaysToSample = 1;
-
-            Driver driver = driverData as Driver;
 
             DateTime startSample = DateTime.Today.AddDays(-1 * numberOfDaysToSample);
             return await SampleActual(driverData, startSample, DateTime.Now);

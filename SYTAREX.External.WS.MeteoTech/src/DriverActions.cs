@@ -284,8 +284,6 @@ namespace SYTAREX.External.WS.MeteoTech
                 numberOfDaysToSample = 1;
             }
 
-            Driver driver = driverData as Driver;
-
             DateTime startSample = DateTime.Today.AddDays(numberOfDaysToSample * -1);
 
             return SampleActual(driverData, startSample, DateTime.Now);

@@ -93,7 +93,7 @@ namespace SYTAREX.External.WS.MeteoTech {
     private void UpdateDomainsList() {
 
       DomainSAL sal = new DomainSAL();
-      Task<List<LookupData>> task = sal.GetLookup();
+      sal.GetLookup();
     }
     #endregion weatherdomains
 

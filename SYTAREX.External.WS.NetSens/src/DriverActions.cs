@@ -136,8 +136,6 @@ namespace SYTAREX.External.WS.NetSens
             List<DataLoggerData> historyData = new List<DataLoggerData>();
             List<WSDataRecord> historyRecords = new List<WSDataRecord>();
 
-            int rowCount = (int)(endDate - startDate).TotalDays * 24;
-
             CultureInfo provider = new CultureInfo(CultureInfo.InvariantCulture.LCID);
             provider.NumberFormat.NumberDecimalSeparator = ".";
 
@@ -455,7 +453,6 @@ namespace SYTAREX.External.WS.NetSens
             }
             if (numberOfDaysToSample <= 0)
                 numberOfDaysToSample = 1;
-            Driver driver = driverData as Driver;
             DateTime startSample = DateTime.Today.AddDays(-1 * numberOfDaysToSample);
 
             return await SampleActual(driverData, startSample, DateTime.Now);

@@ -190,7 +190,6 @@ namespace SYTAREX.External.WS.uManage
                 return;
             }
 
-            uManageHelper mapper = new uManageHelper();
             SelectNode sn = new SelectNode();
             if(!uManageHelper.MapSensorFullNameToId.ContainsKey(this.DriverId))
             {

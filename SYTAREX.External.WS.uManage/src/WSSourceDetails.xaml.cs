@@ -182,7 +182,7 @@ namespace SYTAREX.External.WS.uManage
                 // repeats the call and reports its error to the user.
                 try
                 {
-                    PublicServiceClient service = await helper.PrepareService(driver.DriverPars, driver.DriverPars.DriverId);
+                    await helper.PrepareService(driver.DriverPars, driver.DriverPars.DriverId);
                 }
                 catch
                 {
@@ -481,7 +481,7 @@ namespace SYTAREX.External.WS.uManage
                 imgBusy1.Visibility = Visibility.Visible;
                 try
                 {
-                    PublicServiceClient service = await helper.PrepareService(driver.DriverPars, driver.DriverPars.DriverId);
+                    await helper.PrepareService(driver.DriverPars, driver.DriverPars.DriverId);
                 }
                 catch (Exception ex)
                 {

@@ -41,8 +41,8 @@ namespace SYTAREX.External.WS.AGRIMET
             List<WSDataRecord> records = new List<WSDataRecord>();
             // Year, month and day appear twice: the first set is the start date and the second the
             // end date, in that order.
-            string p = @"station={0}&year={1}&month={2}&day={3}&year={4}&month={5}&day={6}&pcode=ET&pcode=PP&pcode=PE";
-            string queryString = string.Format(p,
+            string queryStringFormat = @"station={0}&year={1}&month={2}&day={3}&year={4}&month={5}&day={6}&pcode=ET&pcode=PP&pcode=PE";
+            string queryString = string.Format(queryStringFormat,
                                                driver.DriverPars.StationID,
                                                startDate.Year, startDate.Month, startDate.Day,
                                                endDate.Year, endDate.Month, endDate.Day);
@@ -218,7 +218,7 @@ namespace SYTAREX.External.WS.AGRIMET
 
         public static string Download(string ftpPath)
         {
-            string x = string.Empty;
+            string content = string.Empty;
 
             var request = (FtpWebRequest)WebRequest.Create(ftpPath);
             request.Method = WebRequestMethods.Ftp.DownloadFile;
@@ -234,7 +234,7 @@ namespace SYTAREX.External.WS.AGRIMET
             {
                 using (StreamReader r = new StreamReader(responseStream))
                 {
-                    x = r.ReadToEnd();
+                    content = r.ReadToEnd();
                     r.Close();
                 }
                 responseStream.Close();
@@ -242,7 +242,7 @@ namespace SYTAREX.External.WS.AGRIMET
             response.Close();
             response = null;
             request = null;
-            return x;
+            return content;
 
         }
         public async Task<List<WSDataRecord>> Sample(IDriverData driverData, int numberOfDaysToSample)

@@ -388,17 +388,17 @@ namespace SYTAREX.External.WS.Pridara
                 StationName = driver.DriverPars.StationName;
 
                 // List of Stations
-                List<LookupData> s = new List<LookupData>();
+                List<LookupData> stationList = new List<LookupData>();
                 if (driver.DriverPars.Stations != null)
                 {
                     int pos = 1;
-                    foreach (Device ai in driver.DriverPars.Stations)
+                    foreach (Device station in driver.DriverPars.Stations)
                     {
-                        s.Add(new LookupData(pos++, ai.id, ai.sn));
+                        stationList.Add(new LookupData(pos++, station.id, station.sn));
                     }
 
                 }
-                Stations = s;
+                Stations = stationList;
 
                 // ET
                 ET = driver.DriverPars.AI_ET;
@@ -885,15 +885,15 @@ namespace SYTAREX.External.WS.Pridara
                 }
 
                 // 30 is only the initial capacity; more stations can still be added.
-                List<LookupData> l = new List<LookupData>(30);
+                List<LookupData> stationList = new List<LookupData>(30);
                 
                 foreach (Device station in stations)
                 {
                     // Fetched entries are numbered by the device's own positioning, not by the
                     // 1-based count used when loading saved devices.
-                    l.Add(new LookupData(station.positioning, station.id, station.sn));
+                    stationList.Add(new LookupData(station.positioning, station.id, station.sn));
                 }
-                Stations = l;
+                Stations = stationList;
 
                 // Picks the only station automatically, but never replaces a station name already
                 // chosen.

@@ -48,11 +48,11 @@ namespace SYTAREX.External.WS.uManage
       {
         try
       {
-        List<Type> data;
-        data = new List<Type>();
-        data.Add(typeof(uManageItem));
+        List<Type> knownTypes;
+        knownTypes = new List<Type>();
+        knownTypes.Add(typeof(uManageItem));
 
-        return Common.XmlHelper.SerializeToXML(DriverPars, data);
+        return Common.XmlHelper.SerializeToXML(DriverPars, knownTypes);
       }
         catch (Exception ex)
         {
@@ -64,11 +64,11 @@ namespace SYTAREX.External.WS.uManage
       {
         try
         {
-          List<Type> data;
-          data = new List<Type>();
-          data.Add(typeof(uManageItem));
+          List<Type> knownTypes;
+          knownTypes = new List<Type>();
+          knownTypes.Add(typeof(uManageItem));
 
-          DriverPars = Common.XmlHelper.DeserializeFromXML<DriverParameters>(value, data);
+          DriverPars = Common.XmlHelper.DeserializeFromXML<DriverParameters>(value, knownTypes);
         }
         catch (Exception ex)
         {

@@ -185,11 +185,11 @@ namespace SYTAREX.External.WS.uManage
         AnalogInputSAL aiSal = new AnalogInputSAL();
 
         var tmp = await aiSal.Get(ais.Keys.ToList());
-        foreach (var f in tmp)
+        foreach (var ai in tmp)
         {
-          if (ais.ContainsKey(f.Id))
+          if (ais.ContainsKey(ai.Id))
           {
-            ais[f.Id] = f;
+            ais[ai.Id] = ai;
           }
         }
       }

@@ -237,7 +237,7 @@ namespace SYTAREX.External.WS.uManage
         }
 
         /// <summary>
-        /// EditFlags sets BinarySensor for new flags and AnalogInput for new sensors.
+        /// EditFlags sets ExternalFlag for new flags and AnalogInput for new sensors.
         /// </summary>
         [DataMember]
         public IccEntityType SensorType

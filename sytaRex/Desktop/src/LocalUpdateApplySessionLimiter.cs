@@ -1,7 +1,7 @@
 namespace sytaRex.Desktop.Service;
 
 /// <summary>
-/// The update runner (001) holds the semaphore Local\sytaRex.UpdateInstallation while the installer
+/// The update runner holds the semaphore Local\sytaRex.UpdateInstallation while the installer
 /// runs, and reopens the app once it has released it. A copy started while the gate is still held
 /// (by the installer itself) starts hidden; the runner's reopen then reaches it through the
 /// single-instance signal, so the window comes up once per applied update.

@@ -36,7 +36,7 @@ public partial class MainWindow : Window
             // id alone can be reused after exit.
             ticket = await Updates.PrepareInstallationAsync(current.Id, current.StartTime.ToUniversalTime().Ticks, _updatesCancellation.Token);
             using VerifiedUpdatePackage package = await Updates.LockConfirmedPackageAsync(ticket, _updatesCancellation.Token);
-            // The runner is copied beside the ticket, in the stage folder, where 001 looks for it.
+            // The runner is copied beside the ticket, in the stage folder, where sytaRex.Updater looks for it.
             using UpdateRunnerLease lease = await Task.Run(() => UpdateRunnerLease.Copy(AppContext.BaseDirectory, Path.GetDirectoryName(ticket)!, AppPaths.UpdatesDirectory), _updatesCancellation.Token);
 
             _updateExitHandshake = UpdateExitHandshake.Create(ticket);

@@ -324,7 +324,7 @@ public partial class MainWindow : Window
                     PublishUpdate(downloaded);
                     return UpdateForUi(downloaded);
                 case "updates.cancel": Updates.Cancel(); return UpdateForUi();
-                // The hand-over to the update runner (001): ticket, runner copy, ready handshake; the
+                // The hand-over to the update runner: ticket, runner copy, ready handshake; the
                 // reply is followed by the real exit that signals the clean exit.
                 case "updates.install": return await InstallUpdateAsync();
                 default: return UpdateForUi(code: "invalid_request");

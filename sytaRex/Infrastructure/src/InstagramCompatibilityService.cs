@@ -138,8 +138,7 @@ public sealed class InstagramCompatibilityService(IInstagramCompatibilityBridge 
         }
         // The reported duration prefers the extension's own figure, capped at 120000 ms, and falls
         // back to the local stopwatch. requests cannot be null here.
-        var report = new InstagramCompatibilityReport(runId, started, Math.Clamp(Number(payload, "durationMs", 120000) ?? duration, 0, 120000), (int)requests.Value, Code(String(payload, "stopReason"), "unknown"), targetPk, new(build, emitter), deliveryProven ? "proven" : "not_proven", moduleResults, events) { DeliveryEvidence = InstagramDiagnosticsRepository.ProbeDeliveryEvidence(payload) };
-        return report;
+        return new InstagramCompatibilityReport(runId, started, Math.Clamp(Number(payload, "durationMs", 120000) ?? duration, 0, 120000), (int)requests.Value, Code(String(payload, "stopReason"), "unknown"), targetPk, new(build, emitter), deliveryProven ? "proven" : "not_proven", moduleResults, events) { DeliveryEvidence = InstagramDiagnosticsRepository.ProbeDeliveryEvidence(payload) };
     }
 
     private static string? Operation(string? value) => value is not null && Operations.Contains(value) ? value : null;

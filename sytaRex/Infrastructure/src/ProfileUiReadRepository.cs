@@ -89,11 +89,10 @@ private static ProfileUiDto ReadProfile(SqliteDataReader reader)
     // The ?? fallback covers JSON text that deserializes to null, such as the literal 'null'.
     var duplicateDownloads = System.Text.Json.JsonSerializer.Deserialize<ProfileDuplicateUiDto[]>(reader.GetString(25))
         ?? Array.Empty<ProfileDuplicateUiDto>();
-    var profile = new ProfileUiDto(profileId, instagramPk, username, folderId, sortOrder, rawAvatarCacheKey, avatarPath,
+    return new ProfileUiDto(profileId, instagramPk, username, folderId, sortOrder, rawAvatarCacheKey, avatarPath,
         previewVerified, previousUsername, isPrivate, profileStatus, lastUpdated, lastErrorCode, feedTotal, reelTotal,
         storyTotal, highlightTotal, feedDownloaded, reelDownloaded, storyDownloaded, highlightDownloaded, lastActivity,
         lastDownload, createdAt, updatedAt, errorAcknowledgedAt) { DuplicateDownloads = duplicateDownloads };
-    return profile;
 }
 
 /// <summary>

@@ -313,7 +313,7 @@ WHERE profile_id=$profileId AND module=$module AND container_pk=$containerPk
             lines.Add("Tipo: " + type);
             lines.Add("Falha: " + (!string.IsNullOrWhiteSpace(candidate.Failure)
                 ? candidate.Failure : "Mídia pendente de download."));
-            if (candidate.HttpStatus is { } hasHttp) lines.Add($"HTTP {hasHttp}");
+            if (candidate.HttpStatus is { } httpStatus) lines.Add($"HTTP {httpStatus}");
             return string.Join(Environment.NewLine, lines);
         }));
 

@@ -279,8 +279,8 @@ public partial class MainWindow : Window
         {
             _previousUpdateOutcomeRead = true;
             // This is the text after '+', or empty when there is none.
-            var g = typeof(MainWindow).Assembly.GetCustomAttributes(typeof(AssemblyInformationalVersionAttribute), false).OfType<AssemblyInformationalVersionAttribute>().FirstOrDefault()?.InformationalVersion?.Split('+').ElementAtOrDefault(1) ?? "";
-            _previousUpdateOutcome = UpdateInstallationResult.ReadNotice(CurrentBuildVersion, g, ManagedInstallation.IsManaged(AppContext.BaseDirectory, "7D61237C-4F78-4EB4-903B-31C8B27D05E0", currentVersion: CurrentBuildVersion, productVersion: g), AppPaths.UpdatesDirectory);
+            var commitSha = typeof(MainWindow).Assembly.GetCustomAttributes(typeof(AssemblyInformationalVersionAttribute), false).OfType<AssemblyInformationalVersionAttribute>().FirstOrDefault()?.InformationalVersion?.Split('+').ElementAtOrDefault(1) ?? "";
+            _previousUpdateOutcome = UpdateInstallationResult.ReadNotice(CurrentBuildVersion, commitSha, ManagedInstallation.IsManaged(AppContext.BaseDirectory, "7D61237C-4F78-4EB4-903B-31C8B27D05E0", currentVersion: CurrentBuildVersion, commitSha: commitSha), AppPaths.UpdatesDirectory);
         }
         var current = snapshot ?? DesktopUpdateSnapshotForUi();
         // The enum name has its first letter lowered, so Rejected becomes "rejected". An explicit

@@ -18,11 +18,11 @@ public static class ManagedInstallation
     /// <summary>
     /// True when directory is the managed install folder (DefaultInstallDirectory unless another is
     /// expected) and the installer's marker there names this app id. With currentVersion or
-    /// productVersion given, the marker's version or commit must equal them too. Anything
+    /// commitSha given, the marker's version or commit must equal them too. Anything
     /// unreadable counts as unmanaged.
     /// </summary>
     public static bool IsManaged(string directory, string appId, string? expectedDirectory = null,
-        string? currentVersion = null, string? productVersion = null)
+        string? currentVersion = null, string? commitSha = null)
     {
         try
         {
@@ -37,7 +37,7 @@ public static class ManagedInstallation
             using var document = JsonDocument.Parse(File.ReadAllBytes(marker));
             return Text(document.RootElement, "appId") == appId &&
                 (currentVersion is null || Text(document.RootElement, "version") == currentVersion) &&
-                (productVersion is null || Text(document.RootElement, "commitSha") == productVersion);
+                (commitSha is null || Text(document.RootElement, "commitSha") == commitSha);
         }
         catch (Exception ex) when (ex is IOException or UnauthorizedAccessException or JsonException
                                        or UpdateSecurityException or ArgumentException)

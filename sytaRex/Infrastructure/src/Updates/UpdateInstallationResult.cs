@@ -24,12 +24,12 @@ public static class UpdateInstallationResult
     /// commit reports "installed", whatever the runner wrote last; otherwise "cancelled" and
     /// "windows_blocked" stand, and anything else is "unconfirmed".
     /// </summary>
-    public static Notice? ReadNotice(string currentVersion, string productVersion, bool managed, string? cacheDirectory)
+    public static Notice? ReadNotice(string currentVersion, string commitSha, bool managed, string? cacheDirectory)
     {
         var attempt = Load(cacheDirectory);
         if (attempt is null)
             return null;
-        var outcome = managed && attempt.Version == currentVersion && attempt.CommitSha == productVersion ? "installed"
+        var outcome = managed && attempt.Version == currentVersion && attempt.CommitSha == commitSha ? "installed"
             : attempt.Code is "cancelled" or "windows_blocked" ? attempt.Code : "unconfirmed";
         return new Notice(outcome, attempt.Id, attempt.Presented);
     }

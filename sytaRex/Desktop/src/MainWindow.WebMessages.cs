@@ -386,7 +386,7 @@ public partial class MainWindow : Window
                     StartupTiming.Mark("bootstrap.snapshot.begin");
                     // The snapshot is built on the thread pool. Progress is published only after
                     // the snapshot has been taken.
-                    data = await Task.Run(() => (object)GetSnapshot());
+                    data = await Task.Run(() => GetSnapshot());
                     StartupTiming.Mark("bootstrap.snapshot.end");
                     StartupTiming.Mark("bootstrap.progress.begin");
                     await PublishExecutionProgressAsync(_executionQueue.CurrentProgress, false);

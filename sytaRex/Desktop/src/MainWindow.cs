@@ -381,7 +381,7 @@ public partial class MainWindow : Window
         _profileExecutionErrorRepository = new ProfileExecutionErrorRepository(AppPaths.DatabasePath, _diagnosticsRepository);
         _mediaExclusionRepository = new MediaExclusionRepository(AppPaths.DatabasePath);
         _accountRepository = new InstagramAccountRepository(AppPaths.DatabasePath);
-        _browserBridge = new BrowserBridgeService((string?)null, default, default, default,
+        _browserBridge = new BrowserBridgeService(null, default, default, default,
             _diagnosticsRepository, default, _licensing)
         {
             CompanionInstagramRequest = AcceptCompanionInstagramRequest,

@@ -78,7 +78,7 @@ internal static class DownloadPerformanceColumns
         values["transferred_bytes"] = bytes;
         // With no counted stream, elapsed stays 0 and the rate is NULL rather than a division by
         // zero.
-        double? bytesPerSecond = elapsed > 0 ? ((double?)bytes * 1000d) / elapsed : null;
+        double? bytesPerSecond = elapsed > 0 ? (bytes * 1000d) / elapsed : null;
         values["transfer_bytes_per_second"] = Duration(bytesPerSecond);
     }
     /// <summary>

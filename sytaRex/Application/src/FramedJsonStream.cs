@@ -9,7 +9,7 @@ public static class FramedJsonStream
         Stream stream,
         string json,
         CancellationToken cancellationToken = default,
-        int maximumMessageBytes = 1024 * 1024)
+        int maximumMessageBytes = BrowserBridgeProtocol.MaximumMessageBytes)
     {
         var payload = Encoding.UTF8.GetBytes(json);
         // Empty payloads are refused because the reader treats a length of zero as invalid.
@@ -28,7 +28,7 @@ public static class FramedJsonStream
     public static async Task<string?> ReadAsync(
         Stream stream,
         CancellationToken cancellationToken = default,
-        int maximumMessageBytes = 1024 * 1024)
+        int maximumMessageBytes = BrowserBridgeProtocol.MaximumMessageBytes)
     {
         var header = new byte[4];
         // Read one byte first so a stream that ends cleanly between messages returns null. If it

@@ -19,7 +19,7 @@ public partial class MainWindow : Window
         // underway, so only one handover can be in flight.
         if (_updateInstallationPending || _companionReloadInProgress || _exitRequestQueued || _isRealExit || !UpdateExitSafe())
             return UpdateForUi(null, "busy");
-        if (!ManagedInstallation.IsManaged(AppContext.BaseDirectory, "7D61237C-4F78-4EB4-903B-31C8B27D05E0", null, null, null))
+        if (!ManagedInstallation.IsManaged(AppContext.BaseDirectory, ManagedInstallation.AppId, null, null, null))
             return UpdateForUi(null, "unmanaged");
         _updateInstallationPending = true;
         try

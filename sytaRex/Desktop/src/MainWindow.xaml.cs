@@ -280,13 +280,13 @@ public partial class MainWindow : Window
             _previousUpdateOutcomeRead = true;
             // This is the text after '+', or empty when there is none.
             var commitSha = typeof(MainWindow).Assembly.GetCustomAttributes(typeof(AssemblyInformationalVersionAttribute), false).OfType<AssemblyInformationalVersionAttribute>().FirstOrDefault()?.InformationalVersion?.Split('+').ElementAtOrDefault(1) ?? "";
-            _previousUpdateOutcome = UpdateInstallationResult.ReadNotice(CurrentBuildVersion, commitSha, ManagedInstallation.IsManaged(AppContext.BaseDirectory, "7D61237C-4F78-4EB4-903B-31C8B27D05E0", currentVersion: CurrentBuildVersion, commitSha: commitSha), AppPaths.UpdatesDirectory);
+            _previousUpdateOutcome = UpdateInstallationResult.ReadNotice(CurrentBuildVersion, commitSha, ManagedInstallation.IsManaged(AppContext.BaseDirectory, ManagedInstallation.AppId, currentVersion: CurrentBuildVersion, commitSha: commitSha), AppPaths.UpdatesDirectory);
         }
         var current = snapshot ?? DesktopUpdateSnapshotForUi();
         // The enum name has its first letter lowered, so Rejected becomes "rejected". An explicit
         // code forces the state to "error". The attempt is exposed only until the notice has been
         // presented.
-        return new { state = code is null ? char.ToLowerInvariant(current.State.ToString()[0]) + current.State.ToString().Substring(1) : "error", code = code ?? current.Code, version = current.Version, bytes = current.Bytes, total = current.Total, notes = current.Notes, currentVersion = CurrentBuildVersion, configured = BuildUpdateConfiguration.IsConfigured, managed = ManagedInstallation.IsManaged(AppContext.BaseDirectory, "7D61237C-4F78-4EB4-903B-31C8B27D05E0"), installNoticeOutcome = _previousUpdateOutcome?.Outcome, installNoticeAttempt = _previousUpdateOutcome is { AlreadyPresented: false } ? _previousUpdateOutcome.Attempt : null, companion = CompanionUpdatesForUi() };
+        return new { state = code is null ? char.ToLowerInvariant(current.State.ToString()[0]) + current.State.ToString().Substring(1) : "error", code = code ?? current.Code, version = current.Version, bytes = current.Bytes, total = current.Total, notes = current.Notes, currentVersion = CurrentBuildVersion, configured = BuildUpdateConfiguration.IsConfigured, managed = ManagedInstallation.IsManaged(AppContext.BaseDirectory, ManagedInstallation.AppId), installNoticeOutcome = _previousUpdateOutcome?.Outcome, installNoticeAttempt = _previousUpdateOutcome is { AlreadyPresented: false } ? _previousUpdateOutcome.Attempt : null, companion = CompanionUpdatesForUi() };
     }
     /// <summary>
     /// Cancellation is checked again inside the callback, because it may be set after queuing.

@@ -209,7 +209,7 @@ namespace QuaveTo
                 {
                     // Unknown handle, reported per item while the call as a whole still returns
                     // S_OK.
-                    errors[i] = -2147024809;
+                    errors[i] = Util.E_INVALIDARG;
                     continue;
                 }
                 ItemData itemData = handleMap[handle];
@@ -715,7 +715,7 @@ namespace QuaveTo
                 }
                 else
                 {
-                    numProp = itemData.itemDefs.properties.Length + (int)6;
+                    numProp = itemData.itemDefs.properties.Length + 6;
                 }
                 propertyIDs = new int[numProp];
                 for (int i = 0; i < 6; i++) propertyIDs[i] = i + 1;

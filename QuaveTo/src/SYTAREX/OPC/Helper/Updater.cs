@@ -237,8 +237,8 @@ namespace SYTAREX.OPC.Helper {
         }
 
         /// <summary>
-        /// Properties, UpdatedTimes and Values are parallel lists matched by index. Any exception,
-        /// including a failed cast of Values, ends processing of the rest of the merged batch.
+        /// Properties, UpdatedTimes and Values are parallel lists matched by index. Any exception
+        /// ends processing of the rest of the merged batch.
         /// </summary>
         void UpdateDataThread(List<DispatchData> data) {
             if (data == null)
@@ -258,7 +258,7 @@ namespace SYTAREX.OPC.Helper {
                     for (int index = 0; index < item.Properties.Count; index++) {
                         string property = item.Properties[index];
                         long updatedTime = item.UpdatedTimes[index];
-                        object value = ((List<object>)item.Values)[index];
+                        object value = item.Values[index];
                         UpdateData(t, id, property, value, updatedTime);
                     }
                 }

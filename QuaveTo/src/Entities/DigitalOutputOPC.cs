@@ -373,9 +373,9 @@ namespace QuaveTo.Entities
     {
       if (lookup == null)
         return;
-      DOValveSAL doValveSAL1 = new DOValveSAL();
-      DOValve doValve = doValveSAL1.GetSync(lookup.Id);
-      if (doValveSAL1.ErrorCode != SytarexServerErrorCodes.NoError)
+      DOValveSAL doValveSAL = new DOValveSAL();
+      DOValve doValve = doValveSAL.GetSync(lookup.Id);
+      if (doValveSAL.ErrorCode != SytarexServerErrorCodes.NoError)
         return;
       // Entity must be set here because UpdateValueFromField and UpdateFromClient do nothing
       // unless it holds a DOValve.
@@ -385,109 +385,109 @@ namespace QuaveTo.Entities
       CacheData cache = Helper.Cache;
       // The unit is looked up in the cache only to label the totals. If the cache or unit is
       // missing, the values are still converted but carry no Unit property.
-      Unit unit2 = cache != null ? cache.GetUnit((int) source) : null;
-      ItemData itemData1 = GetItemData(StatusLeaf);
-      itemData1.Owner = this;
+      Unit unit = cache != null ? cache.GetUnit((int) source) : null;
+      ItemData data = GetItemData(StatusLeaf);
+      data.Owner = this;
       // StatusBits is read as flags using the masks 4, 2, 8 and 16 for Status, ManualStatus,
       // HWFailure and CommFailure. UpdateValueFromField uses the same masks, so both places must
       // change together.
-      itemData1.Value = Util.CheckBit(doValve.StatusBits, 4);
-      itemData1.Timestamp = doValveSAL1.TimeStamp;
-      itemData1.Quality = Quality.Good;
-      itemData1.IsLoaded = true;
-      itemData1 = GetItemData(ManualStatusLeaf);
-      itemData1.Owner = this;
-      itemData1.Value = Util.CheckBit(doValve.StatusBits, 2);
-      itemData1.Timestamp = doValveSAL1.TimeStamp;
-      itemData1.Quality = Quality.Good;
-      itemData1.IsLoaded = true;
-      itemData1 = GetItemData(HWFailureLeaf);
-      itemData1.Owner = this;
-      itemData1.Value = Util.CheckBit(doValve.StatusBits, 8);
-      itemData1.Timestamp = doValveSAL1.TimeStamp;
-      itemData1.Quality = Quality.Good;
-      itemData1.IsLoaded = true;
-      itemData1 = GetItemData(CommFailureLeaf);
-      itemData1.Owner = this;
-      itemData1.Value = Util.CheckBit(doValve.StatusBits, 16);
-      itemData1.Timestamp = doValveSAL1.TimeStamp;
-      itemData1.Quality = Quality.Good;
-      itemData1.IsLoaded = true;
-      itemData1 = GetItemData(SampleLeaf);
-      itemData1.Owner = this;
+      data.Value = Util.CheckBit(doValve.StatusBits, 4);
+      data.Timestamp = doValveSAL.TimeStamp;
+      data.Quality = Quality.Good;
+      data.IsLoaded = true;
+      data = GetItemData(ManualStatusLeaf);
+      data.Owner = this;
+      data.Value = Util.CheckBit(doValve.StatusBits, 2);
+      data.Timestamp = doValveSAL.TimeStamp;
+      data.Quality = Quality.Good;
+      data.IsLoaded = true;
+      data = GetItemData(HWFailureLeaf);
+      data.Owner = this;
+      data.Value = Util.CheckBit(doValve.StatusBits, 8);
+      data.Timestamp = doValveSAL.TimeStamp;
+      data.Quality = Quality.Good;
+      data.IsLoaded = true;
+      data = GetItemData(CommFailureLeaf);
+      data.Owner = this;
+      data.Value = Util.CheckBit(doValve.StatusBits, 16);
+      data.Timestamp = doValveSAL.TimeStamp;
+      data.Quality = Quality.Good;
+      data.IsLoaded = true;
+      data = GetItemData(SampleLeaf);
+      data.Owner = this;
       // Sample is a write-only trigger, so it is always reported as false whatever was last
       // written.
-      itemData1.Value = false;
-      itemData1.Timestamp = doValveSAL1.TimeStamp;
-      itemData1.Quality = Quality.Good;
-      itemData1.IsLoaded = true;
-      itemData1 = GetItemData(DailyAccLeaf);
-      itemData1.Owner = this;
+      data.Value = false;
+      data.Timestamp = doValveSAL.TimeStamp;
+      data.Quality = Quality.Good;
+      data.IsLoaded = true;
+      data = GetItemData(DailyAccLeaf);
+      data.Owner = this;
       // Arguments are passed as (destination, source), with source taken from the project's
       // WaterQuantityUnit and destination as cubic meters. Each total below uses the same call.
-      double dd = UnitBL.Convert(destination, source, doValve.AccDay);
-      itemData1.Value = dd;
-      itemData1.Timestamp = doValveSAL1.TimeStamp;
-      itemData1.Quality = Quality.Good;
-      itemData1.IsLoaded = true;
-      if (unit2 != null)
-        itemData1.itemDefs.properties = new PropertyDef[1]
+      double total = UnitBL.Convert(destination, source, doValve.AccDay);
+      data.Value = total;
+      data.Timestamp = doValveSAL.TimeStamp;
+      data.Quality = Quality.Good;
+      data.IsLoaded = true;
+      if (unit != null)
+        data.itemDefs.properties = new PropertyDef[1]
         {
-          new PropertyDef(100, "Unit", "Pulse Unit", unit2.Abbreviation)
+          new PropertyDef(100, "Unit", "Pulse Unit", unit.Abbreviation)
         };
-      itemData1 = GetItemData(YesterdayAccLeaf);
-      itemData1.Owner = this;
-      dd = UnitBL.Convert(destination, source, doValve.AccYesterday);
-      itemData1.Value = dd;
-      itemData1.Timestamp = doValveSAL1.TimeStamp;
-      itemData1.Quality = Quality.Good;
-      itemData1.IsLoaded = true;
-      if (unit2 != null)
-        itemData1.itemDefs.properties = new PropertyDef[1]
+      data = GetItemData(YesterdayAccLeaf);
+      data.Owner = this;
+      total = UnitBL.Convert(destination, source, doValve.AccYesterday);
+      data.Value = total;
+      data.Timestamp = doValveSAL.TimeStamp;
+      data.Quality = Quality.Good;
+      data.IsLoaded = true;
+      if (unit != null)
+        data.itemDefs.properties = new PropertyDef[1]
         {
-          new PropertyDef(100, "Unit", "Pulse Unit", unit2.Abbreviation)
+          new PropertyDef(100, "Unit", "Pulse Unit", unit.Abbreviation)
         };
-      itemData1 = GetItemData(WeeklyAccLeaf);
-      itemData1.Owner = this;
-      itemData1 = GetItemData(WeeklyAccLeaf);
-      itemData1.Owner = this;
-      dd = UnitBL.Convert(destination, source, doValve.AccWeek);
-      itemData1.Value = dd;
-      itemData1.Timestamp = doValveSAL1.TimeStamp;
-      itemData1.Quality = Quality.Good;
-      itemData1.IsLoaded = true;
-      if (unit2 != null)
-        itemData1.itemDefs.properties = new PropertyDef[1]
+      data = GetItemData(WeeklyAccLeaf);
+      data.Owner = this;
+      data = GetItemData(WeeklyAccLeaf);
+      data.Owner = this;
+      total = UnitBL.Convert(destination, source, doValve.AccWeek);
+      data.Value = total;
+      data.Timestamp = doValveSAL.TimeStamp;
+      data.Quality = Quality.Good;
+      data.IsLoaded = true;
+      if (unit != null)
+        data.itemDefs.properties = new PropertyDef[1]
         {
-          new PropertyDef(100, "Unit", "Pulse Unit", unit2.Abbreviation)
+          new PropertyDef(100, "Unit", "Pulse Unit", unit.Abbreviation)
         };
-      itemData1 = GetItemData(MonthlyAccLeaf);
-      itemData1.Owner = this;
-      dd = UnitBL.Convert(destination, source, doValve.AccMonth);
-      itemData1.Value = dd;
-      itemData1.Timestamp = doValveSAL1.TimeStamp;
-      itemData1.Quality = Quality.Good;
-      itemData1.IsLoaded = true;
-      if (unit2 != null)
-        itemData1.itemDefs.properties = new PropertyDef[1]
+      data = GetItemData(MonthlyAccLeaf);
+      data.Owner = this;
+      total = UnitBL.Convert(destination, source, doValve.AccMonth);
+      data.Value = total;
+      data.Timestamp = doValveSAL.TimeStamp;
+      data.Quality = Quality.Good;
+      data.IsLoaded = true;
+      if (unit != null)
+        data.itemDefs.properties = new PropertyDef[1]
         {
-          new PropertyDef(100, "Unit", "Pulse Unit", unit2.Abbreviation)
+          new PropertyDef(100, "Unit", "Pulse Unit", unit.Abbreviation)
         };
-      itemData1 = GetItemData(YearlyAccLeaf);
-      itemData1.Owner = this;
-      dd = UnitBL.Convert(destination, source, doValve.AccYear);
-      itemData1.Value = dd;
-      itemData1.Timestamp = doValveSAL1.TimeStamp;
-      itemData1.Quality = Quality.Good;
-      itemData1.IsLoaded = true;
-      if (unit2 != null)
-        itemData1.itemDefs.properties = new PropertyDef[1]
+      data = GetItemData(YearlyAccLeaf);
+      data.Owner = this;
+      total = UnitBL.Convert(destination, source, doValve.AccYear);
+      data.Value = total;
+      data.Timestamp = doValveSAL.TimeStamp;
+      data.Quality = Quality.Good;
+      data.IsLoaded = true;
+      if (unit != null)
+        data.itemDefs.properties = new PropertyDef[1]
         {
-          new PropertyDef(100, "Unit", "Pulse Unit", unit2.Abbreviation)
+          new PropertyDef(100, "Unit", "Pulse Unit", unit.Abbreviation)
         };
       // Subscribing last means realtime changes only arrive once Entity and all leaves hold loaded
       // values.
-      Helper.updater.SubscribeNotifications(doValve, this, DigitalOutputBL.RealtimeDatabaseProperties, doValveSAL1.TimeStamp);
+      Helper.updater.SubscribeNotifications(doValve, this, DigitalOutputBL.RealtimeDatabaseProperties, doValveSAL.TimeStamp);
     }
 
     /// <summary>
@@ -515,24 +515,24 @@ namespace QuaveTo.Entities
           // A null value is accepted for StatusBits; the four flags are then computed from the
           // null bits.
           entity.StatusBits = (int?) value;
-          bool flag1 = Util.CheckBit(entity.StatusBits, 4);
-          bool flag2 = Util.CheckBit(entity.StatusBits, 2);
-          bool flag3 = Util.CheckBit(entity.StatusBits, 8);
-          bool flag4 = Util.CheckBit(entity.StatusBits, 16);
+          bool status = Util.CheckBit(entity.StatusBits, 4);
+          bool manualStatus = Util.CheckBit(entity.StatusBits, 2);
+          bool hwFailure = Util.CheckBit(entity.StatusBits, 8);
+          bool commFailure = Util.CheckBit(entity.StatusBits, 16);
           dataField = itemData.DataFields[StatusLeaf];
-          dataField.Value = flag1;
+          dataField.Value = status;
           dataField.Timestamp = timeStamp;
           itemDataList.Add(dataField);
           dataField = itemData.DataFields[ManualStatusLeaf];
-          dataField.Value = flag2;
+          dataField.Value = manualStatus;
           dataField.Timestamp = timeStamp;
           itemDataList.Add(dataField);
           dataField = itemData.DataFields[HWFailureLeaf];
-          dataField.Value = flag3;
+          dataField.Value = hwFailure;
           dataField.Timestamp = timeStamp;
           itemDataList.Add(dataField);
           dataField = itemData.DataFields[CommFailureLeaf];
-          dataField.Value = flag4;
+          dataField.Value = commFailure;
           dataField.Timestamp = timeStamp;
           itemDataList.Add(dataField);
           break;
@@ -541,8 +541,8 @@ namespace QuaveTo.Entities
             break;
           // Incoming totals go through the same UnitBL.Convert call as in LoadLeaves before being
           // stored on the entity, so a realtime update matches the loaded value.
-          double dd1 = System.Convert.ToDouble(value);
-          entity.AccDay = UnitBL.Convert(destination, source, dd1);
+          double accDay = System.Convert.ToDouble(value);
+          entity.AccDay = UnitBL.Convert(destination, source, accDay);
           dataField = itemData.DataFields[DailyAccLeaf];
           dataField.Value = entity.AccDay;
           dataField.Timestamp = timeStamp;
@@ -551,8 +551,8 @@ namespace QuaveTo.Entities
         case "AccYesterday":
           if (value == null)
             break;
-          double dd2 = System.Convert.ToDouble(value);
-          entity.AccYesterday = UnitBL.Convert(destination, source, dd2);
+          double accYesterday = System.Convert.ToDouble(value);
+          entity.AccYesterday = UnitBL.Convert(destination, source, accYesterday);
           dataField = itemData.DataFields[YesterdayAccLeaf];
           dataField.Value = entity.AccYesterday;
           dataField.Timestamp = timeStamp;
@@ -561,8 +561,8 @@ namespace QuaveTo.Entities
         case "AccWeek":
           if (value == null)
             break;
-          double dd3 = System.Convert.ToDouble(value);
-          entity.AccWeek = UnitBL.Convert(destination, source, dd3);
+          double accWeek = System.Convert.ToDouble(value);
+          entity.AccWeek = UnitBL.Convert(destination, source, accWeek);
           dataField = itemData.DataFields[WeeklyAccLeaf];
           dataField.Value = entity.AccWeek;
           dataField.Timestamp = timeStamp;
@@ -571,8 +571,8 @@ namespace QuaveTo.Entities
         case "AccMonth":
           if (value == null)
             break;
-          double dd4 = System.Convert.ToDouble(value);
-          entity.AccMonth = UnitBL.Convert(destination, source, dd4);
+          double accMonth = System.Convert.ToDouble(value);
+          entity.AccMonth = UnitBL.Convert(destination, source, accMonth);
           dataField = itemData.DataFields[MonthlyAccLeaf];
           dataField.Value = entity.AccMonth;
           dataField.Timestamp = timeStamp;
@@ -581,8 +581,8 @@ namespace QuaveTo.Entities
         case "AccYear":
           if (value == null)
             break;
-          double dd5 = System.Convert.ToDouble(value);
-          entity.AccYear = UnitBL.Convert(destination, source, dd5);
+          double accYear = System.Convert.ToDouble(value);
+          entity.AccYear = UnitBL.Convert(destination, source, accYear);
           dataField = itemData.DataFields[YearlyAccLeaf];
           dataField.Value = entity.AccYear;
           dataField.Timestamp = timeStamp;

@@ -140,18 +140,18 @@ namespace QuaveTo.Entities
       if (externalFlagSal.ErrorCode != SytarexServerErrorCodes.NoError)
         return;
       Entity = externalFlag;
-      ItemData itemData1 = GetItemData(StatusLeaf);
-      itemData1.Owner = this;
-      itemData1.Value = externalFlag.Status;
-      itemData1.Timestamp = externalFlagSal.TimeStamp;
-      itemData1.Quality = Quality.Good;
-      itemData1.IsLoaded = true;
-      ItemData itemData2 = GetItemData(SampleLeaf);
-      itemData2.Owner = this;
-      itemData2.Value = false;
-      itemData2.Timestamp = externalFlagSal.TimeStamp;
-      itemData2.Quality = Quality.Good;
-      itemData2.IsLoaded = true;
+      ItemData statusItem = GetItemData(StatusLeaf);
+      statusItem.Owner = this;
+      statusItem.Value = externalFlag.Status;
+      statusItem.Timestamp = externalFlagSal.TimeStamp;
+      statusItem.Quality = Quality.Good;
+      statusItem.IsLoaded = true;
+      ItemData sampleItem = GetItemData(SampleLeaf);
+      sampleItem.Owner = this;
+      sampleItem.Value = false;
+      sampleItem.Timestamp = externalFlagSal.TimeStamp;
+      sampleItem.Quality = Quality.Good;
+      sampleItem.IsLoaded = true;
       Helper.updater.SubscribeNotifications(externalFlag, this, ExternalFlagBL.RealtimeDatabaseProperties, externalFlagSal.TimeStamp);
     }
 

@@ -215,11 +215,11 @@ namespace QuaveTo.Entities
             {
                 return true;
             }
-            var l = namesToLookup[name.ToLower().Trim()];
+            var lookup = namesToLookup[name.ToLower().Trim()];
 
             parts = Util.GetSubArray(parts, 1);
 
-            var childBranch = GetChildBranch(l);
+            var childBranch = GetChildBranch(lookup);
             if (childBranch == null)
                 return false;
 
@@ -275,11 +275,11 @@ namespace QuaveTo.Entities
             {
                 return true;
             }
-            var l = namesToLookup[name.ToLower().Trim()];
+            var lookup = namesToLookup[name.ToLower().Trim()];
 
             parts = Util.GetSubArray(parts, 1);
 
-            var childBranch = GetChildBranch(l);
+            var childBranch = GetChildBranch(lookup);
             if (childBranch == null)
                 return false;
 
@@ -314,19 +314,19 @@ namespace QuaveTo.Entities
             return retval;
         }
 
-        private BaseBranch GetChildBranch(SytarexItemData l)
+        private BaseBranch GetChildBranch(SytarexItemData lookup)
         {
             BaseBranch retval = null;
 
-            if (!childs.ContainsKey(l.Id))
+            if (!childs.ContainsKey(lookup.Id))
             {
-                retval = CreateChildBranch(l);
+                retval = CreateChildBranch(lookup);
                 // A null child is not cached, so creation is retried on each lookup.
                 if (retval != null)
-                    childs.Add(l.Id, retval);
+                    childs.Add(lookup.Id, retval);
             }
             else
-                retval = childs[l.Id];
+                retval = childs[lookup.Id];
 
             return retval;
         }
@@ -365,10 +365,10 @@ namespace QuaveTo.Entities
             // built, for example by listing this level first.
             if (namesToLookup != null && namesToLookup.ContainsKey(lname))
             {
-                var l = namesToLookup[lname];
-                if (l != null)
+                var lookup = namesToLookup[lname];
+                if (lookup != null)
                 {
-                    var childBranch = GetChildBranch(l);
+                    var childBranch = GetChildBranch(lookup);
                     if (childBranch != null)
                         return childBranch.GetBranches(parts);
                 }
@@ -410,10 +410,10 @@ namespace QuaveTo.Entities
             // Like GetBranches, relies on a lookup already built by an earlier call.
             if (namesToLookup != null && namesToLookup.ContainsKey(lname))
             {
-                var l = namesToLookup[lname];
+                var lookup = namesToLookup[lname];
 
 
-                var childBranch = GetChildBranch(l);
+                var childBranch = GetChildBranch(lookup);
                 if (childBranch != null)
                     return childBranch.GetLeaves(parts);
             }
@@ -468,16 +468,16 @@ namespace QuaveTo.Entities
 
             if (childs != null && namesToLookup != null)
             {
-                SytarexItemData or = null;
+                SytarexItemData lookup = null;
 
                 if (namesToLookup.ContainsKey(lname))
                 {
-                    or = namesToLookup[lname];
+                    lookup = namesToLookup[lname];
                 }
 
-                if (or != null)
+                if (lookup != null)
                 {
-                    var childBranch = GetChildBranch(or);
+                    var childBranch = GetChildBranch(lookup);
                     if (childBranch != null)
                         return childBranch.GetItemData(Util.GetSubArray(parts, 1));
                 }

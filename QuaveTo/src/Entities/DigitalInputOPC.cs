@@ -84,7 +84,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true,
                 },
-                Quality = 0X14,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = StableStatusLeaf,
                 Value = false
@@ -108,7 +108,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true,
                 },
-                Quality = 0X14,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = MomentaryStatusLeaf,
                 Value = false
@@ -132,7 +132,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true,
                 },
-                Quality = 0X14,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = HWFailureLeaf,
                 Value = false
@@ -156,7 +156,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true,
                 },
-                Quality = 0X14,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = CommFailureLeaf,
                 Value = false
@@ -180,7 +180,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INTERN,
                     signalTypeSpecified = true,
                 },
-                Quality = 0X14,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = RemainStabilityTimeLeaf,
                 Value = 0
@@ -204,7 +204,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true,
                 },
-                Quality = 0X14,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = SampleLeaf,
                 Value = false
@@ -234,38 +234,38 @@ namespace QuaveTo.Entities
             // StatusBits 0x0A gives momentary true and hardware failure true.
             stableStatusItemData.Value = Util.CheckBit(digitalinput.StatusBits, 1);
             stableStatusItemData.Timestamp = digitalInputSAL.TimeStamp;
-            stableStatusItemData.Quality = 0xC0;
+            stableStatusItemData.Quality = Quality.Good;
             stableStatusItemData.IsLoaded = true;
             var momentaryStatusItemData = GetItemData(MomentaryStatusLeaf);
             momentaryStatusItemData.Owner = this;
             momentaryStatusItemData.Value = Util.CheckBit(digitalinput.StatusBits, 2);
             momentaryStatusItemData.Timestamp = digitalInputSAL.TimeStamp;
-            momentaryStatusItemData.Quality = 0xC0;
+            momentaryStatusItemData.Quality = Quality.Good;
             momentaryStatusItemData.IsLoaded = true;
             var HWFailureItemData = GetItemData(HWFailureLeaf);
             HWFailureItemData.Owner = this;
             HWFailureItemData.Value = Util.CheckBit(digitalinput.StatusBits, 8);
             HWFailureItemData.Timestamp = digitalInputSAL.TimeStamp;
-            HWFailureItemData.Quality = 0xC0;
+            HWFailureItemData.Quality = Quality.Good;
             HWFailureItemData.IsLoaded = true;
             var commFailureItemData = GetItemData(CommFailureLeaf);
             commFailureItemData.Owner = this;
             commFailureItemData.Value = Util.CheckBit(digitalinput.StatusBits, 4);
             commFailureItemData.Timestamp = digitalInputSAL.TimeStamp;
-            commFailureItemData.Quality = 0xC0;
+            commFailureItemData.Quality = Quality.Good;
             commFailureItemData.IsLoaded = true;
             var remainStabilityItemData = GetItemData(RemainStabilityTimeLeaf);
             remainStabilityItemData.Owner = this;
             remainStabilityItemData.Value = digitalinput.RemainStabilityTime ?? 0;
             remainStabilityItemData.Timestamp = digitalInputSAL.TimeStamp;
-            remainStabilityItemData.Quality = 0xC0;
+            remainStabilityItemData.Quality = Quality.Good;
             remainStabilityItemData.IsLoaded = true;
             var sampleItemData = GetItemData(SampleLeaf);
             sampleItemData.Owner = this;
             // Sample has no field value; it always reads false.
             sampleItemData.Value = false;
             sampleItemData.Timestamp = digitalInputSAL.TimeStamp;
-            sampleItemData.Quality = 0xC0;
+            sampleItemData.Quality = Quality.Good;
             sampleItemData.IsLoaded = true;
 
             // Subscribes after the entity is set, so field notifications can be applied to it in

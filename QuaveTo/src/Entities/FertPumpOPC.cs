@@ -99,7 +99,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INTERN,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = InUseLeaf,
                 Value = false,
@@ -123,7 +123,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INTERN,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = UncontrolAlarmLeaf,
                 Value = false,
@@ -147,7 +147,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INTERN,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = UnopenAlarmLeaf,
                 Value = false,
@@ -174,7 +174,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = SampleLeaf,
                 Value = false,
@@ -198,7 +198,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = ClearAlarmLeaf,
                 Value = false,
@@ -233,21 +233,21 @@ namespace QuaveTo.Entities
             // 8) gives InUse false and both alarms true.
             inUseItem.Value = Util.CheckBit(pump.Status, 1);
             inUseItem.Timestamp = sal.TimeStamp;
-            inUseItem.Quality = 192;
+            inUseItem.Quality = Quality.Good;
             inUseItem.IsLoaded = true;
 
             ItemData ucAlarmItem = GetItemData(UncontrolAlarmLeaf);
             ucAlarmItem.Owner = this;
             ucAlarmItem.Value = Util.CheckBit(pump.Status, 256);
             ucAlarmItem.Timestamp = sal.TimeStamp;
-            ucAlarmItem.Quality = 192;
+            ucAlarmItem.Quality = Quality.Good;
             ucAlarmItem.IsLoaded = true;
 
             ItemData uoAlarmItem = GetItemData(UnopenAlarmLeaf);
             uoAlarmItem.Owner = this;
             uoAlarmItem.Value = Util.CheckBit(pump.Status, 8);
             uoAlarmItem.Timestamp = sal.TimeStamp;
-            uoAlarmItem.Quality = 192;
+            uoAlarmItem.Quality = Quality.Good;
             uoAlarmItem.IsLoaded = true;
 
             ItemData sampleAlarmItem = GetItemData(SampleLeaf);
@@ -256,14 +256,14 @@ namespace QuaveTo.Entities
             // a stale true value.
             sampleAlarmItem.Value = false;
             sampleAlarmItem.Timestamp = sal.TimeStamp;
-            sampleAlarmItem.Quality = 192;
+            sampleAlarmItem.Quality = Quality.Good;
             sampleAlarmItem.IsLoaded = true;
 
             ItemData clearAlarmItem = GetItemData(ClearAlarmLeaf);
             clearAlarmItem.Owner = this;
             clearAlarmItem.Value = false;
             clearAlarmItem.Timestamp = sal.TimeStamp;
-            clearAlarmItem.Quality = 192;
+            clearAlarmItem.Quality = Quality.Good;
             clearAlarmItem.IsLoaded = true;
 
             // This is subscribed with the server's read timestamp, so notifications are tied to

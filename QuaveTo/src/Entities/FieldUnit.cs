@@ -178,7 +178,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = ApplicationVersionLeaf,
                 Value = 0,
@@ -202,7 +202,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = FullDownloadOrUploadRequireLeaf,
                 Value = false,
@@ -226,7 +226,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = CommFailLeaf,
                 Value = false,
@@ -250,7 +250,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = DailyAccLeaf,
                 Value = 0,
@@ -274,7 +274,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = WeeklyAccLeaf,
                 Value = 0,
@@ -298,7 +298,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = MonthlyAccLeaf,
                 Value = 0,
@@ -322,7 +322,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = YearlyAccLeaf,
                 Value = 0,
@@ -346,7 +346,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = DailyFertAccLeaf,
                 Value = 0,
@@ -370,7 +370,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = WeeklyFertAccLeaf,
                 Value = 0,
@@ -394,7 +394,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = MonthlyFertAccLeaf,
                 Value = 0,
@@ -418,7 +418,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = YearlyFertAccLeaf,
                 Value = 0,
@@ -454,14 +454,14 @@ namespace QuaveTo.Entities
             // A null version is published as 0, so the leaf never carries a null.
             avItem.Value = fu.ApplicationVersion ?? 0;
             avItem.Timestamp = sal.TimeStamp;
-            avItem.Quality = 192;
+            avItem.Quality = Quality.Good;
             avItem.IsLoaded = true;
 
             ItemData fdItem = GetItemData(FullDownloadOrUploadRequireLeaf);
             fdItem.Owner = this;
             fdItem.Value = fu.FullDownloadOrUploadRequire;
             fdItem.Timestamp = sal.TimeStamp;
-            fdItem.Quality = 192;
+            fdItem.Quality = Quality.Good;
             fdItem.IsLoaded = true;
 
             ItemData cfItem = GetItemData(CommFailLeaf);
@@ -470,7 +470,7 @@ namespace QuaveTo.Entities
             // value.
             cfItem.Value = (fu.CommFailureSince != null);
             cfItem.Timestamp = sal.TimeStamp;
-            cfItem.Quality = 192;
+            cfItem.Quality = Quality.Good;
             cfItem.IsLoaded = true;
 
             if (resultDashboard != null)
@@ -479,56 +479,56 @@ namespace QuaveTo.Entities
                 dailyAccItem.Owner = this;
                 dailyAccItem.Value = resultDashboard.AccDay;
                 dailyAccItem.Timestamp = sal.TimeStamp;
-                dailyAccItem.Quality = 192;
+                dailyAccItem.Quality = Quality.Good;
                 dailyAccItem.IsLoaded = true;
 
                 ItemData weeklyAccItem = GetItemData(WeeklyAccLeaf);
                 weeklyAccItem.Owner = this;
                 weeklyAccItem.Value = resultDashboard.AccWeek;
                 weeklyAccItem.Timestamp = sal.TimeStamp;
-                weeklyAccItem.Quality = 192;
+                weeklyAccItem.Quality = Quality.Good;
                 weeklyAccItem.IsLoaded = true;
 
                 ItemData monthlyAccItem = GetItemData(MonthlyAccLeaf);
                 monthlyAccItem.Owner = this;
                 monthlyAccItem.Value = resultDashboard.AccMonth;
                 monthlyAccItem.Timestamp = sal.TimeStamp;
-                monthlyAccItem.Quality = 192;
+                monthlyAccItem.Quality = Quality.Good;
                 monthlyAccItem.IsLoaded = true;
 
                 ItemData yearlyAccItem = GetItemData(YearlyAccLeaf);
                 yearlyAccItem.Owner = this;
                 yearlyAccItem.Value = resultDashboard.AccYear;
                 yearlyAccItem.Timestamp = sal.TimeStamp;
-                yearlyAccItem.Quality = 192;
+                yearlyAccItem.Quality = Quality.Good;
                 yearlyAccItem.IsLoaded = true;
 
                 ItemData dailyFertAccItem = GetItemData(DailyFertAccLeaf);
                 dailyFertAccItem.Owner = this;
                 dailyFertAccItem.Value = resultDashboard.AccFertDay;
                 dailyFertAccItem.Timestamp = sal.TimeStamp;
-                dailyFertAccItem.Quality = 192;
+                dailyFertAccItem.Quality = Quality.Good;
                 dailyFertAccItem.IsLoaded = true;
 
                 ItemData weeklyFertAccItem = GetItemData(WeeklyFertAccLeaf);
                 weeklyFertAccItem.Owner = this;
                 weeklyFertAccItem.Value = resultDashboard.AccFertWeek;
                 weeklyFertAccItem.Timestamp = sal.TimeStamp;
-                weeklyFertAccItem.Quality = 192;
+                weeklyFertAccItem.Quality = Quality.Good;
                 weeklyFertAccItem.IsLoaded = true;
 
                 ItemData monthlyFertAccItem = GetItemData(MonthlyFertAccLeaf);
                 monthlyFertAccItem.Owner = this;
                 monthlyFertAccItem.Value = resultDashboard.AccFertMonth;
                 monthlyFertAccItem.Timestamp = sal.TimeStamp;
-                monthlyFertAccItem.Quality = 192;
+                monthlyFertAccItem.Quality = Quality.Good;
                 monthlyFertAccItem.IsLoaded = true;
 
                 ItemData yearlyFertAccItem = GetItemData(YearlyFertAccLeaf);
                 yearlyFertAccItem.Owner = this;
                 yearlyFertAccItem.Value = resultDashboard.AccFertYear;
                 yearlyFertAccItem.Timestamp = sal.TimeStamp;
-                yearlyFertAccItem.Quality = 192;
+                yearlyFertAccItem.Quality = Quality.Good;
                 yearlyFertAccItem.IsLoaded = true;
 
                 // Summary changes arrive under the summary's property names, such as "AccDay".
@@ -564,7 +564,7 @@ namespace QuaveTo.Entities
                         item = itemData.DataFields[DailyAccLeaf];
                         item.Value = resumeF.AccDay ;
                         item.Timestamp = timeStamp;
-                        item.Quality = 192;
+                        item.Quality = Quality.Good;
                         modifiedItems.Add(item);
                         break;
                     case "AccWeek":
@@ -572,7 +572,7 @@ namespace QuaveTo.Entities
                         item = itemData.DataFields[WeeklyAccLeaf];
                         item.Value = resumeF.AccWeek ;
                         item.Timestamp = timeStamp;
-                        item.Quality = 192;
+                        item.Quality = Quality.Good;
                         modifiedItems.Add(item);
                         break;
                     case "AccMonth":
@@ -580,7 +580,7 @@ namespace QuaveTo.Entities
                         item = itemData.DataFields[MonthlyAccLeaf];
                         item.Value = resumeF.AccMonth ;
                         item.Timestamp = timeStamp;
-                        item.Quality = 192;
+                        item.Quality = Quality.Good;
                         modifiedItems.Add(item);
                         break;
                     case "AccYear":
@@ -588,7 +588,7 @@ namespace QuaveTo.Entities
                         item = itemData.DataFields[YearlyAccLeaf];
                         item.Value = resumeF.AccYear ;
                         item.Timestamp = timeStamp;
-                        item.Quality = 192;
+                        item.Quality = Quality.Good;
                         modifiedItems.Add(item);
                         break;
                     case "AccFertDay":
@@ -596,7 +596,7 @@ namespace QuaveTo.Entities
                         item = itemData.DataFields[DailyFertAccLeaf];
                         item.Value = resumeF.AccFertDay ;
                         item.Timestamp = timeStamp;
-                        item.Quality = 192;
+                        item.Quality = Quality.Good;
                         modifiedItems.Add(item);
                         break;
                     case "AccFertWeek":
@@ -604,7 +604,7 @@ namespace QuaveTo.Entities
                         item = itemData.DataFields[WeeklyFertAccLeaf];
                         item.Value = resumeF.AccFertWeek ;
                         item.Timestamp = timeStamp;
-                        item.Quality = 192;
+                        item.Quality = Quality.Good;
                         modifiedItems.Add(item);
                         break;
                     case "AccFertMonth":
@@ -612,7 +612,7 @@ namespace QuaveTo.Entities
                         item = itemData.DataFields[MonthlyFertAccLeaf];
                         item.Value = resumeF.AccFertMonth ;
                         item.Timestamp = timeStamp;
-                        item.Quality = 192;
+                        item.Quality = Quality.Good;
                         modifiedItems.Add(item);
                         break;
                     case "AccFertYear":
@@ -620,7 +620,7 @@ namespace QuaveTo.Entities
                         item = itemData.DataFields[YearlyFertAccLeaf];
                         item.Value = resumeF.AccFertYear ;
                         item.Timestamp = timeStamp;
-                        item.Quality = 192;
+                        item.Quality = Quality.Good;
                         modifiedItems.Add(item);
                         break;
                 }
@@ -648,7 +648,7 @@ namespace QuaveTo.Entities
                     item = itemData.DataFields[ApplicationVersionLeaf];
                     item.Value = fu.ApplicationVersion ?? 0;
                     item.Timestamp = timeStamp;
-                    item.Quality = 192;
+                    item.Quality = Quality.Good;
                     modifiedItems.Add(item);
                     break;
                 case FullDownloadOrUploadRequireLeaf:
@@ -657,7 +657,7 @@ namespace QuaveTo.Entities
                     item = itemData.DataFields[FullDownloadOrUploadRequireLeaf];
                     item.Value = fu.FullDownloadOrUploadRequire;
                     item.Timestamp = timeStamp;
-                    item.Quality = 192;
+                    item.Quality = Quality.Good;
                     modifiedItems.Add(item);
                     break;
                 case "CommFailureSince":
@@ -665,7 +665,7 @@ namespace QuaveTo.Entities
                     item = itemData.DataFields[CommFailLeaf];
                     item.Value = (fu.CommFailureSince != null);
                     item.Timestamp = timeStamp;
-                    item.Quality = 192;
+                    item.Quality = Quality.Good;
                     modifiedItems.Add(item);
                     break;
             }

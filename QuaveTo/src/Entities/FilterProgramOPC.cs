@@ -104,7 +104,7 @@ namespace QuaveTo.Entities
                                                                             scanRate = 100, scanRateSpecified=true, 
                                                                             signalType = SignalType.INTERN, signalTypeSpecified=true
                                                                         },
-                                                                        Quality = 20,
+                                                                        Quality = Quality.Assumed,
                                                                         Timestamp = 0,
                                                                         name = FlushingCounterLeaf, Value = 0});
             // The reset time is readable only, yet a client write to it is still handled in
@@ -123,7 +123,7 @@ namespace QuaveTo.Entities
                                                                                 scanRate = 100, scanRateSpecified = true,
                                                                                 signalType = SignalType.INTERN, signalTypeSpecified = true
                                                                             },
-                                                                            Quality = 20,
+                                                                            Quality = Quality.Assumed,
                                                                             Timestamp = 0,
                                                                             name = FlushingCounterResetTimeLeaf, Value = DateTime.MaxValue
             });
@@ -142,7 +142,7 @@ namespace QuaveTo.Entities
                                                                                         scanRate = 100, scanRateSpecified = true,
                                                                                         signalType = SignalType.INTERN, signalTypeSpecified = true
                                                                                     },
-                                                                                    Quality = 20,
+                                                                                    Quality = Quality.Assumed,
                                                                                     Timestamp = 0,
                                                                                     name = RemainingDelayBeforeStartFlushingLeaf,
                                                                                     Value = 0
@@ -160,7 +160,7 @@ namespace QuaveTo.Entities
                                                                                         scanRate = 100, scanRateSpecified = true,
                                                                                         signalType = SignalType.INTERN, signalTypeSpecified = true
                                                                                     },
-                                                                                    Quality = 20,
+                                                                                    Quality = Quality.Assumed,
                                                                                     Timestamp = 0,
                                                                                     name = RemainingDelayBetweenFilterValvesLeaf,
                                                                                     Value = 0
@@ -178,7 +178,7 @@ namespace QuaveTo.Entities
                                                                             scanRate = 100, scanRateSpecified = true,
                                                                             signalType = SignalType.INTERN, signalTypeSpecified = true
                                                                         },
-                                                                        Quality = 20,
+                                                                        Quality = Quality.Assumed,
                                                                         Timestamp = 0,
                                                                         name = RemainingFlushingTimeLeaf,
                                                                         Value = 0
@@ -196,7 +196,7 @@ namespace QuaveTo.Entities
                                                                                     scanRate = 100, scanRateSpecified = true,
                                                                                     signalType = SignalType.INTERN, signalTypeSpecified = true
                                                                                 },
-                                                                                Quality = 20,
+                                                                                Quality = Quality.Assumed,
                                                                                 Timestamp = 0,
                                                                                 name = RemainingIntervalBetweenFlushesLeaf,
                                                                                 Value = 0
@@ -215,7 +215,7 @@ namespace QuaveTo.Entities
                                                                                 scanRate = 100, scanRateSpecified = true,
                                                                                 signalType = SignalType.OUT, signalTypeSpecified = true
                                                                             },
-                                                                            Quality = 20,
+                                                                            Quality = Quality.Assumed,
                                                                             Timestamp = 0,
                                                                             name = SampleLeaf,
                                                                             Value = false});

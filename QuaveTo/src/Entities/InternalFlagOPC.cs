@@ -80,7 +80,7 @@ namespace QuaveTo.Entities
                     scanRate = 100, scanRateSpecified=true, 
                     signalType = SignalType.INTERN, signalTypeSpecified=true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = StatusLeaf, 
                 Value = false});
@@ -97,7 +97,7 @@ namespace QuaveTo.Entities
                     scanRate = 100, scanRateSpecified=true,
                     signalType = SignalType.INTERN, signalTypeSpecified=true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = SampleLeaf, 
                 Value = false});

@@ -138,7 +138,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INTERN,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = IrrigateTodayLeaf,
                 Value = false
@@ -161,7 +161,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INTERN,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = IrrigateNowLeaf,
                 Value = false
@@ -184,7 +184,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INTERN,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = IrrigateTodaySelectedLeaf,
                 Value = false
@@ -207,7 +207,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INTERN,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = IrrigateNowSelectedLeaf,
                 Value = false
@@ -230,7 +230,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = IrrigateTodaySelectedDebtLeaf,
                 Value = false
@@ -253,7 +253,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = IrrigateNowSelectedDebtLeaf,
                 Value = false
@@ -276,7 +276,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = ActivateLeaf,
                 Value = false
@@ -299,7 +299,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = ActiveLeaf,
                 Value = false
@@ -322,7 +322,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = SuspendLeaf,
                 Value = false
@@ -345,7 +345,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = SuspendedLeaf,
                 Value = false
@@ -368,7 +368,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = LowFlowAlarmLeaf,
                 Value = false
@@ -391,7 +391,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = HighFlowAlarmLeaf,
                 Value = false
@@ -414,7 +414,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = UnopenAlarmLeaf,
                 Value = false
@@ -437,7 +437,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = SampleLeaf,
                 Value = false
@@ -460,7 +460,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = RefreshLeaf,
                 Value = false
@@ -483,7 +483,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = ClearAlarmLeaf,
                 Value = false
@@ -508,7 +508,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = StartTimeLeaf,
                 Value = 0
@@ -531,7 +531,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = StopTimeLeaf,
                 Value = 0
@@ -554,7 +554,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = DaysIntervalLeaf,
                 Value = 0
@@ -577,7 +577,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = IrrigationDaysLeaf,
                 Value = 0
@@ -600,7 +600,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = IrrigateByDaysIntervalLeaf,
                 Value = false
@@ -623,7 +623,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = IrrigateByWeekDaysLeaf,
                 Value = false
@@ -646,7 +646,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = CyclesInDayLeaf,
                 Value = 0
@@ -669,7 +669,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = RemainingCyclesInDayLeaf,
                 Value = 0
@@ -692,7 +692,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = RemainingDaysIntervalLeaf,
                 Value = 0
@@ -715,7 +715,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = IrrigationBasisLeaf,
                 Value = 0
@@ -738,7 +738,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = WateringQuantityLeaf,
                 Value = 0
@@ -761,7 +761,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = RemainingWateringQuantityLeaf,
                 Value = 0
@@ -784,7 +784,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = ExpectedFlowLeaf,
                 Value = 0
@@ -807,7 +807,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = ActualFlowLeaf,
                 Value = 0
@@ -930,14 +930,14 @@ namespace QuaveTo.Entities
             // do not reflect server state.
             activateValueData.Value = false;
             activateValueData.Timestamp = sal.TimeStamp;
-            activateValueData.Quality = 192;
+            activateValueData.Quality = Quality.Good;
             activateValueData.IsLoaded = true;
 
             programActive = GetItemData(ActiveLeaf);
             programActive.Owner = this;
             programActive.Value = entityTmp.Active;
             programActive.Timestamp = sal.TimeStamp;
-            programActive.Quality = 192;
+            programActive.Quality = Quality.Good;
             programActive.IsLoaded = true;
 
             actualFlowValueData = GetItemData(ActualFlowLeaf);
@@ -945,14 +945,14 @@ namespace QuaveTo.Entities
             // Flow is stored per hour and shown in the meter's flow unit.
             actualFlowValueData.Value = UnitBL.Convert(unitHour, unitFlow, entityTmp.ActualFlow);
             actualFlowValueData.Timestamp = sal.TimeStamp;
-            actualFlowValueData.Quality = 192;
+            actualFlowValueData.Quality = Quality.Good;
             actualFlowValueData.IsLoaded = true;
 
             expectedFlowValueData = GetItemData(ExpectedFlowLeaf);
             expectedFlowValueData.Owner = this;
             expectedFlowValueData.Value = UnitBL.Convert(unitHour, unitFlow, entityTmp.ExpectedFlow);
             expectedFlowValueData.Timestamp = sal.TimeStamp;
-            expectedFlowValueData.Quality = 192;
+            expectedFlowValueData.Quality = Quality.Good;
             expectedFlowValueData.IsLoaded = true;
 
 
@@ -969,7 +969,7 @@ namespace QuaveTo.Entities
                 wateringQuantityData.Value = entityTmp.ActualWaterQuantity.GetValueOrDefault();
             }
             wateringQuantityData.Timestamp = sal.TimeStamp;
-            wateringQuantityData.Quality = 192;
+            wateringQuantityData.Quality = Quality.Good;
             wateringQuantityData.IsLoaded = true;
 
             remainingWateringQuantityData = GetItemData(RemainingWateringQuantityLeaf);
@@ -983,7 +983,7 @@ namespace QuaveTo.Entities
                 remainingWateringQuantityData.Value = entityTmp.RemainingWater;
             }
             remainingWateringQuantityData.Timestamp = sal.TimeStamp;
-            remainingWateringQuantityData.Quality = 192;
+            remainingWateringQuantityData.Quality = Quality.Good;
             remainingWateringQuantityData.IsLoaded = true;
 
             cyclesInDayData = GetItemData(CyclesInDayLeaf);
@@ -992,42 +992,42 @@ namespace QuaveTo.Entities
             // below does check it.
             cyclesInDayData.Value = entityTmp.IrrigationGroup.NumberOfCycles;
             cyclesInDayData.Timestamp = sal.TimeStamp;
-            cyclesInDayData.Quality = 192;
+            cyclesInDayData.Quality = Quality.Good;
             cyclesInDayData.IsLoaded = true;
 
             irrigationDaysIntervalData = GetItemData(DaysIntervalLeaf);
             irrigationDaysIntervalData.Owner = this;
             irrigationDaysIntervalData.Value = entityTmp.IrrigationGroup.IrrigationDays;
             irrigationDaysIntervalData.Timestamp = sal.TimeStamp;
-            irrigationDaysIntervalData.Quality = 192;
+            irrigationDaysIntervalData.Quality = Quality.Good;
             irrigationDaysIntervalData.IsLoaded = true;
 
             irrigationDaysData = GetItemData(IrrigationDaysLeaf);
             irrigationDaysData.Owner = this;
             irrigationDaysData.Value = entityTmp.IrrigationGroup.IrrigationDays;
             irrigationDaysData.Timestamp = sal.TimeStamp;
-            irrigationDaysData.Quality = 192;
+            irrigationDaysData.Quality = Quality.Good;
             irrigationDaysData.IsLoaded = true;
 
             remainingCyclesInDayData = GetItemData(RemainingCyclesInDayLeaf);
             remainingCyclesInDayData.Owner = this;
             remainingCyclesInDayData.Value = entityTmp.IrrigationGroup.RemainingCycles;
             remainingCyclesInDayData.Timestamp = sal.TimeStamp;
-            remainingCyclesInDayData.Quality = 192;
+            remainingCyclesInDayData.Quality = Quality.Good;
             remainingCyclesInDayData.IsLoaded = true;
 
             remainingDaysIntervalData = GetItemData(RemainingDaysIntervalLeaf);
             remainingDaysIntervalData.Owner = this;
             remainingDaysIntervalData.Value = entityTmp.IrrigationGroup.RemainingDays;
             remainingDaysIntervalData.Timestamp = sal.TimeStamp;
-            remainingDaysIntervalData.Quality = 192;
+            remainingDaysIntervalData.Quality = Quality.Good;
             remainingDaysIntervalData.IsLoaded = true;
 
             irrigationBasisData = GetItemData(IrrigationBasisLeaf);
             irrigationBasisData.Owner = this;
             irrigationBasisData.Value = entityTmp.IrrigationBasis;
             irrigationBasisData.Timestamp = sal.TimeStamp;
-            irrigationBasisData.Quality = 192;
+            irrigationBasisData.Quality = Quality.Good;
             irrigationBasisData.IsLoaded = true;
 
             programAlarmHighFlowData = GetItemData(HighFlowAlarmLeaf);
@@ -1036,119 +1036,119 @@ namespace QuaveTo.Entities
             // alarms. Any other status clears all three.
             programAlarmHighFlowData.Value = (entityTmp.Program_Status == 131);
             programAlarmHighFlowData.Timestamp = sal.TimeStamp;
-            programAlarmHighFlowData.Quality = 192;
+            programAlarmHighFlowData.Quality = Quality.Good;
             programAlarmHighFlowData.IsLoaded = true;
 
             programAlarmLowFlowData = GetItemData(LowFlowAlarmLeaf);
             programAlarmLowFlowData.Owner = this;
             programAlarmLowFlowData.Value = (entityTmp.Program_Status == 132);
             programAlarmLowFlowData.Timestamp = sal.TimeStamp;
-            programAlarmLowFlowData.Quality = 192;
+            programAlarmLowFlowData.Quality = Quality.Good;
             programAlarmLowFlowData.IsLoaded = true;
 
             programAlarmUnopenData = GetItemData(UnopenAlarmLeaf);
             programAlarmUnopenData.Owner = this;
             programAlarmUnopenData.Value = (entityTmp.Program_Status == 133);
             programAlarmUnopenData.Timestamp = sal.TimeStamp;
-            programAlarmUnopenData.Quality = 192;
+            programAlarmUnopenData.Quality = Quality.Good;
             programAlarmUnopenData.IsLoaded = true;
 
             irrigateByDaysIntervalRadioData = GetItemData(IrrigateByDaysIntervalLeaf);
             irrigateByDaysIntervalRadioData.Owner = this;
             irrigateByDaysIntervalRadioData.Value = entityTmp.IrrigationGroup.DayInterval == (byte)IrrigationProgramBL.IrrigationDaysType.Interval;
             irrigateByDaysIntervalRadioData.Timestamp = sal.TimeStamp;
-            irrigateByDaysIntervalRadioData.Quality = 192;
+            irrigateByDaysIntervalRadioData.Quality = Quality.Good;
             irrigateByDaysIntervalRadioData.IsLoaded = true;
 
             irrigateByWeekDaysRadioData = GetItemData(IrrigateByWeekDaysLeaf);
             irrigateByWeekDaysRadioData.Owner = this;
             irrigateByWeekDaysRadioData.Value = entityTmp.IrrigationGroup.DayInterval == (byte)IrrigationProgramBL.IrrigationDaysType.WeekDays;
             irrigateByWeekDaysRadioData.Timestamp = sal.TimeStamp;
-            irrigateByWeekDaysRadioData.Quality = 192;
+            irrigateByWeekDaysRadioData.Quality = Quality.Good;
             irrigateByWeekDaysRadioData.IsLoaded = true;
 
             irrigateNowData = GetItemData(IrrigateNowLeaf);
             irrigateNowData.Owner = this;
             irrigateNowData.Value = false;
             irrigateNowData.Timestamp = sal.TimeStamp;
-            irrigateNowData.Quality = 192;
+            irrigateNowData.Quality = Quality.Good;
             irrigateNowData.IsLoaded = true;
 
             irrigateTodayData = GetItemData(IrrigateTodayLeaf);
             irrigateTodayData.Owner = this;
             irrigateTodayData.Value = false;
             irrigateTodayData.Timestamp = sal.TimeStamp;
-            irrigateTodayData.Quality = 192;
+            irrigateTodayData.Quality = Quality.Good;
             irrigateTodayData.IsLoaded = true;
 
             irrigateNowDebtData = GetItemData(IrrigateNowSelectedDebtLeaf);
             irrigateNowDebtData.Owner = this;
             irrigateNowDebtData.Value = false;
             irrigateNowDebtData.Timestamp = sal.TimeStamp;
-            irrigateNowDebtData.Quality = 192;
+            irrigateNowDebtData.Quality = Quality.Good;
             irrigateNowDebtData.IsLoaded = true;
 
             irrigateNowSelectedData = GetItemData(IrrigateNowSelectedLeaf);
             irrigateNowSelectedData.Owner = this;
             irrigateNowSelectedData.Value = false;
             irrigateNowSelectedData.Timestamp = sal.TimeStamp;
-            irrigateNowSelectedData.Quality = 192;
+            irrigateNowSelectedData.Quality = Quality.Good;
             irrigateNowSelectedData.IsLoaded = true;
 
             irrigateTodayDebtData = GetItemData(IrrigateTodaySelectedDebtLeaf);
             irrigateTodayDebtData.Owner = this;
             irrigateTodayDebtData.Value = false;
             irrigateTodayDebtData.Timestamp = sal.TimeStamp;
-            irrigateTodayDebtData.Quality = 192;
+            irrigateTodayDebtData.Quality = Quality.Good;
             irrigateTodayDebtData.IsLoaded = true;
 
             irrigateTodaySelectedData = GetItemData(IrrigateTodaySelectedLeaf);
             irrigateTodaySelectedData.Owner = this;
             irrigateTodaySelectedData.Value = false;
             irrigateTodaySelectedData.Timestamp = sal.TimeStamp;
-            irrigateTodaySelectedData.Quality = 192;
+            irrigateTodaySelectedData.Quality = Quality.Good;
             irrigateTodaySelectedData.IsLoaded = true;
 
             programStartTimeData = GetItemData(StartTimeLeaf);
             programStartTimeData.Owner = this;
             programStartTimeData.Value = entityTmp.IrrigationGroup.StartTime;
             programStartTimeData.Timestamp = sal.TimeStamp;
-            programStartTimeData.Quality = 192;
+            programStartTimeData.Quality = Quality.Good;
             programStartTimeData.IsLoaded = true;
 
             programStopTimeData = GetItemData(StopTimeLeaf);
             programStopTimeData.Owner = this;
             programStopTimeData.Value = entityTmp.IrrigationGroup.StopTime;
             programStopTimeData.Timestamp = sal.TimeStamp;
-            programStopTimeData.Quality = 192;
+            programStopTimeData.Quality = Quality.Good;
             programStopTimeData.IsLoaded = true;
 
             programSampleData = GetItemData(SampleLeaf);
             programSampleData.Owner = this;
             programSampleData.Value = false;
             programSampleData.Timestamp = sal.TimeStamp;
-            programSampleData.Quality = 192;
+            programSampleData.Quality = Quality.Good;
             programSampleData.IsLoaded = true;
 
             refreshData = GetItemData(RefreshLeaf);
             refreshData.Owner = this;
             refreshData.Value = false;
             refreshData.Timestamp = sal.TimeStamp;
-            refreshData.Quality = 192;
+            refreshData.Quality = Quality.Good;
             refreshData.IsLoaded = true;
 
             clearAlarmData = GetItemData(ClearAlarmLeaf);
             clearAlarmData.Owner = this;
             clearAlarmData.Value = false;
             clearAlarmData.Timestamp = sal.TimeStamp;
-            clearAlarmData.Quality = 192;
+            clearAlarmData.Quality = Quality.Good;
             clearAlarmData.IsLoaded = true;
 
             programTimerBreakData = GetItemData(SuspendedLeaf);
             programTimerBreakData.Owner = this;
             programTimerBreakData.Value = entityTmp.IrrigationGroup.GroupSuspend;
             programTimerBreakData.Timestamp = sal.TimeStamp;
-            programTimerBreakData.Quality = 192;
+            programTimerBreakData.Quality = Quality.Good;
             programTimerBreakData.IsLoaded = true;
 
             // The subscription starts from the load timestamp, so the server can skip changes that

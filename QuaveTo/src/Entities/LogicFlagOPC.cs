@@ -79,7 +79,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = StatusLeaf,
                 Value = false
@@ -105,7 +105,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = SampleLeaf,
                 Value = false
@@ -129,7 +129,7 @@ namespace QuaveTo.Entities
             itemDriverCurrent.Owner = this as BaseBranch;
             itemDriverCurrent.Value = logicFlag.Status;
             itemDriverCurrent.Timestamp = logicFlagSAL.TimeStamp;
-            itemDriverCurrent.Quality = 192;
+            itemDriverCurrent.Quality = Quality.Good;
             itemDriverCurrent.IsLoaded = true;
 
             ItemData itemValveStatus = GetItemData(SampleLeaf);
@@ -137,7 +137,7 @@ namespace QuaveTo.Entities
             // Sample is a write-only trigger; its read value is always reported as false.
             itemValveStatus.Value = false;
             itemValveStatus.Timestamp = logicFlagSAL.TimeStamp;
-            itemValveStatus.Quality = 192;
+            itemValveStatus.Quality = Quality.Good;
             itemValveStatus.IsLoaded = true;
 
             // Subscription happens last, after every leaf holds the fetched value, and uses the

@@ -85,7 +85,7 @@ namespace QuaveTo.Entities {
                         signalType = SignalType.INP,
                         signalTypeSpecified = true                    
                     },
-                    Quality = 20,
+                    Quality = Quality.Assumed,
                     Timestamp = 0,
                     name = ValueLeaf,
                     Value = 0
@@ -109,7 +109,7 @@ namespace QuaveTo.Entities {
                         signalType = SignalType.INP,
                         signalTypeSpecified = true                    
                     },
-                    Quality = 20,
+                    Quality = Quality.Assumed,
                     Timestamp = 0,
                     name = HWFailureLeaf,
                     Value = false
@@ -132,7 +132,7 @@ namespace QuaveTo.Entities {
                         signalType = SignalType.INP,
                         signalTypeSpecified = true                    
                     },
-                    Quality = 20,
+                    Quality = Quality.Assumed,
                     Timestamp = 0,
                     name = CommFailureLeaf,
                     Value = false
@@ -155,7 +155,7 @@ namespace QuaveTo.Entities {
                         signalType = SignalType.OUT,
                         signalTypeSpecified = true                    
                     },
-                    Quality = 20,
+                    Quality = Quality.Assumed,
                     Timestamp = 0,
                     name = SampleLeaf,
                     Value = false
@@ -402,7 +402,7 @@ namespace QuaveTo.Entities {
                         signalType = SignalType.OUT,
                         signalTypeSpecified = true
                     },
-                    Quality = 20,
+                    Quality = Quality.Assumed,
                     Timestamp = 0,
                     name = ValueLeaf,
                     Value = 0
@@ -426,7 +426,7 @@ namespace QuaveTo.Entities {
                         signalType = SignalType.INP,
                         signalTypeSpecified = true                    
                     },
-                    Quality = 20,
+                    Quality = Quality.Assumed,
                     Timestamp = 0,
                     name = HWFailureLeaf,
                     Value = false
@@ -449,7 +449,7 @@ namespace QuaveTo.Entities {
                         signalType = SignalType.INP,
                         signalTypeSpecified = true                    
                     },
-                    Quality = 20,
+                    Quality = Quality.Assumed,
                     Timestamp = 0,
                     name = CommFailureLeaf,
                     Value = false
@@ -472,7 +472,7 @@ namespace QuaveTo.Entities {
                         signalType = SignalType.OUT,
                         signalTypeSpecified = true                    
                     },
-                    Quality = 20,
+                    Quality = Quality.Assumed,
                     Timestamp = 0,
                     name = SampleLeaf,
                     Value = false

@@ -93,7 +93,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INTERN,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = RunLeaf,
                 Value = false
@@ -117,7 +117,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INTERN,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = UncontrolWaterAlarmLeaf,
                 Value = false
@@ -141,7 +141,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INTERN,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = UncontrolFertAlarmLeaf,
                 Value = false
@@ -165,7 +165,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INTERN,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = BurstAlarmLeaf,
                 Value = false
@@ -191,7 +191,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = SampleLeaf,
                 Value = false
@@ -215,7 +215,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 },
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0,
                 name = ClearAlarmLeaf,
                 Value = false
@@ -242,7 +242,7 @@ namespace QuaveTo.Entities
             // UpdateValueFromField, so both must change together.
             itemRun.Value = Util.CheckBit(mainLine.Status, 1);
             itemRun.Timestamp = mainLineSAL.TimeStamp;
-            itemRun.Quality = 192;
+            itemRun.Quality = Quality.Good;
             itemRun.IsLoaded = true;
 
             ItemData itemUncontrolWaterAlarm = GetItemData(UncontrolWaterAlarmLeaf);
@@ -251,21 +251,21 @@ namespace QuaveTo.Entities
             // keep this mapping identical to the Alarm case in UpdateValueFromField.
             itemUncontrolWaterAlarm.Value = Util.CheckBit(mainLine.Alarm, 1);
             itemUncontrolWaterAlarm.Timestamp = mainLineSAL.TimeStamp;
-            itemUncontrolWaterAlarm.Quality = 192;
+            itemUncontrolWaterAlarm.Quality = Quality.Good;
             itemUncontrolWaterAlarm.IsLoaded = true;
 
             ItemData itemUncontrolFertAlarm = GetItemData(UncontrolFertAlarmLeaf);
             itemUncontrolFertAlarm.Owner = this as BaseBranch;
             itemUncontrolFertAlarm.Value = Util.CheckBit(mainLine.Alarm, 2);
             itemUncontrolFertAlarm.Timestamp = mainLineSAL.TimeStamp;
-            itemUncontrolFertAlarm.Quality = 192;
+            itemUncontrolFertAlarm.Quality = Quality.Good;
             itemUncontrolFertAlarm.IsLoaded = true;
 
             ItemData itemBurstAlarm = GetItemData(BurstAlarmLeaf);
             itemBurstAlarm.Owner = this as BaseBranch;
             itemBurstAlarm.Value = Util.CheckBit(mainLine.Alarm, 3);
             itemBurstAlarm.Timestamp = mainLineSAL.TimeStamp;
-            itemBurstAlarm.Quality = 192;
+            itemBurstAlarm.Quality = Quality.Good;
             itemBurstAlarm.IsLoaded = true;
 
             ItemData itemSample = GetItemData(SampleLeaf);
@@ -273,14 +273,14 @@ namespace QuaveTo.Entities
             // Command leaves always read back as false; their value carries no field state.
             itemSample.Value = false;
             itemSample.Timestamp = mainLineSAL.TimeStamp;
-            itemSample.Quality = 192;
+            itemSample.Quality = Quality.Good;
             itemSample.IsLoaded = true;
 
             ItemData itemClearAlarm = GetItemData(ClearAlarmLeaf);
             itemClearAlarm.Owner = this as BaseBranch;
             itemClearAlarm.Value = false;
             itemClearAlarm.Timestamp = mainLineSAL.TimeStamp;
-            itemClearAlarm.Quality = 192;
+            itemClearAlarm.Quality = Quality.Good;
             itemClearAlarm.IsLoaded = true;
 
             // Subscription comes after all leaves are filled so the first change notification is

@@ -147,7 +147,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 }, 
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0L,
                 name = FlowLeaf,
                 Value = 0
@@ -172,7 +172,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INOUT,
                     signalTypeSpecified = true
                 }, 
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0L,
                 name = AccumulatorLeaf,
                 Value = 0
@@ -195,7 +195,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 }, 
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0L,
                 name = HWFailureLeaf,
                 Value = false
@@ -218,7 +218,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 }, 
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0L,
                 name = CommFailureLeaf,
                 Value = false
@@ -243,7 +243,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 }, 
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0L,
                 name = SampleLeaf,
                 Value = false
@@ -266,7 +266,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 }, 
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0L,
                 name = SampleRemoteLeaf,
                 Value = false
@@ -289,7 +289,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 }, 
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0L,
                 name = DailyAccLeaf,
                 Value = 0
@@ -312,7 +312,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 }, 
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0L,
                 name = YesterdayAccLeaf,
                 Value = 0
@@ -335,7 +335,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 }, 
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0L,
                 name = WeeklyAccLeaf,
                 Value = 0
@@ -358,7 +358,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 }, 
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0L,
                 name = MonthlyAccLeaf,
                 Value = 0
@@ -381,7 +381,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 }, 
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0L,
                 name = YearlyAccLeaf,
                 Value = 0

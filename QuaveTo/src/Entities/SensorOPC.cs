@@ -120,7 +120,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 }, 
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0L,
                 name = ValueLeaf,
                 Value = 0
@@ -143,7 +143,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 }, 
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0L,
                 name = HWFailureLeaf,
                 Value = false
@@ -166,7 +166,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.INP,
                     signalTypeSpecified = true
                 }, 
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0L,
                 name = CommFailureLeaf,
                 Value = false
@@ -189,7 +189,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 }, 
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0L,
                 name = SampleLeaf,
                 Value = false
@@ -212,7 +212,7 @@ namespace QuaveTo.Entities
                     signalType = SignalType.OUT,
                     signalTypeSpecified = true
                 }, 
-                Quality = 20,
+                Quality = Quality.Assumed,
                 Timestamp = 0L,
                 name = SampleRemoteLeaf,
                 Value = false

@@ -19,13 +19,13 @@ namespace Pritatro.Brivenex.TboxCommon.Security
             m_bitArray = new BitArray(arr);
             // Truncates or pads whatever the input held to exactly 87 bits; a 12-byte array loses
             // its last 9 bits.
-            m_bitArray.Length = 87;
+            m_bitArray.Length = (int)StsPermissions.TotalCount;
         }
         public StsPermissionSet(int[] arr)
         {
             m_bitArray = new BitArray(arr);
             // Same rule for int input: bits past 86 are dropped, missing ones are false.
-            m_bitArray.Length = 87;
+            m_bitArray.Length = (int)StsPermissions.TotalCount;
         }
 
         public bool this[StsPermissions index]
@@ -40,7 +40,7 @@ namespace Pritatro.Brivenex.TboxCommon.Security
             }
         }
 
-        protected BitArray m_bitArray = new BitArray(87);
+        protected BitArray m_bitArray = new BitArray((int)StsPermissions.TotalCount);
  
         public StsPermissionSet()
         {

@@ -56,17 +56,17 @@ namespace Pritatro.Brivenex.TboxCommon.Security
         /// </summary>
         public bool AreAllSet(StsPermissionSet perms)
         {
-            int[] arr, arr2;
-            int ub1;
-            int nt;
+            int[] arr, wanted;
+            int i;
+            int mask;
             arr = GetInts();
-            arr2 = perms.GetInts();
+            wanted = perms.GetInts();
 
             // Compares word by word; (a & n) == n means a has all bits of n.
-            for(ub1 = 0; ub1 < StsPermissionSet.IntCount; ++ub1)
+            for(i = 0; i < StsPermissionSet.IntCount; ++i)
             {
-                nt = arr2[ub1];
-                if ((arr[ub1] & nt) != nt)
+                mask = wanted[i];
+                if ((arr[i] & mask) != mask)
                     return false;
             }
             return true;
@@ -88,17 +88,17 @@ namespace Pritatro.Brivenex.TboxCommon.Security
         [return: MarshalAs(UnmanagedType.U1)] //-V3120
        public bool AreAllClear(StsPermissionSet perms)
         {
-            int[] arr, arr2;
-            int ub1;
-            int nt;
+            int[] arr, wanted;
+            int i;
+            int mask;
             arr = GetInts();
-            arr2 = perms.GetInts();
+            wanted = perms.GetInts();
 
-            for (ub1 = 0; ub1 < StsPermissionSet.IntCount; ++ub1)
+            for (i = 0; i < StsPermissionSet.IntCount; ++i)
             {
-                nt = arr2[ub1];
+                mask = wanted[i];
                 // ~arr has the bits clear here; all of n must fall among them.
-                if ((~arr[ub1] & nt) != nt)
+                if ((~arr[i] & mask) != mask)
                     return false;
             }
             return true;
@@ -115,10 +115,10 @@ namespace Pritatro.Brivenex.TboxCommon.Security
         /// <summary>
         /// Returns a copy with one bit cleared; this set is left unchanged.
         /// </summary>
-        public StsPermissionSet Clear(StsPermissions perm2)
+        public StsPermissionSet Clear(StsPermissions perm)
         {
             BitArray arr = new BitArray(m_bitArray);
-            arr[(int)perm2] = false;
+            arr[(int)perm] = false;
             return new StsPermissionSet(arr);
         }
 
@@ -149,31 +149,31 @@ namespace Pritatro.Brivenex.TboxCommon.Security
         /// BitArray.Or modifies m_bitArray in place and returns it, so the assignment keeps the
         /// same object; both sets must have the same length.
         /// </summary>
-        public void OrFlags(StsPermissionSet perm2)
+        public void OrFlags(StsPermissionSet other)
         {
-            m_bitArray = m_bitArray.Or(perm2.m_bitArray);
+            m_bitArray = m_bitArray.Or(other.m_bitArray);
         }
 
         /// <summary>
         /// Copies first because BitArray.And mutates its receiver; this set stays as it was.
         /// </summary>
-        public StsPermissionSet op_BitwiseAnd(StsPermissionSet perm2)
+        public StsPermissionSet op_BitwiseAnd(StsPermissionSet other)
         {
-            return new StsPermissionSet(new BitArray(m_bitArray).And(perm2.m_bitArray));
+            return new StsPermissionSet(new BitArray(m_bitArray).And(other.m_bitArray));
         }
 
-        public StsPermissionSet op_BitwiseOr(StsPermissionSet perm2)
+        public StsPermissionSet op_BitwiseOr(StsPermissionSet other)
         {
-            return new StsPermissionSet(new BitArray(m_bitArray).Or(perm2.m_bitArray));
+            return new StsPermissionSet(new BitArray(m_bitArray).Or(other.m_bitArray));
         }
 
         /// <summary>
         /// Returns a copy with one bit set; this set is left unchanged.
         /// </summary>
-        public StsPermissionSet Set(StsPermissions perm2)
+        public StsPermissionSet Set(StsPermissions perm)
         {
             BitArray arr = new BitArray(m_bitArray);
-            arr[(int)perm2] = true;
+            arr[(int)perm] = true;
             return new StsPermissionSet(arr);
         }
     }

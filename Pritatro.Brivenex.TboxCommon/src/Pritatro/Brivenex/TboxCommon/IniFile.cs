@@ -215,8 +215,7 @@ namespace Pritatro.Brivenex.TboxCommon
             get
             {
                 // Section and key names come from the string table by ID, not from literals.
-                int iVer = ParseVersion(Get(StringTable.GetString(911), StringTable.GetString(926)));
-                return iVer;
+                return ParseVersion(Get(StringTable.GetString(911), StringTable.GetString(926)));
             }
         }
 
@@ -230,8 +229,7 @@ namespace Pritatro.Brivenex.TboxCommon
             float fVer = float.Parse(strVersion, System.Globalization.NumberFormatInfo.InvariantInfo);
             // Scales to hundredths and rounds to absorb float error. For example, "4.5" gives 450
             // and "4.05" gives 405, and 4.1f * 100 gives 409.99998, which rounds to 410.
-            int iVer = (int)Math.Round(fVer * 100);
-            return iVer;
+            return (int)Math.Round(fVer * 100);
         }
 
         /// <summary>

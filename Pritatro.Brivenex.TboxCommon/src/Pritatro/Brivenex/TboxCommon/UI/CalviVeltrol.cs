@@ -78,19 +78,19 @@ namespace Pritatro.Brivenex.TboxCommon.UI
 			viewportRowIndex = -1;
 			// Every out parameter is -1 when nothing is hit.
 			column = row = viewportRowIndex = viewportColumnIndex = -1;
-			for (var viewportRowIndex1 = 0; viewportRowIndex1 < this.GetRowViewportCount(); viewportRowIndex1++)
+			for (var rowViewport = 0; rowViewport < this.GetRowViewportCount(); rowViewport++)
 			{
-				for (var viewportColumnIndex1 = 0; viewportColumnIndex1 < this.GetColumnViewportCount(); viewportColumnIndex1++)
+				for (var columnViewport = 0; columnViewport < this.GetColumnViewportCount(); columnViewport++)
 				{
-					var psHitTest = this.GetCellFromPixel(viewportRowIndex1, viewportColumnIndex1, x, y);
+					var psHitTest = this.GetCellFromPixel(rowViewport, columnViewport, x, y);
 					// Only a single-cell hit counts; a data-cell hit also reports the viewport it
 					// was found in.
 					if (psHitTest.ColumnCount == 1 && psHitTest.RowCount == 1)
 					{
 						column = psHitTest.Column;
 						row = psHitTest.Row;
-						viewportColumnIndex = viewportColumnIndex1;
-						viewportRowIndex = viewportRowIndex1;
+						viewportColumnIndex = columnViewport;
+						viewportRowIndex = rowViewport;
 						return true;
 					}
 
@@ -350,11 +350,9 @@ namespace Pritatro.Brivenex.TboxCommon.UI
 							bLeft = bLeft && (c != col);
 							bRight = bRight && (c != lastCol);
 						}
-						Cells cs2 = m_sheet.Cells;
-						Cell sel = cs2[r,c];
 						// With no sides left the border is removed entirely. Errors on individual
 						// cells are ignored.
-						sel.Border = (!bTop && !bBottom && !bLeft && !bRight) ? null :
+						cell.Border = (!bTop && !bBottom && !bLeft && !bRight) ? null :
 							new LineBorder(Color.Brown, 1,
 							bLeft, bTop, bRight, bBottom);
 					}
@@ -1263,7 +1261,7 @@ namespace Pritatro.Brivenex.TboxCommon.UI
 				// than float or int shows as an empty string.
 				return bytes == null ? "" :
 					string.Format(StringTable.GetString(6633),
-				(int)bytes[1] + 1900, bytes[2], bytes[3], bytes[0]);
+				bytes[1] + 1900, bytes[2], bytes[3], bytes[0]);
 			}
 		}
 

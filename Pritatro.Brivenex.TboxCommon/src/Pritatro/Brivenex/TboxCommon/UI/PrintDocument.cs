@@ -60,10 +60,10 @@ namespace Pritatro.Brivenex.TboxCommon.UI
             m_area = e.MarginBounds;
 
             // Print date and page number at top
-            string header1 = string.Format("{0}  Page:{1}", DateTime.Now, m_currentPage + 1);
+            string header = string.Format("{0}  Page:{1}", DateTime.Now, m_currentPage + 1);
             // Right-aligns the header: offset = area width - header width - 1, e.g. 650 - 240 - 1
             // = 409. The extra unit keeps the last word from wrapping.
-            SizeF headerSize = PrintText(header1, e.Graphics, m_area, m_area.Width - e.Graphics.MeasureString(header1, m_monoFont).Width - 1);
+            SizeF headerSize = PrintText(header, e.Graphics, m_area, m_area.Width - e.Graphics.MeasureString(header, m_monoFont).Width - 1);
 
             SizeF titleSize = PrintText(m_pageTitle, e.Graphics, m_area);
 

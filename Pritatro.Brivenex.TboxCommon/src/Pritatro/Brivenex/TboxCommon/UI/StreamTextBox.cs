@@ -44,7 +44,7 @@ namespace Pritatro.Brivenex.TboxCommon.UI {
 
 		public int TextLimit {
 			set {
-				writer.TextLimit2=value;
+				writer.TextLimit=value;
 			}
 		}
 
@@ -81,7 +81,7 @@ namespace Pritatro.Brivenex.TboxCommon.UI {
 				base.Dispose(disposing);
 			}
 
-			public int TextLimit2 {
+			public int TextLimit {
 				set {
 					textSizeLimit=value;
 				}
@@ -109,7 +109,7 @@ namespace Pritatro.Brivenex.TboxCommon.UI {
 
 				// Follows new output unless the box has focus with the caret away from the end; in
 				// that case the user's selection is kept.
-				bool contains=textBox.Focused ? selStart==textBox.TextLength : true;
+				bool scrollToEnd=textBox.Focused ? selStart==textBox.TextLength : true;
 
 				StringBuilder sb=GetStringBuilder();
 
@@ -124,7 +124,7 @@ namespace Pritatro.Brivenex.TboxCommon.UI {
 
 				textBox.Text=text;
 
-				if(contains) {// in case move it to end so we scroll continuesly
+				if(scrollToEnd) {// in case move it to end so we scroll continuesly
 					textBox.SelectionLength=0;
 					textBox.SelectionStart=textBox.TextLength;
 					textBox.ScrollToCaret();

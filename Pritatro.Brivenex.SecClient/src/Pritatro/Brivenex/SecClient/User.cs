@@ -142,15 +142,15 @@ namespace Pritatro.Brivenex.SecClient
         /// <param name="item">user name</param>
         internal List<int> GetSiteIdsForUser(string item)
         {
-            var userName = Context.GetUser(item);
+            var record = Context.GetUser(item);
             List<int> list;
-            if (userName.IsAllSitesLocal && Context.M2M)
+            if (record.IsAllSitesLocal && Context.M2M)
                 list = Context.DownloaderCallbacks.AllSites.ToList();
             else
-                list = userName.LocalSiteIDs ?? new List<int>();
-            if (userName.IsServer && (userName.IsAllSitesAS || (userName.AuthSrvSiteIDs != null && userName.AuthSrvSiteIDs.Count > 0)))
+                list = record.LocalSiteIDs ?? new List<int>();
+            if (record.IsServer && (record.IsAllSitesAS || (record.AuthSrvSiteIDs != null && record.AuthSrvSiteIDs.Count > 0)))
             {
-                list.AddRange(Context.GetAuthServers().Select(as1 => as1.SiteId));
+                list.AddRange(Context.GetAuthServers().Select(server => server.SiteId));
                 list = list.Distinct().ToList();
             }
             return list;

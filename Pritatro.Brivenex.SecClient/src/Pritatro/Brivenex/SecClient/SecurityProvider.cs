@@ -182,8 +182,7 @@ namespace Pritatro.Brivenex.SecClient
 
         public ISession Open(string userName, ProtectedString password, string projectPath, string auditLogFileName, byte[] projectSalt, ProtectedString newPassword = null)
         {
-            var session = RetryOnceIfServiceWasDown(new Func<SecSession>(() => new SecSession(userName, password, newPassword, projectPath, auditLogFileName, projectSalt)));
-            return session;
+            return RetryOnceIfServiceWasDown(new Func<SecSession>(() => new SecSession(userName, password, newPassword, projectPath, auditLogFileName, projectSalt)));
         }
 
         public void CreateSecurity(string adminName, ProtectedString adminPassword, string projectPath, byte[] projectSalt)
@@ -258,14 +257,14 @@ namespace Pritatro.Brivenex.SecClient
         {
             // While an override is set, the MDLC driver gets the override checksum and the
             // project's legacy checksum is ignored.
-            return (ushort)(IsLegacyOverride ? _legacyManualOverrideCrc16 : _legacyCrc16);
+            return IsLegacyOverride ? _legacyManualOverrideCrc16 : _legacyCrc16;
         }
 
         public ushort GetLegacyPasswordForSiteConf()
         {
             // The site configuration checksum falls back to the legacy checksum when it is 0, so a
             // password whose checksum happens to be 0 looks the same as no password.
-            return (ushort)(_confLegacyCrc16 != 0 ? _confLegacyCrc16 : _legacyCrc16);   // If _confLegacyCrc16 is not defined (0), then proceed as before
+            return _confLegacyCrc16 != 0 ? _confLegacyCrc16 : _legacyCrc16;   // If _confLegacyCrc16 is not defined (0), then proceed as before
         }
 
         public string GetLegacyPassword(bool bIgnoreOverride = false)

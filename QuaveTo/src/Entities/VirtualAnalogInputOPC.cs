@@ -180,7 +180,7 @@ namespace QuaveTo.Entities
             var virtualAI = Entity as VirtualAI;
             if (virtualAI == null)
                 return;
-            var vmChanges = new TrackableEntities.Client.ChangeTrackingCollection<VirtualAI> { virtualAI };
+            var changes = new TrackableEntities.Client.ChangeTrackingCollection<VirtualAI> { virtualAI };
             // Writing Sample asks the backend to sample the whole field unit; the written value
             // itself is ignored.
             if (itemData.name == SampleLeaf)

@@ -454,7 +454,7 @@ namespace QuaveTo.Entities
         internal override void UpdateFromClient(ItemData itemData, object value)
         {
             var vm_SAL = new VirtualMeterSAL();
-            var d_SAL = new MeterDI_SAL();
+            var meterDI_SAL = new MeterDI_SAL();
             var vm = Entity as VirtualMeter;
             if (vm == null)
                 return;
@@ -464,7 +464,7 @@ namespace QuaveTo.Entities
                 case SampleLeaf:
                     // Sampling goes through the meter service for the whole field unit; the
                     // written value is ignored.
-                    d_SAL.SampleSync(fieldUnitId, 0, true);
+                    meterDI_SAL.SampleSync(fieldUnitId, 0, true);
                     break;
                 case AccumulatorLeaf:
                     Unit.Units sourceUnit = (Unit.Units)vm.VolumeUnit;

@@ -33,7 +33,7 @@ namespace SYTAREX.Application.Factories
         {
             eg.Name = String.Empty;
             eg.Description = String.Empty;
-            eg.Id = (int)0;
+            eg.Id = 0;
             eg.LastUpdateDetails = null;
             // SqlDateTime.MinValue keeps the date within the range SQL Server datetime accepts,
             // unlike DateTime.MinValue.

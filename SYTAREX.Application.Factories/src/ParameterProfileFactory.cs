@@ -54,12 +54,12 @@ namespace SYTAREX.Application.Factories
             parameterProfile.Name = string.Empty;
             parameterProfile.Description = string.Empty;
             parameterProfile.LoggerAlmostFull = (Byte)80;
-            parameterProfile.MaxOutputsAtOnce = (Int32)500;
+            parameterProfile.MaxOutputsAtOnce = 500;
             parameterProfile.ProgramDebtOption = (Byte)1;
-            parameterProfile.UncontrolFertStabilityTime = (Int32)0;
-            parameterProfile.UncontrolWaterStabilityTime = (Int32)300;
-            parameterProfile.StillUncontrolledTime = (Int32)1800; // == 30 min
-            parameterProfile.FlowCheckWait = (Int32)5;
+            parameterProfile.UncontrolFertStabilityTime = 0;
+            parameterProfile.UncontrolWaterStabilityTime = 300;
+            parameterProfile.StillUncontrolledTime = 1800; // == 30 min
+            parameterProfile.FlowCheckWait = 5;
             parameterProfile.ShortPowerFail = 86400;
         }
     }

@@ -103,7 +103,7 @@ namespace SYTAREX.Application.Reports
                 analogInputData.Element.AddElementRow(ain.Id, ain.Name, unit, ain.Description, ain.Unit, ain.DecimalPlaces);
             }
 
-            AnalogInputReportDef def = reportDef as AnalogInputReportDef;
+            AnalogInputReportDef def = reportDef;
             ReportTimeReolution resolution = (ReportTimeReolution)def.TimeResolution;
             DateTime startTime = FirstTime;
             DateTime endTime = LastTime;

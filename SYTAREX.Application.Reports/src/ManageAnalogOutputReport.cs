@@ -36,7 +36,7 @@ namespace SYTAREX.Application.Reports
 
         private AnalogOutputReportDef GetReportDefinition(ReportDefinition rd)
         {
-            return (AnalogOutputReportDef)XmlHelper.DeserializeFromXML<AnalogOutputReportDef>(rd.Definition);
+            return XmlHelper.DeserializeFromXML<AnalogOutputReportDef>(rd.Definition);
         }
 
         //sort history list of values by time
@@ -443,7 +443,7 @@ namespace SYTAREX.Application.Reports
 
         public override async Task FillExtraParameters(Dictionary<string, object> parameters)
         {
-            AnalogOutputReportDef reportDef = this.reportDef as AnalogOutputReportDef;
+            AnalogOutputReportDef reportDef = this.reportDef;
             if (reportDef == null)
             {
                 return;

@@ -1176,7 +1176,7 @@ namespace SYTAREX.Application.Reports
 
                         // A section has an Item row only when its content name was resolved.
                         // Without one, no period rows are made and its samples are later skipped.
-                        if (combinedData.Item.FindByItemTypeId((int)section.ContentType, section.Id) == null)
+                        if (combinedData.Item.FindByItemTypeId(section.ContentType, section.Id) == null)
                         {
                             continue;
                         }
@@ -1191,12 +1191,12 @@ namespace SYTAREX.Application.Reports
                             var periodDays = this.GetPeriodDays(time, (ReportTimeReolution)rep.TimeResolution, rep.CustomTimeResolution);
 
 
-                            if (combinedData.AccData.FindByItemTypeTimeItemId((int)section.ContentType, time, section.Id) == null)
+                            if (combinedData.AccData.FindByItemTypeTimeItemId(section.ContentType, time, section.Id) == null)
                             {
                                 // The -1.0 quantity accumulator marks the row as unset for the
                                 // fill and carry-forward passes. All other values start at 0 so
                                 // that deltas can be added to them.
-                                combinedData.AccData.AddAccDataRow(section.Id, time, (int)section.ContentType, -1.0, 0d, 0, 0, 0d, 0d, 0, 0d, 0, 0, 0, 0d, 0, 0d, 0, 0, 0, 0d, 0, 0d, 0, timeString, periodDays, 0);
+                                combinedData.AccData.AddAccDataRow(section.Id, time, section.ContentType, -1.0, 0d, 0, 0, 0d, 0d, 0, 0d, 0, 0, 0, 0d, 0, 0d, 0, 0, 0, 0d, 0, 0d, 0, timeString, periodDays, 0);
                             }
 
                             switch (delta)

@@ -513,7 +513,7 @@ namespace SYTAREX.Application.Reports
             }
 
             DateTime endPeriodTime = GetPeriodStartTime(dateTime,
-                (ReportTimeReolution)timeResolution, reportDef.CustomTimeResolution);
+                timeResolution, reportDef.CustomTimeResolution);
 
             return ds.AccData.FindByEntityIdTimeEntityType(meterId, endPeriodTime, entityType);
         }

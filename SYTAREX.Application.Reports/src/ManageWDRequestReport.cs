@@ -53,22 +53,22 @@ namespace SYTAREX.Application.Reports
             WDRequestSAL wdRequestSAL = new WDRequestSAL();
             // Requests are limited to the prepared period from FirstTime to LastTime and to the
             // definition's user, consumer points and valve.
-            List<WDRequest> requests = await wdRequestSAL.GetRequest(reportDef.User, 0, reportDef.ConsumerPoints, reportDef.Valve, true, new DateTime?(this.FirstTime), new DateTime?(this.LastTime), (List<int>)null, (List<int>)null);
+            List<WDRequest> requests = await wdRequestSAL.GetRequest(reportDef.User, 0, reportDef.ConsumerPoints, reportDef.Valve, true, new DateTime?(this.FirstTime), new DateTime?(this.LastTime), null, null);
             base.RestoreCurrentLang();
             // Cancellation is checked only once, after the request fetch; later steps run to the
             // end.
             if (cts.IsCancellationRequested)
                 return;
-            Dictionary<int, WDConsumerPointLookupData> consumerPointDic = wdRequestSAL.ConsumerPoints.ToDictionary<WDConsumerPointLookupData, int, WDConsumerPointLookupData>((Func<WDConsumerPointLookupData, int>)(cp => cp.Id), (Func<WDConsumerPointLookupData, WDConsumerPointLookupData>)(cp => cp));
-            Dictionary<int, WDLookupData> distNodeDic = wdRequestSAL.DistributionNodes.ToDictionary<WDLookupData, int, WDLookupData>((Func<WDLookupData, int>)(dn => dn.Id), (Func<WDLookupData, WDLookupData>)(dn => dn));
-            Dictionary<int, WDLookupData> waterSourceDic = wdRequestSAL.WaterSources.ToDictionary<WDLookupData, int, WDLookupData>((Func<WDLookupData, int>)(ws => ws.Id), (Func<WDLookupData, WDLookupData>)(ws => ws));
-            Dictionary<int, WDWaterAssocLookupData> waterAssocDic = wdRequestSAL.WaterAssocs.ToDictionary<WDWaterAssocLookupData, int, WDWaterAssocLookupData>((Func<WDWaterAssocLookupData, int>)(wa => wa.Id), (Func<WDWaterAssocLookupData, WDWaterAssocLookupData>)(wa => wa));
-            Dictionary<int, DigitalOutputLookupData> valveDic = wdRequestSAL.Valves.ToDictionary<DigitalOutputLookupData, int, DigitalOutputLookupData>((Func<DigitalOutputLookupData, int>)(v => v.Id), (Func<DigitalOutputLookupData, DigitalOutputLookupData>)(v => v));
-            List<int> mainLineIds = wdRequestSAL.Valves.Select<DigitalOutputLookupData, int>((Func<DigitalOutputLookupData, int>)(v => v.OwnerId)).Distinct<int>().ToList<int>();
+            Dictionary<int, WDConsumerPointLookupData> consumerPointDic = wdRequestSAL.ConsumerPoints.ToDictionary<WDConsumerPointLookupData, int, WDConsumerPointLookupData>(cp => cp.Id, cp => cp);
+            Dictionary<int, WDLookupData> distNodeDic = wdRequestSAL.DistributionNodes.ToDictionary<WDLookupData, int, WDLookupData>(dn => dn.Id, dn => dn);
+            Dictionary<int, WDLookupData> waterSourceDic = wdRequestSAL.WaterSources.ToDictionary<WDLookupData, int, WDLookupData>(ws => ws.Id, ws => ws);
+            Dictionary<int, WDWaterAssocLookupData> waterAssocDic = wdRequestSAL.WaterAssocs.ToDictionary<WDWaterAssocLookupData, int, WDWaterAssocLookupData>(wa => wa.Id, wa => wa);
+            Dictionary<int, DigitalOutputLookupData> valveDic = wdRequestSAL.Valves.ToDictionary<DigitalOutputLookupData, int, DigitalOutputLookupData>(v => v.Id, v => v);
+            List<int> mainLineIds = wdRequestSAL.Valves.Select<DigitalOutputLookupData, int>(v => v.OwnerId).Distinct<int>().ToList<int>();
             // Each distinct main line gets an empty list before the valves are sorted into it, so
             // the ContainsKey check below always succeeds for these valves.
-            Dictionary<int, List<DigitalOutputLookupData>> mlValvesDic = mainLineIds.ToDictionary<int, int, List<DigitalOutputLookupData>>((Func<int, int>)(ml => ml), (Func<int, List<DigitalOutputLookupData>>)(ml => new List<DigitalOutputLookupData>()));
-            Dictionary<int, LookupData> cropTypeDic = (await new CropTypeSAL().GetLookup()).ToDictionary<LookupData, int, LookupData>((Func<LookupData, int>)(ct => ct.Id), (Func<LookupData, LookupData>)(ct => ct));
+            Dictionary<int, List<DigitalOutputLookupData>> mlValvesDic = mainLineIds.ToDictionary<int, int, List<DigitalOutputLookupData>>(ml => ml, ml => new List<DigitalOutputLookupData>());
+            Dictionary<int, LookupData> cropTypeDic = (await new CropTypeSAL().GetLookup()).ToDictionary<LookupData, int, LookupData>(ct => ct.Id, ct => ct);
             // Key 0 maps to an empty lookup so valves whose CropType is 0 still find an entry;
             // adding it throws if the crop type lookup already holds Id 0.
             cropTypeDic.Add(0, new LookupData());
@@ -82,7 +82,7 @@ namespace SYTAREX.Application.Reports
             }
             // Keyed by main line, so at most one consumer point per main line is allowed; a second
             // consumer point on the same main line makes ToDictionary throw.
-            Dictionary<int, int> mainLineConsumerPointDic = ((IEnumerable<WDConsumerPointLookupData>)wdRequestSAL.ConsumerPoints).ToDictionary<WDConsumerPointLookupData, int, int>((Func<WDConsumerPointLookupData, int>)(cp => cp.MainLineId), (Func<WDConsumerPointLookupData, int>)(cp => cp.Id));
+            Dictionary<int, int> mainLineConsumerPointDic = wdRequestSAL.ConsumerPoints.ToDictionary<WDConsumerPointLookupData, int, int>(cp => cp.MainLineId, cp => cp.Id);
             Dictionary<int, int> valveWaterAssocDic = new Dictionary<int, int>();
             foreach (DigitalOutputLookupData valve in wdRequestSAL.Valves)
             {
@@ -99,7 +99,7 @@ namespace SYTAREX.Application.Reports
             }
             // Request rows link to their parent valve row by valve Id, so valve rows must exist
             // before requests are added.
-            Dictionary<int, Reports.WDRequestReport.WDRequestData.ValveRow> valveRowDic = ((IEnumerable<Reports.WDRequestReport.WDRequestData.ValveRow>)requestsDataset.Valve).ToDictionary<Reports.WDRequestReport.WDRequestData.ValveRow, int, Reports.WDRequestReport.WDRequestData.ValveRow>((Func<Reports.WDRequestReport.WDRequestData.ValveRow, int>)(v => v.Id), (Func<Reports.WDRequestReport.WDRequestData.ValveRow, Reports.WDRequestReport.WDRequestData.ValveRow>)(v => v));
+            Dictionary<int, Reports.WDRequestReport.WDRequestData.ValveRow> valveRowDic = requestsDataset.Valve.ToDictionary<Reports.WDRequestReport.WDRequestData.ValveRow, int, Reports.WDRequestReport.WDRequestData.ValveRow>(v => v.Id, v => v);
             foreach (WDRequest request in requests)
             {
                 string statusForDisplay = WDRequestBL.GetRequestStatusText(request);

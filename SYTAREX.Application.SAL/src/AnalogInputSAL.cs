@@ -87,7 +87,7 @@ namespace SYTAREX.Application
             request.IncludeLooupElements = includeLookupData;
             request.GetElementsCount = includeElementsCount;
             request.JustFree = onlyFree;
-            ((RequestBase)request).GroupBy = groupBy;
+            request.GroupBy = groupBy;
             request.Filters = filters;
             request.SortFields = sortFields;
 
@@ -148,7 +148,7 @@ namespace SYTAREX.Application
             request.IncludeProjectData = includeProjectData;
             request.IncludeLooupElements = includeLookupData;
             request.JustFree = onlyFree;
-            ((RequestBase)request).GroupBy = groupBy;
+            request.GroupBy = groupBy;
             request.Filters = filters;
             request.SortFields = sortFields;
             AIResponse response = null;

@@ -767,34 +767,34 @@ namespace SYTAREX.Application
                         // Uncompress runs before the null checks in every caller. A list that was
                         // sent only in compressed form would otherwise look missing, and the call
                         // would return null.
-                        response.DIs = (List<DI>)Utilities.Deserialize<List<DI>>(response.ZipData[key]);
+                        response.DIs = Utilities.Deserialize<List<DI>>(response.ZipData[key]);
                         break;
                     case DIPropertyKey.FieldList:
-                        response.FieldList = (List<IntValidationList>)Utilities.Deserialize<List<IntValidationList>>(response.ZipData[key]);
+                        response.FieldList = Utilities.Deserialize<List<IntValidationList>>(response.ZipData[key]);
                         break;
                     case DIPropertyKey.FieldUnits_InUploadDownload:
-                        response.FieldUnits_InUploadDownload = (List<IntBoolData>)Utilities.Deserialize<List<IntBoolData>>(response.ZipData[key]);
+                        response.FieldUnits_InUploadDownload = Utilities.Deserialize<List<IntBoolData>>(response.ZipData[key]);
                         break;
                     case DIPropertyKey.GroupsHeaders:
-                        response.GroupsHeaders = (List<GroupHeader>)Utilities.Deserialize<List<GroupHeader>>(response.ZipData[key]);
+                        response.GroupsHeaders = Utilities.Deserialize<List<GroupHeader>>(response.ZipData[key]);
                         break;
                     case DIPropertyKey.IOChannelValidationList:
-                        response.IOChannelValidationList = (List<IOChannelValidationList>)Utilities.Deserialize<List<IOChannelValidationList>>(response.ZipData[key]);
+                        response.IOChannelValidationList = Utilities.Deserialize<List<IOChannelValidationList>>(response.ZipData[key]);
                         break;
                     case DIPropertyKey.IRRInetMSlaves_Lookup:
-                        response.IRRInetMSlaves_Lookup = (List<IOModuleLookupData>)Utilities.Deserialize<List<IOModuleLookupData>>(response.ZipData[key]);
+                        response.IRRInetMSlaves_Lookup = Utilities.Deserialize<List<IOModuleLookupData>>(response.ZipData[key]);
                         break;
                     case DIPropertyKey.LocalModules_Lookup:
-                        response.LocalModules_Lookup = (List<IOModuleLookupData>)Utilities.Deserialize<List<IOModuleLookupData>>(response.ZipData[key]);
+                        response.LocalModules_Lookup = Utilities.Deserialize<List<IOModuleLookupData>>(response.ZipData[key]);
                         break;
                     case DIPropertyKey.LookupDataList:
-                        response.LookupDataList = (List<DigitalInputLookupData>)Utilities.Deserialize<List<DigitalInputLookupData>>(response.ZipData[key]);
+                        response.LookupDataList = Utilities.Deserialize<List<DigitalInputLookupData>>(response.ZipData[key]);
                         break;
                     case DIPropertyKey.Piccolos_Lookup:
-                        response.Piccolos_Lookup = (List<IOModuleLookupData>)Utilities.Deserialize<List<IOModuleLookupData>>(response.ZipData[key]);
+                        response.Piccolos_Lookup = Utilities.Deserialize<List<IOModuleLookupData>>(response.ZipData[key]);
                         break;
                     case DIPropertyKey.Scorpios_Lookup:
-                        response.Scorpios_Lookup = (List<IOModuleLookupData>)Utilities.Deserialize<List<IOModuleLookupData>>(response.ZipData[key]);
+                        response.Scorpios_Lookup = Utilities.Deserialize<List<IOModuleLookupData>>(response.ZipData[key]);
                         break;
                     case DIPropertyKey.SearchStrings:
                         response.SearchStrings = Utilities.Deserialize<Dictionary<int, string>>(response.ZipData[key]);
@@ -806,7 +806,7 @@ namespace SYTAREX.Application
                         response.ReportTableValidationList = Utilities.Deserialize<List<IOChannelValidationList>>(response.ZipData[key]);
                         break;
                     case DIPropertyKey.SrcDecs_Lookup:
-                        response.SrcDecs_Lookup = (List<IOModuleLookupData>)Utilities.Deserialize<List<IOModuleLookupData>>(response.ZipData[key]);
+                        response.SrcDecs_Lookup = Utilities.Deserialize<List<IOModuleLookupData>>(response.ZipData[key]);
                         break;
                     default:
                         break;

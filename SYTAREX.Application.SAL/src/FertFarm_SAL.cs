@@ -306,33 +306,31 @@ namespace SYTAREX.Application
                 switch ((ResponseUncompresed)key)
                 {
                     case ResponseUncompresed.FertFarms:
-                        response.FertFarms = Utilities.Deserialize<List<Domain.FertFarm>>((byte[])response.ZipData[key]);
+                        response.FertFarms = Utilities.Deserialize<List<Domain.FertFarm>>(response.ZipData[key]);
                         break;
                     case ResponseUncompresed.FertPumps:
-                        response.FertPumps = Utilities.Deserialize<List<Domain.FertPump>>((byte[])response.ZipData[key]);
+                        response.FertPumps = Utilities.Deserialize<List<Domain.FertPump>>(response.ZipData[key]);
                         break;
                     case ResponseUncompresed.Field_List:
-                        // Unlike the other entries, this value is passed to Deserialize without a
-                        // byte[] cast.
                         response.FieldList = Utilities.Deserialize<List<IntValidationList>>(response.ZipData[key]);
                         break;
                     case ResponseUncompresed.FieldUnits_InUploadDownload:
-                        response.FieldUnits_InUploadDownload = Utilities.Deserialize<List<Domain.DataClass.IntBoolData>>((byte[])response.ZipData[key]);
+                        response.FieldUnits_InUploadDownload = Utilities.Deserialize<List<Domain.DataClass.IntBoolData>>(response.ZipData[key]);
                         break;
                     case ResponseUncompresed.GroupsHeaders:
-                        response.GroupsHeaders = Utilities.Deserialize<List<GroupHeader>>((byte[])response.ZipData[key]);
+                        response.GroupsHeaders = Utilities.Deserialize<List<GroupHeader>>(response.ZipData[key]);
                         break;
                     case ResponseUncompresed.LookupDataList:
-                        response.LookupDataList = Utilities.Deserialize<List<FertFarmLookupData>>((byte[])response.ZipData[key]);
+                        response.LookupDataList = Utilities.Deserialize<List<FertFarmLookupData>>(response.ZipData[key]);
                         break;
                     case ResponseUncompresed.MainLines:
-                        response.MainLines = Utilities.Deserialize<List<Domain.MainLine>>((byte[])response.ZipData[key]);
+                        response.MainLines = Utilities.Deserialize<List<Domain.MainLine>>(response.ZipData[key]);
                         break;
                     case ResponseUncompresed.SearchStrings:
-                        response.SearchStrings = Utilities.Deserialize<Dictionary<int, string>>((byte[])response.ZipData[key]);
+                        response.SearchStrings = Utilities.Deserialize<Dictionary<int, string>>(response.ZipData[key]);
                         break;
                     case ResponseUncompresed.ValidationList:
-                        response.ValidationList = Utilities.Deserialize<List<NameAccessValidationList>>((byte[])response.ZipData[key]);
+                        response.ValidationList = Utilities.Deserialize<List<NameAccessValidationList>>(response.ZipData[key]);
                         break;
                 }
             }

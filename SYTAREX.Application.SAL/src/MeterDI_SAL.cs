@@ -70,7 +70,7 @@ namespace SYTAREX.Application
             request.IncludeLookupElements = includeLookupData;
             request.GetElementsCount = includeElementsCount;
             request.JustFree = justFree;
-            ((RequestBase)request).GroupBy = groupBy;
+            request.GroupBy = groupBy;
             request.Filters = filters;
             request.SortFields = sortFields;
 
@@ -114,7 +114,7 @@ namespace SYTAREX.Application
             request.IncludeProjectData = includeProjectData;
             request.IncludeLookupElements = includeLookupData;
             request.JustFree = justFree;
-            ((RequestBase)request).GroupBy = groupBy;
+            request.GroupBy = groupBy;
             request.Filters = filters;
             request.SortFields = sortFields;
 

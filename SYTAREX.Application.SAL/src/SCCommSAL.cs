@@ -175,7 +175,7 @@ namespace SYTAREX.Application
                 string slotText = string.Empty;
                 // Rack field units show rack and slot, others show only the slot. The slot index
                 // is shown one-based, so slot index 0 displays as 1.
-                if ((SlotType)response.FieldUnitType == SlotType.Rack)
+                if (response.FieldUnitType == SlotType.Rack)
                     slotText = string.Format(SytarexDictionary.IOConnectionDef_RackSlotFormat, m.RackIndex, m.SlotIndex + 1);
                 else
                     slotText = string.Format(SytarexDictionary.IOConnectionDef_SlotFormat, m.SlotIndex + 1);

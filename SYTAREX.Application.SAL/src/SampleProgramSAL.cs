@@ -34,7 +34,7 @@ namespace SYTAREX.Application
             return response == null
                        ? null
                        : response.SamplePrograms != null && response.SamplePrograms.Count == 1
-                             ? (Schedule)response.SamplePrograms[0]
+                             ? response.SamplePrograms[0]
                              : null;
         }
 
@@ -123,7 +123,7 @@ namespace SYTAREX.Application
             // gives null, so a caller cannot tell a failed save from an empty reply.
             return response == null
                        ? null
-                       : response.SamplePrograms != null && response.SamplePrograms.Count == 1 ? (Schedule)response.SamplePrograms[0] : null;
+                       : response.SamplePrograms != null && response.SamplePrograms.Count == 1 ? response.SamplePrograms[0] : null;
         }
 
         /// <summary>

@@ -86,7 +86,7 @@ namespace SYTAREX.Application
             if (response?.LookupDataList == null || response.LookupDataList.Count != 1)
                 return new LookupData
                 {
-                    Id = (response == null ? -1 : (int)response.LoginStatus),
+                    Id = (response == null ? -1 : response.LoginStatus),
                     Name = (ErrorMessage == null ? string.Empty : ErrorMessage)
                 };
 
@@ -113,7 +113,7 @@ namespace SYTAREX.Application
             if (response?.LookupDataList == null || response.LookupDataList.Count != 1)
                 return new LookupData
                 {
-                    Id = (response == null ? -1 : (int)response.LoginStatus),
+                    Id = (response == null ? -1 : response.LoginStatus),
                     Name = (ErrorMessage == null ? string.Empty : ErrorMessage)
                 };
 

@@ -37,7 +37,7 @@ namespace SYTAREX.Application
             request.GetElementsCount = includeElementsCount;
             request.IncludeElementsLookups = includeLookupData;
             request.JustFree = justFree;
-            ((RequestBase)request).GroupBy = groupBy;
+            request.GroupBy = groupBy;
             request.Filters = filters;
             request.SortFields = sortFields;
             VirtualMeterResponse response = null;
@@ -72,7 +72,7 @@ namespace SYTAREX.Application
             request.IncludeProjectData = includeProjectData;
             request.IncludeElementsLookups = includeLookupData;
             request.JustFree = justFree;
-            ((RequestBase)request).GroupBy = groupBy;
+            request.GroupBy = groupBy;
             request.Filters = filters;
             request.SortFields = sortFields;
             VirtualMeterResponse response = null;

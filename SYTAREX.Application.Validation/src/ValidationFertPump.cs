@@ -108,15 +108,15 @@ namespace SYTAREX.Application.Validation
                                     // Converts the litre quantity to meter pulses and truncates to
                                     // int. For example, 70000 L on a 1 L per pulse meter gives
                                     // 70000 pulses, over the 65535 limit.
-                                    int fqPulse = (int)UnitBL.Convert(CacheData.Cache.GetUnit((int)Unit.Units.Liter), CacheData.Cache.GetUnit((int)pulseUnitId), fert.FertQuantity);
+                                    int fqPulse = (int)UnitBL.Convert(CacheData.Cache.GetUnit((int)Unit.Units.Liter), CacheData.Cache.GetUnit(pulseUnitId), fert.FertQuantity);
                                     if (fqPulse > 65535)
                                     {
                                         // Reports the largest allowed quantity as 65535 pulses
                                         // expressed in the meter's volume unit.
-                                        double maxValue = UnitBL.Convert(CacheData.Cache.GetUnit((int)pulseUnitId),
-                                       CacheData.Cache.GetUnit((int)volUnitId), 65535);
+                                        double maxValue = UnitBL.Convert(CacheData.Cache.GetUnit(pulseUnitId),
+                                       CacheData.Cache.GetUnit(volUnitId), 65535);
                                         SetErrorValidation(ValidationProperty.MeterID.ToString(), string.Format(Resources.SytarexDictionary.IrrigationProgramDef_FertQuantityRangeProblem,
-                                            maxValue, CacheData.Cache.GetUnit((int)volUnitId).Abbreviation));
+                                            maxValue, CacheData.Cache.GetUnit(volUnitId).Abbreviation));
                                         break;
                                     }
                                 }

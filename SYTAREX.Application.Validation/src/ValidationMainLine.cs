@@ -144,15 +144,15 @@ namespace SYTAREX.Application.Validation
 
                         // A program's water quantity in litres must stay within 65535 pulses of
                         // this meter.
-                        int irrQuantityPulse = (int)UnitBL.Convert(CacheData.Cache.GetUnit((int)Unit.Units.Liter), CacheData.Cache.GetUnit((int)pulseUnitId), irriProgram.IrrQuantity);
+                        int irrQuantityPulse = (int)UnitBL.Convert(CacheData.Cache.GetUnit((int)Unit.Units.Liter), CacheData.Cache.GetUnit(pulseUnitId), irriProgram.IrrQuantity);
                         if (irrQuantityPulse > 65535)
                         {
-                            double maxValue = UnitBL.Convert(CacheData.Cache.GetUnit((int)pulseUnitId),
-                           CacheData.Cache.GetUnit((int)volUnitId), 65535);
+                            double maxValue = UnitBL.Convert(CacheData.Cache.GetUnit(pulseUnitId),
+                           CacheData.Cache.GetUnit(volUnitId), 65535);
                             string abbr = string.Empty;
                             // The volume unit may be missing from the cache, so the abbreviation
                             // falls back to empty.
-                            Unit u = CacheData.Cache.GetUnit((int)volUnitId);
+                            Unit u = CacheData.Cache.GetUnit(volUnitId);
                             if (u != null)
                                 abbr = u.Abbreviation;
 

@@ -124,7 +124,7 @@ namespace SYTAREX.Service.Interfaces
                 Message += exception.Message;
             }
             // -1 marks an error wrapped from an exception, not taken from SytarexServerErrorCodes.
-            ErrorCode = (int) (-1);
+            ErrorCode = -1;
         }
         //--- #CAMBIOS_03-03-06_WEBSERVICES
 

@@ -474,7 +474,7 @@ namespace SYTAREX.Application
                 case Role.Authorities.MainLineDefAccess:
                     return (Role.AccessType)role.MainLineDefAccess;
                 default:
-                    return (Role.AccessType)Role.AccessType.None;
+                    return Role.AccessType.None;
             }
         }
 

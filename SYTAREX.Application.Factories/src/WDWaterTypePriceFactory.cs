@@ -22,9 +22,7 @@ namespace SYTAREX.Application.Factories
         {
             // The new price starts at today's date and is linked to the given water type by both
             // id and reference.
-            WDWaterTypePrice ret = new WDWaterTypePrice() {StartDateTime = DateTime.Now.Date, WDWaterTypeId=waterType.Id, WDWaterType= waterType};
-
-            return ret;
+            return new WDWaterTypePrice() {StartDateTime = DateTime.Now.Date, WDWaterTypeId=waterType.Id, WDWaterType= waterType};
         }
 
         public void CopyFromOther(WDWaterTypePrice source, WDWaterTypePrice target)

@@ -39,8 +39,7 @@ namespace SYTAREX.Application.Reports
 
         private CombinedAccReportDef GetReportDefinition(ReportDefinition rd)
         {
-            var def = XmlHelper.DeserializeFromXML<CombinedAccReportDef>(rd.Definition);
-            return def;
+            return XmlHelper.DeserializeFromXML<CombinedAccReportDef>(rd.Definition);
         }
 
         /// <summary>

@@ -75,9 +75,7 @@ namespace SYTAREX.Application.Reports
 
         EventReportDef GetReportDefinition(ReportDefinition rd)
         {
-            var def = XmlHelper.DeserializeFromXML<EventReportDef>(rd.Definition);
-
-            return def;
+            return XmlHelper.DeserializeFromXML<EventReportDef>(rd.Definition);
         }
 
         public override async Task RunReport(CancellationToken cts)

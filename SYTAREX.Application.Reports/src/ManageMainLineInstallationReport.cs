@@ -57,8 +57,7 @@ namespace SYTAREX.Application.Reports
         {
             // The stored XML definition holds the sections and items that select which main lines
             // are reported.
-            var result = XmlHelper.DeserializeFromXML<MainLineInstallationReportDef>(rd.Definition);
-            return result;
+            return XmlHelper.DeserializeFromXML<MainLineInstallationReportDef>(rd.Definition);
         }
 
         /// <summary>

@@ -73,8 +73,7 @@ namespace SYTAREX.Application.Reports
 
         private MeterAccReportDef GetReportDefinition(ReportDefinition rd)
         {
-            MeterAccReportDef def = XmlHelper.DeserializeFromXML<MeterAccReportDef>(rd.Definition);
-            return def;
+            return XmlHelper.DeserializeFromXML<MeterAccReportDef>(rd.Definition);
         }
 
         static void SortHistory(List<HistoryMeterAccumulation> acc)

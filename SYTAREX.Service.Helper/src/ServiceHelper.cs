@@ -80,8 +80,7 @@ namespace SYTAREX.Service.Helper
             // and behaviours (stubs/MonoWcfTask). On .NET Framework and .NET nothing changes.
             if (Type.GetType("Mono.Runtime") != null && SyncContract.IsTaskBased(typeof(T)))
                 return TaskChannel.Create(channelFactory, address);
-            T proxy = channelFactory.CreateChannel(address);
-            return proxy;
+            return channelFactory.CreateChannel(address);
         }
 
         public static void SetMaximumGraphItems(ChannelFactory channelFactory, int maxGraphItems)

@@ -200,9 +200,7 @@ namespace SYTAREX.Application
             var cache = IccAppCommon.Cache;
             var LiterPerSecond = cache.GetUnit((int)Unit.Units.Liter);
             var FlowUnitPerSecond = cache.GetUnit(meter.PulseUnit ?? (int)Unit.Units.Liter);
-            var result = (int)UnitBL.Convert(LiterPerSecond, FlowUnitPerSecond, flow);
-
-            return result;
+            return (int)UnitBL.Convert(LiterPerSecond, FlowUnitPerSecond, flow);
         }
 
         /// <summary>
@@ -216,9 +214,7 @@ namespace SYTAREX.Application
             var cache = IccAppCommon.Cache;
             var LiterPerSecond = cache.GetUnit((int)Unit.Units.Liter);
             var FlowUnitPerSecond = cache.GetUnit(meter.PulseUnit ?? (int)Unit.Units.Liter);
-            var result = UnitBL.Convert(FlowUnitPerSecond, LiterPerSecond, (double)fieldFlow);
-
-            return result;
+            return UnitBL.Convert(FlowUnitPerSecond, LiterPerSecond, (double)fieldFlow);
         }
 
         /// <summary>
@@ -229,9 +225,7 @@ namespace SYTAREX.Application
             var cache = IccAppCommon.Cache;
             var LiterPerSecond = cache.GetUnit((int)Unit.Units.Liter);
             var FlowUnitPerSecond = cache.GetUnit(meter.PulseUnit ?? (int)Unit.Units.Liter);
-            var result = UnitBL.Convert(FlowUnitPerSecond, LiterPerSecond, (double)flow);
-
-            return result;
+            return UnitBL.Convert(FlowUnitPerSecond, LiterPerSecond, (double)flow);
         }
 
         /// <summary>
@@ -243,9 +237,7 @@ namespace SYTAREX.Application
             var cache = IccAppCommon.Cache;
             var Liter = cache.GetUnit((int)Unit.Units.Liter);
             var AccUnit = cache.GetUnit(meter.PulseUnit ?? (int)Unit.Units.Liter);
-            var result = (uint)UnitBL.Convert(Liter, AccUnit, meter.Accumulator);
-
-            return result;
+            return (uint)UnitBL.Convert(Liter, AccUnit, meter.Accumulator);
         }
 
         public double GetAccumulator(uint fieldAccumulator)
@@ -255,9 +247,7 @@ namespace SYTAREX.Application
             var AccUnit = cache.GetUnit(meter.PulseUnit ?? (int)Unit.Units.Liter);
             // The result is cast to uint before it is returned as a double, so the fraction is
             // lost. For example, 2.7 L becomes 2.
-            var result = (uint)UnitBL.Convert(AccUnit, Liter, fieldAccumulator);
-
-            return result;
+            return (uint)UnitBL.Convert(AccUnit, Liter, fieldAccumulator);
         }
         #endregion
 
@@ -414,8 +404,7 @@ namespace SYTAREX.Application
             var cache = IccAppCommon.Cache;
             var Liter = cache.GetUnit((int)Unit.Units.Liter);
             var AccUnit = cache.GetUnit(meter.PulseUnit ?? (int)Unit.Units.Liter);
-            var result = (ushort)UnitBL.Convert(Liter, AccUnit, literQuantity);
-            return result;
+            return (ushort)UnitBL.Convert(Liter, AccUnit, literQuantity);
         }
 
         /// <summary>
@@ -493,8 +482,7 @@ namespace SYTAREX.Application
             var cache = IccAppCommon.Cache;
             var flowUnitUnitPerHour = cache.GetUnit((int)Unit.Units.LiterPerSecond);
             var flowUnitPerSecond = cache.GetUnit((int)flowUnit);
-            var flowInMeterFlowUnit = UnitBL.Convert(flowUnitUnitPerHour, flowUnitPerSecond, flowInLiterPerHour);
-            return flowInMeterFlowUnit;
+            return UnitBL.Convert(flowUnitUnitPerHour, flowUnitPerSecond, flowInLiterPerHour);
         }
 
         /// <summary>
@@ -592,9 +580,7 @@ namespace SYTAREX.Application
             var fieldFlowInLiterPerSecond = UnitBL.Convert(fieldUnitPulseUnit, literUnit, (double)pulsesInOneUnitOfSampling);
                         var flowUnitUnitPerHour = cache.GetUnit((int)Unit.Units.LiterPerSecond);
             var flowUnitPerSecond = cache.GetUnit(meter.FlowUnit.GetValueOrDefault());
-            var result = UnitBL.Convert(flowUnitUnitPerHour, flowUnitPerSecond, fieldFlowInLiterPerSecond);
-
-            return result;
+            return UnitBL.Convert(flowUnitUnitPerHour, flowUnitPerSecond, fieldFlowInLiterPerSecond);
         }
 
         /// <summary>

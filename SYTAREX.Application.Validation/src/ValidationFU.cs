@@ -34,8 +34,8 @@ namespace SYTAREX.Application.Validation
                 SetErrorValidation(ValidationProperty.CommProfileId.ToString(), SytarexDictionary.Messages_ErrorEmptyValue);
 
             // Both ends are allowed, so 2 and 65287 pass while 1 and 65288 fail.
-            if (fieldUnit.Address < 2 || fieldUnit.Address > 65287)
-                SetErrorValidation(ValidationProperty.Address.ToString(), string.Format(SytarexDictionary.Messages_ErrorRange, 2, 65287));
+            if (fieldUnit.Address < SystemConstants.FUMinAddr || fieldUnit.Address > SystemConstants.FUMaxAddr)
+                SetErrorValidation(ValidationProperty.Address.ToString(), string.Format(SytarexDictionary.Messages_ErrorRange, SystemConstants.FUMinAddr, SystemConstants.FUMaxAddr));
 
             // When no list validator is attached, the address is only range checked and never
             // checked for duplicates.

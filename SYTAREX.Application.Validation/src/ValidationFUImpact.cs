@@ -33,9 +33,9 @@ namespace SYTAREX.Application.Validation
             await CheckName(impact.Name, true);
 
             // This range starts where the Scorpio and slave range of 1..8000 ends.
-            if (impact.Address < 8001 || impact.Address > 524287)
+            if (impact.Address < SystemConstants.ImpactMinAddr || impact.Address > SystemConstants.ImpactMaxAddr)
             {
-                SetErrorValidation(ValidationProperty.Address.ToString(), string.Format(Resources.IccDictionary.Messages_ErrorRange, 8001, 524287));
+                SetErrorValidation(ValidationProperty.Address.ToString(), string.Format(Resources.IccDictionary.Messages_ErrorRange, SystemConstants.ImpactMinAddr, SystemConstants.ImpactMaxAddr));
             }
 
             // A router is required only under a field unit with OwnerId 3.

@@ -29,9 +29,9 @@ namespace SYTAREX.Application.Validation
 
             await CheckName(entity.Name, true);
             
-            if (entity.Address < 0 || entity.Address > 1048575)
+            if (entity.Address < SystemConstants.PIUMinAddr || entity.Address > SystemConstants.PIUMaxAddr)
             {
-                SetErrorValidation(ValidationProperty.Address.ToString(), string.Format(IccDict.Messages_ErrorRange, 0, 1048575));
+                SetErrorValidation(ValidationProperty.Address.ToString(), string.Format(IccDict.Messages_ErrorRange, SystemConstants.PIUMinAddr, SystemConstants.PIUMaxAddr));
             }
             // Uniqueness is checked only when the unit belongs to a validation list; on its own,
             // just the range is checked.

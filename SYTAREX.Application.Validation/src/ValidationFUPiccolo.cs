@@ -39,9 +39,9 @@ namespace SYTAREX.Application.Validation
             await CheckName(entity.Name, true);
 
             // Addresses are 20-bit values, 0 to 1048575.
-            if (entity.Address < 0 || entity.Address > 1048575)
+            if (entity.Address < SystemConstants.PiccoloMinAddr || entity.Address > SystemConstants.PiccoloMaxAddr)
             {
-                SetErrorValidation(nameof(ValidationProperty.Address), string.Format(IccDict.Messages_ErrorRange, 0, 1048575));
+                SetErrorValidation(nameof(ValidationProperty.Address), string.Format(IccDict.Messages_ErrorRange, SystemConstants.PiccoloMinAddr, SystemConstants.PiccoloMaxAddr));
             }
 
             bool isTwoAnalog = false;
@@ -55,9 +55,9 @@ namespace SYTAREX.Application.Validation
 
             if (isTwoAnalog == true)
             {
-                if (entity.SecondaryAddress <= 0 || entity.SecondaryAddress > 1048575)
+                if (entity.SecondaryAddress <= 0 || entity.SecondaryAddress > SystemConstants.PiccoloMaxAddr)
                 {
-                    SetErrorValidation(nameof(ValidationProperty.SecondaryAddress), string.Format(IccDict.Messages_ErrorRange, 0, 1048575));
+                    SetErrorValidation(nameof(ValidationProperty.SecondaryAddress), string.Format(IccDict.Messages_ErrorRange, 0, SystemConstants.PiccoloMaxAddr));
                 }
             }
 

@@ -36,9 +36,9 @@ namespace SYTAREX.Application.Validation
 
             await CheckName(scorpio.Name, true);
 
-            if (scorpio.Address < 1 || scorpio.Address > 8000)
+            if (scorpio.Address < SystemConstants.ScorpioMinAddr || scorpio.Address > SystemConstants.ScorpioMaxAddr)
             {
-                SetErrorValidation(ValidationProperty.Address.ToString(), string.Format(Resources.IccDictionary.Messages_ErrorRange, 1, 8000));
+                SetErrorValidation(ValidationProperty.Address.ToString(), string.Format(Resources.IccDictionary.Messages_ErrorRange, SystemConstants.ScorpioMinAddr, SystemConstants.ScorpioMaxAddr));
             }
 
             if (scorpio.IOModuleTypeId == 0)

@@ -35,9 +35,9 @@ namespace SYTAREX.Application.Validation
 
             // SiteID must be 2..65287; it must also be unique against slaves and field unit
             // addresses.
-            if (slave.SiteID < 2 || slave.SiteID > 65287)
+            if (slave.SiteID < SystemConstants.FUMinAddr || slave.SiteID > SystemConstants.FUMaxAddr)
             {
-                SetErrorValidation(ValidationProperty.SiteID.ToString(), string.Format(Resources.IccDictionary.Messages_ErrorRange, 2, 65287));
+                SetErrorValidation(ValidationProperty.SiteID.ToString(), string.Format(Resources.IccDictionary.Messages_ErrorRange, SystemConstants.FUMinAddr, SystemConstants.FUMaxAddr));
             }
 
             if (slave.IOModuleTypeId == 0)

@@ -29,30 +29,30 @@ namespace SYTAREX.Application.Validation
 
 
             // Only the upper limit is checked for the time fields; negative values pass.
-            if (param.UncontrolWaterStabilityTime > 15300)
+            if (param.UncontrolWaterStabilityTime > FUParametersConstants.WaterMaxStabilityTime)
             {
-                SetErrorValidation(ValidationProperty.UncontrolWaterStabilityTime.ToString(), FormattedTimeRangeError(15300));
+                SetErrorValidation(ValidationProperty.UncontrolWaterStabilityTime.ToString(), FormattedTimeRangeError(FUParametersConstants.WaterMaxStabilityTime));
             }
 
-            if (param.UncontrolFertStabilityTime > 15300)
+            if (param.UncontrolFertStabilityTime > FUParametersConstants.FertMaxStabilityTime)
             {
-                SetErrorValidation(ValidationProperty.UncontrolFertStabilityTime.ToString(), FormattedTimeRangeError(15300));
+                SetErrorValidation(ValidationProperty.UncontrolFertStabilityTime.ToString(), FormattedTimeRangeError(FUParametersConstants.FertMaxStabilityTime));
             }
 
-            if (param.StillUncontrolledTime > 15300)
+            if (param.StillUncontrolledTime > FUParametersConstants.StillUnconstrolledMaxTime)
             {
-                SetErrorValidation(ValidationProperty.StillUncontrolledTime.ToString(), FormattedTimeRangeError(15300));
+                SetErrorValidation(ValidationProperty.StillUncontrolledTime.ToString(), FormattedTimeRangeError(FUParametersConstants.StillUnconstrolledMaxTime));
             }
 
-            if (param.FlowCheckWait > 255)
+            if (param.FlowCheckWait > FUParametersConstants.FlowCheckWaitMaxTime)
             {
-                SetErrorValidation(ValidationProperty.FlowCheckWait.ToString(), FormattedTimeRangeError(255));
+                SetErrorValidation(ValidationProperty.FlowCheckWait.ToString(), FormattedTimeRangeError(FUParametersConstants.FlowCheckWaitMaxTime));
             }
 
             // 24 hours in millisecs
-            if (param.ShortPowerFail > 86400000)
+            if (param.ShortPowerFail > FUParametersConstants.ShortPowerFileMaxTime)
             {
-                SetErrorValidation(ValidationProperty.ShortPowerFail.ToString(), FormattedTimeRangeError(86400000));
+                SetErrorValidation(ValidationProperty.ShortPowerFail.ToString(), FormattedTimeRangeError(FUParametersConstants.ShortPowerFileMaxTime));
             }
 
             // LoggerAlmostFull is a value from 0 to 100, bounds included.
@@ -61,9 +61,9 @@ namespace SYTAREX.Application.Validation
                 SetErrorValidation(ValidationProperty.LoggerAlmostFull.ToString(), string.Format(Resources.IccDictionary.Messages_ErrorRange, 0, 100));
             }
 
-            if (param.MaxOutputsAtOnce > 500 || param.MaxOutputsAtOnce < 0)
+            if (param.MaxOutputsAtOnce > FUParametersConstants.MaxOutputsAtOnceMaxValue || param.MaxOutputsAtOnce < 0)
             {
-                SetErrorValidation(ValidationProperty.MaxOutputsAtOnce.ToString(), string.Format(Resources.IccDictionary.Messages_ErrorRange, 0, 500));
+                SetErrorValidation(ValidationProperty.MaxOutputsAtOnce.ToString(), string.Format(Resources.IccDictionary.Messages_ErrorRange, 0, FUParametersConstants.MaxOutputsAtOnceMaxValue));
             }
         }
 

@@ -100,7 +100,7 @@ namespace SYTAREX.Application.Validation
                         // Only volume-based programs (irrigation basis 3) on the tank this meter
                         // belongs to are checked; one error is enough, so the loop stops at the
                         // first failing program.
-                        if (tankID > 0 && prog.MainLineId == tankID && (int)prog.IrrigationBasis == 3)
+                        if (tankID > 0 && prog.MainLineId == tankID && prog.IrrigationBasis == (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
                         {
                             // The quantity is stored in liters and converted to pulses; more than
                             // 65535 pulses cannot be counted, so only programs at or under that
@@ -119,7 +119,7 @@ namespace SYTAREX.Application.Validation
                             // Same pulse limit for fertiliser: only volume-based (basis 3) entries
                             // on this meter's fertiliser pump. The inner break leaves only the
                             // fertiliser loop, so later programs may add further errors.
-                            if (fert.FertPumpId == fertpumpID && (int)fert.FertBasis == 3
+                            if (fert.FertPumpId == fertpumpID && fert.FertBasis == (int)IrrigationProgramFertBL.FertilizationBases.Liter
                             && (int)UnitBL.Convert(m3, measurementUnit, fert.FertQuantity) > ushort.MaxValue)
                             {
                                 double max = UnitBL.Convert(measurementUnit, volumeUnit, ushort.MaxValue);

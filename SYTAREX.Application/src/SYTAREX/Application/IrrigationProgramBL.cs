@@ -275,7 +275,7 @@ namespace SYTAREX.Application
         {
             FieldIrrigationBasis result;
             if (irrigationBasis == IrrigationBasisTypes.TimeInMinutes || irrigationBasis == IrrigationBasisTypes.Time)
-                result = (quantity < 14400)
+                result = (quantity < SecondsConstants.FOUR_HOURS)
                     ? FieldIrrigationBasis.MMSS
                     : FieldIrrigationBasis.HHMM;
             else
@@ -557,7 +557,7 @@ namespace SYTAREX.Application
                     break;
 
                 case IrrigationBasisTypes.TimeInMinutes:
-                    if (irrigationProgramQuantity < 14400)
+                    if (irrigationProgramQuantity < SecondsConstants.FOUR_HOURS)
                         result = FieldIrrigationBasis.MMSS;
                     else
                         result = FieldIrrigationBasis.HHMM;

@@ -149,77 +149,78 @@ namespace SYTAREX.Application
         /// </summary>
         public static string StatusText(int status, byte programAlarm = 0)
         {
-            string text2 = string.Empty;
-            int num = 0;
+            string failureText = string.Empty;
+            int failureCount = 0;
             if (DigitalOutputBL.HasCommFail(status))
             {
-                num++;
-                text2 = IccDictionary.CommFail;
+                failureCount++;
+                failureText = IccDictionary.CommFail;
             }
 
-            // Each set bit overwrites text2, so text2 only matters when num ends at 1.
+            // Each set bit overwrites failureText, so failureText only matters when failureCount
+            // ends at 1.
             if ((status & 0x80000) > 0) // AC Failure
             {
-                num++;
-                text2 = IccDictionary.DigitalOutputHWStatus_ACFailure;
+                failureCount++;
+                failureText = IccDictionary.DigitalOutputHWStatus_ACFailure;
             }
             if ((status & 0x4000) > 0) // Overflow Module
             {
-                num++;
-                text2 = IccDictionary.DigitalOutputHWStatus_ModuleOverflowFailure;
+                failureCount++;
+                failureText = IccDictionary.DigitalOutputHWStatus_ModuleOverflowFailure;
             }
             if ((status & 0x10000) > 0) // Over Current
             {
-                num++;
-                text2 = IccDictionary.DigitalOutputHWStatus_OverCurrent;
+                failureCount++;
+                failureText = IccDictionary.DigitalOutputHWStatus_OverCurrent;
             }
             if ((status & 0x2000) > 0) // Overflow Valve
             {
-                num++;
-                text2 = IccDictionary.DigitalOutputHWStatus_OverflowFailure;
+                failureCount++;
+                failureText = IccDictionary.DigitalOutputHWStatus_OverflowFailure;
             }
 
-            // Bit 0x20 is counted only when 0x8 is clear, so both bits together add one to num,
-            // not two.
+            // Bit 0x20 is counted only when 0x8 is clear, so both bits together add one to
+            // failureCount, not two.
             if ((status & 0x8) > 0)
             {
-                num++;
-                text2 = IccDictionary.DigitalOutputHWStatus_RTUFailure;
+                failureCount++;
+                failureText = IccDictionary.DigitalOutputHWStatus_RTUFailure;
             }
             else if ((status & 0x20) > 0)
             {
-                num++;
-                text2 = IccDictionary.DigitalOutputHWStatus_HWFailure;
+                failureCount++;
+                failureText = IccDictionary.DigitalOutputHWStatus_HWFailure;
             }
 
             if ((status & 0x40000) > 0) // Solenoid Mech Failure
             {
-                num++;
-                text2 = IccDictionary.DigitalOutputHWStatus_SolenoidMechanicalProblem;
+                failureCount++;
+                failureText = IccDictionary.DigitalOutputHWStatus_SolenoidMechanicalProblem;
             }
             if ((status & 0x20000) > 0) // Solenoid Not Connected
             {
-                num++;
-                text2 = IccDictionary.DigitalOutputHWStatus_SolenoidNotConnected;
+                failureCount++;
+                failureText = IccDictionary.DigitalOutputHWStatus_SolenoidNotConnected;
             }
 
             string programStatus = string.Empty;
             if (IrrigationProgramBL.IsAlarmStatus(programAlarm))
                 programStatus = IrrigationProgramBL.GetProgramStatus((SYTAREX.Domain.IrrigationProgram.ProgramStatuses)programAlarm, SYTAREX.Domain.IrrigationGroup.GroupStatuses.Stop);
 
-            // Example: status 0x10 | 0x80000 gives num 2, so the result is the generic HWFailure
-            // text and not CommFail or AC failure.
-            if (num == 0)
+            // Example: status 0x10 | 0x80000 gives failureCount 2, so the result is the generic
+            // HWFailure text and not CommFail or AC failure.
+            if (failureCount == 0)
             {
                 if (!string.IsNullOrEmpty(programStatus))
                     return programStatus;
                 return SytarexDictionary.StatusOK;
             }
-            if (num == 1)
+            if (failureCount == 1)
             {
                 if (!string.IsNullOrEmpty(programStatus))
-                    return text2 + " " + programStatus;
-                return text2;
+                    return failureText + " " + programStatus;
+                return failureText;
             }
 
             if (!string.IsNullOrEmpty(programStatus))

@@ -26,9 +26,9 @@ namespace SYTAREX.Application.Factories
             dicModuleTypes = new Dictionary<int, IOModuleType>();
             // Index by Id so each SetModuleType call finds an existing record in constant time
             // instead of scanning the list.
-            foreach (var ioModulIype in ioModuleTypes)
+            foreach (var ioModuleType in ioModuleTypes)
             {
-                dicModuleTypes.Add(ioModulIype.Id, ioModulIype);
+                dicModuleTypes.Add(ioModuleType.Id, ioModuleType);
             }
 
             // Id 0 is a catch-all entry with no points; it is written like any other, so a stored
@@ -229,7 +229,7 @@ namespace SYTAREX.Application.Factories
         /// Every field is written on each call, including for records loaded from the database, so
         /// values edited in the database are replaced by the ones coded here.
         /// </summary>
-        void SetModuleType(int id, string name, int di, int do_, int ai, int ao, int minVoltage, int maxVoltage, int slotType, bool concurentOutputsLimit)
+        void SetModuleType(int id, string name, int di, int do_, int ai, int ao, int minVoltage, int maxVoltage, int slotType, bool concurrentOutputsLimit)
         {
             IOModuleType ioModuleType;
             if(!dicModuleTypes.TryGetValue(id, out ioModuleType))
@@ -257,7 +257,7 @@ namespace SYTAREX.Application.Factories
             ioModuleType.SlotType = slotType;
             // CatalogNum equals to empty as this value not existed in this class
             ioModuleType.CatalogNum = string.Empty;
-            ioModuleType.LimitConcurentOutputs = concurentOutputsLimit;
+            ioModuleType.LimitConcurentOutputs = concurrentOutputsLimit;
         }
     }
 }

@@ -277,8 +277,8 @@ namespace SYTAREX.Application.Reports
                         // 1000 / 900 = 1, so the bucket starts at FirstTime + 900 s. Times before
                         // FirstTime give a negative offset, and division truncates toward zero.
                         // Resolutions of 0 or 1 leave the start at the given time.
-                        int sitances = (int)(time - FirstTime).TotalSeconds / customTimeResolution;
-                        int CountSkipTime = sitances * customTimeResolution;
+                        int wholePeriods = (int)(time - FirstTime).TotalSeconds / customTimeResolution;
+                        int CountSkipTime = wholePeriods * customTimeResolution;
                         start = FirstTime.AddSeconds(CountSkipTime);
 
                     }
@@ -325,8 +325,8 @@ namespace SYTAREX.Application.Reports
                     {
                         // Uses the same floor-to-bucket arithmetic as GetPeriodStartTime, so start
                         // and end agree for the same input time.
-                        int sitances = (int)(time - FirstTime).TotalSeconds / customTimeResolution;
-                        int CountSkipTime = sitances * customTimeResolution;
+                        int wholePeriods = (int)(time - FirstTime).TotalSeconds / customTimeResolution;
+                        int CountSkipTime = wholePeriods * customTimeResolution;
                         DateTime firstAccRecord = FirstTime.AddSeconds(CountSkipTime);
                         // The end is inclusive, one second before the next bucket starts. Example:
                         // resolution 900 starting at 10:00:00 ends at 10:14:59. The other

@@ -610,7 +610,7 @@ namespace SYTAREX.Application.Reports
                 WDConsumerPointSAL cpService = new WDConsumerPointSAL();
                 List<WDConsumerPoint> allWDConsumerPoints = await cpService.GetByMainLineIds(mainLineIds.Keys.ToList(), true);
                 Dictionary<int, int> valveToMainLine = new Dictionary<int, int>();
-                Unit.Units waterWolume = Unit.Units.Liter;
+                Unit.Units waterVolume = Unit.Units.Liter;
                 if (cpService.ErrorCode == Service.Interfaces.SytarexServerErrorCodes.NoError && allWDConsumerPoints != null)
                 {
                     Dictionary<int, WDConsumerPoint> consPointsMap = new Dictionary<int, WDConsumerPoint>();
@@ -652,7 +652,7 @@ namespace SYTAREX.Application.Reports
                                 mainLineToWaterType.Add(cp.MainLineId, waterSource.MainLineId);
                                 if (waterAssocMap.ContainsKey(waterSource.OwnerId))
                                 {
-                                    waterWolume = (Unit.Units)waterAssocMap[waterSource.OwnerId].WaterVolumeUnit;
+                                    waterVolume = (Unit.Units)waterAssocMap[waterSource.OwnerId].WaterVolumeUnit;
                                 }
                             }
                         }
@@ -669,13 +669,13 @@ namespace SYTAREX.Application.Reports
                 {
                     foreach (WDWaterTypePrice wp in wpl)
                     {
-                        // The price is stored per waterWolume unit and is converted to a price per
+                        // The price is stored per waterVolume unit and is converted to a price per
                         // liter. If several water associations have different volume units,
-                        // waterWolume holds whichever one was set last in the consumer point loop.
-                        wp.Price = UnitBL.Convert(Unit.Units.Liter, waterWolume, wp.Price);
-                        wp.PriceHigh = UnitBL.Convert(Unit.Units.Liter, waterWolume, wp.PriceHigh);
-                        wp.PriceLow = UnitBL.Convert(Unit.Units.Liter, waterWolume, wp.PriceLow);
-                        wp.PriceNormal = UnitBL.Convert(Unit.Units.Liter, waterWolume, wp.PriceNormal);
+                        // waterVolume holds whichever one was set last in the consumer point loop.
+                        wp.Price = UnitBL.Convert(Unit.Units.Liter, waterVolume, wp.Price);
+                        wp.PriceHigh = UnitBL.Convert(Unit.Units.Liter, waterVolume, wp.PriceHigh);
+                        wp.PriceLow = UnitBL.Convert(Unit.Units.Liter, waterVolume, wp.PriceLow);
+                        wp.PriceNormal = UnitBL.Convert(Unit.Units.Liter, waterVolume, wp.PriceNormal);
                     }
                 }
 
@@ -780,7 +780,7 @@ namespace SYTAREX.Application.Reports
                     opdName = valveDomainMap[opdId].Name;
                 }
                 // Check meters in mainline.
-                bool hasFertMeteer = false;
+                bool hasFertMeter = false;
                 bool hasMeter = false;
                 bool hasFert1 = false;
                 bool hasFert2 = false;
@@ -868,9 +868,9 @@ namespace SYTAREX.Application.Reports
                 //check if valve has ground area and main line has meter.
                 if (hasMeter && valve.GroundArea > 0)
                 {
-                    hasFertMeteer = true;
+                    hasFertMeter = true;
                 }
-                ds.Valve.AddValveRow(valve.Id, valve.Name, valve.Description, mainLineId, fId, hasFertMeteer,
+                ds.Valve.AddValveRow(valve.Id, valve.Name, valve.Description, mainLineId, fId, hasFertMeter,
                     hasMeter, hasFert1, (hasFert1Meters && valve.GroundArea > 0), hasFert1Meters, hasFert2,
                     (hasFert2Meters && valve.GroundArea > 0), hasFert2Meters, hasFert3,
                     (hasFert3Meters && valve.GroundArea > 0), hasFert3Meters, hasFert4,
@@ -881,10 +881,10 @@ namespace SYTAREX.Application.Reports
             //Now add new sections to valve table
             foreach (ValveAccReportDef.ValveReportSection section in reportDef.Sections)
             {
-                IccEntityType conentType = (IccEntityType)section.ContentType;
+                IccEntityType contentType = (IccEntityType)section.ContentType;
                 string contentName = string.Empty;
                 string contentDescription = string.Empty;
-                switch (conentType)
+                switch (contentType)
                 {
                     case IccEntityType.OperationalDomain:
                         if (domains.ContainsKey(section.ContentId))
@@ -962,7 +962,7 @@ namespace SYTAREX.Application.Reports
                     // content type, with the summed area and flow of its valves. Its Index is
                     // section.Id * 10000, so it sorts before all of its items.
                     ds.Valve.AddValveRow(section.Id, contentName, contentDescription, 0, 0, true, true,
-                        true, true, true, true, true, true, true, true, true, true, true, true, (int)conentType,
+                        true, true, true, true, true, true, true, true, true, true, true, true, (int)contentType,
                         string.Empty, ga, nf, string.Empty, 0, string.Empty, 0, 0, string.Empty, section.Id * 10000);
                 }
             }

@@ -308,8 +308,8 @@ namespace SYTAREX.Application.Reports
                         previousTime = historyVMEntry[0].Time;
                         previousValue = convValue;
                         double runtime = Double.NaN;
-                        double maximun = Double.NaN;
-                        double minimun = Double.NaN;
+                        double maximum = Double.NaN;
+                        double minimum = Double.NaN;
                         string parameters = String.Empty;
                         string time = string.Empty;
 
@@ -361,22 +361,22 @@ namespace SYTAREX.Application.Reports
 
                             // NaN min or max is seeded from the current value; the opening point
                             // at index 0 never enters min or max.
-                            if (Double.IsNaN(minimun))
+                            if (Double.IsNaN(minimum))
                             {
-                                minimun = convValue;
+                                minimum = convValue;
                             }
-                            if (Double.IsNaN(maximun))
+                            if (Double.IsNaN(maximum))
                             {
-                                maximun = convValue;
+                                maximum = convValue;
                             }
 
-                            if (!Double.IsNaN(minimun) && (minimun > convValue))
+                            if (!Double.IsNaN(minimum) && (minimum > convValue))
                             {
-                                minimun = convValue;
+                                minimum = convValue;
                             }
-                            if (!Double.IsNaN(maximun) && (maximun < convValue))
+                            if (!Double.IsNaN(maximum) && (maximum < convValue))
                             {
-                                maximun = convValue;
+                                maximum = convValue;
                             }
 
                             previousValue = convValue;
@@ -432,7 +432,7 @@ namespace SYTAREX.Application.Reports
                         {
                             // Summary row: the average is runtime divided by intervalSeconds.
                             // Example: runtime 86400 over 86400 s gives an average of 1.
-                            ds.Data.AddDataRow(element, endPeriodTime, runtime / intervalSeconds, String.Empty, intervalSeconds, String.Empty, time, runtime, string.Empty, false, 0, parameters, key.ToFileTime(), runtime / intervalSeconds, minimun, maximun, string.Empty);
+                            ds.Data.AddDataRow(element, endPeriodTime, runtime / intervalSeconds, String.Empty, intervalSeconds, String.Empty, time, runtime, string.Empty, false, 0, parameters, key.ToFileTime(), runtime / intervalSeconds, minimum, maximum, string.Empty);
                         }
                         else if (added == 0)
                         {

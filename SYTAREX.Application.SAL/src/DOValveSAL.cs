@@ -311,7 +311,7 @@ namespace SYTAREX.Application
         }
 
         public async Task<List<DOValve>> GetByFieldUnitId(int fieldUnitId, bool onlyFree, bool includeProjectData,
-            bool includeLookupData, bool includeMetersLookupData, bool includeCropTypesLoopup, bool includeOperationalDomainsLoopup,
+            bool includeLookupData, bool includeMetersLookupData, bool includeCropTypesLookup, bool includeOperationalDomainsLookup,
             IccEntityType groupBy = IccEntityType.None, List<int> filters = null,
             List<int> sortFields = null)
         {
@@ -322,8 +322,8 @@ namespace SYTAREX.Application
             request.IncludeLooupElements = includeLookupData;
             request.SelectJustFreeValves = onlyFree;
             request.IncludeMetersLookup = includeMetersLookupData;
-            request.IncludeCropTypesLoopup = includeCropTypesLoopup;
-            request.IncludeOperationalDomainsLoopup = includeOperationalDomainsLoopup;
+            request.IncludeCropTypesLoopup = includeCropTypesLookup;
+            request.IncludeOperationalDomainsLoopup = includeOperationalDomainsLookup;
             request.GroupBy = groupBy;
             request.Filters = filters;
             request.SortFields = sortFields;

@@ -415,18 +415,18 @@ namespace SYTAREX.Application
         }
 
         /// <summary>
-        /// Records a fill of filledsQuantity on tank ftId. The id must be positive. Returns false
+        /// Records a fill of filledQuantity on tank ftId. The id must be positive. Returns false
         /// when ExecuteAsync leaves a server error in ErrorCode. The service is taken with Source,
         /// unlike the read calls.
         /// </summary>
-        public async Task<bool> FillTank(int ftId, float filledsQuantity)
+        public async Task<bool> FillTank(int ftId, float filledQuantity)
         {
             if (ftId <= 0) throw new ArgumentOutOfRangeException("ftId");
 
             var service = ServiceHelper.GetService<IFertTankService>(Source);
             FertTankRequest request = new FertTankRequest();
             request.Id = ftId;
-            request.Value = filledsQuantity;
+            request.Value = filledQuantity;
             await ExecuteAsync(service, s => s.FillTank(request));
 
             if (ErrorCode != SytarexServerErrorCodes.NoError) return false;

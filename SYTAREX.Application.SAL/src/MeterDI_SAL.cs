@@ -637,13 +637,13 @@ namespace SYTAREX.Application
         /// meter ids, SelectOwnerType holds the response message type, and SelectModuleId holds the
         /// user id. The receiving side must read them the same way.
         /// </summary>
-        public async Task<bool> SampleFromRemote(List<int> meters, List<int> virtualMeters, IccEntityType responeMessageType, int userId)
+        public async Task<bool> SampleFromRemote(List<int> meters, List<int> virtualMeters, IccEntityType responseMessageType, int userId)
         {
             var service = ServiceHelper.GetService<IMeterDIService>(false);
             var request = new MeterDIRequest();
             request.SelectByIds = meters;
             request.SelectFieldUnitIds = virtualMeters;
-            request.SelectOwnerType = responeMessageType;
+            request.SelectOwnerType = responseMessageType;
             request.SelectModuleId = userId;
             var response = await this.ExecuteAsync(service, async s => await s.SampleFromRemote(request));
             if (ErrorCode != SytarexServerErrorCodes.NoError)

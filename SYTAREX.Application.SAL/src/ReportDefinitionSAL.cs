@@ -32,12 +32,12 @@ namespace SYTAREX.Application
                 return null;
             return response.ReportDefintions;
         }
-        public async Task<Domain.ReportDefinition> Get(int reportDefintionId)
+        public async Task<Domain.ReportDefinition> Get(int reportDefinitionId)
         {
             var service = ServiceHelper.GetService<IReportDefinitionService>();
             var request = new ReportDefinitionRequest()
             {
-                SelectById = reportDefintionId
+                SelectById = reportDefinitionId
             };
             var response = await this.ExecuteAsync<ReportDefinitionResponse>
             (service, s => s.GetData(request));
@@ -142,12 +142,12 @@ namespace SYTAREX.Application
         /// always returns true once the call completes. A failure surfaces only as an exception
         /// from ExecuteAsync.
         /// </summary>
-        public async Task<bool> SaveAssignedUsers(int reportId, List<Domain.ReportDefinitionUser> userReportDefinitionAssignemnts)
+        public async Task<bool> SaveAssignedUsers(int reportId, List<Domain.ReportDefinitionUser> userReportDefinitionAssignments)
         {
             var service = ServiceHelper.GetService<IReportDefinitionService>();
             var request = new ReportDefinitionRequest()
             {
-                UserReportAssignments = userReportDefinitionAssignemnts
+                UserReportAssignments = userReportDefinitionAssignments
             };
 
             await this.ExecuteAsync<ReportDefinitionResponse>

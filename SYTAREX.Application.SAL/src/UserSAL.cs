@@ -517,17 +517,17 @@ namespace SYTAREX.Application
             return true;
         }
 
-        public async Task<bool> LoginByCellPhone(string cellPhpne, int countryCode, LoginBy loginBy)
+        public async Task<bool> LoginByCellPhone(string cellPhone, int countryCode, LoginBy loginBy)
         {
             this.UserDomains = null;
             this.UserRoles = new List<SYTAREX.Domain.Role>();
             this.UserWDWaterAssocs = new List<SYTAREX.Service.Interfaces.DataEntities.WDWaterAssocLookupData>();
             this.User = null;
 
-            if (string.IsNullOrEmpty(cellPhpne))
+            if (string.IsNullOrEmpty(cellPhone))
                 return false;
 
-            this.User = await GetByCellPhone(cellPhpne, countryCode);
+            this.User = await GetByCellPhone(cellPhone, countryCode);
 
             // A user that GetByCellPhone found but that fails the channel check is dropped, so
             // User stays null whenever false is returned.

@@ -263,13 +263,13 @@ namespace SYTAREX.Application
         /// Saves the user association with a view
         /// </summary>
         /// <param name="viewId">View Id</param>
-        /// <param name="userViewAssignemnts">List of user to be associated with a view</param>
-        public async Task<bool> SaveAssignedUsers(int viewId, List<ViewUser> userViewAssignemnts)
+        /// <param name="userViewAssignments">List of user to be associated with a view</param>
+        public async Task<bool> SaveAssignedUsers(int viewId, List<ViewUser> userViewAssignments)
         {
             IUserViewService service = ServiceHelper.GetService<IUserViewService>(false);
             UserViewRequest request = new UserViewRequest();
             // viewId is not copied into the request, so the assignments are sent exactly as given.
-            request.UserViewAssignments = userViewAssignemnts;
+            request.UserViewAssignments = userViewAssignments;
             // The response is discarded, so true only means that the call returned without
             // throwing. Any failure reported by the service surfaces only through what
             // ExecuteAsync does.

@@ -314,7 +314,7 @@ namespace SYTAREX.Application.Validation
 
         public async Task<string> GetNextEmptyValue(string startWith)
         {
-            string origningalStartWith = startWith;
+            string originalStartWith = startWith;
             if (string.IsNullOrWhiteSpace(startWith))
             {
                 startWith = "Name";
@@ -322,7 +322,7 @@ namespace SYTAREX.Application.Validation
             await CheckDataInitiated();
             if (items == null || items.Count == 0)
             {
-                return origningalStartWith + "001";
+                return originalStartWith + "001";
             }
             List<int> intItems = new List<int>();
             foreach (T value in items.Values)
@@ -339,19 +339,19 @@ namespace SYTAREX.Application.Validation
             intItems = intItems.Distinct().ToList();
             if (intItems.Count == 0)
             {
-                return origningalStartWith + "001";
+                return originalStartWith + "001";
             }
             // With gap-free numbers 1..n, the next is n+1; {1,2,3} gives "004".
             if (intItems[intItems.Count - 1] == intItems.Count)
             {
-                return origningalStartWith + (intItems.Count + 1).ToString().PadLeft(3, '0');
+                return originalStartWith + (intItems.Count + 1).ToString().PadLeft(3, '0');
             }
             // Otherwise the first gap is returned; {1,3} gives "002".
             for (int i = 0; i < intItems.Count; i++)
             {
                 if (intItems[i] != i + 1)
                 {
-                    return origningalStartWith + ((i + 1).ToString().PadLeft(3, '0'));
+                    return originalStartWith + ((i + 1).ToString().PadLeft(3, '0'));
                 }
             }
             return string.Empty;

@@ -103,15 +103,15 @@ namespace SYTAREX.Application.Validation
                 if (await entities.IsUnique(this.Model, "IOModuleChannel") == false)
                     this.SetErrorValidation(ValidationProperty.PhysicalConnection.ToString(), SytarexDictionary.Messages_ErrorDuplicateValue);
 
-                var phisicalConnection = (IOPhysicalConnectionType)entity.PhysicalConnectionType.GetValueOrDefault();
+                var physicalConnection = (IOPhysicalConnectionType)entity.PhysicalConnectionType.GetValueOrDefault();
 
                 // Without IOValidations no module lookup is possible, so only the duplicate check
                 // above applies.
-                if (phisicalConnection != IOPhysicalConnectionType.Virtual && entities.IOValidations != null)
+                if (physicalConnection != IOPhysicalConnectionType.Virtual && entities.IOValidations != null)
                 {
                     // DigitalStatus channels are checked against 1..126 without looking up a
                     // module.
-                    if (phisicalConnection == IOPhysicalConnectionType.DigitalStatus)
+                    if (physicalConnection == IOPhysicalConnectionType.DigitalStatus)
                     {
                         if (entity.IOModuleChannel <= 0 || entity.IOModuleChannel > 126)
                         {
@@ -120,7 +120,7 @@ namespace SYTAREX.Application.Validation
                         return;
                     }
 
-                    var module = entities.IOValidations.GetModule(entity.IOModuleId, phisicalConnection);
+                    var module = entities.IOValidations.GetModule(entity.IOModuleId, physicalConnection);
 
                     if (module == null)
                     {
@@ -130,7 +130,7 @@ namespace SYTAREX.Application.Validation
 
                     // DigitalLocalHART channels are zero-based, 0..499, and need only a known
                     // module, not a module type.
-                    if (phisicalConnection == IOPhysicalConnectionType.DigitalLocalHART)
+                    if (physicalConnection == IOPhysicalConnectionType.DigitalLocalHART)
                     {
                         if (entity.IOModuleChannel < 0 || entity.IOModuleChannel >= 500)
                         {

@@ -176,12 +176,12 @@ namespace SYTAREX.Application.Validation
         /// </summary>
         protected override string GetSpecificPropertyName(string property)
         {
-            ValidationProperty ePorperty;
-            if (!Enum.TryParse<ValidationProperty>(property, out ePorperty))
+            ValidationProperty eProperty;
+            if (!Enum.TryParse<ValidationProperty>(property, out eProperty))
             {
                 return string.Empty;
             }
-            switch (ePorperty)
+            switch (eProperty)
             {
                 case ValidationProperty.PhysicalConnection:
                     return SytarexDictionary.TabPhysicalConnection;

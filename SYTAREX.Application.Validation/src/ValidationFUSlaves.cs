@@ -17,7 +17,7 @@ namespace SYTAREX.Application.Validation
     public class ValidationFUSlaves : ValidationListBase<ValidationFUSlave>
     {
         public Dictionary<int, LookupData> FieldUnitsDic;
-        private List<int> usedRaouters;
+        private List<int> usedRouters;
         public ValidationFUSlaves(ObservableCollection<Domain.IRRInetMSlave> slaveList) : base(slaveList)
         {
         }
@@ -29,13 +29,13 @@ namespace SYTAREX.Application.Validation
         public async Task Initialize(int fuId, Dictionary<int, LookupData> fieldUnitsDic)
         {
             List<Scorpio> scorpios = await new ScorpioSAL().GetByFieldUnitId(fuId, false, false, false);
-            usedRaouters = new List<int>();
+            usedRouters = new List<int>();
             foreach (Scorpio scorpio in scorpios)
             {
                 // Router values of null or 0 and below are ignored; each id is kept once.
-                if (scorpio.Router != null && scorpio.Router > 0 && !usedRaouters.Contains(scorpio.Router.GetValueOrDefault()))
+                if (scorpio.Router != null && scorpio.Router > 0 && !usedRouters.Contains(scorpio.Router.GetValueOrDefault()))
                 {
-                    usedRaouters.Add(scorpio.Router.GetValueOrDefault());
+                    usedRouters.Add(scorpio.Router.GetValueOrDefault());
                 }
             }
             FieldUnitsDic = fieldUnitsDic;
@@ -43,11 +43,11 @@ namespace SYTAREX.Application.Validation
 
         public bool IsUseAsRouter(int slaveId)
         {
-            if(usedRaouters == null)
+            if(usedRouters == null)
             {
                 return false;
             }
-            return usedRaouters.Contains(slaveId);
+            return usedRouters.Contains(slaveId);
         }
 
         public override void GetListValidations()

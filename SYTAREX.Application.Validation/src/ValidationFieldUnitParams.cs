@@ -37,10 +37,10 @@ namespace SYTAREX.Application.Validation
 
         public override async Task SetListValidationData()
         {
-            List<NameValidationList> paramtrList = await new ParametersProfileSAL().GetValidationList();
+            List<NameValidationList> parameterList = await new ParametersProfileSAL().GetValidationList();
             Dictionary<int, object> nameList = new Dictionary<int, object>();
 
-            foreach (NameValidationList data in paramtrList)
+            foreach (NameValidationList data in parameterList)
             {
                 // Stored names are upper-cased and trimmed; Add throws on a duplicate Id.
                 nameList.Add(data.Id, data.Name.ToUpper().Trim());

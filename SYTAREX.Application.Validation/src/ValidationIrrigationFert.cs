@@ -269,7 +269,7 @@ namespace SYTAREX.Application.Validation
                             // that result.
                             if ((fertPump.MaxLiterPerDunam > 0) || (fertPump.MaxFertRatio > 0))
                             {
-                                Double irriguationArea = 0;
+                                Double irrigationArea = 0;
                                 // Only valve outputs found in the valves dictionary add their
                                 // ground area. Other output types and unknown ids add nothing.
                                 foreach (IrrigationProgramValve iv in irrProgram.IrrigationProgramValves)
@@ -278,16 +278,16 @@ namespace SYTAREX.Application.Validation
                                     {
                                         if (valvesDic.ContainsKey(iv.OutputId))
                                         {
-                                            irriguationArea = irriguationArea + valvesDic[iv.OutputId].GroundArea;
+                                            irrigationArea = irrigationArea + valvesDic[iv.OutputId].GroundArea;
                                         }
                                     }
                                 }
 
-                                if ((fertPump.MaxLiterPerDunam > 0) && (irriguationArea > 0))
+                                if ((fertPump.MaxLiterPerDunam > 0) && (irrigationArea > 0))
                                 {
                                     //Calculate fert using the fert per area
                                     Double fertPerArea = IrrigationProgramBL.CalculateFertFromFertPerArea(
-                                        fertPump.MaxLiterPerDunam, (irriguationArea / 1000));
+                                        fertPump.MaxLiterPerDunam, (irrigationArea / 1000));
 
                                     //Compare the fert
                                     if (irrFert.FertQuantity > fertPerArea)

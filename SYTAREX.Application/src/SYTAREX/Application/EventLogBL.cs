@@ -33,7 +33,7 @@ namespace SYTAREX.Application
         /// Stands in for a double quote around attribute values. If it were a real quote,
         /// SecurityElement.Escape would turn it into an entity and break the attributes.
         /// </summary>
-        private const string quoteToket="[QUOTE]";
+        private const string quoteToken="[QUOTE]";
 
         /// <summary>
         /// Builds a new event record marked as Added, so the change tracker inserts it. Entries in
@@ -135,28 +135,28 @@ namespace SYTAREX.Application
             sb.Append(startToken);
             sb.Append("Run");
             if(bold)
-                sb.AppendFormat(" FontWeight={0}Bold{0}", quoteToket);
+                sb.AppendFormat(" FontWeight={0}Bold{0}", quoteToken);
             if(italic)
-                sb.AppendFormat(" FontStyle={0}Italic{0}", quoteToket);
+                sb.AppendFormat(" FontStyle={0}Italic{0}", quoteToken);
             switch(decoration)
             {
                 case TextDecoration.Underline:
-                    sb.AppendFormat(" TextDecorations={0}Underline{0}", quoteToket);
+                    sb.AppendFormat(" TextDecorations={0}Underline{0}", quoteToken);
                     break;
                 case TextDecoration.Baseline:
-                    sb.AppendFormat(" TextDecorations={0}Baseline{0}", quoteToket);
+                    sb.AppendFormat(" TextDecorations={0}Baseline{0}", quoteToken);
                     break;
                 case TextDecoration.Overline:
-                    sb.AppendFormat(" TextDecorations={0}Overline{0}", quoteToket);
+                    sb.AppendFormat(" TextDecorations={0}Overline{0}", quoteToken);
                     break;
                 case TextDecoration.Strikethrough:
-                    sb.AppendFormat(" TextDecorations={0}Strikethrough{0}", quoteToket);
+                    sb.AppendFormat(" TextDecorations={0}Strikethrough{0}", quoteToken);
                     break;
             }
             if (!string.IsNullOrWhiteSpace(foreground))
-                sb.AppendFormat(" Foreground={0}{1}{0}", quoteToket, foreground);
+                sb.AppendFormat(" Foreground={0}{1}{0}", quoteToken, foreground);
             if (!string.IsNullOrWhiteSpace(background))
-                sb.AppendFormat(" Background={0}{1}{0}", quoteToket, background);
+                sb.AppendFormat(" Background={0}{1}{0}", quoteToken, background);
             // Closes the opening tag, writes the text, then writes the closing Run tag, all still
             // as tokens.
             sb.AppendFormat("{0}{1}{2}/Run{3}", endToken, text, startToken, endToken);
@@ -242,7 +242,7 @@ namespace SYTAREX.Application
                 eventLogText = SecurityElement.Escape(eventLogText);
                 eventLogText = eventLogText.Replace(startToken, "<");
                 eventLogText = eventLogText.Replace(endToken, ">");
-                eventLogText = eventLogText.Replace(quoteToket, @"""");
+                eventLogText = eventLogText.Replace(quoteToken, @"""");
             }
             // Runs in both modes, after the markup has been expanded.
             eventLogText = Utilities.GetFormattedText(eventLogText);
@@ -1836,7 +1836,7 @@ namespace SYTAREX.Application
             if(!string.IsNullOrWhiteSpace(tooltipString))
             {
                 sb = new StringBuilder();
-                sb.AppendFormat(" ToolTip={0}{1}{0}", quoteToket, tooltipString);
+                sb.AppendFormat(" ToolTip={0}{1}{0}", quoteToken, tooltipString);
                 // The attribute goes in front of any existing attributes. Example: "[STARTNODE]Run
                 // FontWeight=..." becomes "[STARTNODE]Run ToolTip=[QUOTE]x[QUOTE] FontWeight=...".
                 elementId = elementId.Insert(index + searchText.Length, sb.ToString());

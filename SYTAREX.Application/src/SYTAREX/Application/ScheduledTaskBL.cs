@@ -100,7 +100,7 @@ namespace SYTAREX.Application
 			/// <summary>
 			/// Replaces the whole mask rather than adding to it, so unchecked days end up off.
 			/// </summary>
-			public void SetDOW(bool sunday, bool monday, bool tuesday, bool wednesday, bool thursday, bool friday, bool saterday)
+			public void SetDOW(bool sunday, bool monday, bool tuesday, bool wednesday, bool thursday, bool friday, bool saturday)
 			{
 				this.DOW = 0;  // clear
 				if (sunday) SetDOW(DayOfWeek.Sunday);
@@ -109,7 +109,7 @@ namespace SYTAREX.Application
 				if (wednesday) SetDOW(DayOfWeek.Wednesday);
 				if (thursday) SetDOW(DayOfWeek.Thursday);
 				if (friday) SetDOW(DayOfWeek.Friday);
-				if (saterday) SetDOW(DayOfWeek.Saturday);
+				if (saturday) SetDOW(DayOfWeek.Saturday);
 			}
 			public bool IsOnDOW(DayOfWeek dow)
 			{

@@ -303,12 +303,12 @@ namespace SYTAREX.Application
         {
             var LiterPerSecond = CacheData.Cache.GetUnit((int)Unit.Units.LiterPerSecond);
             double value = entity.Flow;
-            var flowSeconUnit = entity.FlowUnit.GetValueOrDefault();
+            var flowUnitId = entity.FlowUnit.GetValueOrDefault();
             string unitAbb = LiterPerSecond.Abbreviation;
 
-            if (flowSeconUnit != 0)
+            if (flowUnitId != 0)
             {
-                var flowSecondUnit = CacheData.Cache.GetUnit(flowSeconUnit);
+                var flowSecondUnit = CacheData.Cache.GetUnit(flowUnitId);
                 if (flowSecondUnit != null)
                 {
                     unitAbb = flowSecondUnit.Abbreviation;
@@ -326,12 +326,12 @@ namespace SYTAREX.Application
         {
             var LiterPerSecond = CacheData.Cache.GetUnit((int)Unit.Units.LiterPerSecond);
             double doubleValue = meter.Flow;
-            var flowSeconUnit = meter.FlowUnit;
+            var flowUnitId = meter.FlowUnit;
             string unitAbb = LiterPerSecond.Abbreviation;
 
-            if (flowSeconUnit != 0)
+            if (flowUnitId != 0)
             {
-                var flowSecondUnit = CacheData.Cache.GetUnit(flowSeconUnit);
+                var flowSecondUnit = CacheData.Cache.GetUnit(flowUnitId);
                 if (flowSecondUnit != null)
                 {
                     unitAbb = flowSecondUnit.Abbreviation;

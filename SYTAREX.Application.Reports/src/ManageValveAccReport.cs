@@ -1534,13 +1534,13 @@ namespace SYTAREX.Application.Reports
             #region Convert units
 
             // Quantity .
-            Unit cols = CacheData.Cache.GetUnit((int)SYTAREX.Domain.Unit.Units.Liter);
-            Unit qol = CacheData.Cache.GetUnit(reportDef.QuantityUnit);
+            Unit literUnit = CacheData.Cache.GetUnit((int)SYTAREX.Domain.Unit.Units.Liter);
+            Unit quantityUnit = CacheData.Cache.GetUnit(reportDef.QuantityUnit);
             Unit fertQu = CacheData.Cache.GetUnit(reportDef.FertUnit);
             // Depth.
-            Unit cou = CacheData.Cache.GetUnit((int)SYTAREX.Domain.Unit.Units.Milimeter);
-            Unit dou = CacheData.Cache.GetUnit(reportDef.DepthUnit);
-            Unit fou = CacheData.Cache.GetUnit(reportDef.FertDepthUnit);
+            Unit millimeterUnit = CacheData.Cache.GetUnit((int)SYTAREX.Domain.Unit.Units.Milimeter);
+            Unit depthUnit = CacheData.Cache.GetUnit(reportDef.DepthUnit);
+            Unit fertDepthUnit = CacheData.Cache.GetUnit(reportDef.FertDepthUnit);
             // Valve ground area and nominal flow
             Unit valveGaSourceUnit = CacheData.Cache.GetUnit((int)SYTAREX.Domain.Unit.Units.SquareMeter);
             Unit valveGaDestUnit = CacheData.Cache.GetUnit(proj?.GroundAreaUnit ?? 0);
@@ -1560,102 +1560,102 @@ namespace SYTAREX.Application.Reports
             {
                 valveNfDestUnit = valveNfSourceUnit;
             }
-            if (qol == null)
+            if (quantityUnit == null)
             {
-                qol = cols;
+                quantityUnit = literUnit;
             }
             if (fertQu == null)
             {
-                fertQu = cols;
+                fertQu = literUnit;
             }
             // Stored values are in liters and millimeters, as taken from history. Every value in
             // every row is converted once, here, to the units the user picked.
             foreach (var dr in ds.AccData)
             {
-                dr.Quantity = UnitBL.Convert(cols, qol, dr.Quantity);
-                dr.QuantityAccumulator = UnitBL.Convert(cols, qol, dr.QuantityAccumulator);
-                dr.Depth = UnitBL.Convert(cou, dou, dr.Depth);
-                dr.DepthAccumulator = UnitBL.Convert(cou, dou, dr.DepthAccumulator);
+                dr.Quantity = UnitBL.Convert(literUnit, quantityUnit, dr.Quantity);
+                dr.QuantityAccumulator = UnitBL.Convert(literUnit, quantityUnit, dr.QuantityAccumulator);
+                dr.Depth = UnitBL.Convert(millimeterUnit, depthUnit, dr.Depth);
+                dr.DepthAccumulator = UnitBL.Convert(millimeterUnit, depthUnit, dr.DepthAccumulator);
                 // DepthUnitFactor is the factor that turns a converted quantity divided by a
                 // converted area into the chosen depth unit. It is worked out from unit
                 // conversions of 1.
-                dr.DepthUnitFactor = UnitBL.Convert(qol, cols, 1) * UnitBL.Convert(valveGaSourceUnit, valveGaDestUnit, 1);
-                dr.DepthUnitFactor /= UnitBL.Convert(cou, dou, 1);
+                dr.DepthUnitFactor = UnitBL.Convert(quantityUnit, literUnit, 1) * UnitBL.Convert(valveGaSourceUnit, valveGaDestUnit, 1);
+                dr.DepthUnitFactor /= UnitBL.Convert(millimeterUnit, depthUnit, 1);
 
-                dr.Fert1Quantity = UnitBL.Convert(cols, fertQu, dr.Fert1Quantity);
-                dr.Fert1QuantityAccumulator = UnitBL.Convert(cols, fertQu, dr.Fert1QuantityAccumulator);
-                dr.Fert1Depth = UnitBL.Convert(cou, fou, dr.Fert1Depth);
-                dr.Fert1DepthAccumulator = UnitBL.Convert(cou, fou, dr.Fert1DepthAccumulator);
+                dr.Fert1Quantity = UnitBL.Convert(literUnit, fertQu, dr.Fert1Quantity);
+                dr.Fert1QuantityAccumulator = UnitBL.Convert(literUnit, fertQu, dr.Fert1QuantityAccumulator);
+                dr.Fert1Depth = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.Fert1Depth);
+                dr.Fert1DepthAccumulator = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.Fert1DepthAccumulator);
 
-                dr.Fert2Quantity = UnitBL.Convert(cols, fertQu, dr.Fert2Quantity);
-                dr.Fert2QuantityAccumulator = UnitBL.Convert(cols, fertQu, dr.Fert2QuantityAccumulator);
-                dr.Fert2Depth = UnitBL.Convert(cou, fou, dr.Fert2Depth);
-                dr.Fert2DepthAccumulator = UnitBL.Convert(cou, fou, dr.Fert2DepthAccumulator);
+                dr.Fert2Quantity = UnitBL.Convert(literUnit, fertQu, dr.Fert2Quantity);
+                dr.Fert2QuantityAccumulator = UnitBL.Convert(literUnit, fertQu, dr.Fert2QuantityAccumulator);
+                dr.Fert2Depth = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.Fert2Depth);
+                dr.Fert2DepthAccumulator = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.Fert2DepthAccumulator);
 
-                dr.Fert3Quantity = UnitBL.Convert(cols, fertQu, dr.Fert3Quantity);
-                dr.Fert3QuantityAccumulator = UnitBL.Convert(cols, fertQu, dr.Fert3QuantityAccumulator);
-                dr.Fert3Depth = UnitBL.Convert(cou, fou, dr.Fert3Depth);
-                dr.Fert3DepthAccumulator = UnitBL.Convert(cou, fou, dr.Fert3DepthAccumulator);
+                dr.Fert3Quantity = UnitBL.Convert(literUnit, fertQu, dr.Fert3Quantity);
+                dr.Fert3QuantityAccumulator = UnitBL.Convert(literUnit, fertQu, dr.Fert3QuantityAccumulator);
+                dr.Fert3Depth = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.Fert3Depth);
+                dr.Fert3DepthAccumulator = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.Fert3DepthAccumulator);
 
-                dr.Fert4Quantity = UnitBL.Convert(cols, fertQu, dr.Fert4Quantity);
-                dr.Fert4QuantityAccumulator = UnitBL.Convert(cols, fertQu, dr.Fert4QuantityAccumulator);
-                dr.Fert4Depth = UnitBL.Convert(cou, fou, dr.Fert4Depth);
-                dr.Fert4DepthAccumulator = UnitBL.Convert(cou, fou, dr.Fert4DepthAccumulator);
+                dr.Fert4Quantity = UnitBL.Convert(literUnit, fertQu, dr.Fert4Quantity);
+                dr.Fert4QuantityAccumulator = UnitBL.Convert(literUnit, fertQu, dr.Fert4QuantityAccumulator);
+                dr.Fert4Depth = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.Fert4Depth);
+                dr.Fert4DepthAccumulator = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.Fert4DepthAccumulator);
                 // In Volume display, fertilizer type amounts are in liters and take the fertilizer
                 // quantity unit. In Liquid display they are in kg, and in Dry display they are in
                 // fertilizer units.
                 if (reportDef.FertTypeDisplay == FertTypeDisplayOptions.Volume)
                 {
-                    dr.FertType1 = UnitBL.Convert(cols, fertQu, dr.FertType1);
-                    dr.FertType1Acc = UnitBL.Convert(cols, fertQu, dr.FertType1Acc);
+                    dr.FertType1 = UnitBL.Convert(literUnit, fertQu, dr.FertType1);
+                    dr.FertType1Acc = UnitBL.Convert(literUnit, fertQu, dr.FertType1Acc);
 
-                    dr.FertType2 = UnitBL.Convert(cols, fertQu, dr.FertType2);
-                    dr.FertType2Acc = UnitBL.Convert(cols, fertQu, dr.FertType2Acc);
+                    dr.FertType2 = UnitBL.Convert(literUnit, fertQu, dr.FertType2);
+                    dr.FertType2Acc = UnitBL.Convert(literUnit, fertQu, dr.FertType2Acc);
 
-                    dr.FertType3 = UnitBL.Convert(cols, fertQu, dr.FertType3);
-                    dr.FertType3Acc = UnitBL.Convert(cols, fertQu, dr.FertType3Acc);
+                    dr.FertType3 = UnitBL.Convert(literUnit, fertQu, dr.FertType3);
+                    dr.FertType3Acc = UnitBL.Convert(literUnit, fertQu, dr.FertType3Acc);
 
-                    dr.FertType4 = UnitBL.Convert(cols, fertQu, dr.FertType4);
-                    dr.FertType4Acc = UnitBL.Convert(cols, fertQu, dr.FertType4Acc);
+                    dr.FertType4 = UnitBL.Convert(literUnit, fertQu, dr.FertType4);
+                    dr.FertType4Acc = UnitBL.Convert(literUnit, fertQu, dr.FertType4Acc);
 
-                    dr.FertType5 = UnitBL.Convert(cols, fertQu, dr.FertType5);
-                    dr.FertType5Acc = UnitBL.Convert(cols, fertQu, dr.FertType5Acc);
+                    dr.FertType5 = UnitBL.Convert(literUnit, fertQu, dr.FertType5);
+                    dr.FertType5Acc = UnitBL.Convert(literUnit, fertQu, dr.FertType5Acc);
 
-                    dr.FertType6 = UnitBL.Convert(cols, fertQu, dr.FertType6);
-                    dr.FertType6Acc = UnitBL.Convert(cols, fertQu, dr.FertType6Acc);
+                    dr.FertType6 = UnitBL.Convert(literUnit, fertQu, dr.FertType6);
+                    dr.FertType6Acc = UnitBL.Convert(literUnit, fertQu, dr.FertType6Acc);
 
-                    dr.FertType7 = UnitBL.Convert(cols, fertQu, dr.FertType7);
-                    dr.FertType7Acc = UnitBL.Convert(cols, fertQu, dr.FertType7Acc);
+                    dr.FertType7 = UnitBL.Convert(literUnit, fertQu, dr.FertType7);
+                    dr.FertType7Acc = UnitBL.Convert(literUnit, fertQu, dr.FertType7Acc);
 
-                    dr.FertType8 = UnitBL.Convert(cols, fertQu, dr.FertType8);
-                    dr.FertType8Acc = UnitBL.Convert(cols, fertQu, dr.FertType8Acc);
+                    dr.FertType8 = UnitBL.Convert(literUnit, fertQu, dr.FertType8);
+                    dr.FertType8Acc = UnitBL.Convert(literUnit, fertQu, dr.FertType8Acc);
 
-                    dr.FertType9 = UnitBL.Convert(cols, fertQu, dr.FertType9);
-                    dr.FertType9Acc = UnitBL.Convert(cols, fertQu, dr.FertType9Acc);
+                    dr.FertType9 = UnitBL.Convert(literUnit, fertQu, dr.FertType9);
+                    dr.FertType9Acc = UnitBL.Convert(literUnit, fertQu, dr.FertType9Acc);
 
-                    dr.FertType10 = UnitBL.Convert(cols, fertQu, dr.FertType10);
-                    dr.FertType10Acc = UnitBL.Convert(cols, fertQu, dr.FertType10Acc);
+                    dr.FertType10 = UnitBL.Convert(literUnit, fertQu, dr.FertType10);
+                    dr.FertType10Acc = UnitBL.Convert(literUnit, fertQu, dr.FertType10Acc);
                 }
-                dr.FertType1Depth = UnitBL.Convert(cou, fou, dr.FertType1Depth);
-                dr.FertType1DepthAcc = UnitBL.Convert(cou, fou, dr.FertType1DepthAcc);
-                dr.FertType2Depth = UnitBL.Convert(cou, fou, dr.FertType2Depth);
-                dr.FertType2DepthAcc = UnitBL.Convert(cou, fou, dr.FertType2DepthAcc);
-                dr.FertType3Depth = UnitBL.Convert(cou, fou, dr.FertType3Depth);
-                dr.FertType3DepthAcc = UnitBL.Convert(cou, fou, dr.FertType3DepthAcc);
-                dr.FertType4Depth = UnitBL.Convert(cou, fou, dr.FertType4Depth);
-                dr.FertType4DepthAcc = UnitBL.Convert(cou, fou, dr.FertType4DepthAcc);
-                dr.FertType5Depth = UnitBL.Convert(cou, fou, dr.FertType5Depth);
-                dr.FertType5DepthAcc = UnitBL.Convert(cou, fou, dr.FertType5DepthAcc);
-                dr.FertType6Depth = UnitBL.Convert(cou, fou, dr.FertType6Depth);
-                dr.FertType6DepthAcc = UnitBL.Convert(cou, fou, dr.FertType6DepthAcc);
-                dr.FertType7Depth = UnitBL.Convert(cou, fou, dr.FertType7Depth);
-                dr.FertType7DepthAcc = UnitBL.Convert(cou, fou, dr.FertType7DepthAcc);
-                dr.FertType8Depth = UnitBL.Convert(cou, fou, dr.FertType8Depth);
-                dr.FertType8DepthAcc = UnitBL.Convert(cou, fou, dr.FertType8DepthAcc);
-                dr.FertType9Depth = UnitBL.Convert(cou, fou, dr.FertType9Depth);
-                dr.FertType9DepthAcc = UnitBL.Convert(cou, fou, dr.FertType9DepthAcc);
-                dr.FertType10Depth = UnitBL.Convert(cou, fou, dr.FertType10Depth);
-                dr.FertType10DepthAcc = UnitBL.Convert(cou, fou, dr.FertType10DepthAcc);
+                dr.FertType1Depth = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType1Depth);
+                dr.FertType1DepthAcc = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType1DepthAcc);
+                dr.FertType2Depth = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType2Depth);
+                dr.FertType2DepthAcc = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType2DepthAcc);
+                dr.FertType3Depth = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType3Depth);
+                dr.FertType3DepthAcc = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType3DepthAcc);
+                dr.FertType4Depth = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType4Depth);
+                dr.FertType4DepthAcc = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType4DepthAcc);
+                dr.FertType5Depth = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType5Depth);
+                dr.FertType5DepthAcc = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType5DepthAcc);
+                dr.FertType6Depth = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType6Depth);
+                dr.FertType6DepthAcc = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType6DepthAcc);
+                dr.FertType7Depth = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType7Depth);
+                dr.FertType7DepthAcc = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType7DepthAcc);
+                dr.FertType8Depth = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType8Depth);
+                dr.FertType8DepthAcc = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType8DepthAcc);
+                dr.FertType9Depth = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType9Depth);
+                dr.FertType9DepthAcc = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType9DepthAcc);
+                dr.FertType10Depth = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType10Depth);
+                dr.FertType10DepthAcc = UnitBL.Convert(millimeterUnit, fertDepthUnit, dr.FertType10DepthAcc);
                 // In Dry display, the shown amount is replaced by the per-area figure after depth
                 // conversion.
                 if (reportDef.FertTypeDisplay == FertTypeDisplayOptions.FertUnit)

@@ -480,9 +480,9 @@ namespace SYTAREX.Application
             var flowUnit = (Unit.Units)meter.FlowUnit.GetValueOrDefault();
 
             var cache = IccAppCommon.Cache;
-            var flowUnitUnitPerHour = cache.GetUnit((int)Unit.Units.LiterPerSecond);
-            var flowUnitPerSecond = cache.GetUnit((int)flowUnit);
-            return UnitBL.Convert(flowUnitUnitPerHour, flowUnitPerSecond, flowInLiterPerHour);
+            var literPerSecondUnit = cache.GetUnit((int)Unit.Units.LiterPerSecond);
+            var meterFlowUnit = cache.GetUnit((int)flowUnit);
+            return UnitBL.Convert(literPerSecondUnit, meterFlowUnit, flowInLiterPerHour);
         }
 
         /// <summary>
@@ -578,9 +578,9 @@ namespace SYTAREX.Application
             // looks up unit 0.
             var fieldUnitPulseUnit = cache.GetUnit(meter.PulseUnit.GetValueOrDefault());
             var fieldFlowInLiterPerSecond = UnitBL.Convert(fieldUnitPulseUnit, literUnit, (double)pulsesInOneUnitOfSampling);
-                        var flowUnitUnitPerHour = cache.GetUnit((int)Unit.Units.LiterPerSecond);
-            var flowUnitPerSecond = cache.GetUnit(meter.FlowUnit.GetValueOrDefault());
-            return UnitBL.Convert(flowUnitUnitPerHour, flowUnitPerSecond, fieldFlowInLiterPerSecond);
+                        var literPerSecondUnit = cache.GetUnit((int)Unit.Units.LiterPerSecond);
+            var meterFlowUnit = cache.GetUnit(meter.FlowUnit.GetValueOrDefault());
+            return UnitBL.Convert(literPerSecondUnit, meterFlowUnit, fieldFlowInLiterPerSecond);
         }
 
         /// <summary>

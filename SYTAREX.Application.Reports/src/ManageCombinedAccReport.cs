@@ -1516,7 +1516,7 @@ namespace SYTAREX.Application.Reports
 
                 // All stored quantities are in the unit held in litr. If a configured unit is
                 // missing from the cache, the fallback to litr leaves the values unconverted.
-                var litr = CacheData.Cache.GetUnit(41);
+                var litr = CacheData.Cache.GetUnit((int)Unit.Units.Liter);
                 var waterUnit = CacheData.Cache.GetUnit(this.reportDef.QuantityUnit);
                 var fertUnit = CacheData.Cache.GetUnit(this.reportDef.FertUnit);
                 if (waterUnit == null) waterUnit = litr;

@@ -234,7 +234,7 @@ namespace SYTAREX.Application.Reports
 
             // Totals are summed in unit 202 and converted once per row. If the chosen depth unit
             // is not found, values stay in unit 202.
-            Unit unitOriginal = CacheData.Cache.GetUnit(202);
+            Unit unitOriginal = CacheData.Cache.GetUnit((int)Unit.Units.Milimeter);
             Unit unitConvert = CacheData.Cache.GetUnit(rd.DepthUnit);
             if (unitConvert == null)
             {

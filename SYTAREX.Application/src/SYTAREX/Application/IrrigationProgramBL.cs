@@ -306,7 +306,7 @@ namespace SYTAREX.Application
                 {
                     // The quantity is converted from the unit with id 6 to the requested unit. The
                     // format is then built from decimalPlaces, for example 2 gives "{0:N2}".
-                    var val = UnitBL.Convert(CacheData.Cache.GetUnit(6), unit, quantity);
+                    var val = UnitBL.Convert(CacheData.Cache.GetUnit((int)Unit.Units.Liter1), unit, quantity);
                     result = string.Format("{0:N" + decimalPlaces + "} {1}", val, unit.Abbreviation);
                 }
                 else
@@ -335,7 +335,7 @@ namespace SYTAREX.Application
                 Unit unit = CacheData.Cache.GetUnit(flowUnit);
                 if (unit != null)
                 {
-                    var val = UnitBL.Convert(CacheData.Cache.GetUnit(50), unit, flow);
+                    var val = UnitBL.Convert(CacheData.Cache.GetUnit((int)Unit.Units.LiterPerHour), unit, flow);
                     return string.Format("{0:N" + decimalPlaces + "} {1}", val, unit.Abbreviation);
                 }
                 return string.Format("{0:F}", flow);

@@ -104,7 +104,7 @@ namespace SYTAREX.Application
         public int GetFieldFlow(double flow)
         {
             CacheData cache = IccAppCommon.Cache;
-            Unit ucLiterPerHour = cache.GetUnit(6);
+            Unit ucLiterPerHour = cache.GetUnit((int)Unit.Units.Liter1);
             Unit ucPulseInHour = cache.GetUnit(meter.PulseUnit ?? 6);
             int outFlow = (int)UnitBL.Convert(ucLiterPerHour, ucPulseInHour, flow);
             // Ensure Valid Flow
@@ -149,7 +149,7 @@ namespace SYTAREX.Application
         {
             ushort flow = (ushort)UnpackFlow(fieldUnitFlow);
             CacheData cache = IccAppCommon.Cache;
-            Unit ucLiterPerHour = cache.GetUnit(6);
+            Unit ucLiterPerHour = cache.GetUnit((int)Unit.Units.Liter1);
             Unit ucUnit = cache.GetUnit(meter.PulseUnit ?? 6);
             return UnitBL.Convert(ucUnit, ucLiterPerHour, flow);
         }
@@ -160,7 +160,7 @@ namespace SYTAREX.Application
         public double GetFlow(ushort flow)
         {
             CacheData cache = IccAppCommon.Cache;
-            Unit ucLiterPerHour = cache.GetUnit(6);
+            Unit ucLiterPerHour = cache.GetUnit((int)Unit.Units.Liter1);
             Unit ucUnit = cache.GetUnit(meter.PulseUnit ?? 6);
             return UnitBL.Convert(ucUnit, ucLiterPerHour, flow);
         }
@@ -178,7 +178,7 @@ namespace SYTAREX.Application
                 flow = (ushort)UnpackFlow(fieldUnitFlow);
             }
             CacheData cache = IccAppCommon.Cache;
-            Unit ucLiterPerHour = cache.GetUnit(6);
+            Unit ucLiterPerHour = cache.GetUnit((int)Unit.Units.Liter1);
             Unit pulseUC = cache.GetUnit(meterPulseUnit);
             return UnitBL.Convert(pulseUC, ucLiterPerHour, flow);
         }
@@ -192,10 +192,10 @@ namespace SYTAREX.Application
         {
             ushort flow = fieldUnitFlow;
             CacheData cache = IccAppCommon.Cache;
-            Unit ucLiterPerHour = cache.GetUnit(6);
+            Unit ucLiterPerHour = cache.GetUnit((int)Unit.Units.Liter1);
             double lph = UnitBL.Convert(cache.GetUnit(meter.PulseUnit.GetValueOrDefault()), ucLiterPerHour, flow);
             Unit ucToFlowUnit = cache.GetUnit(meter.FlowUnit.GetValueOrDefault());
-            return UnitBL.Convert(cache.GetUnit(50), ucToFlowUnit, lph);
+            return UnitBL.Convert(cache.GetUnit((int)Unit.Units.LiterPerHour), ucToFlowUnit, lph);
         }
 
         /// <summary>
@@ -206,7 +206,7 @@ namespace SYTAREX.Application
         {
             CacheData cache = IccAppCommon.Cache;
             Unit.Units flowUnit = (Unit.Units)meter.FlowUnit.GetValueOrDefault();
-            Unit ucLH = cache.GetUnit(50);
+            Unit ucLH = cache.GetUnit((int)Unit.Units.LiterPerHour);
             Unit ucFlow = cache.GetUnit((int)flowUnit);
             return UnitBL.Convert(ucLH, ucFlow, flowInLiterPerHour);
         }
@@ -268,7 +268,7 @@ namespace SYTAREX.Application
             }
 
             CacheData cache = IccAppCommon.Cache;
-            Unit ucLiterPerHour = cache.GetUnit(6);
+            Unit ucLiterPerHour = cache.GetUnit((int)Unit.Units.Liter1);
             Unit ucFlowUnit = cache.GetUnit(flowUnit);
             flow = UnitBL.Convert(ucFlowUnit, ucLiterPerHour, flow);
 
@@ -381,7 +381,7 @@ namespace SYTAREX.Application
         public ushort GetFieldPulses(double literQuantity)
         {
             CacheData cache = IccAppCommon.Cache;
-            Unit pulseInLiterUnit = cache.GetUnit(6);
+            Unit pulseInLiterUnit = cache.GetUnit((int)Unit.Units.Liter1);
             Unit pulseInUnit = cache.GetUnit(meter.PulseUnit ?? 6);
             return (ushort)UnitBL.Convert(pulseInLiterUnit, pulseInUnit, literQuantity);
         }
@@ -393,7 +393,7 @@ namespace SYTAREX.Application
         public uint GetFieldAccumulator()
         {
             CacheData cache = IccAppCommon.Cache;
-            Unit ucPulse = cache.GetUnit(6);
+            Unit ucPulse = cache.GetUnit((int)Unit.Units.Liter1);
             Unit ucPulseUnit = cache.GetUnit(meter.PulseUnit ?? 6);
             return (uint)(UnitBL.Convert(ucPulse, ucPulseUnit, meter.Accumulator));
         }
@@ -401,7 +401,7 @@ namespace SYTAREX.Application
         public static double GetQuantity(uint fieldAccumulator, int meterPulseUnit)
         {
             CacheData cache = IccAppCommon.Cache;
-            Unit ucPulse = cache.GetUnit(6);
+            Unit ucPulse = cache.GetUnit((int)Unit.Units.Liter1);
             Unit ucPulseUnit = cache.GetUnit(meterPulseUnit);
             return UnitBL.Convert(ucPulseUnit, ucPulse, fieldAccumulator);
         }
@@ -409,7 +409,7 @@ namespace SYTAREX.Application
         public double GetAccumulator(uint fieldAccumulator)
         {
             CacheData cache = IccAppCommon.Cache;
-            Unit ucPulse = cache.GetUnit(6);
+            Unit ucPulse = cache.GetUnit((int)Unit.Units.Liter1);
             Unit ucPulseUnit = cache.GetUnit(meter.PulseUnit ?? 6);
             return (UnitBL.Convert(ucPulseUnit, ucPulse, fieldAccumulator));
         }
@@ -665,19 +665,19 @@ namespace SYTAREX.Application
             if (string.IsNullOrWhiteSpace(meterStatus))
                 meterStatus = Resources.SytarexDictionary.StatusOK;
 
-            Unit ucAppFlow = CacheData.Cache.GetUnit(6);
-            Unit ucLiterPerHour = CacheData.Cache.GetUnit(50);
+            Unit ucAppFlow = CacheData.Cache.GetUnit((int)Unit.Units.Liter1);
+            Unit ucLiterPerHour = CacheData.Cache.GetUnit((int)Unit.Units.LiterPerHour);
 
             Unit ucFlowUnit = CacheData.Cache.GetUnit(m.FlowUnit ?? 0);
             if (ucFlowUnit == null)
-                ucFlowUnit = CacheData.Cache.GetUnit(51);
+                ucFlowUnit = CacheData.Cache.GetUnit((int)Unit.Units.CubicMeterPerHour);
 
             double flow = UnitBL.Convert(ucLiterPerHour, ucFlowUnit, m.Flow);
             string flowText = string.Format("{0:F" + m.IOSample.DecimalPlaces.ToString() + "}", flow) + " " + ucFlowUnit.Abbreviation;
 
             ucFlowUnit = CacheData.Cache.GetUnit(m.VolumeUnit);
             if (ucFlowUnit == null)
-                ucFlowUnit = CacheData.Cache.GetUnit(42);
+                ucFlowUnit = CacheData.Cache.GetUnit((int)Unit.Units.CubicMeter);
 
             double acc = UnitBL.Convert(ucAppFlow, ucFlowUnit, m.Accumulator);
 
@@ -824,7 +824,7 @@ namespace SYTAREX.Application
         /// </summary>
         public static string GetValueText(MeterDI entity)
         {
-            Unit ucPulseUnit = CacheData.Cache.GetUnit(50);
+            Unit ucPulseUnit = CacheData.Cache.GetUnit((int)Unit.Units.LiterPerHour);
             double value = entity.Flow;
             int flowUnit = entity.FlowUnit ?? 0;
 
@@ -852,7 +852,7 @@ namespace SYTAREX.Application
         /// </summary>
         public static string GetValueText(MeterLookupData meter, double? value = null)
         {
-            Unit ucPulseUnit = CacheData.Cache.GetUnit(50);
+            Unit ucPulseUnit = CacheData.Cache.GetUnit((int)Unit.Units.LiterPerHour);
             double flowValue = meter.Flow;
             int flowUnit = meter.FlowUnit;
 
@@ -920,7 +920,7 @@ namespace SYTAREX.Application
                 default:
                     break;
             }
-            Unit ucVolumeUnit = CacheData.Cache.GetUnit(41);
+            Unit ucVolumeUnit = CacheData.Cache.GetUnit((int)Unit.Units.Liter);
             int volumeUnit = meter.VolumeUnit;
 
             string abbreviation = ucVolumeUnit.Abbreviation;

@@ -353,7 +353,7 @@ namespace SYTAREX.Application
 
             SYTAREX.Domain.Unit u = SYTAREX.Application.CacheData.Cache.GetUnit(s.Unit.GetValueOrDefault());
             if (u == null)
-                u = SYTAREX.Application.CacheData.Cache.GetUnit(700);
+                u = SYTAREX.Application.CacheData.Cache.GetUnit((int)SYTAREX.Domain.Unit.Units.Percent);
             string val = string.Format("{0:F" + (s.IOSample != null ? s.IOSample.DecimalPlaces : 2) + "}", s.Value) + " " + u.Abbreviation; ;
 
             return string.Format(SYTAREX.Resources.SytarexDictionary.SMS_Sensor_StatusMessage, 

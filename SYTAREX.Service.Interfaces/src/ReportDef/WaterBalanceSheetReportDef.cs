@@ -179,7 +179,7 @@ namespace SYTAREX.Service.Interfaces.ReportDef
             // Stored as a plain number, not through the CustomTimeResolutionUnit enum the element
             // reports use.
             TimeResolution = 2;
-            QuantityUnit = 42; // Default unit: cubic meters
+            QuantityUnit = (int)SYTAREX.Common.WellKnownUnits.Volume.CubicMeter; // Default unit: cubic meters
             QuantityDecimalPlaces = 0;
 
             PageLayout.FixGroupsWidth = 1f;

@@ -105,7 +105,7 @@ namespace SYTAREX.Application
         {
             CacheData cache = IccAppCommon.Cache;
             Unit ucLiterPerHour = cache.GetUnit((int)Unit.Units.Liter1);
-            Unit ucPulseInHour = cache.GetUnit(meter.PulseUnit ?? 6);
+            Unit ucPulseInHour = cache.GetUnit(meter.PulseUnit ?? (int)Unit.Units.Liter1);
             int outFlow = (int)UnitBL.Convert(ucLiterPerHour, ucPulseInHour, flow);
             // Ensure Valid Flow
             if (outFlow < 0)
@@ -150,7 +150,7 @@ namespace SYTAREX.Application
             ushort flow = (ushort)UnpackFlow(fieldUnitFlow);
             CacheData cache = IccAppCommon.Cache;
             Unit ucLiterPerHour = cache.GetUnit((int)Unit.Units.Liter1);
-            Unit ucUnit = cache.GetUnit(meter.PulseUnit ?? 6);
+            Unit ucUnit = cache.GetUnit(meter.PulseUnit ?? (int)Unit.Units.Liter1);
             return UnitBL.Convert(ucUnit, ucLiterPerHour, flow);
         }
 
@@ -161,7 +161,7 @@ namespace SYTAREX.Application
         {
             CacheData cache = IccAppCommon.Cache;
             Unit ucLiterPerHour = cache.GetUnit((int)Unit.Units.Liter1);
-            Unit ucUnit = cache.GetUnit(meter.PulseUnit ?? 6);
+            Unit ucUnit = cache.GetUnit(meter.PulseUnit ?? (int)Unit.Units.Liter1);
             return UnitBL.Convert(ucUnit, ucLiterPerHour, flow);
         }
 
@@ -221,15 +221,15 @@ namespace SYTAREX.Application
         {
             switch (meter.FlowUnit.GetValueOrDefault())
             {
-                case 52:
-                case 53:
-                case 54:
-                case 55:
+                case (int)Unit.Units.LiterPerMinute:
+                case (int)Unit.Units.CubicMeterPerMinute:
+                case (int)Unit.Units.GallonPerMinute:
+                case (int)Unit.Units.KiloGallonPerMinute:
                     {
                         flow *= 60.0;
                         break;
                     }
-                case 58:
+                case (int)Unit.Units.LiterPerSecond:
                     {
                         flow *= 3600.0;
                         break;
@@ -238,31 +238,31 @@ namespace SYTAREX.Application
 
             // Volume unit used for the per-hour value: 14 for flow units 51/53, 9 for 54/56, 12
             // for 55/57, and 6 for 50/58 or any other flow unit.
-            int flowUnit = 6;
+            int flowUnit = (int)Unit.Units.Liter1;
             switch (meter.FlowUnit.GetValueOrDefault())
             {
-                case 51:
-                case 53:
+                case (int)Unit.Units.CubicMeterPerHour:
+                case (int)Unit.Units.CubicMeterPerMinute:
                     {
-                        flowUnit = 14;
+                        flowUnit = (int)Unit.Units.CubicMeter1;
                         break;
                     }
-                case 54:
-                case 56:
+                case (int)Unit.Units.GallonPerMinute:
+                case (int)Unit.Units.GallonPerHour:
                     {
-                        flowUnit = 9;
+                        flowUnit = (int)Unit.Units.Gallon1;
                         break;
                     }
-                case 55:
-                case 57:
+                case (int)Unit.Units.KiloGallonPerMinute:
+                case (int)Unit.Units.KiloGallonPerHour:
                     {
-                        flowUnit = 12;
+                        flowUnit = (int)Unit.Units.KiloGallon1;
                         break;
                     }
-                case 50:
-                case 58:
+                case (int)Unit.Units.LiterPerHour:
+                case (int)Unit.Units.LiterPerSecond:
                     {
-                        flowUnit = 6;
+                        flowUnit = (int)Unit.Units.Liter1;
                         break;
                     }
             }
@@ -272,7 +272,7 @@ namespace SYTAREX.Application
             Unit ucFlowUnit = cache.GetUnit(flowUnit);
             flow = UnitBL.Convert(ucFlowUnit, ucLiterPerHour, flow);
 
-            Unit ucPulseUnit = cache.GetUnit(meter.PulseUnit ?? 6);
+            Unit ucPulseUnit = cache.GetUnit(meter.PulseUnit ?? (int)Unit.Units.Liter1);
             flow = UnitBL.Convert(ucLiterPerHour, ucPulseUnit, flow);
             return flow;
         }
@@ -382,7 +382,7 @@ namespace SYTAREX.Application
         {
             CacheData cache = IccAppCommon.Cache;
             Unit pulseInLiterUnit = cache.GetUnit((int)Unit.Units.Liter1);
-            Unit pulseInUnit = cache.GetUnit(meter.PulseUnit ?? 6);
+            Unit pulseInUnit = cache.GetUnit(meter.PulseUnit ?? (int)Unit.Units.Liter1);
             return (ushort)UnitBL.Convert(pulseInLiterUnit, pulseInUnit, literQuantity);
         }
 
@@ -394,7 +394,7 @@ namespace SYTAREX.Application
         {
             CacheData cache = IccAppCommon.Cache;
             Unit ucPulse = cache.GetUnit((int)Unit.Units.Liter1);
-            Unit ucPulseUnit = cache.GetUnit(meter.PulseUnit ?? 6);
+            Unit ucPulseUnit = cache.GetUnit(meter.PulseUnit ?? (int)Unit.Units.Liter1);
             return (uint)(UnitBL.Convert(ucPulse, ucPulseUnit, meter.Accumulator));
         }
 
@@ -410,7 +410,7 @@ namespace SYTAREX.Application
         {
             CacheData cache = IccAppCommon.Cache;
             Unit ucPulse = cache.GetUnit((int)Unit.Units.Liter1);
-            Unit ucPulseUnit = cache.GetUnit(meter.PulseUnit ?? 6);
+            Unit ucPulseUnit = cache.GetUnit(meter.PulseUnit ?? (int)Unit.Units.Liter1);
             return (UnitBL.Convert(ucPulseUnit, ucPulse, fieldAccumulator));
         }
 
@@ -545,90 +545,90 @@ namespace SYTAREX.Application
                 return;
             switch (meter.PulseUnit.GetValueOrDefault())
             {
-                case 14:
-                case 15:
+                case (int)Unit.Units.CubicMeter1:
+                case (int)Unit.Units.CubicMeter10:
                     {
-                        meter.FlowUnit = 51;
+                        meter.FlowUnit = (int)Unit.Units.CubicMeterPerHour;
                         meter.IOSample.DecimalPlaces = 0;
-                        meter.VolumeUnit = 42;
+                        meter.VolumeUnit = (int)Unit.Units.CubicMeter;
                         meter.VolumeDecimalPlaces = 0;
                         break;
                     }
-                case 8:
+                case (int)Unit.Units.Liter100:
                     {
-                        meter.FlowUnit = 51;
+                        meter.FlowUnit = (int)Unit.Units.CubicMeterPerHour;
                         meter.IOSample.DecimalPlaces = 1;
-                        meter.VolumeUnit = 42;
+                        meter.VolumeUnit = (int)Unit.Units.CubicMeter;
                         meter.VolumeDecimalPlaces = 1;
                         break;
                     }
-                case 7:
+                case (int)Unit.Units.Liter10:
                     {
-                        meter.FlowUnit = 51;
+                        meter.FlowUnit = (int)Unit.Units.CubicMeterPerHour;
                         meter.IOSample.DecimalPlaces = 2;
-                        meter.VolumeUnit = 42;
+                        meter.VolumeUnit = (int)Unit.Units.CubicMeter;
                         meter.VolumeDecimalPlaces = 2;
                         break;
                     }
-                case 2:
-                case 3:
-                case 16:
+                case (int)Unit.Units.Gallon0_1:
+                case (int)Unit.Units.Gallon0_25:
+                case (int)Unit.Units.Gallon0_5:
                     {
-                        meter.FlowUnit = 54;
+                        meter.FlowUnit = (int)Unit.Units.GallonPerMinute;
                         meter.IOSample.DecimalPlaces = 3;
-                        meter.VolumeUnit = 43;
+                        meter.VolumeUnit = (int)Unit.Units.Gallon;
                         meter.VolumeDecimalPlaces = 3;
                         break;
                     }
-                case 9:
+                case (int)Unit.Units.Gallon1:
                     {
-                        meter.FlowUnit = 54;
+                        meter.FlowUnit = (int)Unit.Units.GallonPerMinute;
                         meter.IOSample.DecimalPlaces = 1;
-                        meter.VolumeUnit = 43;
+                        meter.VolumeUnit = (int)Unit.Units.Gallon;
                         meter.VolumeDecimalPlaces = 1;
                         break;
                     }
-                case 10:
-                case 11:
+                case (int)Unit.Units.Gallon10:
+                case (int)Unit.Units.Gallon100:
                     {
-                        meter.FlowUnit = 54;
+                        meter.FlowUnit = (int)Unit.Units.GallonPerMinute;
                         meter.IOSample.DecimalPlaces = 1;
-                        meter.VolumeUnit = 43;
+                        meter.VolumeUnit = (int)Unit.Units.Gallon;
                         meter.VolumeDecimalPlaces = 0;
                         break;
                     }
-                case 12:
-                case 13:
+                case (int)Unit.Units.KiloGallon1:
+                case (int)Unit.Units.KiloGallon10:
                     {
-                        meter.FlowUnit = 55;
+                        meter.FlowUnit = (int)Unit.Units.KiloGallonPerMinute;
                         meter.IOSample.DecimalPlaces = 1;
-                        meter.VolumeUnit = 44;
+                        meter.VolumeUnit = (int)Unit.Units.KiloGallon;
                         meter.VolumeDecimalPlaces = 0;
                         break;
                     }
-                case 1:
-                case 4:
-                case 5:
+                case (int)Unit.Units.Liter0_5:
+                case (int)Unit.Units.Liter0_1:
+                case (int)Unit.Units.Liter0_25:
                     {
-                        meter.FlowUnit = 50;
+                        meter.FlowUnit = (int)Unit.Units.LiterPerHour;
                         meter.IOSample.DecimalPlaces = 1;
-                        meter.VolumeUnit = 41;
+                        meter.VolumeUnit = (int)Unit.Units.Liter;
                         meter.VolumeDecimalPlaces = 1;
                         break;
                     }
-                case 6:
+                case (int)Unit.Units.Liter1:
                     {
-                        meter.FlowUnit = 50;
+                        meter.FlowUnit = (int)Unit.Units.LiterPerHour;
                         meter.IOSample.DecimalPlaces = 0;
-                        meter.VolumeUnit = 41;
+                        meter.VolumeUnit = (int)Unit.Units.Liter;
                         meter.VolumeDecimalPlaces = 0;
                         break;
                     }
                 default:
                     {
-                        meter.FlowUnit = 51;
+                        meter.FlowUnit = (int)Unit.Units.CubicMeterPerHour;
                         meter.IOSample.DecimalPlaces = 1;
-                        meter.VolumeUnit = 42;
+                        meter.VolumeUnit = (int)Unit.Units.CubicMeter;
                         meter.VolumeDecimalPlaces = 1;
                         break;
                     }

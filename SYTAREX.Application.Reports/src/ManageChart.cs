@@ -675,11 +675,11 @@ namespace SYTAREX.Application.Reports
                         if (series[0].MainLineId != 0)
                             {
                             var mainLine = mainLineSAL.GetSync(series[0].MainLineId);
-                            if (mainLine != null && mainLine.MeterID > 0 && mainLine.MeterType == 5) // MeterDI
+                            if (mainLine != null && mainLine.MeterID > 0 && mainLine.MeterType == (int)IccEntityType.MeterDI)
                                 {
                                 cd = LookupData.GetData(service.MeterDIs, mainLine.MeterID);
                                 }
-                            else if (mainLine != null && mainLine.MeterID > 0 && mainLine.MeterType == 7) // VirtualMeter
+                            else if (mainLine != null && mainLine.MeterID > 0 && mainLine.MeterType == (int)IccEntityType.VirtualMeter)
                                 {
                                 cd = LookupData.GetData(service.VirtualMeters, mainLine.MeterID);
                                 }

@@ -85,7 +85,7 @@ namespace SYTAREX.Application.Validation
             #region Fert Quantity
             // Basis 3 is checked as a volume through the fert meter. Any other basis is checked as
             // a time.
-            if (irrFert.FertBasis == 3)
+            if (irrFert.FertBasis == (int)IrrigationProgramFertBL.FertilizationBases.Liter)
             {
                 if (fertMeter != null)
                 {
@@ -140,7 +140,7 @@ namespace SYTAREX.Application.Validation
             {
                 // Basis 3 is checked in meter pulses. Every other basis is checked as a time
                 // capped at 65535.
-                if (irrFert.IrrigationProgram.IrrigationBasis != 3)
+                if (irrFert.IrrigationProgram.IrrigationBasis != (int)IrrigationProgram.IrrigationBasisTypes.Quantity)
                 {
 
                     if (irrFert.IrrigationProgram.WaterQuantity < 14400)

@@ -107,7 +107,7 @@ namespace SYTAREX.Application.Validation
                         int pulseUnitId = 0, volUnitId = 0, decPlaces = 0;
 
                         //determine if meter belongs to virtual or standard meters list
-                        if (entity.MeterType == 5)
+                        if (entity.MeterType == (int)IccEntityType.MeterDI)
                         {
                             foreach (MeterLookupData m in vl.MetersList)
                             {

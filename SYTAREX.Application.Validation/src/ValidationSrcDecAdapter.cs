@@ -22,7 +22,7 @@ namespace SYTAREX.Application.Validation
             // Address uniqueness applies only when LinkType is 2 and a list validator is attached.
             // Other link types may share addresses.
             if (this.ValidationList != null
-                && adapter.LinkType == 2)
+                && adapter.LinkType == (int)SrcDecAdapterBL.LinkType.IP)
             {
                 if (!await ValidationList.IsUnique(this.Model, "Address"))
                 {

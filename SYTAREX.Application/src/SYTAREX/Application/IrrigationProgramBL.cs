@@ -509,7 +509,7 @@ namespace SYTAREX.Application
 
             // The valve with OutputType 2 and the lowest InternalNumber is preferred. If there is
             // none, the first valve in list order is used.
-            var list = ip.IrrigationProgramValves.Where(v => v.OutputType == 2).OrderBy(v => v.InternalNumber).ToList();
+            var list = ip.IrrigationProgramValves.Where(v => v.OutputType == (int)IccEntityType.DigitalOutput).OrderBy(v => v.InternalNumber).ToList();
             if (list.Count == 0)
                 return ip.IrrigationProgramValves[0];
             return list[0];

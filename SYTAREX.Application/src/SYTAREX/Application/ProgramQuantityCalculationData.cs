@@ -368,7 +368,7 @@ namespace SYTAREX.Application
                 }
                 else
                 {
-                    if (valve.OwnerType == 29 && valve.OwnerID > 0 && MainLinesMap.ContainsKey(valve.OwnerID))
+                    if (valve.OwnerType == (int)IccEntityType.MainLine && valve.OwnerID > 0 && MainLinesMap.ContainsKey(valve.OwnerID))
                     {
                         var mainline = MainLinesMap[valve.OwnerID];
                         if (mainline.OperationalDomainId > 0 && OpDomainMap.ContainsKey(mainline.OperationalDomainId))

@@ -24,7 +24,7 @@ namespace ElreLio.Controllers
     {
         /// <summary>
         /// Fills the panel for a meter: owner, flow, counter and failures. Returns the meter's field
-        /// unit id. (Moved from GISController.6, whose other panels are another version's.)
+        /// unit id.
         /// </summary>
         private async Task<int> FillMeterInfo(int id, ElementInfo ei)
         {

@@ -231,11 +231,11 @@ namespace ElreLio.Controllers
                 {
                     foreach (IrrigationProgramValve iv in p.IrrigationProgramValves)
                     {
-                        // Output type 2 is the only output type matched against the id here, so
+                        // Digital outputs are the only output type matched against the id here, so
                         // valves of any other output type never tie a program to this element. A
                         // program is added once for each matching valve, so one program with two
                         // matching valves appears twice.
-                        if (iv.OutputType == 2 && iv.OutputId == id)
+                        if (iv.OutputType == (int)IccEntityType.DigitalOutput && iv.OutputId == id)
                             result.Add(p);
                     }
                 }
@@ -362,13 +362,13 @@ namespace ElreLio.Controllers
                         string statusDesc = string.Empty;
                         // Only statuses 131 to 134 have a description. Any other alarm status
                         // still adds a failure line, but with an empty text after the colon.
-                        if (meter.ProgramStatus == 133)
+                        if (meter.ProgramStatus == (int)IrrigationProgram.ProgramStatuses.AlarmNoFlow)
                             statusDesc = SytarexDictionary.IrrigationProgramDef_StatusUnOpen;
-                        else if (meter.ProgramStatus == 132)
+                        else if (meter.ProgramStatus == (int)IrrigationProgram.ProgramStatuses.AlarmLowFlow)
                             statusDesc = SytarexDictionary.IrrigationProgramDef_StatusLowFlow;
-                        else if (meter.ProgramStatus == 131)
+                        else if (meter.ProgramStatus == (int)IrrigationProgram.ProgramStatuses.AlarmHighFlow)
                             statusDesc = SytarexDictionary.IrrigationProgramDef_StatusHighFlow;
-                        else if (meter.ProgramStatus == 134)
+                        else if (meter.ProgramStatus == (int)IrrigationProgram.ProgramStatuses.AlarmNoFertFlow)
                             statusDesc = SytarexDictionary.IrrigationProgramDef_StatusStopUnopenFert;
 
                         failure += ": " + statusDesc;
@@ -376,9 +376,9 @@ namespace ElreLio.Controllers
                     }
                 }
 
-                // Owner type 29 is looked up among main lines and owner type 30 among fert pumps.
-                // Any other owner type adds no owner failure.
-                if (meter.OwnerType == 29)
+                // A main-line owner is looked up among main lines and a fert-pump owner among fert
+                // pumps. Any other owner type adds no owner failure.
+                if (meter.OwnerType == (int)IccEntityType.MainLine)
                 {
                     // It's a main line
                     MainLineLookupData ml = service.MainLinesLookup.Where(l => l.Id == meter.OwnerID).FirstOrDefault();
@@ -388,20 +388,20 @@ namespace ElreLio.Controllers
                         {
                             string failure = string.Format("{0} {1}", IccDictionary.MainLine, ml.Name);
                             string desc = string.Empty;
-                            // Alarm values other than 1, 2 and 3 still add a failure, but with an
+                            // Alarm values other than these three still add a failure, but with an
                             // empty description.
-                            if (ml.Alarm == 1)
+                            if (ml.Alarm == (int)MainLine.MainLineAlarms.UncontrolWater)
                                 desc = IccDictionary.MainLineDef_InUncontrolWaterAlarm;
-                            else if (ml.Alarm == 2)
+                            else if (ml.Alarm == (int)MainLine.MainLineAlarms.UncontrolFert)
                                 desc = IccDictionary.MainLineDef_InUncontrolFertAlarm;
-                            else if (ml.Alarm == 3)
+                            else if (ml.Alarm == (int)MainLine.MainLineAlarms.Burst)
                                 desc = IccDictionary.MainLineStatus_Burst;
                             failure += ": " + desc;
                             ei.Failures.Add(failure);
                         }
                     }
                 }
-                else if (meter.OwnerType == 30)
+                else if (meter.OwnerType == (int)IccEntityType.FertPump)
                 {
                     // It's a fert pump
                     FertPumpLookupData fp = service.FertPumpsLookup.Where(l => l.Id == meter.OwnerID).FirstOrDefault();
@@ -411,12 +411,13 @@ namespace ElreLio.Controllers
                         {
                             string failure = string.Format("{0} {1}", IccDictionary.FertPump, fp.Name);
                             string desc = string.Empty;
-                            // Bit 256 is tested before bit 8, so a status with both bits set
-                            // reports only the uncontrolled text. If FertPumpBL.IsAlarm is true
-                            // for other bits only, the failure ends with an empty description.
-                            if ((fp.Status & 256) != 0)
+                            // The uncontrolled bit is tested before the unopen bit, so a status
+                            // with both bits set reports only the uncontrolled text. If
+                            // FertPumpBL.IsAlarm is true for other bits only, the failure ends
+                            // with an empty description.
+                            if ((fp.Status & (int)FertPump.FertPumpStatuses.UncontrolPump) != 0)
                                 desc = IccDictionary.FertPumpStatus_Uncontroled;
-                            else if ((fp.Status & 8) != 0)
+                            else if ((fp.Status & (int)FertPump.FertPumpStatuses.UnopenPump) != 0)
                                 desc = IccDictionary.FertPumpStatus_Unopen;
 
                             failure += ": " + desc;
@@ -478,23 +479,23 @@ namespace ElreLio.Controllers
                         // once. FillFertPumpInfo decodes the same bits in the same order, so a
                         // change to the mapping must be made in both places.
                         fpInfo.Details.Add(SytarexDictionary.Status,
-                            (p.Status & 1) != 0 ? IccDictionary.FertPump_PumpInUse : IccDictionary.FertPump_PumpClosed);
+                            (p.Status & (int)FertPump.FertPumpStatuses.InUse) != 0 ? IccDictionary.FertPump_PumpInUse : IccDictionary.FertPump_PumpClosed);
 
-                        if ((p.Status & 1024) != 0)
+                        if ((p.Status & (int)FertPump.FertPumpStatuses.ACFailed) != 0)
                             fpInfo.Failures.Add(IccDictionary.FertPumpStatus_ACFailed);
-                        if ((p.Status & 512) != 0)
+                        if ((p.Status & (int)FertPump.FertPumpStatuses.ACOverCurrent) != 0)
                             fpInfo.Failures.Add(IccDictionary.FertPumpStatus_ACOverCurrent);
-                        if ((p.Status & 16) != 0)
+                        if ((p.Status & (int)FertPump.FertPumpStatuses.MeterCommFail) != 0)
                             fpInfo.Failures.Add(IccDictionary.FertPumpStatus_MeterCommFail);
-                        if ((p.Status & 64) != 0)
+                        if ((p.Status & (int)FertPump.FertPumpStatuses.MeterHWDefective) != 0)
                             fpInfo.Failures.Add(IccDictionary.FertPumpStatus_MeterHWDefective);
-                        if ((p.Status & 32) != 0)
+                        if ((p.Status & (int)FertPump.FertPumpStatuses.OutputCommFail) != 0)
                             fpInfo.Failures.Add(IccDictionary.FertPumpStatus_OutputCommFail);
-                        if ((p.Status & 128) != 0)
+                        if ((p.Status & (int)FertPump.FertPumpStatuses.OutputHWDefective) != 0)
                             fpInfo.Failures.Add(IccDictionary.FertPumpStatus_OutputHWDefective);
-                        if ((p.Status & 256) != 0)
+                        if ((p.Status & (int)FertPump.FertPumpStatuses.UncontrolPump) != 0)
                             fpInfo.Failures.Add(IccDictionary.FertPumpStatus_Uncontroled);
-                        if ((p.Status & 8) != 0)
+                        if ((p.Status & (int)FertPump.FertPumpStatuses.UnopenPump) != 0)
                             fpInfo.Failures.Add(IccDictionary.FertPumpStatus_Unopen);
 
                         ei.moreInfo.Add(fpInfo);
@@ -516,26 +517,26 @@ namespace ElreLio.Controllers
                 fieldUnitId = d.FieldUnitID;
                 // These are the same bit meanings as in FillFertFarmInfo, applied to a single pump
                 // instead of one entry per pump.
-                if ((d.Status & 1) != 0)
+                if ((d.Status & (int)FertPump.FertPumpStatuses.InUse) != 0)
                     ei.Details.Add(SytarexDictionary.Status, IccDictionary.FertPump_PumpInUse);
                 else
                     ei.Details.Add(SytarexDictionary.Status, IccDictionary.FertPump_PumpClosed);
 
-                if ((d.Status & 1024) != 0)
+                if ((d.Status & (int)FertPump.FertPumpStatuses.ACFailed) != 0)
                     ei.Failures.Add(IccDictionary.FertPumpStatus_ACFailed);
-                if ((d.Status & 512) != 0)
+                if ((d.Status & (int)FertPump.FertPumpStatuses.ACOverCurrent) != 0)
                     ei.Failures.Add(IccDictionary.FertPumpStatus_ACOverCurrent);
-                if ((d.Status & 16) != 0)
+                if ((d.Status & (int)FertPump.FertPumpStatuses.MeterCommFail) != 0)
                     ei.Failures.Add(IccDictionary.FertPumpStatus_MeterCommFail);
-                if ((d.Status & 64) != 0)
+                if ((d.Status & (int)FertPump.FertPumpStatuses.MeterHWDefective) != 0)
                     ei.Failures.Add(IccDictionary.FertPumpStatus_MeterHWDefective);
-                if ((d.Status & 32) != 0)
+                if ((d.Status & (int)FertPump.FertPumpStatuses.OutputCommFail) != 0)
                     ei.Failures.Add(IccDictionary.FertPumpStatus_OutputCommFail);
-                if ((d.Status & 128) != 0)
+                if ((d.Status & (int)FertPump.FertPumpStatuses.OutputHWDefective) != 0)
                     ei.Failures.Add(IccDictionary.FertPumpStatus_OutputHWDefective);
-                if ((d.Status & 256) != 0)
+                if ((d.Status & (int)FertPump.FertPumpStatuses.UncontrolPump) != 0)
                     ei.Failures.Add(IccDictionary.FertPumpStatus_Uncontroled);
-                if ((d.Status & 8) != 0)
+                if ((d.Status & (int)FertPump.FertPumpStatuses.UnopenPump) != 0)
                     ei.Failures.Add(IccDictionary.FertPumpStatus_Unopen);
             }
 
@@ -593,10 +594,10 @@ namespace ElreLio.Controllers
                 ei.Details.Add(IccDictionary.FilterProgramDef_RemainingFlushingTime,
                     Utilities.GetFormattedTimeDuration(d.RemainingFlushingTime));
 
-                // Filter basis 2 treats the remaining interval as a duration. Any other basis
+                // A time filter basis treats the remaining interval as a duration. Any other basis
                 // treats it as a water volume in litres, converted to the project's water unit
                 // with the project's decimal places.
-                if (d.FilterBasis == 2)
+                if (d.FilterBasis == (byte)FilterBasis.Time)
                 {
                     ei.Details.Add(IccDictionary.FilterProgramDef_RemainingIntervalBetweenFlushes,
                         Utilities.GetFormattedTimeDuration(d.RemainingIntervalBetweenFlushes));
@@ -633,8 +634,8 @@ namespace ElreLio.Controllers
                 ei.ElementType = IccDictionary.MainLine;
                 fieldUnitId = d.FieldUnitId;
 
-                // Status 2 is shown as stopped, and every other value is shown as running.
-                if (d.Status == 2)
+                // The stop status is shown as stopped, and every other value is shown as running.
+                if (d.Status == (int)MainLine.MainLineStatuses.Stop)
                     ei.Details.Add(SytarexDictionary.Status, IccDictionary.MainLineStatus_Stop);
                 else
                     ei.Details.Add(SytarexDictionary.Status, IccDictionary.MainLineStatus_Run);

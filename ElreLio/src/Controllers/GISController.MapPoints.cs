@@ -91,9 +91,9 @@ namespace ElreLio.Controllers
                 }
 
                 // add element information and realtime data
-                var aux = GetRealTimeData(iccType, e, fu, true, defaultZoomMap, service);
-                if (aux != null) {
-                    list.Add(aux);
+                var mapEntry = GetRealTimeData(iccType, e, fu, true, defaultZoomMap, service);
+                if (mapEntry != null) {
+                    list.Add(mapEntry);
                 }
             }
 
@@ -242,8 +242,8 @@ namespace ElreLio.Controllers
                     // Change entries use the runtime-only shape, without name, position or zoom. A
                     // null result, returned for an element without coordinates, is still added to
                     // the list.
-                    var aux = GetRealTimeData((IccEntityType)iccElementType, element, fu);
-                    list.Add(aux);
+                    var mapEntry = GetRealTimeData((IccEntityType)iccElementType, element, fu);
+                    list.Add(mapEntry);
                 }
             }
 
@@ -535,7 +535,7 @@ namespace ElreLio.Controllers
             foreach (var pump in service.FertPumps)
             {
                 // let user edit/remove only if not in use
-                if (pump.FertFarmID == ff.Id && (pump.Status & 1) != 0)
+                if (pump.FertFarmID == ff.Id && (pump.Status & (int)FertPump.FertPumpStatuses.InUse) != 0)
                 {
                     model.InUse = true;
                 }
@@ -551,7 +551,6 @@ namespace ElreLio.Controllers
         /// with no user row, the entry stays 15.
         /// </summary>
         private async Task<Dictionary<IccEntityType, double>> GetDefaultZoom(int currentUserId) {
-            var aux = defaultZoomMap;
             if (defaultZoomMap != null && defaultZoomMap.ContainsKey(currentUserId) && lastUpdateDefaultZoomMapForUser.ContainsKey(currentUserId)) {
                 var lastUpdate = lastUpdateDefaultZoomMapForUser[currentUserId];
                 var span = DateTime.Now - lastUpdate;
@@ -559,7 +558,7 @@ namespace ElreLio.Controllers
                 // Math.Abs makes a timestamp that lies in the future, such as one left by a
                 // backward clock change, count as fresh only when it is within 30 seconds of now.
                 if (Math.Abs(span.TotalSeconds) < 30) {
-                    return aux[currentUserId];
+                    return defaultZoomMap[currentUserId];
                 }
             }
 

@@ -74,12 +74,12 @@ namespace ElreLio.Controllers
         {
             // Zero is returned when the meter cannot be loaded, so callers receive 0 as the field
             // unit id for a missing meter.
-            int unitId = 0;
+            int fieldUnitId = 0;
             MeterDI_SAL sal = new MeterDI_SAL();
             MeterDI meter = await sal.Get(id, true, true);
             if (meter == null)
             {
-                return unitId;
+                return fieldUnitId;
             }
 
             // The owner type selects the caption shown, and further down it decides whether
@@ -97,7 +97,7 @@ namespace ElreLio.Controllers
                 ei.ElementType = IccDictionary.Meter;
             }
 
-            unitId = meter.FieldUnitId;
+            fieldUnitId = meter.FieldUnitId;
             // A null status is treated as zero, so a meter with no status bits reports no comm or
             // hardware failure.
             int status = meter.StatusBits ?? 0;
@@ -142,7 +142,7 @@ namespace ElreLio.Controllers
                 // Volume uses its own decimal-place setting rather than the IO sample's, and is
                 // converted from cubic meters.
                 string str = Utilities.GetFormattedValue(UnitBL.Convert(Unit.Units.CubicMeter, (Unit.Units)unit.Id, meter.Accumulator),
-                    (int)meter.VolumeDecimalPlaces,
+                    meter.VolumeDecimalPlaces,
                     unitAbbr);
                 ei.Details.Add(IccDictionary.Accumulator, str);
             }
@@ -243,7 +243,7 @@ namespace ElreLio.Controllers
                   meter.IOModuleId,
                   sal.PhysicalConnectionPreview);
             }
-            return unitId;
+            return fieldUnitId;
         }
 
         /// <summary>
@@ -255,17 +255,17 @@ namespace ElreLio.Controllers
         private async Task<int> FillSensorInfo(int id, ElementInfo ei)
         {
             // Zero is returned when the sensor cannot be loaded, in the same way as for meters.
-            int unitId = 0;
+            int fieldUnitId = 0;
             SensorDI_SAL sal = new SensorDI_SAL();
             SensorDI sensor = await sal.Get(id, true, true);
             if (sensor == null)
             {
-                return unitId;
+                return fieldUnitId;
             }
 
             ei.ElementType = IccDictionary.Sensor;
 
-            unitId = sensor.FieldUnitId;
+            fieldUnitId = sensor.FieldUnitId;
 
             string unitAbbr = string.Empty;
 
@@ -313,7 +313,7 @@ namespace ElreLio.Controllers
                   sal.PhysicalConnectionPreview);
             }
 
-            return unitId;
+            return fieldUnitId;
         }
     }
 }

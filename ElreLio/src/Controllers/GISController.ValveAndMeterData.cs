@@ -399,22 +399,22 @@ namespace ElreLio.Controllers
 		{
 			var metDI_SAL = new MeterDI_SAL();
 
-			var MeterDI = await metDI_SAL.Get(id);
+			var meterDI = await metDI_SAL.Get(id);
 
 			int fieldUnitId = 0;
 
-			if (MeterDI != null)
+			if (meterDI != null)
 			{
-				fieldUnitId = MeterDI.FieldUnitId;
+				fieldUnitId = meterDI.FieldUnitId;
 
-				if (MeterDI.OwnerType == (byte)IccEntityType.MainLine
-					|| MeterDI.OwnerType == (byte)IccEntityType.VirtualMeter)
+				if (meterDI.OwnerType == (byte)IccEntityType.MainLine
+					|| meterDI.OwnerType == (byte)IccEntityType.VirtualMeter)
 				{
 					ei.ElementType = IccDictionary.UserView_Enum_VisualTypes_MainLine;
 
 					// A main-line meter is expected to have its owner in MainLinesLookup; a
 					// missing entry makes ml null and the next line throws.
-					var ml = metDI_SAL.MainLinesLookup.Where(l => l.Id == MeterDI.OwnerID).FirstOrDefault();
+					var ml = metDI_SAL.MainLinesLookup.Where(l => l.Id == meterDI.OwnerID).FirstOrDefault();
 					ei.Details.Add(IccDictionary.MainLine, ml.Name);
 
 					if (ml.Alarm > 0)
@@ -434,12 +434,12 @@ namespace ElreLio.Controllers
 
 					}
 				}
-				else if (MeterDI.OwnerType == (byte)IccEntityType.FertPump)
+				else if (meterDI.OwnerType == (byte)IccEntityType.FertPump)
 				{
 					ei.ElementType = IccDictionary.FertPump;
 
 					// As above, a fert pump missing from FertPumpsLookup throws on fertPump.Name.
-					var fertPump = metDI_SAL.FertPumpsLookup.Where(l => l.Id == MeterDI.OwnerID).FirstOrDefault();
+					var fertPump = metDI_SAL.FertPumpsLookup.Where(l => l.Id == meterDI.OwnerID).FirstOrDefault();
 					ei.Details.Add(IccDictionary.FertPump, fertPump.Name);
 
 					if (FertPumpBL.IsAlarm(fertPump.Status))
@@ -458,8 +458,8 @@ namespace ElreLio.Controllers
 
 				// Same guard as for valves: no physical-connection details without an IO module
 				// and a connection type.
-				if (MeterDI.IOModuleId > 0 && MeterDI.PhysicalConnectionType != null)
-					await FillPhysicalConnection(ei, MeterDI.IOModuleChannel, (IOPhysicalConnectionType)MeterDI.PhysicalConnectionType, MeterDI.IOModuleId, metDI_SAL.PhysicalConnectionPreview);
+				if (meterDI.IOModuleId > 0 && meterDI.PhysicalConnectionType != null)
+					await FillPhysicalConnection(ei, meterDI.IOModuleChannel, (IOPhysicalConnectionType)meterDI.PhysicalConnectionType, meterDI.IOModuleId, metDI_SAL.PhysicalConnectionPreview);
 			}
 
 			return fieldUnitId;

@@ -519,18 +519,18 @@ namespace ElreLio.Controllers
             
             if (downloadStage)
             {
-                string ssk = FieldUnitBL.DownloadStageCaption(ds);
-                if (!string.IsNullOrWhiteSpace(ssk))
+                string stageCaption = FieldUnitBL.DownloadStageCaption(ds);
+                if (!string.IsNullOrWhiteSpace(stageCaption))
                 {
-                    ei.Details.Add(IccDictionary.FieldUnitDef_DownloadToFieldUnit, ssk);
+                    ei.Details.Add(IccDictionary.FieldUnitDef_DownloadToFieldUnit, stageCaption);
                 }
             }
             else if (uploadStage)
             {
-                string ssk = FieldUnitBL.UploadStageCaption(us);
-                if (!string.IsNullOrWhiteSpace(ssk))
+                string stageCaption = FieldUnitBL.UploadStageCaption(us);
+                if (!string.IsNullOrWhiteSpace(stageCaption))
                 {
-                    ei.Details.Add(IccDictionary.FieldUnitDef_UploadFromFieldUnit, ssk);
+                    ei.Details.Add(IccDictionary.FieldUnitDef_UploadFromFieldUnit, stageCaption);
                 }
             }
             else if (fu.FullDownloadOrUploadRequire)
@@ -544,41 +544,41 @@ namespace ElreLio.Controllers
                 {
                     // The "#.00" format drops the leading zero and keeps two decimals, so 0.5
                     // shows as ".50" and 3.1 shows as "3.10".
-                    var ssk = string.Format("{0:#.00}", fu.ApplicationVersion);
-                    ei.Details.Add(IccDictionary.FieldUnitDef_ApplicationVersion, ssk);
+                    var detail = string.Format("{0:#.00}", fu.ApplicationVersion);
+                    ei.Details.Add(IccDictionary.FieldUnitDef_ApplicationVersion, detail);
                 }
 
                 if (fu.CDataVersion != null)
                 {
-                    var ssk = string.Format("{0:#.00}", fu.CDataVersion);
-                    ei.Details.Add(IccDictionary.FieldUnitDef_CDataVersion, ssk);
+                    var detail = string.Format("{0:#.00}", fu.CDataVersion);
+                    ei.Details.Add(IccDictionary.FieldUnitDef_CDataVersion, detail);
                 }
 
                 if (fu.SystemVersion != null)
                 {
-                    var ssk = string.Format("{0:#.00}", fu.SystemVersion);
-                    ei.Details.Add(IccDictionary.FieldUnitDef_SystemVersion, ssk);
+                    var detail = string.Format("{0:#.00}", fu.SystemVersion);
+                    ei.Details.Add(IccDictionary.FieldUnitDef_SystemVersion, detail);
                 }
 
 
                 if (fu.FieldUnitTime != null)
                 {
-                    var ssk = string.Format("{0}", fu.FieldUnitTime);
-                    ei.Details.Add(IccDictionary.FieldUnitDef_FieldUnitTime, ssk);
+                    var detail = string.Format("{0}", fu.FieldUnitTime);
+                    ei.Details.Add(IccDictionary.FieldUnitDef_FieldUnitTime, detail);
                 }                
 
                 if (fu.WeekNumber != null)
                 {
-                    var ssk = string.Format("{0}", fu.WeekNumber);
-                    ei.Details.Add(IccDictionary.FieldUnitDef_WeekNumber, ssk);
+                    var detail = string.Format("{0}", fu.WeekNumber);
+                    ei.Details.Add(IccDictionary.FieldUnitDef_WeekNumber, detail);
                 }
                  
                 if (fu.SampleTimeDateTime != null)
                 {
                     // The sample time is converted from UTC using the viewer's offset before it is
                     // displayed.
-                    var ssk = string.Format("{0}", SYTAREX.Common.Utilities.FromUTC(fu.SampleTimeDateTime, UtcOffset));
-                    ei.Details.Add(IccDictionary.FieldUnitDef_SampleTimeDateTime, ssk);
+                    var detail = string.Format("{0}", SYTAREX.Common.Utilities.FromUTC(fu.SampleTimeDateTime, UtcOffset));
+                    ei.Details.Add(IccDictionary.FieldUnitDef_SampleTimeDateTime, detail);
                 }
 
                 // Battery1Status is passed on as it is, and the voltage detail is only added when
@@ -594,11 +594,11 @@ namespace ElreLio.Controllers
             // *** Fallas ***
             if (fu.CommFailureSince != null)
             {
-                var ssk = fu.CommFailureSince ?? DateTime.MinValue;
+                var commFailureSince = fu.CommFailureSince ?? DateTime.MinValue;
                 // A failure date in the year 2000 or earlier is treated as unset, so the default
                 // minimum date never reaches the failure list.
-                if (ssk.Year > 2000) {
-                    ei.Failures.Add(IccDictionary.FieldUnitDef_Failure_CommFailureSince + " " + ssk.ToString());                    
+                if (commFailureSince.Year > 2000) {
+                    ei.Failures.Add(IccDictionary.FieldUnitDef_Failure_CommFailureSince + " " + commFailureSince.ToString());                    
                 }
             }
 

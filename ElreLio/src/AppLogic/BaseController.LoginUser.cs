@@ -69,14 +69,14 @@ namespace ElreLio.AppLogic
                     }
                     else
                     {
-                        string sLastName = user.User.FirstName;
+                        string displayName = user.User.FirstName;
 
                         if (!string.IsNullOrEmpty(user.User.LastName))
                         {
-                            sLastName += " " + user.User.LastName;
+                            displayName += " " + user.User.LastName;
                         }
 
-                        ViewBag.UserName = sLastName;
+                        ViewBag.UserName = displayName;
                     }
                 }
 

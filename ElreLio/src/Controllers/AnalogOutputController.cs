@@ -59,15 +59,15 @@ namespace ElreLio.Controllers
                         // NA adds no filter, and any flag not listed here is ignored. For example
                         // "1,3" maps NORMAL and WARNING_WITH_ALARM to the codes sent to the
                         // service, not the flag values themselves.
-                        case (int)0:
+                        case 0:
                             break;
-                        case (int)1:
+                        case 1:
                             filters.Add(1);
                             break;
-                        case (int)3:
+                        case 3:
                             filters.Add(3);
                             break;
-                        case (int)4:
+                        case 4:
                             filters.Add(4);
                             break;
                     }

@@ -79,7 +79,7 @@ namespace ElreLio.Controllers
             //get all digital inputs for project in a list
             var sal = new DigitalInputSAL() { SpecialUserId = UserId };
             List<DigitalInputLookupData> digitalInputs = null;
-            var statusFilter = new List<int>() { (int)1 };
+            var statusFilter = new List<int>() { 1 };
 
             // A positive domainId takes precedence; otherwise the field unit id is used, including
             // the default 0.

@@ -36,23 +36,23 @@ namespace ElreLio.Controllers
                 int sInt = 0;
                 if (int.TryParse(s, out sInt) && sInt > 0)
                 {
-                    if (sInt == (int)1)
+                    if (sInt == 1)
                     {
                         //Do nothing. Fault status is not available in FilterProgram.
                     }
-                    else if (sInt == (int)2)
+                    else if (sInt == 2)
                     {
                         intStatus.Add((int)FilterProgramBL.FilterId.Flushing);
                     }
-                    else if (sInt == (int)4)
+                    else if (sInt == 4)
                     {
                         intStatus.Add((int)FilterProgramBL.FilterId.ProgramOpen);
                     }
-                    else if (sInt == (int)8)
+                    else if (sInt == 8)
                     {
                         intStatus.Add((int)FilterProgramBL.FilterId.ManualOpen);
                     }
-                    else if (sInt == (int)16)
+                    else if (sInt == 16)
                     {
                         intStatus.Add((int)FilterProgramBL.FilterId.Close);
                     }

@@ -78,7 +78,7 @@ namespace ElreLio.Controllers
         {
             DummyFlagSAL serviceDummy = new DummyFlagSAL() { SpecialUserId = UserId };
 
-            var iccStatusNormal = new List<int>() { (int)1 };
+            var iccStatusNormal = new List<int>() { 1 };
             Task<List<DummyFlag>> task;
             if (domainId > 0)
             {

@@ -86,7 +86,7 @@ namespace ElreLio.Controllers
             };
 
             Task<List<LogicFlag>> task = null;
-            var statuses = new List<int>() { (int)1 };
+            var statuses = new List<int>() { 1 };
             if (domainId > 0)
             {
                 task = sal.GetByDomain(domainId, true, 0, filters, statuses);

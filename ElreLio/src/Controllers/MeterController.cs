@@ -85,7 +85,7 @@ namespace ElreLio.Controllers
             var sal = new MeterDI_SAL() { SpecialUserId = UserId };
 
             Task<List<MeterLookupData>> task = null;
-            var statuses = new List<int>() { (int)1 };
+            var statuses = new List<int>() { 1 };
             if (domainId > 0)
             {
                 task = sal.GetMeterLookupInDomain(domainId, filters, statuses);

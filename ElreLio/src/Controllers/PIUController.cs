@@ -58,11 +58,11 @@ namespace ElreLio.Controllers
                 {
                     if (value == 1)
                     {
-                        filters.Add((int)2); //2
+                        filters.Add(2); //2
                     }
                     else if (value == 2)
                     {
-                        filters.Add((int)3); //3
+                        filters.Add(3); //3
                     }
                 }
             }
@@ -87,7 +87,7 @@ namespace ElreLio.Controllers
             List<PIU> pius = null;
             Task<List<PIU>> piuTask = null;
 
-            var iccStatusNormal = new List<int>() { (int)1 };
+            var iccStatusNormal = new List<int>() { 1 };
             if (domainId > 0)
             {
                 // A domain id above zero takes precedence; fieldUnitId is used only when no domain
@@ -196,7 +196,7 @@ namespace ElreLio.Controllers
                         ModuleTypeId = pic.IOModuleTypeId,
                         OwnerId = pic.PIUId,
                         Status = pic.Status.GetValueOrDefault(),
-                        HWStatus = (pic.SecondaryInternalNumber > 0) ? pic.SecondaryStatus.GetValueOrDefault() : (int)0,
+                        HWStatus = (pic.SecondaryInternalNumber > 0) ? pic.SecondaryStatus.GetValueOrDefault() : 0,
                         LastSample = pic.LastSample,
                         LastUpdate = pic.LastUpdate,
                         PendingRequest = pic.PendingRequest,

@@ -53,7 +53,7 @@ namespace ElreLio.Controllers
 
             // Only stations whose data quality is OK are loaded; the filters list is always empty
             // here.
-            var statusFilter = new List<int>() { (int)1 };
+            var statusFilter = new List<int>() { 1 };
 
             var deff = sal.GetWeatherStations(true, filters, statusFilter);
             await deff;

@@ -83,7 +83,7 @@ namespace ElreLio.Models
             // An abnormal hardware status raises the alarm regardless of status bits; otherwise
             // any status bit above the lowest two counts as an alarm. For example, a status of 3
             // gives no alarm, while 4 does.
-            if (di.HWStatus != (int)0)
+            if (di.HWStatus != 0)
                 IsAlarm = true;
             else if ((di.Status & 0xFFFFFFFC) != 0)
                 IsAlarm=true;

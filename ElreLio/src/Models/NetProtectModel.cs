@@ -127,14 +127,14 @@ namespace ElreLio.Models
 
 			// A nonzero value in any of these status bits counts as an alarm. Warning and comm
 			// bits are checked separately, so one status can raise several flags.
-			bool isAlarm = (((np.Status & (int) 32) > 0) ||
-							((np.Status & (int) 128) > 0) ||
-							((np.Status & (int) 2) > 0) ||
-							((np.Status & (int) 8) > 0) ||
-							((np.Status & (int) 8192) > 0) ||
-							((np.Status & (int) 32768) > 0) ||
-							((np.Status & (int) 512) > 0) ||
-							((np.Status & (int) 2048) > 0));
+			bool isAlarm = (((np.Status & 32) > 0) ||
+							((np.Status & 128) > 0) ||
+							((np.Status & 2) > 0) ||
+							((np.Status & 8) > 0) ||
+							((np.Status & 8192) > 0) ||
+							((np.Status & 32768) > 0) ||
+							((np.Status & 512) > 0) ||
+							((np.Status & 2048) > 0));
 
 			return isAlarm;
 		}
@@ -150,14 +150,14 @@ namespace ElreLio.Models
 			if (np == null)
 				return false;
 
-			return ((((np.Status & (int) 16) > 0) ||
-					((np.Status & (int) 64) > 0) ||
-					((np.Status & (int) 1) > 0) ||
-					((np.Status & (int) 4) > 0) ||
-					((np.Status & (int) 4096) > 0) ||
-					((np.Status & (int) 16384) > 0) ||
-					((np.Status & (int) 256) > 0) ||
-					((np.Status & (int) 1024) > 0)));
+			return ((((np.Status & 16) > 0) ||
+					((np.Status & 64) > 0) ||
+					((np.Status & 1) > 0) ||
+					((np.Status & 4) > 0) ||
+					((np.Status & 4096) > 0) ||
+					((np.Status & 16384) > 0) ||
+					((np.Status & 256) > 0) ||
+					((np.Status & 1024) > 0)));
 
 		}
 

@@ -823,10 +823,10 @@ namespace ElreLio
 
         private AccessType GetAccessType(DigitalOutputLookupData v)
         {
-            var permissions = (int)UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, SYTAREX.Domain.Role.Authorities.IODefAccess, v.FieldUnitId, v.OwnerId, v.OwnerType, IccEntityType.DigitalOutput, v.Id);
+            var permissions = UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, SYTAREX.Domain.Role.Authorities.IODefAccess, v.FieldUnitId, v.OwnerId, v.OwnerType, IccEntityType.DigitalOutput, v.Id);
 
-            var permissions1 = (int)UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, SYTAREX.Domain.Role.Authorities.IODefAccess, v.FieldUnitId, v.OwnerId, v.OwnerType, IccEntityType.DigitalOutput, v.Id);
-            var permissions2 = (int)UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, SYTAREX.Domain.Role.Authorities.IODefAccess, v.FieldUnitId, v.OwnerId, v.OwnerType, IccEntityType.DigitalOutput, v.Id);
+            var permissions1 = UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, SYTAREX.Domain.Role.Authorities.IODefAccess, v.FieldUnitId, v.OwnerId, v.OwnerType, IccEntityType.DigitalOutput, v.Id);
+            var permissions2 = UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, SYTAREX.Domain.Role.Authorities.IODefAccess, v.FieldUnitId, v.OwnerId, v.OwnerType, IccEntityType.DigitalOutput, v.Id);
             if (permissions < permissions1)
                 permissions = permissions1;
             if (permissions < permissions2)
@@ -845,7 +845,7 @@ namespace ElreLio
 
         private AccessType GetAccessType(MeterLookupData m)
         {
-            var permissions = (int)UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, SYTAREX.Domain.Role.Authorities.IODefAccess, m.FieldUnitId, m.OwnerId, m.OwnerType, IccEntityType.MeterDI, m.Id);
+            var permissions = UserBL.GetUserAuthority(CurrentUser.User, userRolesDic, userDomainsDic, SYTAREX.Domain.Role.Authorities.IODefAccess, m.FieldUnitId, m.OwnerId, m.OwnerType, IccEntityType.MeterDI, m.Id);
 
             if (permissions >= (int)AccessType.EditAll)
                 return AccessType.EditAll;

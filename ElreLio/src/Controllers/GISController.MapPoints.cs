@@ -237,12 +237,12 @@ namespace ElreLio.Controllers
             {
                 foreach (var element in dict[iccElementType])
                 {
-                    var fu = GetFieldUnit((IccEntityType)iccElementType, element as IValidatedModel, mapFieldUnits);
+                    var fu = GetFieldUnit(iccElementType, element as IValidatedModel, mapFieldUnits);
 
                     // Change entries use the runtime-only shape, without name, position or zoom. A
                     // null result, returned for an element without coordinates, is still added to
                     // the list.
-                    var mapEntry = GetRealTimeData((IccEntityType)iccElementType, element, fu);
+                    var mapEntry = GetRealTimeData(iccElementType, element, fu);
                     list.Add(mapEntry);
                 }
             }

@@ -298,7 +298,7 @@ namespace ElreLio.Models
 
                 // Example: IrrigationDays = 0b10 (bit 1, Monday) with Monday first sets daySet[0]
                 // to true and leaves all other natural days false.
-                if ((dayInterval & (1 << (int)x)) != 0)
+                if ((dayInterval & (1 << x)) != 0)
                 {
                     daySet[i] = true;
                 }
@@ -324,7 +324,7 @@ namespace ElreLio.Models
                         }
                     }
                 }
-                if ((dayInterval & (1 << (int)x)) != 0)
+                if ((dayInterval & (1 << x)) != 0)
                 {
                     daySet[i + 7] = true;
                 }
@@ -1034,9 +1034,9 @@ namespace ElreLio.Models
                     {
                         // A MeterID of 0 or less means the pump has no meter, so it is not
                         // collected.
-                        if (fp.MeterID > 0 && !fertMeters.ContainsKey((int)fp.MeterID))
+                        if (fp.MeterID > 0 && !fertMeters.ContainsKey(fp.MeterID))
                         {
-                            fertMeters.Add((int)fp.MeterID, null);
+                            fertMeters.Add(fp.MeterID, null);
                         }
                     }
                 }
@@ -1055,9 +1055,9 @@ namespace ElreLio.Models
                         if (FertPumpBL.IsAlarm(fp.Status))
                             fpAlarmCnt++;
                         MeterLookupData md = null;
-                        if (fp.MeterID > 0 && fertMeters.ContainsKey((int)fp.MeterID))
+                        if (fp.MeterID > 0 && fertMeters.ContainsKey(fp.MeterID))
                         {
-                            md = fertMeters[(int)fp.MeterID];
+                            md = fertMeters[fp.MeterID];
                         }
                         FertPumpModel fpModel = new FertPumpModel(fp, FieldUnit, utcOffset);
                         ElementLinkModel eFP = fpModel.GetEntityLink();
@@ -1978,7 +1978,7 @@ namespace ElreLio.Models
                 else
                 {
                     Unit literUnit = CacheData.Cache.GetUnit(41);
-                    Unit meterUnit = CacheData.Cache.GetUnit((int)(meter.PulseUnit.GetValueOrDefault()));
+                    Unit meterUnit = CacheData.Cache.GetUnit(meter.PulseUnit.GetValueOrDefault());
                     Unit waterQuantityUnit = CacheData.Cache.GetUnit(meter.VolumeUnit);
 
                     // Liters are converted to the meter's pulse unit, and the result must fit in

@@ -123,7 +123,7 @@ namespace ElreLio.Models
         public MeterModel(MeterLookupData meter, FieldUnit fu, int utcOffset)
         {
             FieldUnit = fu;
-            ownerType = (IccEntityType)meter.OwnerType;
+            ownerType = meter.OwnerType;
             ownerId = meter.OwnerId;
             filedUnitID = meter.FieldUnitId;
 
@@ -588,7 +588,7 @@ namespace ElreLio.Models
         private string GetFailureStr(MeterDI meter)
         {
             int prgStatus = meter.ProgramStatus;
-            byte ownType = (byte)meter.OwnerType;
+            byte ownType = meter.OwnerType;
             int ownerStatus = meter.OwnerStatus;
 
             return MeterBL.GetFaultsText(meter.StatusBits.GetValueOrDefault(), meter.OwnerType,

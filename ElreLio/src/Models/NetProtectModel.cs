@@ -170,7 +170,7 @@ namespace ElreLio.Models
 		{
 			if (np == null)
 				return false;
-			if (((np.Status & (int)0x20000) > 0) || ((np.Status & (int)0x10000) > 0))
+			if (((np.Status & 0x20000) > 0) || ((np.Status & 0x10000) > 0))
 				return true;
 			return false;
 
@@ -231,11 +231,11 @@ namespace ElreLio.Models
 			// The server comm bit is reported with the alarm comm text and the network comm bit
 			// with the warning text. Both still come after the alarm check and before the warning
 			// check.
-			if ((np.Status & (int)0x20000) != 0) {
+			if ((np.Status & 0x20000) != 0) {
 				return IccDictionary.NetProtectStatus_Alarm_CommFailure;
 			}
 
-			if ((np.Status & (int)0x10000) != 0) {
+			if ((np.Status & 0x10000) != 0) {
 				return IccDictionary.NetProtectStatus_Warning_CommFailure;
 			}
 

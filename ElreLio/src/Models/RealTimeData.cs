@@ -541,27 +541,27 @@ namespace ElreLio.Models
             {
                 case IccEntityType.AnalogInput:
                     AI ai = typeEntities[id] as AI;
-                    UpdateAnalogInputFromServer((AI)ai, property, value, timeStamp);
+                    UpdateAnalogInputFromServer(ai, property, value, timeStamp);
                     break;
                 case IccEntityType.AnalogOutput:
                     AO ao = typeEntities[id] as AO;
-                    UpdateAnalogOutputFromServer((AO)ao, property, value, timeStamp);
+                    UpdateAnalogOutputFromServer(ao, property, value, timeStamp);
                     break;
                 case IccEntityType.DigitalInput:
                     DI di = typeEntities[id] as DI;
-                    UpdateDigitalInputFromServer((DI)di, property, value, timeStamp);
+                    UpdateDigitalInputFromServer(di, property, value, timeStamp);
                     break;
                 case IccEntityType.DigitalOutput:
                     DOValve dov = typeEntities[id] as DOValve;
-                    UpdateDigitalOutputFromServer((DOValve)dov, property, value, timeStamp);
+                    UpdateDigitalOutputFromServer(dov, property, value, timeStamp);
                     break;
                 case IccEntityType.MeterDI:
                     MeterDI mi = typeEntities[id] as MeterDI;
-                    UpdateMeterFromServer((SYTAREX.Domain.MeterDI)mi, property, value, timeStamp);
+                    UpdateMeterFromServer(mi, property, value, timeStamp);
                     break;
                 case IccEntityType.SensorDI:
                     SensorDI si = typeEntities[id] as SensorDI;
-                    UpdateSensorFromServer((SYTAREX.Domain.SensorDI)si, property, value, timeStamp);
+                    UpdateSensorFromServer(si, property, value, timeStamp);
                     break;
                 case IccEntityType.VirtualMeter:
                     VirtualMeter vm = typeEntities[id] as VirtualMeter;
@@ -648,7 +648,7 @@ namespace ElreLio.Models
             {
                 foreach (var entity in entities)
                 {
-                    int id = ((T)entity).GetId();
+                    int id = entity.GetId();
 
                     ids.Add(id);
 

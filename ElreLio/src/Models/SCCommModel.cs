@@ -83,7 +83,7 @@ namespace ElreLio.Models
 		}
 		private string GetStatusText(IOModuleLookupData module)
 		{
-			return SCCommBL.GetAlarmStatusText((int)module.Status, false);
+			return SCCommBL.GetAlarmStatusText(module.Status, false);
 		}
 
 		#endregion

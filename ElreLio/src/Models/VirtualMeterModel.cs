@@ -73,7 +73,7 @@ namespace ElreLio.Models
             Latitude = meter.Latitude;
             this.OwnerElement = new ElementLinkModel();
 
-            this.FlowUnit = (int)meter.FlowUnit;
+            this.FlowUnit = meter.FlowUnit;
             this.VolumeUnit = meter.VolumeUnit;
             this.PulseUnit = meter.PulseUnit;
             this.FlowDecimalPlaces = meter.DecimalPlaces;

@@ -345,9 +345,7 @@ namespace ElreLio.Controllers
                 fu = mapFieldUnits[v.FieldUnitId];
             else
                 fu = await ElreLioUtils.GetFieldUnit(v.FieldUnitId);
-            var model = new DigitalOutputModel(v, fu, this.UtcOffset);
-
-            return model;
+            return new DigitalOutputModel(v, fu, this.UtcOffset);
         }
 
         private async Task<DigitalOutputModel> GetModel(int id)

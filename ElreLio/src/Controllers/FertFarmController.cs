@@ -116,8 +116,7 @@ namespace ElreLio.Controllers
                            text = ff.StatusText,
                        };
 
-            var cc = Json(data);
-            return cc;
+            return Json(data);
         }
 
         public virtual async Task<ActionResult> Filter()

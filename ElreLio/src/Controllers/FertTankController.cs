@@ -186,9 +186,7 @@ namespace ElreLio.Controllers
             else
                 fieldUnit = await ElreLioUtils.GetFieldUnit(ft.FieldUnitId);
 
-            var ret = new FertTankModel(ft, fieldUnit, ProjectBL.GetProject(), UtcOffset) { User = CurrentUser };
-
-            return ret;
+            return new FertTankModel(ft, fieldUnit, ProjectBL.GetProject(), UtcOffset) { User = CurrentUser };
         }
 
         [HttpPost]

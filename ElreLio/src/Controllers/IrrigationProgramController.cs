@@ -320,9 +320,7 @@ namespace ElreLio.Controllers
 
             var icc = new TrackableEntities.Client.ChangeTrackingCollection<IrrigationProgram>(ip);
 
-            var model = await GetModel(ip, service, CurrentUser, UtcOffset);
-
-            return model;
+            return await GetModel(ip, service, CurrentUser, UtcOffset);
         }
 
         internal static async Task<IrrigationProgramModel> GetModel(IrrigationProgram p, IrrigationProgram_SAL service, UserModel user, int utcOffset, bool onlyPreviewData = false, Dictionary<int, FieldUnit> mapFieldUnits = null)

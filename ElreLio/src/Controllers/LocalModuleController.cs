@@ -188,8 +188,7 @@ namespace ElreLio.Controllers
                 Status = lm.Status.GetValueOrDefault()
             };
 
-            var model = await GetModel(module, service);
-            return model;
+            return await GetModel(module, service);
         }
 
         internal async Task<LocalModuleModel> GetModel(IOModuleLookupData module, LocalModuleSAL service, List<DI> dis = null, List<MeterDI> meters = null,

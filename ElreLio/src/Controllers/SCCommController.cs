@@ -198,8 +198,7 @@ namespace ElreLio.Controllers
                 Status = lm.Status.GetValueOrDefault()
             };
 
-            var model = await GetModel(module, service);
-            return model;
+            return await GetModel(module, service);
         }
 
         internal async Task<SCCommModel> GetModel(IOModuleLookupData module, SCCommSAL service, List<DI> dis = null, List<MeterDI> meters = null,

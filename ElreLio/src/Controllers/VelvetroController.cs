@@ -169,9 +169,7 @@ namespace ElreLio.Controllers
             if (scorpio == null) return null;
 
             // Build model
-            var iomodel = await GetModel(scorpio, service, null, null, null, null, null, null);
-
-            return iomodel;
+            return await GetModel(scorpio, service, null, null, null, null, null, null);
         }
 
         /// <summary>

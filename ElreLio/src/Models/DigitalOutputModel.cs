@@ -283,8 +283,7 @@ namespace ElreLio.Models
 
         private int GetWaterTime(ValveAccumulation valveAccumulation)
         {
-            var waterTime = valveAccumulation == null ? 0 : valveAccumulation.WaterTime;
-            return waterTime;
+            return valveAccumulation == null ? 0 : valveAccumulation.WaterTime;
         }
 
         public string WaterTimeStr { get { return SYTAREX.Common.Utilities.GetFormattedTimeDuration(WaterTime); } }

@@ -130,8 +130,7 @@ namespace ElreLio.Models
         {
             get
             {
-                var str = ElreLioUtils.AddFaults(string.Empty, FieldUnitBL.GetFaults(FieldUnit));
-                return str;
+                return ElreLioUtils.AddFaults(string.Empty, FieldUnitBL.GetFaults(FieldUnit));
             }
         }
 

@@ -387,15 +387,13 @@ namespace ElreLio.Models
         {
             if (v == null)
                 return false;
-            bool op = !DigitalOutputBL.IsProgramOpen(v.StatusBits) && DigitalOutputBL.IsManualOpen(v.StatusBits);
-            return op;
+            return !DigitalOutputBL.IsProgramOpen(v.StatusBits) && DigitalOutputBL.IsManualOpen(v.StatusBits);
         }
         private bool GetHasManualOpen(DigitalOutputLookupData v)
         {
             if (v == null)
                 return false;
-            bool op = DigitalOutputBL.IsManualOpen(((ChannelBaseLookupData)v).Status);
-            return op;
+            return DigitalOutputBL.IsManualOpen(((ChannelBaseLookupData)v).Status);
         }
         public bool HasProgramOpen
         {
@@ -406,15 +404,13 @@ namespace ElreLio.Models
         {
             if (v == null)
                 return false;
-            bool op = DigitalOutputBL.IsProgramOpen(v.StatusBits.GetValueOrDefault());
-            return op;
+            return DigitalOutputBL.IsProgramOpen(v.StatusBits.GetValueOrDefault());
         }
         private bool GetHasProgramOpen(DigitalOutputLookupData v)
         {
             if (v == null)
                 return false;
-            bool op = DigitalOutputBL.IsProgramOpen(((ChannelBaseLookupData)v).Status);
-            return op;
+            return DigitalOutputBL.IsProgramOpen(((ChannelBaseLookupData)v).Status);
         }
 
         private int? authority;

@@ -269,8 +269,7 @@ namespace ElreLio.Models
         {
             get
             {
-                var str = ElreLioUtils.AddFaults(string.Empty, FieldUnitBL.GetFaults(FieldUnit));
-                return str;
+                return ElreLioUtils.AddFaults(string.Empty, FieldUnitBL.GetFaults(FieldUnit));
             }
         }
         public string StatusText
@@ -357,8 +356,7 @@ namespace ElreLio.Models
 
         public ElementLinkModel GetEntityLink()
         {
-            var link = new ElementLinkModel(Id, Name, Desc, StatusText, StatusImage, IccEntityType.Scorpio, Latitude, Longitude);
-            return link;
+            return new ElementLinkModel(Id, Name, Desc, StatusText, StatusImage, IccEntityType.Scorpio, Latitude, Longitude);
         }
 
         public string BaseClass

@@ -110,16 +110,14 @@ namespace ElreLio.Models
         {
             get
             {
-                string failure = string.Empty;
-                return failure;
+                return string.Empty;
             }
         }
         public string CommFailureStr
         {
             get
             {
-                string failure = string.Empty;
-                return failure;
+                return string.Empty;
             }
         }
 

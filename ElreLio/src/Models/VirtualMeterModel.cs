@@ -309,8 +309,7 @@ namespace ElreLio.Models
             if (this.VolumeUnit != 0)
             {
                 acc = UnitBL.Convert(await AppLogic.ElreLioUtils.GetUnit((int)SYTAREX.Domain.Unit.Units.Gallon), await AppLogic.ElreLioUtils.GetUnit(this.VolumeUnit), acc);
-                string res = string.Format("{0:F" + this.VolumeDecimalPlaces.ToString() + "}", acc);
-                return res;
+                return string.Format("{0:F" + this.VolumeDecimalPlaces.ToString() + "}", acc);
             }
             else
                 return acc.ToString();

@@ -86,9 +86,7 @@ namespace ElreLio.Controllers
 			service.SpecialUserId = UserId;
 			List<SensorLookupData> calcvAis = null;
 			var sensorTypes = new List<int>() { 1 };
-			var task = service.GetCalcValuesLookup(IccEntityType.CalcValueAnalog, filters, sensorTypes);
-			await task;
-			calcvAis = task.Result;
+			calcvAis = await service.GetCalcValuesLookup(IccEntityType.CalcValueAnalog, filters, sensorTypes);
 
 			var calcvs = new List<CalcValueAnalogModel>();
 			foreach (var calcv in calcvAis)

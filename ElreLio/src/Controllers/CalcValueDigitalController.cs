@@ -80,9 +80,7 @@ namespace ElreLio.Controllers
 			var service = new CalcValueSAL();
 			service.SpecialUserId = UserId;
 			var sensorTypes = new List<int>() { 1 };
-			var task = service.GetCalcValuesLookup(IccEntityType.CalcValueDigital, filters, sensorTypes);
-			await task;
-			var calcvDis = task.Result;
+			var calcvDis = await service.GetCalcValuesLookup(IccEntityType.CalcValueDigital, filters, sensorTypes);
 
 			List<CalcValueDigitalModel> calcvs = new List<CalcValueDigitalModel>();
 			foreach (var calcv in calcvDis)

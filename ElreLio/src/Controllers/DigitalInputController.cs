@@ -85,15 +85,11 @@ namespace ElreLio.Controllers
             // the default 0.
             if (domainId > 0)
             {
-                var deff = sal.GetDIsLookupInDomainAsync(domainId, filters, statusFilter);
-                await deff;
-                digitalInputs = deff.Result;
+                digitalInputs = await sal.GetDIsLookupInDomainAsync(domainId, filters, statusFilter);
             }
             else
             {
-                var deff = sal.GetDIsLookupInFieldUnitAsync(fieldUnitId, filters, statusFilter);
-                await deff;
-                digitalInputs = deff.Result;
+                digitalInputs = await sal.GetDIsLookupInFieldUnitAsync(fieldUnitId, filters, statusFilter);
             }
 
             // Field units are fetched once for all distinct ids and indexed by id; each input's

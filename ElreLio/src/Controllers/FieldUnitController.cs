@@ -93,9 +93,7 @@ namespace ElreLio.Controllers
 			// loaded.
 			if (domainId > 0)
             {
-                var task = service.GetByDomain(domainId, true, true, IccEntityType.None, filters, streamtypes);
-                await task;
-                mylist = task.Result;
+                mylist = await service.GetByDomain(domainId, true, true, IccEntityType.None, filters, streamtypes);
 			}
 			else if (fieldUnitId > 0)
 			{
@@ -105,9 +103,7 @@ namespace ElreLio.Controllers
 			}
             else
             {
-				var task = service.GetAll(true, true, true, IccEntityType.None, filters, streamtypes);
-				await task;
-				mylist = task.Result;
+				mylist = await service.GetAll(true, true, true, IccEntityType.None, filters, streamtypes);
 			}
 
 			var fieldUnits = new List<FieldUnitModel>();

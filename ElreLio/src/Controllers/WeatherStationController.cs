@@ -55,9 +55,7 @@ namespace ElreLio.Controllers
             // here.
             var statusFilter = new List<int>() { 1 };
 
-            var deff = sal.GetWeatherStations(true, filters, statusFilter);
-            await deff;
-            weatherStations = deff.Result;
+            weatherStations = await sal.GetWeatherStations(true, filters, statusFilter);
 
             var lwsm = new List<WeatherStationModel>();
             foreach (var ws in weatherStations)

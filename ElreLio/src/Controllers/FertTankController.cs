@@ -32,12 +32,12 @@ namespace ElreLio.Controllers
             if (!success) return UserNotAuthenticate();
             var filter = new List<int>();
             string[] statsStr = status.Split(',');
-            foreach (var gsS in statsStr)
+            foreach (var statusEntry in statsStr)
             {
-                int gsI;
-                if (int.TryParse(gsS, out gsI) && gsI > 0)
-                    if (gsI == 1)
-                        filter.Add(gsI);
+                int statusCode;
+                if (int.TryParse(statusEntry, out statusCode) && statusCode > 0)
+                    if (statusCode == 1)
+                        filter.Add(statusCode);
             }
 
             Task<List<FertTankModel>> taskLoadFertTanks = LoadFertTanks(UserId, fieldUnitId, domainId, filter);

@@ -674,10 +674,10 @@ namespace ElreLio.Controllers
                     return GetErrorResult(IccDictionary.InvalidValue);
 
                 case "group-stop-time":
-                    int groupstt;
-                    if (Int32.TryParse(fieldVal, out groupstt) && groupstt >= 0 && groupstt <= 86399)
+                    int groupStopTime;
+                    if (Int32.TryParse(fieldVal, out groupStopTime) && groupStopTime >= 0 && groupStopTime <= 86399)
                     {
-                        ip.IrrigationGroup.StopTime = groupstt;
+                        ip.IrrigationGroup.StopTime = groupStopTime;
                         ip = await service.Save(ip);
                         if (ip != null && ip.IrrigationGroup != null)
                         {
@@ -687,10 +687,10 @@ namespace ElreLio.Controllers
                     return GetErrorResult(IccDictionary.InvalidValue);
 
                 case "stop-time":
-                    int stst;
-                    if (Int32.TryParse(fieldVal, out stst) && stst >= 0 && stst <= 86399)
+                    int stopTime;
+                    if (Int32.TryParse(fieldVal, out stopTime) && stopTime >= 0 && stopTime <= 86399)
                     {
-                        ip.ProgramStopTime = stst;
+                        ip.ProgramStopTime = stopTime;
                         ip = await service.Save(ip);
                         if (ip != null && ip.IrrigationGroup != null)
                         {
@@ -700,10 +700,10 @@ namespace ElreLio.Controllers
                     return GetErrorResult(IccDictionary.InvalidValue);
 
                 case "next-start-time": // IrrigationGroup
-                    int fvs;
-                    if (Int32.TryParse(fieldVal, out fvs) && fvs >= 0 && fvs <= 86399)
+                    int nextStartSeconds;
+                    if (Int32.TryParse(fieldVal, out nextStartSeconds) && nextStartSeconds >= 0 && nextStartSeconds <= 86399)
                     {
-                        ip.IrrigationGroup.NextStartTime = DateTime.Today.AddSeconds(fvs);
+                        ip.IrrigationGroup.NextStartTime = DateTime.Today.AddSeconds(nextStartSeconds);
                         ip = await service.Save(ip);
                         if (ip != null && ip.IrrigationGroup != null)
                         {

@@ -57,7 +57,7 @@ namespace ElreLio.Controllers
 
             weatherStations = await sal.GetWeatherStations(true, filters, statusFilter);
 
-            var lwsm = new List<WeatherStationModel>();
+            var models = new List<WeatherStationModel>();
             foreach (var ws in weatherStations)
             {
                 // Preview mode: GetModel still queries all three ET lists per station but leaves
@@ -65,10 +65,10 @@ namespace ElreLio.Controllers
                 var m = await GetModel(ws, true);
                 m.Project = ProjectBL.GetProject();
                 m.User = CurrentUser;
-                lwsm.Add(m);
+                models.Add(m);
             }
 
-            return lwsm;
+            return models;
         }
 
         public virtual async Task<ActionResult> GetAllWeatherStations()

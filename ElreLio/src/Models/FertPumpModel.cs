@@ -127,14 +127,14 @@ namespace ElreLio.Models
             {
                 if (PauseStatus == FertPumpBL.PauseStates.Pause)
                 {
-                    DateTime pas;
-                    pas = PauseUntil ?? DateTime.MinValue;
-                    if (pas.Year < 2010)
+                    DateTime pauseUntil;
+                    pauseUntil = PauseUntil ?? DateTime.MinValue;
+                    if (pauseUntil.Year < 2010)
                         return IccDictionary.FertPump_PauseFertilizing;
                     else
                     {
-                        pas = Utilities.FromUTC(pas, utcOffset).Value;
-                        return IccDictionary.FertPump_PauseFertilizing + " " + pas.ToShortDateString() + " " + pas.ToShortTimeString();
+                        pauseUntil = Utilities.FromUTC(pauseUntil, utcOffset).Value;
+                        return IccDictionary.FertPump_PauseFertilizing + " " + pauseUntil.ToShortDateString() + " " + pauseUntil.ToShortTimeString();
                     }
                 }
                 return string.Empty;

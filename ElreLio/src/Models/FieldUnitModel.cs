@@ -228,12 +228,12 @@ namespace ElreLio.Models
             if (fu.CommFailureSince.HasValue)
             {
                 if (!String.IsNullOrEmpty(status)) status += Environment.NewLine;
-                var cfs = fu.CommFailureSince ?? DateTime.MinValue;
+                var commFailureSince = fu.CommFailureSince ?? DateTime.MinValue;
 
-                if (cfs.Year > 2000)
+                if (commFailureSince.Year > 2000)
                 {
                     status += IccDictionary.FieldUnitDef_Failure_CommFailureSince + " "
-                            + Utilities.GetFormattedDateTime(cfs, utcOffset);
+                            + Utilities.GetFormattedDateTime(commFailureSince, utcOffset);
                 }
                 else
                 {

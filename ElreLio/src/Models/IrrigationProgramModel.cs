@@ -2103,32 +2103,32 @@ namespace ElreLio.Models
                     isWaitForRelease = false;
                 }
 
-                string isw = "ip";
+                string statusCode = "ip";
                 if (isWatering)
                 {
-                    isw += "_o";
+                    statusCode += "_o";
                 }
                 else
                 {
-                    isw += "_c";
+                    statusCode += "_c";
                 }
                 if (hasAlarm)
                 {
-                    isw += "_a";
+                    statusCode += "_a";
                 }
                 if (isWaitForRelease)
                 {
-                    isw += "_wr";
+                    statusCode += "_wr";
                 }
                 else if (isInStop)
                 {
-                    isw += "_w";
+                    statusCode += "_w";
                 }
                 if (FieldUnitBL.HasMajorIssue(FieldUnit))
                 {
-                    isw += "_p";
+                    statusCode += "_p";
                 }
-                return isw; 
+                return statusCode; 
             }
         }
 

@@ -2060,11 +2060,11 @@ namespace ElreLio.api
 
             // Converts local seconds of day to UTC seconds of day using today's offset. The result
             // wraps within the day: for example, 3600 local at UTC+2 gives 82800.
-            DateTime nextSca = DateTime.Today.ToUniversalTime();
+            DateTime dateTime = DateTime.Today.ToUniversalTime();
 
-            nextSca = nextSca.AddSeconds(time.Value);
+            dateTime = dateTime.AddSeconds(time.Value);
 
-            return (nextSca.Hour * 3600) + (nextSca.Minute * 60) + nextSca.Second;
+            return (dateTime.Hour * 3600) + (dateTime.Minute * 60) + dateTime.Second;
 
         }
 
@@ -2083,13 +2083,13 @@ namespace ElreLio.api
 
             // Seconds of day are read as UTC for today's UTC date, then shifted to local time and
             // reduced to seconds of day.
-            DateTime nextSca = DateTime.UtcNow.Date;
+            DateTime dateTime = DateTime.UtcNow.Date;
 
-            nextSca = nextSca.AddSeconds(time.Value);
+            dateTime = dateTime.AddSeconds(time.Value);
 
-            nextSca = nextSca.ToLocalTime();
+            dateTime = dateTime.ToLocalTime();
 
-            return (nextSca.Hour * 3600) + (nextSca.Minute * 60) + nextSca.Second;
+            return (dateTime.Hour * 3600) + (dateTime.Minute * 60) + dateTime.Second;
         }
 
         private DateTime FromUTC(DateTime dateTime)

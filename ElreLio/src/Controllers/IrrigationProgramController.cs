@@ -189,7 +189,7 @@ namespace ElreLio.Controllers
                     taskList = new List<Task>();
                     if (mainLine.MeterID > 0)
                     {
-                        if (mainLine.MeterType == 5)
+                        if (mainLine.MeterType == (int)IccEntityType.MeterDI)
                         {
                             MeterDI_SAL miService = new MeterDI_SAL();
                             taskList.Add(miService.SampleFromRemote(new List<int>() { mainLine.MeterID }, new List<int>()));
@@ -387,7 +387,7 @@ namespace ElreLio.Controllers
                     {
                         List<SYTAREX.Service.Interfaces.DataEntities.DigitalOutputLookupData> mlValves = mlService.DOsLookup.Where(d => d.OwnerId == mainLine.Id && d.OwnerType == IccEntityType.MainLine).ToList();
                         var meters = mlService.Meter_Lookup;
-                        if (mainLine.MeterType == 7) {
+                        if (mainLine.MeterType == (int)IccEntityType.VirtualMeter) {
                             meters = mlService.VirtualMeter_Lookup;
                         }
                         SYTAREX.Service.Interfaces.DataEntities.MeterLookupData meter = GetMainLineMeter(mainLine.Id, mainLine.MeterID, meters);
@@ -786,7 +786,7 @@ namespace ElreLio.Controllers
                         if (mainLine != null)
                         {
                             var meters = mlService.Meter_Lookup;
-                            if (mainLine.MeterType == 7)
+                            if (mainLine.MeterType == (int)IccEntityType.VirtualMeter)
                             {
                                 meters = mlService.VirtualMeter_Lookup;
                             }

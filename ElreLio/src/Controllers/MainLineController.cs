@@ -111,8 +111,8 @@ namespace ElreLio.Controllers
 			// Meter type 5 lines read flow from physical meters and type 7 from virtual meters;
 			// ids are split by type so each is fetched from its own service, and lines of any
 			// other type keep a null flow.
-			var meterIds = mainLines.Where(ml => ml.MeterID > 0 && ml.MeterType == 5).Select(ml => ml.MeterID).Distinct().ToList();
-			var vmeterIds = mainLines.Where(ml => ml.MeterID > 0 && ml.MeterType == 7).Select(ml => ml.MeterID).Distinct().ToList();
+			var meterIds = mainLines.Where(ml => ml.MeterID > 0 && ml.MeterType == (int)IccEntityType.MeterDI).Select(ml => ml.MeterID).Distinct().ToList();
+			var vmeterIds = mainLines.Where(ml => ml.MeterID > 0 && ml.MeterType == (int)IccEntityType.VirtualMeter).Select(ml => ml.MeterID).Distinct().ToList();
 
 			if (meterIds.Count > 0)
 			{
@@ -132,9 +132,9 @@ namespace ElreLio.Controllers
 			foreach (var ml in mainLines)
 			{
 				double? flow = null;
-				if (ml.MeterType == 5 && metersMap.ContainsKey(ml.MeterID))
+				if (ml.MeterType == (int)IccEntityType.MeterDI && metersMap.ContainsKey(ml.MeterID))
 					flow = metersMap[ml.MeterID].Flow;
-				else if (ml.MeterType == 7 && vmetersMap.ContainsKey(ml.MeterID))
+				else if (ml.MeterType == (int)IccEntityType.VirtualMeter && vmetersMap.ContainsKey(ml.MeterID))
 					flow = vmetersMap[ml.MeterID].Flow;
 
 				var model = await this.GetModel(ml, service, mapFieldUnits, flow);
@@ -260,7 +260,7 @@ namespace ElreLio.Controllers
 			// meter through the remote call and then the virtual meters of the whole field unit.
 			if (mainLine.MeterID > 0)
 			{
-				if (mainLine.MeterType == 5)
+				if (mainLine.MeterType == (int)IccEntityType.MeterDI)
 				{
 					var meterSal = new MeterDI_SAL();
 					var tMeter = meterSal.SampleFromRemote(new List<int> { mainLine.MeterID }, new List<int> { });

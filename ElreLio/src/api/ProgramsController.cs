@@ -116,9 +116,9 @@ namespace ElreLio.api
                     {                        
                         // Meter type 7 looks up virtual meters and tests status bit 4. Meter type
                         // 5 looks up regular meters and uses MeterBL.HasCommFail.
-                        if (mainLine.MeterType == 7 && mapVMeters.ContainsKey(mainLine.MeterID) && (mapVMeters[mainLine.MeterID].Status & 4) != 0)
+                        if (mainLine.MeterType == (int)IccEntityType.VirtualMeter && mapVMeters.ContainsKey(mainLine.MeterID) && (mapVMeters[mainLine.MeterID].Status & 4) != 0)
                             hasCommFailureWithMeter = true;
-                        else if (mainLine.MeterType == 5 && mapMeters.ContainsKey(mainLine.MeterID) && MeterBL.HasCommFail(mapMeters[mainLine.MeterID].Status))
+                        else if (mainLine.MeterType == (int)IccEntityType.MeterDI && mapMeters.ContainsKey(mainLine.MeterID) && MeterBL.HasCommFail(mapMeters[mainLine.MeterID].Status))
                             hasCommFailureWithMeter = true;
                     }
                 }
@@ -831,9 +831,9 @@ namespace ElreLio.api
                     MainLineLookupData ml = mapMainLines[ip.MainLineId];
                     if (ml.MeterID > 0)
                     {
-                        if (ml.MeterType == 7 && mapVMeters.ContainsKey(ml.MeterID))
+                        if (ml.MeterType == (int)IccEntityType.VirtualMeter && mapVMeters.ContainsKey(ml.MeterID))
                             meterLookupData = mapVMeters[ml.MeterID];
-                        if (ml.MeterType == 5 && mapMeters.ContainsKey(ml.MeterID))
+                        if (ml.MeterType == (int)IccEntityType.MeterDI && mapMeters.ContainsKey(ml.MeterID))
                             meterLookupData = mapMeters[ml.MeterID];
                     }
                 }
@@ -1290,9 +1290,9 @@ namespace ElreLio.api
                     mainLine = mapMainLine[ip.MainLineId];
                     if (mainLine.MeterID > 0)
                     {
-                        if (mainLine.MeterType == 7 && mapVMeters.ContainsKey(mainLine.MeterID))
+                        if (mainLine.MeterType == (int)IccEntityType.VirtualMeter && mapVMeters.ContainsKey(mainLine.MeterID))
                             meterLookupData = mapVMeters[mainLine.MeterID];
-                        if (mainLine.MeterType == 5 && mapMeters.ContainsKey(mainLine.MeterID))
+                        if (mainLine.MeterType == (int)IccEntityType.MeterDI && mapMeters.ContainsKey(mainLine.MeterID))
                             meterLookupData = mapMeters[mainLine.MeterID];
                     }
                 }

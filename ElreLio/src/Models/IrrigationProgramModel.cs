@@ -1915,7 +1915,7 @@ namespace ElreLio.Models
 
             ProgramStatuses programStatus = (ProgramStatuses)ip.Program_Status;
 
-            if (ip.Program_Status == 2)//WATERING
+            if (ip.Program_Status == (byte)ProgramStatuses.Watering)//WATERING
             {
                 var runTime = SytarexDictionary.IrrigationProgramDef_RemainingWater;
                 return $"{GetStatusText(ip)}. {runTime} {await GetFormattedRemainingWater(ip)}";

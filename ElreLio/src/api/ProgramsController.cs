@@ -137,7 +137,7 @@ namespace ElreLio.api
                     ExpectedEndOfIrrigation = WD.Model.Common.GetDateTime(ip.ExpectedEndOfIrrigation, requestUTCFlag, false),
                     ExpectedFlow = ip.ExpectedFlow,
                     IndexInGroup = ip.IndexInGroup,
-                    IrrigationBasis = ip.IrrigationBasis == 3 ? IrrigationBasis.Volume : IrrigationBasis.Time,                    
+                    IrrigationBasis = ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity ? IrrigationBasis.Volume : IrrigationBasis.Time,                    
                     IsSuspend = ip.IrrigationGroup.GroupSuspend,
                     GroupStatus = (IrrigationGroup.GroupStatuses)ip.IrrigationGroup.Group_Status,
                     IntervalBetweenCycles = ip.IrrigationGroup.IntervalBetweenCycles,
@@ -506,7 +506,7 @@ namespace ElreLio.api
                 // it becomes 600 s per cycle.
                 double wq = sp.depth * groundArea;
 
-                if (ip.IrrigationBasis != 3)
+                if (ip.IrrigationBasis != (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                 {
                     if (ip.ExpectedFlow <= 0)
                     {
@@ -842,7 +842,7 @@ namespace ElreLio.api
                 // ModifiedProperties.
                 if (((ModelBase)ip).ModifiedProperties.Contains(nameof(IrrigationProgram.RemainingWater)))
                 {
-                    if (ip.IrrigationBasis == 3)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                     {
                         if (meterLookupData == null)
                         {
@@ -880,7 +880,7 @@ namespace ElreLio.api
                             continue;
                         }
                     }
-                    else if(ip.IrrigationBasis == 1)
+                    else if(ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Time)
                     { 
                         if (((ModelBase)ip).ModifiedProperties.Contains(nameof(IrrigationProgram.RemainingWater)))
                         {
@@ -914,7 +914,7 @@ namespace ElreLio.api
                 {
                     if (((ModelBase)ipf).ModifiedProperties.Contains(nameof(IrrigationProgramFert.RemainingPreFert)))
                     {
-                        if (ip.IrrigationBasis == 3)
+                        if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                         {
                             if (meterLookupData == null)
                             {
@@ -950,7 +950,7 @@ namespace ElreLio.api
                                 }
                             }
                         }
-                        else if (ip.IrrigationBasis == 1)
+                        else if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Time)
                         {
                             if (((ModelBase)ipf).ModifiedProperties.Contains(nameof(IrrigationProgramFert.RemainingPreFert)))
                             {
@@ -1465,7 +1465,7 @@ namespace ElreLio.api
 
                     // IrrigationBasis 3 is volume and 1 is time. Any basis other than 3 is treated
                     // as time here and converted to seconds.
-                    if (ip.IrrigationBasis != 3)
+                    if (ip.IrrigationBasis != (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                     {
                         if (ip.ExpectedFlow <= 0)
                         {
@@ -1501,7 +1501,7 @@ namespace ElreLio.api
                 {
                     int wqSeconds = sip.WaterQuantityByTime.Value;
 
-                    if (ip.IrrigationBasis == 3 && ip.ExpectedFlow <= 0)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity && ip.ExpectedFlow <= 0)
                     {
                         Errors err = new Errors();
                         err.id = ip.Id;
@@ -1511,14 +1511,14 @@ namespace ElreLio.api
                         continue;
                     }
 
-                    if (ip.IrrigationBasis == 3)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                     {
                         // Seconds are converted to litres at ExpectedFlow per hour. For example,
                         // 1800 s at 2000 L/h gives 1000 L.
                         double wqLiters = ((double)wqSeconds / 3600.0) * ip.ExpectedFlow;
                         ip.WaterQuantity = wqLiters;
                     }
-                    if(ip.IrrigationBasis == 1)
+                    if(ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Time)
                     {
                         ip.WaterQuantity = wqSeconds;
                     }
@@ -1534,7 +1534,7 @@ namespace ElreLio.api
                 { 
                     double wqLiters = sip.WaterQuantityByVolume.Value;
 
-                    if (ip.IrrigationBasis == 1 && ip.ExpectedFlow <= 0)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Time && ip.ExpectedFlow <= 0)
                     {
                         Errors err = new Errors();
                         err.id = ip.Id;
@@ -1544,14 +1544,14 @@ namespace ElreLio.api
                         continue;
                     }
 
-                    if (ip.IrrigationBasis == 1)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Time)
                     {
                         // Litres are converted to seconds at ExpectedFlow per hour. For example,
                         // 500 L at 1000 L/h gives 1800 s.
                         double wqSeconds = wqLiters * 3600 / ip.ExpectedFlow;
                         ip.WaterQuantity = wqSeconds;
                     }
-                    if (ip.IrrigationBasis == 3)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                     {
                         ip.WaterQuantity = wqLiters;
                     }
@@ -1570,7 +1570,7 @@ namespace ElreLio.api
                 {
                     double wqLiters = sip.ActualWaterQuantityByVolume.Value;
 
-                    if (ip.IrrigationBasis == 1 && ip.ExpectedFlow <= 0)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Time && ip.ExpectedFlow <= 0)
                     {
                         Errors err = new Errors();
                         err.id = ip.Id;
@@ -1580,12 +1580,12 @@ namespace ElreLio.api
                         continue;
                     }
 
-                    if (ip.IrrigationBasis == 1)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Time)
                     {
                         double wqSeconds = wqLiters * 3600 / ip.ExpectedFlow;
                         ip.ActualWaterQuantity = wqSeconds;
                     }
-                    if (ip.IrrigationBasis == 3)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                     {
                         ip.ActualWaterQuantity = wqLiters;
                     }
@@ -1595,7 +1595,7 @@ namespace ElreLio.api
                 {
                     int wqSeconds = sip.ActualWaterQuantityByTime.Value;
 
-                    if (ip.IrrigationBasis == 3 && ip.ExpectedFlow <= 0)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity && ip.ExpectedFlow <= 0)
                     {
                         Errors err = new Errors();
                         err.id = ip.Id;
@@ -1605,12 +1605,12 @@ namespace ElreLio.api
                         continue;
                     }
 
-                    if (ip.IrrigationBasis == 3)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                     {
                         double wqLiters = ((double)wqSeconds / 3600.0) * ip.ExpectedFlow;
                         ip.ActualWaterQuantity = wqLiters;
                     }
-                    if (ip.IrrigationBasis == 1)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Time)
                     {
                         ip.ActualWaterQuantity = wqSeconds;
                     }
@@ -1638,7 +1638,7 @@ namespace ElreLio.api
 
                     double wq = depth * groundArea;
 
-                    if (ip.IrrigationBasis != 3)
+                    if (ip.IrrigationBasis != (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                     {
                         if (ip.ExpectedFlow <= 0)
                         {
@@ -1659,7 +1659,7 @@ namespace ElreLio.api
                 {
                     int wqSeconds = sip.WaterQuantityPostFertByTime.Value;
 
-                    if (ip.IrrigationBasis == 3 && ip.ExpectedFlow <= 0)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity && ip.ExpectedFlow <= 0)
                     {
                         Errors err = new Errors();
                         err.id = ip.Id;
@@ -1669,12 +1669,12 @@ namespace ElreLio.api
                         continue;
                     }
 
-                    if (ip.IrrigationBasis == 3)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                     {
                         double wqLiters = ((double)wqSeconds / 3600.0) * ip.ExpectedFlow;
                         ip.PostFert = wqLiters;
                     }
-                    if (ip.IrrigationBasis == 1)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Time)
                     {
                         ip.PostFert = wqSeconds;
                     }
@@ -1684,7 +1684,7 @@ namespace ElreLio.api
                 {
                     double wqLiters = sip.WaterQuantityPostFertByVolume.Value;
 
-                    if (ip.IrrigationBasis == 1 && ip.ExpectedFlow <= 0)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Time && ip.ExpectedFlow <= 0)
                     {
                         Errors err = new Errors();
                         err.id = ip.Id;
@@ -1694,12 +1694,12 @@ namespace ElreLio.api
                         continue;
                     }
 
-                    if (ip.IrrigationBasis == 1)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Time)
                     {
                         double wqSeconds = wqLiters * 3600 / ip.ExpectedFlow;
                         ip.PostFert = wqSeconds;
                     }
-                    if (ip.IrrigationBasis == 3)
+                    if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                     {
                         ip.PostFert = wqLiters;
                     }
@@ -1778,7 +1778,7 @@ namespace ElreLio.api
                         {
                             int wqSeconds = fert.WaterBeforeFertQuantityByTime.Value;
 
-                            if (ip.IrrigationBasis == 3 && ip.ExpectedFlow <= 0)
+                            if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity && ip.ExpectedFlow <= 0)
                             {
                                 Errors err = new Errors();
                                 err.id = ip.Id;
@@ -1788,12 +1788,12 @@ namespace ElreLio.api
                                 continue;
                             }
 
-                            if (ip.IrrigationBasis == 3)
+                            if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                             {
                                 double wqLiters = ((double)wqSeconds / 3600.0) * ip.ExpectedFlow;
                                 prevIpf.PreFertWater = wqLiters;
                             }
-                            if (ip.IrrigationBasis == 1)
+                            if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Time)
                             {
                                 prevIpf.PreFertWater = wqSeconds;
                             }
@@ -1803,7 +1803,7 @@ namespace ElreLio.api
                         {
                             double wqLiters = fert.WaterBeforeFertQuantityByVolume.Value;
 
-                            if (ip.IrrigationBasis == 1 && ip.ExpectedFlow <= 0)
+                            if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Time && ip.ExpectedFlow <= 0)
                             {
                                 Errors err = new Errors();
                                 err.id = ip.Id;
@@ -1813,12 +1813,12 @@ namespace ElreLio.api
                                 continue;
                             }
 
-                            if (ip.IrrigationBasis == 1)
+                            if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Time)
                             {
                                 double wqSeconds = wqLiters * 3600 / ip.ExpectedFlow;
                                 prevIpf.PreFertWater = wqSeconds;
                             }
-                            if (ip.IrrigationBasis == 3)
+                            if (ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                             {
                                 prevIpf.PreFertWater = wqLiters;
                             }
@@ -1831,7 +1831,7 @@ namespace ElreLio.api
                 // This is the final range check after all assignments. Each quantity is checked
                 // only if it was actually modified in this request, so values already stored that
                 // are out of range do not block other edits.
-                if(ip.IrrigationBasis == 3)
+                if(ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Quantity)
                 {
                     //verify if the water duration can be converted to pulses
                     //if meter is invalid
@@ -1914,7 +1914,7 @@ namespace ElreLio.api
                         }
                     }
                 }
-                else if(ip.IrrigationBasis == 1)
+                else if(ip.IrrigationBasis == (byte)IrrigationProgram.IrrigationBasisTypes.Time)
                 { 
                     if (((ModelBase)ip).ModifiedProperties.Contains(nameof(IrrigationProgram.ActualWaterQuantity)))
                     {

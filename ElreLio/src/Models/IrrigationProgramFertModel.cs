@@ -68,7 +68,7 @@ namespace ElreLio.Models
 
         private string GetFertTimeStr(IrrigationProgramFert ipf)
         {
-            if(ipf != null && ipf.FertBasis != 3)
+            if(ipf != null && ipf.FertBasis != (byte)IrrigationProgramFertBL.FertilizationBases.Liter)
                 return Utilities.GetFormattedTimeDuration((int)ipf.FertQuantity);
             return string.Empty;
         }
@@ -79,7 +79,7 @@ namespace ElreLio.Models
 
         private string GetFertUnitQuantity(IrrigationProgramFert ipf, IrrigationProgramModel ipm)
         {
-            if (ipf == null || ipf.FertBasis != 3  || FertUnit == null || string.IsNullOrEmpty(FertTypeName) )
+            if (ipf == null || ipf.FertBasis != (byte)IrrigationProgramFertBL.FertilizationBases.Liter  || FertUnit == null || string.IsNullOrEmpty(FertTypeName) )
                 return string.Empty;
 
             if (LitersInFertTypeUnit == 0)
@@ -92,7 +92,7 @@ namespace ElreLio.Models
 
         private async Task<string> GetFertQuantity(IrrigationProgramFert ipf, IrrigationProgramModel ipm)
         {
-            if (ipf == null || ipf.FertBasis != 3 || FertUnit == null)
+            if (ipf == null || ipf.FertBasis != (byte)IrrigationProgramFertBL.FertilizationBases.Liter || FertUnit == null)
                 return string.Empty;
       
             return Utilities.GetFormattedValue(Math.Round(UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.CubicMeter), FertUnit, ipf.FertQuantity), FertDecimalPlaces), FertDecimalPlaces, FertUnit.Abbreviation);
@@ -102,7 +102,7 @@ namespace ElreLio.Models
 
         private string GetRemainFertTimeStr(IrrigationProgramFert ipf)
         {
-            if(ipf != null && ipf.FertBasis != 3 )
+            if(ipf != null && ipf.FertBasis != (byte)IrrigationProgramFertBL.FertilizationBases.Liter )
                 return Utilities.GetFormattedTimeDuration((int)ipf.RemainingFert);
             return string.Empty;
         }
@@ -112,7 +112,7 @@ namespace ElreLio.Models
 
         private async Task<string> GetRemainFertQuantity(IrrigationProgramFert ipf, IrrigationProgramModel ipm)
         {
-            if (ipf == null || ipf.FertBasis != 3 || FertUnit == null)
+            if (ipf == null || ipf.FertBasis != (byte)IrrigationProgramFertBL.FertilizationBases.Liter || FertUnit == null)
                 return string.Empty;
 
             return Utilities.GetFormattedValue(Math.Round(UnitBL.Convert(await ElreLioUtils.GetUnit(Unit.Units.CubicMeter), FertUnit, ipf.RemainingFert), FertDecimalPlaces), FertDecimalPlaces, FertUnit.Abbreviation);
@@ -182,7 +182,7 @@ namespace ElreLio.Models
             ProgramIrrigationBase = program.IrrigationBase;
             ProgramMaxTime = program.MaxWaterTime;
 
-            if (programFert.FertBasis != 3)
+            if (programFert.FertBasis != (byte)IrrigationProgramFertBL.FertilizationBases.Liter)
             {
                 if (programFert.FertQuantity < 4 * 60 * 60)
                 {

@@ -183,7 +183,7 @@ namespace ElreLio.api
                                 f.HasCommFailureWithMeter = true;
                         }
 
-                        f.FertBasis = fert.FertBasis == 3 ? IrrigationBasis.Volume : IrrigationBasis.Time;
+                        f.FertBasis = fert.FertBasis == (byte)IrrigationProgramFertBL.FertilizationBases.Liter ? IrrigationBasis.Volume : IrrigationBasis.Time;
                         f.FertDebt = fert.FertDebt;
                         f.FertPumpId = fert.FertPumpId;
                         f.FertQuantity = fert.FertQuantity;                        
@@ -987,7 +987,7 @@ namespace ElreLio.api
                                 meterLookupData = mapMeters[fertLookupData.MeterID];
                         }
 
-                        if (ipf.FertBasis == 3)
+                        if (ipf.FertBasis == (byte)IrrigationProgramFertBL.FertilizationBases.Liter)
                         {
                             if (meterLookupData == null)
                             {                                
@@ -1024,7 +1024,7 @@ namespace ElreLio.api
                                 }
                             }
                         }
-                        else if (ipf.FertBasis == 1)
+                        else if (ipf.FertBasis == (byte)IrrigationProgramFertBL.FertilizationBases.Time)
                         {
                             if (ipf.FertQuantity < 14400 && ipf.RemainingFert > 65535)
                             {
@@ -1746,7 +1746,7 @@ namespace ElreLio.api
                         // error and skips this fert entry only.
                         if (fert.FertQuantityByTime != null)
                         {
-                            if (prevIpf.FertBasis != 1)
+                            if (prevIpf.FertBasis != (byte)IrrigationProgramFertBL.FertilizationBases.Time)
                             {
                                 Errors err = new Errors();
                                 err.id = ip.Id;
@@ -1761,7 +1761,7 @@ namespace ElreLio.api
 
                         if (fert.FertQuantityByVolume != null)
                         {
-                            if (prevIpf.FertBasis != 3)
+                            if (prevIpf.FertBasis != (byte)IrrigationProgramFertBL.FertilizationBases.Liter)
                             {
                                 Errors err = new Errors();
                                 err.id = ip.Id;
@@ -1977,7 +1977,7 @@ namespace ElreLio.api
                                 meterLookupData = mapMeters[flookup.MeterID];
                         }
 
-                        if (ipf.FertBasis == 3)
+                        if (ipf.FertBasis == (byte)IrrigationProgramFertBL.FertilizationBases.Liter)
                         {
                             if (meterLookupData == null)
                             {
@@ -2014,7 +2014,7 @@ namespace ElreLio.api
                                 }
                             }
                         }
-                        else if (ipf.FertBasis == 1)
+                        else if (ipf.FertBasis == (byte)IrrigationProgramFertBL.FertilizationBases.Time)
                         {
                             if (ipf.FertQuantity > 3932100)
                             {

@@ -114,6 +114,24 @@ public class PortableBackupTests
         Assert.Equal(amigos.Id, restored.Single(profile => profile.Username == "alice").FolderId);
         Assert.Throws<InvalidOperationException>(() => restore.RestorePrepared(backup, Path.Combine(target.Directory, "missing")));
     }
+
+    [Fact]
+    public void AfterReplaceCallbackSeesTheRestoredProfiles()
+    {
+        using var source = new TempDatabase();
+        source.AddProfile("alice", "101");
+        var backup = Path.Combine(source.Directory, "out", "copy.iccbackup");
+        new PortableBackupService(source.Path, Path.Combine(source.Directory, "b"), Path.Combine(source.Directory, "t"),
+            "1.0", source.Directory).Create(backup);
+
+        using var target = new TempDatabase();
+        var seen = -1;
+        var restore = new PortableBackupService(target.Path, Path.Combine(target.Directory, "b"), Path.Combine(target.Directory, "t"),
+            "1.0", target.Directory, () => seen = new ProfileRepository(target.Path).List().Count);
+        restore.Restore(backup);
+
+        Assert.Equal(1, seen);
+    }
 }
 
 public class DiagnosticsExportTests

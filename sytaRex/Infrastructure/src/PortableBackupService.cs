@@ -744,8 +744,8 @@ CREATE TEMP TABLE map_profiles(source_id INTEGER PRIMARY KEY, target_id INTEGER 
         // The restored rows are checked for broken references inside the open transaction, so an
         // exception here rolls back the whole merge and leaves the current database as it was.
         using (var check = connection.CreateCommand()) { check.Transaction = transaction; check.CommandText="PRAGMA main.foreign_key_check;"; using var reader=check.ExecuteReader(); if (reader.Read()) throw new InvalidOperationException("A importação gerou relacionamentos inválidos."); }
-        _afterDatabaseReplace?.Invoke();
         transaction.Commit();
+        _afterDatabaseReplace?.Invoke();
     }
 
     private static void MergeProfileOptions(

@@ -131,10 +131,9 @@ namespace IRRInet.Common
     public class IRRInetTableWriteDataItem : IRRInetDataItem
     {
         /// <summary>
-        /// NonSerialized keeps binary serialization from writing the field directly; the data
-        /// travels through the Items DataMember property instead.
+        /// Binary serialization writes this field; the DataContract and XML serializers use the
+        /// Items property instead.
         /// </summary>
-        [NonSerialized]
         private List<IRRInetFieldData> items;
         [DataMember]
         public List<IRRInetFieldData> Items

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using IRRInet.Common;
 using Xunit;
 
@@ -29,6 +31,23 @@ namespace SYTAREX.Common.Tests
             Assert.Equal(10, writeBack.Items[0].ColumnData[1]);
             Assert.Equal("off", writeBack.Items[0].ColumnData[2]);
             Assert.Equal(IRRInetDataItemType.SendCommand, Assert.IsType<IRRInetSendCommandDataItem>(back[2]).ItemType);
+        }
+
+        [Fact]
+        public void TableWriteItemKeepsItsRowsThroughBinarySerialization()
+        {
+            var write = new IRRInetTableWriteDataItem { Table = 4 };
+            var row = new IRRInetFieldData(4, 2);
+            row.SetData(new Dictionary<byte, object> { { 1, 10 } });
+            write.Items.Add(row);
+            var formatter = new BinaryFormatter();
+            var stream = new MemoryStream();
+
+            formatter.Serialize(stream, write);
+            stream.Position = 0;
+            var back = (IRRInetTableWriteDataItem)formatter.Deserialize(stream);
+
+            Assert.Equal(10, Assert.Single(back.Items).ColumnData[1]);
         }
 
         [Fact]

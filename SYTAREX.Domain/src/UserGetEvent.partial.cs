@@ -190,12 +190,10 @@ namespace SYTAREX.Domain
                     ? new ChangeTrackingCollection<User>() { _User }
                     : null;
                 NotifyPropertyChanged("User");
-                // Clearing User resets UserId to 0, so the key never points at a detached user.
-                // For example, the user with Id 12 gives a key of 12, and null gives 0.
+                // Clearing User keeps UserId, so an event sent without its user keeps its user link.
+                // For example, the user with Id 12 gives a key of 12, and null then leaves 12.
                 if (_User != null)
                     UserId = _User.Id;
-                else
-                    UserId = default(int);
             }
         }
 

@@ -132,7 +132,7 @@ namespace SYTAREX.Domain
         {
             get { return _User; }
             // The User change is raised first and the UserId synchronization second. A null User
-            // forces UserId to 0.
+            // keeps UserId.
             set
             {
                 if (Equals(value, _User)) return;
@@ -144,8 +144,6 @@ namespace SYTAREX.Domain
                 NotifyPropertyChanged("User");
                 if (_User != null)
                     UserId = _User.Id;
-                else
-                    UserId = default(int);
             }
         }
 

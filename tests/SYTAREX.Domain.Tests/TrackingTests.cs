@@ -122,5 +122,21 @@ namespace SYTAREX.Domain.Tests
 
             Assert.Null(area.OperationalDomainId);
         }
+
+        [Fact]
+        public void ClearingTheUserBeforeASaveKeepsTheUserKey()
+        {
+            var user = new User { Id = 12 };
+            var userEvent = new UserGetEvent { Id = 4, User = user };
+            var role = new UserRoleDomain { Id = 5, User = user };
+            new ChangeTrackingCollection<UserGetEvent>(userEvent);
+
+            userEvent.User = null;
+            role.User = null;
+
+            Assert.Equal(12, userEvent.UserId);
+            Assert.Equal(12, role.UserId);
+            Assert.DoesNotContain("UserId", userEvent.ModifiedProperties);
+        }
     }
 }

@@ -89,7 +89,7 @@ namespace SYTAREX.Application
             var service = Service.Helper.ServiceHelper.GetService<ISampleProfileService>(false);
             var request = new SampleProfileRequest()
             {
-                JustLookup = true
+                JustUsedBy = true
             };
 
             var response = await ExecuteAsync(service, s => s.GetData(request));

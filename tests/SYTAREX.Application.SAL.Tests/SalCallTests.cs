@@ -128,6 +128,18 @@ namespace SYTAREX.Application.SAL.Tests
         }
 
         [Fact]
+        public async Task SampleProfileUsedBy_AsksForTheUsedByList()
+        {
+            var fake = Serve<ISampleProfileService>((op, request) => Task.FromResult(new SampleProfileResponse()));
+
+            await new SampleProfileSAL { Timeout = TimeSpan.Zero }.GetUsedBy();
+
+            var request = Assert.IsType<SampleProfileRequest>(Assert.Single(fake.Calls).Value);
+            Assert.True(request.JustUsedBy);
+            Assert.False(request.JustLookup);
+        }
+
+        [Fact]
         public async Task PasswordCallsThatFail_GiveTheirFailureValue()
         {
             Serve<IUserService>((op, request) => throw new CommunicationException("link down"));

@@ -225,7 +225,7 @@ namespace SYTAREX.Application
 
             if (response == null) {
 
-                r.emailErrorCode = response.EmailErrorCode;
+                r.emailErrorCode = EmailErrorCode.UnexpectedError;
             
             }
             else
@@ -263,8 +263,7 @@ namespace SYTAREX.Application
             if (response == null)
             {
 
-                r.errorMessage = response.ErrorMessage;
-                r.emailErrorCode = response.EmailErrorCode;
+                r.emailErrorCode = EmailErrorCode.UnexpectedError;
 
             }
             else

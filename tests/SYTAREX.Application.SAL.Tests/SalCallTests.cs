@@ -140,6 +140,18 @@ namespace SYTAREX.Application.SAL.Tests
         }
 
         [Fact]
+        public async Task MailCallsThatFail_GiveAnErrorCode()
+        {
+            Serve<IMessageToSendService>((op, request) => throw new CommunicationException("link down"));
+            var sal = new MessageToSendsSAL { Timeout = TimeSpan.Zero };
+
+            var sent = await sal.SendMail("a@b.example", "header", "text");
+            Assert.Equal(Guid.Empty, sent.requestId);
+            Assert.Equal(EmailErrorCode.UnexpectedError, sent.emailErrorCode);
+            Assert.Equal(EmailErrorCode.UnexpectedError, (await sal.CheckSendMailResult(Guid.NewGuid())).emailErrorCode);
+        }
+
+        [Fact]
         public async Task PasswordCallsThatFail_GiveTheirFailureValue()
         {
             Serve<IUserService>((op, request) => throw new CommunicationException("link down"));

@@ -516,9 +516,9 @@ namespace SYTAREX.Application
             request.FieldUnitId = fuid;
             request.Id = id;
             request.Entities = entities;
-            // ResultOk is read straight from the awaited response with no null check, unlike the
-            // readers that guard against a null response.
-            return (await ExecuteAsync(service, s => s.MoveMainLine(request))).ResultOk;
+            // A failed call gives no response; it is then reported as -10, the common error of
+            // MainLineBL.MoveMainLineErrors.
+            return (await ExecuteAsync(service, s => s.MoveMainLine(request)))?.ResultOk ?? -10;
         }
 
         /// <summary>

@@ -152,6 +152,16 @@ namespace SYTAREX.Application.SAL.Tests
         }
 
         [Fact]
+        public async Task MainLineMoveThatFails_GivesTheErrorResult()
+        {
+            Serve<IMainLineService>((op, request) => throw new CommunicationException("link down"));
+            var sal = new MainLineSAL { Timeout = TimeSpan.Zero };
+
+            Assert.Equal(-10, await sal.MoveMainLine(1, new Dictionary<IccEntityType, List<int>>(), 2));
+            Assert.Equal(SytarexServerErrorCodes.CommunicationProblem, sal.ErrorCode);
+        }
+
+        [Fact]
         public async Task PasswordCallsThatFail_GiveTheirFailureValue()
         {
             Serve<IUserService>((op, request) => throw new CommunicationException("link down"));

@@ -107,6 +107,9 @@ namespace ElreLio
             if (!await LoginUser())
                 return Unauthorized();
 
+            if (!await IsClientAuthorized(ApiPermissions.GetIO))
+                return Unauthorized();
+
             //Gets necessary data
             await ElreLioUtils.PrepareCacheData();
 

@@ -34,6 +34,9 @@ namespace ElreLio
 			if (!await LoginUser())
 				return Unauthorized();
 
+			if (!await IsClientAuthorized(ApiPermissions.GetIO))
+				return Unauthorized();
+
 			VirtualMeterSAL metersSal = new VirtualMeterSAL();
 			List<MeterLookupData> meters = await metersSal.GetLookup(0);
 			if (metersSal.ErrorCode != SytarexServerErrorCodes.Success)

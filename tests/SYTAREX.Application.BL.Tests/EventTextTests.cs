@@ -55,5 +55,18 @@ namespace SYTAREX.Application.BL.Tests
             // In markup, an alarm type colours the whole message.
             Assert.StartsWith("<Span Foreground=\"Red\">", EventLogBL.GetEventText(hw, failure, true));
         }
+
+        [Fact]
+        public void ACalculatedValueEventNamesItsAnalogOrDigitalValue()
+        {
+            var type = Type(EventTypeBL.EventCode.ValueAboveHigh, "Calculated value $elementid$ is above its high limit");
+            EventLog digital = EventLogBL.CreateEventLog(EventTypeBL.EventCode.ValueAboveHigh, IccEntityType.CalcValueDigital, 3, null, new Dictionary<string, object>());
+            digital.AddElementInfo(3, IccEntityType.CalcValueDigital, "CVD-3", "Pump on");
+            EventLog analog = EventLogBL.CreateEventLog(EventTypeBL.EventCode.ValueAboveHigh, IccEntityType.CalcValueAnalog, 4, null, new Dictionary<string, object>());
+            analog.AddElementInfo(4, IccEntityType.CalcValueAnalog, "CVA-4", "Flow sum");
+
+            Assert.Equal("Calculated value CVD-3 is above its high limit", EventLogBL.GetEventText(digital, type, false));
+            Assert.Equal("Calculated value CVA-4 is above its high limit", EventLogBL.GetEventText(analog, type, false));
+        }
     }
 }

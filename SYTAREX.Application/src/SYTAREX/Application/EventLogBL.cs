@@ -1228,7 +1228,7 @@ namespace SYTAREX.Application
         private static string UpdateCalcValueDigitalEventText(int elementId, EventTypeBL.EventCode eventType,
             string text, Dictionary<string, object> data, bool formattedText, Dictionary<IccEntityType, Dictionary<int, ElementInfo>> mapElementInfo)
         {
-            string calcValueName = GetElementId(elementId, IccEntityType.CalcValueAnalog, data, formattedText, mapElementInfo);
+            string calcValueName = GetElementId(elementId, IccEntityType.CalcValueDigital, data, formattedText, mapElementInfo);
             text = text.Replace("$elementid$", calcValueName);
             return text;
         }

@@ -109,6 +109,19 @@ namespace SYTAREX.Application.Validation.Tests
         }
 
         [Fact]
+        public void EventTypeCatalogue_TellsAScheduledOpenFromAScheduledClose()
+        {
+            var eventTypes = new List<EventType>();
+
+            container.GetExportedValue<EventTypeFactory>().CreateEventTypes(eventTypes);
+
+            var openAt = eventTypes.Single(e => e.IccId == (int)EventTypeBL.EventCode.DigitalOutputUserManualOpenAt);
+            var closeAt = eventTypes.Single(e => e.IccId == (int)EventTypeBL.EventCode.DigitalOutputUserManualCloseAt);
+            Assert.Equal("Digital Output $elementid$ schedule manual open by $username$", openAt.Text);
+            Assert.Equal("Digital Output $elementid$ schedule manual close by $username$", closeAt.Text);
+        }
+
+        [Fact]
         public void UnitCatalogue_RestoresStoredUnits_AndConvertsThroughItsFactors()
         {
             var liter = new Unit { Id = 41, Name = "changed", A = 5 };

@@ -10,11 +10,7 @@ namespace SYTAREX.Application.Validation
     public class ValidationWDTicketNotes : ValidationListBase<ValidationWDTicketNote>
     {
         #region Constructors
-        /// <summary>
-        /// The list is handed to the base constructor with no argument, so the passed collection is
-        /// not forwarded.
-        /// </summary>
-        public ValidationWDTicketNotes(ObservableCollection<WDTicketNote> tickNoteList) : base() { }
+        public ValidationWDTicketNotes(ObservableCollection<WDTicketNote> tickNoteList) : base(tickNoteList) { }
         #endregion
 
     }

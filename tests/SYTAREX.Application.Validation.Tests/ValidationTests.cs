@@ -193,5 +193,16 @@ namespace SYTAREX.Application.Validation.Tests
             Assert.Equal(new[] { "FertQuantity" }, tooMuch.ErrorValidationList.Keys);
             Assert.True(enough.IsValid);
         }
+
+        [Fact]
+        public async Task TicketNoteList_GivesEachPassedNoteItsValidation()
+        {
+            var note = new WDTicketNote { Note = "Valve leaks" };
+            var notes = new ChangeTrackingCollection<WDTicketNote>(new[] { note });
+
+            await new ValidationWDTicketNotes(notes).Initialize();
+
+            Assert.True(note.Validation.IsValid);
+        }
     }
 }

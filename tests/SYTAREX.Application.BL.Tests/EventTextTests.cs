@@ -68,5 +68,27 @@ namespace SYTAREX.Application.BL.Tests
             Assert.Equal("Calculated value CVD-3 is above its high limit", EventLogBL.GetEventText(digital, type, false));
             Assert.Equal("Calculated value CVA-4 is above its high limit", EventLogBL.GetEventText(analog, type, false));
         }
+
+        [Fact]
+        public void WithoutAProjectVolumesStayInLitersWithTwoDecimals()
+        {
+            var cache = new CacheData();
+            cache.BuildData(new List<Unit> { new Unit { Id = (int)Unit.Units.Liter1, Abbreviation = "L", A = 1 }, new Unit { Id = (int)Unit.Units.LiterPerHour, Abbreviation = "L/h", A = 1 } });
+            CacheData.Cache = cache;
+            try
+            {
+                foreach (IccEntityType t in new[] { IccEntityType.FieldUnit, IccEntityType.User, IccEntityType.Domain, IccEntityType.MeterDI, IccEntityType.VirtualMeter })
+                {
+                    EventLog e = EventLogBL.CreateEventLog(EventTypeBL.EventCode.FertTankFilled, t, 2, null, new Dictionary<string, object> { { "act", 12.5 } });
+                    Assert.Equal("12.50 L", EventLogBL.GetEventText(e, Type(EventTypeBL.EventCode.FertTankFilled, "$act$"), false));
+                }
+                // The shipped templates of these codes show no value, but the value is formatted all the same.
+                foreach (var code in new[] { EventTypeBL.EventCode.NetProtectNegativeAccDevFailure, EventTypeBL.EventCode.NetProtectNegativeFlowDevFailure })
+                    Assert.NotEmpty(EventLogBL.GetEventText(EventLogBL.CreateEventLog(code, IccEntityType.NetProtect, 2, null, new Dictionary<string, object> { { "dev", 12.5 } }), Type(code, "$dev$"), false));
+                EventLog tank = EventLogBL.CreateEventLog(EventTypeBL.EventCode.FertTankFilled, IccEntityType.FertTank, 2, null, new Dictionary<string, object> { { "fillvolume", 12.5 } });
+                Assert.Equal("12.50", EventLogBL.GetEventText(tank, Type(EventTypeBL.EventCode.FertTankFilled, "$filledquantity$"), false));
+            }
+            finally { CacheData.Cache = null; }
+        }
     }
 }

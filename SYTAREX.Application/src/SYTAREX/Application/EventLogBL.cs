@@ -606,7 +606,7 @@ namespace SYTAREX.Application
                     {
                         double v = Convert.ToDouble(value);
                         v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
-                        string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
+                        string str = Utilities.GetFormattedValue(v, p != null ? p.WaterVolumeDecimalPlaces : 2, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$act$", str);
                     }
@@ -614,7 +614,7 @@ namespace SYTAREX.Application
                     {
                         double v = Convert.ToDouble(value);
                         v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
-                        string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
+                        string str = Utilities.GetFormattedValue(v, p != null ? p.WaterVolumeDecimalPlaces : 2, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$prs$", str);
                     }
@@ -1129,7 +1129,7 @@ namespace SYTAREX.Application
                     {
                         double v = Convert.ToDouble(value);
                         v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
-                        string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
+                        string str = Utilities.GetFormattedValue(v, p != null ? p.WaterVolumeDecimalPlaces : 2, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$act$", str);
                     }
@@ -1137,7 +1137,7 @@ namespace SYTAREX.Application
                     {
                         double v = Convert.ToDouble(value);
                         v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
-                        string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
+                        string str = Utilities.GetFormattedValue(v, p != null ? p.WaterVolumeDecimalPlaces : 2, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$prs$", str);
                     }
@@ -1168,7 +1168,7 @@ namespace SYTAREX.Application
                     {
                         double v = Convert.ToDouble(value);
                         v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
-                        string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
+                        string str = Utilities.GetFormattedValue(v, p != null ? p.WaterVolumeDecimalPlaces : 2, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$act$", str);
                     }
@@ -1176,7 +1176,7 @@ namespace SYTAREX.Application
                     {
                         double v = Convert.ToDouble(value);
                         v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
-                        string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
+                        string str = Utilities.GetFormattedValue(v, p != null ? p.WaterVolumeDecimalPlaces : 2, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$prs$", str);
                     }
@@ -1258,7 +1258,7 @@ namespace SYTAREX.Application
                     {
                         double v = Convert.ToDouble(value);
                         v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
-                        string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
+                        string str = Utilities.GetFormattedValue(v, p != null ? p.WaterVolumeDecimalPlaces : 2, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$act$", str);
                     }
@@ -1266,7 +1266,7 @@ namespace SYTAREX.Application
                     {
                         double v = Convert.ToDouble(value);
                         v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
-                        string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
+                        string str = Utilities.GetFormattedValue(v, p != null ? p.WaterVolumeDecimalPlaces : 2, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$prs$", str);
                     }
@@ -1353,7 +1353,7 @@ namespace SYTAREX.Application
                     {
                         double v = Convert.ToDouble(value);
                         v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
-                        string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
+                        string str = Utilities.GetFormattedValue(v, p != null ? p.WaterVolumeDecimalPlaces : 2, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$act$", str);
                     }
@@ -1361,7 +1361,7 @@ namespace SYTAREX.Application
                     {
                         double v = Convert.ToDouble(value);
                         v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
-                        string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
+                        string str = Utilities.GetFormattedValue(v, p != null ? p.WaterVolumeDecimalPlaces : 2, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace(@"$prs$", str);
                     }
@@ -1517,7 +1517,7 @@ namespace SYTAREX.Application
                                 volumeUnit = u;
                         }
                         v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
-                        string str = Utilities.GetFormattedValue(v, p.WaterVolumeDecimalPlaces, volumeUnit.Abbreviation);
+                        string str = Utilities.GetFormattedValue(v, p != null ? p.WaterVolumeDecimalPlaces : 2, volumeUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace("$dev$", str);
                     }
@@ -1540,7 +1540,7 @@ namespace SYTAREX.Application
                                 flowUnit = u;
                         }
                         v = UnitBL.Convert(Unit.Units.LiterPerHour, flowUnit, v);
-                        string str = Utilities.GetFormattedValue(v, p.WaterFlowDecimalPlaces, flowUnit.Abbreviation);
+                        string str = Utilities.GetFormattedValue(v, p != null ? p.WaterFlowDecimalPlaces : 2, flowUnit.Abbreviation);
                         str = GetValueString(str, formattedText);
                         text = text.Replace("$dev$", str);
                     }
@@ -1908,9 +1908,10 @@ namespace SYTAREX.Application
             text = text.Replace(@"$ferttankid$", fertTankId);
             string volumeUnitText = string.Empty;
             Unit.Units volumeUnit = Unit.Units.Liter1;
-            // Uses the project's fertiliser quantity unit. An unknown unit leaves the values in
-            // liters with no abbreviation.
-            Unit u = CacheData.Cache.GetUnit(ProjectBL.GetProject().FertQuantityUnit);
+            // Uses the project's fertiliser quantity unit. No project or an unknown unit leaves the
+            // values in liters with no abbreviation and two decimals.
+            Project p = ProjectBL.GetProject();
+            Unit u = p != null ? CacheData.Cache.GetUnit(p.FertQuantityUnit) : null;
             if (u != null)
             {
                 volumeUnitText = u.Abbreviation;
@@ -1921,7 +1922,7 @@ namespace SYTAREX.Application
             {
                 double v = Convert.ToDouble(value);
                 v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
-                string str = Utilities.GetFormattedValue(v, ProjectBL.GetProject().FertVolumeDecimalPlaces, volumeUnitText);
+                string str = Utilities.GetFormattedValue(v, p != null ? p.FertVolumeDecimalPlaces : 2, volumeUnitText);
                 str = GetValueString(str, formattedText);
                 text = text.Replace(@"$value$", str);
             }
@@ -1929,7 +1930,7 @@ namespace SYTAREX.Application
             {
                 double v = Convert.ToDouble(value);
                 v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
-                string str = Utilities.GetFormattedValue(v, ProjectBL.GetProject().FertVolumeDecimalPlaces, volumeUnitText);
+                string str = Utilities.GetFormattedValue(v, p != null ? p.FertVolumeDecimalPlaces : 2, volumeUnitText);
                 str = GetValueString(str, formattedText);
                 text = text.Replace(@"$currentquantity$",  str);
             }
@@ -1937,7 +1938,7 @@ namespace SYTAREX.Application
             {
                 double v = Convert.ToDouble(value);
                 v = UnitBL.Convert(Unit.Units.Liter1, volumeUnit, v);
-                string str = Utilities.GetFormattedValue(v, ProjectBL.GetProject().FertVolumeDecimalPlaces, volumeUnitText);
+                string str = Utilities.GetFormattedValue(v, p != null ? p.FertVolumeDecimalPlaces : 2, volumeUnitText);
                 str=GetValueString(str, formattedText);
                 text = text.Replace(@"$filledquantity$", str);
             }

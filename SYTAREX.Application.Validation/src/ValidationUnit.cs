@@ -57,21 +57,23 @@ namespace SYTAREX.Application.Validation
         public async override Task SetListValidationData()
         {
             UnitSAL unitSAL = new UnitSAL();
-            // The reference data is the cached time units. The same dictionary feeds both keys, so
-            // a new abbreviation also clashes with a time-unit name.
+            // The reference data is the cached time units. A unit lookup holds the abbreviation as
+            // its Name and the unit's name as its Description.
             var luvals = CacheData.Cache.GetUnitsLookup(Common.UnitClassification.Time);
 
             Dictionary<int, object> dicNames = new Dictionary<int, object>();
+            Dictionary<int, object> dicAbbreviations = new Dictionary<int, object>();
 
             foreach (var luval in luvals)
             {
                 // Values are normalised the same way as in GetValidationValueFromModel so that the
                 // comparison matches. A duplicate Id makes Add throw.
-                dicNames.Add(luval.Id, luval.Name.ToUpper().Trim());
+                dicNames.Add(luval.Id, luval.Description.ToUpper().Trim());
+                dicAbbreviations.Add(luval.Id, luval.Name.ToUpper().Trim());
             }
 
             SetListValidationData("Name", dicNames);
-            SetListValidationData("Abbreviation", dicNames);
+            SetListValidationData("Abbreviation", dicAbbreviations);
 
             var units = await unitSAL.GetAll();
             // Max throws if no units are stored, because the sequence is empty.

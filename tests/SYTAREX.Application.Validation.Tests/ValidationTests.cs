@@ -204,5 +204,25 @@ namespace SYTAREX.Application.Validation.Tests
 
             Assert.True(note.Validation.IsValid);
         }
+
+        [Fact]
+        public async Task UnitList_ChecksANewNameAgainstStoredNamesAndANewAbbreviationAgainstStoredAbbreviations()
+        {
+            // The stored time unit of the catalogue is "Seconds", abbreviated "sec".
+            Composition.Serve(new FakeChannel<IUnitService>(request => Task.FromResult(new UnitResponse { Units = new List<Unit>(CacheData.Cache.UnitList) })).Service);
+            var units = new ChangeTrackingCollection<Unit>(new Unit[0]);
+            var unitList = new ValidationUnits(container, units);
+            await unitList.Initialize();
+            var factory = container.GetExportedValue<UnitFactory>();
+            var unit = factory.CreateUnit((int)Common.UnitClassification.Time);
+            factory.SetDefault(unit, unitList);
+            units.Add(unit);
+
+            unit.Name = "seconds";
+            unit.Abbreviation = "sec";
+
+            Assert.Equal(new[] { SytarexDictionary.Messages_ErrorDuplicateValue }, Errors(unit)["Name"]);
+            Assert.Equal(new[] { SytarexDictionary.Messages_ErrorDuplicateValue }, Errors(unit)["Abbreviation"]);
+        }
     }
 }

@@ -64,9 +64,9 @@ namespace ElreLio.Controllers
                     case 12:
                         filters.Add(12); break;
                     case 13:
-                        filters.Add(14); break;
-                    case 14:
                         filters.Add(13); break;
+                    case 14:
+                        filters.Add(14); break;
                     case 15:
                         filters.Add(15); break;
                     case 16:

@@ -416,7 +416,7 @@ namespace ElreLio
 
                 await ElreLioUtils.PrepareCacheData();
                 ManageMeterAccReport manageReport = new ManageMeterAccReport();
-                var data = await manageReport.GetMeterAccumulationsFullData(fromDate.Value, toDate.Value, filteredMeters);
+                var data = await manageReport.GetMeterAccumulationsFullData(fromDate.Value, toDate.Value, filteredMeters, resolution, vMetersData.Select(m => m.Id).ToList());
 
                 // fix if needed.
                 manageReport.FixMeterSignalLossInAcc(data.AccData, fromDate.Value, toDate.Value);
@@ -427,11 +427,12 @@ namespace ElreLio
 
                 DateTime currentTime = fromDate.Value;
 
-                var mapRows = new Dictionary<int, SYTAREX.Application.Reports.Reports.MeterAccReport.MeterAccData.AccDataRow>();
+                // The report's rows by entity type, meter and period start.
+                var mapRows = new Dictionary<Tuple<int, int, DateTime>, SYTAREX.Application.Reports.Reports.MeterAccReport.MeterAccData.AccDataRow>();
 
                 foreach (var row in dataRows)
                 {
-                    mapRows.Add(row.EntityId, row);
+                    mapRows.Add(Tuple.Create(row.EntityType, row.EntityId, row.Time), row);
                 }
 
                 while (currentTime < toDate)
@@ -439,15 +440,17 @@ namespace ElreLio
                     var timeData = new MeterPeriodData();
                     results.Data.Add(timeData);
 
+                    // The start of the report's period (whole hour or day) that the time falls in.
+                    DateTime periodTime = resolution == ReportTimeReolution.Daily ? currentTime.Date : currentTime.Date.AddHours(currentTime.Hour);
                     if (resolution == ReportTimeReolution.Daily)
                         timeData.Time = currentTime.Date.ToString("yyyy-MM-dd");
                     else
-                        timeData.Time = requestUTC == "true" ? currentTime.Date.ToUniversalTime().ToString("u") : currentTime.Date.ToString("u");
+                        timeData.Time = requestUTC == "true" ? periodTime.ToUniversalTime().ToString("u") : periodTime.ToString("u");
 
                     foreach (var meterId in filteredMeters)
                     {
                         SYTAREX.Application.Reports.Reports.MeterAccReport.MeterAccData.AccDataRow rec;
-                        if (mapRows.TryGetValue(meterId, out rec))
+                        if (mapRows.TryGetValue(Tuple.Create((int)IccEntityType.MeterDI, meterId, periodTime), out rec))
                         {
                             timeData.MetersData.Add(new MeterAccumulationData(meterId) { AccVolume = rec.QuantityAccumulator, Volume = rec.Quantity });
                         }
@@ -462,7 +465,7 @@ namespace ElreLio
                     foreach (var meterId in vMetersData.Select(m => m.Id).ToList())
                     {
                         SYTAREX.Application.Reports.Reports.MeterAccReport.MeterAccData.AccDataRow rec;
-                        if (mapRows.TryGetValue(meterId, out rec))
+                        if (mapRows.TryGetValue(Tuple.Create((int)IccEntityType.VirtualMeter, meterId, periodTime), out rec))
                         {
                             timeData.VirtualMetersData.Add(new MeterAccumulationData(meterId) { AccVolume = rec.QuantityAccumulator, Volume = rec.Quantity });
                         }
@@ -543,7 +546,7 @@ namespace ElreLio
 
                 await ElreLioUtils.PrepareCacheData();
                 ManageValveAccReport manageReport = new ManageValveAccReport();
-                var data = await manageReport.GetValveAccumulationsFullData(fromDate.Value, toDate.Value, filteredValves);
+                var data = await manageReport.GetValveAccumulationsFullData(fromDate.Value, toDate.Value, filteredValves, resolution);
 
                 // fix if needed.
                 manageReport.FixValveSignalLossInAcc(data.AccData, fromDate.Value, toDate.Value);
@@ -554,11 +557,12 @@ namespace ElreLio
 
                 DateTime currentTime = fromDate.Value;
 
-                var mapRows = new Dictionary<int, SYTAREX.Application.Reports.Reports.ValveAccReport.ValveAccData.AccDataRow>();
+                // The report's rows by valve and period start.
+                var mapRows = new Dictionary<Tuple<int, DateTime>, SYTAREX.Application.Reports.Reports.ValveAccReport.ValveAccData.AccDataRow>();
 
                 foreach (var row in dataRows)
                 {
-                    mapRows.Add(row.ValveId, row);
+                    mapRows.Add(Tuple.Create(row.ValveId, row.Time), row);
                 }
 
                 while (currentTime < toDate)
@@ -566,19 +570,21 @@ namespace ElreLio
                     var timeData = new ValvePeriodData();
                     results.Data.Add(timeData);
 
+                    // The start of the report's period (whole hour or day) that the time falls in.
+                    DateTime periodTime = resolution == ReportTimeReolution.Daily ? currentTime.Date : currentTime.Date.AddHours(currentTime.Hour);
                     if (resolution == ReportTimeReolution.Daily)
                         timeData.Time = currentTime.Date.ToString("yyyy-MM-dd");
                     else
-                        timeData.Time = requestUTC == "true" ? currentTime.Date.ToUniversalTime().ToString("u") : currentTime.Date.ToString("u");
+                        timeData.Time = requestUTC == "true" ? periodTime.ToUniversalTime().ToString("u") : periodTime.ToString("u");
 
                     bool isTimeCovered = true;
 
                     foreach (var valveId in filteredValves)
                     {
 
-                        if (mapRows.ContainsKey(valveId))
+                        if (mapRows.ContainsKey(Tuple.Create(valveId, periodTime)))
                         {
-                            var row = mapRows[valveId];
+                            var row = mapRows[Tuple.Create(valveId, periodTime)];
 
                             var valveData = new ValveAccumulationData(row.ValveId);
 

@@ -40,19 +40,21 @@ namespace SYTAREX.Application.Reports
         }
 
         /// <summary>
-        /// The report's data for the meters over fromTime..toTime (local times) as one period, in
-        /// litres: one AccData row per meter, with the records it was summed from in its
+        /// The report's data for the meters and virtual meters over fromTime..toTime (local times)
+        /// in periods of the resolution (one period for None), in litres: one AccData row per meter
+        /// (or virtual meter, EntityType) and period, with the records it was summed from in its
         /// Statistics. Null when the history could not be read.
         /// </summary>
-        public Task<MeterAccData> GetMeterAccumulationsFullData(DateTime fromTime, DateTime toTime, List<int> meters)
+        public Task<MeterAccData> GetMeterAccumulationsFullData(DateTime fromTime, DateTime toTime, List<int> meters, ReportTimeReolution resolution = ReportTimeReolution.None, List<int> virtualMeters = null)
         {
             StoreCurrentLang();
             this.reportDef = new MeterAccReportDef
             {
-                TimeResolution = (int)ReportTimeReolution.None,
+                TimeResolution = (int)resolution,
                 QuantityUnit = (int)Unit.Units.Liter,
                 Sections = new List<MeterAccReportDef.MeterReportSection> { new MeterAccReportDef.MeterReportSection { Id = 1, ContentType = (int)IccEntityType.MeterDI, ShowElements = true, ShowItemWithoutData = true } },
-                SectionItems = meters.Select(m => new MeterAccReportDef.SectionItem { SectionId = 1, Id = m, ItemType = (int)IccEntityType.MeterDI }).ToList(),
+                SectionItems = meters.Select(m => new MeterAccReportDef.SectionItem { SectionId = 1, Id = m, ItemType = (int)IccEntityType.MeterDI })
+                    .Concat((virtualMeters ?? new List<int>()).Select(m => new MeterAccReportDef.SectionItem { SectionId = 1, Id = m, ItemType = (int)IccEntityType.VirtualMeter })).ToList(),
             };
             FirstTime = fromTime;
             LastTime = toTime;

@@ -59,16 +59,17 @@ namespace SYTAREX.Application.Reports
         }
 
         /// <summary>
-        /// The report's data for the valves over fromTime..toTime (local times) as one period, in
-        /// litres, millimetres and seconds: one AccData row per valve, with the accumulation
-        /// records it was summed from in its Statistics. Null when the server could not be read.
+        /// The report's data for the valves over fromTime..toTime (local times) in periods of the
+        /// resolution (one period for None), in litres, millimetres and seconds: one AccData row per
+        /// valve and period, with the accumulation records it was summed from in its Statistics.
+        /// Null when the server could not be read.
         /// </summary>
-        public async Task<ValveAccData> GetValveAccumulationsFullData(DateTime fromTime, DateTime toTime, List<int> valves)
+        public async Task<ValveAccData> GetValveAccumulationsFullData(DateTime fromTime, DateTime toTime, List<int> valves, ReportTimeReolution resolution = ReportTimeReolution.None)
         {
             StoreCurrentLang();
             reportDef = new ValveAccReportDef
             {
-                TimeResolution = (int)ReportTimeReolution.None,
+                TimeResolution = (int)resolution,
                 QuantityUnit = (int)Unit.Units.Liter,
                 FertUnit = (int)Unit.Units.Liter,
                 DepthUnit = (int)Unit.Units.Milimeter,

@@ -136,6 +136,17 @@ namespace ElreLio.Tests
         }
 
         [Fact]
+        public async Task VirtualMeterList_AsksTheServerForTheStatusesChosen()
+        {
+            server.Answer<IVirtualMeterService>((op, request) => Task.FromResult(new VirtualMeterResponse { VirtualMeters = new List<VirtualMeter>() }));
+
+            await site.Open(new VirtualMeterController(), "http://localhost/VirtualMeter/Fetch", "ana").Fetch(fieldUnitId: 1, status: "13,14,15");
+
+            var asked = (VirtualMeterRequest)server.Calls.Single(c => c.Key == "IVirtualMeterService.GetData").Value;
+            Assert.Equal(new[] { (int)VirtualMeterBL.FilterId.FreeMeter, (int)VirtualMeterBL.FilterId.WaterMeter, (int)VirtualMeterBL.FilterId.FertMeter }, asked.Filters);
+        }
+
+        [Fact]
         public async Task ManualOpen_AsksTheServerToOpenForTheUsersLimitAtMost()
         {
             server.Answer<IDOValveService>((op, request) => Task.FromResult(new DOValveResponse
@@ -203,6 +214,19 @@ namespace ElreLio.Tests
             var rows = (IEnumerable)Get(((JsonResult)await map.GetUserMainLines()).Data, "rows");
 
             Assert.Equal(GIS_BL.GetDefaultZoom(IccEntityType.MainLine), ((GISController.GISElement)Assert.Single(rows.Cast<object>())).Zoom);
+        }
+
+        [Fact]
+        public async Task MapPIUs_OfAFieldUnit_AreAskedForByTheFieldUnit()
+        {
+            server.Answer<IPIUService>((op, request) => Task.FromResult(new PIUResponse { PIUs = new List<PIU>() }));
+            var map = site.Open(new GISController(), "http://localhost/GIS/GetUserPIUs", "ana");
+
+            await map.GetUserPIUs(fieldUnitId: 3);
+
+            var asked = (PIURequest)server.Calls.Single(c => c.Key == "IPIUService.GetData").Value;
+            Assert.Equal(3, asked.SelectFieldUnitId);
+            Assert.Equal(0, asked.SelectDomainId);
         }
 
         [Fact]

@@ -1,7 +1,12 @@
+using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using ElreLio.Models;
+using SYTAREX.Application;
 using SYTAREX.Domain;
+using SYTAREX.Service;
 using SYTAREX.Service.Interfaces.DataEntities;
 using Xunit;
 
@@ -10,8 +15,24 @@ namespace ElreLio.Tests
     /// <summary>
     /// The site's view models, built as the controllers build them.
     /// </summary>
-    public class ModelTests
+    public class ModelTests : IDisposable
     {
+        // The site's unit cache, as PrepareCacheData leaves it: cubic metres only.
+        private static void CacheCubicMetres()
+        {
+            CacheData.Cache = new CacheData();
+            CacheData.Cache.BuildData(new List<Unit> { new Unit { Id = (int)Unit.Units.CubicMeter, Abbreviation = "m3", A = 1 } });
+        }
+
+        private static Task Prepare(object model, params object[] args) => (Task)model.GetType().GetMethod("PrepareAllData", BindingFlags.Instance | BindingFlags.NonPublic,
+            null, Array.ConvertAll(args, a => a.GetType()), null).Invoke(model, args);
+
+        public void Dispose()
+        {
+            CacheData.Cache = null;
+            ProjectBL.SetProject(null);
+        }
+
         [Fact]
         public void MapStart_OfAUserWithOnlyALatitude_KeepsTheProjectsLongitude()
         {
@@ -43,6 +64,15 @@ namespace ElreLio.Tests
             var module = new LocalModuleModel(new IOModuleLookupData { Id = 3, Name = "M3", FieldUnitId = 1 }, new FieldUnit { Id = 1, Name = "FU1" }, 0);
 
             Assert.Equal("xl_c", module.StatusImage);
+        }
+
+        [Fact]
+        public void Dashboard_FertilizerYear_IsTheYearsTotal()
+        {
+            CacheCubicMetres();
+            var dashboard = new DashboardModel(new SubSystemSummary { AccFertMonth = 3, AccFertYear = 40 }, "All", "", new Project { FertQuantityUnit = (int)Unit.Units.CubicMeter });
+
+            Assert.Equal("Fertilizer year: 40 m3", dashboard.AccFertYear);
         }
     }
 }

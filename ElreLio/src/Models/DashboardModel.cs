@@ -213,10 +213,8 @@ namespace ElreLio.Models
                 if(unit == null)
                     return string.Empty;
                 int decimalPlaces = p.FertVolumeDecimalPlaces;
-                // Reads the monthly fertilizer total and month resource, so the year line shows
-                // the same figure as AccFertMonth.
-                double value = UnitBL.Convert(Unit.Units.CubicMeter, unit, Data.AccFertMonth);
-                return string.Format(SytarexDictionary.SubSystem_MonthFertAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
+                double value = UnitBL.Convert(Unit.Units.CubicMeter, unit, Data.AccFertYear);
+                return string.Format(SytarexDictionary.SubSystem_YearFertAcc, Utilities.GetFormattedValue(value, decimalPlaces, unit.Abbreviation));
             }
         }
 

@@ -74,5 +74,18 @@ namespace ElreLio.Tests
 
             Assert.Equal("Fertilizer year: 40 m3", dashboard.AccFertYear);
         }
+
+        [Fact]
+        public async Task Valve_WithAMeter_ShowsItsAccumulatedVolume()
+        {
+            CacheCubicMetres();
+            var doValve = new DOValve { Id = 5, Name = "V5", ValveAccumulation = new ValveAccumulation { WaterTime = 3600, WaterVolume = 12 } };
+            var model = new DigitalOutputModel(doValve, new FieldUnit { Id = 1, Name = "FU1" }, 0);
+
+            await Prepare(model, doValve, new MainLineLookupData(), new FertPumpLookupData(), new MeterLookupData { VolumeUnit = (int)Unit.Units.CubicMeter }, 0);
+
+            Assert.Equal(12, model.WaterQuantity);
+            Assert.EndsWith(" , 12 m3", model.AccumulatorStr);
+        }
     }
 }

@@ -171,10 +171,9 @@ namespace ElreLio.Models
 
         internal async Task PrepareAllData(DOValve doValve)
         {
-            // AccumulatorStr reads WaterQuantity before it is assigned on the next line, so its
-            // volume part uses the value the property held before this call.
-            AccumulatorStr = await GetAccumulatorStr(doValve.ValveAccumulation);
+            // WaterQuantity is assigned first, as AccumulatorStr reads it for its volume part.
             WaterQuantity = await GetWaterQuantity(doValve.ValveAccumulation);
+            AccumulatorStr = await GetAccumulatorStr(doValve.ValveAccumulation);
             VolumeUnitStr = await GetVolumeUnitStr();
         }
 

@@ -87,5 +87,17 @@ namespace ElreLio.Tests
             Assert.Equal(12, model.WaterQuantity);
             Assert.EndsWith(" , 12 m3", model.AccumulatorStr);
         }
+
+        [Fact]
+        public async Task MainLineStatus_WhileNoProjectIsLoaded_ShowsTheFlow()
+        {
+            ProjectBL.SetProject(null);
+            var line = new MainLineLookupData { Id = 3, Name = "ML3", Status = (int)MainLine.MainLineStatuses.Run };
+            var model = new MainLineModel(line, new FieldUnit { Id = 1, Name = "FU1" }, 0);
+
+            await Prepare(model, line, (double?)12.0);
+
+            Assert.Equal("12 ", model.StatusText);
+        }
     }
 }

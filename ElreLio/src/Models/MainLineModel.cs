@@ -385,9 +385,9 @@ namespace ElreLio.Models
 					flowUnitText = unit.Abbreviation;
 			}
 			// The flow is stored in cubic metres per hour and converted into the project or meter
-			// unit. The cast runs even when flowUnit is null, and the unit abbreviation is left
-			// empty if no unit is found.
-			dispFlow = UnitBL.Convert(Unit.Units.CubicMeterPerHour, (Unit.Units)flowUnit, flow);
+			// unit. Without a unit (no project loaded) it is shown as stored, and the unit
+			// abbreviation is left empty if no unit is found.
+			dispFlow = flowUnit == null ? flow : UnitBL.Convert(Unit.Units.CubicMeterPerHour, (Unit.Units)flowUnit, flow);
 			// The format string is built from the decimal places. With decimalPlaces 2 and a flow
 			// of 12.345 it gives "12.35" followed by a space and the abbreviation.
 			return String.Format("{0:F" + decimalPlaces.ToString() + "}", dispFlow) + " " + flowUnitText;

@@ -99,5 +99,31 @@ namespace ElreLio.Tests
 
             Assert.Equal("12 ", model.StatusText);
         }
+
+        [Fact]
+        public async Task RealTime_RestartedDuringAnUpdateBatch_StopsTheOldWatchdog()
+        {
+            var watchDog = typeof(RealTimeData).GetField("watchDogTimer", BindingFlags.Instance | BindingFlags.NonPublic);
+            var inBatch = new ManualResetEventSlim();
+            var endBatch = new ManualResetEventSlim();
+            using (var realTime = new RealTimeData())
+            {
+                realTime.NotifyData += (s, e) => { inBatch.Set(); endBatch.Wait(5000); };
+                realTime.Start();
+                realTime.SubscribeNotifications(typeof(AI), new List<int> { 1 }, null, 0);
+                realTime.UpdatedData(new List<DispatchData> { new DispatchData(typeof(AI), 1, new List<string> { "Value" }, new List<object> { 2.5 }) });
+                Assert.True(inBatch.Wait(5000));
+                var oldWatchDog = (System.Timers.Timer)watchDog.GetValue(realTime);
+
+                // As the watchdog restarts it when the dispatcher no longer knows the client.
+                var restart = Task.Run(() => realTime.Start());
+                await Task.WhenAny(restart, Task.Delay(300));
+                endBatch.Set();
+                await restart;
+
+                Assert.False(oldWatchDog.Enabled);
+                Assert.True(((System.Timers.Timer)watchDog.GetValue(realTime)).Enabled);
+            }
+        }
     }
 }

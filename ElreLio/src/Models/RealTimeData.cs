@@ -38,9 +38,10 @@ namespace ElreLio.Models
         /// </summary>
         public void PrepareDispatcherService()
         {
-            // If an update batch is running, this only sets the deferred flag. The old watchdog
-            // and dispatcherService are then replaced below without being closed here.
-            UnsubscribeDispatcherService();
+            // A running update batch is waited for, so the old connection and watchdog are closed
+            // here rather than put off until after they are replaced below.
+            lock (syncUpdates)
+                UnsubscribeDispatcherService();
 
             dispatcherService = SYTAREX.Service.Helper.ServiceHelper.GetDuplexService<SYTAREX.Service.IDispatcherService, SYTAREX.Service.IDispatcherCallback>(this);
 

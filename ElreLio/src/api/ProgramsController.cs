@@ -552,6 +552,8 @@ namespace ElreLio.api
             // One Save covers the whole list, so the valid entries are saved even when other
             // entries produced errors.
             await progSal.Save(list);
+            if (progSal.ErrorCode != SytarexServerErrorCodes.NoError)
+                return InternalServerError(new ApplicationException(progSal.ErrorMessage));
 
             return Ok(errors);
         }
@@ -1062,7 +1064,11 @@ namespace ElreLio.api
                 }
 
                 if(updateIrrigationProgram)
+                {
                     await progSal.Save(ip);
+                    if (progSal.ErrorCode != SytarexServerErrorCodes.NoError)
+                        return InternalServerError(new ApplicationException(progSal.ErrorMessage));
+                }
             }
 
             return Ok(errors);
@@ -2047,7 +2053,11 @@ namespace ElreLio.api
                 }
 
                 if (updateIrrigationProgram)
+                {
                     await progSal.Save(ip);
+                    if (progSal.ErrorCode != SytarexServerErrorCodes.NoError)
+                        return InternalServerError(new ApplicationException(progSal.ErrorMessage));
+                }
             }
                        
             return Ok(errors);

@@ -1104,6 +1104,8 @@ namespace ElreLio.api
             {
                 // Starting irrigation needs User or Admin access on the program.
                 await progSal.Irrigate(programid, IrrigationGroup.IrrigationCommandType.IrrigateNow);
+                if (progSal.ErrorCode != SytarexServerErrorCodes.NoError)
+                    return InternalServerError(new ApplicationException(progSal.ErrorMessage));
                 return Ok();
             }
 
@@ -1141,6 +1143,8 @@ namespace ElreLio.api
                 // Clearing the alarm needs User or Admin access. irrigateDebts is passed through
                 // to ResetAlarm unchanged.
                 await progSal.ResetAlarm(programid, irrigateDebts);
+                if (progSal.ErrorCode != SytarexServerErrorCodes.NoError)
+                    return InternalServerError(new ApplicationException(progSal.ErrorMessage));
                 return Ok();
             }
 

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using SYTAREX.External.WeatherStation.Tests;
 using OPCToolkit;
 using SYTAREX.Domain;
+using SYTAREX.Service;
 using SYTAREX.Service.Helper;
 using SYTAREX.Service.Interfaces;
 using SYTAREX.Service.Interfaces.DataEntities;
@@ -22,6 +25,8 @@ namespace QuaveTo.Tests
         private const string Valve = "FieldUnits.North.DigitalOutputs.Valve 5";
         private readonly ServerFake server = new ServerFake();
         private readonly List<KeyValuePair<string, DOValveRequest>> valveCalls = new List<KeyValuePair<string, DOValveRequest>>();
+        // Flow of every meter and virtual meter the plug-in saves.
+        private readonly List<double> savedFlows = new List<double>();
         private bool licensed = true;
         // Sign-ins of the whole run: the plug-in tries one at its first call, then at most every 5 s.
         private static readonly List<string> logins = new List<string>();
@@ -37,7 +42,9 @@ namespace QuaveTo.Tests
                     return Task.FromResult<UserResponse>(null);
                 })
                 .Serve<IProjectService>((op, request) => Task.FromResult(new ProjectResponse { Project = new Project { Id = 1, WaterQuantityUnit = 42 }, LicenseHasOPC = licensed }))
-                .Serve<IUnitService>((op, request) => Task.FromResult(new UnitResponse { Units = new List<Unit> { new Unit { Id = 42, Name = "Cubic meter", Abbreviation = "m3", A = 1 } } }))
+                .Serve<IUnitService>((op, request) => Task.FromResult(new UnitResponse { Units = new List<Unit> { new Unit { Id = 42, Name = "Cubic meter", Abbreviation = "m3", A = 1 },
+                    new Unit { Id = (int)Unit.Units.LiterPerSecond, A = 1 }, new Unit { Id = (int)Unit.Units.LiterPerHour, A = 3600 },
+                    new Unit { Id = (int)Unit.Units.CubicMeterPerHour, Abbreviation = "m3/h", A = 3.6 } } }))
                 .Serve<IFieldUnitService>((op, request) => Task.FromResult(new FieldUnitResponse
                 {
                     LookupDataList = new List<SYTAREX.Application.LookupData> { new SYTAREX.Application.LookupData(2, "South"), new SYTAREX.Application.LookupData(1, "North") }
@@ -52,10 +59,58 @@ namespace QuaveTo.Tests
                     if (r.JustLookup)
                         return Task.FromResult(new DOValveResponse { LookupDataList = r.SelectFieldUnitId == 1 ? new List<DigitalOutputLookupData> { new DigitalOutputLookupData { Id = 5, Name = "Valve 5" } } : new List<DigitalOutputLookupData>() });
                     return Task.FromResult(new DOValveResponse { DOValves = new List<DOValve> { new DOValve { Id = 5, Name = "Valve 5", FieldUnitId = 1, StatusBits = 4 | 16, AccDay = 2.5 } } });
+                })
+                // Flow is stored in l/s for virtual meters and in l/h for meters; both show m3/h.
+                .Serve<IVirtualMeterService>((op, request) =>
+                {
+                    var r = (VirtualMeterRequest)request;
+                    if (op == "Update")
+                        lock (savedFlows)
+                            savedFlows.Add(r.DataList[0].Flow);
+                    return Task.FromResult(r.JustLookup
+                        ? new VirtualMeterResponse { MeterLookupDataList = new List<MeterLookupData> { new MeterLookupData { Id = 7, Name = "VM 7" } } }
+                        : new VirtualMeterResponse { VirtualMeters = r.DataList ?? new List<VirtualMeter> { new VirtualMeter { Id = 7, Name = "VM 7", FieldUnitId = 1, Flow = 1, FlowUnit = (int)Unit.Units.CubicMeterPerHour, VolumeUnit = 42, IOSample = new IOSample() } } });
+                })
+                .Serve<IMeterDIService>((op, request) =>
+                {
+                    var r = (MeterDIRequest)request;
+                    if (op == "Update")
+                        lock (savedFlows)
+                            savedFlows.Add(r.DataList[0].Flow);
+                    return Task.FromResult(r.JustLookup
+                        ? new MeterDIResponse { LookupDataList = new List<MeterLookupData> { new MeterLookupData { Id = 8, Name = "Meter 8" } } }
+                        : new MeterDIResponse { MeterDIs = r.DataList ?? new List<MeterDI> { new MeterDI { Id = 8, Name = "Meter 8", FieldUnitId = 1, Flow = 1000, FlowUnit = (int)Unit.Units.CubicMeterPerHour, VolumeUnit = 42, IOSample = new IOSample() } } });
                 });
         }
 
         public void Dispose() => server.Dispose();
+
+        [Fact]
+        public void MeterFlow_IsShownInItsFlowUnitOnLoadAndPush_AndSavedAsStored()
+        {
+            const string vm = "FieldUnits.North.VirtualMeters.VM 7", meter = "FieldUnits.North.Meters.Meter 8";
+            var host = new ServerHost(new AppPlugin());
+            host.Start();
+            Assert.Equal(4, host.AddItems(vm + ".Flow", vm + ".Accumulator", meter + ".Flow", meter + ".Accumulator"));
+            Assert.Equal(3.6, host.Read(vm + ".Flow").Value);
+            Assert.Equal(1.0, host.Read(meter + ".Flow").Value);
+
+            var updater = (IDispatcherCallback)typeof(AppPlugin).Assembly.GetType("SYTAREX.OPC.Helper.Helper")
+                .GetProperty("updater", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            updater.UpdatedData(new List<DispatchData>
+            {
+                new DispatchData(typeof(VirtualMeter), 7, new List<string> { "Flow" }, new List<object> { 2.0 }),
+                new DispatchData(typeof(MeterDI), 8, new List<string> { "Flow" }, new List<object> { 2000.0 })
+            });
+            for (int i = 0; i < 50 && Equals(host.Read(meter + ".Flow").Value, 1.0); i++)
+                Thread.Sleep(100);
+            Assert.Equal(7.2, host.Read(vm + ".Flow").Value);
+            Assert.Equal(2.0, host.Read(meter + ".Flow").Value);
+
+            Assert.Equal(0, host.Write(vm + ".Accumulator", 0.0));
+            Assert.Equal(0, host.Write(meter + ".Accumulator", 0.0));
+            Assert.Equal(new[] { 2.0, 2000.0 }, savedFlows);
+        }
 
         private static string[] Names(BrowseNodeInfo[] nodes, int flags) => nodes.Where(n => n.Flags == flags).Select(n => n.Name).ToArray();
 

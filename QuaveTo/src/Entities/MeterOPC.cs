@@ -418,7 +418,9 @@ namespace QuaveTo.Entities
             Unit flowUnit = cache.GetUnit(meter.FlowUnit.GetValueOrDefault());
             ItemData data = GetItemData(FlowLeaf);
             data.Owner = this;
-            data.Value = meter.Flow;
+            // Flow is stored in liters per hour; the leaf shows it in the meter's flow unit, as
+            // pushed changes do.
+            data.Value = UnitBL.Convert(Units.LiterPerHour, (Units)meter.FlowUnit.GetValueOrDefault(), meter.Flow);
             // Every leaf is stamped with the server read time, not the local clock. The same
             // timestamp is handed to the subscription below, so notifications line up with this
             // snapshot.
@@ -620,12 +622,12 @@ namespace QuaveTo.Entities
                     // GetValueOrDefault used in LoadLeaves.
                     Units flowUnit = (Units)meter.FlowUnit.GetValueOrDefault();
                     double valueDiag = Convert.ToDouble(value);
-                    // Incoming flow arrives in the IOSample engineering unit and is converted to
-                    // the meter's flow unit before it is stored and published.
-                    meter.Flow = UnitBL.Convert(Units.LiterPerHour, flowUnit, valueDiag);
+                    // Incoming flow arrives in liters per hour, as stored, and the meter keeps it
+                    // so; it is converted to the meter's flow unit before it is published.
+                    meter.Flow = valueDiag;
                         // Send messages to OPC server
                     data = itemData.DataFields[FlowLeaf];
-                    data.Value = meter.Flow;
+                    data.Value = UnitBL.Convert(Units.LiterPerHour, flowUnit, valueDiag);
                     data.Timestamp = timeStamp;
                     itemsToSend.Add(data);
                     break;

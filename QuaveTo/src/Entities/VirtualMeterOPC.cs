@@ -243,7 +243,9 @@ namespace QuaveTo.Entities
             var unit = cache.GetUnit(vm.FlowUnit.GetValueOrDefault());
             var item = GetItemData(FlowLeaf);
             item.Owner = this;
-            item.Value = vm.Flow;
+            // Flow is stored in liters per second; the leaf shows it in the meter's flow unit, as
+            // pushed changes do.
+            item.Value = UnitBL.Convert(Unit.Units.LiterPerSecond, (Unit.Units)vm.FlowUnit.GetValueOrDefault(), vm.Flow);
             item.Timestamp = vm_SAL.TimeStamp;
             item.Quality = (short)OPCQuality.GOOD;
             item.IsLoaded = true;
@@ -346,7 +348,7 @@ namespace QuaveTo.Entities
 
         /// <summary>
         /// Applies a pushed property change, converts it, stores it on both the entity and the
-        /// leaf, and returns the changed leaves.
+        /// leaf (Flow: the entity keeps the stored value), and returns the changed leaves.
         /// </summary>
         protected override List<ItemData> UpdateValueFromField(string property, object value, long timeStamp)
         {
@@ -360,16 +362,14 @@ namespace QuaveTo.Entities
                 case FlowLeaf:
                     if (value != null)
                     {
-                        // FlowUnit.Value throws when the meter has no flow unit, unlike the
-                        // GetValueOrDefault used on load.
-                        Unit.Units sourceUnit = (Unit.Units)vm.FlowUnit.Value;
-                        // Pushed flow is converted with InchWater as the destination argument, unlike
-                        // the load path, which shows the raw Flow.
-                        Unit.Units destUnit = Unit.Units.InchWater;
+                        // Same unit pair as on load: liters per second to the meter's flow unit.
+                        Unit.Units sourceUnit = (Unit.Units)vm.FlowUnit.GetValueOrDefault();
+                        Unit.Units destUnit = Unit.Units.LiterPerSecond;
                         var distance = Convert.ToDouble(value);
-                        vm.Flow = UnitBL.Convert(destUnit, sourceUnit, distance);
+                        // The entity keeps the stored value; only the leaf gets the converted one.
+                        vm.Flow = distance;
                         var itemData = this.itemData.DataFields[FlowLeaf];
-                        itemData.Value = vm.Flow;
+                        itemData.Value = UnitBL.Convert(destUnit, sourceUnit, distance);
                         itemData.Timestamp = timeStamp;
                         items.Add(itemData);
                     }

@@ -49,7 +49,7 @@ namespace SYTAREX.UI.Controls
             {
                 bind = list[0];
             }
-            tbox.FillBinding(IPAddressTextBox.ValidationProperty, bind);
+            tbox.FillBinding(Spinner.ValidationProperty, bind);
         }
 
         /// <summary>

@@ -406,12 +406,12 @@ namespace SYTAREX.UI.Application.Foundation {
 			return false;
 		}
 		/// <summary>
-		/// The flag is cleared only after focus is set; an exception from OnNewEntity leaves it set
-		/// and suppresses later initialization events.
+		/// The flag is cleared only after OnNewEntity has completed and focus is set; an exception
+		/// from OnNewEntity leaves it set and suppresses later initialization events.
 		/// </summary>
-		void AddNewEntity() {
+		async void AddNewEntity() {
 			inAddNewEntity = true;
-			this.OnNewEntity();
+			await this.OnNewEntity();
 			var iv = GetItemView();
 			if (iv != null)
 				iv.FocusFirstControl();

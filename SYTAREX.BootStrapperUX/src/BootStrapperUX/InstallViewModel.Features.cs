@@ -153,11 +153,11 @@ namespace SYTAREX.BootStrapperUX
 
             CurrentInstallSequence = InstallSequence.Summary;
             
-            // In any display mode other than Full, the engine quits with 0 right after execution.
-            // The summary is never waited on, and e.Status is not consulted here.
+            // In any display mode other than Full, the engine quits right after execution, with 0
+            // on success and e.Status on failure. The summary is never waited on.
             if (BootstrapperCommand.Display != Display.Full)
             {
-                Microsoft.Tools.WindowsInstallerXml.UX.SytarexBootStrapperUX.Model.Engine.Quit(0);
+                Microsoft.Tools.WindowsInstallerXml.UX.SytarexBootStrapperUX.Model.Engine.Quit(Hresult.Succeeded(e.Status) ? 0 : e.Status);
             }
         }
 

@@ -505,14 +505,6 @@ namespace SYTAREX.BootStrapperUX
                                     // 1". The architecture is appended after it below.
                                     osVersionName = osVersionName + " " + "Service Pack " + obVersionServicePack.ToString();
                                 }
-                                else
-                                {
-                                    // A missing or zero ServicePackMajorVersion returns false
-                                    // right here. The friendly name is then not assigned and
-                                    // OSArchitecture is not read, so is64BitsOperatingSystem keeps
-                                    // whatever value it already had.
-                                    return false;
-                                }
 
                             }
                             catch (Exception)

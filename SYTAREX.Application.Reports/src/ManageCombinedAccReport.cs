@@ -547,7 +547,7 @@ namespace SYTAREX.Application.Reports
 
                 // Meter and virtual meter accumulations come back in one list, which is split by
                 // EntityType at 786. Their times are converted from UTC at 510.
-                var meterAccumulations = await has.GetMeterAccumulations(this.FirstTime, this.LastTime, selectedMeters.Keys.ToList(), selectedVirtualMeters.Keys.ToList(), null, true);
+                var meterAccumulations = await has.GetMeterAccumulations(Utilities.GetUTC(this.FirstTime), Utilities.GetUTC(this.LastTime), selectedMeters.Keys.ToList(), selectedVirtualMeters.Keys.ToList(), null, true);
                 this.RestoreCurrentLang();
 
                 if (cts.IsCancellationRequested || meterAccumulations == null) { return; }
@@ -1594,6 +1594,8 @@ namespace SYTAREX.Application.Reports
             {
                 parameters.Add("DepthUnit", unitData.Abbreviation);
             }
+            else
+                parameters.Add("DepthUnit", string.Empty);
 
             parameters.Add("QuantityDecimalPlaces", this.reportDef.QuantityDecimalPlaces);
             var quantityUnitData = CacheData.Cache.GetUnit(this.reportDef.QuantityUnit);

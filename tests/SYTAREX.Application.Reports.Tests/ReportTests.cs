@@ -177,6 +177,41 @@ namespace SYTAREX.Application.Reports.Tests
         }
 
         [Fact]
+        public async Task CombinedAccumulation_RunsWithAProjectDepthUnitOutsideTheUnitCache_AndAsksMetersAndValvesForOneUtcWindow()
+        {
+            server.Answer<ICropTypeService>("GetData", request => new CropTypeResponse { LookupDataList = new List<LookupData>() });
+            server.Answer<ILogAccumulationHistroryService>("GetData", request => new LogAccumulationHistroryResponse
+            {
+                Meters = new List<MeterLookupData> { new MeterLookupData { Id = 7, Name = "M7" } },
+                ValvesAccumulation = new List<HistoryValveAccumulation>(),
+                MetersAccumulation = new List<HistoryMeterAccumulation>(),
+            });
+            var def = new CombinedAccReportDef
+            {
+                TimeScope = TwoDays(),
+                Sections = new List<CombinedAccReportDef.CombinedReportSection> { new CombinedAccReportDef.CombinedReportSection { Id = 1, ContentType = (int)IccEntityType.DigitalOutput, ShowElements = true } },
+                SectionItems = new List<CombinedAccReportDef.SectionItem> { new CombinedAccReportDef.SectionItem { SectionId = 1, Id = 7, ItemType = CombinedAccReportDef.ITEMTYPE_METER } },
+            };
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Asia/Jerusalem");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                using (var report = new ManageCombinedAccReport(def))
+                    await report.RunReport(CancellationToken.None);
+
+                var requests = server.Calls.Where(c => c.Key == "ILogAccumulationHistroryService.GetData").Select(c => (LogAccumulationHistroryRequest)c.Value).ToList();
+                Assert.Equal(2, requests.Count);
+                Assert.All(requests, r => Assert.Equal((Utilities.GetUTC(Day1), Utilities.GetUTC(Day1.AddDays(2).AddMilliseconds(-1))), (r.FromTime, r.ToTime)));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
+        [Fact]
         public async Task EventReport_WritesEachEventWithItsTypeAndTimes()
         {
             AnswerEvents(true, (10, 9), (10, 10));

@@ -648,9 +648,9 @@ namespace SYTAREX.Application.Reports
                             {
                                 WDLookupData waterSource = waterSourceMap[distNode.OwnerId];
                                 // Only the first consumer point of each main line counts. The
-                                // value stored is the water source's MainLineId, which is then
-                                // used as the key into the water type price map.
-                                mainLineToWaterType.Add(cp.MainLineId, waterSource.MainLineId);
+                                // value stored is the water source's water type (its ItemType),
+                                // which is then used as the key into the water type price map.
+                                mainLineToWaterType.Add(cp.MainLineId, waterSource.ItemType);
                                 if (waterAssocMap.ContainsKey(waterSource.OwnerId))
                                 {
                                     waterVolume = (Unit.Units)waterAssocMap[waterSource.OwnerId].WaterVolumeUnit;

@@ -429,6 +429,40 @@ namespace SYTAREX.Application.Reports.Tests
         }
 
         [Fact]
+        public async Task ValveFullData_PricesAValveOnAConsumerPointsMainLine_AtItsWaterSourcesWaterType()
+        {
+            var from = Day1;
+            var to = Day1.AddDays(1);
+            var waterType = new WDWaterType { Id = 3 };
+            waterType.WDWaterTypePrices.Add(new WDWaterTypePrice { StartDateTime = from.AddDays(-10), Price = 0.002 });
+            server.Answer<IWDWaterTypeService>("GetData", request => new WDWaterTypeResponse { WDWaterTypes = new List<WDWaterType> { waterType } });
+            server.Answer<ICropTypeService>("GetData", request => new CropTypeResponse { LookupDataList = new List<LookupData>() });
+            server.Answer<IFertTypeService>("GetData", request => new FertTypeResponse { FertTypes = new List<FertType>() });
+            server.Answer<IMainLineService>("GetData", request => new MainLineResponse { LookupDataList = new List<MainLineLookupData> { new MainLineLookupData { Id = 20, Name = "North" } } });
+            // Valve 5 is on main line 20, whose consumer point is fed, through node 30, by water source 40 of
+            // water type 3; the source's own main line is 8.
+            server.Answer<IWDConsumerPointService>("GetData", request => new WDConsumerPointResponse
+            {
+                WDConsumerPoints = new List<WDConsumerPoint> { new WDConsumerPoint { Id = 1, MainLineId = 20, WDDistNodeId = 30 } },
+                WDDistNodeLookupData = new List<WDLookupData> { new WDLookupData { Id = 30, OwnerId = 40 } },
+                WDWaterSourceLookupData = new List<WDLookupData> { new WDLookupData { Id = 40, OwnerId = 50, MainLineId = 8, ItemType = 3 } },
+                WDWaterAssocLookupData = new List<WDWaterAssocLookupData>(),
+            });
+            server.Answer<ILogAccumulationHistroryService>("GetData", request => new LogAccumulationHistroryResponse
+            {
+                DOs = new List<DigitalOutputLookupData> { new DigitalOutputLookupData { Id = 5, Name = "V5", OwnerType = IccEntityType.MainLine, OwnerId = 20 } },
+                ValvesAccumulation = new List<HistoryValveAccumulation>
+                {
+                    new HistoryValveAccumulation { Id = 1, ValveId = 5, Time = Utilities.GetUTC(from.AddHours(6)), DeltaQuantity = 1000, AccQuantity = 1000 },
+                },
+            });
+
+            var data = await new ManageValveAccReport().GetValveAccumulationsFullData(from, to, new List<int> { 5 });
+
+            Assert.Equal(2, Assert.Single(data.AccData).QuantityPrice, 6);
+        }
+
+        [Fact]
         public async Task MeterFullData_SignalLossFix_GivesBackTheLostQuantity_ButNotAcrossAReset()
         {
             var from = Day1;

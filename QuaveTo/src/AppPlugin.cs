@@ -739,8 +739,8 @@ namespace QuaveTo
                 switch (propertyIDs[i])
                 {
                     case (int)OPC_PROPERTIES_ID.OPC_PROPERTY_DATATYPE:
-                        // This returns the value itself, not a type, as the datatype property.
-                        Value[i] = itemData.Value;
+                        // The item's canonical type as its VARTYPE code, from its value's type (e.g. 11 for bool).
+                        Value[i] = (short)Microsoft.VisualBasic.Information.VarType(itemData.Value);
                         propertyNames[i] = GenericServer.NameStandardProperties[(int)OPC_PROPERTIES_ID.OPC_PROPERTY_DATATYPE];
                         propertyDescr[i] = GenericServer.DescrStandardProperties[(int)OPC_PROPERTIES_ID.OPC_PROPERTY_DATATYPE];
                         break;

@@ -175,6 +175,23 @@ namespace QuaveTo.Tests
         }
 
         [Fact]
+        public void DataTypeProperty_IsTheVariantTypeOfTheItemsValue()
+        {
+            var plugin = new AppPlugin();
+            new ServerHost(plugin).Start();
+
+            // VT_BOOL for the boolean Status, VT_R8 for the double DailyAcc.
+            foreach (var item in new[] { new KeyValuePair<string, short>(Valve + ".Status", 11), new KeyValuePair<string, short>(Valve + ".DailyAcc", 5) })
+            {
+                int numProp = 1;
+                int[] ids = { (int)OPC_PROPERTIES_ID.OPC_PROPERTY_DATATYPE };
+                Assert.Equal(Util.S_OK, plugin.GetItemProperties(item.Key, true, false, ref numProp, ref ids, out string[] names, out string[] descr, out object[] values, out int[] errors));
+                Assert.Equal(item.Value, values[0]);
+                Assert.Equal("Item Canonical DataType", descr[0]);
+            }
+        }
+
+        [Fact]
         public void WrittenLeaves_BecomeTheValveCommands()
         {
             var host = new ServerHost(new AppPlugin());

@@ -121,7 +121,7 @@ namespace SYTAREX.UI.Controls
 
         public static readonly DependencyProperty CommandParamsProperty = DependencyProperty.Register(
             "CommandParams",
-            typeof(List<Binding>),
+            typeof(object),
             typeof(GISTextBox),
             new PropertyMetadata(null, new PropertyChangedCallback(CommandParamsChanged))
             );

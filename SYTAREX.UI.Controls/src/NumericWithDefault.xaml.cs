@@ -105,7 +105,7 @@ namespace SYTAREX.UI.Controls
 
         public static readonly DependencyProperty CommandParamsProperty =
          DependencyProperty.Register("CommandParams",
-         typeof(List<Binding>),
+         typeof(object),
          typeof(NumericWithDefault),
          new PropertyMetadata(null, CommandParamsChanged)
        );

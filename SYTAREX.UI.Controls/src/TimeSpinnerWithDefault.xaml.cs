@@ -68,7 +68,7 @@ namespace SYTAREX.UI.Controls
             }
         }
 
-        public static readonly DependencyProperty CommandParamsProperty = DependencyProperty.Register("CommandParams", typeof(List<Binding>), typeof(TimeSpinnerWithDefault), new PropertyMetadata(null, CommandParamsChanged));
+        public static readonly DependencyProperty CommandParamsProperty = DependencyProperty.Register("CommandParams", typeof(object), typeof(TimeSpinnerWithDefault), new PropertyMetadata(null, CommandParamsChanged));
         public object CommandParams
         {
             get { return GetValue(CommandParamsProperty); }

@@ -219,7 +219,7 @@ namespace SYTAREX.UI.Application.Foundation
             if (inResubscribe) return;
 
             //Ups .. no service running or anything .. just return
-            if (dispatcherService == null || clientId == 0) return;
+            if (dispatcherService == null || (clientId == 0 && !subscribeFailed)) return;
 
             if (ShutingDown) return;
 
@@ -235,9 +235,9 @@ namespace SYTAREX.UI.Application.Foundation
                     clientChannel.OperationTimeout = TimeSpan.FromSeconds(10);
                 }
 
-                // A zero service id means the earlier SubscribeClient never succeeded, so this is
-                // treated the same as a dead server.
-                if (!dispatcherService.StillAlive(clientId) || dispatcherServiceID == 0)
+                // A failed Subscribe, or a zero service id (the earlier SubscribeClient never
+                // succeeded), is treated the same as a dead server.
+                if (subscribeFailed || !dispatcherService.StillAlive(clientId) || dispatcherServiceID == 0)
                 {
                     //Phew, retry everything 
                     ReSubscribe();
@@ -511,8 +511,9 @@ namespace SYTAREX.UI.Application.Foundation
 
         /// <summary>
         /// Runs on a dedicated thread with a 30 s timeout. The returned clientId is what the
-        /// watchdog passes to StillAlive, and the watchdog stays idle while it is 0. Failures are
-        /// swallowed, so clientId just stays unchanged.
+        /// watchdog passes to StillAlive, and the watchdog stays idle while it is 0 and no
+        /// Subscribe has failed. A failure is logged and leaves clientId unchanged; the next
+        /// watchdog tick treats it as a dead server and resubscribes.
         /// </summary>
         private void SubscribeNotificationsThread(object param)
         {
@@ -532,9 +533,10 @@ namespace SYTAREX.UI.Application.Foundation
 
                 clientId = dispatcherService.Subscribe(data.UserId, data.Items, data.TimeStamp);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                SytarexLogging.MainLogDebugMessage(ex.ToString());
+                subscribeFailed = true;
             }
         }
 
@@ -582,6 +584,9 @@ namespace SYTAREX.UI.Application.Foundation
                         }
 
                         dispatcherServiceID = dispatcherService.SubscribeClient(UserBL.CurrentUserId);
+                        // Every listener resends its items below, so an earlier failed Subscribe is
+                        // made good.
+                        subscribeFailed = false;
                         //Invoke the subscribe for all the controllers 
                         ResubscribeNotifications();
 
@@ -659,6 +664,7 @@ namespace SYTAREX.UI.Application.Foundation
 
 
         private ulong clientId = 0;
+        private bool subscribeFailed = false;
         #endregion
     }
 }

@@ -383,7 +383,7 @@ namespace SYTAREX.Application
             sensorsScales.Add(IccEntityType.AnalogInput, new Dictionary<int, Tuple<double, double>>());
             sensorsScales.Add(IccEntityType.MeterDI, new Dictionary<int, Tuple<double, double>>());
             sensorsScales.Add(IccEntityType.SensorDI, new Dictionary<int, Tuple<double, double>>());
-            sensorsScales.Add(IccEntityType.DigitalInput, new Dictionary<int, Tuple<double, double>>());
+            sensorsScales.Add(IccEntityType.VirtualAI, new Dictionary<int, Tuple<double, double>>());
             sensorsScales.Add(IccEntityType.MeasuringDevice, new Dictionary<int, Tuple<double, double>>());
             sensorsScales.Add(IccEntityType.VirtualMeter, new Dictionary<int, Tuple<double, double>>());
 
@@ -455,7 +455,7 @@ namespace SYTAREX.Application
                         int id = reader.GetInt32(0);
                         double min = reader.GetDouble(1);
                         double max = reader.GetDouble(2);
-                        sensorsScales[IccEntityType.DigitalInput].Add(id, new Tuple<double, double>(min, max));
+                        sensorsScales[IccEntityType.VirtualAI].Add(id, new Tuple<double, double>(min, max));
 
                     }
                 }
@@ -473,7 +473,7 @@ namespace SYTAREX.Application
                         int id = reader.GetInt32(0);
                         double min = reader.GetDouble(1);
                         double max = reader.GetDouble(2);
-                        sensorsScales[IccEntityType.MeasuringDevice].Add(id, new Tuple<double, double>(min, max));
+                        sensorsScales[IccEntityType.VirtualMeter].Add(id, new Tuple<double, double>(min, max));
                     }
                 }
             }

@@ -25,15 +25,15 @@ namespace SYTAREX.Application.Validation
 
         public override object GetValidationValueFromModel(IValidatedModel model, IListValidation listValidation, string listKey)
         {
-            // Both keys call Trim, so a null Name or Abbreviation throws here.
+            // A null Name or Abbreviation counts as empty; CheckValidity reports the empty field.
             var un = model as Unit;
 
             switch (listKey)
             {
                 case "Name":
-                    return un.Name.Trim().ToUpper();
+                    return (un.Name ?? string.Empty).Trim().ToUpper();
                 case "Abbreviation":
-                    return un.Abbreviation.Trim().ToUpper();
+                    return (un.Abbreviation ?? string.Empty).Trim().ToUpper();
                 default:
                     throw new ArgumentOutOfRangeException(nameof(listKey));
             }
@@ -76,8 +76,8 @@ namespace SYTAREX.Application.Validation
             SetListValidationData("Abbreviation", dicAbbreviations);
 
             var units = await unitSAL.GetAll();
-            // Max throws if no units are stored, because the sequence is empty.
-            LastId = units.Max(u => u.Id);
+            // With no units stored yet, ids start after 0.
+            LastId = units.Count == 0 ? 0 : units.Max(u => u.Id);
 
         }
     }

@@ -224,5 +224,22 @@ namespace SYTAREX.Application.Validation.Tests
             Assert.Equal(new[] { SytarexDictionary.Messages_ErrorDuplicateValue }, Errors(unit)["Name"]);
             Assert.Equal(new[] { SytarexDictionary.Messages_ErrorDuplicateValue }, Errors(unit)["Abbreviation"]);
         }
+
+        [Fact]
+        public async Task UnitList_WithNoStoredUnits_ReportsTheNameOfANewUnitAsEmptyUntilItIsEntered()
+        {
+            Composition.Serve(new FakeChannel<IUnitService>(request => Task.FromResult(new UnitResponse { Units = new List<Unit>() })).Service);
+            var units = new ChangeTrackingCollection<Unit>(new Unit[0]);
+            var unitList = new ValidationUnits(container, units);
+            await unitList.Initialize();
+            var unit = new Unit { Class = (int)Common.UnitClassification.Time };
+            container.GetExportedValue<UnitFactory>().SetDefault(unit, unitList);
+            units.Add(unit);
+
+            unit.Abbreviation = "min";
+
+            Assert.Equal(new[] { SytarexDictionary.Messages_ErrorEmptyValue }, Errors(unit)["Name"]);
+            Assert.False(Errors(unit).ContainsKey("Abbreviation"));
+        }
     }
 }

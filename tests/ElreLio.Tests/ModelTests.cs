@@ -125,5 +125,52 @@ namespace ElreLio.Tests
                 Assert.True(((System.Timers.Timer)watchDog.GetValue(realTime)).Enabled);
             }
         }
+
+        [Fact]
+        public void RealTime_AfterAFailedSubscribe_SubscribesTheSameElementsAgain()
+        {
+            var dispatcher = new Dispatcher();
+            var inputs = new List<AI> { new AI { Id = 1, Name = "Pressure" } };
+            using (var realTime = new RealTimeData())
+            {
+                typeof(RealTimeData).GetField("dispatcherService", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(realTime, dispatcher);
+
+                realTime.FillEntitiesData(inputs, IccEntityType.AnalogInput, null, 0);
+                Assert.True(dispatcher.Failed.Wait(5000));
+
+                // The map asks for the same inputs again, as its next request does.
+                SpinWait.SpinUntil(() =>
+                {
+                    realTime.FillEntitiesData(inputs, IccEntityType.AnalogInput, null, 0);
+                    return dispatcher.Subscribed.Wait(50);
+                }, 5000);
+
+                Assert.Equal(2, dispatcher.Calls);
+            }
+        }
+
+        /// <summary>A dispatcher whose first Subscribe fails, as an unreachable server's does.</summary>
+        private class Dispatcher : IDispatcherService
+        {
+            public readonly ManualResetEventSlim Failed = new ManualResetEventSlim();
+            public readonly ManualResetEventSlim Subscribed = new ManualResetEventSlim();
+            public int Calls;
+
+            public ulong Subscribe(int userId, List<DispatchSubsrcibeData> items, long timeStamp)
+            {
+                if (Interlocked.Increment(ref Calls) == 1)
+                {
+                    Failed.Set();
+                    throw new System.ServiceModel.CommunicationException("The dispatcher is not reachable");
+                }
+                Subscribed.Set();
+                return 7;
+            }
+
+            public ulong SubscribeClient(int userId) => 0;
+            public void UnsubscribeClient(ulong clientId) { }
+            public void Unsubscribe() { }
+            public bool StillAlive(ulong clientId) => true;
+        }
     }
 }

@@ -148,8 +148,9 @@ namespace ElreLio.Models
         }
 
         /// <summary>
-        /// All exceptions are logged or ignored. If Subscribe fails, clientId keeps its old value,
-        /// and while it is 0 the watchdog skips its checks.
+        /// All exceptions are logged. If Subscribe fails, clientId keeps its old value, and while
+        /// it is 0 the watchdog skips its checks. The pairs are then taken back out of
+        /// notifiedEntities, so the next FillEntitiesData for them subscribes them again.
         /// </summary>
         void SubscribeNotificationsThread(object param)
         {
@@ -167,8 +168,20 @@ namespace ElreLio.Models
                 {
                     clientId = dispatcherService.Subscribe(data.UserId, data.Items, data.TimeStamp);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    SytarexLogging.MainLogDebugMessage(ex.ToString());
+
+                    lock (this)
+                    {
+                        foreach (SYTAREX.Service.DispatchSubsrcibeData item in data.Items)
+                        {
+                            Type eType = Type.GetType(item.EntityType);
+
+                            if (notifiedEntities.ContainsKey(eType))
+                                notifiedEntities[eType].Remove(item.Id);
+                        }
+                    }
                 }
             }
             catch (Exception ex)
@@ -178,9 +191,9 @@ namespace ElreLio.Models
         }
 
         /// <summary>
-        /// This only subscribes to (type, id) pairs not seen before, so repeated calls for the same
-        /// entities do not subscribe again. Items whose EntityType does not resolve to a Type are
-        /// skipped.
+        /// This only subscribes to (type, id) pairs not already subscribed, so repeated calls for
+        /// the same entities do not subscribe again. Items whose EntityType does not resolve to a
+        /// Type are skipped.
         /// </summary>
         protected void SubscribeNotifications(List<SYTAREX.Service.DispatchSubsrcibeData> items, long timeStamp)
         {

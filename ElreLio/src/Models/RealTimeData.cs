@@ -322,7 +322,12 @@ namespace ElreLio.Models
 
                 // Only entities subscribed through SubscribeNotifications are updated. Data for
                 // any other id is dropped.
-                if (notifiedEntities.ContainsKey(eType) && notifiedEntities[eType].ContainsKey(id))
+                bool subscribed;
+
+                lock (this)
+                    subscribed = notifiedEntities.ContainsKey(eType) && notifiedEntities[eType].ContainsKey(id);
+
+                if (subscribed)
                 {
                     for (int i = 0; i < item.Properties.Count; i++)
                     {

@@ -335,7 +335,8 @@ namespace ElreLio.Models
                         long timeStamp = item.UpdatedTimes[i];
                         object value = item.Values[i];
 
-                        UpdateData(iccType, id, property, value, timeStamp);
+                        lock (realTime)
+                            UpdateData(iccType, id, property, value, timeStamp);
 
                         if (NotifyData != null)
                             NotifyData(this, new NotifyDataEventArgs(eType, id, property, value));
@@ -543,8 +544,8 @@ namespace ElreLio.Models
 
             Dictionary<int, object> typeEntities = null;
 
-            // The lock covers only the type lookup. The per-type dictionary is read and written
-            // afterwards without it.
+            // This lock covers the type lookup. The per-type dictionary is read under the lock on
+            // realTime that the caller holds, as FillEntitiesData writes it under that lock.
             lock (realTimeEntities)
             {
                 if (!realTimeEntities.ContainsKey(iccType))

@@ -1412,68 +1412,71 @@ namespace ElreLio.Models
 
             Dictionary<IccEntityType, List<object>> lEntities = new Dictionary<IccEntityType, List<object>>();
 
-            // Pass one collects only field units changed at or after timeStamp, so the second pass
-            // can also return any element whose field unit changed, even if the element itself did
-            // not. Pass one runs first because pass two checks mapFieldUnits.
-            foreach (RealTime.ElementsRow e in realTime.Elements.Where(d => d.LastChange >= timeStamp && d.Type == (int)IccEntityType.FieldUnit).ToList())
+            lock (realTime)
             {
-                if (lastTimeStamp < e.LastChange)
-                    lastTimeStamp = e.LastChange;
-
-                IccEntityType iccType = (IccEntityType)e.Type;
-
-                if (elementsMap.ContainsKey(iccType) && elementsMap[iccType].ContainsKey(e.Id) && realTimeEntities.ContainsKey(iccType))
+                // Pass one collects only field units changed at or after timeStamp, so the second
+                // pass can also return any element whose field unit changed, even if the element
+                // itself did not. Pass one runs first because pass two checks mapFieldUnits.
+                foreach (RealTime.ElementsRow e in realTime.Elements.Where(d => d.LastChange >= timeStamp && d.Type == (int)IccEntityType.FieldUnit).ToList())
                 {
-                    object re;
+                    if (lastTimeStamp < e.LastChange)
+                        lastTimeStamp = e.LastChange;
 
-                    if (realTimeEntities[iccType].TryGetValue(e.Id, out re))
+                    IccEntityType iccType = (IccEntityType)e.Type;
+
+                    if (elementsMap.ContainsKey(iccType) && elementsMap[iccType].ContainsKey(e.Id) && realTimeEntities.ContainsKey(iccType))
                     {
-                        if (!lEntities.ContainsKey(iccType))
-                            lEntities.Add(iccType, new List<object>());
+                        object re;
 
-                        lEntities[iccType].Add(re);
-                        if (!mapFieldUnits.ContainsKey(e.Id))
-                            mapFieldUnits.Add(e.Id, re as FieldUnit);
-                    }
-                }
-            }
-
-            // This pass looks at every row, not just the changed ones, and lastTimeStamp rises to
-            // the newest LastChange of any row, whatever the filter.
-            foreach (RealTime.ElementsRow e in realTime.Elements.ToList())
-            {
-                if (lastTimeStamp < e.LastChange)
-                    lastTimeStamp = e.LastChange;
-
-                IccEntityType iccType = (IccEntityType)e.Type;
-
-                if (iccType != IccEntityType.FieldUnit && elementsMap.ContainsKey(iccType) && elementsMap[iccType].ContainsKey(e.Id) && realTimeEntities.ContainsKey(iccType))
-                {
-                    object re;
-
-                    if (realTimeEntities[iccType].TryGetValue(e.Id, out re))
-                    {
-                        int? fieldUnitId = FieldUnitBL.GetFieldUnitId(iccType, re);
-
-                        // An element is returned if it changed at or after timeStamp, or if its
-                        // field unit was collected in pass one. For example, with timeStamp 500, a
-                        // valve last changed at 300 is still returned when its field unit changed
-                        // at 600. A null or zero field unit id fails the > 0 test.
-                        if ((fieldUnitId > 0 && mapFieldUnits.ContainsKey(fieldUnitId.Value)) || e.LastChange >= timeStamp)
+                        if (realTimeEntities[iccType].TryGetValue(e.Id, out re))
                         {
                             if (!lEntities.ContainsKey(iccType))
                                 lEntities.Add(iccType, new List<object>());
 
                             lEntities[iccType].Add(re);
+                            if (!mapFieldUnits.ContainsKey(e.Id))
+                                mapFieldUnits.Add(e.Id, re as FieldUnit);
+                        }
+                    }
+                }
 
-                            // This adds the field unit of a changed element to mapFieldUnits so
-                            // the caller gets it too, even though that field unit is not in the
-                            // returned list unless it changed itself.
-                            if (fieldUnitId > 0 && !mapFieldUnits.ContainsKey(fieldUnitId.Value) && realTimeEntities.ContainsKey(IccEntityType.FieldUnit) && realTimeEntities[IccEntityType.FieldUnit].ContainsKey(fieldUnitId.Value))
+                // This pass looks at every row, not just the changed ones, and lastTimeStamp rises
+                // to the newest LastChange of any row, whatever the filter.
+                foreach (RealTime.ElementsRow e in realTime.Elements.ToList())
+                {
+                    if (lastTimeStamp < e.LastChange)
+                        lastTimeStamp = e.LastChange;
+
+                    IccEntityType iccType = (IccEntityType)e.Type;
+
+                    if (iccType != IccEntityType.FieldUnit && elementsMap.ContainsKey(iccType) && elementsMap[iccType].ContainsKey(e.Id) && realTimeEntities.ContainsKey(iccType))
+                    {
+                        object re;
+
+                        if (realTimeEntities[iccType].TryGetValue(e.Id, out re))
+                        {
+                            int? fieldUnitId = FieldUnitBL.GetFieldUnitId(iccType, re);
+
+                            // An element is returned if it changed at or after timeStamp, or if its
+                            // field unit was collected in pass one. For example, with timeStamp
+                            // 500, a valve last changed at 300 is still returned when its field
+                            // unit changed at 600. A null or zero field unit id fails the > 0 test.
+                            if ((fieldUnitId > 0 && mapFieldUnits.ContainsKey(fieldUnitId.Value)) || e.LastChange >= timeStamp)
                             {
-                                FieldUnit fu = realTimeEntities[IccEntityType.FieldUnit][fieldUnitId.Value] as FieldUnit;
-                                if (fu != null && !mapFieldUnits.ContainsKey(fu.Id))
-                                    mapFieldUnits.Add(fu.Id, fu);
+                                if (!lEntities.ContainsKey(iccType))
+                                    lEntities.Add(iccType, new List<object>());
+
+                                lEntities[iccType].Add(re);
+
+                                // This adds the field unit of a changed element to mapFieldUnits so
+                                // the caller gets it too, even though that field unit is not in the
+                                // returned list unless it changed itself.
+                                if (fieldUnitId > 0 && !mapFieldUnits.ContainsKey(fieldUnitId.Value) && realTimeEntities.ContainsKey(IccEntityType.FieldUnit) && realTimeEntities[IccEntityType.FieldUnit].ContainsKey(fieldUnitId.Value))
+                                {
+                                    FieldUnit fu = realTimeEntities[IccEntityType.FieldUnit][fieldUnitId.Value] as FieldUnit;
+                                    if (fu != null && !mapFieldUnits.ContainsKey(fu.Id))
+                                        mapFieldUnits.Add(fu.Id, fu);
+                                }
                             }
                         }
                     }
